@@ -1,0 +1,37 @@
+using TORMETO.Acc.BusinessEntity;
+using TORMETO.BaseFramework;
+
+
+
+namespace TORMETO.Acc.BusinessComponent
+{
+    /// <summary>
+    /// Moves the BankTransfer table as a single step; the base class does the copying, and this
+    /// class only supplies the table, the target and the progress text.
+    /// </summary>
+    internal class TransferDetailBankTransfer : BackupRecoveryTransferDetailBase
+    {
+        protected override string TableName
+        {
+            get
+            {
+                return "BankTransfer";
+            }
+        }
+
+
+        protected override BackupDataTarget BackupDataTarget
+        {
+            get
+            {
+                return BackupDataTarget.BOTH;
+            }
+        }
+
+
+        public override string ProgressDetails
+        {
+            get { return "マスターデータ(振込先)を登録中..."; }
+        }
+    }
+}

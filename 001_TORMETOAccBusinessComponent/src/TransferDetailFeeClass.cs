@@ -1,0 +1,39 @@
+using TORMETO.Acc.BusinessEntity;
+using TORMETO.BaseFramework;
+
+
+
+namespace TORMETO.Acc.BusinessComponent
+{
+    /// <summary>
+    /// Moves the FeeClass table as a single step; the base class does the copying, and this class
+    /// only supplies the table, the target and the progress text.
+    /// </summary>
+    internal class TransferDetailFeeClass : BackupRecoveryTransferDetailBase
+    {
+        protected override string TableName
+        {
+            get
+            {
+                return "FeeClass";
+            }
+        }
+
+
+
+        protected override BackupDataTarget BackupDataTarget
+        {
+            get
+            {
+                return BackupDataTarget.BOTH;
+            }
+        }
+
+
+
+        public override string ProgressDetails
+        {
+            get { return "マスターデータ(手数料区分)を登録中..."; }
+        }
+    }
+}
