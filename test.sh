@@ -1,0 +1,16 @@
+#!/usr/bin/env bash
+# Builds the whole solution and runs every test project; ends with one line "N passed, N failed".
+set -uo pipefail
+cd "$(dirname "$0")"
+export MONO_IOMAP=all
+dotnet build TORMETO.sln -nologo -v q || { echo "0 passed, 1 failed"; exit 1; }
+passed=0; failed=0
+for p in tests/*/*.csproj; do
+  out=$(dotnet test "$p" --no-build -nologo 2>&1); echo "$out" | tail -n 30
+  line=$(echo "$out" | grep -E '(Passed|Failed)!' | tail -n 1)
+  p1=$(echo "$line" | sed -nE 's/.*Passed: *([0-9]+).*/\1/p'); f1=$(echo "$line" | sed -nE 's/.*Failed: *([0-9]+),.*/\1/p')
+  [ -z "$line" ] && f1=1
+  passed=$((passed + ${p1:-0})); failed=$((failed + ${f1:-0}))
+done
+echo "$passed passed, $failed failed"
+[ "$failed" -eq 0 ]
