@@ -226,12 +226,13 @@ namespace TORMETO.SaasClient2
                 var conf = Saas2Connection.Config;
                 var preparedMaxRowCount = conf.MaxPrepareRowCount;
                 var preparedMaxBytes = conf.MaxPrepareSize * 1024 * 1024;
-                // A batched call returns 0 and sends nothing while the command is prepared and
+                // A batched call returns 0 and sends nothing while the command is prepared, has
+                // buffered rows (a command without parameters records none and is sent at once), and
                 // both the buffered row count and estimated bytes stay under the profile limits; a
                 // limit of 0 disables buffering. With the defaults 2000 rows and 2 MB (2 * 1024 *
                 // 1024 = 2097152 bytes), the 2000th row or the row that reaches that byte count
                 // triggers the send.
-                var bufferSql = this.Prepared && preparedMaxRowCount != 0 && this.ParameterValues.Count < preparedMaxRowCount
+                var bufferSql = this.Prepared && this.ParameterValues.Count != 0 && preparedMaxRowCount != 0 && this.ParameterValues.Count < preparedMaxRowCount
                              && preparedMaxBytes != 0 && this.ParameterValuesBytes < preparedMaxBytes;
                 if (bufferSql) {
                     return 0;
