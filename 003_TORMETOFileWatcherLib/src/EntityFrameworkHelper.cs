@@ -14,7 +14,8 @@ public static class EntityFrameworkHelper
     /// </summary>
     /// <param name="dbContext">dbContext インスタンス。</param>
     /// <param name="dispose">dbContext を解放するとき、true、それ以外、false。</param>
-    public static void VerifyAndRepairSQLite(this DbContext dbContext, bool dispose)
+    /// <param name="createIfNotExists">データベースファイルがないとき作成するなら、true、それ以外、false (何もしない)。</param>
+    public static void VerifyAndRepairSQLite(this DbContext dbContext, bool dispose = true, bool createIfNotExists = false)
     {
         if (dbContext == null)
         {
@@ -24,6 +25,14 @@ public static class EntityFrameworkHelper
         // The file path comes from the connection string's Data Source, so it is read before
         // anything touches the database and stays usable in both recovery branches.
         string file = new SqliteConnectionStringBuilder(dbContext.Database.GetConnectionString()).DataSource;
+        if (!createIfNotExists && !File.Exists(file))
+        {
+            if (dispose)
+            {
+                dbContext.Dispose();
+            }
+            return;
+        }
         // EnsureCreated and integrity_check are run together so that a damaged file surfaces as a
         // SqliteException here, and only that exception type leads to the move-and-recreate path.
         try

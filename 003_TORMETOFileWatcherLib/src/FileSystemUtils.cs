@@ -111,7 +111,7 @@ public static class FileSystemUtils
             yield return new FileSystemData()
             {
                 FullPath = fs,
-                Attributes = fileInfo.dwFileAttributes,
+                Attributes = (FileAttributes)fileInfo.dwFileAttributes,
                 CreationFileTimeUtc = fileInfo.ftCreationTime.ToInt64(),
                 LastWriteFileTimeUtc = fileInfo.ftLastWriteTime.ToInt64(),
                 Length = (long)fileInfo.nFileSizeHigh << 32 | fileInfo.nFileSizeLow,
@@ -180,7 +180,7 @@ public static class FileSystemUtils
             return new FileSystemData()
             {
                 FullPath = path,
-                Attributes = info.dwFileAttributes,
+                Attributes = (FileAttributes)info.dwFileAttributes,
                 CreationFileTimeUtc = info.ftCreationTime.ToInt64(),
                 LastWriteFileTimeUtc = info.ftLastWriteTime.ToInt64(),
                 Length = (((long)info.nFileSizeHigh) << 32) | info.nFileSizeLow,

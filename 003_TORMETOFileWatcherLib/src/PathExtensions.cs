@@ -12,7 +12,7 @@ namespace TORMETO.FileWatcherLib;
 public static class PathExtensions
 {
     //↓System.IO.Path クラスの GetRelativePath の返却値で上位パスの判定に使用するパターン
-    private static readonly Regex rxUpperPath = new($@"^[\.\\]{{2}}$");
+    private static readonly Regex rxUpperPath = new(@"^\.\.([\\/]\.\.)*$");
     /// <summary>
     /// Accepts a relative result that is not ".", does not start with "..", and is not rooted at a
     /// drive letter or a UNC path; any other result means path2 lies below path1. The lookahead
@@ -49,7 +49,7 @@ public static class PathExtensions
 
         //Caution: ".."はパスの移動以外に"．‥"というファイル/ディレクトリ名として、使用することが可能!
         string relativePath = Path.GetRelativePath(path1, path2);
-        // Returns true for equal, for a path directly one level up, or for a path below path1.
+        // Returns true for equal, for a path any number of levels up, or for a path below path1.
         if (relativePath == "." || rxUpperPath.IsMatch(relativePath) || rxLowerPath.IsMatch(relativePath))
         {
             return true;

@@ -187,4 +187,9 @@ public static class Extentions
 
 	public static T DeserializeObject<T>(this JToken token)
 		=> (token == null) ? default : JsonConvert.DeserializeObject<T>(token.ToString());
+
+	/// <summary>指定されたロガーのログを書き出して閉じます。</summary>
+	/// <param name="logger">閉じるロガー (<see cref="IDisposable"/> でなければ何もしません)。</param>
+	public static void CloseAndFlush(this Serilog.ILogger logger)
+		=> (logger as IDisposable)?.Dispose();
 }

@@ -7,6 +7,7 @@ using TORMETO.Hub.EDoc;
 using TORMETO.Hub.EDoc.Models;
 using TORMETO.HubCore;
 using TORMETO.HubCore.Extensions;
+using TORMETO.UploadClient.Models;
 
 using Serilog;
 
@@ -1483,7 +1484,10 @@ DELETE FROM TaskReserveds WHERE Modified NOT IN (
 
 			try
 			{
-				if (path is null || !File.Exists(path)) return null;
+				if (path is null) return null;
+				// フォルダの移動・リネームには読み込む内容がないため、空のストリームを返す
+				if (Directory.Exists(path)) return Stream.Null;
+				if (!File.Exists(path)) return null;
 				return File.Open(path, FileMode.Open, FileAccess.Read, FileShare.Read);
 			}
 			catch (IOException ex) when (ex.HResult == ERROR_SHARING_VIOLATION || ex.HResult == ERROR_LOCK_VIOLATION)

@@ -32,11 +32,14 @@ namespace System.Windows.Forms
                 // The icon id and the hidden owner window are read by reflection from NotifyIcon's
                 // private fields. A missing field gives an id of 0 or a null window, and the null
                 // window returns false.
-                var notifyIconId = ((uint?)type.GetField("id",
-                        BindingFlags.NonPublic | BindingFlags.Instance)
-                    ?.GetValue(notifyIcon)).GetValueOrDefault();
-                var window = (NativeWindow?)type.GetField("window",
-                    BindingFlags.NonPublic | BindingFlags.Instance)
+                // .NET 5 以降は "_id" (uint) / "_window"、.NET Framework は "id" / "window"
+                var notifyIconId = Convert.ToUInt32((type.GetField("_id",
+                        BindingFlags.NonPublic | BindingFlags.Instance) ?? type.GetField("id",
+                        BindingFlags.NonPublic | BindingFlags.Instance))
+                    ?.GetValue(notifyIcon) ?? 0u);
+                var window = (NativeWindow?)(type.GetField("_window",
+                    BindingFlags.NonPublic | BindingFlags.Instance) ?? type.GetField("window",
+                    BindingFlags.NonPublic | BindingFlags.Instance))
                     ?.GetValue(notifyIcon);
 
                 // 念のため hWnd が 0 の場合は失敗とする
