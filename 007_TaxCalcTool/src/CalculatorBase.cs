@@ -265,7 +265,7 @@ namespace TaxCalcTool
         /// </summary>
         /// <param name="taxCode">課税区分</param>
         /// <param name="category">業種区分</param>
-        protected Boolean HasMoney(String taxCode, 業種区分 category)
+        protected Boolean HasMoney(String taxCode, 業種区分 category = 業種区分.指定なし)
         {
             // The three checks run in this order and return on the first non-zero amount. Every
             // kind is read through the accessors, so the code must already be registered for the

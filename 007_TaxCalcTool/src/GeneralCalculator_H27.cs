@@ -5,7 +5,7 @@ namespace TaxCalcTool
     /// <summary>
     /// 一般計算機クラス
     /// </summary>
-    internal sealed class GeneralCalculator_H27 : GeneralCalculatorBase
+    internal sealed partial class GeneralCalculator_H27 : GeneralCalculatorBase
     {
         /// <summary>
         /// 特定課税仕入に係る消費税額の0調整が必要な課税区分一覧

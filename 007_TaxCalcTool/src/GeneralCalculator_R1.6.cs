@@ -1,5 +1,3 @@
-using TORMETO.TaxCalc;
-
 namespace TaxCalcTool
 {
     /// <summary>

@@ -1,15 +1,9 @@
-using TORMETO.Accounting;
-using TORMETO.Accounting.MasterInfo;
-using TORMETO.Accounting.TaxCalculator;
-using TORMETO.Controls;
-using TORMETO.TaxCalc;
-
 namespace TaxCalcTool
 {
 	/// <summary>
 	/// 集計条件及び金額を設定する一般用クラス
 	/// </summary>
-	internal class GeneralCalculator_R1 : TaxCalcTool.GeneralCalculatorBase
+	internal partial class GeneralCalculator_R1 : TaxCalcTool.GeneralCalculatorBase
 	{
 		/// <summary>
 		/// 集計条件を初期化します。

@@ -11,6 +11,14 @@ namespace TaxCalcTool
         #region 計算メソッド 足し算
 
         /// <summary>
+        /// 金額同士の足し算を行う。（拡張メソッド形式 a.SafeAdd(b, c…)）
+        /// </summary>
+        public static decimal? SafeAdd(this decimal? target, params decimal?[] targets)
+        {
+            return SafeAdd(new decimal?[] { target }.Concat(targets).ToArray());
+        }
+
+        /// <summary>
         /// 金額同士の足し算を行う。
         /// </summary>
         /// <param name="targets">金額（配列）</param>
@@ -77,6 +85,14 @@ namespace TaxCalcTool
         #endregion
 
         #region 計算メソッド 引き算
+
+        /// <summary>
+        /// 金額同士の引き算を行う。（拡張メソッド形式 a.SafeSub(b, c…)）
+        /// </summary>
+        public static decimal? SafeSub(this decimal? target, params decimal?[] targets)
+        {
+            return SafeSub(new decimal?[] { target }.Concat(targets).ToArray());
+        }
 
         /// <summary>
         /// 金額同士の引き算を行う。
@@ -156,7 +172,7 @@ namespace TaxCalcTool
         /// <param name="multiplier">乗数</param>
         /// <returns>積</returns>
         /// <remarks>null値に対応している。</remarks>
-        public static decimal? SafeMul(decimal? multiplicand, decimal? multiplier)
+        public static decimal? SafeMul(this decimal? multiplicand, decimal? multiplier)
         {
             // Unlike addition, a null on either side makes the product null.
             if (multiplicand.HasValue
@@ -181,7 +197,7 @@ namespace TaxCalcTool
         /// <returns>商</returns>
         /// <exception cref="System.ArgumentOutOfRangeException">divisor が0です。</exception>
         /// <remarks>null値に対応している。</remarks>
-        public static decimal? SafeDiv(decimal? dividend, decimal? divisor)
+        public static decimal? SafeDiv(this decimal? dividend, decimal? divisor)
         {
             if (dividend.HasValue && divisor.HasValue)
             {
@@ -230,7 +246,7 @@ namespace TaxCalcTool
         /// <param name="target2">比較対象２</param>
         /// <returns>比較結果</returns>
         /// <remarks>いずれかがnull値の場合は、false。</remarks>
-        public static bool SafeEquals(decimal? target1, decimal? target2)
+        public static bool SafeEquals(this decimal? target1, decimal? target2)
         {
             bool isEqual = false;
 
@@ -249,7 +265,7 @@ namespace TaxCalcTool
         /// <param name="target1"></param>
         /// <param name="target2"></param>
         /// <returns></returns>
-        public static bool GreaterThanOrEqual(decimal? target1, decimal? target2)
+        public static bool GreaterThanOrEqual(this decimal? target1, decimal? target2)
         {
             // A null target2 acts as the lowest value: any non-null target1 counts as greater or
             // equal, and null against null gives false.
@@ -274,7 +290,7 @@ namespace TaxCalcTool
         /// Uses the same null ordering as GreaterThanOrEqual, but with a strict comparison: 5
         /// against 5 gives false, and 5 against null gives true.
         /// </summary>
-        public static bool GreaterThan(decimal? target1, decimal? target2)
+        public static bool GreaterThan(this decimal? target1, decimal? target2)
         {
             if (target2.HasValue)
             {
@@ -301,7 +317,7 @@ namespace TaxCalcTool
         /// </summary>
         /// <param name="target"></param>
         /// <returns></returns>
-        public static bool IsMinus(decimal? target)
+        public static bool IsMinus(this decimal? target)
         {
             // Null counts as neither negative, zero, non-zero nor positive, so all of these checks
             // return false for null.
@@ -332,7 +348,7 @@ namespace TaxCalcTool
             }
         }
 
-        public static bool HasValueNotZero(decimal? target)
+        public static bool HasValueNotZero(this decimal? target)
         {
             if (target.HasValue == false)
             {
@@ -348,7 +364,7 @@ namespace TaxCalcTool
             }
         }
 
-        public static bool IsGreaterOrEqualZero(decimal? target)
+        public static bool IsGreaterOrEqualZero(this decimal? target)
         {
             if (target.HasValue == false)
             {
@@ -364,7 +380,7 @@ namespace TaxCalcTool
             }
         }
 
-        public static bool IsGreaterThanZero(decimal? target)
+        public static bool IsGreaterThanZero(this decimal? target)
         {
             if (target.HasValue == false)
             {
@@ -378,6 +394,14 @@ namespace TaxCalcTool
             {
                 return false;
             }
+        }
+
+        /// <summary>
+        /// いずれかが0以外の値を持つかどうか（拡張メソッド形式 a.HasValuesNotZero(b, c…)）
+        /// </summary>
+        public static bool HasValuesNotZero(this decimal? target, params decimal?[] targets)
+        {
+            return HasValuesNotZero(new decimal?[] { target }.Concat(targets).ToArray());
         }
 
         public static bool HasValuesNotZero(params decimal?[] targets)
@@ -413,7 +437,7 @@ namespace TaxCalcTool
         /// <param name="target">金額</param>
         /// <returns>符号反転後の金額</returns>
         /// <remarks>null値に対応している。</remarks>
-        public static decimal? ChangeSign(decimal? target)
+        public static decimal? ChangeSign(this decimal? target)
         {
             // Null stays null instead of becoming zero.
             const int MINUS_ONE = -1;
@@ -430,7 +454,7 @@ namespace TaxCalcTool
         /// Negative values are clamped to 0, while null and non-negative values pass through. For
         /// example, -300 gives 0.
         /// </summary>
-        public static decimal? MinusIsZero(decimal? target)
+        public static decimal? MinusIsZero(this decimal? target)
         {
 
             if (target.HasValue == false)
@@ -482,7 +506,7 @@ namespace TaxCalcTool
         /// <param name="varValue2">引数２</param>
         /// <param name="varValue3">引数３</param>
         /// <returns></returns>
-        public static decimal? CalcForDec(decimal? varValue1, decimal? varValue2, decimal? varValue3)
+        public static decimal? CalcForDec(this decimal? varValue1, decimal? varValue2, decimal? varValue3)
         {
             // A null or zero varValue1 is returned as is, so a blank stays blank and 0 stays 0. A
             // blank or zero multiplier or divisor gives null, which keeps SafeDiv from throwing.
@@ -510,7 +534,7 @@ namespace TaxCalcTool
         /// If all three are null the result is null. Otherwise nulls are skipped, so (null, 2, 3)
         /// gives 5.
         /// </summary>
-        public static decimal? AnyHasValueIsSumElseNull(decimal? target1, decimal? target2, decimal? target3)
+        public static decimal? AnyHasValueIsSumElseNull(this decimal? target1, decimal? target2, decimal? target3)
         {
             if (target1.HasValue || target2.HasValue || target3.HasValue)
             {
@@ -545,7 +569,7 @@ namespace TaxCalcTool
         /// </summary>
         /// <param name="target"></param>
         /// <returns></returns>
-        public static decimal? RoundDownHelper(decimal? target)
+        public static decimal? RoundDownHelper(this decimal? target)
         {
             if (target.HasValue == false)
             {
@@ -559,7 +583,7 @@ namespace TaxCalcTool
         /// </summary>
         /// <param name="target"></param>
         /// <returns></returns>
-        public static decimal? RoundDown100(decimal? target)
+        public static decimal? RoundDown100(this decimal? target)
         {
             if (target.HasValue == false)
             {
@@ -571,7 +595,7 @@ namespace TaxCalcTool
 
         }
 
-        public static decimal? RoundDown1k(decimal? target)
+        public static decimal? RoundDown1k(this decimal? target)
         {
             if (target.HasValue == false)
             {
@@ -582,7 +606,7 @@ namespace TaxCalcTool
 
         }
 
-        public static decimal? RoundOff1k(decimal? target)
+        public static decimal? RoundOff1k(this decimal? target)
         {
             if (target.HasValue == false)
             {
@@ -598,7 +622,7 @@ namespace TaxCalcTool
         /// </summary>
         /// <param name="target"></param>
         /// <returns></returns>
-        public static decimal? RoundDown4Digits(decimal? target)
+        public static decimal? RoundDown4Digits(this decimal? target)
         {
             if (target.HasValue == false)
             {

@@ -7,14 +7,15 @@ namespace TaxCalcTool
     {
         #region private
 
-        /// <summary>
-        /// Selects between the user-entered figure and the computed one in the 個別対応方式 cases. In the
-        /// 積み上げ方式 the value is entered by hand, per the existing comments.
-        /// </summary>
-        private 積み上げ方式 PileCalc
-        {
-            get;
-        }
+        // PileCalc は SimpleCalculator_R1.10.cs の入力値を読む方を使う（こちらは値が設定されず常に原則になる重複）
+        // /// <summary>
+        // /// Selects between the user-entered figure and the computed one in the 個別対応方式 cases. In the
+        // /// 積み上げ方式 the value is entered by hand, per the existing comments.
+        // /// </summary>
+        // private 積み上げ方式 PileCalc
+        // {
+        //     get;
+        // }
 
         #endregion
 
@@ -23,7 +24,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1210-課税売上高（税込）の税抜金額等 (C1) 第５種
         /// </summary>
-        protected override decimal? Calc_Case_1210()
+        protected virtual decimal? Calc_Case_1210()
         {
             return Calc_税込金額_3_103("C1", 業種区分.第５業種);
         }
@@ -31,7 +32,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1211-課税売上高（税込）の税抜金額等 (C3) 第５種
         /// </summary>
-        protected override decimal? Calc_Case_1211()
+        protected virtual decimal? Calc_Case_1211()
         {
             return Calc_税込金額_4_105("C3", 業種区分.第５業種);
         }
@@ -39,7 +40,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1212-課税売上高（税込）の税抜金額等 (C4) 第５種
         /// </summary>
-        protected override decimal? Calc_Case_1212()
+        protected virtual decimal? Calc_Case_1212()
         {
             return Calc_税込金額_63_1080("C4", 業種区分.第５業種);
         }
@@ -47,7 +48,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1223-課税売上高（税込）の税抜金額等 (C6) 第５種
         /// </summary>
-        protected override decimal? Calc_Case_1223()
+        protected virtual decimal? Calc_Case_1223()
         {
             return Calc_税込金額_624_10800("C6", 業種区分.第５業種);
         }
@@ -55,7 +56,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1224-課税売上高（税込）の税抜金額等 (C5) 第５種
         /// </summary>
-        protected override decimal? Calc_Case_1224()
+        protected virtual decimal? Calc_Case_1224()
         {
             return Calc_税込金額_78_1100("C5", 業種区分.第５業種);
         }
@@ -63,7 +64,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1213-課税売上割合（税抜）は3分の2以上(%) 第５種
         /// </summary>
-        protected override decimal? Calc_Case_1213()
+        protected virtual decimal? Calc_Case_1213()
         {
             // The difference is floored at zero, so C1 can never drive the 第５種 amount negative.
             return SafeSub_MinusIsZero(1203, 1210);
@@ -72,7 +73,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1214-課税売上割合（税抜）は3分の2以上(%) 第５種
         /// </summary>
-        protected override decimal? Calc_Case_1214()
+        protected virtual decimal? Calc_Case_1214()
         {
             return SafeSub_MinusIsZero(1206, 1211);
         }
@@ -80,7 +81,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1215-課税売上割合（税抜）は3分の2以上(%) 第５種
         /// </summary>
-        protected override decimal? Calc_Case_1215()
+        protected virtual decimal? Calc_Case_1215()
         {
             return SafeSub_MinusIsZero(1209, 1212);
         }
@@ -88,7 +89,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1225-課税売上割合（税抜）は3分の2以上(%) 第５種
         /// </summary>
-        protected override decimal? Calc_Case_1225()
+        protected virtual decimal? Calc_Case_1225()
         {
             return SafeSub_MinusIsZero(1219, 1223);
         }
@@ -96,7 +97,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1226-課税売上割合（税抜）は3分の2以上(%) 第５種
         /// </summary>
-        protected override decimal? Calc_Case_1226()
+        protected virtual decimal? Calc_Case_1226()
         {
             return SafeSub_MinusIsZero(1222, 1224);
         }
@@ -104,7 +105,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1216-変換控除後の課税売上高の合計額 第５種
         /// </summary>
-        protected override decimal? Calc_Case_1216()
+        protected virtual decimal? Calc_Case_1216()
         {
             return Calc_変換控除後の課税売上高の合計(
                 Operator.SafeAdd(
@@ -128,7 +129,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1227-変換控除後の課税売上高の合計額 第５種
         /// </summary>
-        protected override decimal? Calc_Case_1227()
+        protected virtual decimal? Calc_Case_1227()
         {
             // This total covers only the first three rate rows (C1, C3, C4); 1216 also adds the C6
             // and C5 rows.
@@ -150,7 +151,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1301-課税売上高（税込）の税抜金額等 (B1) 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1301()
+        protected virtual decimal? Calc_Case_1301()
         {
             return Calc_税込金額_100_103("B1", 業種区分.第６業種);
         }
@@ -158,7 +159,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1302-個別対応方式事前金額（課税売上げ分） 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1302()
+        protected virtual decimal? Calc_Case_1302()
         {
             // The 1300 series takes the tax-exclusive amount; the matching 1400 cases use the
             // piled-up tax amount for the same code instead.
@@ -168,7 +169,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1303-課税売上高（税込）の個別対応方式金額の計算 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1303()
+        protected virtual decimal? Calc_Case_1303()
         {
             // 積み上げ方式の時には手で計算して入力してもらう
             return PileCalc.GetValue(Table[1301], Table[1302]);
@@ -177,7 +178,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1304-課税売上高（税込）の税抜金額等 (B3) 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1304()
+        protected virtual decimal? Calc_Case_1304()
         {
             return Calc_税込金額_100_105("B3", 業種区分.第６業種);
         }
@@ -185,7 +186,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1305-個別対応方式事前金額（課税売上げ分） 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1305()
+        protected virtual decimal? Calc_Case_1305()
         {
             return Get_税抜金額("B3", 業種区分.第６業種);
         }
@@ -193,7 +194,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1306-課税売上高（税込）の個別対応方式金額の計算 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1306()
+        protected virtual decimal? Calc_Case_1306()
         {
             // 積み上げ方式の時には手で計算して入力してもらう
             return PileCalc.GetValue(Table[1304], Table[1305]);
@@ -202,7 +203,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1307-課税売上高（税込）の税抜金額等 (B4) 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1307()
+        protected virtual decimal? Calc_Case_1307()
         {
             return Calc_税込金額_100_108("B4", 業種区分.第６業種);
         }
@@ -210,7 +211,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1308-個別対応方式事前金額（課税売上げ分） 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1308()
+        protected virtual decimal? Calc_Case_1308()
         {
             return Get_税抜金額("B4", 業種区分.第６業種);
         }
@@ -218,7 +219,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1309-課税売上高（税込）の個別対応方式金額の計算 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1309()
+        protected virtual decimal? Calc_Case_1309()
         {
             // 積み上げ方式の時には手で計算して入力してもらう
             return PileCalc.GetValue(Table[1307], Table[1308]);
@@ -229,7 +230,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1317-課税売上げに係る消費税額の計算表 (B6)
         /// </summary>
-        protected override decimal? Calc_Case_1317()
+        protected virtual decimal? Calc_Case_1317()
         {
             return Calc_税込金額_100_108("B6", 業種区分.第６業種);
         }
@@ -237,7 +238,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1318-個別対応方式事前金額（課税売上げ分）
         /// </summary>
-        protected override decimal? Calc_Case_1318()
+        protected virtual decimal? Calc_Case_1318()
         {
             return Get_税抜金額("B6", 業種区分.第６業種);
         }
@@ -245,7 +246,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1319-課税売上高（税込）の個別対応方式金額の計算
         /// </summary>
-        protected override decimal? Calc_Case_1319()
+        protected virtual decimal? Calc_Case_1319()
         {
             // 積み上げ方式の時には手で計算して入力してもらう
             return PileCalc.GetValue(Table[1317], Table[1318]);
@@ -254,7 +255,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1320-課税売上げに係る消費税額の計算表 (B5)
         /// </summary>
-        protected override decimal? Calc_Case_1320()
+        protected virtual decimal? Calc_Case_1320()
         {
             return Calc_税込金額_100_110("B5", 業種区分.第６業種);
         }
@@ -262,7 +263,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1321-個別対応方式事前金額（課税売上げ分）
         /// </summary>
-        protected override decimal? Calc_Case_1321()
+        protected virtual decimal? Calc_Case_1321()
         {
             return Get_税抜金額("B5", 業種区分.第６業種);
         }
@@ -270,7 +271,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1322-課税売上高（税込）の個別対応方式金額の計算
         /// </summary>
-        protected override decimal? Calc_Case_1322()
+        protected virtual decimal? Calc_Case_1322()
         {
             // 積み上げ方式の時には手で計算して入力してもらう
             return PileCalc.GetValue(Table[1320], Table[1321]);
@@ -279,7 +280,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1310-課税売上高（税込）の税抜金額等 (C1) 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1310()
+        protected virtual decimal? Calc_Case_1310()
         {
             return Calc_税込金額_100_103("C1", 業種区分.第６業種);
         }
@@ -287,7 +288,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1311-課税売上高（税込）の税抜金額等 (C3) 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1311()
+        protected virtual decimal? Calc_Case_1311()
         {
             return Calc_税込金額_100_105("C3", 業種区分.第６業種);
         }
@@ -295,7 +296,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1312-課税売上高（税込）の税抜金額等 (C4) 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1312()
+        protected virtual decimal? Calc_Case_1312()
         {
             return Calc_税込金額_100_108("C4", 業種区分.第６業種);
         }
@@ -303,7 +304,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1323-課税売上高（税込）の税抜金額等 (C6) 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1323()
+        protected virtual decimal? Calc_Case_1323()
         {
             return Calc_税込金額_100_108("C6", 業種区分.第６業種);
         }
@@ -311,7 +312,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1324-課税売上高（税込）の税抜金額等 (C5) 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1324()
+        protected virtual decimal? Calc_Case_1324()
         {
             return Calc_税込金額_100_110("C5", 業種区分.第６業種);
         }
@@ -319,7 +320,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1313-課税売上割合（税抜）は3分の2以上(%) 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1313()
+        protected virtual decimal? Calc_Case_1313()
         {
             // Unlike the 第５種 and 1400-series cases, this difference is not floored and may be
             // negative when C1 exceeds 1303.
@@ -332,7 +333,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1314-課税売上割合（税抜）は3分の2以上(%) 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1314()
+        protected virtual decimal? Calc_Case_1314()
         {
             return Operator.SafeSub(
                     Table[1306],
@@ -343,7 +344,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1315-課税売上割合（税抜）は3分の2以上(%) 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1315()
+        protected virtual decimal? Calc_Case_1315()
         {
             return Operator.SafeSub(
                     Table[1309],
@@ -354,7 +355,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1325-課税売上割合（税抜）は3分の2以上(%) 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1325()
+        protected virtual decimal? Calc_Case_1325()
         {
             return Operator.SafeSub(
                     Table[1319],
@@ -365,7 +366,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1326-課税売上割合（税抜）は3分の2以上(%) 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1326()
+        protected virtual decimal? Calc_Case_1326()
         {
             return Operator.SafeSub(
                     Table[1322],
@@ -376,7 +377,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1316-変換控除後の課税売上高の合計額 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1316()
+        protected virtual decimal? Calc_Case_1316()
         {
             return Calc_変換控除後の課税売上高の合計(
                 Operator.SafeAdd(
@@ -400,7 +401,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1327-変換控除後の課税売上高の合計額 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1327()
+        protected virtual decimal? Calc_Case_1327()
         {
             // This is the only total here that passes false for the last argument; the other calls
             // pass true.
@@ -422,7 +423,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1401-課税売上高（税込）の税抜金額等 (B1) 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1401()
+        protected virtual decimal? Calc_Case_1401()
         {
             return Calc_税込金額_3_103("B1", 業種区分.第６業種);
         }
@@ -430,7 +431,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1402-個別対応方式事前金額（課税売上げ分） 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1402()
+        protected virtual decimal? Calc_Case_1402()
         {
             // The 1400 series works on piled-up tax amounts, while 1302 uses the tax-exclusive
             // amount for the same code.
@@ -440,7 +441,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1403-課税売上高（税込）の個別対応方式金額の計算 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1403()
+        protected virtual decimal? Calc_Case_1403()
         {
             // 積み上げ方式の時には手で計算して入力してもらう
             return PileCalc.GetValue(Table[1401], Table[1402]);
@@ -449,7 +450,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1404-課税売上高（税込）の税抜金額等 (B3) 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1404()
+        protected virtual decimal? Calc_Case_1404()
         {
             return Calc_税込金額_4_105("B3", 業種区分.第６業種);
         }
@@ -457,7 +458,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1405-個別対応方式事前金額（課税売上げ分） 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1405()
+        protected virtual decimal? Calc_Case_1405()
         {
             return Calc_積上消費税額_4_5("B3", 業種区分.第６業種);
         }
@@ -465,7 +466,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1406-課税売上高（税込）の個別対応方式金額の計算 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1406()
+        protected virtual decimal? Calc_Case_1406()
         {
             // 積み上げ方式の時には手で計算して入力してもらう
             return PileCalc.GetValue(Table[1404], Table[1405]);
@@ -474,7 +475,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1407-課税売上高（税込）の税抜金額等 (B4) 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1407()
+        protected virtual decimal? Calc_Case_1407()
         {
             return Calc_税込金額_63_1080("B4", 業種区分.第６業種);
         }
@@ -482,7 +483,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1408-個別対応方式事前金額（課税売上げ分） 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1408()
+        protected virtual decimal? Calc_Case_1408()
         {
             return Calc_積上消費税額_63_80("B4", 業種区分.第６業種);
         }
@@ -490,7 +491,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1409-課税売上高（税込）の個別対応方式金額の計算 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1409()
+        protected virtual decimal? Calc_Case_1409()
         {
             // 積み上げ方式の時には手で計算して入力してもらう
             return PileCalc.GetValue(Table[1407], Table[1408]);
@@ -501,7 +502,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1417-課税売上げに係る消費税額の計算表 (B6)
         /// </summary>
-        protected override decimal? Calc_Case_1417()
+        protected virtual decimal? Calc_Case_1417()
         {
             return Calc_税込金額_624_10800("B6", 業種区分.第６業種);
         }
@@ -509,7 +510,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1418-個別対応方式事前金額（課税売上げ分）
         /// </summary>
-        protected override decimal? Calc_Case_1418()
+        protected virtual decimal? Calc_Case_1418()
         {
             return Calc_積上消費税額_624_800("B6", 業種区分.第６業種);
         }
@@ -517,7 +518,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1419-課税売上高（税込）の個別対応方式金額の計算
         /// </summary>
-        protected override decimal? Calc_Case_1419()
+        protected virtual decimal? Calc_Case_1419()
         {
             // 積み上げ方式の時には手で計算して入力してもらう
             return PileCalc.GetValue(Table[1417], Table[1418]);
@@ -526,7 +527,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1420-課税売上げに係る消費税額の計算表 (B5)
         /// </summary>
-        protected override decimal? Calc_Case_1420()
+        protected virtual decimal? Calc_Case_1420()
         {
             return Calc_税込金額_78_1100("B5", 業種区分.第６業種);
         }
@@ -534,7 +535,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1421-個別対応方式事前金額（課税売上げ分）
         /// </summary>
-        protected override decimal? Calc_Case_1421()
+        protected virtual decimal? Calc_Case_1421()
         {
             return Calc_積上消費税額_78_100("B5", 業種区分.第６業種);
         }
@@ -542,7 +543,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1422-課税売上高（税込）の個別対応方式金額の計算
         /// </summary>
-        protected override decimal? Calc_Case_1422()
+        protected virtual decimal? Calc_Case_1422()
         {
             // 積み上げ方式の時には手で計算して入力してもらう
             return PileCalc.GetValue(Table[1420], Table[1421]);
@@ -551,7 +552,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1410-課税売上高（税込）の税抜金額等 (C1) 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1410()
+        protected virtual decimal? Calc_Case_1410()
         {
             return Calc_税込金額_3_103("C1", 業種区分.第６業種);
         }
@@ -559,7 +560,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1411-課税売上高（税込）の税抜金額等 (C3) 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1411()
+        protected virtual decimal? Calc_Case_1411()
         {
             return Calc_税込金額_4_105("C3", 業種区分.第６業種);
         }
@@ -567,7 +568,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1412-課税売上高（税込）の税抜金額等 (C4) 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1412()
+        protected virtual decimal? Calc_Case_1412()
         {
             return Calc_税込金額_63_1080("C4", 業種区分.第６業種);
         }
@@ -575,7 +576,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1423-課税売上高（税込）の税抜金額等 (C6) 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1423()
+        protected virtual decimal? Calc_Case_1423()
         {
             return Calc_税込金額_624_10800("C6", 業種区分.第６業種);
         }
@@ -583,7 +584,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1424-課税売上高（税込）の税抜金額等 (C5) 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1424()
+        protected virtual decimal? Calc_Case_1424()
         {
             return Calc_税込金額_78_1100("C5", 業種区分.第６業種);
         }
@@ -591,7 +592,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1413-課税売上割合（税抜）は3分の2以上(%) 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1413()
+        protected virtual decimal? Calc_Case_1413()
         {
             return SafeSub_MinusIsZero(1403, 1410);
         }
@@ -599,7 +600,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1414-課税売上割合（税抜）は3分の2以上(%) 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1414()
+        protected virtual decimal? Calc_Case_1414()
         {
             return SafeSub_MinusIsZero(1406, 1411);
         }
@@ -607,7 +608,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1415-課税売上割合（税抜）は3分の2以上(%) 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1415()
+        protected virtual decimal? Calc_Case_1415()
         {
             return SafeSub_MinusIsZero(1409, 1412);
         }
@@ -615,7 +616,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1425-課税売上割合（税抜）は3分の2以上(%) 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1425()
+        protected virtual decimal? Calc_Case_1425()
         {
             return SafeSub_MinusIsZero(1419, 1423);
         }
@@ -623,7 +624,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1426-課税売上割合（税抜）は3分の2以上(%) 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1426()
+        protected virtual decimal? Calc_Case_1426()
         {
             return SafeSub_MinusIsZero(1422, 1424);
         }
@@ -631,7 +632,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1416-変換控除後の課税売上高の合計額 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1416()
+        protected virtual decimal? Calc_Case_1416()
         {
             return Calc_変換控除後の課税売上高の合計(
                 Operator.SafeAdd(
@@ -655,7 +656,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1427-変換控除後の課税売上高の合計額 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1427()
+        protected virtual decimal? Calc_Case_1427()
         {
             return Calc_変換控除後の課税売上高の合計(
                 Operator.SafeAdd(
@@ -675,7 +676,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1501-課税売上高（税込）の税抜金額等（B1＋C1）
         /// </summary>
-        protected override decimal? Calc_Case_1501()
+        protected virtual decimal? Calc_Case_1501()
         {
             // Table rows 3 and 101 must already be filled before this runs. A null row is passed
             // straight to Operator.SafeSub.
@@ -687,7 +688,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1502-課税売上高（税込）の税抜金額等（B3＋C3）
         /// </summary>
-        protected override decimal? Calc_Case_1502()
+        protected virtual decimal? Calc_Case_1502()
         {
             return Operator.SafeSub(
                     Table[10],
@@ -697,7 +698,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1503-課税売上高（税込）の税抜金額等（B4＋C4）
         /// </summary>
-        protected override decimal? Calc_Case_1503()
+        protected virtual decimal? Calc_Case_1503()
         {
             return Operator.SafeSub(
                     Table[17],
@@ -707,7 +708,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1506-課税売上高（税込）の税抜金額等（B6＋C6）
         /// </summary>
-        protected override decimal? Calc_Case_1506()
+        protected virtual decimal? Calc_Case_1506()
         {
             return Operator.SafeSub(
                     Table[26],
@@ -717,7 +718,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1507-課税売上高（税込）の税抜金額等（B5＋C5）
         /// </summary>
-        protected override decimal? Calc_Case_1507()
+        protected virtual decimal? Calc_Case_1507()
         {
             return Operator.SafeSub(
                     Table[33],
@@ -727,7 +728,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1511-課税対象者に支払った課税仕入れに係る支払対価の累計額
         /// </summary>
-        protected override decimal? Calc_Case_1511()
+        protected virtual decimal? Calc_Case_1511()
         {
             // Negative components are treated as zero before summing, so one negative rate row
             // cannot lower the total.
@@ -743,7 +744,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1512-税からげ経理方式の場合の税込金額 (第１種～第６種事業者)
         /// </summary>
-        protected override decimal? Calc_Case_1512()
+        protected virtual decimal? Calc_Case_1512()
         {
             // This sum covers only the three older-rate rows, without 1506 or 1507, and it is not
             // floored at zero.
@@ -759,7 +760,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1504-卸売・小売事業用の税込金額 (共通）
         /// </summary>
-        protected override decimal? Calc_Case_1504()
+        protected virtual decimal? Calc_Case_1504()
         {
             // The F0 amount less the H0 amount for all categories (業種区分.指定なし).
             return Operator.SafeSub(
@@ -771,7 +772,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1505-税からげ経理方式を受ける課税取引等のみ対価の額の累計額
         /// </summary>
-        protected override decimal? Calc_Case_1505()
+        protected virtual decimal? Calc_Case_1505()
         {
             // Same as 1511 but also includes 1504; each part is clamped at zero.
             return SafeAdd_MinusIsZero(
@@ -787,7 +788,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1551-仕入れに係る消費税額　(入：消費税額）	税率 3% × %
         /// </summary>
-        protected override decimal? Calc_Case_1551()
+        protected virtual decimal? Calc_Case_1551()
         {
             // Adds row 13 of each category block, from 300 to 1300 in steps of 200, to total the
             // 3% tax for every category.
@@ -804,7 +805,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1552-仕入れに係る消費税額　(入：消費税額）	税率 4% × %
         /// </summary>
-        protected override decimal? Calc_Case_1552()
+        protected virtual decimal? Calc_Case_1552()
         {
             return Operator.SafeAdd(
                     Table[314],
@@ -819,7 +820,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1553-仕入れに係る消費税額　(入：消費税額）	税率  6.3% × %
         /// </summary>
-        protected override decimal? Calc_Case_1553()
+        protected virtual decimal? Calc_Case_1553()
         {
             return Operator.SafeAdd(
                     Table[315],
@@ -834,7 +835,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1555-仕入れに係る消費税額　(入：消費税額）	税率  6.24% × %
         /// </summary>
-        protected override decimal? Calc_Case_1555()
+        protected virtual decimal? Calc_Case_1555()
         {
             return Operator.SafeAdd(
                     Table[325],
@@ -849,7 +850,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1556-仕入れに係る消費税額　(入：消費税額）	税率  7.8% × %
         /// </summary>
-        protected override decimal? Calc_Case_1556()
+        protected virtual decimal? Calc_Case_1556()
         {
             return Operator.SafeAdd(
                     Table[326],
@@ -864,7 +865,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1554-仕入れに係る消費税額の計
         /// </summary>
-        protected override decimal? Calc_Case_1554()
+        protected virtual decimal? Calc_Case_1554()
         {
             // This is the denominator for the 1701–1706 ratios, so it is floored at zero and sums
             // all five rates.
@@ -880,7 +881,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1557-軽減売上割合が100％の場合の課税売上げに係る消費税額
         /// </summary>
-        protected override decimal? Calc_Case_1557()
+        protected virtual decimal? Calc_Case_1557()
         {
             return Operator.SafeAdd(
                     Table[1551],
@@ -891,7 +892,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1601-課税売上げに係る消費税額	税率 10% × %
         /// </summary>
-        protected override decimal? Calc_Case_1601()
+        protected virtual decimal? Calc_Case_1601()
         {
             // Combines three rows with one subtraction and one addition and floors the result at
             // zero; see SafeSub_Add_MinusIsZero for which rows are subtracted.
@@ -901,7 +902,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1602-課税売上げに係る消費税額	税率 6.24% × %
         /// </summary>
-        protected override decimal? Calc_Case_1602()
+        protected virtual decimal? Calc_Case_1602()
         {
             return SafeSub_Add_MinusIsZero(Table[14], Table[104], Table[206]);
         }
@@ -909,7 +910,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1603-課税売上げに係る消費税額	税率  8% × %
         /// </summary>
-        protected override decimal? Calc_Case_1603()
+        protected virtual decimal? Calc_Case_1603()
         {
             return SafeSub_Add_MinusIsZero(Table[21], Table[106], Table[207]);
         }
@@ -917,7 +918,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1605-課税売上げに係る消費税額	税率  6.3% × %
         /// </summary>
-        protected override decimal? Calc_Case_1605()
+        protected virtual decimal? Calc_Case_1605()
         {
             return SafeSub_Add_MinusIsZero(Table[30], Table[109], Table[212]);
         }
@@ -925,7 +926,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1606-課税売上げに係る消費税額	税率  7.8% × %
         /// </summary>
-        protected override decimal? Calc_Case_1606()
+        protected virtual decimal? Calc_Case_1606()
         {
             return SafeSub_Add_MinusIsZero(Table[37], Table[111], Table[213]);
         }
@@ -933,7 +934,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1604-課税売上げに係る消費税額等の計
         /// </summary>
-        protected override decimal? Calc_Case_1604()
+        protected virtual decimal? Calc_Case_1604()
         {
             return SafeSub_Add_MinusIsZero(Table[23], Table[107], Table[208]);
         }
@@ -941,7 +942,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1607-軽減売上割合が100％の場合の課税売上げに係る消費税額
         /// </summary>
-        protected override decimal? Calc_Case_1607()
+        protected virtual decimal? Calc_Case_1607()
         {
             return SafeSub_Add_MinusIsZero(Table[39], Table[112], Table[214]);
         }
@@ -949,7 +950,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1701-課税対象者に支払った課税仕入れに係る支払対価の合計額
         /// </summary>
-        protected override decimal? Calc_Case_1701()
+        protected virtual decimal? Calc_Case_1701()
         {
             // The division is skipped when 1554 is zero, so a business with no purchase tax gets
             // no ratio rather than a divide error. Example: 316 = 300 and 1554 = 1200 give 0.25.
@@ -959,7 +960,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1702-軽減対象課税仕入れに係る支払対価の額の合計額
         /// </summary>
-        protected override decimal? Calc_Case_1702()
+        protected virtual decimal? Calc_Case_1702()
         {
             return Operator.SafeDiv_分母が0の場合計算しない(Table[516], Table[1554]);
         }
@@ -967,7 +968,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1703-卸売・小売事業用の税込金額
         /// </summary>
-        protected override decimal? Calc_Case_1703()
+        protected virtual decimal? Calc_Case_1703()
         {
             return Operator.SafeDiv_分母が0の場合計算しない(Table[716], Table[1554]);
         }
@@ -975,7 +976,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1704-税からげ経理方式を受ける課税取引等のみ対価の額の累計額
         /// </summary>
-        protected override decimal? Calc_Case_1704()
+        protected virtual decimal? Calc_Case_1704()
         {
             return Operator.SafeDiv_分母が0の場合計算しない(Table[916], Table[1554]);
         }
@@ -983,7 +984,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1705-税からげ経理方式の場合の税込金額
         /// </summary>
-        protected override decimal? Calc_Case_1705()
+        protected virtual decimal? Calc_Case_1705()
         {
             return Operator.SafeDiv_分母が0の場合計算しない(Table[1116], Table[1554]);
         }
@@ -991,7 +992,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1706-軽減売上割合が100％の場合の課税売上げに係る消費税額
         /// </summary>
-        protected override decimal? Calc_Case_1706()
+        protected virtual decimal? Calc_Case_1706()
         {
             return Operator.SafeDiv_分母が0の場合計算しない(Table[1316], Table[1554]);
         }
@@ -1002,7 +1003,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1801-課税仕入れ等以外の課税取引等の対価の額の累計額
         /// </summary>
-        protected override decimal? Calc_Case_1801()
+        protected virtual decimal? Calc_Case_1801()
         {
             // Adds the same offset row (13) across each category block, from 400 to 1400 in steps
             // of 200. Adding a category needs a new row here and in 1802–1807.
@@ -1019,7 +1020,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1802-軽減対象課税仕入れ等以外の課税取引等の対価の額の累計額
         /// </summary>
-        protected override decimal? Calc_Case_1802()
+        protected virtual decimal? Calc_Case_1802()
         {
             return Operator.SafeAdd(
                     Table[414],
@@ -1034,7 +1035,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1803-卸売・小売事業用の税込金額 - 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1803()
+        protected virtual decimal? Calc_Case_1803()
         {
             return Operator.SafeAdd(
                     Table[415],
@@ -1049,7 +1050,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1805-税からげ経理方式を受ける課税取引等のみ対価の額の累計額
         /// </summary>
-        protected override decimal? Calc_Case_1805()
+        protected virtual decimal? Calc_Case_1805()
         {
             return Operator.SafeAdd(
                     Table[425],
@@ -1064,7 +1065,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1806-税からげ経理方式の場合の税込金額
         /// </summary>
-        protected override decimal? Calc_Case_1806()
+        protected virtual decimal? Calc_Case_1806()
         {
             return Operator.SafeAdd(
                     Table[426],
@@ -1079,7 +1080,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1804-軽減売上割合が100％の場合の課税売上げに係る消費税額
         /// </summary>
-        protected override decimal? Calc_Case_1804()
+        protected virtual decimal? Calc_Case_1804()
         {
             return Operator.SafeAdd(
                     Table[416],
@@ -1094,7 +1095,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1807-事業区分別取引の有無の判定 - 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1807()
+        protected virtual decimal? Calc_Case_1807()
         {
             return Operator.SafeAdd(
                     Table[427],
@@ -1109,7 +1110,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1851-事業区分別取引の有無 (B1・C1) - 第１種
         /// </summary>
-        protected override decimal? Calc_Case_1851()
+        protected virtual decimal? Calc_Case_1851()
         {
             return 事業区分別取引の有無("B1", "C1", 業種区分.第１業種);
         }
@@ -1117,7 +1118,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1852-事業区分別取引の有無 (B1・C1) - 第２種
         /// </summary>
-        protected override decimal? Calc_Case_1852()
+        protected virtual decimal? Calc_Case_1852()
         {
             return 事業区分別取引の有無("B1", "C1", 業種区分.第２業種);
         }
@@ -1125,7 +1126,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1853-事業区分別取引の有無 (B1・C1) - 第３種
         /// </summary>
-        protected override decimal? Calc_Case_1853()
+        protected virtual decimal? Calc_Case_1853()
         {
             return 事業区分別取引の有無("B1", "C1", 業種区分.第３業種);
         }
@@ -1133,7 +1134,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1854-事業区分別取引の有無 (B1・C1) - 第４種
         /// </summary>
-        protected override decimal? Calc_Case_1854()
+        protected virtual decimal? Calc_Case_1854()
         {
             return 事業区分別取引の有無("B1", "C1", 業種区分.第４業種);
         }
@@ -1141,7 +1142,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1855-事業区分別取引の有無 (B1・C1) - 第５種
         /// </summary>
-        protected override decimal? Calc_Case_1855()
+        protected virtual decimal? Calc_Case_1855()
         {
             return 事業区分別取引の有無("B1", "C1", 業種区分.第５業種);
         }
@@ -1149,7 +1150,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1856-事業区分別取引の有無 (B1・C1) - 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1856()
+        protected virtual decimal? Calc_Case_1856()
         {
             return 事業区分別取引の有無("B1", "C1", 業種区分.第６業種);
         }
@@ -1159,7 +1160,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1857-事業区分別取引の有無 (B3・C3) - 第１種
         /// </summary>
-        protected override decimal? Calc_Case_1857()
+        protected virtual decimal? Calc_Case_1857()
         {
             return 事業区分別取引の有無("B3", "C3", 業種区分.第１業種);
         }
@@ -1167,7 +1168,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1858-事業区分別取引の有無 (B3・C3) - 第２種
         /// </summary>
-        protected override decimal? Calc_Case_1858()
+        protected virtual decimal? Calc_Case_1858()
         {
             return 事業区分別取引の有無("B3", "C3", 業種区分.第２業種);
         }
@@ -1175,7 +1176,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1859-事業区分別取引の有無 (B3・C3) - 第３種
         /// </summary>
-        protected override decimal? Calc_Case_1859()
+        protected virtual decimal? Calc_Case_1859()
         {
             return 事業区分別取引の有無("B3", "C3", 業種区分.第３業種);
         }
@@ -1183,7 +1184,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1860-事業区分別取引の有無 (B3・C3) - 第４種
         /// </summary>
-        protected override decimal? Calc_Case_1860()
+        protected virtual decimal? Calc_Case_1860()
         {
             return 事業区分別取引の有無("B3", "C3", 業種区分.第４業種);
         }
@@ -1191,7 +1192,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1861-事業区分別取引の有無 (B3・C3) - 第５種
         /// </summary>
-        protected override decimal? Calc_Case_1861()
+        protected virtual decimal? Calc_Case_1861()
         {
             return 事業区分別取引の有無("B3", "C3", 業種区分.第５業種);
         }
@@ -1199,7 +1200,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1862-事業区分別取引の有無 (B3・C3) - 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1862()
+        protected virtual decimal? Calc_Case_1862()
         {
             return 事業区分別取引の有無("B3", "C3", 業種区分.第６業種);
         }
@@ -1208,7 +1209,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1863-事業区分別取引の有無 (B4・C4) - 第１種
         /// </summary>
-        protected override decimal? Calc_Case_1863()
+        protected virtual decimal? Calc_Case_1863()
         {
             return 事業区分別取引の有無("B4", "C4", 業種区分.第１業種);
         }
@@ -1216,7 +1217,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1864-事業区分別取引の有無 (B4・C4) - 第２種
         /// </summary>
-        protected override decimal? Calc_Case_1864()
+        protected virtual decimal? Calc_Case_1864()
         {
             return 事業区分別取引の有無("B4", "C4", 業種区分.第２業種);
         }
@@ -1224,7 +1225,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1865-事業区分別取引の有無 (B4・C4) - 第３種
         /// </summary>
-        protected override decimal? Calc_Case_1865()
+        protected virtual decimal? Calc_Case_1865()
         {
             return 事業区分別取引の有無("B4", "C4", 業種区分.第３業種);
         }
@@ -1232,7 +1233,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1866-事業区分別取引の有無 (B4・C4) - 第４種
         /// </summary>
-        protected override decimal? Calc_Case_1866()
+        protected virtual decimal? Calc_Case_1866()
         {
             return 事業区分別取引の有無("B4", "C4", 業種区分.第４業種);
         }
@@ -1240,7 +1241,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1867-事業区分別取引の有無 (B4・C4) - 第５種
         /// </summary>
-        protected override decimal? Calc_Case_1867()
+        protected virtual decimal? Calc_Case_1867()
         {
             return 事業区分別取引の有無("B4", "C4", 業種区分.第５業種);
         }
@@ -1248,7 +1249,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1868-事業区分別取引の有無 (B4・C4) - 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1868()
+        protected virtual decimal? Calc_Case_1868()
         {
             return 事業区分別取引の有無("B4", "C4", 業種区分.第６業種);
         }
@@ -1257,7 +1258,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1875-事業区分別取引の有無 (B6・C6) - 第１種
         /// </summary>
-        protected override decimal? Calc_Case_1875()
+        protected virtual decimal? Calc_Case_1875()
         {
             return 事業区分別取引の有無("B6", "C6", 業種区分.第１業種);
         }
@@ -1265,7 +1266,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1876-事業区分別取引の有無 (B6・C6) - 第２種
         /// </summary>
-        protected override decimal? Calc_Case_1876()
+        protected virtual decimal? Calc_Case_1876()
         {
             return 事業区分別取引の有無("B6", "C6", 業種区分.第２業種);
         }
@@ -1273,7 +1274,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1877-事業区分別取引の有無 (B6・C6) - 第３種
         /// </summary>
-        protected override decimal? Calc_Case_1877()
+        protected virtual decimal? Calc_Case_1877()
         {
             return 事業区分別取引の有無("B6", "C6", 業種区分.第３業種);
         }
@@ -1281,7 +1282,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1878-事業区分別取引の有無 (B6・C6) - 第４種
         /// </summary>
-        protected override decimal? Calc_Case_1878()
+        protected virtual decimal? Calc_Case_1878()
         {
             return 事業区分別取引の有無("B6", "C6", 業種区分.第４業種);
         }
@@ -1289,7 +1290,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1879-事業区分別取引の有無 (B6・C6) - 第５種
         /// </summary>
-        protected override decimal? Calc_Case_1879()
+        protected virtual decimal? Calc_Case_1879()
         {
             return 事業区分別取引の有無("B6", "C6", 業種区分.第５業種);
         }
@@ -1297,7 +1298,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1880-事業区分別取引の有無 (B6・C6) - 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1880()
+        protected virtual decimal? Calc_Case_1880()
         {
             return 事業区分別取引の有無("B6", "C6", 業種区分.第６業種);
         }
@@ -1306,7 +1307,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1881-事業区分別取引の有無 (B5・C5) - 第１種
         /// </summary>
-        protected override decimal? Calc_Case_1881()
+        protected virtual decimal? Calc_Case_1881()
         {
             return 事業区分別取引の有無("B5", "C5", 業種区分.第１業種);
         }
@@ -1314,7 +1315,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1882-事業区分別取引の有無 (B5・C5) - 第２種
         /// </summary>
-        protected override decimal? Calc_Case_1882()
+        protected virtual decimal? Calc_Case_1882()
         {
             return 事業区分別取引の有無("B5", "C5", 業種区分.第２業種);
         }
@@ -1322,7 +1323,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1883-事業区分別取引の有無 (B5・C5) - 第３種
         /// </summary>
-        protected override decimal? Calc_Case_1883()
+        protected virtual decimal? Calc_Case_1883()
         {
             return 事業区分別取引の有無("B5", "C5", 業種区分.第３業種);
         }
@@ -1331,7 +1332,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1884-事業区分別取引の有無 (B5・C5) - 第４種
         /// </summary>
-        protected override decimal? Calc_Case_1884()
+        protected virtual decimal? Calc_Case_1884()
         {
             return 事業区分別取引の有無("B5", "C5", 業種区分.第４業種);
         }
@@ -1339,7 +1340,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1885-事業区分別取引の有無 (B5・C5) - 第５種
         /// </summary>
-        protected override decimal? Calc_Case_1885()
+        protected virtual decimal? Calc_Case_1885()
         {
             return 事業区分別取引の有無("B5", "C5", 業種区分.第５業種);
         }
@@ -1347,7 +1348,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1886-事業区分別取引の有無 (B5・C5) - 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1886()
+        protected virtual decimal? Calc_Case_1886()
         {
             return 事業区分別取引の有無("B5", "C5", 業種区分.第６業種);
         }
@@ -1357,7 +1358,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1869-事業区分別取引の有無（全税率） - 第１種
         /// </summary>
-        protected override decimal? Calc_Case_1869()
+        protected virtual decimal? Calc_Case_1869()
         {
             // A category is flagged when it has transactions at any of the five rates. The rows
             // passed here must stay in step with the per-rate flag cases below.
@@ -1373,7 +1374,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1870-事業区分別取引の有無（全税率） - 第２種
         /// </summary>
-        protected override decimal? Calc_Case_1870()
+        protected virtual decimal? Calc_Case_1870()
         {
             return 事業区分別取引の有無(
                 Table[1852],
@@ -1387,7 +1388,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1871-事業区分別取引の有無（全税率） - 第３種
         /// </summary>
-        protected override decimal? Calc_Case_1871()
+        protected virtual decimal? Calc_Case_1871()
         {
             return 事業区分別取引の有無(
                 Table[1853],
@@ -1401,7 +1402,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1872-事業区分別取引の有無（全税率） - 第４種
         /// </summary>
-        protected override decimal? Calc_Case_1872()
+        protected virtual decimal? Calc_Case_1872()
         {
             return 事業区分別取引の有無(
                 Table[1854],
@@ -1415,7 +1416,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1873-事業区分別取引の有無（全税率） - 第５種
         /// </summary>
-        protected override decimal? Calc_Case_1873()
+        protected virtual decimal? Calc_Case_1873()
         {
             return 事業区分別取引の有無(
                 Table[1855],
@@ -1429,7 +1430,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1874-事業区分別取引の有無（全税率） - 第６種
         /// </summary>
-        protected override decimal? Calc_Case_1874()
+        protected virtual decimal? Calc_Case_1874()
         {
             return 事業区分別取引の有無(
                 Table[1856],
@@ -1489,7 +1490,7 @@ namespace TaxCalcTool
             return 0;
         }
 
-        protected override decimal? Calc_Case_1891()
+        protected virtual decimal? Calc_Case_1891()
         {
             // Counts categories 1 to 6 that have transactions at the rate of B1/C1, from flags
             // 1851–1856.
@@ -1505,7 +1506,7 @@ namespace TaxCalcTool
             return count;
         }
 
-        protected override decimal? Calc_Case_1892()
+        protected virtual decimal? Calc_Case_1892()
         {
             var count = GetCount_営む事業の種類の数(
                                 Table[1857],
@@ -1519,7 +1520,7 @@ namespace TaxCalcTool
             return count;
         }
 
-        protected override decimal? Calc_Case_1893()
+        protected virtual decimal? Calc_Case_1893()
         {
             var count = GetCount_営む事業の種類の数(
                                 Table[1863],
@@ -1533,7 +1534,7 @@ namespace TaxCalcTool
             return count;
         }
 
-        protected override decimal? Calc_Case_1896()
+        protected virtual decimal? Calc_Case_1896()
         {
             var count = GetCount_営む事業の種類の数(
                                 Table[1875],
@@ -1547,7 +1548,7 @@ namespace TaxCalcTool
             return count;
         }
 
-        protected override decimal? Calc_Case_1897()
+        protected virtual decimal? Calc_Case_1897()
         {
             var count = GetCount_営む事業の種類の数(
                                 Table[1881],
@@ -1561,7 +1562,7 @@ namespace TaxCalcTool
             return count;
         }
 
-        protected override decimal? Calc_Case_1894()
+        protected virtual decimal? Calc_Case_1894()
         {
             // This count uses the all-rate flags 1869–1874, so a category active at any rate is
             // counted once.
@@ -1577,7 +1578,7 @@ namespace TaxCalcTool
             return count;
         }
 
-        protected override decimal? Calc_Case_1895()
+        protected virtual decimal? Calc_Case_1895()
         {
             // The overall number of categories is the largest count from any single rate or from
             // the all-rate flags. Example: counts 1, 2, 0, 2, 1, 0 give 2.
@@ -1644,7 +1645,7 @@ namespace TaxCalcTool
         /// <summary>
         /// 1901-控除対象仕入税額（専業者の場合）
         /// </summary>
-        protected override decimal? Calc_Case_1901()
+        protected virtual decimal? Calc_Case_1901()
         {
             // Passes row numbers, not values, plus the rate argument 90. The helper reads the
             // table itself, so these rows must be computed first.

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using static TaxCalcTool.正味売上高特定と経過措置Helper;
 
 namespace TaxCalcTool
 {
@@ -10,7 +9,7 @@ namespace TaxCalcTool
         /// 2307 differs only in the keys. 2305 to 2307 use the 10001-series keys for entries 21 to
         /// 35.
         /// </summary>
-        protected override decimal? Calc_Case_2302()
+        protected virtual decimal? Calc_Case_2302()
         {
             List<ValueAndTableKey> TaxCode = new List<ValueAndTableKey>()
             {
@@ -41,7 +40,7 @@ namespace TaxCalcTool
             return Get2291Data(TaxCode);            
         }
 
-        protected override decimal? Calc_Case_2303()
+        protected virtual decimal? Calc_Case_2303()
         {
             List<ValueAndTableKey> TaxCode = new List<ValueAndTableKey>()
             {
@@ -72,7 +71,7 @@ namespace TaxCalcTool
             return Get2291Data(TaxCode);            
         }
 
-        protected override decimal? Calc_Case_2305()
+        protected virtual decimal? Calc_Case_2305()
         {
             List<ValueAndTableKey> TaxCode = new List<ValueAndTableKey>()
             {
@@ -103,7 +102,7 @@ namespace TaxCalcTool
             return Get2291Data(TaxCode);            
         }
 
-        protected override decimal? Calc_Case_2306()
+        protected virtual decimal? Calc_Case_2306()
         {
             List<ValueAndTableKey> TaxCode = new List<ValueAndTableKey>()
             {
@@ -134,7 +133,7 @@ namespace TaxCalcTool
             return Get2291Data(TaxCode);            
         }
 
-        protected override decimal? Calc_Case_2304()
+        protected virtual decimal? Calc_Case_2304()
         {
             List<ValueAndTableKey> TaxCode = new List<ValueAndTableKey>()
             {
@@ -165,7 +164,7 @@ namespace TaxCalcTool
             return Get2291Data(TaxCode);            
         }
 
-        protected override decimal? Calc_Case_2307()
+        protected virtual decimal? Calc_Case_2307()
         {
             List<ValueAndTableKey> TaxCode = new List<ValueAndTableKey>()
             {
@@ -197,7 +196,7 @@ namespace TaxCalcTool
         }
 
 
-        protected override decimal? Calc_Case_2401()
+        protected virtual decimal? Calc_Case_2401()
         {
             // Returns the amount of the first listed key that holds one, or null when none of them
             // do. 2301 is the last key checked here, and 3001 uses the same list without it.
@@ -205,113 +204,113 @@ namespace TaxCalcTool
                                                                 , 1905, 1909, 1913, 1917, 1921, 2301);
         }
 
-        protected override decimal? Calc_Case_2402()
+        protected virtual decimal? Calc_Case_2402()
         {
             return 金額が存在するものがあればその金額_全てに存在しない場合はnull(1902
                                                                 , 1906, 1910, 1914, 1918, 1922, 2302);
         }
 
-        protected override decimal? Calc_Case_2403()
+        protected virtual decimal? Calc_Case_2403()
         {
             return 金額が存在するものがあればその金額_全てに存在しない場合はnull(1903
                                                                 , 1907, 1911, 1915, 1919, 1923, 2303);
         }
 
-        protected override decimal? Calc_Case_2405()
+        protected virtual decimal? Calc_Case_2405()
         {
             return 金額が存在するものがあればその金額_全てに存在しない場合はnull(1925
                                                                 , 1928, 1931, 1934, 1937, 1940, 2305);
         }
 
-        protected override decimal? Calc_Case_2406()
+        protected virtual decimal? Calc_Case_2406()
         {
             return 金額が存在するものがあればその金額_全てに存在しない場合はnull(1926
                                                                 , 1929, 1932, 1935, 1938, 1941, 2306);
         }
 
-        protected override decimal? Calc_Case_2404()
+        protected virtual decimal? Calc_Case_2404()
         {
             return 金額が存在するものがあればその金額_全てに存在しない場合はnull(1904
                                                                 , 1908, 1912, 1916, 1920, 1924, 2304);
         }
 
-        protected override decimal? Calc_Case_2407()
+        protected virtual decimal? Calc_Case_2407()
         {
             return 金額が存在するものがあればその金額_全てに存在しない場合はnull(1927
                                                                 , 1930, 1933, 1936, 1939, 1942, 2307);
         }
 
-        protected override decimal? Calc_Case_2501()
+        protected virtual decimal? Calc_Case_2501()
         {
             // Adds three table amounts. SafeAdd is used so that null entries do not go through
             // plain decimal addition.
             return Operator.SafeAdd(Table[2401], Table[102], Table[201]);
         }
 
-        protected override decimal? Calc_Case_2502()
+        protected virtual decimal? Calc_Case_2502()
         {
             return Operator.SafeAdd(Table[2402], Table[104], Table[202]);
         }
 
-        protected override decimal? Calc_Case_2503()
+        protected virtual decimal? Calc_Case_2503()
         {
             return Operator.SafeAdd(Table[2403], Table[106], Table[203]);
         }
 
-        protected override decimal? Calc_Case_2505()
+        protected virtual decimal? Calc_Case_2505()
         {
             return Operator.SafeAdd(Table[2405], Table[109], Table[209]);
         }
 
-        protected override decimal? Calc_Case_2506()
+        protected virtual decimal? Calc_Case_2506()
         {
             return Operator.SafeAdd(Table[2406], Table[111], Table[210]);
         }
 
-        protected override decimal? Calc_Case_2504()
+        protected virtual decimal? Calc_Case_2504()
         {
             return Operator.SafeAdd(Table[2404], Table[107], Table[204]);
         }
 
-        protected override decimal? Calc_Case_2507()
+        protected virtual decimal? Calc_Case_2507()
         {
             return Operator.SafeAdd(Table[2407], Table[112], Table[211]);
         }
 
-        protected override decimal? Calc_Case_2601()
+        protected virtual decimal? Calc_Case_2601()
         {
             // Table[7] + (205 - 2501). The result may be negative, and 2605 and 2609 split it by
             // sign.
             return Operator.SafeAdd(Table[7], Operator.SafeSub(Table[205], Table[2501]));
         }
 
-        protected override decimal? Calc_Case_2602()
+        protected virtual decimal? Calc_Case_2602()
         {
             return Operator.SafeAdd(Table[14], Operator.SafeSub(Table[206], Table[2502]));
         }
 
-        protected override decimal? Calc_Case_2603()
+        protected virtual decimal? Calc_Case_2603()
         {
             return Operator.SafeAdd(Table[21], Operator.SafeSub(Table[207], Table[2503]));
         }
 
 
-        protected override decimal? Calc_Case_2614()
+        protected virtual decimal? Calc_Case_2614()
         {
             return Operator.SafeAdd(Table[30], Operator.SafeSub(Table[212], Table[2505]));
         }
 
-        protected override decimal? Calc_Case_2615()
+        protected virtual decimal? Calc_Case_2615()
         {
             return Operator.SafeAdd(Table[37], Operator.SafeSub(Table[213], Table[2506]));
         }
 
-        protected override decimal? Calc_Case_2604()
+        protected virtual decimal? Calc_Case_2604()
         {
             return Operator.SafeAdd(Table[23], Operator.SafeSub(Table[208], Table[2504]));
         }
 
-        protected override decimal? Calc_Case_2616()
+        protected virtual decimal? Calc_Case_2616()
         {
             return Operator.SafeAdd(Table[39], Operator.SafeSub(Table[214], Table[2507]));
         }
@@ -321,7 +320,7 @@ namespace TaxCalcTool
         /// A negative 2601 is stored here as a positive amount, for example -3,000 becomes 3,000. A
         /// value of zero or above gives null, and 2609 takes it instead.
         /// </summary>
-        protected override decimal? Calc_Case_2605()
+        protected virtual decimal? Calc_Case_2605()
         {
             if (Table[2601, State.IsMinus])
             {
@@ -333,7 +332,7 @@ namespace TaxCalcTool
             }
         }
 
-        protected override decimal? Calc_Case_2606()
+        protected virtual decimal? Calc_Case_2606()
         {
             if (Table[2602, State.IsMinus])
             {
@@ -345,7 +344,7 @@ namespace TaxCalcTool
             }
         }
 
-        protected override decimal? Calc_Case_2607()
+        protected virtual decimal? Calc_Case_2607()
         {
             if (Table[2603, State.IsMinus])
             {
@@ -357,7 +356,7 @@ namespace TaxCalcTool
             }
         }
 
-        protected override decimal? Calc_Case_2617()
+        protected virtual decimal? Calc_Case_2617()
         {
             if (Table[2614, State.IsMinus])
             {
@@ -369,7 +368,7 @@ namespace TaxCalcTool
             }
         }
 
-        protected override decimal? Calc_Case_2618()
+        protected virtual decimal? Calc_Case_2618()
         {
             if (Table[2615, State.IsMinus])
             {
@@ -381,7 +380,7 @@ namespace TaxCalcTool
             }
         }
 
-        protected override decimal? Calc_Case_2608()
+        protected virtual decimal? Calc_Case_2608()
         {
             if (Table[2604, State.IsMinus])
             {
@@ -393,7 +392,7 @@ namespace TaxCalcTool
             }
         }
 
-        protected override decimal? Calc_Case_2619()
+        protected virtual decimal? Calc_Case_2619()
         {
             if (Table[2616, State.IsMinus])
             {
@@ -405,7 +404,7 @@ namespace TaxCalcTool
             }
         }
 
-        protected override decimal? Calc_Case_2609()
+        protected virtual decimal? Calc_Case_2609()
         {
             // Zero goes to this side because IsGreaterOrEqualZero is the test, so a zero from 2601
             // never shows up in 2605.
@@ -419,7 +418,7 @@ namespace TaxCalcTool
             }
         }
 
-        protected override decimal? Calc_Case_2610()
+        protected virtual decimal? Calc_Case_2610()
         {
             if (Table[2602, State.IsGreaterOrEqualZero])
             {
@@ -431,7 +430,7 @@ namespace TaxCalcTool
             }
         }
 
-        protected override decimal? Calc_Case_2611()
+        protected virtual decimal? Calc_Case_2611()
         {
             if (Table[2603, State.IsGreaterOrEqualZero])
             {
@@ -443,7 +442,7 @@ namespace TaxCalcTool
             }
         }
 
-        protected override decimal? Calc_Case_2620()
+        protected virtual decimal? Calc_Case_2620()
         {
             if (Table[2614, State.IsGreaterOrEqualZero])
             {
@@ -455,7 +454,7 @@ namespace TaxCalcTool
             }
         }
 
-        protected override decimal? Calc_Case_2621()
+        protected virtual decimal? Calc_Case_2621()
         {
             if (Table[2615, State.IsGreaterOrEqualZero])
             {
@@ -467,7 +466,7 @@ namespace TaxCalcTool
             }
         }
 
-        protected override decimal? Calc_Case_2612()
+        protected virtual decimal? Calc_Case_2612()
         {
             if (Table[2604, State.IsGreaterOrEqualZero])
             {
@@ -479,7 +478,7 @@ namespace TaxCalcTool
             }
         }
 
-        protected override decimal? Calc_Case_2622()
+        protected virtual decimal? Calc_Case_2622()
         {
             if (Table[2616, State.IsGreaterOrEqualZero])
             {
@@ -494,14 +493,14 @@ namespace TaxCalcTool
         /// <summary>
         /// Copies 2604 without a sign split because 2801 and 2802 split it themselves.
         /// </summary>
-        protected override decimal? Calc_Case_2613()
+        protected virtual decimal? Calc_Case_2613()
         {
             return Table[2604];
         }
 
 
 
-        protected override decimal? Calc_Case_2691()
+        protected virtual decimal? Calc_Case_2691()
         {
             decimal r = 1;
 
@@ -566,22 +565,22 @@ namespace TaxCalcTool
             }
         }
 
-        protected override decimal? Calc_Case_2701()
+        protected virtual decimal? Calc_Case_2701()
         {
             return Table[2606];
         }
 
-        protected override decimal? Calc_Case_2702()
+        protected virtual decimal? Calc_Case_2702()
         {
             return Table[2607];
         }
 
-        protected override decimal? Calc_Case_2715()
+        protected virtual decimal? Calc_Case_2715()
         {
             return Operator.SafeAdd(Table[2617], Table[2618]);
         }
 
-        protected override decimal? Calc_Case_2703()
+        protected virtual decimal? Calc_Case_2703()
         {
             // Unlike 2716, this total also includes 2617 and 2618. 2707 is based on this total,
             // while 2722 is based on 2716.
@@ -589,33 +588,33 @@ namespace TaxCalcTool
                                   , Table[2617], Table[2618]);
         }
 
-        protected override decimal? Calc_Case_2716()
+        protected virtual decimal? Calc_Case_2716()
         {
             return Operator.SafeAdd(Table[2606], Table[2607]);
         }
 
-        protected override decimal? Calc_Case_2704()
+        protected virtual decimal? Calc_Case_2704()
         {
             return Table[2610];
         }
 
-        protected override decimal? Calc_Case_2705()
+        protected virtual decimal? Calc_Case_2705()
         {
             return Table[2611];
         }
 
-        protected override decimal? Calc_Case_2717()
+        protected virtual decimal? Calc_Case_2717()
         {
             return Operator.SafeAdd(Table[2620], Table[2621]);
         }
 
-        protected override decimal? Calc_Case_2706()
+        protected virtual decimal? Calc_Case_2706()
         {
             return Operator.SafeAdd(Table[2610], Table[2611]
                                   , Table[2620], Table[2621]);
         }
 
-        protected override decimal? Calc_Case_2718()
+        protected virtual decimal? Calc_Case_2718()
         {
             return Operator.SafeAdd(Table[2610], Table[2611]);
         }
@@ -626,13 +625,13 @@ namespace TaxCalcTool
         /// As the existing note says, 2704 is expected to be at least 2701. The result is not
         /// clamped at zero.
         /// </summary>
-        protected override decimal? Calc_Case_2719()
+        protected virtual decimal? Calc_Case_2719()
         {
             // NOTE: 2704 が 2701 が大きくなるようにしておき、計算結果は正方向だけ。
             return Operator.SafeSub(Table[2704], Table[2701]);
         }
 
-        protected override decimal? Calc_Case_2720()
+        protected virtual decimal? Calc_Case_2720()
         {
             // NOTE: 2705 が 2702 が大きくなるようにしておき、計算結果は正方向だけ。
             return Operator.SafeSub(Table[2705], Table[2702]);
@@ -646,7 +645,7 @@ namespace TaxCalcTool
         /// example 123,456 becoming 123,400. A negative result or any result with old-rate data
         /// passes through unrounded.
         /// </summary>
-        protected override decimal? Calc_Case_2721()
+        protected virtual decimal? Calc_Case_2721()
         {
             var r = Operator.SafeSub(Table[2717], Table[2715]);
 
@@ -666,7 +665,7 @@ namespace TaxCalcTool
         /// Follows the same rule as 2721, applied to 2706 - 2703. Its sign then decides between
         /// 2901 and 2902.
         /// </summary>
-        protected override decimal? Calc_Case_2707()
+        protected virtual decimal? Calc_Case_2707()
         {
             var r = Operator.SafeSub(Table[2706], Table[2703]);
 
@@ -678,19 +677,19 @@ namespace TaxCalcTool
             return r;
         }
 
-        protected override decimal? Calc_Case_2722()
+        protected virtual decimal? Calc_Case_2722()
         {
             return Operator.SafeSub(Table[2718], Table[2716]);
         }
 
-        protected override decimal? Calc_Case_2708()
+        protected virtual decimal? Calc_Case_2708()
         {
             // 2708, 2711 and 2723 to 2725 share their ratio helpers. Changing a helper changes
             // every case that calls it.
             return CalcHelper_25_100(Table[2701]);
         }
 
-        protected override decimal? Calc_Case_2709()
+        protected virtual decimal? Calc_Case_2709()
         {
             return CalcHelper_17_63(Table[2702]);
         }
@@ -701,7 +700,7 @@ namespace TaxCalcTool
         /// 80,000 and 2717 = 30,000 give 50,000 before the 22/78 step. With old-rate data, the
         /// whole of 2715 is used.
         /// </summary>
-        protected override decimal? Calc_Case_2723()
+        protected virtual decimal? Calc_Case_2723()
         {
             if (Table[2691, State.IsZero] && Table[2721, State.IsGreaterOrEqualZero])
             {
@@ -715,22 +714,22 @@ namespace TaxCalcTool
             return CalcHelper_22_78(Table[2715]);
         }
 
-        protected override decimal? Calc_Case_2710()
+        protected virtual decimal? Calc_Case_2710()
         {
             return Operator.SafeAdd(Table[2708], Table[2709], Table[2723]);
         }
 
-        protected override decimal? Calc_Case_2724()
+        protected virtual decimal? Calc_Case_2724()
         {
             return Operator.SafeAdd(Table[2708], Table[2709]);
         }
 
-        protected override decimal? Calc_Case_2711()
+        protected virtual decimal? Calc_Case_2711()
         {
             return CalcHelper_25_100(Table[2704]);
         }
 
-        protected override decimal? Calc_Case_2712()
+        protected virtual decimal? Calc_Case_2712()
         {
             return CalcHelper_17_63(Table[2705]);
         }
@@ -740,7 +739,7 @@ namespace TaxCalcTool
         /// zero or above, and a negative 2721 gives null. With old-rate data, the whole of 2717 is
         /// used, so both 2723 and 2725 can hold values at once.
         /// </summary>
-        protected override decimal? Calc_Case_2725()
+        protected virtual decimal? Calc_Case_2725()
         {
             if (Table[2691, State.IsZero] && Table[2721, State.IsGreaterOrEqualZero])
             {
@@ -754,17 +753,17 @@ namespace TaxCalcTool
             return CalcHelper_22_78(Table[2717]);
         }
 
-        protected override decimal? Calc_Case_2713()
+        protected virtual decimal? Calc_Case_2713()
         {
             return Operator.SafeAdd(Table[2711], Table[2712], Table[2725]);
         }
 
-        protected override decimal? Calc_Case_2726()
+        protected virtual decimal? Calc_Case_2726()
         {
             return Operator.SafeAdd(Table[2711], Table[2712]);
         }
 
-        protected override decimal? Calc_Case_2714()
+        protected virtual decimal? Calc_Case_2714()
         {
             // The sign of this result decides whether 2903 or 2904 receives it.
             return Operator.SafeSub(Table[2713], Table[2710]);
@@ -772,7 +771,7 @@ namespace TaxCalcTool
 
         #region 納付額
 
-        protected override decimal? Calc_Case_2801()
+        protected virtual decimal? Calc_Case_2801()
         {
             // A negative 2613 is only reported when 中間申告 does not apply. 2802 has no such
             // condition, so a positive 2613 is always carried over.
@@ -786,7 +785,7 @@ namespace TaxCalcTool
             }
         }
 
-        protected override decimal? Calc_Case_2802()
+        protected virtual decimal? Calc_Case_2802()
         {
             if (Table[2613, State.IsGreaterOrEqualZero])
             {
@@ -799,12 +798,12 @@ namespace TaxCalcTool
             }
         }
 
-        protected override decimal? Calc_Case_2803()
+        protected virtual decimal? Calc_Case_2803()
         {
             return Operator.RoundDown100(GetInputValue("中間納付税額"));
         }
 
-        protected override decimal? Calc_Case_2804()
+        protected virtual decimal? Calc_Case_2804()
         {
             // Zero counts as payable here, while 2805 needs a strictly positive difference, so
             // equal amounts never appear in both. For example, 2802 = 50,000 and 2803 = 70,000
@@ -821,7 +820,7 @@ namespace TaxCalcTool
             }
         }
 
-        protected override decimal? Calc_Case_2805()
+        protected virtual decimal? Calc_Case_2805()
         {
             var r = Operator.SafeSub(Table[2803], Table[2802]);
 
@@ -835,7 +834,7 @@ namespace TaxCalcTool
             }
         }
 
-        protected override decimal? Calc_Case_2806()
+        protected virtual decimal? Calc_Case_2806()
         {
             if (Is修正申告)
             {
@@ -847,7 +846,7 @@ namespace TaxCalcTool
             }
         }
 
-        protected override decimal? Calc_Case_2807()
+        protected virtual decimal? Calc_Case_2807()
         {
             // 既確定税額 is only read for 修正申告. Otherwise it stays null, so it never affects later
             // sums.
@@ -863,7 +862,7 @@ namespace TaxCalcTool
             }
         }
 
-        protected override decimal? Calc_Case_2901()
+        protected virtual decimal? Calc_Case_2901()
         {
             // Follows the same 中間申告 rule as 2801, applied to 2707.
             if (IsNot中間申告 && Table[2707, State.IsMinus])
@@ -876,7 +875,7 @@ namespace TaxCalcTool
             }
         }
 
-        protected override decimal? Calc_Case_2902()
+        protected virtual decimal? Calc_Case_2902()
         {
             if (Table[2707, State.IsGreaterOrEqualZero])
             {
@@ -888,7 +887,7 @@ namespace TaxCalcTool
             }
         }
 
-        protected override decimal? Calc_Case_2903()
+        protected virtual decimal? Calc_Case_2903()
         {
             // Follows the same 中間申告 rule as 2801, applied to the 2714 difference.
             if (IsNot中間申告 && Table[2714, State.IsMinus])
@@ -901,7 +900,7 @@ namespace TaxCalcTool
             }
         }
 
-        protected override decimal? Calc_Case_2904()
+        protected virtual decimal? Calc_Case_2904()
         {
             if (Table[2714, State.IsGreaterOrEqualZero])
             {
@@ -913,12 +912,12 @@ namespace TaxCalcTool
             }
         }
 
-        protected override decimal? Calc_Case_2905()
+        protected virtual decimal? Calc_Case_2905()
         {
             return Operator.RoundDown100(GetInputValue("中間納付譲渡割額"));
         }
 
-        protected override decimal? Calc_Case_2906()
+        protected virtual decimal? Calc_Case_2906()
         {
             // Works like 2804 and 2805. Zero counts as payable and only a positive excess counts
             // as refundable.
@@ -934,7 +933,7 @@ namespace TaxCalcTool
             }
         }
 
-        protected override decimal? Calc_Case_2907()
+        protected virtual decimal? Calc_Case_2907()
         {
             var r = Operator.SafeSub(Table[2905], Table[2904]);
 
@@ -948,7 +947,7 @@ namespace TaxCalcTool
             }
         }
 
-        protected override decimal? Calc_Case_2908()
+        protected virtual decimal? Calc_Case_2908()
         {
             if (Is修正申告)
             {
@@ -960,7 +959,7 @@ namespace TaxCalcTool
             }
         }
 
-        protected override decimal? Calc_Case_2909()
+        protected virtual decimal? Calc_Case_2909()
         {
             if (Is修正申告)
             {
@@ -973,7 +972,7 @@ namespace TaxCalcTool
             }
         }
 
-        protected override decimal? Calc_Case_2910()
+        protected virtual decimal? Calc_Case_2910()
         {
             if (Is修正申告)
             {
@@ -990,7 +989,7 @@ namespace TaxCalcTool
             }
         }
 
-        protected override decimal? Calc_Case_2911()
+        protected virtual decimal? Calc_Case_2911()
         {
             return GetInputValue("基準期間の課税売上高");
         }
@@ -1001,25 +1000,25 @@ namespace TaxCalcTool
         /// <summary>
         /// Same keys as 2401 but without 2301, so 2301 is never used here.
         /// </summary>
-        protected override decimal? Calc_Case_3001()
+        protected virtual decimal? Calc_Case_3001()
         {
             return 金額が存在するものがあればその金額_全てに存在しない場合はnull(1901
                                                                 , 1905, 1909, 1913, 1917, 1921);
         }
 
-        protected override decimal? Calc_Case_3002()
+        protected virtual decimal? Calc_Case_3002()
         {
             return 金額が存在するものがあればその金額_全てに存在しない場合はnull(1902
                                                                 , 1906, 1910, 1914, 1918, 1922);
         }
 
-        protected override decimal? Calc_Case_3003()
+        protected virtual decimal? Calc_Case_3003()
         {
             return 金額が存在するものがあればその金額_全てに存在しない場合はnull(1903
                                                                 , 1907, 1911, 1915, 1919, 1923);
         }
 
-        protected override decimal? Calc_Case_3005()
+        protected virtual decimal? Calc_Case_3005()
         {
             return 金額が存在するものがあればその金額_全てに存在しない場合はnull(1925
                                                                 , 1928, 1931, 1934, 1937, 1940);

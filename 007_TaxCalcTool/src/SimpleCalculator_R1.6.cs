@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using CAX.CheckData;
-using CAX.CheckData.Calculator.Condition;
 
 namespace TaxCalcTool
 {

@@ -375,17 +375,17 @@ namespace TaxCalcTool
         /// </summary>
         /// <param name="売上高合計">変数</param>
         /// <param name="仕入高合計">変数</param>
-        /// <param name="残額処理あり">残額処理の有無</param>
+        /// <param name="isSimpleTransAvailable">残額処理の有無</param>
         /// <returns>算出結果</returns>
         /// <remarks>
         /// 残額処理ありであれば、結果が負なら0。残額処理なしであれば、値を変換しない
         /// </remarks>
-        public static decimal? Calc_変換控除後の課税売上高の合計(decimal? 売上高合計, decimal? 仕入高合計, bool 残額処理あり = true)
+        public static decimal? Calc_変換控除後の課税売上高の合計(decimal? 売上高合計, decimal? 仕入高合計, bool isSimpleTransAvailable = true)
         {
             // The purchase total is subtracted from the sales total before any clamping, so a
             // negative difference survives when 残額処理あり is false.
             decimal? retValue0 = Operator.SafeSub(new decimal?[] { 売上高合計, 仕入高合計 });
-            if (残額処理あり)
+            if (isSimpleTransAvailable)
             {
                 // With 残額処理あり a negative difference becomes 0; for example, sales 300 and
                 // purchases 500 give 0 instead of -200.

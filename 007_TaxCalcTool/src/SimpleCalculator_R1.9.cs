@@ -1,5 +1,3 @@
-using TORMETO.TaxCalc;
-
 namespace TaxCalcTool
 {
     internal partial class SimpleCalculator_R1 : CalculatorBase
