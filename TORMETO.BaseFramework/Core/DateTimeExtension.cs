@@ -10,6 +10,11 @@ namespace TORMETO.BaseFramework
 	{
 		#region フィールド
 
+		/// <summary>
+		/// 日時が設定されていないことを表す値 (DateTime.MinValue) です。
+		/// </summary>
+		public static readonly DateTime Empty = DateTime.MinValue;
+
 		private static readonly CultureInfo s_JapaneseCulture = CreateJapaneseCulture();
 
 		#endregion

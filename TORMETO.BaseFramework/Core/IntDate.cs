@@ -168,6 +168,31 @@ namespace TORMETO.BaseFramework
 		}
 
 		/// <summary>
+		/// 会計の帳票で使う西暦の文字列 (yyyy/MM/dd) にします。空の日付は空文字列です。
+		/// </summary>
+		public string ToAccSeirekiString()
+		{
+			return Validate(this.m_Value) ? this.ToSeirekiString("yyyy/MM/dd") : string.Empty;
+		}
+
+		/// <summary>
+		/// 会計の帳票で使う和暦の文字列 (元号 y年M月d日) にします。
+		/// displayGannen なら 1 年を「元年」と書き、padding なら年月日を 2 桁にそろえます (空白で埋めます)。
+		/// </summary>
+		public string ToAccWarekiString(bool displayGannen, bool padding)
+		{
+			if (!Validate(this.m_Value))
+			{
+				return string.Empty;
+			}
+			DateTime date = (DateTime)this;
+			int year = WarekiDateInfo.Instance.GetYear(date);
+			string format = padding ? "{0,2}" : "{0}";
+			string yearText = displayGannen && year == 1 ? "元" : string.Format(format, year);
+			return WarekiDateInfo.Instance.GetName(date) + yearText + "年" + string.Format(format, date.Month) + "月" + string.Format(format, date.Day) + "日";
+		}
+
+		/// <summary>
 		/// 書式を指定して文字列にします。実在しない日付は数値のまま返します。
 		/// </summary>
 		public string ToString(string format, IFormatProvider formatProvider)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 
@@ -124,6 +125,92 @@ namespace TORMETO.BaseFramework
 		private static int GetElementLength(string element)
 		{
 			return ExistsSurrogateChar(element) ? 2 : s_ShiftJis.GetByteCount(element);
+		}
+
+		#endregion
+
+		#region 照合順序
+
+		/// <summary>
+		/// データベースの照合順序に合わせて 2 つの文字列が等しいかどうかを返します。
+		/// </summary>
+		public static bool Equals(string x, string y, DatabaseCollationType collation)
+		{
+			return Compare(x, y, collation) == 0;
+		}
+
+		/// <summary>
+		/// データベースの照合順序に合わせて 2 つの文字列を比べます。
+		/// </summary>
+		public static int Compare(string x, string y, DatabaseCollationType collation)
+		{
+			return GetComparer(collation).Compare(x, y);
+		}
+
+		/// <summary>
+		/// データベースの照合順序に合わせて、text が value を含むかどうかを返します。
+		/// </summary>
+		public static bool Contains(string text, string value, DatabaseCollationType collation)
+		{
+			if (text == null || value == null)
+			{
+				return false;
+			}
+			CompareOptions options = collation == DatabaseCollationType.CaseInsensitive || collation == DatabaseCollationType.Standard ? CompareOptions.IgnoreCase : CompareOptions.Ordinal;
+			return CultureInfo.InvariantCulture.CompareInfo.IndexOf(text, value, options) >= 0;
+		}
+
+		/// <summary>
+		/// データベースの照合順序に合わせた等値比較子を作ります (Dictionary のキーなどに使います)。
+		/// </summary>
+		public static IEqualityComparer<string> CreateEqualityComparer(DatabaseCollationType collation)
+		{
+			return GetComparer(collation);
+		}
+
+		/// <summary>
+		/// 文字列の左を文字で埋めて、文字 (サロゲートペアは 1 文字) の数を length にします。
+		/// </summary>
+		public static string PadLeftByElements(string text, int length, char paddingChar)
+		{
+			text = text ?? string.Empty;
+			int count = new StringInfo(text).LengthInTextElements;
+			return count >= length ? text : new string(paddingChar, length - count) + text;
+		}
+
+		/// <summary>
+		/// 文字列を length 文字 (サロゲートペアは 1 文字) ずつに分けます。空の文字列は空の 1 要素です。
+		/// </summary>
+		public static string[] SplitByLength(string text, int length)
+		{
+			StringInfo info = new StringInfo(text ?? string.Empty);
+			List<string> parts = new List<string>();
+			for (int i = 0; i < info.LengthInTextElements; i += length)
+			{
+				parts.Add(info.SubstringByTextElements(i, Math.Min(length, info.LengthInTextElements - i)));
+			}
+			if (parts.Count == 0)
+			{
+				parts.Add(string.Empty);
+			}
+			return parts.ToArray();
+		}
+
+		private static StringComparer GetComparer(DatabaseCollationType collation)
+		{
+			switch (collation)
+			{
+				case DatabaseCollationType.CaseInsensitive:
+				case DatabaseCollationType.Standard:
+					return StringComparer.OrdinalIgnoreCase;
+				case DatabaseCollationType.Japanese:
+				case DatabaseCollationType.JapaneseDictionary:
+				case DatabaseCollationType.JP_New:
+				case DatabaseCollationType.Sapporo:
+					return StringComparer.Create(CultureInfo.GetCultureInfo("ja-JP"), false);
+				default:
+					return StringComparer.Ordinal;
+			}
 		}
 
 		#endregion

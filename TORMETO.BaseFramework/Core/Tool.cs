@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
@@ -86,6 +87,22 @@ namespace TORMETO.BaseFramework
 			return (truncated == scaled ? truncated : truncated + Math.Sign(value)) / scale;
 		}
 
+		/// <summary>
+		/// 端数処理の種類 (名前が RoundDown、RoundUp、それ以外は四捨五入) に従って丸めます。
+		/// </summary>
+		public static decimal Round(decimal value, int decimals, Enum roundType)
+		{
+			switch (roundType == null ? string.Empty : roundType.ToString())
+			{
+				case "RoundDown":
+					return RoundDown(value, decimals);
+				case "RoundUp":
+					return RoundUp(value, decimals);
+				default:
+					return RoundOff(value, decimals);
+			}
+		}
+
 		private static decimal Pow10(int decimals)
 		{
 			decimal scale = 1m;
@@ -94,6 +111,99 @@ namespace TORMETO.BaseFramework
 				scale *= 10m;
 			}
 			return scale;
+		}
+
+		#endregion
+
+		#region 日付
+
+		/// <summary>
+		/// yyyymmdd の日付に日数を足した日付を返します。
+		/// </summary>
+		public static int CalcDate(int date, int days)
+		{
+			return (int)new IntDate(date).AddDays(days);
+		}
+
+		/// <summary>
+		/// 和暦の数値 (年 yy 月 mm 日 dd、例: 50401) が、指定した元号の日付として実在するかどうかを返します。
+		/// </summary>
+		public static bool CheckDateWareki(int warekiNumber, int gengouIndex)
+		{
+			int seireki = ConvertToSeireki(warekiNumber, gengouIndex);
+			if (!IntDate.Validate(seireki))
+			{
+				return false;
+			}
+			DateTime date = (DateTime)new IntDate(seireki);
+			return WarekiDateInfo.Instance.GetIndex(date) == gengouIndex;
+		}
+
+		/// <summary>
+		/// 和暦の数値 (yymmdd) を、指定した元号の西暦の数値 (yyyymmdd) にします。
+		/// </summary>
+		public static int ConvertToSeireki(int warekiNumber, int gengouIndex)
+		{
+			IList<WarekiEntry> entries = WarekiDateInfo.Instance.Entries;
+			if (gengouIndex < 0 || entries.Count <= gengouIndex)
+			{
+				return 0;
+			}
+			int year = warekiNumber / 10000 + entries[gengouIndex].Year - 1;
+			return year * 10000 + warekiNumber % 10000;
+		}
+
+		#endregion
+
+		#region ファイル
+
+		/// <summary>
+		/// 一時フォルダーの下の作業フォルダー (TORMETO\&lt;name&gt;) のパスを返します。create なら作成します。
+		/// </summary>
+		public static string GetWorkDirectory(string name, bool create)
+		{
+			string path = System.IO.Path.Combine(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "TORMETO"), name);
+			if (create)
+			{
+				System.IO.Directory.CreateDirectory(path);
+			}
+			return path;
+		}
+
+		/// <summary>
+		/// フォルダーを中身ごと削除します。throwOnError でなければ削除できなくても例外にしません。
+		/// </summary>
+		public static void DeleteDirectory(string path, bool throwOnError)
+		{
+			try
+			{
+				if (System.IO.Directory.Exists(path))
+				{
+					System.IO.Directory.Delete(path, true);
+				}
+			}
+			catch (Exception) when (!throwOnError)
+			{
+			}
+		}
+
+		/// <summary>
+		/// ファイル操作を実行し、入出力の例外を TormetoFileIOException にまとめて投げます。
+		/// </summary>
+		public static void ActionWithAggregatedException(Action action)
+		{
+			try
+			{
+				action();
+			}
+			catch (System.IO.IOException ex)
+			{
+				throw new TormetoFileIOException(ex.Message, ex);
+			}
+			catch (UnauthorizedAccessException ex)
+			{
+				throw new TormetoFileIOException(ex.Message, ex);
+			}
 		}
 
 		#endregion

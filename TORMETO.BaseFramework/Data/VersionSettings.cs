@@ -42,6 +42,11 @@ namespace TORMETO.BaseFramework
         public int UpdatePatch { get; private set; }
 
         /// <summary>
+        /// データ領域のデータバージョン (例: 2.8) を取得します。
+        /// </summary>
+        public string AreaDataVersion { get; private set; }
+
+        /// <summary>
         /// 更新パッチ番号を 2 桁で書式化して返します。
         /// </summary>
         public string FormattedUpdatePatch
@@ -80,7 +85,27 @@ namespace TORMETO.BaseFramework
                 PublicRevision = values.TryGetValue("PublicRevision", out value) ? value : version.Revision.ToString(),
                 PublicBuild = values.TryGetValue("PublicBuild", out value) ? value : version.Build.ToString(),
                 UpdatePatch = values.TryGetValue("UpdatePatch", out value) && int.TryParse(value, out patch) ? patch : 0,
+                AreaDataVersion = values.TryGetValue("AreaDataVersion", out value) ? value : version.ToString(2),
             };
+        }
+
+        /// <summary>
+        /// 「.」で区切ったバージョンを数値として比べます (空や null は最も古いとします)。
+        /// </summary>
+        /// <returns>x が新しければ正、同じなら 0、古ければ負</returns>
+        public static int Compare(string x, string y)
+        {
+            var xs = (x ?? string.Empty).Split(new[] { '.' }, StringSplitOptions.RemoveEmptyEntries);
+            var ys = (y ?? string.Empty).Split(new[] { '.' }, StringSplitOptions.RemoveEmptyEntries);
+            for (var i = 0; i < Math.Max(xs.Length, ys.Length); i++) {
+                int a, b;
+                int.TryParse(i < xs.Length ? xs[i] : "0", out a);
+                int.TryParse(i < ys.Length ? ys[i] : "0", out b);
+                if (a != b) {
+                    return a.CompareTo(b);
+                }
+            }
+            return 0;
         }
 
         #endregion

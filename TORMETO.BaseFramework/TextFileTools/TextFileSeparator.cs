@@ -1,0 +1,24 @@
+using System;
+
+namespace TORMETO.BaseFramework.TextFileTools
+{
+    /// <summary>
+    /// テキストファイルの区切り文字を表します。
+    /// </summary>
+    public enum TextFileSeparator
+    {
+        #region 値
+
+        /// <summary>タブ</summary>
+        Tab = 0,
+
+        /// <summary>タブ</summary>
+        TAB = 0,
+
+        #endregion
+
+        #region 別名
+
+        #endregion
+    }
+}
