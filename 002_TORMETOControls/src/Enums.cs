@@ -58,6 +58,7 @@ namespace TORMETO.Controls
     {
         None = 0,
         Shadow = 1,
+        FixedSingle = 2,
     }
 
     /// <summary>
@@ -138,6 +139,7 @@ namespace TORMETO.Controls
         /// styles.
         /// </summary>
         DoubleLines = 65536,
+        tormetoGrouped = 131072,
     }
 
     /// <summary>
@@ -157,6 +159,7 @@ namespace TORMETO.Controls
         Image = 9,
         Term = 10,
         Button = 11,
+        Label = FixText,
     }
 
     /// <summary>
@@ -213,6 +216,7 @@ namespace TORMETO.Controls
         MonthDay = 2,
         Month = 3,
         Year = 4,
+        JapaneseEra = YearMonthDay,
     }
 
     /// <summary>
@@ -246,6 +250,9 @@ namespace TORMETO.Controls
         /// Default is TableGrayout | RowGrayout | RowCellGrayout.
         /// </summary>
         Default = 7,
+        Control = TableGrayout,
+        Row = RowGrayout,
+        RowCell = RowCellGrayout,
     }
 
     /// <summary>
@@ -325,6 +332,7 @@ namespace TORMETO.Controls
     {
         Color = 0,
         Monochrome = 1,
+        Colorful = Color,
     }
 
     /// <summary>
@@ -352,6 +360,7 @@ namespace TORMETO.Controls
     {
         ComboBox = 0,
         MultiRadioButton = 1,
+        MultiComboBox = 2,
     }
 
     /// <summary>
@@ -365,8 +374,10 @@ namespace TORMETO.Controls
         HorizontalLightToDark = 2,
         VerticalDarkToLight = 3,
         VerticalLightToDark = 4,
+        Off = None,
     }
 
+#if false // TormetoStateLabel の LabelStateType（Controls.cs）と同じ定義の重複
     /// <summary>
     /// 状態ラベルの種類
     /// </summary>
@@ -378,6 +389,7 @@ namespace TORMETO.Controls
         Refer = 3,
         Approve = 4,
     }
+#endif
 
     /// <summary>
     /// 折れ線グラフの点の種類
@@ -437,6 +449,8 @@ namespace TORMETO.Controls
         Large = 1,
         MouseWheel = 2,
         Max = 3,
+        LargeChange = Large,
+        Drag = 4,
     }
 
     /// <summary>
@@ -471,6 +485,7 @@ namespace TORMETO.Controls
         Distribute = 1,
         DistributeWithoutKeyword = 2,
         DistributeCustom = 3,
+        Default = None,
     }
 
     /// <summary>

@@ -163,7 +163,7 @@ namespace TORMETO.Controls
 				{
 					// Every converter now in the list gets the same records. With an empty list
 					// the records are dropped, so converters must be registered before this call.
-					converter.SetGraphdata<T>(businessEntityCollection);
+					converter.SetGraphdata(businessEntityCollection);
 				});
 		}
 

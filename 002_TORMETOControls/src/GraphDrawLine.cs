@@ -23,9 +23,9 @@ namespace TORMETO.Controls
             // Secondary series are measured from the bottom edge against the axis minimum, while
             // primary series are measured from the zero tick, so both axes map values
             // independently.
-            float verticalGraphRatio = ((AxisType.PrimaryAxis == series.TargetAxis) ? graphPlotArea.PrimaryVerticalGraphRatio : graphPlotArea.SecondaryVerticalGraphRatio);
-            float axisMinimum = (AxisType.PrimaryAxis == series.TargetAxis) ? 0 : graphPlotArea.SecondaryVerticalAxis.MinimumValue;
-            float axisOriginY = (AxisType.PrimaryAxis == series.TargetAxis) ? graphPlotArea.PrimaryOrigin.Y : graphPlotArea.LeftBottomPoint.Y;
+            float verticalGraphRatio = ((TargetAxisType.Primary == series.TargetAxis) ? graphPlotArea.PrimaryVerticalGraphRatio : graphPlotArea.SecondaryVerticalGraphRatio);
+            float axisMinimum = (TargetAxisType.Primary == series.TargetAxis) ? 0 : graphPlotArea.SecondaryVerticalAxis.MinimumValue;
+            float axisOriginY = (TargetAxisType.Primary == series.TargetAxis) ? graphPlotArea.PrimaryOrigin.Y : graphPlotArea.LeftBottomPoint.Y;
 
             //グラフの描画のために、配列を整列しておく
             series.DataCollection.Sort((x, y) => x.HorizontalLabelId - y.HorizontalLabelId);

@@ -333,7 +333,7 @@ namespace TORMETO.Controls
 
             // A series bound to the primary horizontal axis takes the unit of the primary vertical
             // axis. Every other series takes the unit of the secondary vertical axis.
-            string unitLabel = selectSeries.TargetAxis == AxisType.PrimaryHorizontalAxis ? this.m_GraphArea.PrimaryVerticalAxis.UnitLabel.Text : this.m_GraphArea.SecondaryVerticalAxis.UnitLabel.Text;
+            string unitLabel = selectSeries.TargetAxis == TargetAxisType.Primary ? this.m_GraphArea.PrimaryVerticalAxis.UnitLabel.Text : this.m_GraphArea.SecondaryVerticalAxis.UnitLabel.Text;
 
             // Unlike the hover tip, the click tip adds the unit label after the formatted value.
             this.m_ValueTip.Show(this.m_TargetData.Value.ToString(this.ToolTipFormat) + unitLabel,

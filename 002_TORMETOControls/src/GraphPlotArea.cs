@@ -180,7 +180,7 @@ namespace TORMETO.Controls
         /// </summary>
         protected virtual void DrawPlotAreaRectangle()
         {
-            if (BorderStyle == BorderStyle.FixedSingle)
+            if (BorderStyle == AreaBorderStyle.FixedSingle)
             {
                 //プロットエリア描画
                 using (Pen pen = new Pen(LineColor, 1f))

@@ -85,6 +85,7 @@ namespace TORMETO.Controls
         BitmapOnRight = 4096,
         SortUp = 1024,
         SortDown = 512,
+        DefaultOrder = SortDown,
         CheckBox = 64,
         Checked = 128,
         FixedWidth = 256,

@@ -2585,13 +2585,13 @@ namespace TORMETO.Controls
                 // Anchored on both sides, the cell stretches by the column's growth. For example,
                 // a column going from 100 to 130 widens a 40-pixel cell to 70. A zero-width cell
                 // stays zero.
-                if ((int)(CellStyle.Anchor & AnchorStyles.Left) != 0 && (int)(CellStyle.Anchor & AnchorStyles.Right) != 0)
+                if ((int)(CellStyle.Anchor & CellAnchorStyles.Left) != 0 && (int)(CellStyle.Anchor & CellAnchorStyles.Right) != 0)
                 {
                     ResizingWidth = (0 < Width) ? parentColumn.ResizingWidth - (parentColumn.Width - Width) : 0;
                 }
-                else if ((int)(CellStyle.Anchor & AnchorStyles.Left) == 0)
+                else if ((int)(CellStyle.Anchor & CellAnchorStyles.Left) == 0)
                 {
-                    if ((int)(CellStyle.Anchor & AnchorStyles.Right) != 0)
+                    if ((int)(CellStyle.Anchor & CellAnchorStyles.Right) != 0)
                     {
                         // Anchored right only, the cell keeps its width and moves right by the
                         // growth (30 in the example above).

@@ -1350,7 +1350,13 @@ namespace TORMETO.Controls
 
 		private void InitializeHookWindow() {
 			m_ComboInfo.Size = Marshal.SizeOf( m_ComboInfo );
-			GetComboBoxInfo( this.Handle, ref m_ComboInfo );
+			try {
+				GetComboBoxInfo( this.Handle, ref m_ComboInfo );
+			}
+			catch ( EntryPointNotFoundException ) {
+				// user32 のない環境（Mono）では貼り付けのフックを付けない
+				return;
+			}
 
 			WmPasteHookWindow wnd = new WmPasteHookWindow( this, m_ComboInfo.EditBoxHandle );
 			// The list holds a reference to the hook window so it stays alive while attached to

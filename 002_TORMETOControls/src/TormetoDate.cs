@@ -2276,8 +2276,14 @@ namespace TORMETO.Controls
 
 		private void TextGengo_GotFocus(object sender, EventArgs e)
 		{
-			// キャレットを隠す
-			HideCaret(this.TextGengo.Handle);
+			// キャレットを隠す（user32 のない環境（Mono）では隠さない）
+			try
+			{
+				HideCaret(this.TextGengo.Handle);
+			}
+			catch (EntryPointNotFoundException)
+			{
+			}
 		}
 
 		private void TextGengo_KeyDown(object sender, KeyEventArgs e)

@@ -1396,6 +1396,19 @@ namespace TORMETO.Controls
         }
 
         /// <summary>
+        /// 項目1行のHeightを取得する（項目がなければフォントと小さいアイコンの高さから求める）
+        /// </summary>
+        private int GetItemHeight()
+        {
+            if (0 < this.Items.Count)
+            {
+                return this.GetItemRect(0).Height;
+            }
+            int imageHeight = (this.SmallImageList != null) ? this.SmallImageList.ImageSize.Height : 0;
+            return Math.Max(this.Font.Height, imageHeight) + 1;
+        }
+
+        /// <summary>
         /// HeaderのHeightを取得する
         /// </summary>
         private int GetHeaderHeight()

@@ -534,10 +534,10 @@ namespace TORMETO.Controls
 			m_GroupBox = new TormetoGroupBox();
 			this.Controls.Add(m_GroupBox);
 			m_GroupBox.Size = this.Size;
-			m_lblText.BackColor = TormetoLabel.DefaultLabelStyle.BackColor;
-            m_lblText.ForeColor = TormetoLabel.DefaultLabelStyle.ForeColor;
-			m_lblText.BorderStyle = TormetoLabel.DefaultLabelStyle.BorderStyle;
-			m_lblText.GradientMode = TormetoLabel.DefaultLabelStyle.GradientMode;
+			m_lblText.BackColor = DefaultLabelStyle.BackColor;
+            m_lblText.ForeColor = DefaultLabelStyle.ForeColor;
+			m_lblText.BorderStyle = DefaultLabelStyle.BorderStyle;
+			m_lblText.GradientMode = DefaultLabelStyle.GradientMode;
             m_lblText.TopAlign = false;
 
             m_RbtList = new List<RadioButton>();

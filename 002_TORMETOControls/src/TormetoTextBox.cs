@@ -860,20 +860,24 @@ namespace TORMETO.Controls
             this.m_StringFilter.ControlEnabled = this.Enabled;
         }
 
+        private const int WM_CHAR = 0x0102;
+        private const int WM_IME_COMPOSITION = 0x010F;
+        private const int WM_PASTE = 0x0302;
+
         /// <summary>
         /// OSからのマネージされていないメッセージを受信する。
         /// </summary>
         protected override void WndProc(ref Message m)
         {
             int msg = m.Msg;
-            if (msg == NativeMethods.WM_CHAR)
+            if (msg == WM_CHAR)
             {
                 // WM_CHAR goes through WmChar, which checks only the byte limit. The
                 // allowed-character filter runs later, in OnKeyPress.
                 WmChar(ref m);
                 return;
             }
-            else if (m.Msg == NativeMethods.WM_IME_COMPOSITION)
+            else if (m.Msg == WM_IME_COMPOSITION)
             {
                 if (ImeComposed != null || KanaPartner != null)
                 {
@@ -924,7 +928,7 @@ namespace TORMETO.Controls
                     }
                 }
             }
-            else if (m.Msg == NativeMethods.WM_PASTE)
+            else if (m.Msg == WM_PASTE)
             {
                 // Paste is taken over only when a byte limit is set, so the pasted text can be cut
                 // at a text-element boundary. With LimitLength 0 the default paste runs and

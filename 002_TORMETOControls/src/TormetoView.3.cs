@@ -617,7 +617,7 @@ namespace TORMETO.Controls
                     }
                     break;
                 case GradientEnabled.On:
-                    if (GradientMode.None != column.GradientMode)
+                    if (LabelGradientMode.None != column.GradientMode)
                     {
                         paintGradient = true;
                     }
@@ -732,6 +732,12 @@ namespace TORMETO.Controls
                 graphics.DrawLine(m_DarkPen, rectangle.Right - 1, rectangle.Y,
                     rectangle.Right - 1, rectangle.Bottom - 1);
             }
+        }
+
+        private bool IsAreaGrayout()
+        {
+            // 行・セルの状態を問わない（コントロール単位の）グレーアウト判定
+            return IsAreaGrayout(null, null);
         }
 
         private bool IsAreaGrayout(bool? rowEnabled, bool? rowCellEnabled)
@@ -1088,7 +1094,7 @@ namespace TORMETO.Controls
                     }
 
                     if (cell.Gradient == GradientEnabled.On
-                        && GradientMode.None != cell.GradientMode
+                        && LabelGradientMode.None != cell.GradientMode
                         && cellPaintRect.Height > 0 && cellPaintRect.Width > 0)
                     {
                         using (Brush brush = DefaultLabelStyle.CreateGradientBrush(cell.GradientMode,

@@ -506,7 +506,7 @@ namespace TORMETO.Controls
                     break;
 
                 case GradientEnabled.On:
-                    if (column.GradientMode != GradientMode.None)
+                    if (column.GradientMode != LabelGradientMode.None)
                     {
                         useGradientBG = true;
                     }
@@ -657,10 +657,10 @@ namespace TORMETO.Controls
                     if (cellStyle.Border == BorderStyle.Fixed3D)
                     {
                         Border3DSide borderSides = 0;
-                        borderSides |= 0 < (cellStyle.BorderSide & TORMETO.Controls.BorderSide.Left) ? Border3DSide.Left : 0;
-                        borderSides |= 0 < (cellStyle.BorderSide & TORMETO.Controls.BorderSide.Top) ? Border3DSide.Top : 0;
-                        borderSides |= 0 < (cellStyle.BorderSide & TORMETO.Controls.BorderSide.Right) ? Border3DSide.Right : 0;
-                        borderSides |= 0 < (cellStyle.BorderSide & TORMETO.Controls.BorderSide.Bottom) ? Border3DSide.Bottom : 0;
+                        borderSides |= 0 < (cellStyle.BorderSide & CellBorderSide.Left) ? Border3DSide.Left : 0;
+                        borderSides |= 0 < (cellStyle.BorderSide & CellBorderSide.Top) ? Border3DSide.Top : 0;
+                        borderSides |= 0 < (cellStyle.BorderSide & CellBorderSide.Right) ? Border3DSide.Right : 0;
+                        borderSides |= 0 < (cellStyle.BorderSide & CellBorderSide.Bottom) ? Border3DSide.Bottom : 0;
 
                         ControlPaint.DrawBorder3D(graph, cellRectCopy, Border3DStyle.RaisedInner, borderSides);
                     }
@@ -670,7 +670,7 @@ namespace TORMETO.Controls
                     }
                     // CorrectBorderSide is drawn in addition to the border style, even when Border
                     // is None.
-                    if (cellStyle.CorrectBorderSide != BorderSide.None)
+                    if (cellStyle.CorrectBorderSide != CellBorderSide.None)
                     {
                         this.DrawBorderHelper(graph, cellRectCopy, cellStyle.CorrectBorderSide, cellStyle.BorderEx, cellStyle.BorderColor);
                     }

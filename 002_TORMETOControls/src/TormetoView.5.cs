@@ -208,7 +208,7 @@ namespace TORMETO.Controls
                 var column = this.BodyColumns[selectColumn.X];
                 var valid = false;
                 // 有効なセルがあるかチェック
-                foreach (var c in column.Cells)
+                foreach (TormetoCell c in column.Cells)
                 {
                     if (row.GetFinalEnabled(column.Name, c.Name))
                     { // ひとつでも有効なら行自体は有効

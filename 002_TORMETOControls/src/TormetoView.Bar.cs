@@ -254,9 +254,9 @@ namespace TORMETO.Controls
                     scrollMoveRowUnit = this.ViewRowCount;
                     break;
                 case ScrollChangeType.MouseWheel:
-                    if (this.Config.MouseWheelScrollType == MouseWheelScrollType.Line)
+                    if (Config.MouseWheelScrollType == TormetoMouseWheelScrollType.Lines)
                     {
-                        scrollMoveRowUnit = this.Config.MouseWheelScrollLines;
+                        scrollMoveRowUnit = Config.MouseWheelScrollLines;
                     }
                     else
                     {

@@ -10,7 +10,8 @@ namespace TORMETO.Controls
     /// <summary>
     /// TORMETOView
     /// </summary>
-    [ToolboxBitmap(typeof(System.Windows.Forms.DataGrid)), DefaultProperty("DataRowCount"), DefaultEvent("DemandCellData")]
+    // 属性は TormetoView.2.cs に記述
+    //[ToolboxBitmap(typeof(System.Windows.Forms.DataGrid)), DefaultProperty("DataRowCount"), DefaultEvent("DemandCellData")]
     public partial class TormetoView : System.Windows.Forms.UserControl
     {
         private TormetoHScrollBar HScrollBar;

@@ -1,0 +1,9 @@
+namespace TORMETO.Controls
+{
+    /// <summary>
+    /// スクロールするパネルであることを示します。
+    /// </summary>
+    public interface ITormetoScrollPanel
+    {
+    }
+}

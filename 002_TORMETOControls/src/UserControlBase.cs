@@ -1,0 +1,11 @@
+using System.Windows.Forms;
+
+namespace TORMETO.Controls
+{
+    /// <summary>
+    /// TORMETO のユーザーコントロールの基本クラス。
+    /// </summary>
+    public class UserControlBase : UserControl
+    {
+    }
+}

@@ -1,0 +1,275 @@
+using System;
+using System.Windows.Forms;
+using TORMETO.BaseFramework;
+using TORMETO.Controls;
+using Xunit;
+
+namespace TORMETO.Tests.Controls
+{
+    /// <summary>
+    /// 002: one test per control group, each control hosted on a shown Form (needs an X display: run under xvfb-run).
+    /// </summary>
+    [Collection("WinForms")]
+    public class ControlGroupTests
+    {
+        private static T Host<T>(T control, Action<T> act) where T : Control
+        {
+            using (Form form = new Form())
+            {
+                form.Controls.Add(control);
+                form.Show();
+                Application.DoEvents();
+                act(control);
+                form.Close();
+            }
+            return control;
+        }
+
+        [Fact]
+        public void TextBoxCutsAssignedTextToTheByteLimit()
+        {
+            Host(new TormetoTextBox { LimitLength = 5 }, box =>
+            {
+                box.Text = "あいう";
+                Assert.Equal("あい", box.Text);
+            });
+        }
+
+        [Fact]
+        public void MoneyBoxReadsAndFormatsAmounts()
+        {
+            Host(new TormetoLabeledMoneyBox(), box =>
+            {
+                box.Money = 1234567m;
+                Assert.Equal(1234567m, box.Money);
+                Assert.Equal("1,234,567", FindText(box, "1,234,567"));
+            });
+        }
+
+        [Fact]
+        public void DateShowsTheEraAndKeepsTheDate()
+        {
+            Host(new TormetoDate { CalendarStyle = CalendarStyle.Wareki }, date =>
+            {
+                date.IntDate = new IntDate(2019, 5, 1);
+                Assert.Equal(new IntDate(20190501), date.IntDate);
+                Assert.Equal("令和", FindText(date, "令和"));
+            });
+        }
+
+        [Fact]
+        public void TimeSplitsIntoHourAndMinute()
+        {
+            Host(new TormetoLabeledTime(), time =>
+            {
+                time.IntTime = 93000;
+                Assert.Equal(9, time.IntTime.Hour);
+                Assert.Equal(30, time.IntTime.Minute);
+                Assert.Equal("30", FindText(time, "30"));
+            });
+        }
+
+        [Fact]
+        public void ComboBoxListsEnumValues()
+        {
+            Host(new TormetoLabeledComboBox(), combo =>
+            {
+                combo.InitializeEnumValues<DayOfWeek>();
+                combo.SelectedIndex = 2;
+                Assert.Equal(DayOfWeek.Tuesday, combo.SelectedValue);
+            });
+        }
+
+        [Fact]
+        public void TableAsksRowsThroughDemandCellData()
+        {
+            TormetoTable table = new TormetoTable();
+            TormetoColumn column = new TormetoColumn("c", 10);
+            column.Cells.Add(new TormetoCell("code", CellType.Text));
+            table.BodyColumns.Add(column);
+            table.DemandCellData += (sender, e) => e.NewValue = "row" + e.RowIndex;
+            table.DataRowCount = 500;
+            Host(table, t =>
+            {
+                t.UpdateView();
+                Assert.Equal("row7", t.GetCellValue(7, "code"));
+                Assert.Equal("row450", t.GetCellValue(450, "code"));
+                Assert.Null(t.GetCellValue(500, "code"));
+            });
+        }
+
+        [Fact]
+        public void FunctionBarRaisesTheClickedKey()
+        {
+            FunctionKey clicked = FunctionKey.F1;
+            TormetoFunctionBar bar = new TormetoFunctionBar();
+            bar.Commands.Add(new TormetoFunctionCommand { FunctionKey = FunctionKey.F12, Text = "閉じる" });
+            bar.ButtonClicked += (sender, e) => clicked = e.FunctionKey;
+            Host(bar, b =>
+            {
+                b.PerformClick(FunctionKey.F12, FunctionModifierKeys.None);
+                Assert.Equal(FunctionKey.F12, clicked);
+                Assert.Equal((int)Keys.F12, (int)FunctionKey.F12);
+            });
+        }
+
+        [Fact]
+        public void ProductLicenseBoxTakesOnlyTheFiveByFivePattern()
+        {
+            Host(new TormetoProductLicenseBox(), box =>
+            {
+                Assert.False(box.Valid);
+                box.Text = "aaaaa-bbbbb-ccccc-ddddd-eeeee";
+                Assert.Equal("----", box.Text);
+                box.Text = "AAAAA-BBBBB-CCCCC-DDDDD-EEEE";
+                Assert.Equal("----", box.Text);
+                box.Text = "AAAAA-BBBBB-CCCCC-DDDDD-EEEEE";
+                Assert.Equal("AAAAA-BBBBB-CCCCC-DDDDD-EEEEE", box.Text);
+                Assert.True(box.Valid);
+            });
+        }
+
+        [Fact]
+        public void LicenseBoxTakesOnlyTheSixSixFivePattern()
+        {
+            Host(new TormetoLicenseBox(), box =>
+            {
+                box.Text = "AAAAA-BBBBBB-CCCCC";
+                Assert.Equal("--", box.Text);
+                // lower case passes the pattern (the boxes upper-case only what is typed)
+                box.Text = "aaaaaa-BBBBBB-ccccc";
+                Assert.Equal("AAAAAA-BBBBBB-CCCCC", box.Text.ToUpperInvariant());
+                Assert.True(box.Valid);
+            });
+        }
+
+        [Fact]
+        public void TreeListViewShowsChildrenOnlyWhenExpanded()
+        {
+            TormetoTreeListView tree = new TormetoTreeListView();
+            tree.Columns.Add("name", 100);
+            TormetoTreeListViewItem parent = new TormetoTreeListViewItem { Text = "資産" };
+            parent.Items.Add(new TormetoTreeListViewItem { Text = "現金" });
+            tree.Items.Add(parent);
+            Host(tree, t =>
+            {
+                int collapsed = ((ListView)t).Items.Count;
+                parent.Expand();
+                Assert.Equal(collapsed + 1, ((ListView)t).Items.Count);
+            });
+        }
+
+        [Fact]
+        public void CommandManagerExecutesAndReportsBatchedChanges()
+        {
+            TormetoCommandManager manager = new TormetoCommandManager();
+            TormetoCommandItem item = new TormetoCommandItem { CommandName = "Save" };
+            manager.CommandItems.Add(item);
+            int executed = 0, changed = 0;
+            manager.CommandExecuted += (sender, e) => executed++;
+            manager.ItemStateChanged += (sender, e) => changed++;
+
+            item.Execute();
+            manager.BeginUpdate();
+            item.Enabled = false;
+            item.Enabled = true;
+            item.Checked = true;
+            manager.EndUpdate();
+            item.Enabled = false;
+            item.Execute();
+
+            Assert.Equal(1, executed);
+            Assert.Equal(2, changed);
+        }
+
+        [Fact]
+        public void GraphBoxDrawsTheSeriesBars()
+        {
+            Host(new TormetoGraphBox { Size = new System.Drawing.Size(400, 300) }, box =>
+            {
+                using (System.Drawing.Bitmap image = new System.Drawing.Bitmap(new BarGraph().Draw(box, new[] { 300f, 500f, 700f })))
+                {
+                    int blue = 0;
+                    for (int x = 0; x < image.Width; x += 2)
+                    {
+                        for (int y = 0; y < image.Height; y += 2)
+                        {
+                            System.Drawing.Color c = image.GetPixel(x, y);
+                            blue += (c.B > c.R + 60) ? 1 : 0;
+                        }
+                    }
+                    Assert.True(blue > 500, "bars drawn: " + blue);
+                }
+            });
+        }
+
+        private class BarGraph : GraphControllerBase
+        {
+            public System.Drawing.Image Draw(TormetoGraphBox box, float[] values)
+            {
+                AxisCreater = new Axis(ViewSetting, new System.Collections.Generic.List<float[]> { values });
+                ConverterCollection.Add(new Converter());
+                box.GraphController = this;
+                SetGraphData(new System.Collections.Generic.List<float[]> { values });
+                return GetGraphImage(GraphImageType.Main);
+            }
+
+            public override ContextMenuStrip GraphValueRightClick()
+            {
+                return null;
+            }
+
+            private class Converter : GraphConverterBase<float[]>
+            {
+                public override GraphDataSeriesCollection ToGraphData(System.Collections.Generic.List<float[]> data)
+                {
+                    GraphDataSeries series = new GraphDataSeries { Name = "s", Color = System.Drawing.Color.Blue, GraphDraw = new GraphDrawBar() };
+                    for (int i = 0; i < data[0].Length; i++)
+                    {
+                        series.DataCollection.Add(new GraphData(i + 1, data[0][i]));
+                    }
+                    return new GraphDataSeriesCollection { series };
+                }
+            }
+
+            private class Axis : AxisCreaterBase<float[]>
+            {
+                public Axis(GraphViewSetting setting, System.Collections.Generic.List<float[]> data) : base(setting, data)
+                {
+                }
+
+                protected override void CreatePrimaryHorizontalAxis(System.Collections.Generic.List<float[]> data)
+                {
+                    ViewSetting.PrimaryHorizontalAxis.ValueLabelCollection = new System.Collections.Generic.List<GraphLabel>();
+                    for (int i = 0; i < data[0].Length + 2; i++)
+                    {
+                        ViewSetting.PrimaryHorizontalAxis.ValueLabelCollection.Add(new GraphLabel(i.ToString()));
+                    }
+                    ViewSetting.PrimaryHorizontalAxis.ScaleCount = data[0].Length + 2;
+                }
+
+                protected override void CreateSecondaryHorizontalAxis(System.Collections.Generic.List<float[]> data)
+                {
+                }
+            }
+        }
+
+        // 子孫コントロールのうち、文字列を含む Text を返す（見つからなければ null）
+        private static string FindText(Control parent, string part)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                if (child.Text != null && child.Text.Contains(part))
+                {
+                    return part;
+                }
+                string found = FindText(child, part);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
+    }
+}
