@@ -1,0 +1,26 @@
+using System;
+using System.Collections.Generic;
+using TORMETO.BaseFramework;
+
+namespace TORMETO.Acc.BusinessEntity
+{
+    /// <summary>BEBackupAddinCondition です。</summary>
+    [Serializable]
+    public class BEBackupAddinCondition : BusinessEntityBase
+    {
+        #region コンストラクタ
+
+        public BEBackupAddinCondition()
+        {
+        }
+
+        #endregion
+
+        #region プロパティ
+
+        public int AddinId { get; set; }
+        public int DataVersion { get; set; }
+
+        #endregion
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+using TORMETO.BaseFramework;
+
+namespace TORMETO.Acc.BusinessEntity
+{
+    /// <summary>BECashFlowJournalCheckListIdListCondition です。</summary>
+    [Serializable]
+    public class BECashFlowJournalCheckListIdListCondition : BusinessEntityBase
+    {
+        #region コンストラクタ
+
+        public BECashFlowJournalCheckListIdListCondition()
+        {
+        }
+
+        #endregion
+
+        #region プロパティ
+
+        public List<int> BuIdList { get; set; } = new List<int>();
+        public IntDate CalcDateFrom { get; set; }
+        public IntDate CalcDateTo { get; set; }
+        public CalcType CalcType { get; set; }
+        public IntDate InputDateFrom { get; set; }
+        public IntDate InputDateTo { get; set; }
+        public bool IsInTax { get; set; }
+        public JournalClass JournalClassFrom { get; set; }
+        public JournalClass JournalClassTo { get; set; }
+        public int JournalNumberFrom { get; set; }
+        public int JournalNumberTo { get; set; }
+        public ManageClassTypeFlags ManageClassType { get; set; }
+
+        #endregion
+    }
+}

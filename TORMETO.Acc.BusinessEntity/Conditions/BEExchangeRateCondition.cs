@@ -1,0 +1,34 @@
+using System;
+using System.Collections.Generic;
+using TORMETO.BaseFramework;
+
+namespace TORMETO.Acc.BusinessEntity
+{
+    /// <summary>BEExchangeRateCondition です。</summary>
+    [Serializable]
+    public class BEExchangeRateCondition : BusinessEntityBase
+    {
+        #region コンストラクタ
+
+        public BEExchangeRateCondition()
+        {
+        }
+
+        #endregion
+
+        #region プロパティ
+
+        public int Id { get; set; }
+
+        #endregion
+
+        #region メソッド
+
+        public void Validate_TaxClassModify(bool value)
+        {
+            throw new NotImplementedException();
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using System.Collections.Generic;
+using TORMETO.BaseFramework;
+
+namespace TORMETO.Acc.BusinessEntity
+{
+    /// <summary>BEExternalMasterRelationalSettingCondition です。</summary>
+    [Serializable]
+    public class BEExternalMasterRelationalSettingCondition : BusinessEntityBase
+    {
+        #region コンストラクタ
+
+        public BEExternalMasterRelationalSettingCondition()
+        {
+        }
+
+        #endregion
+
+        #region プロパティ
+
+        public ExternalMasterType ExternalMasterType { get; set; }
+        public int Id { get; set; }
+        public List<int> IdCollection { get; set; } = new List<int>();
+        public WhereQueryOperator IdOperator { get; set; }
+
+        #endregion
+    }
+}

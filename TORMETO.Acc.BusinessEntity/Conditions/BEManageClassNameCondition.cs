@@ -1,0 +1,19 @@
+using System;
+using System.Collections.Generic;
+using TORMETO.BaseFramework;
+
+namespace TORMETO.Acc.BusinessEntity
+{
+    /// <summary>BEManageClassNameCondition です。</summary>
+    [Serializable]
+    public class BEManageClassNameCondition : BusinessEntityBase
+    {
+        #region コンストラクタ
+
+        public BEManageClassNameCondition()
+        {
+        }
+
+        #endregion
+    }
+}

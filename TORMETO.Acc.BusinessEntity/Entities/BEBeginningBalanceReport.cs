@@ -1,0 +1,51 @@
+using System;
+using System.Collections.Generic;
+using TORMETO.BaseFramework;
+
+namespace TORMETO.Acc.BusinessEntity
+{
+    /// <summary>BEBeginningBalanceReport です。</summary>
+    [Serializable]
+    public class BEBeginningBalanceReport : BusinessEntityBase, IKmkMasterLock, IBuMasterLock
+    {
+        #region コンストラクタ
+
+        public BEBeginningBalanceReport()
+        {
+        }
+
+        #endregion
+
+        #region プロパティ
+
+        public MasterLockType BuLockType { get; set; }
+        public int CrFCMoney { get; set; }
+        public int CrMoney { get; set; }
+        public DrCrMode DrCrMode { get; set; }
+        public int DrFCMoney { get; set; }
+        public int DrMoney { get; set; }
+        public List<long> GroupTypeList { get; set; } = new List<long>();
+        public int HojoId { get; set; }
+        public string ItemName { get; set; }
+        public BEKmk Kmk { get; set; }
+        public int KmkId { get; set; }
+        public MasterLockType KmkLockType { get; set; }
+        public DataType Type { get; set; }
+
+        #endregion
+
+        #region メソッド
+
+        public static void CalcTotalLine(List<BEBeginningBalanceReport> listBEBeginningBalanceReport, BeginningBalanceType beginningBalanceType)
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool IsReferenceLock()
+        {
+            throw new NotImplementedException();
+        }
+
+        #endregion
+    }
+}

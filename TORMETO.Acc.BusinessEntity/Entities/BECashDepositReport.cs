@@ -1,0 +1,33 @@
+using System;
+using System.Collections.Generic;
+using TORMETO.BaseFramework;
+
+namespace TORMETO.Acc.BusinessEntity
+{
+    /// <summary>BECashDepositReport です。</summary>
+    [Serializable]
+    public class BECashDepositReport : BusinessEntityBase
+    {
+        #region コンストラクタ
+
+        public BECashDepositReport()
+        {
+        }
+
+        #endregion
+
+        #region プロパティ
+
+        public int CrMoney { get; set; }
+        public int DrMoney { get; set; }
+        public List<BEHojo> HojoList { get; set; } = new List<BEHojo>();
+        public int KmkId { get; set; }
+        public bool Lock { get; set; }
+        public decimal Ratio { get; set; }
+        public DataType Type { get; set; }
+        public decimal Zan { get; set; }
+        public decimal ZenZan { get; set; }
+
+        #endregion
+    }
+}

@@ -1,0 +1,31 @@
+using System;
+using System.Collections.Generic;
+using TORMETO.BaseFramework;
+
+namespace TORMETO.Acc.BusinessEntity
+{
+    /// <summary>BECashFlowItem です。</summary>
+    [Serializable]
+    public class BECashFlowItem : BusinessEntityBase, IEntityId, IMasterIntId, IMasterWithOrgId, IMasterCodeAndName
+    {
+        #region コンストラクタ
+
+        public BECashFlowItem()
+        {
+        }
+
+        #endregion
+
+        #region プロパティ
+
+        public CfAttributeType AttributeType { get; set; }
+        public string Code { get; set; }
+        public bool Deletable { get; set; }
+        public int Id { get; set; }
+        public string Name { get; set; }
+        public int OrgId { get; set; }
+        public CfUniqueItemType UniqueItemType { get; set; }
+
+        #endregion
+    }
+}

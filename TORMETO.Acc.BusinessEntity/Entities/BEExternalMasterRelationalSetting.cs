@@ -1,0 +1,26 @@
+using System;
+using System.Collections.Generic;
+using TORMETO.BaseFramework;
+
+namespace TORMETO.Acc.BusinessEntity
+{
+    /// <summary>BEExternalMasterRelationalSetting です。</summary>
+    [Serializable]
+    public class BEExternalMasterRelationalSetting : BusinessEntityBase, IEntityId, IMasterIntId
+    {
+        #region コンストラクタ
+
+        public BEExternalMasterRelationalSetting()
+        {
+        }
+
+        #endregion
+
+        #region プロパティ
+
+        public int Elements { get; set; }
+        public int Id { get; set; }
+
+        #endregion
+    }
+}

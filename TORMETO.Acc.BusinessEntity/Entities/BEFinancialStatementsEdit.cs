@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+using TORMETO.BaseFramework;
+
+namespace TORMETO.Acc.BusinessEntity
+{
+    /// <summary>BEFinancialStatementsEdit です。</summary>
+    [Serializable]
+    public class BEFinancialStatementsEdit : BusinessEntityBase, IEntityId, IMasterIntId
+    {
+        #region コンストラクタ
+
+        public BEFinancialStatementsEdit()
+        {
+        }
+
+        #endregion
+
+        #region プロパティ
+
+        public string CalcEndKmkCode { get; set; }
+        public string CalcStartKmkCode { get; set; }
+        public FsEditItemType EditItemType { get; set; }
+        public int FinancialStatementsHeaderId { get; set; }
+        public int FinancialStatementsLayoutId { get; set; }
+        public int Id { get; set; }
+        public string InsertPositionKmkCode { get; set; }
+        public string ItemName { get; set; }
+        public string ItemName2 { get; set; }
+        public int LayoutId { get; set; }
+        public MoneyDisplayMode MoneyDisplayMode { get; set; }
+        public int OrderNumber { get; set; }
+        public PaperType PaperType { get; set; }
+        public BookType ReportType { get; set; }
+        public string Text { get; set; }
+
+        #endregion
+
+        #region メソッド
+
+        public BEFinancialStatementsEdit Clone()
+        {
+            return (BEFinancialStatementsEdit)CloneBySerializer();
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using System.Collections.Generic;
+using TORMETO.BaseFramework;
+
+namespace TORMETO.Acc.BusinessEntity
+{
+    /// <summary>BEJournalRow です。</summary>
+    [Serializable]
+    public class BEJournalRow : BusinessEntityBase
+    {
+        #region コンストラクタ
+
+        public BEJournalRow()
+        {
+        }
+
+        #endregion
+
+        #region プロパティ
+
+        public int JournalRefMasterList { get; set; }
+
+        #endregion
+    }
+}

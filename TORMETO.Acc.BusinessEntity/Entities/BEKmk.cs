@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Generic;
+using TORMETO.BaseFramework;
+
+namespace TORMETO.Acc.BusinessEntity
+{
+    /// <summary>BEKmk です。</summary>
+    [Serializable]
+    public class BEKmk : BusinessEntityBase, IEntityId, IMasterIntId, IMasterWithOrgId, IMasterCodeAndName, IKmkMasterLock
+    {
+        #region コンストラクタ
+
+        public BEKmk()
+        {
+        }
+
+        #endregion
+
+        #region プロパティ
+
+        public static readonly BEKmk Empty = new BEKmk();
+        public CfPriorityMode CfPriorityMode { get; set; }
+        public string Code { get; set; }
+        public int ConnectionKmkId { get; set; }
+        public ConstantVariableCostMode ConstantVariableCostMode { get; set; }
+        public int CrCfDirectId { get; set; }
+        public int CrCfIndirectId { get; set; }
+        public int CrFinancingId { get; set; }
+        public int CrTaxClassId { get; set; }
+        public bool Deletable { get; set; }
+        public bool DisplayMode { get; set; }
+        public int DrCfDirectId { get; set; }
+        public int DrCfIndirectId { get; set; }
+        public DrCrMode DrCrMode { get; set; }
+        public int DrFinancingId { get; set; }
+        public int DrTaxClassId { get; set; }
+        public string ExtendedCode { get; set; }
+        public decimal FixedCostRatio { get; set; }
+        public string FormalName { get; set; }
+        public long GroupType { get; set; }
+        public int HojoCount { get; set; }
+        public int HsId { get; set; }
+        public int Id { get; set; }
+        public IncomeTypeFlags IncomeType { get; set; }
+        public string Kana { get; set; }
+        public int KmkAttributeLinkNumber { get; set; }
+        public MasterLockType KmkLockType { get; set; }
+        public string Name { get; set; }
+        public int OrgId { get; set; }
+        public int Pattern { get; set; }
+        public int PlCfIndirectId { get; set; }
+        public int Reserve1 { get; set; }
+        public int Reserve2 { get; set; }
+        public int Reserve3 { get; set; }
+        public TaxCalcMode TaxCalcMode { get; set; }
+        public TaxCategory TaxCategory { get; set; }
+        public TaxRoundType TaxRoundMode { get; set; }
+        public bool UseMode { get; set; }
+        public VanishMode VanishMode { get; set; }
+
+        #endregion
+
+        #region メソッド
+
+        public static bool IsNullOrEmpty(BEKmk value)
+        {
+            return value == null || ReferenceEquals(value, Empty);
+        }
+
+        public BEKmk Clone()
+        {
+            return (BEKmk)CloneBySerializer();
+        }
+
+        public bool IsActiveLawsMode()
+        {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>科目が指定の科目属性グループに属するかどうかを返します。</summary>
+        public bool IsGroupType(long groupType)
+        {
+            return GroupType == groupType;
+        }
+
+        #endregion
+    }
+}

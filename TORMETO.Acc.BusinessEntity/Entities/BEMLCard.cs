@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+using TORMETO.BaseFramework;
+
+namespace TORMETO.Acc.BusinessEntity
+{
+    /// <summary>BEMLCard です。</summary>
+    [Serializable]
+    public class BEMLCard : BusinessEntityBase, IEntityId, IMasterIntId
+    {
+        #region コンストラクタ
+
+        public BEMLCard()
+        {
+        }
+
+        public BEMLCard(object value, object value1, DatabaseCollationType databaseCollationType)
+        {
+            throw new NotImplementedException();
+        }
+
+        #endregion
+
+        #region プロパティ
+
+        public int EraseTargetCardSetting { get; set; }
+        public int Id { get; set; }
+        public MLAccountId MLAccountId { get; set; }
+        public ExternalMatchState MatchState { get; set; }
+        public BEMLCardSetting RegistTargetCardSetting { get; set; }
+
+        #endregion
+
+        #region メソッド
+
+        public void UpdateCardSetting(BEMLCardSetting mLCardSetting)
+        {
+            throw new NotImplementedException();
+        }
+
+        #endregion
+    }
+}

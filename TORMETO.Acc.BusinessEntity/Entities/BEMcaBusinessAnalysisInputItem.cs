@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+using TORMETO.BaseFramework;
+
+namespace TORMETO.Acc.BusinessEntity
+{
+    /// <summary>BEMcaBusinessAnalysisInputItem です。</summary>
+    [Serializable]
+    public class BEMcaBusinessAnalysisInputItem : BusinessEntityBase, IEntityId, IMasterIntId, IMasterCode, IMasterCodeAndName
+    {
+        #region コンストラクタ
+
+        public BEMcaBusinessAnalysisInputItem()
+        {
+        }
+
+        #endregion
+
+        #region プロパティ
+
+        public string Code { get; set; }
+        public int Id { get; set; }
+        public string Name { get; set; }
+        public int Unit { get; set; }
+        public int Value { get; set; }
+
+        #endregion
+
+        #region メソッド
+
+        public static int GetDecimalDigit(object value)
+        {
+            throw new NotImplementedException();
+        }
+
+        public static void GetIntegerDigit(object value)
+        {
+            throw new NotImplementedException();
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+using System.Collections.Generic;
+using TORMETO.BaseFramework;
+
+namespace TORMETO.Acc.BusinessEntity
+{
+    /// <summary>BEMcaBusinessAnalysisTotalAxisTarget です。</summary>
+    [Serializable]
+    public class BEMcaBusinessAnalysisTotalAxisTarget : BusinessEntityBase, IMasterCode
+    {
+        #region コンストラクタ
+
+        public BEMcaBusinessAnalysisTotalAxisTarget()
+        {
+        }
+
+        #endregion
+
+        #region プロパティ
+
+        public CalculationType CalculationType { get; set; }
+        public string Code { get; set; }
+        public GroupCategory GroupCategory { get; set; }
+        public long GroupType { get; set; }
+        public int LinkNumber { get; set; }
+
+        #endregion
+    }
+}

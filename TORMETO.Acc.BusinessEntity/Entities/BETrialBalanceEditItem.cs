@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+using TORMETO.BaseFramework;
+
+namespace TORMETO.Acc.BusinessEntity
+{
+    /// <summary>BETrialBalanceEditItem です。</summary>
+    [Serializable]
+    public class BETrialBalanceEditItem : BusinessEntityBase, IEntityId, IMasterIntId
+    {
+        #region コンストラクタ
+
+        public BETrialBalanceEditItem()
+        {
+        }
+
+        #endregion
+
+        #region プロパティ
+
+        public string CalcEndKmkCode { get; set; }
+        public string CalcStartKmkCode { get; set; }
+        public int CombineForKmkId { get; set; }
+        public List<int> CombineFromKmkIdList { get; set; } = new List<int>();
+        public DisplayItemType DisplayItemType { get; set; }
+        public DrCrMode DrCrMode { get; set; }
+        public int ExpandKmkId { get; set; }
+        public int Id { get; set; }
+        public string InsertPositionKmkCode { get; set; }
+        public string ItemName { get; set; }
+        public int OrderNumber { get; set; }
+        public PaperType PaperType { get; set; }
+        public int ParentId { get; set; }
+        public int RatioClass { get; set; }
+        public int TrialBalanceLayoutId { get; set; }
+
+        #endregion
+    }
+}

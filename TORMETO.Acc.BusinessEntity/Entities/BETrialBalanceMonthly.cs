@@ -1,0 +1,50 @@
+using System;
+using System.Collections.Generic;
+using TORMETO.BaseFramework;
+
+namespace TORMETO.Acc.BusinessEntity
+{
+    /// <summary>BETrialBalanceMonthly です。</summary>
+    [Serializable]
+    public class BETrialBalanceMonthly : BusinessEntityBase
+    {
+        #region コンストラクタ
+
+        public BETrialBalanceMonthly()
+        {
+        }
+
+        #endregion
+
+        #region プロパティ
+
+        public List<BETrialBalanceMonthlyBu> BuList { get; set; } = new List<BETrialBalanceMonthlyBu>();
+        public int ComponentRatioDivId { get; set; }
+        public DisplayItemType DisplayItemType { get; set; }
+        public string InsertPositionKmkCode { get; set; }
+        public List<BETrialBalanceMonthlyItem> ItemList { get; set; } = new List<BETrialBalanceMonthlyItem>();
+        public string ItemName { get; set; }
+        public int KmkId { get; set; }
+        public int LayoutId { get; set; }
+        public bool Lock { get; set; }
+        public int OrderNumber { get; set; }
+        public PaperType PaperType { get; set; }
+        public BETrialBalanceMonthlyItem Total { get; set; }
+
+        #endregion
+
+        #region メソッド
+
+        public bool ExistsMoney()
+        {
+            throw new NotImplementedException();
+        }
+
+        public bool ExistsMoneyWithBuList()
+        {
+            throw new NotImplementedException();
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+using TORMETO.BaseFramework;
+
+namespace TORMETO.Acc.BusinessEntity
+{
+    /// <summary>BuGroupEntryItemType の区分です。</summary>
+    public enum BuGroupEntryItemType
+    {
+        Bu = 0,
+        部門 = 1,
+        部門グループ = 2,
+    }
+}

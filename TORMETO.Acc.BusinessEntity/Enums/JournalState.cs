@@ -1,0 +1,38 @@
+using System;
+using System.Collections.Generic;
+using TORMETO.BaseFramework;
+
+namespace TORMETO.Acc.BusinessEntity
+{
+    /// <summary>JournalState の区分です。</summary>
+    public enum JournalState
+    {
+        AmendNormalDelete = 0,
+        AmendTempDelete = 1,
+        Approval = 2,
+        Approve = 3,
+        AutomaticReversalSource = 4,
+        Cancel = 5,
+        Deleted = 6,
+        Erase = 7,
+        MarkAsDeleted = 8,
+        MarkAsModified = 9,
+        Modifyed = 10,
+        Normal = 11,
+        Regular = 12,
+        ReversalSource = 13,
+        Rgt = 14,
+        Standard = 15,
+        Temporary = 16,
+        Touroku = 17,
+        UnApprove = 18,
+        Unrgt = 19,
+        Zan = 20,
+        作成ｴﾗｰ = 21,
+        削除 = 22,
+        完了ｴﾗｰ = 23,
+        暫定仕訳 = 24,
+        確定 = 25,
+        自動削除 = 26,
+    }
+}

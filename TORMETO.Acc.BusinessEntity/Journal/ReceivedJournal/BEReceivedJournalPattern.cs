@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using TORMETO.BaseFramework;
+
+namespace TORMETO.Acc.BusinessEntity.Journal.ReceivedJournal
+{
+    /// <summary>BEReceivedJournalPattern です。</summary>
+    [Serializable]
+    public class BEReceivedJournalPattern : BusinessEntityBase
+    {
+        #region コンストラクタ
+
+        public BEReceivedJournalPattern()
+        {
+        }
+
+        public BEReceivedJournalPattern(object value)
+        {
+            throw new NotImplementedException();
+        }
+
+        public BEReceivedJournalPattern(int value)
+        {
+            throw new NotImplementedException();
+        }
+
+        #endregion
+
+        #region プロパティ
+
+        public BEJournalFeeElements FeeElements { get; set; }
+        public string FeeSummaryText { get; set; }
+        public BETransactionDetailKey Key { get; set; }
+        public int KeyId { get; set; }
+        public int MainBuId { get; set; }
+        public int MainElements { get; set; }
+        public BEJournalElements MatchElements { get; set; }
+        public string SummaryText { get; set; }
+        public TransactionDetailKey TransactionDetailKey { get; set; }
+
+        #endregion
+
+        #region メソッド
+
+        public BEReceivedJournalPattern Clone()
+        {
+            return (BEReceivedJournalPattern)CloneBySerializer();
+        }
+
+        #endregion
+    }
+}

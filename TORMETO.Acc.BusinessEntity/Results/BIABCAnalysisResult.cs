@@ -1,0 +1,25 @@
+using System;
+using System.Collections.Generic;
+using TORMETO.BaseFramework;
+
+namespace TORMETO.Acc.BusinessEntity
+{
+    /// <summary>BIABCAnalysisResult です。</summary>
+    [Serializable]
+    public class BIABCAnalysisResult : AccBusinessResult
+    {
+        #region コンストラクタ
+
+        public BIABCAnalysisResult()
+        {
+        }
+
+        #endregion
+
+        #region プロパティ
+
+        public int Target { get; set; }
+
+        #endregion
+    }
+}

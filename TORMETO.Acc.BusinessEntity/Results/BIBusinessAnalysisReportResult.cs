@@ -1,0 +1,30 @@
+using System;
+using System.Collections.Generic;
+using TORMETO.BaseFramework;
+
+namespace TORMETO.Acc.BusinessEntity
+{
+    /// <summary>BIBusinessAnalysisReportResult です。</summary>
+    [Serializable]
+    public class BIBusinessAnalysisReportResult : AccBusinessResult
+    {
+        #region コンストラクタ
+
+        public BIBusinessAnalysisReportResult()
+        {
+        }
+
+        #endregion
+
+        #region プロパティ
+
+        public int GrowthPotencialList { get; set; }
+        public int ItemList { get; set; }
+        public int PreviousItemList { get; set; }
+        public int ProductivityList { get; set; }
+        public int ProfitabilityList { get; set; }
+        public int SafetyList { get; set; }
+
+        #endregion
+    }
+}

@@ -1,0 +1,19 @@
+using System;
+using System.Collections.Generic;
+using TORMETO.BaseFramework;
+
+namespace TORMETO.Acc.BusinessEntity
+{
+    /// <summary>BIPrevComparisonMonthlyResult です。</summary>
+    [Serializable]
+    public class BIPrevComparisonMonthlyResult : AccBusinessResult
+    {
+        #region コンストラクタ
+
+        public BIPrevComparisonMonthlyResult()
+        {
+        }
+
+        #endregion
+    }
+}

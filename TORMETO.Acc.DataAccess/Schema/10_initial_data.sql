@@ -1,0 +1,42 @@
+-- 新しいデータ領域の初期データです（データパターン 1：一般法人の基本の勘定科目と消費税区分）。
+-- 01_acc.sql のあとに、データ領域のスキーマを search_path の先頭にして実行します。
+-- 会社基本情報はデータ領域の作成のあと BCAccDataArea.Modify で会社のコード・名称・期間に書き換えます。
+
+INSERT INTO "Comp" ("Id", "Code", "Name", "Kana", "StartDate", "EndDate", "KoyomiMode", "BuManageMode", "Number", "CustomState",
+    "DefaultKmkAttributePattern", "DataVersion", "CombinationMode", "KmkCodeLength", "KmkCodeFillZero", "HojoCodeLength", "HojoCodeFillZero",
+    "BuCodeLength", "BuGroupCodeLength", "ProductionCostKmkMode", "DomesticFCTransaction", "EBookSaveMode", "ApprovalUserMode", "UpdateTime")
+VALUES (1, '000', '新しい会社', 'ｼﾝｷ', 20260401, 20270331, 0, 0, 1, 0, 1, '5.50', 0, 3, true, 3, true, 3, 3, false, false, false, false, now());
+
+-- 伝票番号（部門に結び付かない系列）
+INSERT INTO "JournalNumber" ("Id", "BuId", "UpdateTime") VALUES (1, NULL, now());
+
+-- 消費税区分
+INSERT INTO "TaxClass" ("Id", "Code", "Name", "Caption", "Rate", "StartDate", "EndDate", "DrCrMode", "ReducedTaxRateMode", "TaxCalcOrderNumber", "UpdateTime") VALUES
+    (1, '00', '対象外', '対象外', 0, 10101, 99991231, 0, 0, 1, now()),
+    (2, '10', '課税売上10%', '課売10%', 10, 20191001, 99991231, 2, 0, 2, now()),
+    (3, '11', '課税売上8%(軽)', '課売8%軽', 8, 20191001, 99991231, 2, 1, 3, now()),
+    (4, '30', '課税仕入10%', '課仕10%', 10, 20191001, 99991231, 1, 0, 4, now()),
+    (5, '31', '課税仕入8%(軽)', '課仕8%軽', 8, 20191001, 99991231, 1, 1, 5, now());
+
+-- 勘定科目属性（データパターン 1）
+INSERT INTO "KmkAttribute" ("Id", "Pattern", "LinkNumber", "Name", "FormalName", "GroupType", "DrTaxClassId", "CrTaxClassId", "UpdateTime") VALUES
+    (1, 1, 100, '現金・預金', '現金及び預金', NULL, 1, 1, now()),
+    (2, 1, 110, '売上債権', '売上債権', NULL, 1, 1, now()),
+    (3, 1, 300, '仕入債務', '仕入債務', NULL, 1, 1, now()),
+    (4, 1, 500, '資本金', '資本金', NULL, 1, 1, now()),
+    (5, 1, 600, '売上高', '売上高', NULL, 2, 2, now()),
+    (6, 1, 700, '仕入高', '仕入高', NULL, 4, 4, now()),
+    (7, 1, 800, '販売費及び一般管理費', '販売費及び一般管理費', NULL, 4, 4, now());
+
+-- 勘定科目（データパターン 1）
+INSERT INTO "Kmk" ("Id", "Code", "ExtendedCode", "Name", "FormalName", "Kana", "IncomeType", "DrCrMode", "KmkAttributeLinkNumber", "Pattern",
+    "DrTaxClassId", "CrTaxClassId", "UseMode", "Deletable", "DisplayMode", "UpdateTime") VALUES
+    (1, '111', '111', '現金', '現金', 'ｹﾞﾝｷﾝ', 0, 1, 100, 1, 1, 1, true, false, true, now()),
+    (2, '131', '131', '普通預金', '普通預金', 'ﾌﾂｳﾖｷﾝ', 0, 1, 100, 1, 1, 1, true, true, true, now()),
+    (3, '152', '152', '売掛金', '売掛金', 'ｳﾘｶｹｷﾝ', 0, 1, 110, 1, 1, 1, true, true, true, now()),
+    (4, '312', '312', '買掛金', '買掛金', 'ｶｲｶｹｷﾝ', 0, 2, 300, 1, 1, 1, true, true, true, now()),
+    (5, '511', '511', '資本金', '資本金', 'ｼﾎﾝｷﾝ', 0, 2, 500, 1, 1, 1, true, false, true, now()),
+    (6, '611', '611', '売上高', '売上高', 'ｳﾘｱｹﾞﾀﾞｶ', 0, 2, 600, 1, 2, 2, true, true, true, now()),
+    (7, '711', '711', '仕入高', '仕入高', 'ｼｲﾚﾀﾞｶ', 0, 1, 700, 1, 4, 4, true, true, true, now()),
+    (8, '821', '821', '給料手当', '給料手当', 'ｷｭｳﾘｮｳﾃｱﾃ', 0, 1, 800, 1, 1, 1, true, true, true, now()),
+    (9, '841', '841', '旅費交通費', '旅費交通費', 'ﾘｮﾋｺｳﾂｳﾋ', 0, 1, 800, 1, 4, 4, true, true, true, now());

@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using TORMETO.Acc.BusinessEntity;
+using TORMETO.BaseFramework;
+
+namespace TORMETO.Acc.DataAccess
+{
+    /// <summary>
+    /// ZanCalc のデータアクセスです。
+    /// </summary>
+    public class DAZanCalc : DAAccBase
+    {
+        /// <summary>ExistsHojoZan</summary>
+        public List<int> ExistsHojoZan(BEZanCalcCondition zanCalcCondition, BEComp comp)
+        {
+            return this.SelectIdList("HojoId", zanCalcCondition, zanCalcCondition.CalcDateFrom, zanCalcCondition.CalcDateTo);
+        }
+
+        /// <summary>ExistsKmkZan</summary>
+        public List<int> ExistsKmkZan(BEZanCalcCondition zanCalcCondition, BEComp comp)
+        {
+            return this.SelectIdList("KmkId", zanCalcCondition, zanCalcCondition.CalcDateFrom, zanCalcCondition.CalcDateTo);
+        }
+
+        /// <summary>ExistsKmkZanMonthly</summary>
+        public List<int> ExistsKmkZanMonthly(BEZanCalcCondition zanCalcCondition, BEXComp xComp, List<BEPastCompTerm> pastCompTermList)
+        {
+            return this.SelectIdList("KmkId", zanCalcCondition, FirstDate(xComp), LastDate(xComp));
+        }
+
+        /// <summary>IsExist</summary>
+        public bool IsExist(BEZanCalcCondition zanCalcCondition, BEComp comp)
+        {
+            return this.ExistsKmkZan(zanCalcCondition, comp).Count > 0;
+        }
+
+        /// <summary>IsExistMonthly</summary>
+        public bool IsExistMonthly(BEZanCalcCondition zanCalcCondition, BEXComp xComp, List<BEPastCompTerm> pastCompTermList)
+        {
+            return this.ExistsKmkZanMonthly(zanCalcCondition, xComp, pastCompTermList).Count > 0;
+        }
+
+        /// <summary>ZanCalc</summary>
+        public List<BEZanCalc> ZanCalc(BEZanCalcCondition zanCalcCondition)
+        {
+            return this.Calculate(zanCalcCondition, zanCalcCondition.CalcDateFrom, zanCalcCondition.CalcDateTo);
+        }
+
+        /// <summary>ZanCalcMonthly</summary>
+        public Dictionary<IntDate, List<BEZanCalc>> ZanCalcMonthly(BEZanCalcCondition zanCalcCondition, BEXComp xComp, List<BEPastCompTerm> pastCompTermList)
+        {
+            // 期の月ごとに、月初の前残高と月内の発生を集計する（キーは月の開始日）
+            Dictionary<IntDate, List<BEZanCalc>> result = new Dictionary<IntDate, List<BEZanCalc>>();
+            foreach (BEMonthRange monthRange in xComp.MonthRanges)
+            {
+                result[monthRange.FromDate] = this.Calculate(zanCalcCondition, monthRange.FromDate, monthRange.ToDate);
+            }
+            return result;
+        }
+
+        /// <summary>ZanCalcSE</summary>
+        public List<BEZanCalc> ZanCalcSE(BEZanCalcCondition zanCalcCondition)
+        {
+            return this.ZanCalc(zanCalcCondition);
+        }
+    
+
+        #region private methods
+
+        /// <summary>
+        /// 日付残高から、開始日より前の残高（科目の貸借側で見た額）と期間内の借方・貸方の発生を科目・補助・部門ごとに集計する。
+        /// 税込みのときは税額を金額に含める。
+        /// </summary>
+        private List<BEZanCalc> Calculate(BEZanCalcCondition condition, IntDate dateFrom, IntDate dateTo)
+        {
+            List<object> values = new List<object>();
+            string from = Param(values, dateFrom);
+            string to = Param(values, dateTo);
+            string credit = Param(values, DrCrMode.Cr);
+            string dr = condition.IsInTax ? "(z.\"DrMoney\" + z.\"DrTaxMoney\")" : "z.\"DrMoney\"";
+            string cr = condition.IsInTax ? "(z.\"CrMoney\" + z.\"CrTaxMoney\")" : "z.\"CrMoney\"";
+            string sql = "SELECT z.\"KmkId\", z.\"HojoId\", z.\"BuId\", "
+                + "SUM(CASE WHEN z.\"Date\" < " + from + " THEN (" + dr + " - " + cr + ") * (CASE WHEN k.\"DrCrMode\" = " + credit + " THEN -1 ELSE 1 END) ELSE 0 END) AS \"ZenZanMoney\", "
+                + "SUM(CASE WHEN z.\"Date\" < " + from + " THEN (z.\"DrTaxMoney\" - z.\"CrTaxMoney\") * (CASE WHEN k.\"DrCrMode\" = " + credit + " THEN -1 ELSE 1 END) ELSE 0 END) AS \"ZenZanTaxMoney\", "
+                + "SUM(CASE WHEN z.\"Date\" >= " + from + " THEN " + dr + " ELSE 0 END) AS \"DrMoney\", SUM(CASE WHEN z.\"Date\" >= " + from + " THEN " + cr + " ELSE 0 END) AS \"CrMoney\", "
+                + "SUM(CASE WHEN z.\"Date\" >= " + from + " THEN z.\"DrTaxMoney\" ELSE 0 END) AS \"DrTaxMoney\", SUM(CASE WHEN z.\"Date\" >= " + from + " THEN z.\"CrTaxMoney\" ELSE 0 END) AS \"CrTaxMoney\" "
+                + "FROM \"DateZan\" z JOIN \"Kmk\" k ON k.\"Id\" = z.\"KmkId\" WHERE z.\"Date\" <= " + to + Where(condition, values)
+                + " GROUP BY z.\"KmkId\", z.\"HojoId\", z.\"BuId\" ORDER BY z.\"KmkId\", z.\"HojoId\" NULLS FIRST, z.\"BuId\" NULLS FIRST";
+            return this.Query<BEZanCalc>(sql, values.ToArray());
+        }
+
+        /// <summary>
+        /// 期間に残高か発生のある科目（または補助）の ID を返す。
+        /// </summary>
+        private List<int> SelectIdList(string column, BEZanCalcCondition condition, IntDate dateFrom, IntDate dateTo)
+        {
+            List<int> list = new List<int>();
+            foreach (BEZanCalc zanCalc in this.Calculate(condition, dateFrom, dateTo))
+            {
+                int id = column == "HojoId" ? zanCalc.HojoId : zanCalc.KmkId;
+                if (id != 0 && !list.Contains(id) && (zanCalc.ZenZanMoney != 0 || zanCalc.DrMoney != 0 || zanCalc.CrMoney != 0))
+                {
+                    list.Add(id);
+                }
+            }
+            return list;
+        }
+
+        /// <summary>
+        /// 科目・補助・部門の条件を WHERE 句に足す。
+        /// </summary>
+        private static string Where(BEZanCalcCondition condition, List<object> values)
+        {
+            string where = string.Empty;
+            if (condition.KmkIdList != null && condition.KmkIdList.Count > 0)
+            {
+                where += " AND z.\"KmkId\" = ANY(" + Param(values, condition.KmkIdList.ToArray()) + ")";
+            }
+            if (condition.HojoIdList != null && condition.HojoIdList.Count > 0)
+            {
+                where += " AND z.\"HojoId\" = ANY(" + Param(values, condition.HojoIdList.ToArray()) + ")";
+            }
+            if (condition.BuCondition != null && condition.BuCondition.IdCollection.Count > 0)
+            {
+                string not = condition.BuCondition.IdOperator == WhereQueryOperator.NotIn ? "NOT " : string.Empty;
+                where += " AND " + not + "COALESCE(z.\"BuId\", 0) = ANY(" + Param(values, condition.BuCondition.IdCollection.ToArray()) + ")";
+            }
+            else if (condition.BuCondition != null && condition.BuCondition.Id != 0)
+            {
+                where += " AND z.\"BuId\" = " + Param(values, condition.BuCondition.Id);
+            }
+            return where;
+        }
+
+        /// <summary>
+        /// 期の最初の日を返す。
+        /// </summary>
+        private static IntDate FirstDate(BEXComp xComp)
+        {
+            return xComp.MonthRanges.Count == 0 ? xComp.Comp.StartDate : xComp.MonthRanges[0].FromDate;
+        }
+
+        /// <summary>
+        /// 期の最後の日を返す。
+        /// </summary>
+        private static IntDate LastDate(BEXComp xComp)
+        {
+            return xComp.MonthRanges.Count == 0 ? xComp.Comp.EndDate : xComp.MonthRanges[xComp.MonthRanges.Count - 1].ToDate;
+        }
+
+        #endregion
+    }
+}
