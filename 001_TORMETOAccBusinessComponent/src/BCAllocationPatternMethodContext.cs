@@ -158,7 +158,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
             if (Comp == null && !this.RetrieveComp())
             {
-                this.SetConstraintError("011", Menu.Organization.ReplaceCompanyText("会社基本情報を取得できませんでした。"));
+                this.SetConstraintError("011", BaseFramework.Menu.Organization.ReplaceCompanyText("会社基本情報を取得できませんでした。"));
                 return;
             }
             if (CommonBu == null && !this.RetrieveCommonBu())

@@ -114,11 +114,11 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <summary>
 		/// 該当する1件のデータの取得。
 		/// </summary>
-		/// <param name="forUpdate">更新のロックを行うならばtrue</param>
+		/// <param name="mustExistTarget">対象が必ずあるべきで、更新のロックを行うならばtrue</param>
 		/// <returns></returns>
-		public bool RetrieveHelperMethod( bool forUpdate )
+		public bool RetrieveHelperMethod( bool mustExistTarget )
 		{
-			return RetrieveHelper( forUpdate );
+			return RetrieveHelper( mustExistTarget );
 
 		}
 
@@ -239,7 +239,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 			AccLog.Lap( "BCBankTransferMethodContext.Find() 取得開始" );
 			// ひも付け区分マスタを取得し、(マスタロック)状態をBankTransferに設定する
-			BCHojoMethodContext ctx = BCFactory.Instance.CreateBCHojo( );
+			IBCHojo ctx = BCFactory.Instance.CreateBCHojo( );
 			BEHojoCondition hojoCond = new BEHojoCondition( );
 			if( Condition != null )
 			{

@@ -670,8 +670,8 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             /*--- 他端末使用中チェック ---*/
-            methodContext.CheckMasterLock(beBeginningBalance);
-            methodContext.CheckMasterLock(beBeginningBalance);
+            methodContext.CheckMasterLock((IKmkMasterLock)beBeginningBalance);
+            methodContext.CheckMasterLock((IBuMasterLock)beBeginningBalance);
             result.Target = beBeginningBalance;
             result.ExclusiveRecordBu = methodContext.ExclusiveRecordBu;
             result.ExclusiveRecordKmk = methodContext.ExclusiveRecordKmk;

@@ -357,7 +357,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="isHojoZan">補助集計フラグ</param>
         /// <param name="isThisYearResult">当期実績フラグ</param>
         /// <returns>残高集計用条件</returns>
-        private static BEZanCalcCondition CreateZanCalcCondition(BEBudgetReportCondition beCondition, bool isHojoZan, bool isThisYearResult)
+        private BEZanCalcCondition CreateZanCalcCondition(BEBudgetReportCondition beCondition, bool isHojoZan, bool isThisYearResult)
         {
             //条件クラスを作成し、共通プロパティを設定する。
             BEZanCalcCondition condition = new BEZanCalcCondition
@@ -521,7 +521,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beKmk">科目エンティティ</param>
         /// <param name="compareDrCrMode">予算科目貸借</param>
         /// <param name="monthlyItemList">予算比較表の月次明細リスト</param>
-        private static void SetResults(List<PeriodDate> intervalList, Dictionary<IntDate, List<BEZanCalc>> zanDitionary, BEKmk beKmk, DrCrMode compareDrCrMode, List<BEBudgetMonthlyItem> monthlyItemList)
+        private void SetResults(List<PeriodDate> intervalList, Dictionary<IntDate, List<BEZanCalc>> zanDitionary, BEKmk beKmk, DrCrMode compareDrCrMode, List<BEBudgetMonthlyItem> monthlyItemList)
         {
             int monthlyCounter = 0;
             intervalList.ForEach(delegate (PeriodDate periodDate)
@@ -550,7 +550,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="compareDrCrMode">予算科目貸借</param>
         /// <param name="monthlyItemList">予算比較表の月次明細リスト</param>
         /// <param name="targetDrCrMode">補助科目エンティティに紐づく科目情報の貸借区分</param>
-        private static void SetHojoResults(List<PeriodDate> intervalList, Dictionary<IntDate, List<BEZanCalc>> zanDitionary, BEHojoSimple beHojo, DrCrMode compareDrCrMode, List<BEBudgetMonthlyItem> monthlyItemList, DrCrMode targetDrCrMode)
+        private void SetHojoResults(List<PeriodDate> intervalList, Dictionary<IntDate, List<BEZanCalc>> zanDitionary, BEHojoSimple beHojo, DrCrMode compareDrCrMode, List<BEBudgetMonthlyItem> monthlyItemList, DrCrMode targetDrCrMode)
         {
             int monthlyCounter = 0;
             intervalList.ForEach(delegate (PeriodDate periodDate)
@@ -611,7 +611,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
         }
 
-        private static List<BEBudgetMonthlyItem> CreateMonthlyItemList(List<PeriodDate> intervalList, List<BEMonthRange> monthRangeList)
+        private List<BEBudgetMonthlyItem> CreateMonthlyItemList(List<PeriodDate> intervalList, List<BEMonthRange> monthRangeList)
         {
             List<BEBudgetMonthlyItem> monthlyItemList = new List<BEBudgetMonthlyItem>();
             intervalList.ForEach(delegate (PeriodDate periodDate)
@@ -628,7 +628,7 @@ namespace TORMETO.Acc.BusinessComponent
             return monthlyItemList;
         }
 
-        private static List<BEBudgetMonthlyItem> CreateMonthlyItemList(List<PeriodDate> intervalList, List<BEPastMonthRange> monthRangeList)
+        private List<BEBudgetMonthlyItem> CreateMonthlyItemList(List<PeriodDate> intervalList, List<BEPastMonthRange> monthRangeList)
         {
             List<BEBudgetMonthlyItem> monthlyItemList = new List<BEBudgetMonthlyItem>();
             intervalList.ForEach(delegate (PeriodDate periodDate)

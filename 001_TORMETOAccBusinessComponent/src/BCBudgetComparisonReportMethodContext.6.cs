@@ -185,7 +185,7 @@ namespace TORMETO.Acc.BusinessComponent
         {
             if (xComp == null)
             {
-                throw AccExceptionFactory.CreateArgumentNullException(Menu.Organization.ReplaceCompanyText("会社基本情報(月度範囲)"));
+                throw AccExceptionFactory.CreateArgumentNullException(BaseFramework.Menu.Organization.ReplaceCompanyText("会社基本情報(月度範囲)"));
             }
 
             BEAccCondition tmpCondition = CastToAccCondition().Clone();

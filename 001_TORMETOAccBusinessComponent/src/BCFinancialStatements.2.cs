@@ -6,7 +6,6 @@ using TORMETO.BaseFramework;
 using System.Text.RegularExpressions;
 using TORMETO.Acc.DataAccess;
 using TORMETO.BusinessEntity;
-using DATemplateType = TORMETO.Acc.BusinessEntity.DATemplateType;
 
 namespace TORMETO.Acc.BusinessComponent
 {
@@ -189,7 +188,7 @@ namespace TORMETO.Acc.BusinessComponent
             BEAccCondition beCondition, BEFinancialStatementsCondition beFsCondition,
             BIFinancialStatementsResult result, BIFinancialStatementsAxis axisResult,
             List<BEKmk> kmkList, ZanMoneyLists zanMoneyLists, int dataPattern, DatabaseCollationType collationType,
-            Dictionary<int, BEFinancialStatementsAxis> targetAxisDicitionary, bool? calcBSFlag)
+            Dictionary<int, BEFinancialStatementsAxis> targetAxisDicitionary, bool? calcBSFlag = null)
         {
             List<BEFinancialStatementsAxis> axisList = new List<BEFinancialStatementsAxis>();
             Dictionary<string, List<BEKmk>> connectKmkDictionary = new Dictionary<string, List<BEKmk>>(StringTool.CreateEqualityComparer(collationType));

@@ -412,7 +412,7 @@ namespace TORMETO.Acc.BusinessComponent
 			{
 				axis.ChildKmkList.ForEach((childKmk) =>
 				{
-					if (condition.ZanMoneyDictionary.ContainsKey(childKmk.Id))
+					if (zanMoneyDictionary.ContainsKey(childKmk.Id))
 					{
 						decimal leftZanChild = decimal.Zero;
 						decimal rightZanChild = decimal.Zero;

@@ -229,9 +229,9 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="targetKmk"></param>
         /// <param name="isRight"></param>
         /// <param name="isOnlyZenzan"></param>
-        /// <param name="isOnlyOccuer"></param>
+        /// <param name="isOnlyOccur"></param>
         /// <returns></returns>
-        private decimal GetZanForCalculation(BEFinancialStatementsAxis axis, BEZanCalc zanMoney, BEKmk targetKmk, bool isRight, bool isOnlyZenzan, bool isOnlyOccuer)
+        private decimal GetZanForCalculation(BEFinancialStatementsAxis axis, BEZanCalc zanMoney, BEKmk targetKmk = null, bool isRight = false, bool isOnlyZenzan = false, bool isOnlyOccur = false)
         {
             decimal result = decimal.Zero;
             List<long> groupTypeList = null;
@@ -264,7 +264,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                 // The previous balance is cleared after it has been signed. Only-occurrence then
                 // leaves just this period's movement.
-                if (isOnlyOccuer) zenzanMoney = decimal.Zero;
+                if (isOnlyOccur) zenzanMoney = decimal.Zero;
 
                 if (axis.DrCrMode == DrCrMode.Dr)
                 {
@@ -309,7 +309,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="axis"></param>
         /// <param name="money1"></param>
         /// <param name="money2"></param>
-        private void AddMoneyForAxis(BookType bookType, BEFinancialStatementsAxis axis, decimal money1, decimal money2)
+        private void AddMoneyForAxis(BookType bookType, BEFinancialStatementsAxis axis, decimal money1, decimal money2 = 0)
         {
             // TemporaryHospital books always add into both columns, whatever the display mode is.
             if (BookType.TemporaryHospital == bookType)

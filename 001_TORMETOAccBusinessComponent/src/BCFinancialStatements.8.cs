@@ -19,7 +19,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 決算書用の軸データを作成します。遡及用
         /// </summary>
         /// <param name="axisList">軸データ</param>
-        private static void MergeRetroactionWithAxis(List<BEFinancialStatementsAxis> axisList)
+        private void MergeRetroactionWithAxis(List<BEFinancialStatementsAxis> axisList)
         {
             // Only the Zenzan rows present on entry are expanded. The inserted clones change their
             // row type, so they are never expanded again.
@@ -70,7 +70,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="axisList">軸データ</param>
         /// <param name="zanSEList">残高データ</param>
-        private static void MergeZanWithAxis(List<BEFinancialStatementsAxis> axisList, List<BEZanCalc> zanSEList, DatabaseCollationType collationType, BEAccCondition beCondition)
+        private void MergeZanWithAxis(List<BEFinancialStatementsAxis> axisList, List<BEZanCalc> zanSEList, DatabaseCollationType collationType, BEAccCondition beCondition)
         {
             //摘要ごとに行を登録する
             zanSEList.ForEach((BEZanCalc zanMoney) =>

@@ -96,6 +96,16 @@ namespace TORMETO.Acc.BusinessComponent
         }
 
         /// <summary>
+        /// 初期化データ取込の結果が警告またはエラーかを返します。
+        /// </summary>
+        /// <param name="result">初期化データ取込の結果</param>
+        /// <returns>警告またはエラーなら true</returns>
+        public bool isWarnError(BusinessResult result)
+        {
+            return result != null && result.Status == BusinessStatus.Error;
+        }
+
+        /// <summary>
         /// 初期化に使用する条件を作成して返します。
         /// </summary>
         /// <returns>作成した初期化条件。</returns>

@@ -411,7 +411,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // コードが重複する時
                 if (codeKeyHojoDic.ContainsKey(beHojo.Code))
                 {
-                    methodContext.SetConstraintError("001", TORMETO.Acc.BusinessEntity.ErrorMessageConstraint.GetUniqueCodeMessage2(Info, "一括作成"));
+                    methodContext.SetConstraintError("001", TORMETO.BaseFramework.BusinessComponent.ErrorMessageConstraint.GetUniqueCodeMessage2(Info, "一括作成"));
                     return true;
                 }
                 else
@@ -430,7 +430,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // 拡張コードが重複する時
                 if (exCodeKeyHojoDic.ContainsKey(beHojo.ExtendedCode))
                 {
-                    methodContext.SetConstraintError("008", TORMETO.Acc.BusinessEntity.ErrorMessageConstraint.GetUniqueExtendedCodeMessage2(Info, "一括作成"));
+                    methodContext.SetConstraintError("008", TORMETO.BaseFramework.BusinessComponent.ErrorMessageConstraint.GetUniqueExtendedCodeMessage2(Info, "一括作成"));
                     return true;
                 }
                 else
@@ -468,10 +468,10 @@ namespace TORMETO.Acc.BusinessComponent
                     // A duplicate of union id plus ledger id is reported with the same
                     // code-duplicate error 001 as a duplicate code and name.
                     case "UK_Hojo_HojoUnionId_KmkId":            // 一意制約_補助科目_補助科目結合ID_科目ID
-                        constraintUnique = new ConstraintUnique("001", TORMETO.Acc.BusinessEntity.ErrorMessageConstraint.GetUniqueCodeMessage2(Info, "一括作成"));
+                        constraintUnique = new ConstraintUnique("001", TORMETO.BaseFramework.BusinessComponent.ErrorMessageConstraint.GetUniqueCodeMessage2(Info, "一括作成"));
                         break;
                     case "UK_HojoUnion_ExtendedCode_Name":       // 一意制約_補助科目_拡張コード_名称
-                        constraintUnique = new ConstraintUnique("008", TORMETO.Acc.BusinessEntity.ErrorMessageConstraint.GetUniqueExtendedCodeMessage2(Info, "一括作成"));
+                        constraintUnique = new ConstraintUnique("008", TORMETO.BaseFramework.BusinessComponent.ErrorMessageConstraint.GetUniqueExtendedCodeMessage2(Info, "一括作成"));
                         break;
                     // その他の制約エラーは上位へスローする
                     default:
@@ -486,24 +486,24 @@ namespace TORMETO.Acc.BusinessComponent
                 switch (ex.Constraint)
                 {
                     case "FK_Hojo_KmkId":                 // 参照制約_補助科目_科目
-                        constraintReferenceTo = new ConstraintReferenceTo("007", TORMETO.Acc.BusinessEntity.ErrorMessageConstraint.GetNotExistRefMasterMessage1(Info, "勘定科目"));
+                        constraintReferenceTo = new ConstraintReferenceTo("007", TORMETO.BaseFramework.BusinessComponent.ErrorMessageConstraint.GetNotExistRefMasterMessage1(Info, "勘定科目"));
                         break;
                     case "FK_Hojo_HojoUnionId":           // 参照制約_補助科目_補助科目結合
-                        constraintReferenceTo = new ConstraintReferenceTo("007", TORMETO.Acc.BusinessEntity.ErrorMessageConstraint.GetNotExistRefMasterMessage1(Info, "補助科目結合"));
+                        constraintReferenceTo = new ConstraintReferenceTo("007", TORMETO.BaseFramework.BusinessComponent.ErrorMessageConstraint.GetNotExistRefMasterMessage1(Info, "補助科目結合"));
                         break;
                     case "FK_Hojo_DrTaxClassId":          // 参照制約_補助科目_借方税区分
                     case "FK_Hojo_CrTaxClassId":          // 参照制約_補助科目_貸方税区分
-                        constraintReferenceTo = new ConstraintReferenceTo("007", TORMETO.Acc.BusinessEntity.ErrorMessageConstraint.GetNotExistRefMasterMessage1(Info, "税区分"));
+                        constraintReferenceTo = new ConstraintReferenceTo("007", TORMETO.BaseFramework.BusinessComponent.ErrorMessageConstraint.GetNotExistRefMasterMessage1(Info, "税区分"));
                         break;
                     case "FK_Hojo_HsId":                  // 参照制約_補助科目_本社支社情報
-                        constraintReferenceTo = new ConstraintReferenceTo("007", TORMETO.Acc.BusinessEntity.ErrorMessageConstraint.GetNotExistRefMasterMessage1(Info, "本社支社情報"));
+                        constraintReferenceTo = new ConstraintReferenceTo("007", TORMETO.BaseFramework.BusinessComponent.ErrorMessageConstraint.GetNotExistRefMasterMessage1(Info, "本社支社情報"));
                         break;
                     case "FK_Hojo_DrCfDirectId":          // 参照制約_補助科目_直接法　借方
                     case "FK_Hojo_CrCfDirectId":          // 参照制約_補助科目_直接法　貸方
                     case "FK_Hojo_DrCfIndirectId":        // 参照制約_補助科目_間接法　借方
                     case "FK_Hojo_CrCfIndirectId":        // 参照制約_補助科目_間接法　貸方
                     case "FK_Hojo_PlCfIndirectId":        // 参照制約_補助科目_間接法　ＰＬ項目
-                        constraintReferenceTo = new ConstraintReferenceTo("007", TORMETO.Acc.BusinessEntity.ErrorMessageConstraint.GetNotExistRefMasterMessage1(Info, "キャッシュ・フロー集計情報"));
+                        constraintReferenceTo = new ConstraintReferenceTo("007", TORMETO.BaseFramework.BusinessComponent.ErrorMessageConstraint.GetNotExistRefMasterMessage1(Info, "キャッシュ・フロー集計情報"));
                         break;
                     // その他の制約エラーは上位へスローする
                     default:

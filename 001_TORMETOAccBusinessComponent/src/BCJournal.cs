@@ -18,7 +18,7 @@ namespace TORMETO.Acc.BusinessComponent {
     /// 仕訳関連の処理を実装するクラスです。
     /// </summary>
     [LoggingContext(), ExceptionContext("仕訳", "BCJNL"), SessionContext(), OperationLogContext()]
-    public class BCJournal : ContextBoundObject, IBCJournal, IBCJournalInternal {
+    public partial class BCJournal : ContextBoundObject, IBCJournal, IBCJournalInternal {
         /// <summary>
         /// Prefix for this class's error codes. Each method's ErrCode is its method code followed
         /// by ExpErrCode, e.g. "BCJNL010" + "900" = "BCJNL010900".

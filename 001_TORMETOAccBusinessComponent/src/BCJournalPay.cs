@@ -7,7 +7,7 @@ using TORMETO.Acc.BusinessEntity;
 using TORMETO.Acc.DataAccess;
 using TORMETO.BaseFramework;
 using TORMETO.BaseFramework.BusinessComponent;
-using o = TORMETO.Acc.BusinessEntity.ErrorMessageConstraint;
+using o = TORMETO.BaseFramework.BusinessComponent.ErrorMessageConstraint;
 
 
 namespace TORMETO.Acc.BusinessComponent

@@ -852,7 +852,7 @@ namespace TORMETO.Acc.BusinessComponent
                 if (targetKmk.Code.Length > length)
                 {
                     throw new TormetoBCException(
-                        String.Format(Menu.Organization.ReplaceCompanyText("勘定科目 '{0} {1}' は会社基本情報の勘定科目コード桁数を超えています。"), targetKmk.Code, targetKmk.Name));
+                        String.Format(BaseFramework.Menu.Organization.ReplaceCompanyText("勘定科目 '{0} {1}' は会社基本情報の勘定科目コード桁数を超えています。"), targetKmk.Code, targetKmk.Name));
                 }
 
             }

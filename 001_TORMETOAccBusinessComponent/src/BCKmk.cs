@@ -10,7 +10,8 @@ using System.Xml.Serialization;
 
 namespace TORMETO.Acc.BusinessComponent
 {
-	[OperationLogContext,ExceptionContext("勘定科目", "BCKMK", ServerLayerType.BusinessComponent), SessionContext(SessionMode.Default), LoggingContext()]
+	// BCKmk.5.cs が同じ属性を持つため、ここではつけない。
+	//[OperationLogContext,ExceptionContext("勘定科目", "BCKMK", ServerLayerType.BusinessComponent), SessionContext(SessionMode.Default), LoggingContext()]
 	public partial class BCKmk : ContextBoundObject, IBCKmkInternal, IBCKmk
 	{
 		internal const string Info = "勘定科目";

@@ -224,7 +224,7 @@ namespace TORMETO.Acc.BusinessComponent
             // 他ユーザーがログオンしていないか
             if (new TORMETO.BaseFramework.DB.LocalDatabase().CacheBehavior == TORMETO.BaseFramework.LocalCacheBehavior.Create)
             {
-                context.Constraints.Add(new ConstraintOtherUserLogOn());
+                context.Constraints.Add(new BCTaxClass.ConstraintOtherUserLogOn());
             }
 
             // The order matters: the logon check runs before all locks are taken.

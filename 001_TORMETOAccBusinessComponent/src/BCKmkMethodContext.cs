@@ -422,7 +422,7 @@ namespace TORMETO.Acc.BusinessComponent
             if (!RetrieveComp())
                 return false;
 
-            BCCashFlowItem bcCashFlowItem = BCFactory.Instance.CreateBCCashFlowItem();
+            IBCCashFlowItem bcCashFlowItem = BCFactory.Instance.CreateBCCashFlowItem();
 
             BECashFlowItemResult cashFlowItemResult = bcCashFlowItem.Find(null);
 
@@ -455,7 +455,7 @@ namespace TORMETO.Acc.BusinessComponent
             if (!RetrieveComp())
                 return false;
 
-            BCFinancingItem bcFinancingItem =  BCFactory.Instance.CreateBCFinancingItem();
+            IBCFinancingItem bcFinancingItem =  BCFactory.Instance.CreateBCFinancingItem();
 
             BEFinancingItemResult financingItemResult = bcFinancingItem.Find(null);
 

@@ -78,7 +78,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             // ユーザ情報取得オブジェクト
-            BCAreaUser bcAreaUser = BCFactory.Instance.CreateBCAreaUser();
+            IBCAreaUser bcAreaUser = BCFactory.Instance.CreateBCAreaUser();
 
             // 検索条件
             BEAreaUserCondition cond = new BEAreaUserCondition()
@@ -120,7 +120,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
             
             // 部門情報取得オブジェクト
-            BCBu bcBu = BCFactory.Instance.CreateBCBu();
+            IBCBu bcBu = BCFactory.Instance.CreateBCBu();
 
             // 部門情報
             BusinessEntityResult<BEBu> result = bcBu.Get(buId, false);
@@ -153,7 +153,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             // 会社情報取得オブジェクト
-            BCComp bcComp = BCFactory.Instance.CreateBCComp();
+            IBCComp bcComp = BCFactory.Instance.CreateBCComp();
 
             // 会社情報
             BusinessEntityResult<BEComp> result = bcComp.Get(false);

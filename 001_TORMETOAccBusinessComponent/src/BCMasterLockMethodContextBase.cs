@@ -8,10 +8,10 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// マスタロック使用の有無を確認する操作のメソッド呼出し管理を提供します。
     /// </summary>
-    internal abstract class BCMasterLockMethodContextBase : BCMethodContext, IMasterLockMethodContext
+    internal abstract class BCMasterLockMasterMethodContextBase : BCMasterMethodContext, IMasterLockMethodContext
     {
-        public BCMasterLockMethodContextBase() { }
-        public BCMasterLockMethodContextBase(BusinessResult result)
+        public BCMasterLockMasterMethodContextBase() { }
+        public BCMasterLockMasterMethodContextBase(BusinessResult result)
             : base(result)
         { }
 

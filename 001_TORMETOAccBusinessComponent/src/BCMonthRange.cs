@@ -397,7 +397,7 @@ namespace TORMETO.Acc.BusinessComponent
         {
             /// <summary>エラーメッセージ</summary>
             private static readonly string ErrorMessage =
-                Menu.Organization.ReplaceCompanyText("月度範囲の最初の開始日・最後の終了日が会社基本情報の期首日・期末日と一致していません。");
+                BaseFramework.Menu.Organization.ReplaceCompanyText("月度範囲の最初の開始日・最後の終了日が会社基本情報の期首日・期末日と一致していません。");
 
             public ExceptionConstraintMonthRangeDate(IntDate startDate, IntDate endDate)
             {

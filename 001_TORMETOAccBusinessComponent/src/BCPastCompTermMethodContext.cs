@@ -85,7 +85,7 @@ namespace TORMETO.Acc.BusinessComponent
                 return true;
             }
 
-            BPXComp bpXComp = BCFactory.Instance.CreateBPXComp();
+            IBPXComp bpXComp = BCFactory.Instance.CreateBPXComp();
             BusinessEntityResult<BEXComp> xCompResult = bpXComp.GetCache();
 
             // On an error status the code and message are copied into this context's

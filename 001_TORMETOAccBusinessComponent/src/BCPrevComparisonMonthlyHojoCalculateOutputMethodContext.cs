@@ -46,15 +46,15 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 new ExceptionConstraintConditionNotNull(),
                 new ExceptionConstraintCondition(() => condition.Validate_PrevComparisonMonthlyHojo(false, true)),
-                new Constraints.ConstraintExsistRefMasterCondition(Constraints.ConstraintExsistRefMasterCondition.CheckType.Kmk, Constraints.ConstraintExsistRefMasterCondition.ConditionType.Condition),
-                new Constraints.ConstraintExsistRefMasterCondition(Constraints.ConstraintExsistRefMasterCondition.CheckType.BuAndBuGroup, Constraints.ConstraintExsistRefMasterCondition.ConditionType.Condition),
-                new Constraints.ConstraintRefMasterLockRefMaster(Constraints.ConstraintRefMasterLockRefMaster.CheckType.Kmk, Constraints.ConstraintRefMasterLockRefMaster.EntityType.Condition),
-                new Constraints.ConstraintRefMasterLockRefMaster(Constraints.ConstraintRefMasterLockRefMaster.CheckType.BuAndBuGroup, Constraints.ConstraintRefMasterLockRefMaster.EntityType.Condition),
-                new Constraints.ConstraintRefMasterLockBuBuManageMode(Constraints.ConstraintRefMasterLockBuBuManageMode.CheckBuManageType.AllKmk),
-                new Constraints.ConstraintRefMasterLockBuPLSpecifiedKmk(),
-                new Constraints.ConstraintBuConsistency(Constraints.ConstraintBuConsistency.CheckBuManageType.None,Constraints.ConstraintBuConsistency.EntityType.Condition),
-                new Constraints.ConstraintBuKmkConsistencyPL(Constraints.ConstraintBuKmkConsistencyPL.EntityType.Condition),
-                new Constraints.ConstraintBuGroupEntryNotExists()
+                new TORMETO.Acc.BusinessComponent.Constraints.ConstraintExsistRefMasterCondition(TORMETO.Acc.BusinessComponent.Constraints.ConstraintExsistRefMasterCondition.CheckType.Kmk, TORMETO.Acc.BusinessComponent.Constraints.ConstraintExsistRefMasterCondition.ConditionType.Condition),
+                new TORMETO.Acc.BusinessComponent.Constraints.ConstraintExsistRefMasterCondition(TORMETO.Acc.BusinessComponent.Constraints.ConstraintExsistRefMasterCondition.CheckType.BuAndBuGroup, TORMETO.Acc.BusinessComponent.Constraints.ConstraintExsistRefMasterCondition.ConditionType.Condition),
+                new TORMETO.Acc.BusinessComponent.Constraints.ConstraintRefMasterLockRefMaster(TORMETO.Acc.BusinessComponent.Constraints.ConstraintRefMasterLockRefMaster.CheckType.Kmk, TORMETO.Acc.BusinessComponent.Constraints.ConstraintRefMasterLockRefMaster.EntityType.Condition),
+                new TORMETO.Acc.BusinessComponent.Constraints.ConstraintRefMasterLockRefMaster(TORMETO.Acc.BusinessComponent.Constraints.ConstraintRefMasterLockRefMaster.CheckType.BuAndBuGroup, TORMETO.Acc.BusinessComponent.Constraints.ConstraintRefMasterLockRefMaster.EntityType.Condition),
+                new TORMETO.Acc.BusinessComponent.Constraints.ConstraintRefMasterLockBuBuManageMode(TORMETO.Acc.BusinessComponent.Constraints.ConstraintRefMasterLockBuBuManageMode.CheckBuManageType.AllKmk),
+                new TORMETO.Acc.BusinessComponent.Constraints.ConstraintRefMasterLockBuPLSpecifiedKmk(),
+                new TORMETO.Acc.BusinessComponent.Constraints.ConstraintBuConsistency(TORMETO.Acc.BusinessComponent.Constraints.ConstraintBuConsistency.CheckBuManageType.None,TORMETO.Acc.BusinessComponent.Constraints.ConstraintBuConsistency.EntityType.Condition),
+                new TORMETO.Acc.BusinessComponent.Constraints.ConstraintBuKmkConsistencyPL(TORMETO.Acc.BusinessComponent.Constraints.ConstraintBuKmkConsistencyPL.EntityType.Condition),
+                new TORMETO.Acc.BusinessComponent.Constraints.ConstraintBuGroupEntryNotExists()
             };
         }
         

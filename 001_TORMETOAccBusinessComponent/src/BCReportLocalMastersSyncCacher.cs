@@ -46,6 +46,7 @@ namespace TORMETO.Acc.BusinessComponent
             // The live list is returned, not a copy, so adding or removing items here changes what
             // SyncCacheLocalMasters will process.
             get{return m_SyncCachers;}
+            set{m_SyncCachers = value;}
         }
 
         /// <summary>

@@ -328,7 +328,7 @@ namespace TORMETO.Acc.BusinessComponent
 
         #region BCTaxClass.ConstraintOtherUserLogOn
 
-        private class ConstraintOtherUserLogOn : IBusinessConstraint
+        internal class ConstraintOtherUserLogOn : IBusinessConstraint
         {
             private const string ErrorCode = "308";
 

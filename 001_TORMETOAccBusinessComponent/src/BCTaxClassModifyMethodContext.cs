@@ -103,7 +103,7 @@ namespace TORMETO.Acc.BusinessComponent
             Constraints.Clear();
             Constraints.Add(new ExceptionConstraintConditionNotNull());
             // Passes false to the tax class modify validation of the search condition.
-            Constraints.Add(new ExceptionConstraintCondition(() => Condition.Validate_TaxClassModify(false)));
+            Constraints.Add(new ExceptionConstraintCondition(() => ((BEAccCondition)Condition).Validate_TaxClassModify(false)));
             Constraints.Add(new ConstraintExsistRefMasterCondition(
                 ConstraintExsistRefMasterCondition.CheckType.TaxClass,
                 ConstraintExsistRefMasterCondition.ConditionType.Condition));

@@ -74,11 +74,11 @@ namespace TORMETO.Acc.BusinessComponent
             // Condition safely if constraints are checked in order.
             constraints.Add(new ExceptionConstraintCondition(() => this.Condition.Validate_TrialBalanceBuList(isOutputCommonHojoList: false, isKmkListOutput: false)));
             constraints.Add(new ExceptionConstraintCommonHojoPageEntryListSpec());
-            constraints.Add(new Constraints.ConstraintExsistRefMasterCondition(Constraints.ConstraintExsistRefMasterCondition.CheckType.BuAndBuGroup, Constraints.ConstraintExsistRefMasterCondition.ConditionType.Condition));
-            constraints.Add(new Constraints.ConstraintRefMasterLockRefMaster(Constraints.ConstraintRefMasterLockRefMaster.CheckType.BuAndBuGroup, Constraints.ConstraintRefMasterLockRefMaster.EntityType.Condition));
-            constraints.Add(new Constraints.ConstraintRefMasterLockBuBuManageMode(Constraints.ConstraintRefMasterLockBuBuManageMode.CheckBuManageType.ALLorPL));
-            constraints.Add(new Constraints.ConstraintBuConsistency(Constraints.ConstraintBuConsistency.CheckBuManageType.None, Constraints.ConstraintBuConsistency.EntityType.Condition));
-            constraints.Add(new Constraints.ConstraintBuGroupEntryNotExists());
+            constraints.Add(new TORMETO.Acc.BusinessComponent.Constraints.ConstraintExsistRefMasterCondition(TORMETO.Acc.BusinessComponent.Constraints.ConstraintExsistRefMasterCondition.CheckType.BuAndBuGroup, TORMETO.Acc.BusinessComponent.Constraints.ConstraintExsistRefMasterCondition.ConditionType.Condition));
+            constraints.Add(new TORMETO.Acc.BusinessComponent.Constraints.ConstraintRefMasterLockRefMaster(TORMETO.Acc.BusinessComponent.Constraints.ConstraintRefMasterLockRefMaster.CheckType.BuAndBuGroup, TORMETO.Acc.BusinessComponent.Constraints.ConstraintRefMasterLockRefMaster.EntityType.Condition));
+            constraints.Add(new TORMETO.Acc.BusinessComponent.Constraints.ConstraintRefMasterLockBuBuManageMode(TORMETO.Acc.BusinessComponent.Constraints.ConstraintRefMasterLockBuBuManageMode.CheckBuManageType.ALLorPL));
+            constraints.Add(new TORMETO.Acc.BusinessComponent.Constraints.ConstraintBuConsistency(TORMETO.Acc.BusinessComponent.Constraints.ConstraintBuConsistency.CheckBuManageType.None, TORMETO.Acc.BusinessComponent.Constraints.ConstraintBuConsistency.EntityType.Condition));
+            constraints.Add(new TORMETO.Acc.BusinessComponent.Constraints.ConstraintBuGroupEntryNotExists());
 
             // Only a Failed status rejects the request; warnings still pass.
             return this.CheckConstraints(constraints).Status != BusinessStatus.Failed;

@@ -183,7 +183,7 @@ namespace TORMETO.Acc.BusinessComponent
                 return result;
             }
 
-            BCTrialBalancePatternInternal bcTrialBalancePatternInternal = BCFactory.Instance.CreateBCTrialBalancePatternInternal();
+            IBCTrialBalancePatternInternal bcTrialBalancePatternInternal = BCFactory.Instance.CreateBCTrialBalancePatternInternal();
             BusinessEntityResult<List<BETrialBalanceEdit>> editResult = bcTrialBalancePatternInternal.FindEdit_Internal(beTrialBalancePatternCondition);
             if (editResult.Status == BusinessStatus.FatalError)
             {
@@ -533,7 +533,7 @@ namespace TORMETO.Acc.BusinessComponent
                 axisCondition.Option |= AxisOptionFlags.IgnoreEdit;
             }
 
-            BCTrialBalanceInternal bcTrialBalance = BCFactory.Instance.CreateBCTrialBalanceInternal();
+            IBCTrialBalanceInternal bcTrialBalance = BCFactory.Instance.CreateBCTrialBalanceInternal();
             BusinessEntityResult<List<BETrialBalanceAxis>> resultAxis = bcTrialBalance.GetAxis_Internal(axisCondition);
 
             return resultAxis;
@@ -788,7 +788,7 @@ namespace TORMETO.Acc.BusinessComponent
         {
             BEZanCalcCondition zanCalcCondition = this.CreateZanCalcCondition(beCondition, intervalList, CalcWayForZanCalc.Normal, kmkAttributeType);
 
-            BCZanCalcInternal bcZanCalcInternal = BCFactory.Instance.CreateBCZanCalcInternal();
+            IBCZanCalcInternal bcZanCalcInternal = BCFactory.Instance.CreateBCZanCalcInternal();
 
             return bcZanCalcInternal.CalcMonthly_Internal(zanCalcCondition, beXComp, pastCompTermList);
         }
@@ -2320,10 +2320,10 @@ namespace TORMETO.Acc.BusinessComponent
             protected BEZanCalcCondition CreateZanClacCondition(
                 BEAccCondition calculationCondition,
                 BCTrialBalanceMonthlyMethodContext methodContext,
-                CalcWayForZanCalc calWay = CalcWayForZanCalc.Normal)
+                CalcWayForZanCalc? calWay = null)
             {
                 //月別残高を返すため、残高算出用条件を生成する。
-                BEZanCalcCondition zanCalcCondition = this.CreateZanCalcCondition(calculationCondition, methodContext.IntervalListForZanCalc, calWay);
+                BEZanCalcCondition zanCalcCondition = this.CreateZanCalcCondition(calculationCondition, methodContext.IntervalListForZanCalc, calWay ?? CalcWayForZanCalc.Normal);
 
                 //部門の指定
                 zanCalcCondition.BuCondition = this.CreateBuCondition(methodContext);

@@ -127,7 +127,7 @@ namespace TORMETO.Acc.BusinessComponent
                     {
                         // Each missing prerequisite stops the check with its own error, so no lock
                         // check runs on partial master data.
-                        methodContext.SetConstraintError(ErrorCode, Menu.Organization.ReplaceCompanyText("会社基本情報を取得できませんでした。"));
+                        methodContext.SetConstraintError(ErrorCode, BaseFramework.Menu.Organization.ReplaceCompanyText("会社基本情報を取得できませんでした。"));
                         return false;
                     }
                 }
@@ -156,7 +156,7 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     // In this mode nothing is fetched, so the caller must have loaded the company
                     // information earlier.
-                    methodContext.SetConstraintError(ErrorCode, Menu.Organization.ReplaceCompanyText("会社基本情報が取得されていませんでした。"));
+                    methodContext.SetConstraintError(ErrorCode, BaseFramework.Menu.Organization.ReplaceCompanyText("会社基本情報が取得されていませんでした。"));
                     return false;
                 }
                  //共通部門取得

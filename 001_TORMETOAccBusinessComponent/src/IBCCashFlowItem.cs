@@ -42,7 +42,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition"></param>
         /// <returns></returns>
-        BusinessEntityResult<List<BECashFlowItem>> Find(BECashFlowItemCondition beCondition);
+        BusinessEntityResult<List<BECashFlowItem>> Find(BECashFlowItemCondition beCondition = null);
 
         /// <summary>
         /// 取得

@@ -21,7 +21,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition"></param>
         /// <returns></returns>
-        BusinessEntityResult<List<BECombinationKmkPattern>> Find(BECombinationKmkPatternCondition beCondition);
+        BusinessEntityResult<List<BECombinationKmkPattern>> Find(BECombinationKmkPatternCondition beCondition = null);
 
         /// <summary>
         /// 取得
@@ -39,13 +39,13 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 年次更新
         /// </summary>
-        /// <param name="beCombinationKmkPatternList">連結集計指定科目パターンリスト</param>
-        /// <param name="beBuList">部門リスト</param>
-        /// <param name="beKmkList">科目リスト</param>
+        /// <param name="targetEntityList">連結集計指定科目パターンリスト</param>
+        /// <param name="useIdWithoutCreatingNewIdBu">部門リスト</param>
+        /// <param name="useIdWithoutCreatingNewIdKmk">科目リスト</param>
         /// <returns>連結集計指定科目パターンリスト</returns>
         BusinessEntityResult<List<BECombinationKmkPattern>> UpdateAnnual_Internal(
-            List<BECombinationKmkPattern> beCombinationKmkPatternList,
-            List<BEBu> beBuList,
-            List<BEKmk> beKmkList);
+            List<BECombinationKmkPattern> targetEntityList,
+            List<BEBu> useIdWithoutCreatingNewIdBu,
+            List<BEKmk> useIdWithoutCreatingNewIdKmk);
     }
 }

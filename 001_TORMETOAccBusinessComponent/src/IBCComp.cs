@@ -13,7 +13,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="forUpdate"></param>
         /// <returns></returns>
-        BusinessEntityWithLockResult<BEComp> Get(bool forUpdate);
+        BusinessEntityWithLockResult<BEComp> Get(bool forUpdate = false);
 
         /// <summary>
         /// キャッシュに保持している情報を取得する
@@ -54,7 +54,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns></returns>
         BusinessEntityResult<BEComp> Modify_Internal(
             BEComp beComp
-            , bool updateCommonDataArea);
+            , bool updateCommonDataArea = false);
 
         /// <summary>
         /// Gets company information without going through the cache that GetCache and SyncCache

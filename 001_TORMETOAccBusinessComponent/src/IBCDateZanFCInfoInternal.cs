@@ -30,7 +30,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beDateZanFCInfoCondition">BE日ざん情報（消費税情報）削除条件</param>
 		/// <param name="onlyFor0Yen">0円だけを削除するかどうか</param>
         /// <returns>処理結果</returns>
-        BusinessResult BatchErase_Internal(BEDateZanFCInfoCondition beDateZanFCInfoCondition, bool onlyFor0Yen);
+        BusinessResult BatchErase_Internal(BEDateZanFCInfoCondition beDateZanFCInfoCondition, bool onlyFor0Yen = false);
 
 		/// <summary>
         /// 排他権を取得し、BE日ざん情報（消費税情報）を特定する処理を行う

@@ -30,7 +30,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beDateZanCondition">BE日ざん削除条件</param>
 		/// <param name="onlyFor0Yen">0円だけを削除するかどうか</param>
         /// <returns>処理結果</returns>
-        BusinessResult BatchErase_Internal(BEDateZanCondition beDateZanCondition, bool onlyFor0Yen);
+        BusinessResult BatchErase_Internal(BEDateZanCondition beDateZanCondition, bool onlyFor0Yen = false);
 
 		/// <summary>
         /// 排他権を取得し、BE日ざんを特定する処理を行う

@@ -18,7 +18,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="idList">idリスト</param>
         /// <param name="denial">否認</param>
         /// <returns>処理結果</returns>
-        BusinessResult ModifyConnectionItem_Internal(EntryItemType entryItemType, List<int> idList, bool denial);
+        BusinessResult ModifyConnectionItem_Internal(EntryItemType entryItemType, List<int> idList, bool denial = false);
 
 	}
 }

@@ -48,7 +48,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		/// <param name="beCondition">抽出条件</param>
 		/// <returns>検索結果を格納したBEExchangePatternのリストを含む結果</returns>
-		BusinessEntityResult<List<BEExchangePattern>> Find(BEExchangePatternCondition beCondition);
+		BusinessEntityResult<List<BEExchangePattern>> Find(BEExchangePatternCondition beCondition = null);
 
 		/// <summary>
 		/// 入出力パターン取得メソッド

@@ -22,7 +22,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="idList">処理対象ID一覧</param>
 		/// <param name="denial">拒絶フラグ</param>
 		/// <returns>AccBusinessResult</returns>
-		AccBusinessResult ModifyEntry_Internal(EntryItemType entryItemType, List<int> idList, bool denial);
+		AccBusinessResult ModifyEntry_Internal(EntryItemType entryItemType, List<int> idList, bool denial = false);
 
 		/// <summary>
 		/// 入出力パターン年度更新（0904のみでコールする）メソッド

@@ -41,7 +41,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		/// <param name="beCondition">抽出条件</param>
 		/// <returns>検索結果を格納したBEFeeClassのリストを含む結果</returns>
-		BusinessEntityResult<List<BEFeeClass>> Find(BEFeeClassCondition beCondition);
+		BusinessEntityResult<List<BEFeeClass>> Find(BEFeeClassCondition beCondition = null);
 
 		/// <summary>
 		/// 費目分類取得メソッド

@@ -41,7 +41,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		/// <param name="beCondition">抽出条件</param>
 		/// <returns>検索結果を格納したBEFinancingItemのリストを含む結果</returns>
-		BusinessEntityResult<List<BEFinancingItem>> Find(BEFinancingItemCondition beCondition);
+		BusinessEntityResult<List<BEFinancingItem>> Find(BEFinancingItemCondition beCondition = null);
 
 		/// <summary>
 		/// 財務項目取得メソッド

@@ -9,7 +9,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// IBCJournal の概要の説明です。
     /// </summary>
-    public interface IBCJournal
+    public partial interface IBCJournal
     {
         #region CRUD系メソッド
 

@@ -8,7 +8,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// Contract for journal entry, approval, search and cash book entry.
     /// </summary>
-    public interface IBCJournal
+    public partial interface IBCJournal
     {
         BusinessIntResult GetCountFCInfo(BEInputSlipFCInfoCondition beCondition);
 

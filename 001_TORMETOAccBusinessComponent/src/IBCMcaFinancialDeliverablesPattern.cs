@@ -16,7 +16,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">決算書（法人）自由設定ヘッダマスタ検索条件エンティティ</param>
         /// <returns>決算書（法人）自由設定ヘッダマスタエンティティリスト</returns>
-        BusinessEntityResult<List<BEMcaFinancialDeliverablesHeader>> Find(BEMcaFinancialDeliverablesHeaderCondition beCondition);
+        BusinessEntityResult<List<BEMcaFinancialDeliverablesHeader>> Find(BEMcaFinancialDeliverablesHeaderCondition beCondition = null);
 
         /// <summary>
         /// 決算書（法人）自由設定登録の情報取得

@@ -29,14 +29,14 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">レイアウト検索条件エンティティ</param>
         /// <returns>レイアウトエンティティリスト</returns>
-        BusinessEntityResult<List<BEMcaFinancialDeliverablesLayout>> FindLayout_Internal(BEMcaFinancialDeliverablesLayoutCondition beCondition);
+        BusinessEntityResult<List<BEMcaFinancialDeliverablesLayout>> FindLayout_Internal(BEMcaFinancialDeliverablesLayoutCondition beCondition = null);
 
         /// <summary>
         /// 決算書（法人）自由設定付表情報取得
         /// </summary>
         /// <param name="beCondition">付表検索条件エンティティ</param>
         /// <returns>付表エンティティリスト</returns>
-        BusinessEntityResult<List<BEMcaFinancialDeliverablesNotes>> FindNotes_Internal(BEMcaFinancialDeliverablesNotesCondition beCondition);
+        BusinessEntityResult<List<BEMcaFinancialDeliverablesNotes>> FindNotes_Internal(BEMcaFinancialDeliverablesNotesCondition beCondition = null);
 
         /// <summary>
         /// 決算書（法人）自由設定ヘッダー登録情報データの年度更新

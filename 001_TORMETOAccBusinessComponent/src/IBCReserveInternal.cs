@@ -18,7 +18,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="idList">IDリスト</param>
         /// <param name="denial">項目否認フラグ</param>
         /// <returns>処理結果</returns>
-        AccBusinessResult ModifyEntry_Internal(EntryItemType entryItemType, List<int> idList, bool denial);
+        AccBusinessResult ModifyEntry_Internal(EntryItemType entryItemType, List<int> idList, bool denial = false);
 
         /// <summary>
         /// 摘要マスタから利用者情報を削除する

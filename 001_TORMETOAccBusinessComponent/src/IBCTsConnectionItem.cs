@@ -28,7 +28,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">勘定科目連携項目取得条件</param>
         /// <returns>勘定科目連携項目ビジネスエンティティのリスト</returns>
-        BusinessEntityResult<List<BETsConnectionItem>> Find(BETsConnectionItemCondition beCondition);
+        BusinessEntityResult<List<BETsConnectionItem>> Find(BETsConnectionItemCondition beCondition = null);
 
     }
 }

@@ -14,6 +14,7 @@ using TORMETO.Acc.DataAccess;
 namespace TORMETO.Acc.BusinessComponent
 {
 	#region インターフェース
+#if false // IBCKmk.cs が IBCKmkInternal を持つため、この重複定義はビルドしない。
 
 	/// <summary>
 	/// 勘定科目内部処理用インターフェースクラス
@@ -47,6 +48,7 @@ namespace TORMETO.Acc.BusinessComponent
 		BusinessResult InitializeData_Internal(int dataPattern);
 	}
 
+#endif
 	#endregion
 
 	/// <summary>

@@ -36,7 +36,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 		protected override BusinessEntityResult<List<BEAllocationPattern>> ReadTargetDataForDatabase()
 		{
-			BCAllocationPattern bcComponent = BCFactory.Instance.CreateBCAllocationPattern();
+			IBCAllocationPattern bcComponent = BCFactory.Instance.CreateBCAllocationPattern();
 
 			// Passing null reads every allocation pattern in the current data area.
 			BusinessEntityResult<List<BEAllocationPattern>> bizEntityResult = bcComponent.Find(null);
@@ -45,7 +45,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 		protected override BusinessResult UpdateCore(List<BEAllocationPattern> targetEntityList, BCTransferMethodContextBase methodContext)
 		{
-			BCAllocationPatternInternal bcInternal = BCFactory.Instance.CreateBCAllocationPatternInternal();
+			IBCAllocationPatternInternal bcInternal = BCFactory.Instance.CreateBCAllocationPatternInternal();
 
 			// The second argument is true when the target data area already exists, so existing
 			// rows are updated rather than created from scratch.

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using TORMETO.BaseFramework;
 using TORMETO.Acc.BusinessEntity;
 using TORMETO.Acc.BusinessComponent.BCToolsInternal;
-using TORMETO.Acc.BusinessComponent.BCMaintenance;
 using TORMETO.BaseFramework.DataAccess;
 using TORMETO.Acc.MasterMaintenance;
 using TORMETO.Acc.DataAccess;

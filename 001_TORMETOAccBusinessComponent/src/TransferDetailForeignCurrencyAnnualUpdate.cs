@@ -10,7 +10,6 @@ using TORMETO.BusinessComponent.Tools;
 using TORMETO.TSOne;
 
 using ForeignCurrency = TORMETO.Acc.BusinessEntity.BEForeignCurrency;
-using FundPlansTransferXComp = TORMETO.Financial.Slip.FundPlansTransferXComp;
 
 
 /**************************************************

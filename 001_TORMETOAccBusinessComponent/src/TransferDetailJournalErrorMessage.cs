@@ -34,7 +34,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 		protected override BusinessEntityResult<List<BEJournalErrorMessage>> ReadTargetDataForDatabase()
 		{
-			BCJournalErrorMessage bcComponent = BCFactory.Instance.CreateBCJournalErrorMessage();
+			IBCJournalErrorMessage bcComponent = BCFactory.Instance.CreateBCJournalErrorMessage();
 			BusinessEntityResult<List<BEJournalErrorMessage>> bizEntityResult = bcComponent.Find(null);
 
 			return bizEntityResult;
@@ -42,7 +42,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 		protected override BusinessResult UpdateCore(List<BEJournalErrorMessage> targetEntityList, BCTransferMethodContextBase methodContext)
 		{
-			BCJournalErrorMessageInternal bcInternal = BCFactory.Instance.CreateBCJournalErrorMessageInternal();
+			IBCJournalErrorMessageInternal bcInternal = BCFactory.Instance.CreateBCJournalErrorMessageInternal();
 
 			// The Kmk list comes first here, unlike the allocation pattern update; the third
 			// argument is true when the target data area already exists.

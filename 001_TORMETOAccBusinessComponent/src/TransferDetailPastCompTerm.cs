@@ -26,7 +26,7 @@ namespace TORMETO.Acc.BusinessComponent
 		protected override BusinessEntityResult<List<BEPastCompTerm>> ReadTargetDataForDatabase()
 		{
 			// A null condition is passed so Find is not limited by any filter.
-			IDataCondition condition = null;
+			BEPastCompTermCondition condition = null;
 			return BCFactory.Instance.CreateBCPastCompTerm().Find( condition );
 		}
 

@@ -26,7 +26,7 @@ namespace TORMETO.Acc.BusinessEntity
         public BudgetAnalysisType BudgetAnalysisType { get; set; }
         public BudgetType BudgetType { get; set; }
         public BusinessTypeFlags BusinessType { get; set; }
-        public CalcType CFCalcType { get; set; }
+        public CFCalcType CFCalcType { get; set; }
         public IntDate CalcDateFrom { get; set; }
         public IntDate CalcDateTo { get; set; }
         public CalcPeriodCompareType CalcPeriodCompareType { get; set; }
@@ -45,12 +45,12 @@ namespace TORMETO.Acc.BusinessEntity
         public int FinancingItem { get; set; }
         public int ForeignCurrency { get; set; }
         public List<int> ForeignCurrencyList { get; set; } = new List<int>();
-        public int ForeignCurrencyRateCondition { get; set; }
+        public BEForeignCurrencyRateCondition ForeignCurrencyRateCondition { get; set; } = new BEForeignCurrencyRateCondition();
         public FractionRoundType FractionRoundType { get; set; }
         public int Hojo { get; set; }
         public IntDate InputDateFrom { get; set; }
         public IntDate InputDateTo { get; set; }
-        public int InputModule { get; set; }
+        public string InputModule { get; set; }
         public int InputUser { get; set; }
         public List<PeriodDate> IntervalList { get; set; } = new List<PeriodDate>();
         public IntervalType IntervalType { get; set; }
@@ -67,7 +67,7 @@ namespace TORMETO.Acc.BusinessEntity
         public List<KmkHojoCondition> KmkHojoConditionList { get; set; } = new List<KmkHojoCondition>();
         public List<int> KmkList { get; set; } = new List<int>();
         public KoyomiMode KoyomiModeSetting { get; set; }
-        public IntDate LabelSetting { get; set; }
+        public BELabelSetting LabelSetting { get; set; } = new BELabelSetting();
         public ManageClassTypeFlags ManageClassType { get; set; }
         public int McaFinancialDeliverablesPattern { get; set; }
         public MonetaryUnitType MonetaryUnitType { get; set; }
@@ -210,9 +210,9 @@ namespace TORMETO.Acc.BusinessEntity
             return ValidateRanges();
         }
 
-        public void Validate_ForeignCurrencyReportList(bool value, bool value1)
+        public bool Validate_ForeignCurrencyReportList(bool isRequireItem, bool isRequireOtherCondition)
         {
-            throw new NotImplementedException();
+            return ValidateRanges();
         }
 
         public bool Validate_FundsJournalBook_CashFlow(bool value, bool value1)
@@ -310,6 +310,11 @@ namespace TORMETO.Acc.BusinessEntity
             return ValidateRanges();
         }
 
+        public bool Validate_TaxClassModify(bool value)
+        {
+            return ValidateRanges();
+        }
+
         public bool Validate_TaxReport(bool value, object value1)
         {
             return ValidateRanges();
@@ -340,7 +345,7 @@ namespace TORMETO.Acc.BusinessEntity
             return ValidateRanges();
         }
 
-        public bool Validate_TrialBalanceBuList(bool value, bool value1)
+        public bool Validate_TrialBalanceBuList(bool isOutputCommonHojoList, bool isKmkListOutput)
         {
             return ValidateRanges();
         }

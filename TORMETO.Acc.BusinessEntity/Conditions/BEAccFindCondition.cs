@@ -22,7 +22,7 @@ namespace TORMETO.Acc.BusinessEntity
         public BEBu Bu2 { get; set; }
         public int Hojo1 { get; set; }
         public int Hojo2 { get; set; }
-        public int JournalCondition { get; set; }
+        public BEAccFindJournalCondition JournalCondition { get; set; } = new BEAccFindJournalCondition();
         public int Kmk1 { get; set; }
         public int Kmk2 { get; set; }
 

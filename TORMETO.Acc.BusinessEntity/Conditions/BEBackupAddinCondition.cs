@@ -18,8 +18,8 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region プロパティ
 
-        public int AddinId { get; set; }
-        public int DataVersion { get; set; }
+        public string AddinId { get; set; }
+        public string DataVersion { get; set; }
 
         #endregion
     }

@@ -23,7 +23,7 @@ namespace TORMETO.Acc.BusinessEntity
         public BECashFlowHeader Header { get; set; }
         public int IntervalCount { get; set; }
         public List<BECashFlowItem> ItemList { get; set; } = new List<BECashFlowItem>();
-        public int JounalList { get; set; }
+        public List<BEFundsCalcJournal> JounalList { get; set; } = new List<BEFundsCalcJournal>();
         public KoyomiMode KoyomiMode { get; set; }
         public List<BECashFlowLayout> LayoutList { get; set; } = new List<BECashFlowLayout>();
         public bool MargeWithEdit { get; set; }

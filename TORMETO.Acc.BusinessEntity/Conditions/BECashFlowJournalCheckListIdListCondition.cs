@@ -21,7 +21,7 @@ namespace TORMETO.Acc.BusinessEntity
         public List<int> BuIdList { get; set; } = new List<int>();
         public IntDate CalcDateFrom { get; set; }
         public IntDate CalcDateTo { get; set; }
-        public CalcType CalcType { get; set; }
+        public CFCalcType CalcType { get; set; }
         public IntDate InputDateFrom { get; set; }
         public IntDate InputDateTo { get; set; }
         public bool IsInTax { get; set; }

@@ -21,7 +21,7 @@ namespace TORMETO.Acc.BusinessEntity
         public List<int> BuIdList { get; set; } = new List<int>();
         public IntDate CalcDateFrom { get; set; }
         public IntDate CalcDateTo { get; set; }
-        public CalcType CalcType { get; set; }
+        public CFCalcType CalcType { get; set; }
         public int CashFlowItemId { get; set; }
         public int FinancingItemId { get; set; }
         public IntDate InputDateFrom { get; set; }
@@ -31,7 +31,7 @@ namespace TORMETO.Acc.BusinessEntity
         public JournalClass JournalClassTo { get; set; }
         public int JournalNumberFrom { get; set; }
         public int JournalNumberTo { get; set; }
-        public int LabelSetting { get; set; }
+        public BELabelSetting LabelSetting { get; set; } = new BELabelSetting();
         public ManageClassTypeFlags ManageClassType { get; set; }
 
         #endregion

@@ -22,7 +22,7 @@ namespace TORMETO.Acc.BusinessEntity
         public bool IsSeparatedSundry { get; set; }
         public bool IsShownBreakdownOfSundry { get; set; }
         public int KmkId { get; set; }
-        public IntDate LabelSetting { get; set; }
+        public BELabelSetting LabelSetting { get; set; } = new BELabelSetting();
         public string RemString1 { get; set; }
         public string RemString2 { get; set; }
         public RemType RemType { get; set; }

@@ -29,9 +29,9 @@ namespace TORMETO.Acc.BusinessEntity
         public JournalClass JournalClassFrom { get; set; }
         public JournalClass JournalClassTo { get; set; }
         public int KmkId { get; set; }
-        public int LabelSetting { get; set; }
+        public BELabelSetting LabelSetting { get; set; } = new BELabelSetting();
         public ManageClassTypeFlags ManageClassType { get; set; }
-        public int Rem1 { get; set; }
+        public string Rem1 { get; set; }
         public string Rem2 { get; set; }
         public RemType RemType { get; set; }
 

@@ -29,7 +29,7 @@ namespace TORMETO.Acc.BusinessEntity
         #region プロパティ
 
         public int BuId { get; set; }
-        public int DateCollection { get; set; }
+        public List<IntDate> DateCollection { get; set; } = new List<IntDate>();
         public int HojoId { get; set; }
         public WhereQueryOperator InputModuleNameOperator { get; set; }
         public InputProgramClass InputProgramClass { get; set; }

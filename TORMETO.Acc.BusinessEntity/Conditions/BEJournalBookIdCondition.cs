@@ -25,7 +25,7 @@ namespace TORMETO.Acc.BusinessEntity
         public JournalBookFindIdType FindIdType { get; set; }
         public IntDate InputDateFrom { get; set; }
         public IntDate InputDateTo { get; set; }
-        public int InputModule { get; set; }
+        public string InputModule { get; set; }
         public int InputUser { get; set; }
         public JournalClass JournalClassFrom { get; set; }
         public JournalClass JournalClassTo { get; set; }
@@ -33,7 +33,7 @@ namespace TORMETO.Acc.BusinessEntity
         public int JournalNumberTo { get; set; }
         public List<JournalState> JournalStateList { get; set; } = new List<JournalState>();
         public int KmkId { get; set; }
-        public int LabelSetting { get; set; }
+        public BELabelSetting LabelSetting { get; set; } = new BELabelSetting();
         public ManageClassTypeFlags ManageClassType { get; set; }
         public int SortOrderType { get; set; }
         public int Stamp { get; set; }

@@ -23,16 +23,16 @@ namespace TORMETO.Acc.BusinessEntity
         public int Id { get; set; }
         public List<int> IdCollection { get; set; } = new List<int>();
         public WhereQueryOperator IdOperator { get; set; }
-        public int OrderBy { get; set; }
+        public BEInputSlipCondition.OrderByType OrderBy { get; set; }
         public int OrderByDirection { get; set; }
 
         #endregion
 
         #region メソッド
 
+        /// <summary>手入力の範囲（自～至）を整えます。この条件は範囲の項目を持たないので、整えるものはありません。</summary>
         public void AdjastFromTo()
         {
-            throw new NotImplementedException();
         }
 
         public void AdjustConditionDateTime()

@@ -26,9 +26,10 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region メソッド
 
+        /// <summary>部門の伝票番号を探す条件を作ります（番号は部門ごとに持ち、モードは採番する番号の選択に使います）。</summary>
         public static BEJournalNumberCondition CreateCondition(int value, JournalNumberMode journalNumberMode)
         {
-            throw new NotImplementedException();
+            return new BEJournalNumberCondition { BuId = value, BuIdOperator = WhereQueryOperator.Equal };
         }
 
         #endregion

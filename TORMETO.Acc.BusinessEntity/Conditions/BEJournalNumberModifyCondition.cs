@@ -19,7 +19,11 @@ namespace TORMETO.Acc.BusinessEntity
         #region プロパティ
 
         public int BuId { get; set; }
-        public bool ModifyingNextNumber { get; set; }
+        /// <summary>番号が未指定（0）のときは次の番号を採番します。</summary>
+        public bool ModifyingNextNumber
+        {
+            get { return Number == 0; }
+        }
         public int Month { get; set; }
         public int Number { get; set; }
 

@@ -15,5 +15,12 @@ namespace TORMETO.Acc.BusinessEntity
         }
 
         #endregion
+
+        #region プロパティ
+
+        /// <summary>ID（0 は指定なし）</summary>
+        public int Id { get; set; }
+
+        #endregion
     }
 }

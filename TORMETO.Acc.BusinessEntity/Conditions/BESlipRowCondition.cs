@@ -18,8 +18,8 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region プロパティ
 
-        public int BEMasterCombinationList { get; set; }
-        public decimal IsCalculateTaxMoney { get; set; }
+        public List<BEMasterCombination> BEMasterCombinationList { get; set; } = new List<BEMasterCombination>();
+        public bool IsCalculateTaxMoney { get; set; }
         public bool IsConsiderUnspecifiedHojo { get; set; }
 
         #endregion

@@ -26,7 +26,7 @@ namespace TORMETO.Acc.BusinessEntity
         public DataTypeForZanCalc DataType { get; set; }
         public List<int> ForeignCurrencyIdList { get; set; } = new List<int>();
         public DrCrMode GroupDrCrMode { get; set; }
-        public int GroupType { get; set; }
+        public long GroupType { get; set; }
         public List<int> HojoIdList { get; set; } = new List<int>();
         public List<PeriodDate> IntervalList { get; set; } = new List<PeriodDate>();
         public bool IsCommonHojo { get; set; }

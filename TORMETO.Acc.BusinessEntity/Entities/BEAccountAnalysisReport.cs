@@ -19,9 +19,9 @@ namespace TORMETO.Acc.BusinessEntity
         #region プロパティ
 
         public decimal CrBalance { get; set; }
-        public int CrMoney { get; set; }
+        public decimal CrMoney { get; set; }
         public decimal DrBalance { get; set; }
-        public int DrMoney { get; set; }
+        public decimal DrMoney { get; set; }
         public int KmkId { get; set; }
         public bool Lock { get; set; }
         public DataType Type { get; set; }

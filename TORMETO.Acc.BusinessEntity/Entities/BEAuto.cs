@@ -33,9 +33,13 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region メソッド
 
+        /// <summary>明細の行番号を 1 から振り直します。</summary>
         public void SetEntryLineNumber()
         {
-            throw new NotImplementedException();
+            for (int i = 0; i < AutoEntryList.Count; i++)
+            {
+                AutoEntryList[i].LineNumber = i + 1;
+            }
         }
 
         #endregion

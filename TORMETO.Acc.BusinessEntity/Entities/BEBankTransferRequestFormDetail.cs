@@ -23,7 +23,7 @@ namespace TORMETO.Acc.BusinessEntity
         public BEHojo DrHojo { get; set; }
         public BEKmk DrKmk { get; set; }
         public BEHojo DrMatchHojo { get; set; }
-        public int DrMatchKmk { get; set; }
+        public BEKmk DrMatchKmk { get; set; }
         public bool Lock { get; set; }
         public BEInputSlipData SlipData { get; set; }
 

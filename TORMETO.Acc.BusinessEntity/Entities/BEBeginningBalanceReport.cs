@@ -19,11 +19,11 @@ namespace TORMETO.Acc.BusinessEntity
         #region プロパティ
 
         public MasterLockType BuLockType { get; set; }
-        public int CrFCMoney { get; set; }
-        public int CrMoney { get; set; }
+        public decimal CrFCMoney { get; set; }
+        public decimal CrMoney { get; set; }
         public DrCrMode DrCrMode { get; set; }
-        public int DrFCMoney { get; set; }
-        public int DrMoney { get; set; }
+        public decimal DrFCMoney { get; set; }
+        public decimal DrMoney { get; set; }
         public List<long> GroupTypeList { get; set; } = new List<long>();
         public int HojoId { get; set; }
         public string ItemName { get; set; }

@@ -6,7 +6,7 @@ namespace TORMETO.Acc.BusinessEntity
 {
     /// <summary>BEBeginningBalanceTransfer です。</summary>
     [Serializable]
-    public class BEBeginningBalanceTransfer : BusinessEntityBase
+    public class BEBeginningBalanceTransfer : BEBeginningBalanceTransferBase
     {
         #region コンストラクタ
 
@@ -21,7 +21,6 @@ namespace TORMETO.Acc.BusinessEntity
         public bool CanTransfer { get; set; }
         public List<BEBeginningBalanceTransferChild> Children { get; set; } = new List<BEBeginningBalanceTransferChild>();
         public int KmkId { get; set; }
-        public decimal SourceMoney { get; set; }
 
         #endregion
     }

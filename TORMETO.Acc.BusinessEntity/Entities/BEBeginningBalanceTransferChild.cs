@@ -6,7 +6,7 @@ namespace TORMETO.Acc.BusinessEntity
 {
     /// <summary>BEBeginningBalanceTransferChild です。</summary>
     [Serializable]
-    public class BEBeginningBalanceTransferChild : BusinessEntityBase
+    public class BEBeginningBalanceTransferChild : BEBeginningBalanceTransferBase
     {
         #region コンストラクタ
 

@@ -20,7 +20,7 @@ namespace TORMETO.Acc.BusinessEntity
 
         public string BankName { get; set; }
         public IntDate BillMaturity { get; set; }
-        public int BillNumber { get; set; }
+        public string BillNumber { get; set; }
         public IntDate Date { get; set; }
         public InputProgramClass InputProgramClass { get; set; }
         public string IssueReason { get; set; }

@@ -24,7 +24,7 @@ namespace TORMETO.Acc.BusinessEntity
         public IndexType IndexType { get; set; }
         public int IntegerDigit { get; set; }
         public string Name { get; set; }
-        public int? StandardValue { get; set; }
+        public decimal StandardValue { get; set; }
         public bool UseMode { get; set; }
 
         #endregion

@@ -19,7 +19,7 @@ namespace TORMETO.Acc.BusinessEntity
         #region プロパティ
 
         public int ColumnNumber { get; set; }
-        public decimal Value { get; set; }
+        public decimal? Value { get; set; }
 
         #endregion
     }

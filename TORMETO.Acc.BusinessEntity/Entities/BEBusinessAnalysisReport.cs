@@ -18,10 +18,10 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region プロパティ
 
-        public decimal ComparisonValue { get; set; }
+        public decimal? ComparisonValue { get; set; }
         public int Id { get; set; }
-        public decimal Ratio { get; set; }
-        public decimal Value { get; set; }
+        public decimal? Ratio { get; set; }
+        public decimal? Value { get; set; }
 
         #endregion
     }

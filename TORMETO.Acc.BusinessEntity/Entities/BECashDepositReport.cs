@@ -18,9 +18,9 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region プロパティ
 
-        public int CrMoney { get; set; }
-        public int DrMoney { get; set; }
-        public List<BEHojo> HojoList { get; set; } = new List<BEHojo>();
+        public decimal CrMoney { get; set; }
+        public decimal DrMoney { get; set; }
+        public List<BECashDepositReportHojo> HojoList { get; set; } = new List<BECashDepositReportHojo>();
         public int KmkId { get; set; }
         public bool Lock { get; set; }
         public decimal Ratio { get; set; }

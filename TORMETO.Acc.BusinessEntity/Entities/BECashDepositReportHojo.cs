@@ -21,6 +21,7 @@ namespace TORMETO.Acc.BusinessEntity
         public decimal CrMoney { get; set; }
         public decimal DrMoney { get; set; }
         public int HojoId { get; set; }
+        public decimal Ratio { get; set; }
         public decimal Zan { get; set; }
         public decimal ZenZan { get; set; }
 

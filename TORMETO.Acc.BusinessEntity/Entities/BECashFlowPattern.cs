@@ -18,7 +18,7 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region プロパティ
 
-        public int Base { get; set; }
+        public List<BECashFlowItem> Base { get; set; } = new List<BECashFlowItem>();
         public List<BECashFlowEdit> Edit { get; set; } = new List<BECashFlowEdit>();
         public BECashFlowHeader Header { get; set; }
 

@@ -18,13 +18,13 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region プロパティ
 
-        public int CrMoney { get; set; }
-        public int DrMoney { get; set; }
+        public decimal CrMoney { get; set; }
+        public decimal DrMoney { get; set; }
         public int KmkId { get; set; }
         public bool Lock { get; set; }
         public DataType Type { get; set; }
         public decimal Zan { get; set; }
-        public int ZenZan { get; set; }
+        public decimal ZenZan { get; set; }
 
         #endregion
     }

@@ -22,8 +22,8 @@ namespace TORMETO.Acc.BusinessEntity
         public decimal BeforeExchangeMoney { get; set; }
         public decimal? ExchangeDifferenceCr { get; set; }
         public decimal? ExchangeDifferenceDr { get; set; }
-        public decimal ForeignCurrencyZanCr { get; set; }
-        public decimal ForeignCurrencyZanDr { get; set; }
+        public decimal? ForeignCurrencyZanCr { get; set; }
+        public decimal? ForeignCurrencyZanDr { get; set; }
         public int KmkId { get; set; }
         public DataType Type { get; set; }
 

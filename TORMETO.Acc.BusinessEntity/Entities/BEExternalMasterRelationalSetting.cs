@@ -18,7 +18,7 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region プロパティ
 
-        public int Elements { get; set; }
+        public List<BEExternalMasterRelationalSettingElement> Elements { get; set; } = new List<BEExternalMasterRelationalSettingElement>();
         public int Id { get; set; }
 
         #endregion

@@ -25,7 +25,7 @@ namespace TORMETO.Acc.BusinessEntity
         public int EditId { get; set; }
         public GridNode GridNode { get; set; }
         public GroupCategory GroupCategory { get; set; }
-        public int GroupType { get; set; }
+        public long GroupType { get; set; }
         public IndentCount Indent { get; set; }
         public string ItemName { get; set; }
         public FsItemNameType ItemNameType { get; set; }
@@ -35,7 +35,7 @@ namespace TORMETO.Acc.BusinessEntity
         public decimal? Money2 { get; set; }
         public MoneyDisplayMode MoneyDisplayMode { get; set; }
         public int OrderNumber { get; set; }
-        public int Ratio { get; set; }
+        public decimal? Ratio { get; set; }
         public SERowType SERowType { get; set; }
         public string Summary { get; set; }
 

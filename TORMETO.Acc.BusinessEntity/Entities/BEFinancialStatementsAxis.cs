@@ -28,8 +28,7 @@ namespace TORMETO.Acc.BusinessEntity
         public int EditId { get; set; }
         public GridNode GridNode { get; set; }
         public GroupCategory GroupCategory2 { get; set; }
-        public new int GroupType { get; set; }
-        public int GroupType2 { get; set; }
+        public long GroupType2 { get; set; }
         public List<long> GroupTypeList { get; set; } = new List<long>();
         public List<long> GroupTypeList2 { get; set; } = new List<long>();
         public IndentCount Indent { get; set; }
@@ -42,7 +41,7 @@ namespace TORMETO.Acc.BusinessEntity
         public decimal? Money1 { get; set; }
         public decimal? Money2 { get; set; }
         public MoneyDisplayMode MoneyDisplayMode { get; set; }
-        public int Ratio { get; set; }
+        public decimal? Ratio { get; set; }
         public int ReflectId { get; set; }
         public BookType ReportType { get; set; }
         public SERowType SeRowType { get; set; }

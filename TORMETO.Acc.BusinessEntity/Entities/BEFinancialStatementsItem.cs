@@ -24,7 +24,7 @@ namespace TORMETO.Acc.BusinessEntity
         public int FinancialStatementsLayoutId { get; set; }
         public FsDisplayItemType FsDisplayItemType { get; set; }
         public GroupCategory GroupCategory { get; set; }
-        public int GroupType { get; set; }
+        public long GroupType { get; set; }
         public IndentCount Indent { get; set; }
         public string ItemName { get; set; }
         public string ItemName2 { get; set; }

@@ -27,7 +27,7 @@ namespace TORMETO.Acc.BusinessEntity
         public GroupCategory GroupCategory { get; set; }
         public GroupCategory GroupCategory2 { get; set; }
         public long GroupType { get; set; }
-        public int GroupType2 { get; set; }
+        public long GroupType2 { get; set; }
         public int Id { get; set; }
         public IndentCount Indent { get; set; }
         public string ItemName { get; set; }

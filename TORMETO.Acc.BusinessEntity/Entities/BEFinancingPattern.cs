@@ -18,7 +18,7 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region プロパティ
 
-        public int Base { get; set; }
+        public List<BEFinancingItem> Base { get; set; } = new List<BEFinancingItem>();
         public List<BEFinancingEdit> Edit { get; set; } = new List<BEFinancingEdit>();
         public BEFinancingHeader Header { get; set; }
 

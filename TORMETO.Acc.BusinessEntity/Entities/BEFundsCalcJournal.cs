@@ -15,5 +15,18 @@ namespace TORMETO.Acc.BusinessEntity
         }
 
         #endregion
+
+        #region プロパティ
+
+        public int DrKmkId { get; set; }
+        public int DrHojoId { get; set; }
+        public int CrKmkId { get; set; }
+        public int CrHojoId { get; set; }
+        public BEKmk DrKmk { get; set; }
+        public BEHojoSimple DrHojo { get; set; }
+        public BEKmk CrKmk { get; set; }
+        public BEHojoSimple CrHojo { get; set; }
+
+        #endregion
     }
 }

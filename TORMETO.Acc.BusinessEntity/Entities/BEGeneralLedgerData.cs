@@ -27,7 +27,7 @@ namespace TORMETO.Acc.BusinessEntity
         public int JournalHeaderId { get; set; }
         public int KmkId { get; set; }
         public int LabelId { get; set; }
-        public int LabelString { get; set; }
+        public string LabelString { get; set; }
         public bool Lock { get; set; }
         public int MatchBuId { get; set; }
         public int MatchHojoId { get; set; }
@@ -37,10 +37,10 @@ namespace TORMETO.Acc.BusinessEntity
         public int ParentSundryJounalId { get; set; }
         public int Stamp { get; set; }
         public string Summary { get; set; }
-        public int TaxCalcMode { get; set; }
+        public TaxCalcMode TaxCalcMode { get; set; }
         public int TaxClassId { get; set; }
         public int TaxKmkId { get; set; }
-        public int TaxMoney { get; set; }
+        public decimal TaxMoney { get; set; }
 
         #endregion
     }

@@ -67,7 +67,7 @@ namespace TORMETO.Acc.BusinessEntity
         #region プロパティ
 
         public int ChangeJournalNumber { get; set; }
-        public int InputSlipAllocation { get; set; }
+        public BEJournalAllocation InputSlipAllocation { get; set; } = new BEJournalAllocation();
         public List<BEInputSlipData> InputSlipDataList { get; set; } = new List<BEInputSlipData>();
         public BEInputSlipHeader InputSlipHeader { get; set; } = new BEInputSlipHeader();
         public DrCrMode MainDrCrMode { get; set; }

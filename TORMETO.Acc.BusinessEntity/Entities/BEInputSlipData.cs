@@ -52,7 +52,7 @@ namespace TORMETO.Acc.BusinessEntity
         public decimal DrTaxOrgMoney { get; set; }
         public int JournalHeaderId { get; set; }
         public int LabelId { get; set; }
-        public int LabelString { get; set; }
+        public string LabelString { get; set; }
         public int LineNumber { get; set; }
         public string Number1 { get; set; }
         public string Number2 { get; set; }

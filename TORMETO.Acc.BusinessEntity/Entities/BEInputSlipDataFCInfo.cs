@@ -20,9 +20,9 @@ namespace TORMETO.Acc.BusinessEntity
 
         public int ExchangeRateId { get; set; }
         public int ForeignCurrencyId { get; set; }
-        public int Money { get; set; }
-        public int Rate { get; set; }
-        public int TaxMoney { get; set; }
+        public decimal Money { get; set; }
+        public decimal Rate { get; set; }
+        public decimal TaxMoney { get; set; }
 
         #endregion
     }

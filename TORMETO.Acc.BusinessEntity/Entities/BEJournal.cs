@@ -21,7 +21,7 @@ namespace TORMETO.Acc.BusinessEntity
         public bool ChangeJournalNumber { get; set; }
         public List<BEJournalDataFCInfo> FcInfos { get; set; } = new List<BEJournalDataFCInfo>();
         public int Id { get; set; }
-        public int JournalAllocation { get; set; }
+        public BEJournalAllocation JournalAllocation { get; set; } = new BEJournalAllocation();
         public List<BEJournalData> JournalDataList { get; set; } = new List<BEJournalData>();
         public BEJournalHeader JournalHeader { get; set; } = new BEJournalHeader();
         public List<BEJournalRem> JournalRemList { get; set; } = new List<BEJournalRem>();

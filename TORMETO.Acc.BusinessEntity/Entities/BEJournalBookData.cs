@@ -32,8 +32,8 @@ namespace TORMETO.Acc.BusinessEntity
         public TaxCalcMode CrTaxCalcMode { get; set; }
         public int CrTaxClassId { get; set; }
         public int CrTaxKmkId { get; set; }
-        public int CrTaxMoney { get; set; }
-        public int CrTaxOrgMoney { get; set; }
+        public decimal CrTaxMoney { get; set; }
+        public decimal CrTaxOrgMoney { get; set; }
         public int DrBankTransferState { get; set; }
         public int DrBuId { get; set; }
         public BEInputSlipDataFCInfo DrFCInfo { get; set; }
@@ -48,15 +48,15 @@ namespace TORMETO.Acc.BusinessEntity
         public TaxCalcMode DrTaxCalcMode { get; set; }
         public int DrTaxClassId { get; set; }
         public int DrTaxKmkId { get; set; }
-        public int DrTaxMoney { get; set; }
-        public int DrTaxOrgMoney { get; set; }
+        public decimal DrTaxMoney { get; set; }
+        public decimal DrTaxOrgMoney { get; set; }
         public int JournalHeaderId { get; set; }
         public int LabelId { get; set; }
-        public int LabelString { get; set; }
+        public string LabelString { get; set; }
         public int LineNumber { get; set; }
         public bool Lock { get; set; }
-        public int Number1 { get; set; }
-        public int Number2 { get; set; }
+        public string Number1 { get; set; }
+        public string Number2 { get; set; }
         public int RemId { get; set; }
         public string Summary { get; set; }
 

@@ -40,7 +40,7 @@ namespace TORMETO.Acc.BusinessEntity
         public int ReserveString1 { get; set; }
         public int ReserveString2 { get; set; }
         public int ReserveString3 { get; set; }
-        public bool State { get; set; }
+        public JournalState State { get; set; }
         public DateTime UpdateTime { get; set; }
 
         #endregion

@@ -21,7 +21,7 @@ namespace TORMETO.Acc.BusinessEntity
         public bool Customizable { get; set; }
         public string Name { get; set; }
         public int OrderNumber { get; set; }
-        public int StandardOrderNumber { get; set; }
+        public short StandardOrderNumber { get; set; }
         public int Visible { get; set; }
 
         #endregion

@@ -18,7 +18,7 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region プロパティ
 
-        public int JournalRefMasterList { get; set; }
+        public List<BEJournalRefMaster> JournalRefMasterList { get; set; } = new List<BEJournalRefMaster>();
 
         #endregion
     }

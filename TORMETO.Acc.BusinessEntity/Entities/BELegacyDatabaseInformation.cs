@@ -20,7 +20,7 @@ namespace TORMETO.Acc.BusinessEntity
 
         public List<BEBackupAddinCondition> BackupAddinConditionList { get; set; } = new List<BEBackupAddinCondition>();
         public string Code { get; set; }
-        public int CompanyChainId { get; set; }
+        public Guid CompanyChainId { get; set; }
         public int CompanyInt1 { get; set; }
         public int CompanyInt2 { get; set; }
         public int CompanyInt3 { get; set; }

@@ -23,7 +23,7 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region プロパティ
 
-        public int EraseTargetCardSetting { get; set; }
+        public BEMLCardSetting EraseTargetCardSetting { get; set; }
         public int Id { get; set; }
         public MLAccountId MLAccountId { get; set; }
         public ExternalMatchState MatchState { get; set; }

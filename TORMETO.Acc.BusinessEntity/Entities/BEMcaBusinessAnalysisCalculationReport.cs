@@ -16,7 +16,8 @@ namespace TORMETO.Acc.BusinessEntity
 
         public BEMcaBusinessAnalysisCalculationReport(BEMcaBusinessAnalysisCalculationItem mcaBusinessAnalysisCalculationItem, BEMcaBusinessAnalysisReportItem mcaBusinessAnalysisReportItem)
         {
-            throw new NotImplementedException();
+            this.Item = mcaBusinessAnalysisCalculationItem;
+            this.ItemList.Add(mcaBusinessAnalysisReportItem);
         }
 
         #endregion
@@ -24,7 +25,7 @@ namespace TORMETO.Acc.BusinessEntity
         #region プロパティ
 
         public BEMcaBusinessAnalysisCalculationItem Item { get; set; }
-        public int ItemList { get; set; }
+        public List<BEMcaBusinessAnalysisReportItem> ItemList { get; set; } = new List<BEMcaBusinessAnalysisReportItem>();
 
         #endregion
     }

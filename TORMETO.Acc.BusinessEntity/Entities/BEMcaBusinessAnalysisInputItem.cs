@@ -22,7 +22,7 @@ namespace TORMETO.Acc.BusinessEntity
         public int Id { get; set; }
         public string Name { get; set; }
         public int Unit { get; set; }
-        public int Value { get; set; }
+        public decimal Value { get; set; }
 
         #endregion
 
@@ -33,7 +33,7 @@ namespace TORMETO.Acc.BusinessEntity
             throw new NotImplementedException();
         }
 
-        public static void GetIntegerDigit(object value)
+        public static int GetIntegerDigit(int value)
         {
             throw new NotImplementedException();
         }

@@ -23,7 +23,7 @@ namespace TORMETO.Acc.BusinessEntity
         public string Name { get; set; }
         public McaBusinessAnalysisLayoutType Type { get; set; }
         public int Unit { get; set; }
-        public int Value { get; set; }
+        public decimal Value { get; set; }
 
         #endregion
 
@@ -34,7 +34,7 @@ namespace TORMETO.Acc.BusinessEntity
             throw new NotImplementedException();
         }
 
-        public static void GetDigitType(object value)
+        public static McaBusinessAnalysisDigit GetDigitType(int value)
         {
             throw new NotImplementedException();
         }

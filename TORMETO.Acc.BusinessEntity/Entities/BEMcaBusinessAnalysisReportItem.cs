@@ -14,10 +14,23 @@ namespace TORMETO.Acc.BusinessEntity
         {
         }
 
-        public BEMcaBusinessAnalysisReportItem(int value, object value1, decimal value2)
+        public BEMcaBusinessAnalysisReportItem(int columnNumber, McaBusinessAnalysisDigit digit, decimal? value)
         {
-            throw new NotImplementedException();
+            this.ColumnNumber = columnNumber;
+            this.Digit = digit;
+            this.Value = value;
         }
+
+        #endregion
+
+        #region プロパティ
+
+        /// <summary>列番号</summary>
+        public int ColumnNumber { get; set; }
+        /// <summary>桁区分</summary>
+        public McaBusinessAnalysisDigit Digit { get; set; }
+        /// <summary>値</summary>
+        public decimal? Value { get; set; }
 
         #endregion
     }

@@ -23,7 +23,7 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region プロパティ
 
-        public int CalculationTargetList { get; set; }
+        public List<BEMcaBusinessAnalysisTotalAxisTarget> CalculationTargetList { get; set; } = new List<BEMcaBusinessAnalysisTotalAxisTarget>();
         public string Code { get; set; }
         public DrCrMode DrCrMode { get; set; }
         public PaperType PaperType { get; set; }

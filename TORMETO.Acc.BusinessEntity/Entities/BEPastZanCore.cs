@@ -32,7 +32,7 @@ namespace TORMETO.Acc.BusinessEntity
         public ManageClass ManageClass { get; set; }
         public IntDate Month { get; set; }
         public int MonthClass { get; set; }
-        public int TaxCalcMode { get; set; }
+        public TaxCalcMode TaxCalcMode { get; set; }
         public YearBefore YearBefore { get; set; }
 
         #endregion

@@ -22,7 +22,7 @@ namespace TORMETO.Acc.BusinessEntity
         public DataType DataType { get; set; }
         public DrCrMode DrCrMode { get; set; }
         public List<long> GroupTypeList { get; set; } = new List<long>();
-        public List<BEHojo> HojoList { get; set; } = new List<BEHojo>();
+        public List<BEPastZanReportHojo> HojoList { get; set; } = new List<BEPastZanReportHojo>();
         public string ItemName { get; set; }
         public BEKmk Kmk { get; set; }
         public int KmkId { get; set; }

@@ -6,7 +6,7 @@ namespace TORMETO.Acc.BusinessEntity
 {
     /// <summary>BEPrevComparisonMonthlyHojo です。</summary>
     [Serializable]
-    public class BEPrevComparisonMonthlyHojo : BusinessEntityBase
+    public class BEPrevComparisonMonthlyHojo : BusinessEntityBase, IMonthlyReportEntity
     {
         #region コンストラクタ
 

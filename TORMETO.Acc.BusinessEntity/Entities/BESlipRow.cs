@@ -41,9 +41,18 @@ namespace TORMETO.Acc.BusinessEntity
             throw new NotImplementedException();
         }
 
-        public void IsSatisfiedCondition(object value)
+        /// <summary>借方・貸方のどちらかが科目の組み合わせ（指定された項目すべて）に一致するかを返す</summary>
+        public bool IsSatisfiedCondition(BEMasterCombination masterCombination)
         {
-            throw new NotImplementedException();
+            return IsSatisfied(masterCombination, this.DrKmkId, this.DrHojoId, this.DrTaxClassId)
+                || IsSatisfied(masterCombination, this.CrKmkId, this.CrHojoId, this.CrTaxClassId);
+        }
+
+        private static bool IsSatisfied(BEMasterCombination masterCombination, int kmkId, int hojoId, int taxClassId)
+        {
+            return (masterCombination.KmkId == 0 || masterCombination.KmkId == kmkId)
+                && (masterCombination.HojoId == 0 || masterCombination.HojoId == hojoId)
+                && (masterCombination.TaxClassId == 0 || masterCombination.TaxClassId == taxClassId);
         }
 
         #endregion

@@ -21,7 +21,7 @@ namespace TORMETO.Acc.BusinessEntity
         public int BuId { get; set; }
         public int KmkId { get; set; }
         public bool Lock { get; set; }
-        public decimal PileTaxMoney { get; set; }
+        public decimal? PileTaxMoney { get; set; }
         public int TaxClassId { get; set; }
         public decimal? TaxExcludedMoney { get; set; }
         public decimal? TaxIncludedMoney { get; set; }

@@ -26,11 +26,11 @@ namespace TORMETO.Acc.BusinessEntity
         public decimal CrMoney { get; set; }
         public DisplayItemType DisplayItemType { get; set; }
         public decimal DrMoney { get; set; }
-        public decimal ExistHojoRows { get; set; }
-        public decimal ExistsMoney { get; set; }
+        public bool ExistHojoRows { get; set; }
+        public bool ExistsMoney { get; set; }
         public bool Expanded { get; set; }
         public GroupCategory GroupCategory { get; set; }
-        public int GroupType { get; set; }
+        public long GroupType { get; set; }
         public List<BETrialBalanceHojo> HojoList { get; set; } = new List<BETrialBalanceHojo>();
         public string ItemName { get; set; }
         public BEKmk Kmk { get; set; }

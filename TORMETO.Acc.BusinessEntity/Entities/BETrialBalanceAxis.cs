@@ -26,7 +26,6 @@ namespace TORMETO.Acc.BusinessEntity
         public decimal DrMoney { get; set; }
         public bool Expanded { get; set; }
         public int GroupIndex { get; set; }
-        public new int GroupType { get; set; }
         public List<long> GroupTypeList { get; set; } = new List<long>();
         public string InsertPositionKmkCode { get; set; }
         public bool IsOutput { get; set; }
@@ -34,13 +33,13 @@ namespace TORMETO.Acc.BusinessEntity
         public BEKmk Kmk { get; set; }
         public decimal Ratio { get; set; }
         public decimal Zan { get; set; }
-        public int ZenZan { get; set; }
+        public decimal ZenZan { get; set; }
 
         #endregion
 
         #region メソッド
 
-        public void GetCalcType(CalcType calcType)
+        public CalcType GetCalcType(CalcType calcType)
         {
             throw new NotImplementedException();
         }

@@ -22,7 +22,7 @@ namespace TORMETO.Acc.BusinessEntity
         public string CalcStartKmkCode { get; set; }
         public int CombineForKmkId { get; set; }
         public int CombineFromKmkId { get; set; }
-        public FsDisplayItemType DisplayItemType { get; set; }
+        public DisplayItemType DisplayItemType { get; set; }
         public DrCrMode DrCrMode { get; set; }
         public int ExpandKmkId { get; set; }
         public int Id { get; set; }

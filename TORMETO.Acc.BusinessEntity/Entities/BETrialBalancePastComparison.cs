@@ -21,7 +21,7 @@ namespace TORMETO.Acc.BusinessEntity
         public List<BETrialBalancePastComparisonBu> BuList { get; set; } = new List<BETrialBalancePastComparisonBu>();
         public DisplayItemType DisplayItemType { get; set; }
         public GroupCategory GroupCategory { get; set; }
-        public int GroupType { get; set; }
+        public long GroupType { get; set; }
         public string InsertPositionKmkCode { get; set; }
         public Dictionary<YearColumnType, BETrialBalancePastComparisonItem> ItemDictionary { get; set; } = new Dictionary<YearColumnType, BETrialBalancePastComparisonItem>();
         public string ItemName { get; set; }

@@ -14,24 +14,33 @@ namespace TORMETO.Acc.BusinessEntity
         {
         }
 
-        public BEZanCalcMoney(object value, object value1)
+        public BEZanCalcMoney(IntDate dateFrom, IntDate dateTo)
         {
-            throw new NotImplementedException();
+            this.DateFrom = dateFrom;
+            this.DateTo = dateTo;
         }
 
-        public BEZanCalcMoney(object value, object value1, object value2, object value3, object value4, object value5)
+        public BEZanCalcMoney(IntDate dateFrom, IntDate dateTo, decimal drMoney, decimal drTaxMoney, decimal crMoney, decimal crTaxMoney)
+            : this(dateFrom, dateTo)
         {
-            throw new NotImplementedException();
+            this.DrMoney = drMoney;
+            this.DrTaxMoney = drTaxMoney;
+            this.CrMoney = crMoney;
+            this.CrTaxMoney = crTaxMoney;
         }
 
         #endregion
 
         #region プロパティ
 
-        public int CrMoney { get; set; }
-        public int CrTaxMoney { get; set; }
-        public int DrMoney { get; set; }
-        public int DrTaxMoney { get; set; }
+        public decimal CrMoney { get; set; }
+        public decimal CrTaxMoney { get; set; }
+        public decimal DrMoney { get; set; }
+        public decimal DrTaxMoney { get; set; }
+        /// <summary>集計期間（自）</summary>
+        public IntDate DateFrom { get; set; }
+        /// <summary>集計期間（至）</summary>
+        public IntDate DateTo { get; set; }
 
         #endregion
     }

@@ -18,12 +18,12 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region プロパティ
 
-        public int BeginningBalanceMoney { get; set; }
-        public int BeginningBalanceTaxMoney { get; set; }
+        public decimal BeginningBalanceMoney { get; set; }
+        public decimal BeginningBalanceTaxMoney { get; set; }
         public int BuId { get; set; }
         public BEZanCalcMoney EndingBalanceMoney { get; set; }
         public int KmkId { get; set; }
-        public decimal OccurMoney { get; set; }
+        public List<BEZanCalcMoney> OccurMoney { get; set; } = new List<BEZanCalcMoney>();
 
         #endregion
     }

@@ -41,8 +41,10 @@ namespace TORMETO.Acc.BusinessEntity
         CreditSubject = Cr,
         CorrespondingCr = Cr,
         CrScale = Cr,
-        DrCr = Both,
-        CrDr = Both,
+        /// <summary>Dr の別名（借方残の科目：BCDateZan の繰越で借方から貸方を引く）。</summary>
+        DrCr = Dr,
+        /// <summary>Cr の別名（貸方残の科目：BCDateZan の繰越で貸方から借方を引く）。</summary>
+        CrDr = Cr,
 
         #endregion
     }

@@ -9,7 +9,8 @@ namespace TORMETO.Acc.BusinessEntity
     {
         AmendNormalDelete = 0,
         AmendTempDelete = 1,
-        Approval = 2,
+        /// <summary>Unrgt の別名（承認待ち：取消で Cancel になる）。</summary>
+        Approval = Unrgt,
         Approve = 3,
         AutomaticReversalSource = 4,
         Cancel = 5,
@@ -22,12 +23,14 @@ namespace TORMETO.Acc.BusinessEntity
         Regular = 12,
         ReversalSource = 13,
         Rgt = 14,
-        Standard = 15,
+        /// <summary>Rgt の別名（計上済み：削除で Erase になる）。</summary>
+        Standard = Rgt,
         Temporary = 16,
         Touroku = 17,
         UnApprove = 18,
         Unrgt = 19,
-        Zan = 20,
+        /// <summary>Rgt の別名（計上済み：日付残高を発生させる）。</summary>
+        Zan = Rgt,
         作成ｴﾗｰ = 21,
         削除 = 22,
         完了ｴﾗｰ = 23,

@@ -5,8 +5,9 @@ using TORMETO.BaseFramework;
 namespace TORMETO.Acc.BusinessEntity
 {
     /// <summary>ZanBunruiValue の区分です。</summary>
-    public enum ZanBunruiValue
+    public static class ZanBunruiValue
     {
-        All = 0,
+        /// <summary>すべて（科目属性パターンの指定なし）</summary>
+        public const int All = 0;
     }
 }

@@ -19,7 +19,7 @@ namespace TORMETO.Acc.BusinessEntity.Manager
         #region プロパティ
 
         public List<BECombinationData> DataList { get; set; } = new List<BECombinationData>();
-        public IntDate InputDate { get; set; }
+        public BECombinationDataInputDate InputDate { get; set; }
 
         #endregion
     }

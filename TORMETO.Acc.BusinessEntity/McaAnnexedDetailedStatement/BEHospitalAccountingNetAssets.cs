@@ -14,6 +14,21 @@ namespace TORMETO.Acc.BusinessEntity.McaAnnexedDetailedStatement
         {
         }
 
+        public BEHospitalAccountingNetAssets(List<BEZanCalc> zanCalcList, List<BEKmkAttributeGroup> kmkAttributeGroupList)
+        {
+            this.ZanCalcList = zanCalcList;
+            this.KmkAttributeGroupList = kmkAttributeGroupList;
+        }
+
+        #endregion
+
+        #region プロパティ
+
+        /// <summary>様式の元になる残高</summary>
+        public List<BEZanCalc> ZanCalcList { get; set; } = new List<BEZanCalc>();
+        /// <summary>科目属性グループ</summary>
+        public List<BEKmkAttributeGroup> KmkAttributeGroupList { get; set; } = new List<BEKmkAttributeGroup>();
+
         #endregion
     }
 }

@@ -14,6 +14,18 @@ namespace TORMETO.Acc.BusinessEntity.McaAnnexedDetailedStatement
         {
         }
 
+        public BEHospitalAccountingReserveAccount(List<BEZanCalc> zanCalcList)
+        {
+            this.ZanCalcList = zanCalcList;
+        }
+
+        #endregion
+
+        #region プロパティ
+
+        /// <summary>様式の元になる残高</summary>
+        public List<BEZanCalc> ZanCalcList { get; set; } = new List<BEZanCalc>();
+
         #endregion
     }
 }

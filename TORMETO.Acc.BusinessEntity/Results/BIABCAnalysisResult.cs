@@ -18,7 +18,7 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region プロパティ
 
-        public int Target { get; set; }
+        public List<BEABCAnalysis> Target { get; set; } = new List<BEABCAnalysis>();
 
         #endregion
     }

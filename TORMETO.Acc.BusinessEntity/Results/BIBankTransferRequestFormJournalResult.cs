@@ -25,12 +25,27 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region メソッド
 
-        public static void HojoUnionKmkCodeListExtract(List<BEHojo> listBEHojo, List<BEKmk> listBEKmk)
+        /// <summary>補助科目の統合IDごとに、その補助科目が属する勘定科目のコードを集めます（科目が見つからない補助は数えません）。</summary>
+        public static Dictionary<int, List<string>> HojoUnionKmkCodeListExtract(List<BEHojo> listBEHojo, List<BEKmk> listBEKmk)
         {
-            throw new NotImplementedException();
+            var kmks = BEZanCalcExtension.ToDictionary(listBEKmk, kmk => kmk.Id);
+            var result = new Dictionary<int, List<string>>();
+            foreach (BEHojo hojo in listBEHojo)
+            {
+                BEKmk kmk = BEZanCalcExtension.Find(kmks, hojo.KmkId);
+                if (kmk == null) continue;
+                List<string> codeList;
+                if (!result.TryGetValue(hojo.HojoUnionId, out codeList))
+                {
+                    codeList = new List<string>();
+                    result.Add(hojo.HojoUnionId, codeList);
+                }
+                if (!codeList.Contains(kmk.Code)) codeList.Add(kmk.Code);
+            }
+            return result;
         }
 
-        public static bool IsRemoveKmk(object value)
+        public static bool IsRemoveKmk(BEKmk value)
         {
             throw new NotImplementedException();
         }

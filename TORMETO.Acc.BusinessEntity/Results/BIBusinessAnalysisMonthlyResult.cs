@@ -18,11 +18,11 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region プロパティ
 
-        public int GrowthPotencialList { get; set; }
-        public int ItemList { get; set; }
-        public int ProductivityList { get; set; }
-        public int ProfitabilityList { get; set; }
-        public int SafetyList { get; set; }
+        public List<BEBusinessAnalysisMonthly> GrowthPotencialList { get; set; } = new List<BEBusinessAnalysisMonthly>();
+        public List<BEBusinessAnalysisCalculationMonthly> ItemList { get; set; } = new List<BEBusinessAnalysisCalculationMonthly>();
+        public List<BEBusinessAnalysisMonthly> ProductivityList { get; set; } = new List<BEBusinessAnalysisMonthly>();
+        public List<BEBusinessAnalysisMonthly> ProfitabilityList { get; set; } = new List<BEBusinessAnalysisMonthly>();
+        public List<BEBusinessAnalysisMonthly> SafetyList { get; set; } = new List<BEBusinessAnalysisMonthly>();
 
         #endregion
     }

@@ -18,12 +18,12 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region プロパティ
 
-        public int GrowthPotencialList { get; set; }
-        public int ItemList { get; set; }
-        public int PreviousItemList { get; set; }
-        public int ProductivityList { get; set; }
-        public int ProfitabilityList { get; set; }
-        public int SafetyList { get; set; }
+        public List<BEBusinessAnalysisReport> GrowthPotencialList { get; set; } = new List<BEBusinessAnalysisReport>();
+        public List<BEBusinessAnalysisCalculation> ItemList { get; set; } = new List<BEBusinessAnalysisCalculation>();
+        public List<BEBusinessAnalysisCalculation> PreviousItemList { get; set; } = new List<BEBusinessAnalysisCalculation>();
+        public List<BEBusinessAnalysisReport> ProductivityList { get; set; } = new List<BEBusinessAnalysisReport>();
+        public List<BEBusinessAnalysisReport> ProfitabilityList { get; set; } = new List<BEBusinessAnalysisReport>();
+        public List<BEBusinessAnalysisReport> SafetyList { get; set; } = new List<BEBusinessAnalysisReport>();
 
         #endregion
     }

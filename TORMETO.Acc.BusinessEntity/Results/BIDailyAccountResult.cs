@@ -19,7 +19,7 @@ namespace TORMETO.Acc.BusinessEntity
         #region プロパティ
 
         public int JournalCount { get; set; }
-        public int Target { get; set; }
+        public List<BEDailyAccount> Target { get; set; } = new List<BEDailyAccount>();
 
         #endregion
     }

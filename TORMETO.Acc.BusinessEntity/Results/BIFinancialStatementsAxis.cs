@@ -18,15 +18,15 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region プロパティ
 
-        public int CautionGenka { get; set; }
-        public int CautionGenson { get; set; }
-        public int CautionLong { get; set; }
-        public int CautionShort { get; set; }
-        public int CautionUraden { get; set; }
-        public int CautionUrate { get; set; }
-        public int CautionWariden { get; set; }
-        public int CautionWarite { get; set; }
-        public int Target { get; set; }
+        public List<BEKmk> CautionGenka { get; set; } = new List<BEKmk>();
+        public List<BEKmk> CautionGenson { get; set; } = new List<BEKmk>();
+        public List<BEKmk> CautionLong { get; set; } = new List<BEKmk>();
+        public List<BEKmk> CautionShort { get; set; } = new List<BEKmk>();
+        public List<BEKmk> CautionUraden { get; set; } = new List<BEKmk>();
+        public List<BEKmk> CautionUrate { get; set; } = new List<BEKmk>();
+        public List<BEKmk> CautionWariden { get; set; } = new List<BEKmk>();
+        public List<BEKmk> CautionWarite { get; set; } = new List<BEKmk>();
+        public List<BEFinancialStatementsAxis> Target { get; set; } = new List<BEFinancialStatementsAxis>();
 
         #endregion
     }

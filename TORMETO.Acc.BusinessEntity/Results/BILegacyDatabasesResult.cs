@@ -18,13 +18,13 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region プロパティ
 
-        public int Acc10V1 { get; set; }
-        public int Acc8 { get; set; }
-        public int Acc8V2 { get; set; }
-        public int Acc8V2AfterCompanyLaw { get; set; }
-        public int Acc9 { get; set; }
-        public int Acc9V2 { get; set; }
-        public int Mca { get; set; }
+        public List<BELegacyDatabaseInformation> Acc10V1 { get; set; } = new List<BELegacyDatabaseInformation>();
+        public List<BELegacyDatabaseInformation> Acc8 { get; set; } = new List<BELegacyDatabaseInformation>();
+        public List<BELegacyDatabaseInformation> Acc8V2 { get; set; } = new List<BELegacyDatabaseInformation>();
+        public List<BELegacyDatabaseInformation> Acc8V2AfterCompanyLaw { get; set; } = new List<BELegacyDatabaseInformation>();
+        public List<BELegacyDatabaseInformation> Acc9 { get; set; } = new List<BELegacyDatabaseInformation>();
+        public List<BELegacyDatabaseInformation> Acc9V2 { get; set; } = new List<BELegacyDatabaseInformation>();
+        public List<BELegacyDatabaseInformation> Mca { get; set; } = new List<BELegacyDatabaseInformation>();
 
         #endregion
     }

@@ -18,11 +18,11 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region プロパティ
 
-        public int BusinessCost1 { get; set; }
-        public int BusinessCost2 { get; set; }
-        public int FixedAssets { get; set; }
-        public int LoanPayable { get; set; }
-        public int ReserveAccount { get; set; }
+        public McaAnnexedDetailedStatement.BEFinancialDeliverablesBusinessCost1 BusinessCost1 { get; set; }
+        public McaAnnexedDetailedStatement.BEFinancialDeliverablesBusinessCost2 BusinessCost2 { get; set; }
+        public McaAnnexedDetailedStatement.BEFinancialDeliverablesFixedAssets FixedAssets { get; set; }
+        public McaAnnexedDetailedStatement.BEFinancialDeliverablesLoanPayable LoanPayable { get; set; }
+        public McaAnnexedDetailedStatement.BEFinancialDeliverablesReserveAccount ReserveAccount { get; set; }
 
         #endregion
     }

@@ -18,12 +18,12 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region プロパティ
 
-        public int FixedAssets { get; set; }
-        public int LoanPayable { get; set; }
-        public int LoanReceivable { get; set; }
-        public int NetAssets { get; set; }
-        public int Paycheck { get; set; }
-        public int ReserveAccount { get; set; }
+        public McaAnnexedDetailedStatement.BEHospitalAccountingFixedAssets FixedAssets { get; set; }
+        public McaAnnexedDetailedStatement.BEHospitalAccountingLoanPayable LoanPayable { get; set; }
+        public McaAnnexedDetailedStatement.BEHospitalAccountingLoanReceivable LoanReceivable { get; set; }
+        public McaAnnexedDetailedStatement.BEHospitalAccountingNetAssets NetAssets { get; set; }
+        public McaAnnexedDetailedStatement.BEHospitalAccountingPaycheck Paycheck { get; set; }
+        public McaAnnexedDetailedStatement.BEHospitalAccountingReserveAccount ReserveAccount { get; set; }
 
         #endregion
     }

@@ -20,8 +20,8 @@ namespace TORMETO.Acc.BusinessEntity
 
         public List<BETrialBalance> BSList { get; set; } = new List<BETrialBalance>();
         public List<BETrialBalance> CRList { get; set; } = new List<BETrialBalance>();
-        public int CrTotal { get; set; }
-        public int DrTotal { get; set; }
+        public decimal CrTotal { get; set; }
+        public decimal DrTotal { get; set; }
         public List<int> InvalidKmkIdList { get; set; } = new List<int>();
         public bool IsBalance { get; set; }
         public int JournalCount { get; set; }

@@ -9,7 +9,7 @@ namespace TORMETO.Acc.BusinessEntity
     {
         #region メソッド
 
-        public static int GetInsertPosition(List<BEFinancialStatementsAxis> listBEFinancialStatementsAxis, BEFinancialStatementsEdit financialStatementsEdit, DatabaseCollationType databaseCollationType)
+        public static int GetInsertPosition<TAxis, TEdit>(List<TAxis> axisList, TEdit edit, DatabaseCollationType databaseCollationType) where TAxis : BETrialBalanceItem
         {
             throw new NotImplementedException();
         }
@@ -19,7 +19,7 @@ namespace TORMETO.Acc.BusinessEntity
             throw new NotImplementedException();
         }
 
-        public static void GetKmkAttributeType(BEKmk kmk)
+        public static KmkAttributeType? GetKmkAttributeType(BEKmk kmk)
         {
             throw new NotImplementedException();
         }
@@ -29,7 +29,7 @@ namespace TORMETO.Acc.BusinessEntity
             throw new NotImplementedException();
         }
 
-        public static void GetValuationDisplayType(BEKmk kmk, BEValuationOut valuationOut)
+        public static ValuationDisplayType? GetValuationDisplayType(BEKmk kmk, BEValuationOut valuationOut)
         {
             throw new NotImplementedException();
         }
@@ -40,7 +40,7 @@ namespace TORMETO.Acc.BusinessEntity
             return BEKmk.IsNullOrEmpty(kmk);
         }
 
-        public static List<BEFinancialStatementsAxis> MergeBaseResultWithValuationOutHelper(IAxisTool iAxisTool, List<BETrialBalanceAxis> listBETrialBalanceAxis, object value)
+        public static List<TAxis> MergeBaseResultWithValuationOutHelper<TAxis>(IAxisTool iAxisTool, List<TAxis> axisList, DatabaseCollationType databaseCollationType) where TAxis : BETrialBalanceItem
         {
             throw new NotImplementedException();
         }

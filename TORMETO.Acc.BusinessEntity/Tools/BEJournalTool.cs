@@ -12,7 +12,7 @@ namespace TORMETO.Acc.BusinessEntity
         /// <summary>
         /// 日付と仕訳種別を、比較できる一つの値（日付区分）にまとめます。同じ日付では期首、通常、決算整理の順です。
         /// </summary>
-        public static int GetDateClass(IntDate date, JournalClass journalClass)
+        public static int GetDateClass(this IntDate date, JournalClass journalClass)
         {
             return (int)date * 10 + GetPhase(journalClass);
         }

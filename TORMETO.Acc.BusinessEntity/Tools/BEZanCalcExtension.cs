@@ -49,7 +49,7 @@ namespace TORMETO.Acc.BusinessEntity
             zanCalcList.ForEach(zan => zan.ForeignCurrency = Find(currencies, zan.ForeignCurrencyId));
         }
 
-        private static Dictionary<int, T> ToDictionary<T>(IEnumerable<T> list, Func<T, int> key)
+        internal static Dictionary<int, T> ToDictionary<T>(IEnumerable<T> list, Func<T, int> key)
         {
             var dictionary = new Dictionary<int, T>();
             if (list == null) return dictionary;
@@ -57,7 +57,7 @@ namespace TORMETO.Acc.BusinessEntity
             return dictionary;
         }
 
-        private static T Find<T>(Dictionary<int, T> dictionary, int id) where T : class
+        internal static T Find<T>(Dictionary<int, T> dictionary, int id) where T : class
         {
             T value;
             return dictionary.TryGetValue(id, out value) ? value : null;

@@ -40,7 +40,7 @@ namespace TORMETO.Acc.BusinessEntity
             throw new NotImplementedException();
         }
 
-        public decimal Execute(int value, object value1)
+        public decimal Execute(int value, object value1 = null)
         {
             throw new NotImplementedException();
         }

@@ -9,7 +9,13 @@ namespace TORMETO.Acc.BusinessEntity
     {
         #region プロパティ
 
-        public static int DataPatternList { get; set; }
+        /// <summary>データパターンの一覧（1・2 は病院会計準則、3 は医療法人会計基準）</summary>
+        public static List<DataPattern> DataPatternList { get; } = new List<DataPattern>
+        {
+            new DataPattern(1, "病院会計準則"),
+            new DataPattern(2, "病院会計準則"),
+            new DataPattern(3, "医療法人会計基準"),
+        };
 
         #endregion
 

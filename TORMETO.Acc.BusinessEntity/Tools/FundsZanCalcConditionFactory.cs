@@ -9,12 +9,12 @@ namespace TORMETO.Acc.BusinessEntity
     {
         #region メソッド
 
-        public static void CashFlowMonthly(BEAccCondition accCondition, BEComp comp)
+        public static BEZanCalcCondition CashFlowMonthly(BEAccCondition accCondition, BEComp comp)
         {
             throw new NotImplementedException();
         }
 
-        public static void CashFlowStatement(BEAccCondition accCondition)
+        public static BEZanCalcCondition CashFlowStatement(BEAccCondition accCondition)
         {
             throw new NotImplementedException();
         }

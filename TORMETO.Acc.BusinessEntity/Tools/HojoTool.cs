@@ -9,7 +9,7 @@ namespace TORMETO.Acc.BusinessEntity
     {
         #region メソッド
 
-        public static void PickOutOverlappingHojo(List<BEHojo> listBEHojo)
+        public static List<BEHojo> PickOutOverlappingHojo(List<BEHojo> listBEHojo)
         {
             throw new NotImplementedException();
         }

@@ -14,9 +14,10 @@ namespace TORMETO.Acc.BusinessEntity
             throw new NotImplementedException();
         }
 
-        public static bool EqualsGroupType(int value, object value1, object value2)
+        /// <summary>データパターンでの科目属性グループ種別が、指定の値と一致するかどうかを返します。</summary>
+        public static bool EqualsGroupType(int dataPattern, KmkAttributeGroupType groupType, long value)
         {
-            throw new NotImplementedException();
+            return (long)GetGroupType(dataPattern, groupType) == value;
         }
 
         public static KmkAttributeCalculateType GetCalculateType(int value, long value1)
@@ -24,14 +25,16 @@ namespace TORMETO.Acc.BusinessEntity
             throw new NotImplementedException();
         }
 
-        public static KmkAttributeGroupType GetGroupType(int value, KmkAttributeGroupType kmkAttributeGroupType)
+        /// <summary>データパターンでの科目属性グループ種別の値を返します。種別の値はどのデータパターンでも共通です。</summary>
+        public static KmkAttributeGroupType GetGroupType(int dataPattern, KmkAttributeGroupType groupType)
         {
-            throw new NotImplementedException();
+            return groupType;
         }
 
-        public static bool ValidGroupType(object value, object value1)
+        /// <summary>データパターンに科目属性グループ種別があるかどうか（未設定でないか）を返します。</summary>
+        public static bool ValidGroupType(int dataPattern, KmkAttributeGroupType groupType)
         {
-            throw new NotImplementedException();
+            return (long)GetGroupType(dataPattern, groupType) != (long)KmkAttributeGroupType.No;
         }
 
         #endregion

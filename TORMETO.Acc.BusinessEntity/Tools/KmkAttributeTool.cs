@@ -14,7 +14,7 @@ namespace TORMETO.Acc.BusinessEntity
             throw new NotImplementedException();
         }
 
-        public static void CanDelete(object value)
+        public static bool CanDelete(int value)
         {
             throw new NotImplementedException();
         }

@@ -9,7 +9,7 @@ namespace TORMETO.Acc.BusinessEntity
     {
         #region メソッド
 
-        public static object RoundOffUnit(object value, MonetaryUnitType monetaryUnitType)
+        public static decimal RoundOffUnit(decimal value, MonetaryUnitType monetaryUnitType)
         {
             throw new NotImplementedException();
         }

@@ -14,7 +14,7 @@ namespace TORMETO.Acc.BusinessEntity
             throw new NotImplementedException();
         }
 
-        public static void GetCalcKmkAttributeKind(BEKmk kmk)
+        public static TrialBalanceAxisBaseCalcKmkAttributeKind GetCalcKmkAttributeKind(BEKmk kmk)
         {
             throw new NotImplementedException();
         }

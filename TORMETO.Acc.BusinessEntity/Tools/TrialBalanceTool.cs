@@ -9,12 +9,12 @@ namespace TORMETO.Acc.BusinessEntity
     {
         #region メソッド
 
-        public static void CalcRatio(List<BETrialBalanceAxis> listBETrialBalanceAxis, int value, bool value2, int value3, List<BETrialBalanceBuList> listBETrialBalanceBuList, DatabaseCollationType databaseCollationType)
+        public static void CalcRatio<TAxis>(List<TAxis> axisList, int value, bool value2, int value3, List<BETrialBalanceBuList> listBETrialBalanceBuList, DatabaseCollationType databaseCollationType) where TAxis : BETrialBalanceItem
         {
             throw new NotImplementedException();
         }
 
-        public static void GetCalcType(CalcType calcType, BEKmk kmk)
+        public static CalcType GetCalcType(CalcType calcType, BEKmk kmk)
         {
             throw new NotImplementedException();
         }

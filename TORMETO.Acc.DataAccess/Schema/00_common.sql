@@ -37,9 +37,11 @@ CREATE TABLE IF NOT EXISTS public."Common_App_DataArea" (
 CREATE TABLE IF NOT EXISTS public."Common_App_DataAreaAddin" (
     "DataArea" varchar(63) NOT NULL,
     "Addin" varchar NOT NULL,
+    "DataVersion" varchar,
     CONSTRAINT "PK_Common_App_DataAreaAddin" PRIMARY KEY ("DataArea", "Addin"),
     CONSTRAINT "FK_Common_App_DataAreaAddin_DataArea" FOREIGN KEY ("DataArea") REFERENCES public."Common_App_DataArea" ("Name") ON DELETE CASCADE
 );
+ALTER TABLE public."Common_App_DataAreaAddin" ADD COLUMN IF NOT EXISTS "DataVersion" varchar;
 
 CREATE TABLE IF NOT EXISTS public."Common_App_SystemUser" (
     "UserId" varchar NOT NULL,

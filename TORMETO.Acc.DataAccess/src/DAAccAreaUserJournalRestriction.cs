@@ -11,18 +11,20 @@ namespace TORMETO.Acc.DataAccess
     public class DAAccAreaUserJournalRestriction : DAAccBase
     {
         /// <summary>BatchInsert</summary>
-        public void BatchInsert(List<BEAccAreaUser> accAreaUserList)
+        public List<BEAccAreaUser> BatchInsert(List<BEAccAreaUser> accAreaUserList)
         {
             DAAccAreaUser da = this as DAAccAreaUser ?? new DAAccAreaUser();
             accAreaUserList.ForEach(accAreaUser => da.InsertWrapper(accAreaUser, DateTime.Now));
+            return accAreaUserList;
         }
 
         /// <summary>BatchUpdate</summary>
-        public void BatchUpdate(List<BEAccAreaUser> accAreaUserList)
+        public List<BEAccAreaUser> BatchUpdate(List<BEAccAreaUser> accAreaUserList)
         {
             DAAccAreaUser da = this as DAAccAreaUser ?? new DAAccAreaUser();
             int affectedCount;
             accAreaUserList.ForEach(accAreaUser => da.UpdateWrapper(accAreaUser, DateTime.Now, out affectedCount));
+            return accAreaUserList;
         }
 
         /// <summary>Delete</summary>

@@ -14,7 +14,11 @@ namespace TORMETO.Acc.DataAccess
         public bool ExistsCompAreaDataVersionColumn(string dataArea, string areaNumber) => throw NotFilled(nameof(ExistsCompAreaDataVersionColumn));
 
         /// <summary>IsAllCachesSynchronized</summary>
-        public bool IsAllCachesSynchronized(List<string> stringList) => throw NotFilled(nameof(IsAllCachesSynchronized));
+        public bool IsAllCachesSynchronized(List<string> stringList)
+        {
+            // このデータアクセスはマスターのキャッシュを持たず、読み出しはいつもテーブルから行うので、同期が遅れているキャッシュはない。
+            return true;
+        }
 
         /// <summary>SelectAllTablesCount</summary>
         public int SelectAllTablesCount()

@@ -144,7 +144,7 @@ namespace TORMETO.Acc.DataAccess
         }
 
         /// <summary>UpdateWrapper</summary>
-        public List<BEKmk> UpdateWrapper(BEBuGroup buGroup, out int affectedCount) => throw NotFilled(nameof(UpdateWrapper));
+        public BEBuGroup UpdateWrapper(BEBuGroup buGroup, out int affectedCount) => throw NotFilled(nameof(UpdateWrapper));
 
         /// <summary>WriteSyncLog_ModifyEntry</summary>
         public void WriteSyncLog_ModifyEntry()

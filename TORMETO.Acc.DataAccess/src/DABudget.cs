@@ -74,7 +74,7 @@ namespace TORMETO.Acc.DataAccess
         public List<BEBudgetCore> SelectOmitDuplicateData() => throw NotFilled(nameof(SelectOmitDuplicateData));
 
         /// <summary>SelectRemItem</summary>
-        public List<BEBudgetRemItem> SelectRemItem(BudgetType budgetType, int buId, int kmkId, int hojoId, string summary, int hsId, bool isAllBu, bool isAllHs) => throw NotFilled(nameof(SelectRemItem));
+        public List<BEBudgetRemItem> SelectRemItem(BudgetType? budgetType, int buId, int kmkId, int hojoId, string summary, int hsId, bool isAllBu, bool isAllHs) => throw NotFilled(nameof(SelectRemItem));
 
         /// <summary>UpdateRemOrderTwoSameTime</summary>
         public void UpdateRemOrderTwoSameTime(BEBudgetRemItem budgetRemItem, BEBudgetRemItem budgetRemItem2) => throw NotFilled(nameof(UpdateRemOrderTwoSameTime));

@@ -28,6 +28,12 @@ namespace TORMETO.Acc.DataAccess
         }
 
         /// <summary>Select</summary>
+        public List<BEEBJournalSetting> Select(string senderName, string ediInformation, string summary)
+        {
+            return this.Query<BEEBJournalSetting>("SELECT * FROM \"EBJournalSetting\" WHERE \"SenderName\" IS NOT DISTINCT FROM @p0 AND \"EDIInformation\" IS NOT DISTINCT FROM @p1 AND \"Summary\" IS NOT DISTINCT FROM @p2 ORDER BY \"Id\"", senderName, ediInformation, summary);
+        }
+
+        /// <summary>Select</summary>
         public List<BEEBJournalSetting> Select(BEEBJournalSettingCondition eBJournalSettingCondition, bool forUpdate = false, string arg = null)
         {
             List<object> values = new List<object>();

@@ -22,6 +22,12 @@ namespace TORMETO.Acc.DataAccess
         }
 
         /// <summary>Delete</summary>
+        public void Delete(EDocLinkType eDocLinkType)
+        {
+            this.ExecuteNonQuery("DELETE FROM \"EDocLink\" WHERE \"LinkType\" = @p0", eDocLinkType);
+        }
+
+        /// <summary>Delete</summary>
         public void Delete(BEEDocLink eDocLink)
         {
             this.ExecuteNonQuery("DELETE FROM \"EDocLink\" WHERE \"LinkType\" = @p0 AND \"LinkId\" = @p1", eDocLink.LinkType, eDocLink.LinkId);
@@ -42,7 +48,7 @@ namespace TORMETO.Acc.DataAccess
             {
                 where.Append(" AND \"Id\" = ").Append(Param(values, eDocLinkCondition.Id));
             }
-            if (eDocLinkCondition != null && eDocLinkCondition.LinkType != 0)
+            if (eDocLinkCondition != null && eDocLinkCondition.LinkType != EDocLinkType.None)
             {
                 where.Append(" AND \"LinkType\" = ").Append(Param(values, eDocLinkCondition.LinkType));
             }

@@ -70,7 +70,17 @@ namespace TORMETO.Acc.DataAccess
         }
 
         /// <summary>SelectWithExcludable</summary>
-        public BEComp SelectWithExcludable(bool forUpdate) => throw NotFilled(nameof(SelectWithExcludable));
+        public List<BEFCManageKmkHojoEx> SelectWithExcludable(bool forUpdate)
+        {
+            // 外貨の残高がある科目・補助は除外できない
+            List<KeyValuePair<int, int>> notExcludable = this.SelectNotExcludableKmkIdAndHojoId();
+            List<BEFCManageKmkHojoEx> list = new List<BEFCManageKmkHojoEx>();
+            foreach (BEFCManageKmkHojo row in this.Query<BEFCManageKmkHojo>("SELECT * FROM \"FCManageKmkHojo\" ORDER BY \"KmkId\", \"HojoId\" NULLS FIRST" + (forUpdate ? " FOR UPDATE" : string.Empty)))
+            {
+                list.Add(new BEFCManageKmkHojoEx(row) { Excludable = !notExcludable.Contains(new KeyValuePair<int, int>(row.KmkId, row.HojoId)) });
+            }
+            return list;
+        }
 
         /// <summary>SyncCache</summary>
         public int SyncCache()

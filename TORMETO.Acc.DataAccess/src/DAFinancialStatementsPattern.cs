@@ -32,13 +32,16 @@ namespace TORMETO.Acc.DataAccess
         public void BatchUpdateOrderNumberAndVersion(List<BEFinancialStatementsLayout> financialStatementsLayoutList, out int affectedCount) => throw NotFilled(nameof(BatchUpdateOrderNumberAndVersion));
 
         /// <summary>ChangePattern</summary>
-        public List<BEKmk> ChangePattern(BEFinancialStatementsHeader financialStatementsHeader, ref int affectedCount) => throw NotFilled(nameof(ChangePattern));
+        public BEFinancialStatementsHeader ChangePattern(BEFinancialStatementsHeader financialStatementsHeader, ref int affectedCount) => throw NotFilled(nameof(ChangePattern));
 
         /// <summary>DeleteAllTableData</summary>
         public void DeleteAllTableData() => throw NotFilled(nameof(DeleteAllTableData));
 
         /// <summary>DeleteEdit</summary>
         public int DeleteEdit(BEFinancialStatementsEdit financialStatementsEdit) => throw NotFilled(nameof(DeleteEdit));
+
+        /// <summary>DeleteEdit</summary>
+        public void DeleteEdit(List<int> editIdList) => throw NotFilled(nameof(DeleteEdit));
 
         /// <summary>DeleteEditByHeaderId</summary>
         public void DeleteEditByHeaderId(int beFinancialStatementsHeaderId) => throw NotFilled(nameof(DeleteEditByHeaderId));

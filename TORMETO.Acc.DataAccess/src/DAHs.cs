@@ -46,7 +46,7 @@ namespace TORMETO.Acc.DataAccess
         }
 
         /// <summary>GetHsDataCreationTime</summary>
-        public DatabaseCollationType GetHsDataCreationTime() => throw NotFilled(nameof(GetHsDataCreationTime));
+        public DateTime GetHsDataCreationTime() => throw NotFilled(nameof(GetHsDataCreationTime));
 
         /// <summary>GetMaxHsDataCreationCount</summary>
         public int GetMaxHsDataCreationCount()

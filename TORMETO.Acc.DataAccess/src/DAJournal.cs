@@ -36,7 +36,7 @@ namespace TORMETO.Acc.DataAccess
         }
 
         /// <summary>BatchUpdateJournalApproval</summary>
-        public void BatchUpdateJournalApproval(List<dynamic> dynamicList)
+        public void BatchUpdateJournalApproval(List<BEJournalHeader> dynamicList)
         {
             foreach (object header in dynamicList)
             {

@@ -57,6 +57,9 @@ namespace TORMETO.Acc.DataAccess
         }
 
         /// <summary>BatchDeleteMasterLock</summary>
+        public void BatchDeleteMasterLock(int buId) => throw NotFilled(nameof(BatchDeleteMasterLock));
+
+        /// <summary>BatchDeleteMasterLock</summary>
         public void BatchDeleteMasterLock(List<int> intList)
         {
             this.ExecuteNonQuery("DELETE FROM \"MasterLock\" WHERE \"AreaUserId\" = ANY(@p0)", intList.ToArray());
@@ -78,7 +81,10 @@ namespace TORMETO.Acc.DataAccess
         public void BatchEraseStamp(BEMaintenanceJournalCondition maintenanceJournalCondition) => throw NotFilled(nameof(BatchEraseStamp));
 
         /// <summary>BatchUpdateConnectionKmk</summary>
-        public void BatchUpdateConnectionKmk(List<int> intList) => throw NotFilled(nameof(BatchUpdateConnectionKmk));
+        public void BatchUpdateConnectionKmk(List<int> intList)
+        {
+            this.ExecuteNonQuery("UPDATE \"Kmk\" SET \"ConnectionKmkId\" = NULL WHERE \"ConnectionKmkId\" = ANY(@p0)", intList.ToArray());
+        }
 
         /// <summary>ClearMasterOrgId</summary>
         public void ClearMasterOrgId()
@@ -255,7 +261,10 @@ namespace TORMETO.Acc.DataAccess
         }
 
         /// <summary>UpdateRefKmkBusinessAnalysis</summary>
-        public void UpdateRefKmkBusinessAnalysis(List<int> intList) => throw NotFilled(nameof(UpdateRefKmkBusinessAnalysis));
+        public void UpdateRefKmkBusinessAnalysis(List<int> intList)
+        {
+            this.ExecuteNonQuery("DELETE FROM \"BusinessAnalysisItemEntry\" WHERE \"KmkId\" = ANY(@p0)", intList.ToArray());
+        }
 
         /// <summary>UpdateRefKmkJournalPay</summary>
         public void UpdateRefKmkJournalPay(List<int> intList) => throw NotFilled(nameof(UpdateRefKmkJournalPay));

@@ -14,6 +14,6 @@ namespace TORMETO.Acc.DataAccess
         public List<BEMcaBusinessAnalysisInputItem> BatchUpdate(List<BEMcaBusinessAnalysisInputItem> mcaBusinessAnalysisInputItemList, ref int affectedCount) => throw NotFilled(nameof(BatchUpdate));
 
         /// <summary>Select</summary>
-        public BEComp Select(bool flag) => throw NotFilled(nameof(Select));
+        public List<BEMcaBusinessAnalysisInputItem> Select(bool flag) => throw NotFilled(nameof(Select));
     }
 }

@@ -11,7 +11,7 @@ namespace TORMETO.Acc.DataAccess
     public class DAMcaBusinessAnalysisLayout : DAAccBase
     {
         /// <summary>Select</summary>
-        public BEComp Select(bool flag) => throw NotFilled(nameof(Select));
+        public List<BEMcaBusinessAnalysisLayout> Select(bool flag) => throw NotFilled(nameof(Select));
 
         /// <summary>Update</summary>
         public List<BEMcaBusinessAnalysisLayout> Update(List<BEMcaBusinessAnalysisLayout> mcaBusinessAnalysisLayoutList) => throw NotFilled(nameof(Update));

@@ -20,6 +20,6 @@ namespace TORMETO.Acc.DataAccess
         public void DeleteAll() => throw NotFilled(nameof(DeleteAll));
 
         /// <summary>Select</summary>
-        public BEComp Select(McaFinancialDeliverablesSettingFlags mcaFinancialDeliverablesSettingFlags, bool forUpdate) => throw NotFilled(nameof(Select));
+        public BIMcaFinancialDeliverablesSetting Select(McaFinancialDeliverablesSettingFlags mcaFinancialDeliverablesSettingFlags, bool forUpdate) => throw NotFilled(nameof(Select));
     }
 }

@@ -17,6 +17,9 @@ namespace TORMETO.Acc.DataAccess
         /// <summary>Insert</summary>
         public BEReceivedJournalPattern Insert(BEReceivedJournalPattern receivedJournalPattern) => throw NotFilled(nameof(Insert));
 
+        /// <summary>Insert</summary>
+        public List<BEReceivedJournalPattern> Insert(List<BEReceivedJournalPattern> receivedJournalPatternList) => throw NotFilled(nameof(Insert));
+
         /// <summary>Select</summary>
         public List<BEReceivedJournalPattern> Select(BEReceivedJournalPatternCondition receivedJournalPatternCondition, bool forUpdate) => throw NotFilled(nameof(Select));
 

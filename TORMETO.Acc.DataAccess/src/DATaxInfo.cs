@@ -46,6 +46,6 @@ namespace TORMETO.Acc.DataAccess
         }
 
         /// <summary>Update</summary>
-        public List<BEKmk> Update(BETaxInfo taxInfo, ref int affectedCount) => throw NotFilled(nameof(Update));
+        public BETaxInfo Update(BETaxInfo taxInfo, ref int affectedCount) => throw NotFilled(nameof(Update));
     }
 }

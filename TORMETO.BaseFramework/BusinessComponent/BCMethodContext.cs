@@ -150,6 +150,16 @@ namespace TORMETO.BaseFramework.BusinessComponent
         }
 
         /// <summary>
+        /// Constraints を順にチェックし、処理結果 (BusinessEntityResult&lt;T&gt;) を返します。
+        /// </summary>
+        /// <typeparam name="T">処理結果のエンティティの型</typeparam>
+        /// <returns>処理結果</returns>
+        public BusinessEntityResult<T> CheckConstraints<T>()
+        {
+            return (BusinessEntityResult<T>)CheckConstraintsCore(m_Constraints);
+        }
+
+        /// <summary>
         /// 1 つの制約をチェックします。
         /// </summary>
         /// <param name="constraint">制約</param>

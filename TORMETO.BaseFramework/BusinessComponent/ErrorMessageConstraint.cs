@@ -288,6 +288,19 @@ namespace TORMETO.BaseFramework.BusinessComponent
         }
 
         /// <summary>
+        /// コードと名称を示して参照先が存在しないときのメッセージを作成します。
+        /// </summary>
+        /// <param name="entityName">entityName</param>
+        /// <param name="code">code</param>
+        /// <param name="name">name</param>
+        /// <param name="refEntityName">refEntityName</param>
+        /// <returns>メッセージ</returns>
+        public static string GetNotExistRefMasterMessage3(string entityName, string code, string name, string refEntityName)
+        {
+            return "指定した" + refEntityName + "は存在しないため、" + entityName + "[" + (code + " " + name).Trim() + "]を登録できません。";
+        }
+
+        /// <summary>
         /// 参照先が削除されていたときのメッセージを作成します。
         /// </summary>
         /// <param name="entityName">entityName</param>

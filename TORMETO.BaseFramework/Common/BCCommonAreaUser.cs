@@ -13,7 +13,7 @@ namespace TORMETO.BaseFramework.BusinessComponent
     {
         #region 定数
 
-        private const string ErrCode = "CMAUS";
+        private const string ErrCode = "BCAUS";
         private const string Columns = "\"Id\", \"UserId\", \"NameCache\", \"ShortNameCache\", \"AppCertifyCache\", \"AppUserLevelCache\", \"ProgramLevel\", \"Status\", \"UpdateTime\"";
 
         #endregion

@@ -25,13 +25,15 @@ namespace TORMETO.BaseFramework.BusinessComponent
         #region 取得
 
         /// <summary>
-        /// 使用できる (Normal の) データ領域を名前で取得します。
+        /// 使用できる (Normal の) データ領域か、作成・切り離しの途中 (Onlining / Offlining) のデータ領域を名前で取得します
+        /// (BCAccDataArea.Modify は作成中の領域を読みます)。
         /// </summary>
         /// <param name="name">名前</param>
-        /// <returns>データ領域 (無ければ null)</returns>
+        /// <returns>データ領域 (無いか使用できなければ null)</returns>
         public BECommonDataArea GetByName_Internal(string name)
         {
-            return GetByName_Internal(name, DataAreaStatus.Normal, false);
+            BECommonDataArea area = GetByName_Internal(name, null, false);
+            return area != null && (area.Status == DataAreaStatus.Normal || area.Status == DataAreaStatus.Onlining || area.Status == DataAreaStatus.Offlining) ? area : null;
         }
 
         /// <summary>
@@ -80,13 +82,13 @@ namespace TORMETO.BaseFramework.BusinessComponent
         /// </summary>
         /// <param name="addin">アドインの名前の先頭</param>
         /// <param name="dataArea">データ領域</param>
-        /// <returns>アドインの名前</returns>
-        public BusinessEntityResult<List<string>> FindLegacyAddins(string addin, string dataArea)
+        /// <returns>アドイン (ID とデータのバージョン)</returns>
+        public BusinessEntityResult<List<BECommonDataAreaAddin>> FindLegacyAddins(string addin, string dataArea)
         {
-            return new BusinessEntityResult<List<string>>
+            return new BusinessEntityResult<List<BECommonDataAreaAddin>>
             {
-                Target = CommonDb.Query(false, "SELECT \"Addin\" FROM public.\"Common_App_DataAreaAddin\" WHERE \"DataArea\" = @p1 AND starts_with(\"Addin\", @p0) ORDER BY \"Addin\"",
-                    reader => reader.GetString(0), addin, dataArea)
+                Target = CommonDb.Query(false, "SELECT \"Addin\", \"DataVersion\" FROM public.\"Common_App_DataAreaAddin\" WHERE \"DataArea\" = @p1 AND starts_with(\"Addin\", @p0) ORDER BY \"Addin\"",
+                    reader => new BECommonDataAreaAddin { AddinId = reader.GetString(0), DataVersion = CommonDb.GetString(reader, 1) }, addin, dataArea)
             };
         }
 
@@ -278,7 +280,7 @@ namespace TORMETO.BaseFramework.BusinessComponent
         /// <param name="dataVersion">復元するデータのバージョン</param>
         /// <param name="companyChainId">復元する会社の連結 ID</param>
         /// <returns>処理結果</returns>
-        public BusinessResult ValidateRecoveryTarget(string dataVersion, string companyChainId)
+        public BusinessResult ValidateRecoveryTarget(string dataVersion, Guid companyChainId)
         {
             BusinessResult result = new BusinessResult();
             if (VersionSettings.Compare(dataVersion, VersionSettings.FromFile().AreaDataVersion) > 0)
@@ -316,7 +318,7 @@ namespace TORMETO.BaseFramework.BusinessComponent
             object[] values =
             {
                 a.Name, (int)a.Status, a.DataVersion, a.AreaType, a.CompanyCode, a.CompanyName, a.CompanyKana, a.CompanyDescription,
-                a.CompanyType, a.CompanyTerm, a.CompanyTermStart, a.CompanyTermEnd, a.CompanyKoyomi, a.IntegrationId, a.CompanyChainId, a.IdentityName,
+                a.CompanyType, a.CompanyTerm, a.CompanyTermStart, a.CompanyTermEnd, a.CompanyKoyomi, a.IntegrationId, a.CompanyChainId.ToString(), a.IdentityName,
                 a.CompanyInt1, a.CompanyInt2, a.CompanyInt3, a.CompanyInt4, a.CompanyInt5,
                 a.CompanyString1, a.CompanyString2, a.CompanyString3, a.CompanyString4, a.CompanyString5
             };
@@ -343,7 +345,7 @@ namespace TORMETO.BaseFramework.BusinessComponent
                 Name = r.GetString(0), Status = (DataAreaStatus)r.GetInt32(1), DataVersion = CommonDb.GetString(r, 2), AreaType = CommonDb.GetString(r, 3),
                 CompanyCode = CommonDb.GetString(r, 4), CompanyName = CommonDb.GetString(r, 5), CompanyKana = CommonDb.GetString(r, 6), CompanyDescription = CommonDb.GetString(r, 7),
                 CompanyType = r.GetInt16(8), CompanyTerm = r.GetInt32(9), CompanyTermStart = r.GetInt32(10), CompanyTermEnd = r.GetInt32(11), CompanyKoyomi = r.GetInt32(12),
-                IntegrationId = CommonDb.GetString(r, 13), CompanyChainId = CommonDb.GetString(r, 14), IdentityName = CommonDb.GetString(r, 15),
+                IntegrationId = CommonDb.GetString(r, 13), CompanyChainId = r.IsDBNull(14) ? Guid.Empty : Guid.Parse(r.GetString(14)), IdentityName = CommonDb.GetString(r, 15),
                 CompanyInt1 = r.GetInt32(16), CompanyInt2 = r.GetInt32(17), CompanyInt3 = r.GetInt32(18), CompanyInt4 = r.GetInt32(19), CompanyInt5 = r.GetInt32(20),
                 CompanyString1 = CommonDb.GetString(r, 21), CompanyString2 = CommonDb.GetString(r, 22), CompanyString3 = CommonDb.GetString(r, 23),
                 CompanyString4 = CommonDb.GetString(r, 24), CompanyString5 = CommonDb.GetString(r, 25), UpdateTime = r.GetDateTime(26)

@@ -20,7 +20,7 @@ namespace TORMETO.BaseFramework.BusinessComponent
         BusinessEntityResult<List<BECommonDataArea>> FindLegacies_Internal(string areaType, DataAreaStatus? status);
 
         /// <summary>データ領域に登録されたアドインを検索します。</summary>
-        BusinessEntityResult<List<string>> FindLegacyAddins(string addin, string dataArea);
+        BusinessEntityResult<List<BECommonDataAreaAddin>> FindLegacyAddins(string addin, string dataArea);
 
         /// <summary>データ領域を作成します (状態は使用不可のままです)。</summary>
         BusinessEntityResult<BECommonDataArea> Create(BECommonDataAreaSetup setup);
@@ -50,6 +50,6 @@ namespace TORMETO.BaseFramework.BusinessComponent
         BusinessResult CorrectAreaUsers_Internal(string name, bool adjustUnUser);
 
         /// <summary>復元するデータがこのアプリケーションで扱えるかどうかを検証します。</summary>
-        BusinessResult ValidateRecoveryTarget(string dataVersion, string companyChainId);
+        BusinessResult ValidateRecoveryTarget(string dataVersion, System.Guid companyChainId);
     }
 }

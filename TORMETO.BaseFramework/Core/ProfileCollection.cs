@@ -67,6 +67,17 @@ namespace TORMETO.BaseFramework
 		}
 
 		/// <summary>
+		/// 名前の要素を取り除きます。
+		/// </summary>
+		internal void Remove(string name)
+		{
+			if (this.m_Items.Remove(name))
+			{
+				this.m_Order.RemoveAll(item => string.Equals(item, name, StringComparison.OrdinalIgnoreCase));
+			}
+		}
+
+		/// <summary>
 		/// 列挙子。
 		/// </summary>
 		public IEnumerator<T> GetEnumerator()

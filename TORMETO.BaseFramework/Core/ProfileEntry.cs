@@ -136,6 +136,14 @@ namespace TORMETO.BaseFramework
 			this.SetString(string.Format(CultureInfo.InvariantCulture, "{0},{1}", value.Width, value.Height));
 		}
 
+		/// <summary>
+		/// エントリを削除します（値を消し、保存時に書き出しません）。
+		/// </summary>
+		public void Remove()
+		{
+			this.SetString(null);
+		}
+
 		#endregion
 	}
 }

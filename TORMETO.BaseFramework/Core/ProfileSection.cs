@@ -37,5 +37,18 @@ namespace TORMETO.BaseFramework
 		public ProfileCollection<ProfileEntry> Entries { get; private set; }
 
 		#endregion
+
+		#region メソッド
+
+		/// <summary>
+		/// セクションを削除します。
+		/// </summary>
+		public void Remove()
+		{
+			this.m_Owner.Sections.Remove(this.Name);
+			this.m_Owner.IsModified = true;
+		}
+
+		#endregion
 	}
 }

@@ -29,7 +29,7 @@ namespace TORMETO.BaseFramework
         }
 
         /// <summary>
-        /// フラグが許された値だけでできていることを確かめ、違えば TormetoArgumentException を投げます。
+        /// フラグが許された値だけでできていることを確かめ、違えば TormetoBEException を投げます。
         /// </summary>
         /// <param name="value">フラグ</param>
         /// <param name="flagsType">フラグの型</param>
@@ -45,7 +45,7 @@ namespace TORMETO.BaseFramework
             }
             if ((bits & ~(defined & Convert.ToInt64(allowed))) != 0)
             {
-                throw new TormetoArgumentException((string.IsNullOrEmpty(name) ? flagsType.Name : name) + " に使えない値が指定されています。");
+                throw new TormetoBEException((string.IsNullOrEmpty(name) ? flagsType.Name : name) + " に使えない値が指定されています。");
             }
         }
 

@@ -204,7 +204,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
         public BusinessEntityResult<BEJournal> Execute(BEJournal journal)
         {
             // 親リソースを準備
-            BusinessEntityResult<BEJournal> result = this.BusinessResult;
+            BusinessEntityResult<BEJournal> result = (BusinessEntityResult<BEJournal>)this.BusinessResult;
 
             try
             {

@@ -1,7 +1,6 @@
 using TORMETO.BaseFramework;
 using TORMETO.BaseFramework.BusinessComponent;
 using TORMETO.Acc.BusinessEntity;
-using TORMETO.Acc.BusinessComponent.DataAccess;
 
 namespace TORMETO.Acc.BusinessComponent.Journal
 {

@@ -45,6 +45,16 @@ namespace TORMETO.Acc.BusinessComponent.Journal
         #region メソッド
 
         /// <summary>
+        /// 業務制約満足チェック
+        /// </summary>
+        /// <typeparam name="TResult">業務結果</typeparam>
+        /// <returns>業務結果</returns>
+        public override TResult SatisfiesConstraints<TResult>()
+        {
+            return CheckConstraint<TResult>(new TORMETO.BaseFramework.BusinessComponent.ExceptionConstraintConditionSpec());
+        }
+
+        /// <summary>
         /// マスタ情報を取得します
         /// </summary>
         /// <returns></returns>

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using TORMETO.BaseFramework;
 using TORMETO.BaseFramework.BusinessComponent;
 using TORMETO.Acc.BusinessEntity;
-using TORMETO.Acc.BusinessComponent.DataAccess;
 
 namespace TORMETO.Acc.BusinessComponent.Journal
 {

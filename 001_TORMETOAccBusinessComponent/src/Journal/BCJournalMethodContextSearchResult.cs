@@ -77,6 +77,16 @@ namespace TORMETO.Acc.BusinessComponent.Journal
         }
 
         /// <summary>
+        /// 消費税区分参照　対象消費税区分ID取得（検索結果は消費税区分を持たないので取得しない）
+        /// </summary>
+        /// <param name="entities">比較対象</param>
+        /// <returns></returns>
+        protected override IEnumerable<int> CreateRetrieveTargetTaxClassIds(IEnumerable<BEJournalSearchResult> entities)
+        {
+            return Enumerable.Empty<int>();
+        }
+
+        /// <summary>
         /// マスタ参照
         /// </summary>
         /// <param name="searchResults">検索結果</param>

@@ -69,7 +69,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
 				return true;
 			}
 
-			BCCommonAreaUser bcCommonAreaUser = BCCommonFactory.Instance.CreateBCCommonAreaUser();
+			IBCCommonAreaUser bcCommonAreaUser = BCCommonFactory.Instance.CreateBCCommonAreaUser();
 			var condtion = new BECommonAreaUserCondition()
 			{
 				UserId = CallContextAccessor.GetBPContext().LogOnUserId

@@ -25,7 +25,7 @@ namespace TORMETO.Acc.BusinessEntity.Journal.ReceivedJournal
         public MLTransactionDetailId Id { get; set; }
         public bool IsJournalCreate { get; set; }
         public BEJournalSummary JournalSummary { get; set; }
-        public string Key { get; set; }
+        public BETransactionDetailKey Key { get; set; }
         public BEJournalElements MainElements { get; set; }
         public BEJournalElements MatchElements { get; set; }
         public BEReceivedJournalStatus Status { get; set; }
@@ -37,7 +37,7 @@ namespace TORMETO.Acc.BusinessEntity.Journal.ReceivedJournal
 
         #region メソッド
 
-        public void CreateJournal(IInputSlipRefMasterContainerReceivedJournal iInputSlipRefMasterContainerReceivedJournal)
+        public List<BEInputSlipData> CreateJournal(IInputSlipRefMasterContainerReceivedJournal iInputSlipRefMasterContainerReceivedJournal)
         {
             throw new NotImplementedException();
         }

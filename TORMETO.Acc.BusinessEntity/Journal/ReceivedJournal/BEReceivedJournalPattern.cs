@@ -33,7 +33,7 @@ namespace TORMETO.Acc.BusinessEntity.Journal.ReceivedJournal
         public BETransactionDetailKey Key { get; set; }
         public int KeyId { get; set; }
         public int MainBuId { get; set; }
-        public int MainElements { get; set; }
+        public BEJournalElements MainElements { get; set; }
         public BEJournalElements MatchElements { get; set; }
         public string SummaryText { get; set; }
         public TransactionDetailKey TransactionDetailKey { get; set; }

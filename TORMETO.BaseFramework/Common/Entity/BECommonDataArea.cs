@@ -44,7 +44,7 @@ namespace TORMETO.BaseFramework
         public string IntegrationId { get; set; }
 
         /// <summary>会社の連結 ID (期をまたいで同じ会社を表します)を取得または設定します。</summary>
-        public string CompanyChainId { get; set; }
+        public Guid CompanyChainId { get; set; }
 
         /// <summary>識別名を取得または設定します。</summary>
         public string IdentityName { get; set; }

@@ -18,6 +18,24 @@ namespace TORMETO.BaseFramework
         }
 
         /// <summary>
+        /// 排他レコードの ID を指定して作成します (ID で解除するとき)。
+        /// </summary>
+        /// <param name="id">排他レコードの ID</param>
+        public BEExclusiveRecord(int id)
+        {
+            Id = id;
+        }
+
+        /// <summary>
+        /// 名前を指定して作成します (対象 ID は 0)。
+        /// </summary>
+        /// <param name="name">ロック名</param>
+        public BEExclusiveRecord(string name)
+        {
+            Name = name;
+        }
+
+        /// <summary>
         /// 名前と対象 ID を指定して作成します。
         /// </summary>
         /// <param name="name">ロック名</param>

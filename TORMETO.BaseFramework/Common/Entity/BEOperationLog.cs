@@ -90,6 +90,18 @@ namespace TORMETO.BaseFramework
         }
 
         /// <summary>
+        /// 書式で整えた値の明細を追加します。
+        /// </summary>
+        /// <param name="itemName">項目名</param>
+        /// <param name="format">値の書式 ("{0}桁" など)</param>
+        /// <param name="oldValue">変更前の値</param>
+        /// <param name="newValue">変更後の値</param>
+        public void AddDetailValue(string itemName, string format, object oldValue, object newValue)
+        {
+            AddDetailValue(itemName, string.Format(format, oldValue), string.Format(format, newValue));
+        }
+
+        /// <summary>
         /// 2 つのエンティティの公開プロパティを比べ、値が違う項目を明細に追加します。
         /// </summary>
         /// <param name="oldEntity">変更前のエンティティ</param>

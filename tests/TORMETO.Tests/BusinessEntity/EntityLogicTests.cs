@@ -248,5 +248,27 @@ namespace TORMETO.Tests.BusinessEntity
             Assert.Equal(2, TaxClassTool.Get10PercentTaxClassId(taxClasses, 2));
             Assert.Equal(1, TaxClassTool.Get8PercentTaxClassId(taxClasses, 2));
         }
+    
+
+        [Fact]
+        public void SlipRowIsSatisfiedCondition_MatchesEitherSideOnSpecifiedItems()
+        {
+            var row = new BESlipRow { DrKmkId = 10, DrHojoId = 5, CrKmkId = 20, CrTaxClassId = 2 };
+
+            Assert.True(row.IsSatisfiedCondition(new BEMasterCombination { KmkId = 10, HojoId = 5 }));
+            Assert.True(row.IsSatisfiedCondition(new BEMasterCombination { KmkId = 20, TaxClassId = 2 }));
+            Assert.False(row.IsSatisfiedCondition(new BEMasterCombination { KmkId = 20, HojoId = 5 }));
+        }
+
+        [Fact]
+        public void ToDisplayString_FollowsKoyomiModeAndStyle()
+        {
+            var date = new IntDate(2024, 4, 10);
+
+            Assert.Equal("2024/04/10", date.ToDisplayString(KoyomiMode.Seireki, IntDateDisplayStyle.Full));
+            Assert.Equal("2024/04", date.ToDisplayString(KoyomiMode.Seireki, IntDateDisplayStyle.Year | IntDateDisplayStyle.Month));
+            Assert.Equal("令和6年4月", date.ToDisplayString(KoyomiMode.和暦, IntDateDisplayStyle.Year | IntDateDisplayStyle.Month));
+            Assert.Equal(string.Empty, IntDate.Empty.ToDisplayString(KoyomiMode.和暦, IntDateDisplayStyle.Full));
+        }
     }
 }

@@ -78,7 +78,7 @@ namespace TORMETO.Acc.BusinessComponent.Constraints.Journal {
 
             string message = string.Format(
                 ErrorMessage,
-                lockdate.ToDisplayString( context.XComp.Comp.KoyomiMode, IntDateDisplayStyle.Styl3 ),
+                lockdate.ToDisplayString( context.XComp.Comp.KoyomiMode, IntDateDisplayStyle.Full ),
                 lockJournalClass.ToStringExLongText(),
                 GetFunctionTypeText() );
 

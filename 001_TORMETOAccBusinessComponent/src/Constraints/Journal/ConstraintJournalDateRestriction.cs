@@ -137,7 +137,7 @@ namespace TORMETO.Acc.BusinessComponent.Constraints.Journal
                         MessageFormat,
                         journal.JournalHeader.Date.ToDisplayString(
                             journalContext.XComp.Comp.KoyomiMode,
-                            IntDateDisplayStyle.Styl3 ),
+                            IntDateDisplayStyle.Full ),
                         FunctionName ) );
             }
         }

@@ -1,0 +1,63 @@
+using System.Collections.Generic;
+using TORMETO.BaseFramework;
+using TORMETO.BaseFramework.BusinessComponent;
+using TORMETO.Acc.BusinessEntity;
+using TORMETO.Acc.DataAccess;
+
+namespace TORMETO.Acc.BusinessComponent
+{
+    /// <summary>
+    /// （会計BC）外貨メソッド実行時条件クラスです。
+    /// </summary>
+    internal class BCForeignCurrencyMethodContext : BCMasterMethodContext, ICollectionMethodContext<BEForeignCurrency>
+    {
+        #region コンストラクタ
+        /// <summary>
+        /// コンストラクタ
+        /// </summary>
+        public BCForeignCurrencyMethodContext() : base() { }
+
+        /// <summary>
+        /// コンストラクタ
+        /// </summary>
+        /// <param name="result">結果</param>
+        public BCForeignCurrencyMethodContext(BusinessResult result) : base(result) { }
+        #endregion
+
+        #region プロパティ
+        /// <summary>一括処理の対象</summary>
+        public List<BEForeignCurrency> Targets { get; set; }
+
+        /// <summary>マスタ名</summary>
+        public override string MasterName
+        {
+            get { return BCForeignCurrency.Info; }
+        }
+
+        /// <summary>排他テーブル上のマスタ種別コード</summary>
+        public override string LockName
+        {
+            get { return "ForeignCurrency"; }
+        }
+        #endregion
+
+        #region メソッド
+        /// <summary>
+        /// マスタデータを取得します。
+        /// </summary>
+        /// <param name="id">ID</param>
+        /// <param name="forUpdate">更新用フラグ</param>
+        /// <returns>取得成否</returns>
+        public override bool Retrieve(int id, bool forUpdate)
+        {
+            List<BEForeignCurrency> result = DAFactory.Instance.CreateDAForeignCurrency().Select(new BEForeignCurrencyCondition { Id = id }, forUpdate);
+            if (result.Count > 0)
+            {
+                this.Source = result[0];
+                return true;
+            }
+            return false;
+        }
+        #endregion
+    }
+}

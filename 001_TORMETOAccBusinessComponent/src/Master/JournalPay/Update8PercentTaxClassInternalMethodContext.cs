@@ -1,0 +1,33 @@
+using TORMETO.Acc.BusinessEntity;
+using TORMETO.Acc.DataAccess;
+
+namespace TORMETO.Acc.BusinessComponent.Master.JournalPay
+{
+    /// <summary>
+    /// 支払仕訳の消費税区分を8％軽減税率対応の区分に更新するメソッドコンテキストです。
+    /// </summary>
+    internal class Update8PercentTaxClassInternalMethodContext : BCJournalPayMethodContext
+    {
+        /// <summary>
+        /// コンストラクタ
+        /// </summary>
+        /// <param name="methodCode">メソッドコード</param>
+        public Update8PercentTaxClassInternalMethodContext(string methodCode)
+            : base(new AccBusinessResult())
+        {
+            this.MethodCode = methodCode;
+        }
+
+        /// <summary>
+        /// 更新を実行します。
+        /// </summary>
+        /// <returns>実行結果</returns>
+        public AccBusinessResult Execute()
+        {
+            return Update8PercentTaxClassExecutor.Execute(this, () =>
+            {
+                DAFactory.Instance.CreateDAJournalPay().Update8PercentTaxClass();
+            });
+        }
+    }
+}
