@@ -1,0 +1,183 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using TORMETO.Acc.BusinessComponent;
+using TORMETO.Acc.BusinessEntity;
+using TORMETO.BaseFramework;
+using TORMETO.BaseFramework.BusinessComponent;
+
+namespace TORMETO.Examples.Acc
+{
+    /// <summary>
+    /// 会計の業務コンポーネント (001) の例です。BCFactory を通して、データ領域と会社、利用者、勘定科目・補助科目・部門を作り、
+    /// 消費税区分を修正して、作ったマスターを読み直して表示します。
+    /// </summary>
+    internal static class Program
+    {
+        #region 定数
+
+        /// <summary>利用者 ID</summary>
+        private const string UserId = "example";
+
+        #endregion
+
+        #region メイン
+
+        private static int Main(string[] args)
+        {
+            string dataArea = args.Length > 0 ? args[0] : "accexample";
+            ApplicationInfo.Type = ApplicationType.Acc20;
+            BPContext context = CallContextAccessor.GetBPContext();
+
+            // 共通のテーブル (public) と、データ領域の作成を許された利用者を用意する。
+            context.OpenMasterSession();
+            try
+            {
+                Execute(context, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Schema", "00_common.sql")));
+                Execute(context, "INSERT INTO public.\"Common_App_SystemUser\" (\"UserId\", \"Name\", \"ShortName\", \"AppUserLevel\") VALUES (@p0, @p1, @p2, @p3) " +
+                    "ON CONFLICT (\"UserId\") DO NOTHING", UserId, "例の利用者", "例", (int)SystemUserLevel.Administrator);
+            }
+            finally
+            {
+                context.CloseSession();
+            }
+            context.LogOnUserId = UserId;
+
+            // データ領域を作り (テーブル作成スクリプト Schema\Acc20.sql は初期データを含む)、会社を設定して使用できる状態にする。
+            IBCCommonDataArea areas = BCCommonFactory.Instance.CreateBCCommonDataArea();
+            context.OpenMasterSession();
+            try
+            {
+                if (areas.GetByName_Internal(dataArea, DataAreaStatus.All, false) != null)
+                {
+                    areas.CompleteErasure(dataArea);
+                }
+                BECommonDataAreaSetup setup = new BECommonDataAreaSetup { DataArea = new BECommonDataArea { Name = dataArea, AreaType = ApplicationInfo.Type.ToString() } };
+                setup.SetDefaultCatalogFileNames(ApplicationInfo.Type);
+                BECommonDataArea area = Check(areas.Create(setup)).Target;
+                area.Status = DataAreaStatus.Onlining;
+                Check(areas.Modify(area));
+            }
+            finally
+            {
+                context.CloseSession();
+            }
+            BEXComp xComp = new BEXComp
+            {
+                Comp = new BEComp
+                {
+                    Code = "001", Name = "株式会社トルメト例", Kana = "ﾄﾙﾒﾄﾚｲ", Number = 1, StartDate = new IntDate(2026, 4, 1), EndDate = new IntDate(2027, 3, 31),
+                    KmkCodeLength = 3, KmkCodeFillZero = true, DefaultKmkAttributePattern = 1, DataVersion = "5.50"
+                },
+                MonthRanges = new List<BEMonthRange>()
+            };
+            // 期首からの 12 か月を月度にする。
+            for (int i = 0; i < 12; i++)
+            {
+                IntDate from = xComp.Comp.StartDate.AddMonths(i);
+                xComp.MonthRanges.Add(new BEMonthRange
+                {
+                    OrderNumber = i + 1, Month = from.Month, Year = from.Year, State = true, FromDate = from, ToDate = from.AddMonths(1).AddDays(-1),
+                    QuarterMode = (QuarterMode)(i / 3 + 1), HalfMode = (HalfMode)(i / 6 + 1)
+                });
+            }
+            Check(BCFactory.Instance.CreateBCAccDataArea().Modify(dataArea, xComp, 3));
+            context.OpenMasterSession();
+            try
+            {
+                Check(areas.CompleteCreation(dataArea));
+            }
+            finally
+            {
+                context.CloseSession();
+            }
+            context.LogOnDataArea = dataArea;
+
+            // 利用者をデータ領域の利用者にする。
+            Check(BCFactory.Instance.CreateBCAreaUser().Create(new BEAreaUser { UserId = UserId, AlterRight = AlterRight.Kitei, ApprovalRight = ApprovalLevel.NoApproval }));
+
+            // 勘定科目・補助科目・部門を作る。
+            BEKmk kmk = Check(BCFactory.Instance.CreateBCKmk().Create(new BEKmk
+            {
+                Code = "135", Name = "当座預金", FormalName = "当座預金", Kana = "ﾄｳｻﾞﾖｷﾝ", KmkAttributeLinkNumber = 100, DrCrMode = DrCrMode.Dr, Pattern = 1, DrTaxClassId = 1, CrTaxClassId = 1
+            })).Target;
+            foreach (string[] hojo in new[] { new[] { "001", "東西銀行" }, new[] { "002", "南北銀行" } })
+            {
+                Check(BCFactory.Instance.CreateBCHojo().Create(new BEHojo { KmkId = kmk.Id, Code = hojo[0], Name = hojo[1], DrTaxClassId = 1, CrTaxClassId = 1 }, false));
+            }
+            foreach (string[] bu in new[] { new[] { "100", "営業部" }, new[] { "200", "管理部" } })
+            {
+                Check(BCFactory.Instance.CreateBCBu().Create(new BEBu { Code = bu[0], Name = bu[1], Kana = bu[1] }));
+            }
+
+            // 初期データの消費税区分の略称を修正する。
+            IBCTaxClass taxClasses = BCFactory.Instance.CreateBCTaxClass();
+            BETaxClass taxClass = Check(taxClasses.Find(new BETaxClassCondition { Code = "10" })).Target[0];
+            taxClass.Caption = "売上10%";
+            Check(taxClasses.Modify(taxClass));
+
+            // 作ったマスターを読み直して表示する。
+            BEComp comp = Check(BCFactory.Instance.CreateBCComp().Get()).Target;
+            Console.WriteLine("データ領域 {0}: 会社 {1} {2} ({3}～{4})", dataArea, comp.Code, comp.Name, comp.StartDate, comp.EndDate);
+            foreach (BEAreaUser user in Check(BCFactory.Instance.CreateBCAreaUser().Find(new BEAreaUserCondition())).Target)
+            {
+                Console.WriteLine("利用者 {0} {1}", user.UserId, user.NameCache);
+            }
+            foreach (BEKmk item in Check(BCFactory.Instance.CreateBCKmk().Find(new BEKmkCondition())).Target)
+            {
+                Console.WriteLine("勘定科目 {0} {1} (補助科目 {2})", item.Code, item.Name, item.HojoCount);
+            }
+            foreach (BEHojo item in Check(BCFactory.Instance.CreateBCHojo().Find(new BEHojoCondition { KmkId = kmk.Id })).Target)
+            {
+                Console.WriteLine("補助科目 {0}-{1} {2}", kmk.Code, item.Code, item.Name);
+            }
+            foreach (BEBu item in Check(BCFactory.Instance.CreateBCBu().Find(new BEBuCondition())).Target)
+            {
+                Console.WriteLine("部門 {0} {1}", item.Code, item.Name);
+            }
+            foreach (BETaxClass item in Check(taxClasses.Find(new BETaxClassCondition())).Target)
+            {
+                Console.WriteLine("消費税区分 {0} {1} {2} {3}%", item.Code, item.Name, item.Caption, item.Rate);
+            }
+            return 0;
+        }
+
+        #endregion
+
+        #region 内部処理
+
+        /// <summary>
+        /// 処理結果がエラーなら、そのメッセージで終わる。
+        /// </summary>
+        private static T Check<T>(T result) where T : BusinessResult
+        {
+            if (result.Status == BusinessStatus.Error)
+            {
+                string message = result.ErrorCode + " " + result.ErrorMessage;
+                for (BusinessResult inner = result.InnerResult; inner != null; inner = inner.InnerResult)
+                {
+                    message += Environment.NewLine + inner.ErrorCode + " " + inner.ErrorMessage;
+                }
+                throw new InvalidOperationException(message);
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// SQL を実行する。
+        /// </summary>
+        private static void Execute(BPContext context, string sql, params object[] values)
+        {
+            using (var command = context.CreateCommand(sql))
+            {
+                for (int i = 0; i < values.Length; i++)
+                {
+                    command.Parameters.AddWithValue("p" + i, values[i]);
+                }
+                command.ExecuteNonQuery();
+            }
+        }
+
+        #endregion
+    }
+}

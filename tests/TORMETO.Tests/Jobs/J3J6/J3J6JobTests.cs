@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using TORMETO.Acc.BusinessComponent;
+using TORMETO.Acc.BusinessEntity;
+using TORMETO.BaseFramework;
+using Xunit;
+
+namespace TORMETO.Tests.Jobs.J3J6
+{
+    /// <summary>
+    /// 001 のジョブ J3（金融機関・会社口座）と J6（外貨・為替レート）を BCFactory から PostgreSQL に対して通します。
+    /// </summary>
+    public class J3J6JobTests : IDisposable
+    {
+        private const string DataArea = "j3j6_jobs";
+
+        private readonly string m_UserId = "j3j6" + Guid.NewGuid().ToString("N").Substring(0, 8);
+
+        public J3J6JobTests()
+        {
+            CallContextAccessor.ClearBPContext();
+            BPContext context = CallContextAccessor.GetBPContext();
+            context.OpenMasterSession();
+            string schema = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Schema");
+            Execute(context, "DROP SCHEMA IF EXISTS \"" + DataArea + "\" CASCADE; CREATE SCHEMA \"" + DataArea + "\"; SET search_path TO \"" + DataArea + "\", public");
+            Execute(context, File.ReadAllText(Path.Combine(schema, "00_common.sql")));
+            Execute(context, File.ReadAllText(Path.Combine(schema, "01_acc.sql")));
+            Execute(context, "INSERT INTO \"Comp\" (\"Id\", \"Code\", \"Name\", \"StartDate\", \"EndDate\", \"ForeignCurrencyCodeLength\", \"ExchangeRateCodeLength\") " +
+                "VALUES (1, '1', 'テスト会社', 20250401, 20260331, 3, 3)");
+            Execute(context, "INSERT INTO \"MonthRange\" (\"Id\", \"Month\", \"Year\", \"FromDate\", \"ToDate\", \"OrderNumber\") " +
+                "SELECT n, EXTRACT(MONTH FROM d)::int, EXTRACT(YEAR FROM d)::int, to_char(d, 'YYYYMMDD')::int, " +
+                "to_char(d + interval '1 month' - interval '1 day', 'YYYYMMDD')::int, n FROM (SELECT n, date '2025-04-01' + (n - 1) * interval '1 month' AS d FROM generate_series(1, 12) n) m");
+            context.CloseSession();
+            context.LogOnDataArea = DataArea;
+            context.LogOnUserId = m_UserId;
+        }
+
+        public void Dispose()
+        {
+            // 失敗した削除はロックを残す（成功したときだけ解除する）ので、このテストの利用者のロックを消す。
+            BPContext context = CallContextAccessor.GetBPContext();
+            context.OpenMasterSession();
+            using (var command = context.CreateCommand("DELETE FROM public.\"Common_ExclusiveRecord\" WHERE \"UserId\" = @p0"))
+            {
+                command.Parameters.AddWithValue("p0", m_UserId);
+                command.ExecuteNonQuery();
+            }
+            context.CloseSession();
+            CallContextAccessor.ClearBPContext();
+        }
+
+        [Fact]
+        public void Bank_BranchAndCompanyAccount_CreatedFoundAndErased()
+        {
+            IBCBank bc = BCFactory.Instance.CreateBCBank();
+            BusinessEntityResult<BEBankInformation> info = bc.CreateBankInformation(NewBankInformation());
+            Assert.Equal(BusinessStatus.Normal, info.Status);
+
+            BusinessEntityResult<BEBankAccountInformation> account = bc.CreateAccount(NewAccount("1", 1234567), "0001", "本店", "100");
+            Assert.Equal(BusinessStatus.Normal, account.Status);
+            Assert.Equal(info.Target.BankBranch.Id, account.Target.BankAccount.BankBranchId);
+
+            List<BEBankAccount> found = bc.FindAccount(new BEBankAccountCondition { Id = account.Target.BankAccount.Id }).Target;
+            Assert.Equal("普通預金", found.Single().Name);
+
+            Assert.Equal(BusinessStatus.Normal, bc.EraseAccount(found[0]).Status);
+            Assert.Empty(bc.FindAccount(new BEBankAccountCondition()).Target);
+            Assert.Equal(BusinessStatus.Normal, bc.EraseBankInformation(info.Target).Status);
+            Assert.Empty(bc.FindBank(new BEBankCondition()).Target);
+        }
+
+        [Fact]
+        public void CompanyAccount_SameBranchKindAndNumber_IsRefused_AndKeepsItsBranchFromErase()
+        {
+            IBCBank bc = BCFactory.Instance.CreateBCBank();
+            BEBankInformation info = bc.CreateBankInformation(NewBankInformation()).Target;
+            Assert.Equal(BusinessStatus.Normal, bc.CreateAccount(NewAccount("1", 1234567), "0001", "本店", "100").Status);
+
+            BusinessEntityResult<BEBankAccountInformation> duplicate = bc.CreateAccount(NewAccount("2", 1234567), "0001", "本店", "100");
+
+            Assert.Equal(BusinessStatus.Error, duplicate.Status);
+            Assert.Contains("既に登録されています", duplicate.ErrorMessage);
+            Assert.Single(bc.FindAccount(new BEBankAccountCondition()).Target);
+            // 口座が使っている支店と金融機関は削除できない
+            Assert.Equal(BusinessStatus.Error, bc.EraseBankInformation(info).Status);
+            Assert.Single(bc.FindBankBranch(new BEBankBranchCondition()).Target);
+        }
+
+        [Fact]
+        public void CompanyAccount_InvalidBankCode_IsRefusedBeforeWriting()
+        {
+            IBCBank bc = BCFactory.Instance.CreateBCBank();
+
+            BusinessEntityResult<BEBankAccountInformation> result = bc.CreateAccount(NewAccount("1", 1), "12", "本店", "100");
+
+            Assert.Equal(BusinessStatus.Error, result.Status);
+            Assert.Contains("金融機関コード", result.ErrorMessage);
+            Assert.Empty(bc.FindBank(new BEBankCondition()).Target);
+        }
+
+        [Fact]
+        public void ExchangeRate_StoredWithoutZeroRates_AndKeepsItsCurrencyFromErase()
+        {
+            IBCForeignCurrency bcCurrency = BCFactory.Instance.CreateBCForeignCurrency();
+            BEForeignCurrency usd = bcCurrency.Create(new BEForeignCurrency { Code = "USD", Name = "米ドル", ISOCurrencyCode = "USD", DecimalPlaces = 2 }).Target;
+            IBCExchangeRate bcRate = BCFactory.Instance.CreateBCExchangeRate();
+            BEExchangeRate rate = new BEExchangeRate
+            {
+                Code = "001",
+                Name = "期末レート",
+                Unit = ExchangeRateUnit.YearlyExchangeRate,
+                ExchangeRateEntryList = new List<BEExchangeRateEntry>
+                {
+                    new BEExchangeRateEntry { ForeignCurrencyId = usd.Id, Month = 5, Rate = 0m },
+                    new BEExchangeRateEntry { ForeignCurrencyId = usd.Id, Month = 4, Rate = 150.25m },
+                },
+            };
+
+            BusinessEntityResult<BEExchangeRate> created = bcRate.Create(rate);
+            Assert.True(BusinessStatus.Normal == created.Status, created.ErrorMessage);
+
+            BEExchangeRateEntry stored = bcRate.Find(new BEExchangeRateCondition()).Target.Single().ExchangeRateEntryList.Single();
+            Assert.Equal(150.25m, stored.Rate);
+            Assert.Equal(4, stored.Month);
+            Assert.Equal(BusinessStatus.Error, bcCurrency.Erase(usd).Status);
+            Assert.Single(bcCurrency.Find(new BEForeignCurrencyCondition()).Target);
+        }
+
+        private static BEBankInformation NewBankInformation()
+        {
+            return new BEBankInformation
+            {
+                Bank = new BEBank { Code = "0001", Name = "みずほ銀行", Kana = "ﾐｽﾞﾎ" },
+                BankBranch = new BEBankBranch { Code = "100", Name = "本店", Kana = "ﾎﾝﾃﾝ" },
+            };
+        }
+
+        private static BEBankAccount NewAccount(string code, int number)
+        {
+            return new BEBankAccount { Code = code, Name = "普通預金", AccountKind = (AccountKind)1, AccountNumber = number };
+        }
+
+        private static void Execute(BPContext context, string sql)
+        {
+            using (var command = context.CreateCommand(sql))
+            {
+                command.ExecuteNonQuery();
+            }
+        }
+    }
+}
