@@ -21,16 +21,20 @@ namespace TORMETO.Acc.BusinessEntity
         public int CrTaxClassId { get; set; }
         public int DrTaxClassId { get; set; }
         public string FormalName { get; set; }
+        public long GroupType { get; set; }
+        public int Id { get; set; }
         public int LinkNumber { get; set; }
         public string Name { get; set; }
+        public int Pattern { get; set; }
 
         #endregion
 
         #region メソッド
 
-        public bool IsGroupType(object value)
+        /// <summary>科目属性が指定の科目属性グループに属するかどうかを返します。</summary>
+        public bool IsGroupType(long groupType)
         {
-            throw new NotImplementedException();
+            return GroupType == groupType;
         }
 
         #endregion

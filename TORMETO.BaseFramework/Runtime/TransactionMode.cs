@@ -28,8 +28,8 @@ namespace TORMETO.BaseFramework
         /// <summary>Required の別名。</summary>
         Requires = Required,
 
-        /// <summary>RequiresNew の別名。</summary>
-        New = RequiresNew,
+        /// <summary>Required の別名 (呼び出し元のトランザクションに参加します)。</summary>
+        New = Required,
 
         /// <summary>Required の別名。</summary>
         REQUIRED = Required,
