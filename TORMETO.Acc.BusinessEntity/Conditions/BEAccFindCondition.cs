@@ -30,9 +30,10 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region メソッド
 
+        /// <summary>範囲の開始と終了が逆に指定されたものを入れ替えます。</summary>
         public void AdjastFromTo()
         {
-            throw new NotImplementedException();
+            FromToAdjuster.Adjust(this);
         }
 
         #endregion

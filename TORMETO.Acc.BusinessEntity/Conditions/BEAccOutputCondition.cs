@@ -24,9 +24,10 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region メソッド
 
+        /// <summary>振込依頼書の出力対象（振込先の選択）が指定されているかを検証します。</summary>
         public bool Validate_BankTransferRequestForm(bool value)
         {
-            throw new NotImplementedException();
+            return TransferOutputCondition != null && TransferOutputCondition.TransferIdList != null;
         }
 
         #endregion

@@ -24,9 +24,12 @@ namespace TORMETO.Acc.BusinessEntity
         {
         }
 
+        /// <summary>資金繰パターンを指定して、その配置と編集をレイアウト順に読む条件を作成します。</summary>
         public BEFinancingLayoutAndEditCondition(BEFinancingHeader financingHeader)
         {
-            throw new NotImplementedException();
+            FinancingHeaderId = financingHeader.Id;
+            FinancingHeaderIdOperator = WhereQueryOperator.Equal;
+            OrderBy = OrderByType.LayoutIdAndOrder;
         }
 
         #endregion

@@ -35,9 +35,9 @@ namespace TORMETO.Acc.BusinessEntity
         {
         }
 
+        /// <summary>日付の条件を整えます。この条件は日付の項目を持たないので、整えるものはありません。</summary>
         public void AdjustConditionDateTime()
         {
-            throw new NotImplementedException();
         }
 
         #endregion

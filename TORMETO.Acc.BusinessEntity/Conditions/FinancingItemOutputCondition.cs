@@ -16,9 +16,10 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region メソッド
 
+        /// <summary>出力する資金繰計算項目の一覧が指定されているかを検証します。</summary>
         public bool Validate(bool value)
         {
-            throw new NotImplementedException();
+            return FinancingItemIdList != null;
         }
 
         #endregion

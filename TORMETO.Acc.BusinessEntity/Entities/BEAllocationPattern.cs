@@ -37,9 +37,16 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region メソッド
 
+        /// <summary>配賦元ごとに配賦先の行番号を 1 から振り直します。</summary>
         public void SetDestinationLineNumber()
         {
-            throw new NotImplementedException();
+            foreach (BEAllocationSource source in AllocationSourceList)
+            {
+                for (int i = 0; i < source.AllocationDestinationList.Count; i++)
+                {
+                    source.AllocationDestinationList[i].LineNumber = i + 1;
+                }
+            }
         }
 
         #endregion

@@ -35,9 +35,10 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region メソッド
 
+        /// <summary>円貨の期首残高（外貨 ID が未設定）かどうかを判定します。</summary>
         public bool IsJapaneseYen()
         {
-            throw new NotImplementedException();
+            return ForeignCurrencyId == 0;
         }
 
         #endregion

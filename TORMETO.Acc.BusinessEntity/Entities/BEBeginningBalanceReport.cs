@@ -41,9 +41,10 @@ namespace TORMETO.Acc.BusinessEntity
             throw new NotImplementedException();
         }
 
+        /// <summary>科目または部門が参照ロックされているかどうかを判定します。</summary>
         public bool IsReferenceLock()
         {
-            throw new NotImplementedException();
+            return KmkLockType == MasterLockType.RefLock || BuLockType == MasterLockType.RefLock;
         }
 
         #endregion

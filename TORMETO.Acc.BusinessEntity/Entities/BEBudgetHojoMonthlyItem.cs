@@ -33,9 +33,20 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region メソッド
 
+        /// <summary>月別・実績・前年実績・半期・合計の金額の符号を反転します（貸借区分の異なる科目へ移すとき）。</summary>
         public void NegateMonthlyItemsMoney()
         {
-            throw new NotImplementedException();
+            MonthlyItem.ForEach(Negate);
+            ThisYearResult.ForEach(Negate);
+            PreviousYearResult.ForEach(Negate);
+            Negate(FirstHalf);
+            Negate(SecondHalf);
+            Negate(Total);
+        }
+
+        private static void Negate(BEBudgetMonthlyItem item)
+        {
+            if (item != null) item.Money = decimal.Negate(item.Money);
         }
 
         #endregion

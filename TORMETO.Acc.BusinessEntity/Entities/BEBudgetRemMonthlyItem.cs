@@ -31,9 +31,19 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region メソッド
 
+        /// <summary>月別・実績・半期・合計の金額の符号を反転します（貸借区分の異なる科目へ移すとき）。</summary>
         public void NegateMonthlyItemsMoney()
         {
-            throw new NotImplementedException();
+            MonthlyItem.ForEach(Negate);
+            ThisYearResult.ForEach(Negate);
+            Negate(FirstHalf);
+            Negate(SecondHalf);
+            Negate(Total);
+        }
+
+        private static void Negate(BEBudgetMonthlyItem item)
+        {
+            if (item != null) item.Money = decimal.Negate(item.Money);
         }
 
         #endregion

@@ -14,14 +14,11 @@ namespace TORMETO.Acc.BusinessEntity
         {
         }
 
-        public BECombinationKmkPattern(object value)
+        /// <summary>部門 ID を指定して、明細が空のパターンを作成します。</summary>
+        public BECombinationKmkPattern(int buId)
         {
-            throw new NotImplementedException();
-        }
-
-        public BECombinationKmkPattern(int value)
-        {
-            throw new NotImplementedException();
+            BuId = buId;
+            EntryList = new CombinationKmkPatternEntryCollection();
         }
 
         #endregion

@@ -14,18 +14,27 @@ namespace TORMETO.Acc.BusinessEntity
         {
         }
 
+        /// <summary>帳簿表示用に伝票を保持して作成します。</summary>
         public BEInputSlipForBooks(BEInputSlip inputSlip)
         {
-            throw new NotImplementedException();
+            m_InputSlip = inputSlip;
         }
+
+        #endregion
+
+        #region フィールド
+
+        /// <summary>帳簿に表示する伝票</summary>
+        private BEInputSlip m_InputSlip;
 
         #endregion
 
         #region メソッド
 
+        /// <summary>保持している伝票を返します。</summary>
         public BEInputSlip ConvertToInputSlip()
         {
-            throw new NotImplementedException();
+            return m_InputSlip;
         }
 
         #endregion

@@ -52,9 +52,10 @@ namespace TORMETO.Acc.BusinessEntity
             throw new NotImplementedException();
         }
 
+        /// <summary>仕訳明細の内容を検証します。</summary>
         public bool ValidateForAs()
         {
-            throw new NotImplementedException();
+            return Validate();
         }
 
         #endregion

@@ -58,9 +58,10 @@ namespace TORMETO.Acc.BusinessEntity
             return (BEJournalHeader)CloneBySerializer();
         }
 
+        /// <summary>仕訳ヘッダーの内容を検証します。</summary>
         public bool ValidateForAs()
         {
-            throw new NotImplementedException();
+            return Validate();
         }
 
         #endregion

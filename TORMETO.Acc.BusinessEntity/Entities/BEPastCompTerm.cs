@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using TORMETO.BaseFramework;
 
 namespace TORMETO.Acc.BusinessEntity
@@ -28,9 +29,19 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region メソッド
 
-        public static bool CheckChain(BEXComp xComp, List<BEPastCompTerm> listBEPastCompTerm)
+        /// <summary>
+        /// 過年度の期間が当期の開始日から途切れずに続いているかを判定します。
+        /// 新しい期から順に、各期の終了日の翌日が次の（より新しい）期の開始日であることを確かめます。
+        /// </summary>
+        public static bool CheckChain(BEXComp xComp, List<BEPastCompTerm> pastCompTermList)
         {
-            throw new NotImplementedException();
+            IntDate nextStartDate = xComp.Comp.StartDate;
+            foreach (BEPastCompTerm term in pastCompTermList.OrderByDescending(pastTerm => pastTerm.StartDate))
+            {
+                if (term.EndDate.AddDays(1) != nextStartDate) return false;
+                nextStartDate = term.StartDate;
+            }
+            return true;
         }
 
         #endregion

@@ -46,9 +46,11 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region メソッド
 
+        /// <summary>前期残高・借方・貸方・残高のいずれにも金額のない補助の行を取り除きます。</summary>
         public void RemoveNotExistsMoneyHojoRows()
         {
-            throw new NotImplementedException();
+            HojoList.RemoveAll(hojo => hojo.ZenZan == decimal.Zero && hojo.DrMoney == decimal.Zero && hojo.CrMoney == decimal.Zero && hojo.Zan == decimal.Zero);
+            ExistHojoRows = HojoList.Count != 0;
         }
 
         #endregion

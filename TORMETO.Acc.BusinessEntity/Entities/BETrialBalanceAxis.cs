@@ -39,9 +39,10 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region メソッド
 
+        /// <summary>軸の集計方法を取得します。貸借対照表の軸は常に残高（累計）で、それ以外は指定の集計方法です。</summary>
         public CalcType GetCalcType(CalcType calcType)
         {
-            throw new NotImplementedException();
+            return BETrialBalanceAxisBaseReportMoneyInfo.IsBalanceSheet(PaperType) ? CalcType.Total : calcType;
         }
 
         #endregion

@@ -14,23 +14,53 @@ namespace TORMETO.Acc.BusinessEntity
         {
         }
 
-        public BETrialBalanceAxisBaseReportMoneyInfo(object value, decimal value1, decimal value2)
+        /// <summary>集計方法、発生金額、残高金額を指定して作成します。</summary>
+        public BETrialBalanceAxisBaseReportMoneyInfo(CalcType calcType, decimal occurMoney, decimal totalMoney)
         {
-            throw new NotImplementedException();
+            m_CalcType = calcType;
+            m_OccurMoney = occurMoney;
+            m_TotalMoney = totalMoney;
         }
+
+        #endregion
+
+        #region フィールド
+
+        private CalcType m_CalcType;
+        private decimal m_OccurMoney;
+        private decimal m_TotalMoney;
 
         #endregion
 
         #region メソッド
 
-        public void AddMoney(decimal value, decimal value1)
+        /// <summary>発生金額と残高金額を足し込みます（部門グループの集計）。</summary>
+        public void AddMoney(decimal occurMoney, decimal totalMoney)
         {
-            throw new NotImplementedException();
+            m_OccurMoney += occurMoney;
+            m_TotalMoney += totalMoney;
         }
 
-        public decimal GetMoney(object value)
+        /// <summary>
+        /// 用紙区分と集計方法に応じた金額を取得します。
+        /// 貸借対照表の科目は常に残高金額、それ以外は集計方法が発生のとき発生金額、そうでなければ残高金額です。
+        /// </summary>
+        public decimal GetMoney(PaperType paperType)
         {
-            throw new NotImplementedException();
+            if (IsBalanceSheet(paperType)) return m_TotalMoney;
+            return IsOccur(m_CalcType) ? m_OccurMoney : m_TotalMoney;
+        }
+
+        /// <summary>貸借対照表の用紙区分かどうかを判定します。</summary>
+        internal static bool IsBalanceSheet(PaperType paperType)
+        {
+            return paperType == PaperType.BS || paperType == PaperType.Bs || paperType == PaperType.BalanceSheet || paperType == PaperType.BSType01;
+        }
+
+        /// <summary>発生金額を表示する集計方法かどうかを判定します。</summary>
+        internal static bool IsOccur(CalcType calcType)
+        {
+            return calcType == CalcType.Occur || calcType == CalcType.OccurMoney || calcType == CalcType.AccountPeriod;
         }
 
         #endregion

@@ -35,14 +35,16 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region メソッド
 
+        /// <summary>科目の項目に金額があるかどうかを判定します。</summary>
         public bool ExistsMoney()
         {
-            throw new NotImplementedException();
+            return ItemList != null && ItemList.Exists(item => item != null && item.ExistsMoney(PaperType));
         }
 
+        /// <summary>科目または部門のいずれかに金額があるかどうかを判定します。</summary>
         public bool ExistsMoneyWithBuList()
         {
-            throw new NotImplementedException();
+            return ExistsMoney() || (BuList != null && BuList.Exists(bu => bu.ExistsMoney(PaperType)));
         }
 
         #endregion

@@ -26,9 +26,10 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region メソッド
 
+        /// <summary>いずれかの項目に金額があるかどうかを判定します。</summary>
         public bool ExistsMoney(PaperType paperType)
         {
-            throw new NotImplementedException();
+            return ItemList != null && ItemList.Exists(item => item.ExistsMoney(paperType));
         }
 
         #endregion

@@ -16,6 +16,12 @@ namespace TORMETO.Acc.BusinessEntity
 
         #endregion
 
+        #region フィールド
+
+        private BETrialBalanceAxisBaseReportMoneyInfo m_BeforeMergeAxisMoneyInfo;
+
+        #endregion
+
         #region プロパティ
 
         public int ColumnNumber { get; set; }
@@ -26,19 +32,22 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region メソッド
 
+        /// <summary>金額（または合算前の金額）が 0 以外かどうかを判定します。</summary>
         public bool ExistsMoney(PaperType paperType)
         {
-            throw new NotImplementedException();
+            return Money != decimal.Zero || GetBeforeMergeAxisMoney(paperType) != decimal.Zero;
         }
 
-        public decimal GetBeforeMergeAxisMoney(object value)
+        /// <summary>軸の合算前の金額（用紙区分と集計方法に応じた発生金額または残高金額）を取得します。</summary>
+        public decimal GetBeforeMergeAxisMoney(PaperType paperType)
         {
-            throw new NotImplementedException();
+            return m_BeforeMergeAxisMoneyInfo == null ? decimal.Zero : m_BeforeMergeAxisMoneyInfo.GetMoney(paperType);
         }
 
-        public void SetBeforeMergeAxisMoneyInfo(object value, decimal value1, decimal value2)
+        /// <summary>軸の合算前の発生金額と残高金額を設定します。</summary>
+        public void SetBeforeMergeAxisMoneyInfo(CalcType calcType, decimal occurMoney, decimal totalMoney)
         {
-            throw new NotImplementedException();
+            m_BeforeMergeAxisMoneyInfo = new BETrialBalanceAxisBaseReportMoneyInfo(calcType, occurMoney, totalMoney);
         }
 
         #endregion

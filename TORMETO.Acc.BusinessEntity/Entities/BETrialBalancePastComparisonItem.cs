@@ -16,6 +16,12 @@ namespace TORMETO.Acc.BusinessEntity
 
         #endregion
 
+        #region フィールド
+
+        private BETrialBalanceAxisBaseReportMoneyInfo m_BeforeMergeAxisMoneyInfo;
+
+        #endregion
+
         #region プロパティ
 
         public decimal CompositionRatio { get; set; }
@@ -26,14 +32,16 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region メソッド
 
-        public decimal GetBeforeMergeAxisMoney(object value)
+        /// <summary>軸の合算前の金額（用紙区分と集計方法に応じた発生金額または残高金額）を取得します。</summary>
+        public decimal GetBeforeMergeAxisMoney(PaperType paperType)
         {
-            throw new NotImplementedException();
+            return m_BeforeMergeAxisMoneyInfo == null ? decimal.Zero : m_BeforeMergeAxisMoneyInfo.GetMoney(paperType);
         }
 
-        public void SetBeforeMergeAxisMoneyInfo(CalcType calcType, decimal value, decimal value2)
+        /// <summary>軸の合算前の発生金額と残高金額を設定します。</summary>
+        public void SetBeforeMergeAxisMoneyInfo(CalcType calcType, decimal occurMoney, decimal totalMoney)
         {
-            throw new NotImplementedException();
+            m_BeforeMergeAxisMoneyInfo = new BETrialBalanceAxisBaseReportMoneyInfo(calcType, occurMoney, totalMoney);
         }
 
         #endregion

@@ -24,9 +24,20 @@ namespace TORMETO.Acc.BusinessEntity
             throw new NotImplementedException();
         }
 
+        /// <summary>出力する帳票の種類の組から、同じ名前の用紙区分の一覧を作成します。</summary>
         public static List<PaperType> GetPaperTypeList(OutputSheetTypeFlags outputSheetTypeFlags)
         {
-            throw new NotImplementedException();
+            var paperTypeList = new List<PaperType>();
+            foreach (OutputSheetTypeFlags flag in Enum.GetValues(typeof(OutputSheetTypeFlags)))
+            {
+                if (flag == OutputSheetTypeFlags.None || (outputSheetTypeFlags & flag) != flag) continue;
+                PaperType paperType;
+                if (Enum.TryParse(flag.ToString(), out paperType) && !paperTypeList.Contains(paperType))
+                {
+                    paperTypeList.Add(paperType);
+                }
+            }
+            return paperTypeList;
         }
 
         public static ValuationDisplayType? GetValuationDisplayType(BEKmk kmk, BEValuationOut valuationOut)

@@ -9,9 +9,12 @@ namespace TORMETO.Acc.BusinessEntity
     {
         #region メソッド
 
-        public static decimal Execute(BETrialBalanceAxis trialBalanceAxis, object value, object value2)
+        /// <summary>
+        /// 合算する科目の金額を軸の貸借区分に合わせます。貸借区分が同じなら足し、異なれば引く金額（符号を反転した金額）を返します。
+        /// </summary>
+        public static decimal Execute(BETrialBalanceAxis trialBalanceAxis, DrCrMode drCrMode, decimal money)
         {
-            throw new NotImplementedException();
+            return trialBalanceAxis.DrCrMode == drCrMode ? money : decimal.Negate(money);
         }
 
         public static TrialBalanceAxisBaseCalcKmkAttributeKind GetCalcKmkAttributeKind(BEKmk kmk)

@@ -25,10 +25,18 @@ namespace TORMETO.Acc.BusinessEntity.Journal.ReceivedJournal
         {
         }
 
-        public BEJournalElements(object value)
+        /// <summary>仕訳要素の種類（主／相手）を指定して作成します。</summary>
+        public BEJournalElements(JournalElementType elementType)
         {
-            throw new NotImplementedException();
+            m_ElementType = elementType;
         }
+
+        #endregion
+
+        #region フィールド
+
+        /// <summary>仕訳要素の種類</summary>
+        private JournalElementType m_ElementType;
 
         #endregion
 

@@ -14,14 +14,11 @@ namespace TORMETO.Acc.BusinessEntity.Journal.ReceivedJournal
         {
         }
 
-        public BEReceivedJournalLog(object value, object value1)
+        /// <summary>明細 ID と明細キー ID を指定して作成します。</summary>
+        public BEReceivedJournalLog(MLTransactionDetailId id, int keyId)
         {
-            throw new NotImplementedException();
-        }
-
-        public BEReceivedJournalLog(MLTransactionDetailId mLTransactionDetailId, int value)
-        {
-            throw new NotImplementedException();
+            Id = id;
+            KeyId = keyId;
         }
 
         #endregion

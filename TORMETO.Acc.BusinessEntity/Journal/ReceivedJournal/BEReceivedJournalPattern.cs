@@ -14,14 +14,10 @@ namespace TORMETO.Acc.BusinessEntity.Journal.ReceivedJournal
         {
         }
 
-        public BEReceivedJournalPattern(object value)
+        /// <summary>明細キー ID を指定して作成します。</summary>
+        public BEReceivedJournalPattern(int keyId)
         {
-            throw new NotImplementedException();
-        }
-
-        public BEReceivedJournalPattern(int value)
-        {
-            throw new NotImplementedException();
+            KeyId = keyId;
         }
 
         #endregion

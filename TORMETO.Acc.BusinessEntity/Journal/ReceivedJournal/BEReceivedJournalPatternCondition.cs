@@ -14,20 +14,20 @@ namespace TORMETO.Acc.BusinessEntity.Journal.ReceivedJournal
         {
         }
 
-        public BEReceivedJournalPatternCondition(object value)
+        /// <summary>明細キー ID の一覧を指定して作成します。</summary>
+        public BEReceivedJournalPatternCondition(IEnumerable<int> keyIds)
         {
-            throw new NotImplementedException();
+            KeyIdCollection = new List<int>(keyIds);
+            KeyIdOperator = WhereQueryOperator.In;
         }
 
-        public BEReceivedJournalPatternCondition(List<int> listint)
-        {
-            throw new NotImplementedException();
-        }
+        #endregion
 
-        public BEReceivedJournalPatternCondition(int[] value)
-        {
-            throw new NotImplementedException();
-        }
+        #region プロパティ
+
+        /// <summary>明細キー ID の一覧</summary>
+        public List<int> KeyIdCollection { get; set; } = new List<int>();
+        public WhereQueryOperator KeyIdOperator { get; set; }
 
         #endregion
     }

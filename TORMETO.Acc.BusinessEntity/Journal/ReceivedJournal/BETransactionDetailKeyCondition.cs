@@ -14,15 +14,30 @@ namespace TORMETO.Acc.BusinessEntity.Journal.ReceivedJournal
         {
         }
 
-        public BETransactionDetailKeyCondition(object value)
+        /// <summary>明細の元区分を指定して作成します。</summary>
+        public BETransactionDetailKeyCondition(SourceDetailType sourceDetailType)
         {
-            throw new NotImplementedException();
+            SourceDetailType = sourceDetailType;
+            SourceDetailTypeOperator = WhereQueryOperator.Equal;
         }
 
-        public BETransactionDetailKeyCondition(int[] value)
+        /// <summary>ID の一覧を指定して作成します。</summary>
+        public BETransactionDetailKeyCondition(IEnumerable<int> ids)
         {
-            throw new NotImplementedException();
+            IdCollection = new List<int>(ids);
+            IdOperator = WhereQueryOperator.In;
         }
+
+        #endregion
+
+        #region プロパティ
+
+        /// <summary>ID の一覧</summary>
+        public List<int> IdCollection { get; set; } = new List<int>();
+        public WhereQueryOperator IdOperator { get; set; }
+        /// <summary>明細の元区分</summary>
+        public SourceDetailType SourceDetailType { get; set; }
+        public WhereQueryOperator SourceDetailTypeOperator { get; set; }
 
         #endregion
     }

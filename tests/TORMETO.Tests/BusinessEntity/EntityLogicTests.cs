@@ -270,5 +270,41 @@ namespace TORMETO.Tests.BusinessEntity
             Assert.Equal("令和6年4月", date.ToDisplayString(KoyomiMode.和暦, IntDateDisplayStyle.Year | IntDateDisplayStyle.Month));
             Assert.Equal(string.Empty, IntDate.Empty.ToDisplayString(KoyomiMode.和暦, IntDateDisplayStyle.Full));
         }
+
+        [Fact]
+        public void BeforeMergeAxisMoney_BalanceSheetShowsBalanceOtherwiseByCalcType()
+        {
+            var occur = new BETrialBalanceMonthlyItem();
+            occur.SetBeforeMergeAxisMoneyInfo(CalcType.Occur, 30m, 130m);
+            Assert.Equal(130m, occur.GetBeforeMergeAxisMoney(PaperType.BS));
+            Assert.Equal(30m, occur.GetBeforeMergeAxisMoney(PaperType.PL));
+
+            var total = new BETrialBalancePastComparisonItem();
+            total.SetBeforeMergeAxisMoneyInfo(CalcType.Total, 30m, 130m);
+            Assert.Equal(130m, total.GetBeforeMergeAxisMoney(PaperType.PL));
+
+            var zeroOccur = new BETrialBalanceMonthlyItem();
+            zeroOccur.SetBeforeMergeAxisMoneyInfo(CalcType.Occur, 0m, 50m);
+            var monthly = new BETrialBalanceMonthly { PaperType = PaperType.PL };
+            monthly.ItemList.Add(zeroOccur);
+            Assert.False(monthly.ExistsMoney());
+            monthly.PaperType = PaperType.BS;
+            Assert.True(monthly.ExistsMoney());
+        }
+
+        [Fact]
+        public void PastCompTermCheckChain_RequiresEachTermToEndTheDayBeforeTheNextStarts()
+        {
+            var xComp = new BEXComp { Comp = new BEComp { StartDate = new IntDate(2024, 4, 1) } };
+            var terms = new List<BEPastCompTerm>
+            {
+                new BEPastCompTerm { StartDate = new IntDate(2022, 4, 1), EndDate = new IntDate(2023, 3, 31) },
+                new BEPastCompTerm { StartDate = new IntDate(2023, 4, 1), EndDate = new IntDate(2024, 3, 31) },
+            };
+            Assert.True(BEPastCompTerm.CheckChain(xComp, terms));
+
+            terms[0].EndDate = new IntDate(2023, 3, 30);
+            Assert.False(BEPastCompTerm.CheckChain(xComp, terms));
+        }
     }
 }
