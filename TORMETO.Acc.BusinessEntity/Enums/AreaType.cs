@@ -7,9 +7,10 @@ namespace TORMETO.Acc.BusinessEntity
     /// <summary>AreaType の区分です。</summary>
     public enum AreaType
     {
-        Previous = 0,
-        PreviousArea = 1,
-        ThisArea = 2,
+        // 条件の既定（値を入れない検索）は当年度の領域
+        ThisArea = 0,
+        Previous = 1,
+        PreviousArea = 2,
         ThisKishuSettlement = 3,
     }
 }

@@ -1325,6 +1325,9 @@ CREATE TABLE "KmkAttributeGroup" (
 
 CREATE TABLE "BusinessAnalysisItem" (
     "Id" integer NOT NULL,
+    "Code" varchar,
+    "Name" varchar,
+    "YearBefore" integer,
     "UpdateTime" timestamp,
     CONSTRAINT "PK_BusinessAnalysisItem" PRIMARY KEY ("Id")
 );

@@ -10,6 +10,9 @@ VALUES (1, '000', '新しい会社', 'ｼﾝｷ', 20260401, 20270331, 0, 0, 1, 0
 -- 伝票番号（部門に結び付かない系列）
 INSERT INTO "JournalNumber" ("Id", "BuId", "UpdateTime") VALUES (1, NULL, now());
 
+-- 共通部門（削除できない部門。領域ユーザーの所属部門の既定）
+INSERT INTO "Bu" ("Id", "Code", "ExtendedCode", "Name", "Kana", "Deletable", "UpdateTime") VALUES (1, '000', '000', '共通部門', 'ｷﾖｳﾂｳﾌﾞﾓﾝ', false, now());
+
 -- 消費税区分
 INSERT INTO "TaxClass" ("Id", "Code", "Name", "Caption", "Rate", "StartDate", "EndDate", "DrCrMode", "ReducedTaxRateMode", "TaxCalcOrderNumber", "UpdateTime") VALUES
     (1, '00', '対象外', '対象外', 0, 10101, 99991231, 0, 0, 1, now()),

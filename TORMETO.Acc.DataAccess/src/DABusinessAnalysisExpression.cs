@@ -10,11 +10,27 @@ namespace TORMETO.Acc.DataAccess
     /// </summary>
     public class DABusinessAnalysisExpression : DAAccBase
     {
+        /// <summary>
+        /// 計算項目のテーブルの列（Id はデータアクセスの基底クラスが扱う）
+        /// </summary>
+        private static readonly string[] ItemColumns = { "Code", "Name", "YearBefore" };
+
+        /// <summary>
+        /// 計算項目明細のテーブルの列（? は 0 を NULL にする参照 ID）
+        /// </summary>
+        private static readonly string[] EntryColumns = { "BusinessAnalysisItemId", "?ItemId", "?KmkId", "DataType", "MarkType", "CalculationCode", "Numeric" };
+
         /// <summary>DeleteAllItemEntry</summary>
-        public void DeleteAllItemEntry() => throw NotFilled(nameof(DeleteAllItemEntry));
+        public void DeleteAllItemEntry()
+        {
+            this.ExecuteNonQuery("DELETE FROM \"BusinessAnalysisItemEntry\"");
+        }
 
         /// <summary>DeleteItem</summary>
-        public void DeleteItem() => throw NotFilled(nameof(DeleteItem));
+        public void DeleteItem()
+        {
+            this.ExecuteNonQuery("DELETE FROM \"BusinessAnalysisItem\"");
+        }
 
         /// <summary>DeleteItemEntryTargetKmkId</summary>
         public void DeleteItemEntryTargetKmkId(int id) => throw NotFilled(nameof(DeleteItemEntryTargetKmkId));
@@ -32,13 +48,21 @@ namespace TORMETO.Acc.DataAccess
         public List<BEBusinessAnalysisItemEntry> SelectItemEntry(int id, bool forUpdate) => throw NotFilled(nameof(SelectItemEntry));
 
         /// <summary>SelectItemWrapper</summary>
-        public List<BEBusinessAnalysisItem> SelectItemWrapper(bool flag = false) => throw NotFilled(nameof(SelectItemWrapper));
+        public List<BEBusinessAnalysisItem> SelectItemWrapper(bool flag = false)
+        {
+            List<BEBusinessAnalysisItem> list = this.Query<BEBusinessAnalysisItem>("SELECT * FROM \"BusinessAnalysisItem\" ORDER BY \"Code\", \"Id\"" + (flag ? " FOR UPDATE" : string.Empty));
+            list.ForEach(this.SelectEntries);
+            return list;
+        }
 
         /// <summary>SelectItemWrapper</summary>
         public List<BEBusinessAnalysisItem> SelectItemWrapper(int value, bool forUpdate) => throw NotFilled(nameof(SelectItemWrapper));
 
         /// <summary>SelectKmk</summary>
-        public List<BEKmk> SelectKmk() => throw NotFilled(nameof(SelectKmk));
+        public List<BEKmk> SelectKmk()
+        {
+            return this.Query<BEKmk>("SELECT * FROM \"Kmk\" ORDER BY \"Code\", \"Id\"");
+        }
 
         /// <summary>UpdateExpression</summary>
         public BEBusinessAnalysisExpression UpdateExpression(BEBusinessAnalysisExpression businessAnalysisExpression, out int affectedCount) => throw NotFilled(nameof(UpdateExpression));
@@ -47,6 +71,35 @@ namespace TORMETO.Acc.DataAccess
         public void UpdateItem(BEBusinessAnalysisItem businessAnalysisItem, out int affectedCount) => throw NotFilled(nameof(UpdateItem));
 
         /// <summary>UpdateItemWrapper</summary>
-        public BEBusinessAnalysisItem UpdateItemWrapper(BEBusinessAnalysisItem businessAnalysisItem, out int affectedCount) => throw NotFilled(nameof(UpdateItemWrapper));
+        public BEBusinessAnalysisItem UpdateItemWrapper(BEBusinessAnalysisItem businessAnalysisItem, out int affectedCount)
+        {
+            affectedCount = this.UpdateEntity("BusinessAnalysisItem", businessAnalysisItem, ItemColumns);
+            if (affectedCount > 0)
+            {
+                this.ReplaceEntries(businessAnalysisItem);
+            }
+            return businessAnalysisItem;
+        }
+
+        /// <summary>
+        /// 明細を親の ID で登録し直す。
+        /// </summary>
+        private void ReplaceEntries(BEBusinessAnalysisItem item)
+        {
+            this.ExecuteNonQuery("DELETE FROM \"BusinessAnalysisItemEntry\" WHERE \"BusinessAnalysisItemId\" = @p0", item.Id);
+            foreach (BEBusinessAnalysisItemEntry entry in item.BusinessAnalysisItemEntryList ?? new List<BEBusinessAnalysisItemEntry>())
+            {
+                entry.BusinessAnalysisItemId = item.Id;
+                this.InsertEntity("BusinessAnalysisItemEntry", entry, EntryColumns);
+            }
+        }
+
+        /// <summary>
+        /// 明細を読む。
+        /// </summary>
+        private void SelectEntries(BEBusinessAnalysisItem item)
+        {
+            item.BusinessAnalysisItemEntryList = this.Query<BEBusinessAnalysisItemEntry>("SELECT * FROM \"BusinessAnalysisItemEntry\" WHERE \"BusinessAnalysisItemId\" = @p0", item.Id);
+        }
     }
 }

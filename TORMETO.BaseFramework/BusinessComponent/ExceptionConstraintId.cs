@@ -1,7 +1,7 @@
 namespace TORMETO.BaseFramework.BusinessComponent
 {
     /// <summary>
-    /// 新しく作成する対象に ID が指定されていないことをチェックします。
+    /// 既存の対象 (修正・取得・削除) の ID の行があることをチェックし、その行を Source に取得します。
     /// </summary>
     public class ExceptionConstraintId : ExceptionConstraintBase
     {
@@ -12,10 +12,10 @@ namespace TORMETO.BaseFramework.BusinessComponent
         {
         }
 
-        /// <summary>対象の ID が 0 でなければメッセージを返します。</summary>
+        /// <summary>対象の ID の行を取得できなければメッセージを返します。</summary>
         protected override string Validate(BCMethodContext methodContext)
         {
-            return methodContext.GetTargetId() != 0 ? ErrorMessageException.GetExistMasterIdMessage(methodContext.EntityName, methodContext.Target) : null;
+            return !methodContext.RetrieveHelper(false) ? ErrorMessageException.GetExistMasterIdMessage(methodContext.EntityName, methodContext.Target) : null;
         }
     }
 }

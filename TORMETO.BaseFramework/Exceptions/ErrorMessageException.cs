@@ -26,14 +26,14 @@ namespace TORMETO.BaseFramework
         }
 
         /// <summary>
-        /// 新規作成する対象に ID が指定されているときのメッセージを作成します。
+        /// 既存の対象に ID が指定されていないときのメッセージを作成します。
         /// </summary>
         /// <param name="entityName">対象の名前</param>
         /// <param name="entity">対象 (エンティティまたは ID)</param>
         /// <returns>メッセージ</returns>
         public static string GetExistMasterIdMessage(string entityName, object entity)
         {
-            return "新しく作成する" + entityName + "にIDが指定されています。(ID:" + BusinessComponent.EntityText.GetId(entity) + ")";
+            return "指定した" + entityName + "のIDが正しくありません。(ID:" + BusinessComponent.EntityText.GetId(entity) + ")";
         }
 
         /// <summary>呼び出し元がロックしていないときのメッセージです。</summary>

@@ -93,21 +93,21 @@ namespace TORMETO.Examples.Acc
             }
             context.LogOnDataArea = dataArea;
 
-            // 利用者をデータ領域の利用者にする。
-            Check(BCFactory.Instance.CreateBCAreaUser().Create(new BEAreaUser { UserId = UserId, AlterRight = AlterRight.Kitei, ApprovalRight = ApprovalLevel.NoApproval }));
+            // 利用者をデータ領域の責任者 (ProgramLevel 0) にする。名前はシステムユーザーと同じもの。責任者は仕訳変更・削除権、承認権レベル 9、仕訳締切権を持つ。
+            Check(BCFactory.Instance.CreateBCAreaUser().Create(new BEAreaUser { UserId = UserId, NameCache = "例の利用者", ShortNameCache = "例", AlterRight = AlterRight.Original, ApprovalRight = ApprovalLevel.Level9, JournalLockRight = true }));
 
             // 勘定科目・補助科目・部門を作る。
             BEKmk kmk = Check(BCFactory.Instance.CreateBCKmk().Create(new BEKmk
             {
-                Code = "135", Name = "当座預金", FormalName = "当座預金", Kana = "ﾄｳｻﾞﾖｷﾝ", KmkAttributeLinkNumber = 100, DrCrMode = DrCrMode.Dr, Pattern = 1, DrTaxClassId = 1, CrTaxClassId = 1
+                Code = "135", ExtendedCode = "135", Name = "当座預金", FormalName = "当座預金", Kana = "ﾄｳｻﾞﾖｷﾝ", KmkAttributeLinkNumber = 100, DrCrMode = DrCrMode.Dr, Pattern = 1, DrTaxClassId = 1, CrTaxClassId = 1, Deletable = true
             })).Target;
             foreach (string[] hojo in new[] { new[] { "001", "東西銀行" }, new[] { "002", "南北銀行" } })
             {
-                Check(BCFactory.Instance.CreateBCHojo().Create(new BEHojo { KmkId = kmk.Id, Code = hojo[0], Name = hojo[1], DrTaxClassId = 1, CrTaxClassId = 1 }, false));
+                Check(BCFactory.Instance.CreateBCHojo().Create(new BEHojo { KmkId = kmk.Id, Code = hojo[0], ExtendedCode = hojo[0], Name = hojo[1], DrTaxClassId = 1, CrTaxClassId = 1 }, false));
             }
             foreach (string[] bu in new[] { new[] { "100", "営業部" }, new[] { "200", "管理部" } })
             {
-                Check(BCFactory.Instance.CreateBCBu().Create(new BEBu { Code = bu[0], Name = bu[1], Kana = bu[1] }));
+                Check(BCFactory.Instance.CreateBCBu().Create(new BEBu { Code = bu[0], ExtendedCode = bu[0], Name = bu[1], Kana = bu[1], Deletable = true }));
             }
 
             // 初期データの消費税区分の略称を修正する。

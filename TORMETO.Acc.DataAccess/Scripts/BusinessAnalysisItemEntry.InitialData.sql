@@ -1,0 +1,1 @@
+BusinessAnalysisItemId	ItemId	KmkId	DataType	MarkType	CalculationCode	Numeric
