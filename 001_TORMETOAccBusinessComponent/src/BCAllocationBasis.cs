@@ -433,9 +433,11 @@ namespace TORMETO.Acc.BusinessComponent
 			switch (entryItemType)
 			{
 				case EntryItemType.Kmk:
+				case EntryItemType.AllocationBasisId:
 					daAllocationBasis.UpdateRefAllocationBasisToManual(idList);
 					break;
 				case EntryItemType.Bu:
+				case EntryItemType.AllocationCalculatedItemId:
 					daAllocationBasis.UpdateRefAllocationCalculatedItemToManual(idList);
 					break;
 				default:

@@ -1755,6 +1755,7 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     switch (ApplicationInfo.Type)
                     {
+                        case ApplicationType.Acc20:
                         case ApplicationType.Own:
                             return "売上高";
                         case ApplicationType.Medical:
@@ -1801,6 +1802,7 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     switch (ApplicationInfo.Type)
                     {
+                        case ApplicationType.Acc20:
                         case ApplicationType.Own:
                             return "変動販売費及び一般管理費";
                         case ApplicationType.Medical:
@@ -1847,6 +1849,7 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     switch (ApplicationInfo.Type)
                     {
+                        case ApplicationType.Acc20:
                         case ApplicationType.Own:
                             return "固定販売費及び一般管理費";
                         case ApplicationType.Medical:
@@ -1877,6 +1880,7 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     switch (ApplicationInfo.Type)
                     {
+                        case ApplicationType.Acc20:
                         case ApplicationType.Own:
                             return "営業利益";
                         case ApplicationType.Medical:
@@ -1907,6 +1911,7 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     switch (ApplicationInfo.Type)
                     {
+                        case ApplicationType.Acc20:
                         case ApplicationType.Own:
                             return "営業外収益";
                         case ApplicationType.Medical:
@@ -1937,6 +1942,7 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     switch (ApplicationInfo.Type)
                     {
+                        case ApplicationType.Acc20:
                         case ApplicationType.Own:
                             return "営業外費用";
                         case ApplicationType.Medical:
@@ -1975,6 +1981,7 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     switch (ApplicationInfo.Type)
                     {
+                        case ApplicationType.Acc20:
                         case ApplicationType.Own:
                             return "損益分岐点売上高";
                         case ApplicationType.Medical:

@@ -246,10 +246,10 @@ namespace TORMETO.Acc.BusinessComponent
 
             //帳票ごとにFsPositionManagerオブジェクトを作成
             Dictionary<PaperType, FsPositionManager> managerDictonary = new Dictionary<PaperType, FsPositionManager>();
-            // A manager exists for every paper type, so the lookup by axis.PaperType never misses.
+            // A manager exists for every paper type (names of one value share it), so the lookup by axis.PaperType never misses.
             foreach (PaperType type in Enum.GetValues(typeof(PaperType)))
             {
-                managerDictonary.Add(type, new FsPositionManager());
+                managerDictonary[type] = new FsPositionManager();
             }
 
             axisList.ForEach((axis) =>

@@ -104,6 +104,7 @@ namespace TORMETO.Acc.BusinessComponent
 					return beKmk.IsGroupType(KmkAttributeGroupType.SoleOwnershipEquity)
 						|| beKmk.IsGroupType(KmkAttributeGroupType.CurrentProfitLoss);
 				case ApplicationType.ClubAndSmallEnterprise:
+				case ApplicationType.Acc20:
 					return beKmk.IsGroupType(KmkAttributeGroupType.CurrentProfitLoss);
 				default:
 					throw AccExceptionFactory.CreateInvalidEnumException("製品の種類");

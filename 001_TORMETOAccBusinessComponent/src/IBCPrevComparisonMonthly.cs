@@ -28,6 +28,13 @@ namespace TORMETO.Acc.BusinessComponent
         BIPrevComparisonMonthlyResult CalculateOutput_Bu(BEAccCondition beCondition, OutputSheetTypeFlags sheetTypeFlags);
 
         /// <summary>
+        /// [PrevComparisonMonthly] 指定された科目の補助科目別の前年比月次推移表を計算します。
+        /// </summary>
+        /// <param name="beCondition">計算条件（科目、期間、計算区分）</param>
+        /// <returns>補助科目ごとの当年・前年の金額と合計・差額の行</returns>
+        BIPrevComparisonMonthlyHojoResult CalculateOutput_Hojo(BEAccCondition beCondition);
+
+        /// <summary>
         /// 出力候補の科目を検索
         /// </summary>
         /// <param name="beCondition">条件エンティティ</param>

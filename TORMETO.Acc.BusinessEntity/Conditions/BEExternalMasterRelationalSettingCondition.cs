@@ -22,6 +22,10 @@ namespace TORMETO.Acc.BusinessEntity
         public int Id { get; set; }
         public List<int> IdCollection { get; set; } = new List<int>();
         public WhereQueryOperator IdOperator { get; set; }
+        /// <summary>外部の口座のシステム ID</summary>
+        public int SystemId { get; set; }
+        public List<int> SystemIdCollection { get; set; } = new List<int>();
+        public WhereQueryOperator SystemIdOperator { get; set; }
 
         #endregion
     }

@@ -29,9 +29,21 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region メソッド
 
+        /// <summary>
+        /// 外部マスター関連設定の検索条件に変換します。
+        /// </summary>
         public BEExternalMasterRelationalSettingCondition ConvertToExternalMasterRelationalSettingCondition()
         {
-            throw new NotImplementedException();
+            return new BEExternalMasterRelationalSettingCondition
+            {
+                ExternalMasterType = ExternalMasterType.MLBank,
+                Id = Id,
+                IdCollection = IdCollection,
+                IdOperator = IdOperator,
+                SystemId = SystemId,
+                SystemIdCollection = SystemIdCollection,
+                SystemIdOperator = SystemIdOperator,
+            };
         }
 
         #endregion

@@ -6,7 +6,7 @@ namespace TORMETO.Acc.BusinessEntity
 {
     /// <summary>BEBu です。</summary>
     [Serializable]
-    public class BEBu : BusinessEntityBase, IEntityId, IMasterIntId, IMasterWithOrgId, IMasterCodeAndName, IBuMasterLock, IDeleteFlag
+    public class BEBu : BusinessEntityBase, IEntityId, IMasterIntId, IMasterWithOrgId, IMasterCodeAndName, IBuMasterLock, IDeleteFlag, IEntityUpdateTime
     {
         #region コンストラクタ
 
@@ -17,6 +17,9 @@ namespace TORMETO.Acc.BusinessEntity
         #endregion
 
         #region プロパティ
+
+        /// <summary>更新日時（読んだときの値。修正は同じ値の行だけを更新する）</summary>
+        public DateTime UpdateTime { get; set; }
 
         public BEBuGroup BuGroup { get; set; }
         public int BuId { get; set; }

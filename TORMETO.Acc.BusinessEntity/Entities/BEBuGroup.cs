@@ -6,7 +6,7 @@ namespace TORMETO.Acc.BusinessEntity
 {
     /// <summary>BEBuGroup です。</summary>
     [Serializable]
-    public class BEBuGroup : BusinessEntityBase, IEntityId, IMasterIntId, IMasterWithOrgId, IMasterCodeAndName, IBuMasterLock
+    public class BEBuGroup : BusinessEntityBase, IEntityId, IMasterIntId, IMasterWithOrgId, IMasterCodeAndName, IBuMasterLock, IEntityUpdateTime
     {
         #region コンストラクタ
 
@@ -17,6 +17,9 @@ namespace TORMETO.Acc.BusinessEntity
         #endregion
 
         #region プロパティ
+
+        /// <summary>更新日時（読んだときの値。修正は同じ値の行だけを更新する）</summary>
+        public DateTime UpdateTime { get; set; }
 
         public List<BEBuGroupEntry> BuGroupEntryList { get; set; } = new List<BEBuGroupEntry>();
         public MasterLockType BuLockType { get; set; }

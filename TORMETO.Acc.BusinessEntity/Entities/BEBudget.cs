@@ -35,19 +35,31 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region メソッド
 
+        /// <summary>部門 ID（0 は全部門）を検証し、負の値なら例外を投げます。</summary>
         public static void ValidateBuId(int value, bool value1, int value2)
         {
-            throw new NotImplementedException();
+            if (value < 0)
+            {
+                throw new TormetoBEException(string.Format("部門IDに負の値({0})は指定できません。", value2));
+            }
         }
 
+        /// <summary>予算区分を検証し、定義されていない値なら例外を投げます。</summary>
         public static void ValidateBudgetType(BudgetType budgetType, bool value, BudgetType budgetType2)
         {
-            throw new NotImplementedException();
+            if (!EntityValidator.IsSafeEnum(budgetType, typeof(BudgetType)))
+            {
+                throw new TormetoBEException(string.Format("予算区分に定義されていない値({0})は指定できません。", (int)budgetType2));
+            }
         }
 
+        /// <summary>科目 ID を検証し、0 以下なら例外を投げます。</summary>
         public static void ValidateKmkId(int value, bool value1, int value2)
         {
-            throw new NotImplementedException();
+            if (value <= 0)
+            {
+                throw new TormetoBEException(string.Format("科目IDに0以下の値({0})は指定できません。", value2));
+            }
         }
 
         #endregion

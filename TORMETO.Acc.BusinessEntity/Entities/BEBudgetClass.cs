@@ -6,7 +6,7 @@ namespace TORMETO.Acc.BusinessEntity
 {
     /// <summary>BEBudgetClass です。</summary>
     [Serializable]
-    public class BEBudgetClass : BusinessEntityBase
+    public class BEBudgetClass : BusinessEntityBase, IEntityId, IEntityUpdateTime
     {
         #region コンストラクタ
 
@@ -22,7 +22,9 @@ namespace TORMETO.Acc.BusinessEntity
         public TaxAccountMode BudgetTaxAccountMode { get; set; }
         public BudgetType BudgetType { get; set; }
         public int HsId { get; set; }
+        public int Id { get; set; }
         public string Name { get; set; }
+        public DateTime UpdateTime { get; set; }
 
         #endregion
     }

@@ -14,9 +14,11 @@ namespace TORMETO.Acc.BusinessEntity
         {
         }
 
+        /// <summary>子会社の科目コードと、それに当たるこの領域の勘定科目 ID を指定して作成します。</summary>
         public BECombinationKmkPatternEntry(object value, object value1)
         {
-            throw new NotImplementedException();
+            SubsidiaryKmkCode = (string)value;
+            KmkId = Convert.ToInt32(value1);
         }
 
         #endregion

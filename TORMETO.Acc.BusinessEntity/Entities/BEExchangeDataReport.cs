@@ -25,7 +25,7 @@ namespace TORMETO.Acc.BusinessEntity
         public decimal? ForeignCurrencyZanCr { get; set; }
         public decimal? ForeignCurrencyZanDr { get; set; }
         public int KmkId { get; set; }
-        public DataType Type { get; set; }
+        public DataType Type { get; set; } = DataType.Normal;
 
         #endregion
     }

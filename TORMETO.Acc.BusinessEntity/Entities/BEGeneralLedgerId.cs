@@ -15,5 +15,15 @@ namespace TORMETO.Acc.BusinessEntity
         }
 
         #endregion
+
+        #region プロパティ
+
+        /// <summary>伝票ヘッダー ID</summary>
+        public int JournalHeaderId { get; set; }
+
+        /// <summary>仕訳明細（貸借の片側の行）の ID</summary>
+        public int JournalDataId { get; set; }
+
+        #endregion
     }
 }

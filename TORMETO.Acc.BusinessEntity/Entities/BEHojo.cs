@@ -6,7 +6,7 @@ namespace TORMETO.Acc.BusinessEntity
 {
     /// <summary>BEHojo です。</summary>
     [Serializable]
-    public class BEHojo : BEHojoSimple, IMasterCodeAndName, IKmkMasterLock
+    public class BEHojo : BEHojoSimple, IMasterCodeAndName, IKmkMasterLock, IEntityUpdateTime
     {
         #region コンストラクタ
 
@@ -17,6 +17,9 @@ namespace TORMETO.Acc.BusinessEntity
         #endregion
 
         #region プロパティ
+
+        /// <summary>更新日時（読んだときの値。修正は同じ値の行だけを更新する）</summary>
+        public DateTime UpdateTime { get; set; }
 
         public static readonly BEHojo Empty = new BEHojo();
         public const string MasterName = "Hojo";

@@ -27,6 +27,7 @@ namespace TORMETO.Acc.BusinessEntity
             AuxiliaryInputMode = journalHeader.AuxiliaryInputMode;
             InputAreaUserId = journalHeader.InputAreaUserId;
             InputDateTime = journalHeader.InputDateTime;
+            State = journalHeader.State;
             UpdateTime = journalHeader.UpdateTime;
         }
 

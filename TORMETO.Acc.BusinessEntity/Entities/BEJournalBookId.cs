@@ -18,7 +18,10 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region プロパティ
 
-        public int DrCrIdList { get; set; }
+        /// <summary>仕訳ヘッダー ID</summary>
+        public int JournalHeaderId { get; set; }
+        /// <summary>対象の仕訳データ（借方・貸方の行）の ID</summary>
+        public List<int> DrCrIdList { get; set; } = new List<int>();
 
         #endregion
     }

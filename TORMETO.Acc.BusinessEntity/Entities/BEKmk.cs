@@ -6,7 +6,7 @@ namespace TORMETO.Acc.BusinessEntity
 {
     /// <summary>BEKmk です。</summary>
     [Serializable]
-    public class BEKmk : BusinessEntityBase, IEntityId, IMasterIntId, IMasterWithOrgId, IMasterCodeAndName, IKmkMasterLock, IDeleteFlag
+    public class BEKmk : BusinessEntityBase, IEntityId, IMasterIntId, IMasterWithOrgId, IMasterCodeAndName, IKmkMasterLock, IDeleteFlag, IEntityUpdateTime
     {
         #region コンストラクタ
 
@@ -17,6 +17,9 @@ namespace TORMETO.Acc.BusinessEntity
         #endregion
 
         #region プロパティ
+
+        /// <summary>更新日時（読んだときの値。修正は同じ値の行だけを更新する）</summary>
+        public DateTime UpdateTime { get; set; }
 
         public static readonly BEKmk Empty = new BEKmk();
         public CfPriorityMode CfPriorityMode { get; set; }
@@ -72,15 +75,16 @@ namespace TORMETO.Acc.BusinessEntity
             return (BEKmk)CloneBySerializer();
         }
 
+        /// <summary>科目がロック中でない（金額を出力できる）かどうかを返します。ロック中の科目は試算表などの「ロック中科目」になります。</summary>
         public bool IsActiveLawsMode()
         {
-            throw new NotImplementedException();
+            return KmkLockType != MasterLockType.LockedMaster;
         }
 
-        /// <summary>科目が指定の科目属性グループに属するかどうかを返します。</summary>
+        /// <summary>科目が指定の科目属性グループ（またはそれを含むまとめたグループ）に属するかどうかを返します。</summary>
         public bool IsGroupType(long groupType)
         {
-            return GroupType == groupType;
+            return GroupType == groupType || KmkAttributeGroupTool.ContainsGroupType(groupType, GroupType);
         }
 
         #endregion

@@ -27,14 +27,28 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region メソッド
 
+        /// <summary>
+        /// コードが N で始まる（要素を持たず、集計期間から値を決める）計算項目かを返します。
+        /// </summary>
         public bool CodeIsStartWithN()
         {
-            throw new NotImplementedException();
+            return this.Code != null && this.Code.StartsWith("N", StringComparison.Ordinal);
         }
 
+        /// <summary>
+        /// 指定した種類（McaBusinessAnalysisCalculationItemType）の計算項目かを返します。N01 が月数、N02 が日数です。
+        /// </summary>
         public bool IsTargetItem(object value)
         {
-            throw new NotImplementedException();
+            switch ((McaBusinessAnalysisCalculationItemType)value)
+            {
+                case McaBusinessAnalysisCalculationItemType.MonthsCount:
+                    return this.Code == "N01";
+                case McaBusinessAnalysisCalculationItemType.DaysCount:
+                    return this.Code == "N02";
+                default:
+                    return false;
+            }
         }
 
         #endregion

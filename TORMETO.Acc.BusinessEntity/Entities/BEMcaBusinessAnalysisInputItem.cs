@@ -28,14 +28,16 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region メソッド
 
+        /// <summary>単位の小数桁数を返します（レイアウトと同じ単位の決まりです）。</summary>
         public static int GetDecimalDigit(object value)
         {
-            throw new NotImplementedException();
+            return BEMcaBusinessAnalysisLayout.GetDecimalDigit(value);
         }
 
+        /// <summary>単位の整数桁数を返します（レイアウトと同じ単位の決まりです）。</summary>
         public static int GetIntegerDigit(int value)
         {
-            throw new NotImplementedException();
+            return BEMcaBusinessAnalysisLayout.GetIntegerDigit(value);
         }
 
         #endregion

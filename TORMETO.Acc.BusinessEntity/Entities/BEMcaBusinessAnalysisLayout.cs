@@ -29,19 +29,28 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region メソッド
 
+        /// <summary>
+        /// 単位（McaBusinessAnalysisDigit の値）の小数桁数を返します。比率は 1 桁、それ以外は 2 桁です。
+        /// </summary>
         public static int GetDecimalDigit(object value)
         {
-            throw new NotImplementedException();
+            return GetDigitType(Convert.ToInt32(value)) == McaBusinessAnalysisDigit.Ratio ? 1 : 2;
         }
 
+        /// <summary>
+        /// 単位を桁の種類にします。単位は McaBusinessAnalysisDigit の値で持ちます。
+        /// </summary>
         public static McaBusinessAnalysisDigit GetDigitType(int value)
         {
-            throw new NotImplementedException();
+            return (McaBusinessAnalysisDigit)value;
         }
 
+        /// <summary>
+        /// 単位（McaBusinessAnalysisDigit の値）の整数桁数を返します。比率は 3 桁、それ以外は 13 桁です。
+        /// </summary>
         public static int GetIntegerDigit(object value)
         {
-            throw new NotImplementedException();
+            return GetDigitType(Convert.ToInt32(value)) == McaBusinessAnalysisDigit.Ratio ? 3 : 13;
         }
 
         #endregion

@@ -14,9 +14,16 @@ namespace TORMETO.Acc.BusinessEntity
         {
         }
 
-        public BEMcaBusinessAnalysisTotalAxis(object value)
+        /// <summary>
+        /// 同じコードの集計対象（DA が返す集計項目の行）から集計項目軸を作成します。貸借と帳票の種類は先頭の行のものです。
+        /// </summary>
+        public BEMcaBusinessAnalysisTotalAxis(IEnumerable<BEMcaBusinessAnalysisTotalAxisTarget> targets)
         {
-            throw new NotImplementedException();
+            this.CalculationTargetList.AddRange(targets);
+            BEMcaBusinessAnalysisTotalAxisTarget first = this.CalculationTargetList[0];
+            this.Code = first.Code;
+            this.DrCrMode = first.DrCrMode;
+            this.PaperType = first.PaperType;
         }
 
         #endregion

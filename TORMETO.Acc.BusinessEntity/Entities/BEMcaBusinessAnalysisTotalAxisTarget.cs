@@ -20,6 +20,10 @@ namespace TORMETO.Acc.BusinessEntity
 
         public CalculationType CalculationType { get; set; }
         public string Code { get; set; }
+        /// <summary>集計項目軸の貸借（同じコードの行で同じ値）</summary>
+        public DrCrMode DrCrMode { get; set; }
+        /// <summary>集計項目軸の帳票の種類（同じコードの行で同じ値）</summary>
+        public PaperType PaperType { get; set; }
         public GroupCategory GroupCategory { get; set; }
         public long GroupType { get; set; }
         public int LinkNumber { get; set; }

@@ -33,9 +33,44 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region メソッド
 
+        /// <summary>
+        /// 計算行（Line）の月度の金額・税額を集計グループに属する科目行（Data）の合計（行と貸借区分の異なる科目は差し引く）に、
+        /// 合計行（Total）を科目行の借方を正とした合計にします。科目行の Kmk が設定されている間に呼び出します。
+        /// </summary>
         public static void CalcLine(List<BEPastZanReport> listBEPastZanReport)
         {
-            throw new NotImplementedException();
+            List<BEPastZanReport> details = listBEPastZanReport.FindAll(item => item.DataType == DataType.Data && item.Kmk != null);
+            foreach (BEPastZanReport line in listBEPastZanReport)
+            {
+                if (line.DataType == DataType.Line)
+                {
+                    AddMonthly(line, details.FindAll(item => line.GroupTypeList.Exists(groupType => item.Kmk.IsGroupType(groupType))), line.DrCrMode);
+                }
+                else if (line.DataType == DataType.Total)
+                {
+                    AddMonthly(line, details, DrCrMode.Dr);
+                }
+            }
+        }
+
+        /// <summary>行の月度の値に対象の行の同じ月度の値を、貸借区分が同じなら足し、異なれば引きます。</summary>
+        private static void AddMonthly(BEPastZanReport line, List<BEPastZanReport> targets, DrCrMode drCrMode)
+        {
+            foreach (BEPastZanMonthlyItem item in line.MonthlyItem)
+            {
+                item.Money = 0m;
+                item.TaxMoney = 0m;
+                foreach (BEPastZanReport target in targets)
+                {
+                    BEPastZanMonthlyItem source = target.MonthlyItem.Find(monthly => monthly.Month == item.Month);
+                    decimal sign = target.Kmk.DrCrMode == drCrMode ? 1m : -1m;
+                    if (source != null)
+                    {
+                        item.Money += sign * source.Money;
+                        item.TaxMoney += sign * source.TaxMoney;
+                    }
+                }
+            }
         }
 
         #endregion

@@ -6,7 +6,7 @@ namespace TORMETO.Acc.BusinessEntity
 {
     /// <summary>BERem です。</summary>
     [Serializable]
-    public class BERem : BusinessEntityBase, IEntityId, IMasterIntId, IMasterCode, IMasterCodeAndName
+    public class BERem : BusinessEntityBase, IEntityId, IMasterIntId, IMasterCode, IMasterCodeAndName, IEntityUpdateTime
     {
         #region コンストラクタ
 
@@ -17,6 +17,9 @@ namespace TORMETO.Acc.BusinessEntity
         #endregion
 
         #region プロパティ
+
+        /// <summary>更新日時（読んだときの値。修正は同じ値の行だけを更新する）</summary>
+        public DateTime UpdateTime { get; set; }
 
         public string Code { get; set; }
         public bool DisplayMode { get; set; }

@@ -6,7 +6,7 @@ namespace TORMETO.Acc.BusinessEntity
 {
     /// <summary>BETaxClass です。</summary>
     [Serializable]
-    public class BETaxClass : BusinessEntityBase, IEntityId, IMasterIntId, IMasterCode, IMasterCodeAndName
+    public class BETaxClass : BusinessEntityBase, IEntityId, IMasterIntId, IMasterCode, IMasterCodeAndName, IEntityUpdateTime
     {
         #region コンストラクタ
 
@@ -17,6 +17,9 @@ namespace TORMETO.Acc.BusinessEntity
         #endregion
 
         #region プロパティ
+
+        /// <summary>更新日時（読んだときの値。修正は同じ値の行だけを更新する）</summary>
+        public DateTime UpdateTime { get; set; }
 
         /// <summary>消費税率 10% の適用開始日（2019年10月1日）</summary>
         public static readonly IntDate Applied10PercentDate = new IntDate(2019, 10, 1);

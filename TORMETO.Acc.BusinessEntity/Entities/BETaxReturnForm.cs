@@ -15,5 +15,12 @@ namespace TORMETO.Acc.BusinessEntity
         }
 
         #endregion
+
+        #region プロパティ
+
+        /// <summary>帳票（「申告書(一般課税)」「付表２」など）ごとの、行番号と金額</summary>
+        public Dictionary<string, Dictionary<int, decimal>> Sheets { get; set; } = new Dictionary<string, Dictionary<int, decimal>>();
+
+        #endregion
     }
 }

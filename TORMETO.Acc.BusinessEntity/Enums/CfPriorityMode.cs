@@ -9,7 +9,9 @@ namespace TORMETO.Acc.BusinessEntity
     {
         Hojo = 0,
         Kmk = 1,
-        Normal = 2,
-        Priority = 3,
+        /// <summary>通常（科目の設定を優先。科目ごとの残高で計算する）</summary>
+        Normal = Kmk,
+        /// <summary>優先（補助科目の設定を優先。補助ごとの残高で計算する）</summary>
+        Priority = Hojo,
     }
 }

@@ -4,20 +4,20 @@ using TORMETO.BaseFramework;
 
 namespace TORMETO.Acc.BusinessEntity
 {
-    /// <summary>DisplayItemType の区分です。</summary>
+    /// <summary>DisplayItemType の区分です。体系の科目行（Kmk）と計算行（Calc）は、呼び出し元ごとの名前（KmkRow・Normal、CalculateRow・Calculation・Axis）を同じ値の別名にしています。</summary>
     public enum DisplayItemType
     {
         Amount = 0,
         AssetBaseLine = 1,
-        Axis = 2,
+        Axis = Calc,
         Blank = 3,
         Borrow = 4,
         Both = 5,
         Cal = 6,
         Calc = 7,
         CalcRow = 8,
-        CalculateRow = 9,
-        Calculation = 10,
+        CalculateRow = Calc,
+        Calculation = Calc,
         ChangeMasterName = 11,
         CloseHojoAccount = 12,
         Combine = 13,
@@ -46,14 +46,14 @@ namespace TORMETO.Acc.BusinessEntity
         KmkAttri = 36,
         KmkContrast = 37,
         KmkItem = 38,
-        KmkRow = 39,
+        KmkRow = Kmk,
         Kubun = 40,
         KugiritedPrint = 41,
         LayoutShrink = 42,
         Line = 43,
         MinusGeneral = 44,
         NoType1 = 45,
-        Normal = 46,
+        Normal = Kmk,
         OpenChildKmkRow = 47,
         OwnershipList = 48,
         PageBreak = 49,

@@ -7,8 +7,9 @@ namespace TORMETO.Acc.BusinessEntity
     /// <summary>EDocLinkType の区分です。</summary>
     public enum EDocLinkType
     {
-        Hojo = 0,
-        JournalSlip = 1,
-        None = 2,
+        /// <summary>指定なし（検索条件の既定：すべての種類）</summary>
+        None = 0,
+        Hojo = 1,
+        JournalSlip = 2,
     }
 }

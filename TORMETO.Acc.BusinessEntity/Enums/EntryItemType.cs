@@ -7,22 +7,23 @@ namespace TORMETO.Acc.BusinessEntity
     /// <summary>EntryItemType の区分です。</summary>
     public enum EntryItemType
     {
+        // 同じマスターの別名 (Kmk・Kamoku・KmkId・RefKmk など) は同じ値: 呼び出し側と受け側で別の名前を使う。
         AllocationBasis = 0,
-        AllocationBasisId = 1,
+        AllocationBasisId = AllocationBasis,
         AllocationCalculatedItem = 2,
-        AllocationCalculatedItemId = 3,
+        AllocationCalculatedItemId = AllocationCalculatedItem,
         Bu = 4,
-        BuId = 5,
-        Bumon = 6,
+        BuId = Bu,
+        Bumon = Bu,
         FeeClass = 7,
-        FeeClassKmk = 8,
+        FeeClassKmk = FeeClass,
         Hojo = 9,
-        HojoId = 10,
-        Kamoku = 11,
+        HojoId = Hojo,
+        Kamoku = Kmk,
         Kmk = 12,
-        KmkId = 13,
-        RefBu = 14,
-        RefHojo = 15,
-        RefKmk = 16,
+        KmkId = Kmk,
+        RefBu = Bu,
+        RefHojo = Hojo,
+        RefKmk = Kmk,
     }
 }

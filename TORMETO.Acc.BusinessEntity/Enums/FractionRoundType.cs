@@ -10,6 +10,6 @@ namespace TORMETO.Acc.BusinessEntity
         RoundDown = 0,
         RoundOff = 1,
         RoundUp = 2,
-        Roundoff = 3,
+        Roundoff = RoundOff,
     }
 }

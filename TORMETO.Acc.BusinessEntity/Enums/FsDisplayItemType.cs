@@ -8,7 +8,6 @@ namespace TORMETO.Acc.BusinessEntity
     public enum FsDisplayItemType
     {
         AdditionalKmkShow = 0,
-        Aggregate = 1,
         AssembleKmkRecheck = 2,
         AssembleRow = 3,
         BalanceSummary = 4,
@@ -124,6 +123,8 @@ namespace TORMETO.Acc.BusinessEntity
         Text = 114,
         Title = 115,
         Total = 116,
+        /// <summary>集計（合計行と同じ。金額は計算式で集計し、合計行として出力する）</summary>
+        Aggregate = Total,
         TransactionLine = 117,
         UnDefined = 118,
         UnderLine = 119,

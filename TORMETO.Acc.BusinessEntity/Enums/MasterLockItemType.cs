@@ -7,7 +7,7 @@ namespace TORMETO.Acc.BusinessEntity
     /// <summary>MasterLockItemType の区分です。</summary>
     public enum MasterLockItemType
     {
-        ALL = 0,
+        ALL = All,
         All = 1,
         AllocationBasis = 2,
         AllocationPattern = 3,
@@ -22,9 +22,9 @@ namespace TORMETO.Acc.BusinessEntity
         Kmk = 12,
         KmkAndBu = 13,
         KmkBu = 14,
-        KonyuBu = 15,
-        KonyukKmk = 16,
-        Lock = 17,
+        KonyuBu = Bu,
+        KonyukKmk = Kmk,
+        Lock = All,
         MainItem = 18,
         MonthlyData = 19,
         None = 20,
@@ -35,9 +35,9 @@ namespace TORMETO.Acc.BusinessEntity
         Period = 25,
         ProofSlip = 26,
         Title = 27,
-        VoucherManage = 28,
-        すべて = 29,
-        勘定科目 = 30,
-        部門 = 31,
+        VoucherManage = All,
+        すべて = All,
+        勘定科目 = Kmk,
+        部門 = Bu,
     }
 }

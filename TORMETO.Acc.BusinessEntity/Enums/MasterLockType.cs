@@ -38,7 +38,6 @@ namespace TORMETO.Acc.BusinessEntity
         Other = 28,
         Period = 29,
         Self = 30,
-        Show = 31,
         StampReport = 32,
         Stop = 33,
         UnUse = 34,
@@ -51,6 +50,8 @@ namespace TORMETO.Acc.BusinessEntity
         #region 別名
 
         ロックしない = None,
+        /// <summary>マスターロックの設定がない（表示する）。None の別名。</summary>
+        Show = None,
         ロック = Locked,
         ロック権限無し = Locked,
         NoLock = None,

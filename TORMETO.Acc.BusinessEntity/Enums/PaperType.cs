@@ -4,7 +4,7 @@ using TORMETO.BaseFramework;
 
 namespace TORMETO.Acc.BusinessEntity
 {
-    /// <summary>PaperType の区分です。</summary>
+    /// <summary>PaperType の区分です。試算表の体系の用紙（貸借対照表・損益計算書・製造原価報告書）は呼び出し元ごとの名前を同じ値の別名にしています。</summary>
     public enum PaperType
     {
         BLANK = 0,
@@ -12,7 +12,7 @@ namespace TORMETO.Acc.BusinessEntity
         BSAndPL = 2,
         BSType01 = 3,
         Balance = 4,
-        BalanceSheet = 5,
+        BalanceSheet = BSType01,
         Bs = 6,
         BuSheet = 7,
         CR = 8,
@@ -23,7 +23,7 @@ namespace TORMETO.Acc.BusinessEntity
         Cs = 13,
         Estimate = 14,
         Execution = 15,
-        ExpenseStatement = 16,
+        ExpenseStatement = PLType01,
         Hankan = 17,
         Horizontal = 18,
         KM = 19,
@@ -41,8 +41,8 @@ namespace TORMETO.Acc.BusinessEntity
         PT_T = 31,
         PT_U = 32,
         Paper5 = 33,
-        PaperCR = 34,
-        PaperPL = 35,
+        PaperCR = CRType01,
+        PaperPL = PLType01,
         Pl = 36,
         ProductionCost = 37,
         Profit = 38,

@@ -7,8 +7,13 @@ namespace TORMETO.Acc.BusinessEntity
     /// <summary>TaxMode の区分です。</summary>
     public enum TaxMode
     {
+        /// <summary>免税事業者</summary>
         Exemption = 0,
+        /// <summary>簡易課税（売上を業種ごとに集計する。BCTaxReport はこの名前、BCTaxReturnForm は Simplified で呼ぶ）</summary>
         RWSuppliedAtTaxRate = 1,
-        Simplified = 2,
+        /// <summary>簡易課税</summary>
+        Simplified = RWSuppliedAtTaxRate,
+        /// <summary>一般課税（本則課税）</summary>
+        General = 2,
     }
 }

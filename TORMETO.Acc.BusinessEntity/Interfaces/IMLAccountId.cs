@@ -7,6 +7,7 @@ namespace TORMETO.Acc.BusinessEntity
     /// <summary>IMLAccountId です。</summary>
     public interface IMLAccountId
     {
-
+        /// <summary>明細連携の口座の識別子</summary>
+        MLAccountId MLAccountId { get; }
     }
 }

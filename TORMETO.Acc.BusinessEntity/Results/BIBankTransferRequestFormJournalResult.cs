@@ -45,9 +45,12 @@ namespace TORMETO.Acc.BusinessEntity
             return result;
         }
 
+        /// <summary>
+        /// 振込先の借方の相手科目が差引未調整から除く科目（現金・預金）かを返します。
+        /// </summary>
         public static bool IsRemoveKmk(BEKmk value)
         {
-            throw new NotImplementedException();
+            return value != null && value.IsGroupType(KmkAttributeGroupType.GenYokin);
         }
 
         #endregion

@@ -15,5 +15,12 @@ namespace TORMETO.Acc.BusinessEntity
         }
 
         #endregion
+
+        #region プロパティ
+
+        /// <summary>資金繰実績表の行（レイアウト順）</summary>
+        public List<BEFundsRow> RowList { get; set; } = new List<BEFundsRow>();
+
+        #endregion
     }
 }

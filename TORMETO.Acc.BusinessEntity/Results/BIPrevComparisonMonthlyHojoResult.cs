@@ -6,7 +6,7 @@ namespace TORMETO.Acc.BusinessEntity
 {
     /// <summary>BIPrevComparisonMonthlyHojoResult です。</summary>
     [Serializable]
-    public class BIPrevComparisonMonthlyHojoResult : AccBusinessResult
+    public class BIPrevComparisonMonthlyHojoResult : AccBusinessResult, IMonthlyReportResult
     {
         #region コンストラクタ
 

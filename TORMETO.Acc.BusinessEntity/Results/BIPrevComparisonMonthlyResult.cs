@@ -6,7 +6,7 @@ namespace TORMETO.Acc.BusinessEntity
 {
     /// <summary>BIPrevComparisonMonthlyResult です。</summary>
     [Serializable]
-    public class BIPrevComparisonMonthlyResult : AccBusinessResult
+    public class BIPrevComparisonMonthlyResult : AccBusinessResult, IMonthlyReportResult
     {
         #region コンストラクタ
 

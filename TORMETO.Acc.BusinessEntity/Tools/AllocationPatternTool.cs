@@ -9,19 +9,22 @@ namespace TORMETO.Acc.BusinessEntity
     {
         #region メソッド
 
+        /// <summary>配賦基準が計算項目実績配賦かどうかを返します。</summary>
         public static bool IsAllocationBasisCalculatedItem(object value)
         {
-            throw new NotImplementedException();
+            return value is AllocationBasis && (AllocationBasis)value == AllocationBasis.CalculatedItem;
         }
 
+        /// <summary>配賦基準が集計科目実績配賦かどうかを返します。</summary>
         public static bool IsAllocationBasisCalculation(object value)
         {
-            throw new NotImplementedException();
+            return value is AllocationBasis && (AllocationBasis)value == AllocationBasis.Calculation;
         }
 
+        /// <summary>配賦基準が科目実績配賦かどうかを返します。</summary>
         public static bool IsAllocationBasisKmk(object value)
         {
-            throw new NotImplementedException();
+            return value is AllocationBasis && (AllocationBasis)value == AllocationBasis.Kmk;
         }
 
         #endregion

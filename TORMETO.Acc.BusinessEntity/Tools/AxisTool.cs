@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using TORMETO.BaseFramework;
 
 namespace TORMETO.Acc.BusinessEntity
@@ -14,9 +15,16 @@ namespace TORMETO.Acc.BusinessEntity
             throw new NotImplementedException();
         }
 
+        /// <summary>
+        /// レイアウト行（グループ区分、グループ種別）が集計する科目属性グループ種別のうち、科目属性グループの一覧にあるものを返します。
+        /// 計算の行はその計算グループを構成するグループ、それ以外の行は自身のグループ種別です。
+        /// </summary>
         public static List<long> GetKmkAttributeGroupList(List<BEKmkAttributeGroup> listBEKmkAttributeGroup, object value, object value2)
         {
-            throw new NotImplementedException();
+            long groupType = Convert.ToInt64(value2);
+            IEnumerable<long> groupTypes = (GroupCategory)value == GroupCategory.Calculation
+                ? KmkAttributeGroupTool.GetCalculationGroupTypes(0, groupType) : new[] { groupType };
+            return groupTypes.Where(item => listBEKmkAttributeGroup.Exists(group => group.GroupType == item)).ToList();
         }
 
         public static KmkAttributeType? GetKmkAttributeType(BEKmk kmk)
@@ -40,9 +48,32 @@ namespace TORMETO.Acc.BusinessEntity
             return paperTypeList;
         }
 
+        /// <summary>
+        /// 評価勘定（貸倒引当金、減価償却累計額、減損損失累計額）の科目なら、評価勘定の表示の設定のうちその科目に当たるものを返します。評価勘定でなければ null。
+        /// </summary>
         public static ValuationDisplayType? GetValuationDisplayType(BEKmk kmk, BEValuationOut valuationOut)
         {
-            throw new NotImplementedException();
+            if (kmk.IsGroupType(KmkAttributeGroupType.KasidaoreRyudou) || kmk.IsGroupType(KmkAttributeGroupType.KasidaoreKotei) || kmk.IsGroupType(KmkAttributeGroupType.KasidaoreToushi))
+            {
+                return (ValuationDisplayType)valuationOut.Kasidaore;
+            }
+            if (kmk.IsGroupType(KmkAttributeGroupType.Genka))
+            {
+                return (ValuationDisplayType)valuationOut.Genka;
+            }
+            if (kmk.IsGroupType(KmkAttributeGroupType.Genson))
+            {
+                return (ValuationDisplayType)valuationOut.Genson;
+            }
+            if (kmk.IsGroupType(KmkAttributeGroupType.MGenka))
+            {
+                return (ValuationDisplayType)valuationOut.MGenka;
+            }
+            if (kmk.IsGroupType(KmkAttributeGroupType.MGenson))
+            {
+                return (ValuationDisplayType)valuationOut.MGenson;
+            }
+            return null;
         }
 
         /// <summary>科目が未設定（null または空）かどうかを返します。</summary>
@@ -51,9 +82,27 @@ namespace TORMETO.Acc.BusinessEntity
             return BEKmk.IsNullOrEmpty(kmk);
         }
 
+        /// <summary>
+        /// 評価勘定の表示の設定（iAxisTool の ValuationOut）に従って行を並べ直します。加算（Add）以外の評価勘定の科目行は、
+        /// 同じレイアウト行から出た評価勘定でない科目行のあと（評価する科目の下）に移します。
+        /// </summary>
         public static List<TAxis> MergeBaseResultWithValuationOutHelper<TAxis>(IAxisTool iAxisTool, List<TAxis> axisList, DatabaseCollationType databaseCollationType) where TAxis : BETrialBalanceItem
         {
-            throw new NotImplementedException();
+            BEValuationOut valuationOut = (BEValuationOut)iAxisTool.GetType().GetProperty("ValuationOut").GetValue(iAxisTool);
+            List<TAxis> result = new List<TAxis>(axisList);
+            foreach (TAxis axis in axisList)
+            {
+                BEKmk kmk = axis.GetType().GetProperty("Kmk")?.GetValue(axis) as BEKmk;
+                ValuationDisplayType? displayType = BEKmk.IsNullOrEmpty(kmk) ? null : GetValuationDisplayType(kmk, valuationOut);
+                if (displayType == null || displayType == ValuationDisplayType.Add)
+                {
+                    continue;
+                }
+                result.Remove(axis);
+                int index = result.FindLastIndex(item => item.LayoutId == axis.LayoutId && item.DisplayItemType == axis.DisplayItemType);
+                result.Insert(index + 1, axis);
+            }
+            return result;
         }
 
         #endregion

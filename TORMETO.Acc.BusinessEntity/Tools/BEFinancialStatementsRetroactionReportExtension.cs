@@ -9,9 +9,21 @@ namespace TORMETO.Acc.BusinessEntity
     {
         #region メソッド
 
+        /// <summary>明細の行の遡及額（借方・貸方）と前期末残高の合計の行を末尾に加えます。</summary>
         public static void CalcTotalLine(this List<BEFinancialStatementsRetroactionReport> listBEFinancialStatementsRetroactionReport)
         {
-            throw new NotImplementedException();
+            BEFinancialStatementsRetroactionReport total = new BEFinancialStatementsRetroactionReport { Type = DataType.Total };
+            foreach (BEFinancialStatementsRetroactionReport report in listBEFinancialStatementsRetroactionReport)
+            {
+                if (report.Type != DataType.Detail)
+                {
+                    continue;
+                }
+                total.DrMoney += report.DrMoney;
+                total.CrMoney += report.CrMoney;
+                total.BeginningBalance += report.BeginningBalance;
+            }
+            listBEFinancialStatementsRetroactionReport.Add(total);
         }
 
         #endregion

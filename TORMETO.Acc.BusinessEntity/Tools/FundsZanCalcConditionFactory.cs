@@ -9,19 +9,41 @@ namespace TORMETO.Acc.BusinessEntity
     {
         #region メソッド
 
+        /// <summary>キャッシュ・フロー計算書（月次）の残高計算条件（期首から条件の終了日まで、月の区切りは条件の期間）を作ります。</summary>
         public static BEZanCalcCondition CashFlowMonthly(BEAccCondition accCondition, BEComp comp)
         {
-            throw new NotImplementedException();
+            return Create(accCondition, comp.StartDate);
         }
 
+        /// <summary>キャッシュ・フロー計算書の残高計算条件（条件の期間の発生と開始日前の残高）を作ります。</summary>
         public static BEZanCalcCondition CashFlowStatement(BEAccCondition accCondition)
         {
-            throw new NotImplementedException();
+            return Create(accCondition, accCondition.CalcDateFrom);
         }
 
+        /// <summary>資金繰実績表の残高計算条件（期首から条件の終了日まで、月の区切りは条件の期間）を作ります。</summary>
         public static BEZanCalcCondition FinancingMonthly(BEAccCondition accCondition, BEComp comp)
         {
-            throw new NotImplementedException();
+            return Create(accCondition, comp.StartDate);
+        }
+
+        /// <summary>開始日から条件の終了日までの、仕訳と月次の残高を科目・補助ごとに集計する条件を作ります。</summary>
+        private static BEZanCalcCondition Create(BEAccCondition accCondition, IntDate dateFrom)
+        {
+            return new BEZanCalcCondition
+            {
+                DataType = DataTypeForZanCalc.JournalBeforeCarriedForward,
+                CalcWay = CalcWayForZanCalc.AccountingSystem,
+                CalcTypes = CalcTypeForZanCalcFlags.JournalType | CalcTypeForZanCalcFlags.MonthlyType,
+                CalcDateFrom = accCondition.CalcDateFrom > dateFrom ? accCondition.CalcDateFrom : dateFrom,
+                CalcDateTo = accCondition.CalcDateTo,
+                IntervalList = accCondition.IntervalList,
+                JournalClassFrom = accCondition.JournalClassFrom,
+                JournalClassTo = accCondition.JournalClassTo,
+                IsInTax = accCondition.OtherCondition.IsInTax,
+                BuCondition = accCondition.BuCondition,
+                ManageClassTypes = ManageClassTypeFlags.Balance,
+            };
         }
 
         #endregion

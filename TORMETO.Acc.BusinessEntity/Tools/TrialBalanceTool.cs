@@ -9,9 +9,19 @@ namespace TORMETO.Acc.BusinessEntity
     {
         #region メソッド
 
+        /// <summary>
+        /// 各行の構成比（%、小数点以下 1 桁で四捨五入）を、構成比の分母の行（レイアウト ID が ComponentRatioDivId の行）の残高に対して求めます。
+        /// 分母の行がないか残高が 0 の行は 0 です。
+        /// </summary>
         public static void CalcRatio<TAxis>(List<TAxis> axisList, int value, bool value2, int value3, List<BETrialBalanceBuList> listBETrialBalanceBuList, DatabaseCollationType databaseCollationType) where TAxis : BETrialBalanceItem
         {
-            throw new NotImplementedException();
+            List<BETrialBalanceAxis> rows = axisList.ConvertAll(axis => axis as BETrialBalanceAxis);
+            foreach (BETrialBalanceAxis axis in rows)
+            {
+                BETrialBalanceAxis divisor = axis.ComponentRatioDivId == 0 ? null : rows.Find(item => item.LayoutId == axis.ComponentRatioDivId && item.DisplayItemType != DisplayItemType.Kmk);
+                decimal divisorZan = divisor == null ? 0m : divisor.Zan;
+                axis.Ratio = divisorZan == 0m ? 0m : Math.Round(axis.Zan * 100m / divisorZan, 1, MidpointRounding.AwayFromZero);
+            }
         }
 
         public static CalcType GetCalcType(CalcType calcType, BEKmk kmk)

@@ -1,7 +1,8 @@
 -- 共通のテーブルです（フレームワークの共通ビジネスコンポーネントが使います）。
 -- public スキーマのテーブルはすべてのデータ領域で共有します。"Common_App_AreaUser" はデータ領域ごとのテーブルで、
 -- 01_acc.sql と同じく、データ領域のスキーマを search_path の先頭にして 01_acc.sql より先に実行します。
--- 何度実行してもかまいません。
+-- 何度実行してもかまいません。同時に実行されたときは、このロックで一つずつ実行します。
+SELECT pg_advisory_xact_lock(4242);
 
 CREATE TABLE IF NOT EXISTS public."Common_App_DataArea" (
     "Name" varchar(63) NOT NULL,
@@ -85,9 +86,17 @@ CREATE TABLE IF NOT EXISTS public."Common_ExclusiveRecord" (
     "CallerId" varchar,
     "ProgramDetails" varchar,
     "LockTime" timestamp NOT NULL DEFAULT now(),
+    "DataArea" varchar NOT NULL DEFAULT '',
     CONSTRAINT "PK_Common_ExclusiveRecord" PRIMARY KEY ("Id"),
-    CONSTRAINT "UK_Common_ExclusiveRecord_Name_TargetKey" UNIQUE ("Name", "TargetKey")
+    CONSTRAINT "UK_Common_ExclusiveRecord_DataArea_Name_TargetKey" UNIQUE ("DataArea", "Name", "TargetKey")
 );
+-- ロックはデータ領域ごと ("DataArea" はログオン中のデータ領域、無ければ空)。以前の表 (領域の列なし) はここで移す。
+DO $$ BEGIN
+    IF NOT EXISTS (SELECT 1 FROM information_schema.columns WHERE table_schema = 'public' AND table_name = 'Common_ExclusiveRecord' AND column_name = 'DataArea') THEN
+        ALTER TABLE public."Common_ExclusiveRecord" ADD COLUMN "DataArea" varchar NOT NULL DEFAULT '', DROP CONSTRAINT "UK_Common_ExclusiveRecord_Name_TargetKey",
+            ADD CONSTRAINT "UK_Common_ExclusiveRecord_DataArea_Name_TargetKey" UNIQUE ("DataArea", "Name", "TargetKey");
+    END IF;
+END $$;
 
 CREATE TABLE IF NOT EXISTS public."Common_ExclusiveProcess" (
     "Id" serial NOT NULL,

@@ -222,10 +222,10 @@ CREATE TABLE "Budget" (
     "Summary" varchar,
     "SummaryOrder" integer,
     "DistributionMode" integer,
-    "DrCrMode" integer,
+    "DrMoney" numeric(19,4) NOT NULL DEFAULT 0,
+    "CrMoney" numeric(19,4) NOT NULL DEFAULT 0,
+    "CombinationMode" integer,
     "UpdateTime" timestamp,
-    "KmkLockType" integer,
-    "BuLockType" integer,
     CONSTRAINT "PK_Budget" PRIMARY KEY ("Id"),
     CONSTRAINT "UK_Budget_BudgetType_Month_BuId_KmkId_HojoId_Summary" UNIQUE ("BudgetType", "Month", "BuId", "KmkId", "HojoId", "Summary"),
     CONSTRAINT "UK_Budget_BudgetType_Month_BuId_KmkId_HojoId_SummaryOrder" UNIQUE ("BudgetType", "Month", "BuId", "KmkId", "HojoId", "SummaryOrder")
@@ -244,9 +244,10 @@ CREATE TABLE "BusinessAnalysisItemEntry" (
 CREATE TABLE "CashFlowHeader" (
     "TitleSetId" integer,
     "Name" varchar,
-    "Id" integer,
+    "Id" integer NOT NULL,
     "Pattern" integer,
     "Version" integer,
+    CONSTRAINT "PK_CashFlowHeader" PRIMARY KEY ("Id"),
     CONSTRAINT "UK_CashFlowHeader_Name" UNIQUE ("Name")
 );
 
@@ -357,6 +358,7 @@ CREATE TABLE "ExternalMasterRelationalSettingElement" (
     "ExternalMasterRelationalSettingId" integer,
     "InformationType" integer,
     "DetailType" integer,
+    "Value" varchar,
     CONSTRAINT "UK_ExternalMasterRelationalSettingElement_ExternalMasterRelationalSettingId_InformationType_DetailType" UNIQUE ("ExternalMasterRelationalSettingId", "InformationType", "DetailType")
 );
 
@@ -380,8 +382,9 @@ CREATE TABLE "FinancialStatementsHeader" (
     "TitleSetId" integer,
     "Name" varchar,
     "Pattern" integer,
-    "Id" integer,
+    "Id" integer NOT NULL,
     "Version" integer,
+    CONSTRAINT "PK_FinancialStatementsHeader" PRIMARY KEY ("Id"),
     CONSTRAINT "UK_FinancialStatementHeader_Name" UNIQUE ("Name")
 );
 
@@ -712,6 +715,10 @@ CREATE TABLE "McaBusinessAnalysisCalculationItemEntry" (
     "ItemId" integer,
     "KmkId" integer,
     "LineNumber" integer,
+    "DataType" integer,
+    "MarkType" integer,
+    "CalculationCode" varchar,
+    "Numeric" numeric(19,4),
     CONSTRAINT "UK_McaBusinessAnalysisCalculationItemEntry_BusinessAnalysisItemId_LineNumber" UNIQUE ("BusinessAnalysisItemId", "LineNumber")
 );
 
@@ -756,16 +763,18 @@ CREATE TABLE "PastZan" (
     "HojoId" integer,
     "KmkId" integer,
     "Id" integer NOT NULL,
+    "HsId" integer,
     "JournalClass" integer,
     "Month" integer,
+    "MonthClass" integer,
     "YearBefore" integer,
     "TaxCalcMode" integer,
-    "TaxMoney" numeric(19,4),
     "ManageClass" integer,
-    "DrCrMode" integer,
-    "Money" numeric(19,4),
-    "KmkLockType" integer,
-    "BuLockType" integer,
+    "CombinationMode" integer,
+    "DrMoney" numeric(19,4) NOT NULL DEFAULT 0,
+    "CrMoney" numeric(19,4) NOT NULL DEFAULT 0,
+    "DrTaxMoney" numeric(19,4) NOT NULL DEFAULT 0,
+    "CrTaxMoney" numeric(19,4) NOT NULL DEFAULT 0,
     "UpdateTime" timestamp,
     CONSTRAINT "PK_PastZan" PRIMARY KEY ("Id")
 );
@@ -774,10 +783,40 @@ CREATE TABLE "ReceivedJournalLog" (
     "TransactionDetailKeyId" integer,
     "DetailType" integer,
     "DetailId" integer,
+    "SystemId" integer,
     "Id" integer NOT NULL,
     "KmkLockType" integer,
     "BuLockType" integer,
-    "KeyId" integer,
+    "SummaryText" varchar,
+    "Number1" varchar,
+    "Number2" varchar,
+    "FeeSummaryText" varchar,
+    "FeeNumber1" varchar,
+    "FeeNumber2" varchar,
+    "MainKmkId" integer,
+    "MainHojoId" integer,
+    "MainBuId" integer,
+    "MainTaxClassId" integer,
+    "MainTaxCalcMode" integer,
+    "MainFeeId" integer,
+    "MainFixedFeeValue" numeric(19,4),
+    "MainSelectedFeeType" integer,
+    "MatchKmkId" integer,
+    "MatchHojoId" integer,
+    "MatchBuId" integer,
+    "MatchTaxClassId" integer,
+    "MatchTaxCalcMode" integer,
+    "MatchFeeId" integer,
+    "MatchFixedFeeValue" numeric(19,4),
+    "MatchSelectedFeeType" integer,
+    "FeeKmkId" integer,
+    "FeeHojoId" integer,
+    "FeeBuId" integer,
+    "FeeTaxClassId" integer,
+    "FeeTaxCalcMode" integer,
+    "FeeFeeId" integer,
+    "FeeFixedFeeValue" numeric(19,4),
+    "FeeSelectedFeeType" integer,
     "UpdateTime" timestamp,
     CONSTRAINT "PK_ReceivedJournalLog" PRIMARY KEY ("Id"),
     CONSTRAINT "UK_ReceivedJournalLog_DetailType_DetailId" UNIQUE ("DetailType", "DetailId")
@@ -785,10 +824,25 @@ CREATE TABLE "ReceivedJournalLog" (
 
 CREATE TABLE "ReceivedJournalPattern" (
     "TransactionDetailKeyId" integer,
-    "KeyId" integer,
     "MainBuId" integer,
     "SummaryText" varchar,
     "FeeSummaryText" varchar,
+    "MatchKmkId" integer,
+    "MatchHojoId" integer,
+    "MatchBuId" integer,
+    "MatchTaxClassId" integer,
+    "MatchTaxCalcMode" integer,
+    "MatchFeeId" integer,
+    "MatchFixedFeeValue" numeric(19,4),
+    "MatchSelectedFeeType" integer,
+    "FeeKmkId" integer,
+    "FeeHojoId" integer,
+    "FeeBuId" integer,
+    "FeeTaxClassId" integer,
+    "FeeTaxCalcMode" integer,
+    "FeeFeeId" integer,
+    "FeeFixedFeeValue" numeric(19,4),
+    "FeeSelectedFeeType" integer,
     CONSTRAINT "UK_ReceivedJournalPattern_TransactionDetailKeyId" UNIQUE ("TransactionDetailKeyId")
 );
 
@@ -895,10 +949,11 @@ CREATE TABLE "TaxClass" (
 CREATE TABLE "TrialBalanceHeader" (
     "TitleSetId" integer,
     "Name" varchar,
-    "Id" integer,
+    "Id" integer NOT NULL,
     "Pattern" integer,
     "UpdateTime" timestamp,
     "Version" integer,
+    CONSTRAINT "PK_TrialBalanceHeader" PRIMARY KEY ("Id"),
     CONSTRAINT "UK_TrialBalanceHeader_Name" UNIQUE ("Name")
 );
 
@@ -1031,6 +1086,7 @@ CREATE TABLE "ExchangeRate" (
 
 CREATE TABLE "ExternalMasterRelationalSetting" (
     "Id" integer NOT NULL,
+    "ExternalMasterType" integer,
     "UpdateTime" timestamp,
     CONSTRAINT "PK_ExternalMasterRelationalSetting" PRIMARY KEY ("Id")
 );
@@ -1149,8 +1205,8 @@ CREATE TABLE "McaBusinessAnalysisCalculationItem" (
 CREATE TABLE "McaBusinessAnalysisInputItem" (
     "Id" integer NOT NULL,
     "Code" varchar,
-    "Value" varchar,
-    "Unit" varchar,
+    "Value" numeric(19,4),
+    "Unit" integer,
     "Name" varchar,
     "UpdateTime" timestamp,
     CONSTRAINT "PK_McaBusinessAnalysisInputItem" PRIMARY KEY ("Id"),
@@ -1159,10 +1215,10 @@ CREATE TABLE "McaBusinessAnalysisInputItem" (
 
 CREATE TABLE "McaBusinessAnalysisLayout" (
     "Id" integer NOT NULL,
-    "Value" varchar,
+    "Value" numeric(19,4),
     "Type" integer,
     "Name" varchar,
-    "Unit" varchar,
+    "Unit" integer,
     "Expression" varchar,
     "UpdateTime" timestamp,
     CONSTRAINT "PK_McaBusinessAnalysisLayout" PRIMARY KEY ("Id")
@@ -1170,6 +1226,13 @@ CREATE TABLE "McaBusinessAnalysisLayout" (
 
 CREATE TABLE "McaBusinessAnalysisTotalItem" (
     "Id" integer NOT NULL,
+    "Code" varchar,
+    "DrCrMode" integer,
+    "PaperType" integer,
+    "GroupCategory" integer,
+    "GroupType" bigint,
+    "CalculationType" integer,
+    "LinkNumber" integer,
     "UpdateTime" timestamp,
     CONSTRAINT "PK_McaBusinessAnalysisTotalItem" PRIMARY KEY ("Id")
 );
@@ -1180,7 +1243,7 @@ CREATE TABLE "McaFinancialDeliverablesHeader" (
     "Name" varchar,
     "Version" integer,
     "KmkAttributePattern" integer,
-    "DeductsKmk" integer,
+    "DeductsKmk" boolean,
     "UpdateTime" timestamp,
     CONSTRAINT "PK_McaFinancialDeliverablesHeader" PRIMARY KEY ("Id"),
     CONSTRAINT "UK_McaFinancialDeliverablesHeader_PaperPattern" UNIQUE ("PaperPattern")
@@ -1296,12 +1359,14 @@ CREATE TABLE "ValuationOut" (
 CREATE TABLE "CombinationKmkCode" (
     "BuId" integer,
     "SubsidiaryKmkCode" varchar,
+    "KmkId" integer,
     CONSTRAINT "UK_CombinationKmkCode_BuId_SubsidiaryKmkCode" UNIQUE ("BuId", "SubsidiaryKmkCode")
 );
 
 CREATE TABLE "FinancingHeader" (
     "Name" varchar,
-    "Id" integer,
+    "Id" integer NOT NULL,
+    CONSTRAINT "PK_FinancingHeader" PRIMARY KEY ("Id"),
     CONSTRAINT "UK_FinancingHeader_Name" UNIQUE ("Name")
 );
 
@@ -1334,6 +1399,12 @@ CREATE TABLE "BusinessAnalysisItem" (
 
 CREATE TABLE "TransactionDetailKey" (
     "Id" integer NOT NULL,
+    "CreatorType" integer,
+    "AccountActivityType" integer,
+    "SourceType" integer,
+    "Key1" varchar,
+    "Key2" varchar,
+    "Key3" varchar,
     "UpdateTime" timestamp,
     CONSTRAINT "PK_TransactionDetailKey" PRIMARY KEY ("Id")
 );
@@ -1491,24 +1562,62 @@ CREATE TABLE "FinancialStatementsNotes" (
 
 CREATE TABLE "TrialBalanceLayout" (
     "Id" integer NOT NULL,
+    "TrialBalanceHeaderId" integer,
+    "Pattern" integer,
+    "PaperType" integer,
+    "OrderNumber" integer,
+    "ParentId" integer,
+    "DisplayItemType" integer,
+    "GroupCategory" integer,
+    "GroupType" bigint,
+    "DrCrMode" integer,
+    "ItemCode" varchar,
+    "ItemName" varchar,
+    "AccountFormOutType" integer,
+    "AccountFormVerticalHeading" varchar,
+    "ComponentRatioDivId" integer,
+    "Version" integer,
     "UpdateTime" timestamp,
     CONSTRAINT "PK_TrialBalanceLayout" PRIMARY KEY ("Id")
 );
 
 CREATE TABLE "TrialBalanceEdit" (
     "Id" integer NOT NULL,
+    "TrialBalanceHeaderId" integer,
+    "TrialBalanceLayoutId" integer,
+    "PaperType" integer,
+    "OrderNumber" integer,
+    "ParentId" integer,
+    "DisplayItemType" integer,
+    "DrCrMode" integer,
+    "ItemName" varchar,
+    "InsertPositionKmkCode" varchar,
+    "CalcStartKmkCode" varchar,
+    "CalcEndKmkCode" varchar,
+    "CombineForKmkId" integer,
+    "CombineFromKmkId" integer,
+    "ExpandKmkId" integer,
+    "RatioClass" integer,
     "UpdateTime" timestamp,
     CONSTRAINT "PK_TrialBalanceEdit" PRIMARY KEY ("Id")
 );
 
 CREATE TABLE "FinancingLayout" (
     "Id" integer NOT NULL,
+    "FinancingHeaderId" integer,
+    "DisplayItemType" integer,
     "UpdateTime" timestamp,
     CONSTRAINT "PK_FinancingLayout" PRIMARY KEY ("Id")
 );
 
 CREATE TABLE "FinancingEdit" (
     "Id" integer NOT NULL,
+    "FinancingHeaderId" integer,
+    "FinancingLayoutId" integer,
+    "EditItemType" integer,
+    "InsertPositionCode" varchar,
+    "ItemName" varchar,
+    "OrderNumber" integer,
     "UpdateTime" timestamp,
     CONSTRAINT "PK_FinancingEdit" PRIMARY KEY ("Id")
 );
@@ -1729,7 +1838,7 @@ ALTER TABLE "MasterLock" ADD CONSTRAINT "FK_MasterLock_LockBuId" FOREIGN KEY ("L
 ALTER TABLE "MasterLock" ADD CONSTRAINT "FK_MasterLock_LockKmkId" FOREIGN KEY ("LockKmkId") REFERENCES "Kmk" ("Id");
 ALTER TABLE "MasterLog" ADD CONSTRAINT "FK_MasterLog_UserId" FOREIGN KEY ("UserId") REFERENCES "AccAreaUser" ("Id");
 ALTER TABLE "McaBusinessAnalysisCalculationItemEntry" ADD CONSTRAINT "FK_McaBusinessAnalysisCalculationItemEntry_BusinessAnalysisItemId" FOREIGN KEY ("BusinessAnalysisItemId") REFERENCES "McaBusinessAnalysisCalculationItem" ("Id");
-ALTER TABLE "McaBusinessAnalysisCalculationItemEntry" ADD CONSTRAINT "FK_McaBusinessAnalysisCalculationItemEntry_ItemId" FOREIGN KEY ("ItemId") REFERENCES "McaBusinessAnalysisInputItem" ("Id");
+ALTER TABLE "McaBusinessAnalysisCalculationItemEntry" ADD CONSTRAINT "FK_McaBusinessAnalysisCalculationItemEntry_ItemId" FOREIGN KEY ("ItemId") REFERENCES "McaBusinessAnalysisCalculationItem" ("Id");
 ALTER TABLE "McaBusinessAnalysisCalculationItemEntry" ADD CONSTRAINT "FK_McaBusinessAnalysisCalculationItemEntry_KmkId" FOREIGN KEY ("KmkId") REFERENCES "Kmk" ("Id");
 ALTER TABLE "McaFinancialDeliverablesLayout" ADD CONSTRAINT "FK_McaFinancialDeliverablesLayout_HeaderId" FOREIGN KEY ("HeaderId") REFERENCES "McaFinancialDeliverablesHeader" ("Id");
 ALTER TABLE "McaFinancialDeliverablesNotes" ADD CONSTRAINT "FK_McaFinancialDeliverablesNotes_HeaderId" FOREIGN KEY ("HeaderId") REFERENCES "McaFinancialDeliverablesHeader" ("Id");

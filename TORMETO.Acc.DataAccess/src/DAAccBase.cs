@@ -243,7 +243,7 @@ namespace TORMETO.Acc.DataAccess
         }
 
         /// <summary>
-        /// リストを配列のパラメータの値にする。
+        /// リストを配列のパラメータの値にする（In に 1 つの値が渡されたときは、その値だけの配列）。
         /// </summary>
         protected static Array ToArray(object value)
         {
@@ -253,7 +253,7 @@ namespace TORMETO.Acc.DataAccess
                 return array;
             }
             List<object> items = new List<object>();
-            foreach (object item in (IEnumerable)value)
+            foreach (object item in value is IEnumerable && !(value is string) ? (IEnumerable)value : new[] { value })
             {
                 items.Add(ToDbValue(item));
             }

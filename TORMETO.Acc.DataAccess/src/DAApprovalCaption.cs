@@ -11,12 +11,22 @@ namespace TORMETO.Acc.DataAccess
     public class DAApprovalCaption : DAAccBase
     {
         /// <summary>Insert</summary>
-        public BEApprovalCaption Insert(BEApprovalCaption approvalCaption) => throw NotFilled(nameof(Insert));
+        public BEApprovalCaption Insert(BEApprovalCaption approvalCaption)
+        {
+            return this.InsertEntity("ApprovalCaption", approvalCaption);
+        }
 
         /// <summary>Select</summary>
-        public List<BEApprovalCaption> Select(bool forUpdate) => throw NotFilled(nameof(Select));
+        public List<BEApprovalCaption> Select(bool forUpdate)
+        {
+            return this.Query<BEApprovalCaption>("SELECT * FROM \"ApprovalCaption\" ORDER BY \"Id\"" + (forUpdate ? " FOR UPDATE" : string.Empty));
+        }
 
         /// <summary>Update</summary>
-        public BEApprovalCaption Update(BEApprovalCaption approvalCaption, out int affectedCount) => throw NotFilled(nameof(Update));
+        public BEApprovalCaption Update(BEApprovalCaption approvalCaption, out int affectedCount)
+        {
+            affectedCount = this.UpdateEntity("ApprovalCaption", approvalCaption);
+            return approvalCaption;
+        }
     }
 }

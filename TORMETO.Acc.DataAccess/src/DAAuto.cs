@@ -188,18 +188,10 @@ namespace TORMETO.Acc.DataAccess
             switch (entryItemType)
             {
                 case EntryItemType.Kmk:
-                case EntryItemType.KmkId:
-                case EntryItemType.Kamoku:
-                case EntryItemType.RefKmk:
                     return "KmkId";
                 case EntryItemType.Hojo:
-                case EntryItemType.HojoId:
-                case EntryItemType.RefHojo:
                     return "HojoId";
                 case EntryItemType.Bu:
-                case EntryItemType.BuId:
-                case EntryItemType.Bumon:
-                case EntryItemType.RefBu:
                     return "BuId";
                 default:
                     throw new ArgumentOutOfRangeException("entryItemType");

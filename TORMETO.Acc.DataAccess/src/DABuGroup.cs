@@ -144,7 +144,15 @@ namespace TORMETO.Acc.DataAccess
         }
 
         /// <summary>UpdateWrapper</summary>
-        public BEBuGroup UpdateWrapper(BEBuGroup buGroup, out int affectedCount) => throw NotFilled(nameof(UpdateWrapper));
+        public BEBuGroup UpdateWrapper(BEBuGroup buGroup, out int affectedCount)
+        {
+            affectedCount = this.UpdateEntity("BuGroup", buGroup, Columns);
+            if (affectedCount > 0)
+            {
+                this.ReplaceEntries(buGroup);
+            }
+            return buGroup;
+        }
 
         /// <summary>WriteSyncLog_ModifyEntry</summary>
         public void WriteSyncLog_ModifyEntry()

@@ -45,7 +45,11 @@ namespace TORMETO.Acc.DataAccess
         public int SelectItemCount(int id) => throw NotFilled(nameof(SelectItemCount));
 
         /// <summary>SelectItemEntry</summary>
-        public List<BEBusinessAnalysisItemEntry> SelectItemEntry(int id, bool forUpdate) => throw NotFilled(nameof(SelectItemEntry));
+        public List<BEBusinessAnalysisItemEntry> SelectItemEntry(int id, bool forUpdate)
+        {
+            // id は計算項目の明細が使う勘定科目の ID（勘定科目の削除から呼ばれる）
+            return this.Query<BEBusinessAnalysisItemEntry>("SELECT * FROM \"BusinessAnalysisItemEntry\" WHERE \"KmkId\" = @p0 ORDER BY \"BusinessAnalysisItemId\"" + (forUpdate ? " FOR UPDATE" : string.Empty), id);
+        }
 
         /// <summary>SelectItemWrapper</summary>
         public List<BEBusinessAnalysisItem> SelectItemWrapper(bool flag = false)

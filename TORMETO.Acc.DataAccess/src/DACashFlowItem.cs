@@ -51,8 +51,18 @@ namespace TORMETO.Acc.DataAccess
             this.ExecuteNonQuery("DELETE FROM \"CashFlowItem\" WHERE COALESCE(\"Deletable\", true)");
         }
 
-        /// <summary>GetFundTradeKmk</summary>
-        public List<BEFundTradeKmk> GetFundTradeKmk(bool allKmk) => throw NotFilled(nameof(GetFundTradeKmk));
+        /// <summary>
+        /// 資金科目（直接法の項目が現金等・要求払預金の科目、補助優先の科目ではその補助科目）を取得します。allKmk のときは全科目です。
+        /// </summary>
+        public List<BEFundTradeKmk> GetFundTradeKmk(bool allKmk)
+        {
+            const string fund = "EXISTS (SELECT 1 FROM \"CashFlowItem\" c WHERE c.\"Id\" IN (x.\"DrCfDirectId\", x.\"CrCfDirectId\") AND c.\"UniqueItemType\" IN (@p1, @p2))";
+            return this.Query<BEFundTradeKmk>(
+                "SELECT x.\"Id\" AS \"KmkId\", 0 AS \"HojoId\", x.\"CfPriorityMode\" FROM \"Kmk\" x WHERE (@p0 OR " + fund + ") " +
+                "UNION ALL SELECT x.\"KmkId\", x.\"Id\", k.\"CfPriorityMode\" FROM \"Hojo\" x JOIN \"Kmk\" k ON k.\"Id\" = x.\"KmkId\" " +
+                "WHERE k.\"CfPriorityMode\" = @p3 AND (@p0 OR " + fund + ") ORDER BY 1, 2",
+                allKmk, (int)CfUniqueItemType.CashPackET, (int)CfUniqueItemType.DemandDepositPackET, (int)CfPriorityMode.Hojo);
+        }
 
         /// <summary>Insert</summary>
         public BECashFlowItem Insert(BECashFlowItem cashFlowItem)

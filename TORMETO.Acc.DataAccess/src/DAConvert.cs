@@ -11,16 +11,29 @@ namespace TORMETO.Acc.DataAccess
     public class DAConvert : DAAccBase
     {
         /// <summary>BatchChangeCodeForBankAccount</summary>
-        public void BatchChangeCodeForBankAccount(List<BEBankAccount> bankAccountList) => throw NotFilled(nameof(BatchChangeCodeForBankAccount));
+        public void BatchChangeCodeForBankAccount(List<BEBankAccount> bankAccountList)
+        {
+            foreach (BEBankAccount bankAccount in bankAccountList)
+            {
+                this.ExecuteNonQuery("UPDATE \"BankAccount\" SET \"Code\" = @p0, \"UpdateTime\" = now() WHERE \"Id\" = @p1", bankAccount.Code, bankAccount.Id);
+            }
+        }
 
         /// <summary>BatchUpdateCashFlowItemId</summary>
         public void BatchUpdateCashFlowItemId() => throw NotFilled(nameof(BatchUpdateCashFlowItemId));
 
         /// <summary>BatchUpdateJournalHeader</summary>
-        public void BatchUpdateJournalHeader(List<BEJournalHeader> journalHeaderList) => throw NotFilled(nameof(BatchUpdateJournalHeader));
+        public void BatchUpdateJournalHeader(List<BEJournalHeader> journalHeaderList)
+        {
+            // 変換が変えるのは明細行承認者（4 番目の承認者）とその承認時刻だけ
+            journalHeaderList.ForEach(header => this.UpdateEntity("JournalHeader", header, "?ApprovalAreaUserId4", "ApprovalDateTime4"));
+        }
 
         /// <summary>DeleteFinancialStatementsEdit</summary>
-        public void DeleteFinancialStatementsEdit() => throw NotFilled(nameof(DeleteFinancialStatementsEdit));
+        public void DeleteFinancialStatementsEdit()
+        {
+            this.ExecuteNonQuery("DELETE FROM \"FinancialStatementsEdit\"");
+        }
 
         /// <summary>SelectAreaUserId</summary>
         public List<int> SelectAreaUserId()

@@ -51,8 +51,14 @@ namespace TORMETO.Acc.DataAccess
             this.ExecuteNonQuery("DELETE FROM \"FinancingItem\" WHERE COALESCE(\"Deletable\", true)");
         }
 
-        /// <summary>GetFundTradeKmk</summary>
-        public List<int> GetFundTradeKmk() => throw NotFilled(nameof(GetFundTradeKmk));
+        /// <summary>
+        /// 資金繰科目（借方か貸方に資金繰項目が設定された科目）の ID を取得します。
+        /// </summary>
+        public List<int> GetFundTradeKmk()
+        {
+            return this.Query<BEFundTradeKmk>("SELECT \"Id\" AS \"KmkId\" FROM \"Kmk\" WHERE COALESCE(\"DrFinancingId\", 0) <> 0 OR COALESCE(\"CrFinancingId\", 0) <> 0 ORDER BY \"Id\"")
+                .ConvertAll(kmk => kmk.KmkId);
+        }
 
         /// <summary>Insert</summary>
         public BEFinancingItem Insert(BEFinancingItem financingItem)

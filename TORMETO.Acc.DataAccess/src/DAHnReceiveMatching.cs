@@ -85,7 +85,12 @@ namespace TORMETO.Acc.DataAccess
         }
 
         /// <summary>Update8PercentTaxClass</summary>
-        public void Update8PercentTaxClass() => throw NotFilled(nameof(Update8PercentTaxClass));
+        public void Update8PercentTaxClass()
+        {
+            // 8% の消費税区分を、改定後の消費税区分 (RevisedId) に置き換える（科目・補助科目と同じ）
+            this.ExecuteNonQuery("UPDATE \"HnReceiveMatching\" m SET \"DrTaxClassId\" = COALESCE((SELECT t.\"RevisedId\" FROM \"TaxClass\" t WHERE t.\"Id\" = m.\"DrTaxClassId\" AND t.\"Rate\" = @p0 AND COALESCE(t.\"ReducedTaxRateMode\", 0) = 0), m.\"DrTaxClassId\"), "
+                + "\"CrTaxClassId\" = COALESCE((SELECT t.\"RevisedId\" FROM \"TaxClass\" t WHERE t.\"Id\" = m.\"CrTaxClassId\" AND t.\"Rate\" = @p0 AND COALESCE(t.\"ReducedTaxRateMode\", 0) = 0), m.\"CrTaxClassId\")", 8m);
+        }
 
         #region private methods
 

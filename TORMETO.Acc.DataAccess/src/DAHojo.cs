@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using TORMETO.Acc.BusinessEntity;
 using TORMETO.BaseFramework;
 
@@ -90,7 +91,14 @@ namespace TORMETO.Acc.DataAccess
         }
 
         /// <summary>BatchModifyTaxClass</summary>
-        public bool BatchModifyTaxClass(BEHojoBatchModifyTaxClassCondition hojoBatchModifyTaxClassCondition) => throw NotFilled(nameof(BatchModifyTaxClass));
+        public bool BatchModifyTaxClass(BEHojoBatchModifyTaxClassCondition hojoBatchModifyTaxClassCondition)
+        {
+            // 変更前の税区分（0 はどの税区分からも）の借方・貸方の税区分を変更後の税区分にする
+            BEHojoBatchModifyTaxClassCondition c = hojoBatchModifyTaxClassCondition;
+            this.ExecuteNonQuery("UPDATE \"Hojo\" SET \"DrTaxClassId\" = CASE WHEN @p1 = 0 OR \"DrTaxClassId\" = @p1 THEN @p2 ELSE \"DrTaxClassId\" END, " +
+                "\"CrTaxClassId\" = CASE WHEN @p1 = 0 OR \"CrTaxClassId\" = @p1 THEN @p2 ELSE \"CrTaxClassId\" END, \"UpdateTime\" = now() WHERE \"Id\" = ANY(@p0)", c.IdList.ToArray(), c.ModifyInfo.BeforeTaxClassId, c.ModifyInfo.AfterTaxClassId);
+            return true;
+        }
 
         /// <summary>BatchUpdateOrgId</summary>
         public List<BEHojo> BatchUpdateOrgId(List<BEHojo> hojoList)

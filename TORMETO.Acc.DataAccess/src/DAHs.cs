@@ -46,7 +46,12 @@ namespace TORMETO.Acc.DataAccess
         }
 
         /// <summary>GetHsDataCreationTime</summary>
-        public DateTime GetHsDataCreationTime() => throw NotFilled(nameof(GetHsDataCreationTime));
+        public DateTime GetHsDataCreationTime()
+        {
+            // 本支店のいちばん新しい分散データの作成時刻（まだ作っていなければ DateTime.MinValue）
+            object value = this.ExecuteScalar("SELECT MAX(\"CreationTime\") FROM \"Hs\"");
+            return value == null || value == DBNull.Value ? DateTime.MinValue : Convert.ToDateTime(value);
+        }
 
         /// <summary>GetMaxHsDataCreationCount</summary>
         public int GetMaxHsDataCreationCount()

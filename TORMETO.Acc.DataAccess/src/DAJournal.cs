@@ -21,7 +21,7 @@ namespace TORMETO.Acc.DataAccess
         {
             foreach (BEJournal journal in journalList)
             {
-                this.InsertWrapper(journal, forUpdate);
+                this.Insert(journal);
             }
         }
 
@@ -83,6 +83,16 @@ namespace TORMETO.Acc.DataAccess
 
         /// <summary>InsertWrapper</summary>
         public BEJournal InsertWrapper(BEJournal journal, bool forUpdate)
+        {
+            // 登録・修正の仕訳はいつも新しい行（修正前の伝票は OldId で指し、状態だけが変わる）。移行（BatchInsert）は ID のまま登録する。
+            journal.JournalHeader.Id = 0;
+            return this.Insert(journal);
+        }
+
+        /// <summary>
+        /// 仕訳を登録する（ID が 0 なら払い出す）。
+        /// </summary>
+        private BEJournal Insert(BEJournal journal)
         {
             this.InsertEntity("JournalHeader", journal.JournalHeader, HeaderColumns);
             journal.Id = journal.JournalHeader.Id;
@@ -337,6 +347,11 @@ namespace TORMETO.Acc.DataAccess
             foreach (BEJournalData data in journal.JournalDataList)
             {
                 data.JournalHeaderId = journal.JournalHeader.Id;
+                if (data.NonVanishMoney == 0)
+                {
+                    // 新しい行は全額が未消込（登録の制約は 0 か金額＋税額だけを許す）
+                    data.NonVanishMoney = data.Money + data.TaxMoney;
+                }
                 this.InsertEntity("JournalData", data, DataColumns);
             }
             foreach (BEJournalDataFCInfo fcInfo in journal.FcInfos)
@@ -472,6 +487,11 @@ namespace TORMETO.Acc.DataAccess
             else if (condition.InputProgramClassOperator != WhereQueryOperator.None)
             {
                 where.Append(" AND ").Append(Compare("InputProgramClass", condition.InputProgramClassOperator, values, condition.InputProgramClass));
+            }
+            if (condition.DateCollection.Count > 0)
+            {
+                // 日付の範囲（[0] が開始、最後が終了。1 つなら その日）
+                where.Append(" AND \"Date\" BETWEEN ").Append(Param(values, condition.DateCollection[0])).Append(" AND ").Append(Param(values, condition.DateCollection[condition.DateCollection.Count - 1]));
             }
             if (condition.ManageClassCollection.Count > 0)
             {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using TORMETO.Acc.BusinessEntity;
 using TORMETO.BaseFramework;
 
@@ -16,9 +17,10 @@ namespace TORMETO.Acc.DataAccess
         private static readonly string[] Columns = { "?ConnectionKmkId", "?CrCfDirectId", "?CrCfIndirectId", "?CrFinancingId", "?CrTaxClassId", "?DrCfDirectId", "?DrCfIndirectId", "?DrFinancingId", "?DrTaxClassId", "?HsId", "?PlCfIndirectId", "Code", "IncomeType", "ExtendedCode", "DrCrMode", "Name", "KmkLockType", "?OrgId", "HojoCount", "KmkAttributeLinkNumber", "ConstantVariableCostMode", "FixedCostRatio", "UseMode", "GroupType", "CfPriorityMode", "Pattern", "FormalName", "Kana", "Deletable", "TaxRoundMode", "DisplayMode", "TaxCalcMode", "TaxCategory", "VanishMode", "Reserve1", "Reserve2", "Reserve3" };
 
         /// <summary>
-        /// 勘定科目の検索（補助科目数は補助科目の行から数える）
+        /// 勘定科目の検索（補助科目数は補助科目の行から数え、グループ種別は科目属性にあればそれを読む）
         /// </summary>
-        private const string SelectSql = "SELECT k.*, (SELECT count(*) FROM \"Hojo\" h WHERE h.\"KmkId\" = k.\"Id\")::integer AS \"HojoCount\" FROM \"Kmk\" k";
+        private const string SelectSql = "SELECT k.*, (SELECT count(*) FROM \"Hojo\" h WHERE h.\"KmkId\" = k.\"Id\")::integer AS \"HojoCount\", " +
+            "(SELECT a.\"GroupType\" FROM \"KmkAttribute\" a WHERE a.\"LinkNumber\" = k.\"KmkAttributeLinkNumber\" AND a.\"Pattern\" = k.\"Pattern\" LIMIT 1) AS \"GroupType\" FROM \"Kmk\" k";
 
         /// <summary>
         /// 勘定科目の検索条件を WHERE 句にする。
@@ -79,7 +81,20 @@ namespace TORMETO.Acc.DataAccess
         }
 
         /// <summary>BatchModifyTaxClass</summary>
-        public bool BatchModifyTaxClass(BEKmkBatchModifyTaxClassCondition kmkBatchModifyTaxClassCondition) => throw NotFilled(nameof(BatchModifyTaxClass));
+        public bool BatchModifyTaxClass(BEKmkBatchModifyTaxClassCondition kmkBatchModifyTaxClassCondition)
+        {
+            // 変更前の税区分（0 はどの税区分からも）の借方・貸方の税区分を変更後の税区分にする。WithHojo なら科目の補助科目も
+            BEKmkBatchModifyTaxClassCondition c = kmkBatchModifyTaxClassCondition;
+            int[] ids = c.IdList.ToArray();
+            this.ExecuteNonQuery("UPDATE \"Kmk\" SET \"DrTaxClassId\" = CASE WHEN @p1 = 0 OR \"DrTaxClassId\" = @p1 THEN @p2 ELSE \"DrTaxClassId\" END, " +
+                "\"CrTaxClassId\" = CASE WHEN @p1 = 0 OR \"CrTaxClassId\" = @p1 THEN @p2 ELSE \"CrTaxClassId\" END, \"UpdateTime\" = now() WHERE \"Id\" = ANY(@p0)", ids, c.ModifyInfo.BeforeTaxClassId, c.ModifyInfo.AfterTaxClassId);
+            if (c.WithHojo)
+            {
+                this.ExecuteNonQuery("UPDATE \"Hojo\" SET \"DrTaxClassId\" = CASE WHEN @p1 = 0 OR \"DrTaxClassId\" = @p1 THEN @p2 ELSE \"DrTaxClassId\" END, " +
+                "\"CrTaxClassId\" = CASE WHEN @p1 = 0 OR \"CrTaxClassId\" = @p1 THEN @p2 ELSE \"CrTaxClassId\" END, \"UpdateTime\" = now() WHERE \"KmkId\" = ANY(@p0)", ids, c.ModifyInfo.BeforeTaxClassId, c.ModifyInfo.AfterTaxClassId);
+            }
+            return true;
+        }
 
         /// <summary>BatchUpdateOrgId</summary>
         public List<BEKmk> BatchUpdateOrgId(List<BEKmk> kmkList)

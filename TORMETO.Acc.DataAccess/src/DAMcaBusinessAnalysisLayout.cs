@@ -10,10 +10,23 @@ namespace TORMETO.Acc.DataAccess
     /// </summary>
     public class DAMcaBusinessAnalysisLayout : DAAccBase
     {
+        /// <summary>
+        /// McaBusinessAnalysisLayout のテーブルの列（Id はデータアクセスの基底クラスが扱う）
+        /// </summary>
+        private static readonly string[] Columns = { "Value", "Type", "Name", "Unit", "Expression" };
+
         /// <summary>Select</summary>
-        public List<BEMcaBusinessAnalysisLayout> Select(bool flag) => throw NotFilled(nameof(Select));
+        public List<BEMcaBusinessAnalysisLayout> Select(bool flag)
+        {
+            // レイアウトの行を Id の順に返す
+            return this.Query<BEMcaBusinessAnalysisLayout>("SELECT * FROM \"McaBusinessAnalysisLayout\" ORDER BY \"Id\"" + (flag ? " FOR UPDATE" : string.Empty));
+        }
 
         /// <summary>Update</summary>
-        public List<BEMcaBusinessAnalysisLayout> Update(List<BEMcaBusinessAnalysisLayout> mcaBusinessAnalysisLayoutList) => throw NotFilled(nameof(Update));
+        public List<BEMcaBusinessAnalysisLayout> Update(List<BEMcaBusinessAnalysisLayout> mcaBusinessAnalysisLayoutList)
+        {
+            mcaBusinessAnalysisLayoutList.ForEach(item => this.UpdateEntity("McaBusinessAnalysisLayout", item, Columns));
+            return mcaBusinessAnalysisLayoutList;
+        }
     }
 }

@@ -37,7 +37,7 @@ namespace TORMETO.Acc.DataAccess
             {
                 AddIdFilter(where, values, "Id", WhereQueryOperator.None, monthRangeCondition.Id, null);
             }
-            return this.Query<BEMonthRange>("SELECT * FROM \"MonthRange\"" + Where(where) + " ORDER BY \"Month\"" + (forUpdate ? " FOR UPDATE" : string.Empty), values.ToArray());
+            return this.Query<BEMonthRange>("SELECT * FROM \"MonthRange\"" + Where(where) + " ORDER BY \"OrderNumber\"" + (forUpdate ? " FOR UPDATE" : string.Empty), values.ToArray());
         }
 
         /// <summary>SyncCache</summary>

@@ -18,13 +18,16 @@ namespace TORMETO.Acc.DataAccess
         /// <summary>BatchDelete</summary>
         public void BatchDelete()
         {
+            this.ExecuteNonQuery("DELETE FROM \"PastMonthRange\"");
             this.ExecuteNonQuery("DELETE FROM \"PastCompTerm\"");
         }
 
         /// <summary>InsertWrapper</summary>
         public BEPastCompTerm InsertWrapper(BEPastCompTerm pastCompTerm)
         {
-            return this.InsertEntity("PastCompTerm", pastCompTerm, Columns);
+            this.InsertEntity("PastCompTerm", pastCompTerm, Columns);
+            this.InsertMonthRanges(pastCompTerm);
+            return pastCompTerm;
         }
 
         /// <summary>SelectWrapper</summary>
@@ -35,15 +38,45 @@ namespace TORMETO.Acc.DataAccess
             if (pastCompTermCondition != null)
             {
                 AddIdFilter(where, values, "Id", WhereQueryOperator.None, pastCompTermCondition.Id, null);
+                if (pastCompTermCondition.YearBeforeCollection.Count > 0)
+                {
+                    where.Add("\"YearBefore\" = ANY(" + Param(values, pastCompTermCondition.YearBeforeCollection.ConvertAll(item => (int)item).ToArray()) + ")");
+                }
+                else if (pastCompTermCondition.YearBeforeOperator != WhereQueryOperator.None)
+                {
+                    where.Add(Compare("YearBefore", pastCompTermCondition.YearBeforeOperator, values, pastCompTermCondition.YearBefore));
+                }
             }
-            return this.Query<BEPastCompTerm>("SELECT * FROM \"PastCompTerm\"" + Where(where) + " ORDER BY \"Id\"" + (forUpdate ? " FOR UPDATE" : string.Empty), values.ToArray());
+            List<BEPastCompTerm> terms = this.Query<BEPastCompTerm>("SELECT * FROM \"PastCompTerm\"" + Where(where) + " ORDER BY \"Id\"" + (forUpdate ? " FOR UPDATE" : string.Empty), values.ToArray());
+            // 過年度の月度範囲を年度（何年前）で結び付ける
+            List<BEPastMonthRange> ranges = this.Query<BEPastMonthRange>("SELECT * FROM \"PastMonthRange\" ORDER BY \"YearBefore\", \"OrderNumber\"");
+            terms.ForEach(term => term.PastMonthRangeList = ranges.FindAll(range => range.YearBefore == term.YearBefore));
+            return terms;
         }
 
         /// <summary>UpdateWrapper</summary>
         public BEPastCompTerm UpdateWrapper(BEPastCompTerm pastCompTerm, out int affectedCount)
         {
             affectedCount = this.UpdateEntity("PastCompTerm", pastCompTerm, Columns);
+            this.ExecuteNonQuery("DELETE FROM \"PastMonthRange\" WHERE \"YearBefore\" = @p0", pastCompTerm.YearBefore);
+            this.InsertMonthRanges(pastCompTerm);
             return pastCompTerm;
+        }
+
+        /// <summary>過年度会計期間の月度範囲を期間の年度（何年前）で登録します。</summary>
+        private void InsertMonthRanges(BEPastCompTerm pastCompTerm)
+        {
+            foreach (BEPastMonthRange range in pastCompTerm.PastMonthRangeList)
+            {
+                range.Id = 0;
+                range.YearBefore = pastCompTerm.YearBefore;
+                // 過年度会計期間の作成は年を設定しないので、月度の開始日の年にする
+                if (range.Year == 0)
+                {
+                    range.Year = range.FromDate.Year;
+                }
+                this.InsertEntity("PastMonthRange", range, "YearBefore", "Year", "Month", "State", "FromDate", "ToDate", "QuarterMode", "HalfMode", "OrderNumber");
+            }
         }
     }
 }

@@ -41,11 +41,19 @@ namespace TORMETO.Acc.DataAccess
             if (taxInfoCondition != null)
             {
                 AddIdFilter(where, values, "Id", taxInfoCondition.IdOperator, taxInfoCondition.Id, taxInfoCondition.IdCollection);
+                if (!string.IsNullOrEmpty(taxInfoCondition.ItemName))
+                {
+                    where.Add("\"ItemName\" = " + Param(values, taxInfoCondition.ItemName));
+                }
             }
             return this.Query<BETaxInfo>("SELECT * FROM \"TaxInfo\"" + Where(where) + " ORDER BY \"Id\"" + (forUpdate ? " FOR UPDATE" : string.Empty), values.ToArray());
         }
 
         /// <summary>Update</summary>
-        public BETaxInfo Update(BETaxInfo taxInfo, ref int affectedCount) => throw NotFilled(nameof(Update));
+        public BETaxInfo Update(BETaxInfo taxInfo, ref int affectedCount)
+        {
+            affectedCount = this.UpdateEntity("TaxInfo", taxInfo, Columns);
+            return taxInfo;
+        }
     }
 }

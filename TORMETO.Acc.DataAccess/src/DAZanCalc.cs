@@ -49,11 +49,15 @@ namespace TORMETO.Acc.DataAccess
         /// <summary>ZanCalcMonthly</summary>
         public Dictionary<IntDate, List<BEZanCalc>> ZanCalcMonthly(BEZanCalcCondition zanCalcCondition, BEXComp xComp, List<BEPastCompTerm> pastCompTermList)
         {
-            // 期の月ごとに、月初の前残高と月内の発生を集計する（キーは月の開始日）
+            // 条件の期間（なければ期の月ごと）に、期間の初日の前残高と期間内の発生を集計する（キーは期間の初日）。
+            // 過年度の期間（前年比などの過年度の列）は、その年度の過年度実績（PastZan）から集計する。
             Dictionary<IntDate, List<BEZanCalc>> result = new Dictionary<IntDate, List<BEZanCalc>>();
-            foreach (BEMonthRange monthRange in xComp.MonthRanges)
+            List<PeriodDate> intervals = zanCalcCondition.IntervalList != null && zanCalcCondition.IntervalList.Count > 0 ? zanCalcCondition.IntervalList
+                : xComp.MonthRanges.ConvertAll(monthRange => new PeriodDate { DateFrom = monthRange.FromDate, DateTo = monthRange.ToDate });
+            foreach (PeriodDate interval in intervals)
             {
-                result[monthRange.FromDate] = this.Calculate(zanCalcCondition, monthRange.FromDate, monthRange.ToDate);
+                BEPastCompTerm pastTerm = pastCompTermList == null ? null : pastCompTermList.Find(term => term.StartDate <= interval.DateFrom && interval.DateFrom <= term.EndDate);
+                result[interval.DateFrom] = this.Calculate(zanCalcCondition, interval.DateFrom, interval.DateTo, pastTerm);
             }
             return result;
         }
@@ -71,21 +75,37 @@ namespace TORMETO.Acc.DataAccess
         /// 日付残高から、開始日より前の残高（科目の貸借側で見た額）と期間内の借方・貸方の発生を科目・補助・部門ごとに集計する。
         /// 税込みのときは税額を金額に含める。
         /// </summary>
-        private List<BEZanCalc> Calculate(BEZanCalcCondition condition, IntDate dateFrom, IntDate dateTo)
+        private List<BEZanCalc> Calculate(BEZanCalcCondition condition, IntDate dateFrom, IntDate dateTo, BEPastCompTerm pastTerm = null)
         {
             List<object> values = new List<object>();
+            // 過年度は過年度実績の月（期首は月 0）を、その月の 1 日の日付残高として読む
+            string source = pastTerm == null ? null : "(SELECT \"KmkId\", \"HojoId\", \"BuId\", 0 AS \"TaxClassId\", (\"Month\" / 100) * 100 + 1 AS \"Date\", \"DrMoney\", \"CrMoney\", \"DrTaxMoney\", \"CrTaxMoney\" "
+                + "FROM \"PastZan\" WHERE \"YearBefore\" = " + Param(values, pastTerm.YearBefore) + ")";
             string from = Param(values, dateFrom);
             string to = Param(values, dateTo);
             string credit = Param(values, DrCrMode.Cr);
             string dr = condition.IsInTax ? "(z.\"DrMoney\" + z.\"DrTaxMoney\")" : "z.\"DrMoney\"";
             string cr = condition.IsInTax ? "(z.\"CrMoney\" + z.\"CrTaxMoney\")" : "z.\"CrMoney\"";
-            string sql = "SELECT z.\"KmkId\", z.\"HojoId\", z.\"BuId\", "
+            // 外貨を指定した集計（外貨別）は外貨の日付残高から、外貨ごとに円と外貨の額を集計する
+            bool byForeignCurrency = (condition.ForeignCurrencyIdList != null && condition.ForeignCurrencyIdList.Count > 0) || condition.CalcWay == CalcWayForZanCalc.KmkFC;
+            string fcColumns = !byForeignCurrency ? string.Empty : "z.\"ForeignCurrencyId\", "
+                + "SUM(CASE WHEN z.\"Date\" < " + from + " THEN (z.\"DrFCMoney\" - z.\"CrFCMoney\") * (CASE WHEN k.\"DrCrMode\" = " + credit + " THEN -1 ELSE 1 END) ELSE 0 END) AS \"ZenZanFCMoney\", "
+                + "SUM(CASE WHEN z.\"Date\" < " + from + " THEN (z.\"DrFCTaxMoney\" - z.\"CrFCTaxMoney\") * (CASE WHEN k.\"DrCrMode\" = " + credit + " THEN -1 ELSE 1 END) ELSE 0 END) AS \"ZenZanFCTaxMoney\", "
+                + "SUM(CASE WHEN z.\"Date\" >= " + from + " THEN z.\"DrFCMoney\" ELSE 0 END) AS \"DrFCMoney\", SUM(CASE WHEN z.\"Date\" >= " + from + " THEN z.\"CrFCMoney\" ELSE 0 END) AS \"CrFCMoney\", "
+                + "SUM(CASE WHEN z.\"Date\" >= " + from + " THEN z.\"DrFCTaxMoney\" ELSE 0 END) AS \"DrFCTaxMoney\", SUM(CASE WHEN z.\"Date\" >= " + from + " THEN z.\"CrFCTaxMoney\" ELSE 0 END) AS \"CrFCTaxMoney\", ";
+            string fcWhere = byForeignCurrency && condition.ForeignCurrencyIdList != null && condition.ForeignCurrencyIdList.Count > 0
+                ? " AND z.\"ForeignCurrencyId\" = ANY(" + Param(values, condition.ForeignCurrencyIdList.ToArray()) + ")" : string.Empty;
+            // 合計（Sum・科目別・科目ごと）は科目ごと、科目・補助ごとは補助科目まで、消費税集計（Prov）は税区分ごとにも分ける
+            string keys = condition.CalcWay == CalcWayForZanCalc.Sum || condition.CalcWay == CalcWayForZanCalc.科目別 || condition.CalcWay == CalcWayForZanCalc.Kmk || condition.CalcWay == CalcWayForZanCalc.ByKmk ? "z.\"KmkId\""
+                : condition.CalcWay == CalcWayForZanCalc.KmkHojo || condition.CalcWay == CalcWayForZanCalc.ByKmkHojo ? "z.\"KmkId\", z.\"HojoId\""
+                : "z.\"KmkId\", z.\"HojoId\", z.\"BuId\"" + (condition.CalcTypes.HasFlag(CalcTypeForZanCalcFlags.Prov) ? ", z.\"TaxClassId\"" : string.Empty);
+            string sql = "SELECT " + keys + ", " + fcColumns
                 + "SUM(CASE WHEN z.\"Date\" < " + from + " THEN (" + dr + " - " + cr + ") * (CASE WHEN k.\"DrCrMode\" = " + credit + " THEN -1 ELSE 1 END) ELSE 0 END) AS \"ZenZanMoney\", "
                 + "SUM(CASE WHEN z.\"Date\" < " + from + " THEN (z.\"DrTaxMoney\" - z.\"CrTaxMoney\") * (CASE WHEN k.\"DrCrMode\" = " + credit + " THEN -1 ELSE 1 END) ELSE 0 END) AS \"ZenZanTaxMoney\", "
                 + "SUM(CASE WHEN z.\"Date\" >= " + from + " THEN " + dr + " ELSE 0 END) AS \"DrMoney\", SUM(CASE WHEN z.\"Date\" >= " + from + " THEN " + cr + " ELSE 0 END) AS \"CrMoney\", "
                 + "SUM(CASE WHEN z.\"Date\" >= " + from + " THEN z.\"DrTaxMoney\" ELSE 0 END) AS \"DrTaxMoney\", SUM(CASE WHEN z.\"Date\" >= " + from + " THEN z.\"CrTaxMoney\" ELSE 0 END) AS \"CrTaxMoney\" "
-                + "FROM \"DateZan\" z JOIN \"Kmk\" k ON k.\"Id\" = z.\"KmkId\" WHERE z.\"Date\" <= " + to + Where(condition, values)
-                + " GROUP BY z.\"KmkId\", z.\"HojoId\", z.\"BuId\" ORDER BY z.\"KmkId\", z.\"HojoId\" NULLS FIRST, z.\"BuId\" NULLS FIRST";
+                + "FROM " + (source ?? "\"" + (byForeignCurrency ? "DateZanFCInfo" : "DateZan") + "\"") + " z JOIN \"Kmk\" k ON k.\"Id\" = z.\"KmkId\" WHERE z.\"Date\" <= " + to + fcWhere + Where(condition, values)
+                + " GROUP BY " + keys + (byForeignCurrency ? ", z.\"ForeignCurrencyId\"" : string.Empty) + " ORDER BY " + keys.Replace("\"HojoId\"", "\"HojoId\" NULLS FIRST").Replace("\"BuId\"", "\"BuId\" NULLS FIRST");
             return this.Query<BEZanCalc>(sql, values.ToArray());
         }
 

@@ -131,6 +131,8 @@ namespace TORMETO.BaseFramework.BusinessComponent
                 constraint.Check(this);
                 if (m_BusinessResult.Status == BusinessStatus.Error)
                 {
+                    // エラーで終わるメソッドは、この呼び出しで取ったロックを残さない (解除は成功したときだけ呼び出し側が行う)。
+                    Unlock();
                     break;
                 }
             }
@@ -190,6 +192,7 @@ namespace TORMETO.BaseFramework.BusinessComponent
         public dynamic SetConstraintError(string code, string message)
         {
             m_BusinessResult.SetErrorInfo(MethodCode + code, message);
+            Unlock();
             return m_BusinessResult;
         }
 

@@ -7,7 +7,7 @@ namespace TORMETO.BaseFramework.BusinessComponent
 {
     /// <summary>
     /// 排他レコード (業務ロック) のビジネスコンポーネントです。
-    /// ロックは public.exclusive_record に、呼び出しのトランザクションと独立して記録します。
+    /// ロックは public."Common_ExclusiveRecord" に、ログオン中のデータ領域ごとに、呼び出しのトランザクションと独立して記録します。
     /// 同じ名前の "*" のロック (すべての対象のロック) は、その名前のどの対象のロックとも競合します。
     /// </summary>
     public class BCExclusiveRecord : IBCExclusiveRecord
@@ -60,8 +60,8 @@ namespace TORMETO.BaseFramework.BusinessComponent
         /// <returns>持っている場合 BusinessValue が true</returns>
         public BusinessBoolResult IsLocking(BEExclusiveRecord record)
         {
-            object count = CommonDb.Scalar(true, "SELECT count(*) FROM public.\"Common_ExclusiveRecord\" WHERE \"Name\" = @p0 AND \"TargetKey\" = ANY(@p1)",
-                record.Name, new[] { record.TargetKey, AllKey.ToString() });
+            object count = CommonDb.Scalar(true, "SELECT count(*) FROM public.\"Common_ExclusiveRecord\" WHERE \"Name\" = @p0 AND \"TargetKey\" = ANY(@p1) AND \"DataArea\" = @p2",
+                record.Name, new[] { record.TargetKey, AllKey.ToString() }, GetDataArea());
             return new BusinessBoolResult { BusinessValue = Convert.ToInt64(count) > 0 };
         }
 
@@ -164,6 +164,15 @@ namespace TORMETO.BaseFramework.BusinessComponent
             return (context.LogOnUserId ?? string.Empty) + "|" + (context.Session.CallerId ?? string.Empty) + "|" + (context.LogOnDataArea ?? string.Empty);
         }
 
+        /// <summary>
+        /// ロックの範囲であるログオン中のデータ領域 (無ければ空) を取得します。
+        /// </summary>
+        /// <returns>データ領域名</returns>
+        private static string GetDataArea()
+        {
+            return CallContextAccessor.GetBPContext().LogOnDataArea ?? string.Empty;
+        }
+
         private BIExclusiveRecordResult BatchLockCore(string name, IEnumerable<string> targetKeys, string programDetails)
         {
             string caller = GetCallerKey();
@@ -202,8 +211,8 @@ namespace TORMETO.BaseFramework.BusinessComponent
                             continue;
                         }
                         object id = Scalar(connection, transaction,
-                            "INSERT INTO public.\"Common_ExclusiveRecord\" (\"Name\", \"TargetKey\", \"UserId\", \"CallerId\", \"ProgramDetails\", \"LockTime\") VALUES (@p0, @p1, @p2, @p3, @p4, now()) RETURNING \"Id\"",
-                            name, key, CallContextAccessor.GetBPContext().LogOnUserId, caller, programDetails);
+                            "INSERT INTO public.\"Common_ExclusiveRecord\" (\"Name\", \"TargetKey\", \"UserId\", \"CallerId\", \"ProgramDetails\", \"LockTime\", \"DataArea\") VALUES (@p0, @p1, @p2, @p3, @p4, now(), @p5) RETURNING \"Id\"",
+                            name, key, CallContextAccessor.GetBPContext().LogOnUserId, caller, programDetails, GetDataArea());
                         BEExclusiveRecord created = new BEExclusiveRecord
                         {
                             Id = Convert.ToInt32(id),
@@ -229,8 +238,9 @@ namespace TORMETO.BaseFramework.BusinessComponent
         private static List<BEExclusiveRecord> Select(NpgsqlConnection connection, NpgsqlTransaction transaction, string where, string name, string[] keys)
         {
             List<BEExclusiveRecord> list = new List<BEExclusiveRecord>();
-            using (NpgsqlCommand command = new NpgsqlCommand("SELECT " + Columns + " FROM public.\"Common_ExclusiveRecord\" WHERE " + where + " ORDER BY \"Id\"", connection, transaction))
+            using (NpgsqlCommand command = new NpgsqlCommand("SELECT " + Columns + " FROM public.\"Common_ExclusiveRecord\" WHERE \"DataArea\" = @p2 AND " + where + " ORDER BY \"Id\"", connection, transaction))
             {
+                command.Parameters.AddWithValue("p2", GetDataArea());
                 command.Parameters.AddWithValue("p0", (object)name ?? DBNull.Value);
                 command.Parameters.AddWithValue("p1", (object)keys ?? DBNull.Value);
                 using (NpgsqlDataReader reader = command.ExecuteReader())

@@ -22,11 +22,11 @@ namespace TORMETO.BaseFramework
 		#region メソッド
 
 		/// <summary>
-		/// 西暦の書式で文字列にします（.NET のカスタム書式、不変カルチャ）。
+		/// 西暦の書式で文字列にします（.NET のカスタム書式か、"{0:yyyy}年" のような複合書式。不変カルチャ）。
 		/// </summary>
 		public static string ToSeirekiString(this DateTime date, string format)
 		{
-			return date.ToString(format, CultureInfo.InvariantCulture);
+			return Format(date, format, CultureInfo.InvariantCulture);
 		}
 
 		/// <summary>
@@ -34,7 +34,12 @@ namespace TORMETO.BaseFramework
 		/// </summary>
 		public static string ToWarekiString(this DateTime date, string format)
 		{
-			return date.ToString(format, s_JapaneseCulture);
+			return Format(date, format, s_JapaneseCulture);
+		}
+
+		private static string Format(DateTime date, string format, CultureInfo culture)
+		{
+			return format.Contains("{0") ? string.Format(culture, format, date) : date.ToString(format, culture);
 		}
 
 		private static CultureInfo CreateJapaneseCulture()

@@ -10,7 +10,7 @@ namespace TORMETO.Examples.Acc
 {
     /// <summary>
     /// 会計の業務コンポーネント (001) の例です。BCFactory を通して、データ領域と会社、利用者、勘定科目・補助科目・部門を作り、
-    /// 消費税区分を修正して、作ったマスターを読み直して表示します。
+    /// 消費税区分を修正して、作ったマスターを読み直して表示します。続いて入力伝票を登録・修正し、検索し直した伝票とその日付残高・残高集計を表示します。
     /// </summary>
     internal static class Program
     {
@@ -99,7 +99,7 @@ namespace TORMETO.Examples.Acc
             // 勘定科目・補助科目・部門を作る。
             BEKmk kmk = Check(BCFactory.Instance.CreateBCKmk().Create(new BEKmk
             {
-                Code = "135", ExtendedCode = "135", Name = "当座預金", FormalName = "当座預金", Kana = "ﾄｳｻﾞﾖｷﾝ", KmkAttributeLinkNumber = 100, DrCrMode = DrCrMode.Dr, Pattern = 1, DrTaxClassId = 1, CrTaxClassId = 1, Deletable = true
+                Code = "135", ExtendedCode = "135", Name = "当座預金", FormalName = "当座預金", Kana = "ﾄｳｻﾞﾖｷﾝ", KmkAttributeLinkNumber = 11110010, DrCrMode = DrCrMode.Dr, Pattern = 1, DrTaxClassId = 1, CrTaxClassId = 1, Deletable = true
             })).Target;
             foreach (string[] hojo in new[] { new[] { "001", "東西銀行" }, new[] { "002", "南北銀行" } })
             {
@@ -110,10 +110,10 @@ namespace TORMETO.Examples.Acc
                 Check(BCFactory.Instance.CreateBCBu().Create(new BEBu { Code = bu[0], ExtendedCode = bu[0], Name = bu[1], Kana = bu[1], Deletable = true }));
             }
 
-            // 初期データの消費税区分の略称を修正する。
+            // 初期データの消費税区分の名前を修正する (コード・略称・税率などはシステム管理の項目で、修正では保存した値のまま)。
             IBCTaxClass taxClasses = BCFactory.Instance.CreateBCTaxClass();
             BETaxClass taxClass = Check(taxClasses.Find(new BETaxClassCondition { Code = "10" })).Target[0];
-            taxClass.Caption = "売上10%";
+            taxClass.Name = "課税売上10%(標準)";
             Check(taxClasses.Modify(taxClass));
 
             // 作ったマスターを読み直して表示する。
@@ -139,6 +139,68 @@ namespace TORMETO.Examples.Acc
             {
                 Console.WriteLine("消費税区分 {0} {1} {2} {3}%", item.Code, item.Name, item.Caption, item.Rate);
             }
+
+            // 仕訳を入力する: 課税売上 10% (外税) の行を持つ入力伝票を 2 枚登録し、1 枚目の金額を修正する。消費税は初期データの仮受消費税の科目に計上される。
+            List<BEKmk> kmks = Check(BCFactory.Instance.CreateBCKmk().Find(new BEKmkCondition())).Target;
+            BEKmk sales = kmks.Find(item => item.Code == "611");
+            BEKmk taxKmk = kmks.Find(item => item.Code == "335");
+            BEHojo bank = Check(BCFactory.Instance.CreateBCHojo().Find(new BEHojoCondition { KmkId = kmk.Id })).Target[0];
+            BEBu salesBu = Check(BCFactory.Instance.CreateBCBu().Find(new BEBuCondition())).Target.Find(item => item.Code == "100");
+            IBCJournal journal = BCFactory.Instance.CreateBCJournal();
+            List<int> slipIds = new List<int>();
+            foreach (object[] line in new[] { new object[] { 10, 100000m, "商品売上 東西商事" }, new object[] { 20, 50000m, "商品売上 南北商店" } })
+            {
+                BEInputSlip slip = new BEInputSlip();
+                slip.InputSlipHeader.Date = new IntDate(2026, 4, (int)line[0]);
+                slip.InputSlipHeader.InputProgramClass = InputProgramClass.GeneralInputModeDay;
+                slip.InputSlipHeader.JournalClass = JournalClass.SlipIncomeExpenses;
+                slip.InputSlipHeader.InputMode = JournalInputMode.Normal;
+                slip.InputSlipDataList.Add(new BEInputSlipData
+                {
+                    DrKmkId = kmk.Id, DrHojoId = bank.Id, DrBuId = salesBu.Id, DrTaxClassId = 1, DrMoney = (decimal)line[1] * 1.1m,
+                    CrKmkId = sales.Id, CrBuId = salesBu.Id, CrTaxClassId = taxClass.Id, CrTaxCalcMode = TaxCalcMode.OutTax, CrTaxKmkId = taxKmk.Id, CrMoney = (decimal)line[1],
+                    Summary = (string)line[2],
+                });
+                slipIds.Add(Check(journal.Create(slip)).Target.InputSlipHeader.Id);
+            }
+            BEInputSlipCondition slipCondition = new BEInputSlipCondition { JournalHeaderIdCollection = slipIds, JournalHeaderIdOperator = WhereQueryOperator.In };
+            BEInputSlip first = Check(journal.Find(slipCondition)).Target[0];
+            first.InputSlipDataList[0].CrMoney = 120000m;
+            first.InputSlipDataList[0].DrMoney = 132000m;
+            slipIds[0] = Check(journal.Modify(first, false)).Target.InputSlipHeader.Id;
+
+            // 入力した伝票を検索し直して、その日付残高と 4 月の残高集計を表示する。
+            Dictionary<int, string> kmkNames = new Dictionary<int, string>();
+            kmks.ForEach(item => kmkNames[item.Id] = item.Code + " " + item.Name);
+            foreach (BEInputSlip slip in Check(journal.Find(slipCondition)).Target)
+            {
+                foreach (BEInputSlipData data in slip.InputSlipDataList)
+                {
+                    Console.WriteLine("伝票 {0} No.{1}-{2}: 借方 {3} {4:N0} / 貸方 {5} {6:N0} (消費税 {7:N0}) {8}", slip.InputSlipHeader.Date.ToAccSeirekiString(), slip.InputSlipHeader.Number, data.LineNumber,
+                        kmkNames[data.DrKmkId], data.DrMoney, kmkNames[data.CrKmkId], data.CrMoney, data.CrTaxMoney, data.Summary);
+                }
+            }
+            foreach (BEDateZan zan in Check(BCFactory.Instance.CreateBCDateZan().Find(new BEDateZanCondition())).Target)
+            {
+                Console.WriteLine("日付残高 {0} {1}: 借方 {2:N0} 貸方 {3:N0}", zan.Date.ToAccSeirekiString(), kmkNames[zan.KmkId], zan.DrMoney, zan.CrMoney);
+            }
+            foreach (BEZanCalc zan in Check(BCFactory.Instance.CreateBCZanCalc().Calculate(new BEZanCalcCondition { CalcDateFrom = comp.StartDate, CalcDateTo = comp.StartDate.AddMonths(1).AddDays(-1) })).Target)
+            {
+                Console.WriteLine("4 月の残高 {0}: 前月残高 {1:N0} 借方 {2:N0} 貸方 {3:N0}", kmkNames[zan.KmkId], zan.ZenZanMoney, zan.DrMoney, zan.CrMoney);
+            }
+
+            // 入力した仕訳の 4 月の合計残高試算表（初期データの試算表パターン「標準」）を表示する。
+            BITrialBalanceResult trialBalance = Check(BCFactory.Instance.CreateBCTrialBalance().CalculateOutput(TrialBalanceType.Normal,
+                new BEAccCondition { TrialBalanceHeaderId = 1, CalcDateFrom = comp.StartDate, CalcDateTo = comp.StartDate.AddMonths(1).AddDays(-1), OtherCondition = { IsJournalCountEnable = true } },
+                OutputSheetTypeFlags.BSType01 | OutputSheetTypeFlags.PLType01));
+            foreach (List<BETrialBalance> sheet in new[] { trialBalance.BSList, trialBalance.PLList })
+            {
+                foreach (BETrialBalance row in sheet)
+                {
+                    Console.WriteLine("試算表 {0}: 前月残高 {1:N0} 借方 {2:N0} 貸方 {3:N0} 残高 {4:N0}", row.KmkId != 0 ? row.Axis.Kmk.Name : row.ItemName, row.ZenZan, row.DrMoney, row.CrMoney, row.Zan);
+                }
+            }
+            Console.WriteLine("試算表 借方合計 {0:N0} 貸方合計 {1:N0} 伝票 {2} 枚 貸借一致 {3}", trialBalance.DrTotal, trialBalance.CrTotal, trialBalance.JournalCount, trialBalance.IsBalance);
             return 0;
         }
 

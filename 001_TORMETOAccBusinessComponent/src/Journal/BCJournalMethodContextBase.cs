@@ -464,6 +464,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
             {
                 BEAreaUserCondition condition = new BEAreaUserCondition();
                 condition.UserId = userId;
+                condition.UserIdOperator = WhereQueryOperator.Equal;
                 condition.ByCache = byCache;
                 BusinessEntityResult<List<BEAreaUser>> result =
                     BCFactory.Instance.CreateBCAreaUser().Find(condition);

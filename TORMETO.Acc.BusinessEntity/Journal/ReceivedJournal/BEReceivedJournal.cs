@@ -30,7 +30,7 @@ namespace TORMETO.Acc.BusinessEntity.Journal.ReceivedJournal
         public BEJournalElements MatchElements { get; set; }
         public BEReceivedJournalStatus Status { get; set; }
         public IntDate TradingDate { get; set; }
-        public BETransactionDetailKey TransactionDetailKey { get; set; }
+        public TransactionDetailKey TransactionDetailKey { get; set; }
         public int Withdrawals { get; set; }
 
         #endregion

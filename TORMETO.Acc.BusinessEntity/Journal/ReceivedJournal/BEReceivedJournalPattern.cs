@@ -32,7 +32,8 @@ namespace TORMETO.Acc.BusinessEntity.Journal.ReceivedJournal
         public BEJournalElements MainElements { get; set; }
         public BEJournalElements MatchElements { get; set; }
         public string SummaryText { get; set; }
-        public TransactionDetailKey TransactionDetailKey { get; set; }
+        /// <summary>キーの値（Key のもの）です。</summary>
+        public TransactionDetailKey TransactionDetailKey => Key == null ? null : Key.TransactionDetailKey;
 
         #endregion
 

@@ -14,24 +14,20 @@ namespace TORMETO.Acc.BusinessEntity.Journal.ReceivedJournal
         {
         }
 
+        /// <summary>キーの値（Id を含む）を持つ取引明細キーを作成します。</summary>
         public BETransactionDetailKey(TransactionDetailKey transactionDetailKey)
         {
-            throw new NotImplementedException();
+            TransactionDetailKey = transactionDetailKey;
+            Id = transactionDetailKey.Id;
         }
 
         #endregion
 
         #region プロパティ
 
-        public AccountActivityType AccountActivityType { get; set; }
-        public KeyCreatorType CreatorType { get; set; }
         public int Id { get; set; }
-        public int Key1 { get; set; }
-        public int Key2 { get; set; }
-        public int Key3 { get; set; }
-        public SourceDetailType SourceDetailType { get; set; }
-        public int SourceType { get; set; }
-        public BETransactionDetailKey TransactionDetailKey { get; set; }
+        /// <summary>キーの値（作成元・入出金の別・明細の種類・キー 1～3）です。</summary>
+        public TransactionDetailKey TransactionDetailKey { get; set; } = new TransactionDetailKey();
 
         #endregion
     }

@@ -6,7 +6,7 @@ using TORMETO.BaseFramework;
 namespace TORMETO.Acc.DataAccess.Calculation
 {
     /// <summary>
-    /// 消費税申告書の計算の基底クラスです。計算の中身は消費税申告書のジョブで書きます。
+    /// 消費税申告書の計算の基底クラスです。
     /// </summary>
     public abstract class TaxReturnFormCalculatorBase
     {
@@ -21,7 +21,8 @@ namespace TORMETO.Acc.DataAccess.Calculation
         public static TaxReturnFormCalculatorBase CreateCalculator(BEAccCondition condition, BEComp comp, BITaxReportResult taxReportResult,
             List<BETaxClass> taxClasses, List<BETaxInfo> taxInfos, DatabaseCollationType collation)
         {
-            throw new NotSupportedException(nameof(TaxReturnFormCalculatorBase) + "." + nameof(CreateCalculator));
+            // 計算は消費税計算ツール（TaxCalcTool.exe）が行う
+            return new TaxCalcToolCalculator(condition, comp, taxReportResult, taxClasses, taxInfos);
         }
 
         /// <summary>

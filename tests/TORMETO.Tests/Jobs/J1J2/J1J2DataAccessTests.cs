@@ -69,7 +69,7 @@ namespace TORMETO.Tests.Jobs.J1J2
         public void Kmk_DuplicateCodeAndEraseOfReferencedKmk_SurfaceWithConstraintNames()
         {
             DAKmk daKmk = DAFactory.Instance.CreateDAKmk();
-            BEKmk kmk = daKmk.Insert(new BEKmk { Code = "135", ExtendedCode = "135", Name = "当座預金", KmkAttributeLinkNumber = 100, DrTaxClassId = 1, CrTaxClassId = 1 });
+            BEKmk kmk = daKmk.Insert(new BEKmk { Code = "135", ExtendedCode = "135", Name = "当座預金", KmkAttributeLinkNumber = 11110010, DrTaxClassId = 1, CrTaxClassId = 1 });
             DAFactory.Instance.CreateDAHojo().Insert(new BEHojo { KmkId = kmk.Id, Code = "001", ExtendedCode = "001", Name = "東西銀行" }, false);
             Assert.Equal(1, daKmk.SelectJoinKmk(new BEKmkCondition { Id = kmk.Id })[0].HojoCount);
 

@@ -12,6 +12,7 @@ namespace TORMETO.Tests.Jobs.J3J6
     /// <summary>
     /// 001 のジョブ J3（金融機関・会社口座）と J6（外貨・為替レート）を BCFactory から PostgreSQL に対して通します。
     /// </summary>
+    [Collection("J3J6")]
     public class J3J6JobTests : IDisposable
     {
         private const string DataArea = "j3j6_jobs";
@@ -32,6 +33,8 @@ namespace TORMETO.Tests.Jobs.J3J6
             Execute(context, "INSERT INTO \"MonthRange\" (\"Id\", \"Month\", \"Year\", \"FromDate\", \"ToDate\", \"OrderNumber\") " +
                 "SELECT n, EXTRACT(MONTH FROM d)::int, EXTRACT(YEAR FROM d)::int, to_char(d, 'YYYYMMDD')::int, " +
                 "to_char(d + interval '1 month' - interval '1 day', 'YYYYMMDD')::int, n FROM (SELECT n, date '2025-04-01' + (n - 1) * interval '1 month' AS d FROM generate_series(1, 12) n) m");
+            Execute(context, "INSERT INTO \"Kmk\" (\"Id\", \"Code\", \"Name\", \"DrCrMode\", \"Pattern\", \"UseMode\", \"HojoCount\") VALUES (2, '131', '普通預金', 1, 1, true, 0)");
+            Execute(context, "INSERT INTO \"Common_App_AreaUser\" (\"Id\", \"UserId\") VALUES (1, '" + m_UserId + "'); INSERT INTO \"AccAreaUser\" (\"Id\") VALUES (1)");
             context.CloseSession();
             context.LogOnDataArea = DataArea;
             context.LogOnUserId = m_UserId;
@@ -126,6 +129,61 @@ namespace TORMETO.Tests.Jobs.J3J6
             Assert.Equal(4, stored.Month);
             Assert.Equal(BusinessStatus.Error, bcCurrency.Erase(usd).Status);
             Assert.Single(bcCurrency.Find(new BEForeignCurrencyCondition()).Target);
+        }
+
+        [Fact]
+        public void MoneyLookBankSetting_StoredAndFound_SameExternalAccountRefused()
+        {
+            IBCMLBankSetting bc = BCFactory.Instance.CreateBCMLBankSetting();
+            BEMLBankSetting setting = new BEMLBankSetting
+            {
+                MLAccountId = new MLAccountId((MLIndustryType)1, 501),
+                KmkId = 2,
+                BankName = "みずほ銀行",
+                BranchName = "本店",
+                DepositType = (AccountKind)1,
+                Number = "1234567",
+                UsingJournalReceive = true,
+            };
+
+            BusinessEntityResult<BEMLBankSetting> created = bc.Modify(setting);
+            Assert.True(BusinessStatus.Normal == created.Status, created.ErrorMessage);
+
+            BEMLBankSetting found = bc.Find(new BEMLBankSettingCondition { SystemId = 501 }).Target.Single();
+            Assert.Equal(created.Target.Id, found.Id);
+            Assert.Equal(new MLAccountId((MLIndustryType)1, 501), found.MLAccountId);
+            Assert.Equal(2, found.KmkId);
+            Assert.Equal("本店", found.BranchName);
+            Assert.Equal("1234567", found.Number);
+            Assert.True(found.UsingJournalReceive);
+            Assert.Empty(BCFactory.Instance.CreateBCMLCardSetting().Find(null).Target);
+            setting.Number = "7654321";
+            Assert.Equal(BusinessStatus.Error, bc.Modify(setting).Status);
+            Assert.Equal("1234567", bc.Find(null).Target.Single().Number);
+        }
+
+        [Fact]
+        public void ValuationOut_StoredRowModified_ContradictoryDepreciationAndImpairmentDisplayRefused()
+        {
+            BPContext context = CallContextAccessor.GetBPContext();
+            context.OpenSession();
+            Execute(context, "INSERT INTO \"ValuationOut\" (\"Id\", \"BookType\", \"Kasidaore\", \"Genka\", \"Genson\", \"MGenka\", \"MGenson\") VALUES (1, " + (int)BookType.BalanceSheet + ", 4, 4, 4, 4, 4)");
+            context.CloseSession();
+            IBCValuationOut bc = BCFactory.Instance.CreateBCValuationOut();
+            BEValuationOut stored = bc.Get(1, false).Target;
+            stored.Genka = ValuationDisplayType.KIJUN_GAKU;
+            stored.Genson = ValuationDisplayType.YORI_HIKIBI_GENKA_SIKIJIKAN_TO_GENSON;
+
+            BusinessEntityResult<BEValuationOut> refused = bc.Modify(stored);
+            stored.Genson = ValuationDisplayType.Minus;
+            BusinessEntityResult<BEValuationOut> modified = bc.Modify(stored);
+
+            Assert.Equal(BusinessStatus.Error, refused.Status);
+            Assert.Contains("減損損失累計額", refused.ErrorMessage);
+            Assert.True(BusinessStatus.Normal == modified.Status, modified.ErrorMessage);
+            BEValuationOut found = bc.Find(new BEValuationOutCondition()).Target.Single();
+            Assert.Equal(ValuationDisplayType.KIJUN_GAKU, found.Genka);
+            Assert.Equal(ValuationDisplayType.Minus, found.Genson);
         }
 
         private static BEBankInformation NewBankInformation()

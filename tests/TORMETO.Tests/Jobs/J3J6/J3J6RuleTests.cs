@@ -10,8 +10,9 @@ using Xunit;
 namespace TORMETO.Tests.Jobs.J3J6
 {
     /// <summary>
-    /// J3（金融機関・会社口座）と J6（外貨・為替）が頼る規則：マスタ削除時の参照の片付け、為替レート明細の並び。
+    /// J3（金融機関・会社口座）と J6（外貨・為替）が頼る規則：マスタ削除時の参照の片付け、為替レート明細の並び、外貨ごとの残高集計。
     /// </summary>
+    [Collection("J3J6")]
     public class J3J6RuleTests : IDisposable
     {
         private const string DataArea = "j3j6_rules";
@@ -91,6 +92,33 @@ namespace TORMETO.Tests.Jobs.J3J6
             Assert.Equal(new[] { 4m, 3m, 2m, 1m }, rate.ExchangeRateEntryList.Select(e => e.Rate).ToArray());
             Assert.Equal(new[] { 4m, 3m, 2m }, byCurrency[1].Select(e => e.Rate).ToArray());
             Assert.Single(byCurrency[2]);
+        }
+
+        [Fact]
+        public void ForeignCurrencyBalance_SummedPerCurrency_OnlyForTheAskedCurrencies()
+        {
+            Execute("INSERT INTO \"ForeignCurrency\" (\"Id\", \"Code\") VALUES (1, 'USD'), (2, 'EUR')");
+            int count;
+            DAFactory.Instance.CreateDADateZanFCInfo().BatchInsert(new List<BEDateZanFCInfo>
+            {
+                new BEDateZanFCInfo { Date = new IntDate(20260331), KmkId = 10, ForeignCurrencyId = 1, DrMoney = 500m, DrFCMoney = 5m },
+                new BEDateZanFCInfo { Date = new IntDate(20260410), KmkId = 10, ForeignCurrencyId = 1, DrMoney = 1000m, DrFCMoney = 10m },
+                new BEDateZanFCInfo { Date = new IntDate(20260410), KmkId = 10, ForeignCurrencyId = 2, DrMoney = 2000m, DrFCMoney = 20m },
+            }, out count);
+
+            BEZanCalc zan = DAFactory.Instance.CreateDAZanCalc().ZanCalc(new BEZanCalcCondition
+            {
+                CalcDateFrom = new IntDate(20260401),
+                CalcDateTo = new IntDate(20260430),
+                KmkIdList = new List<int> { 10 },
+                ForeignCurrencyIdList = new List<int> { 1 },
+            }).Single();
+
+            Assert.Equal(1, zan.ForeignCurrencyId);
+            Assert.Equal(500m, zan.ZenZanMoney);
+            Assert.Equal(5m, zan.ZenZanFCMoney);
+            Assert.Equal(1000m, zan.DrMoney);
+            Assert.Equal(10m, zan.DrFCMoney);
         }
 
         private void Execute(string sql)

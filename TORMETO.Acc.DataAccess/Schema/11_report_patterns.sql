@@ -1,0 +1,63 @@
+-- 新しいデータ領域の初期の帳票パターンです（決算書・キャッシュ・フロー・資金繰実績の標準パターン、データパターン 1）。
+-- 10_initial_data.sql のあとに、データ領域のスキーマを search_path の先頭にして実行します。
+-- 決算書の行は勘定科目行（表示区分 集計（合計行） = 116、グループ区分 科目 = 6）で、科目属性番号（GroupType）の勘定科目の残高の合計を表示します。
+-- 帳票区分 決算書 = 12、金額表示 金額1 = 3、位置（Layer）は科目 = 7。貸借区分 1 借方 / 2 貸方。
+
+INSERT INTO "FinancialStatementsHeader" ("Id", "Name", "Pattern", "TitleSetId", "Version") VALUES (1, '標準', 1, NULL, 1);
+
+-- 用紙区分 BS = 1（貸借対照表）、PL = 28（損益計算書）
+INSERT INTO "FinancialStatementsLayout" ("Id", "FinancialStatementsHeaderId", "ReportType", "PaperType", "DisplayItemType", "ItemName", "ItemName2",
+    "GroupCategory", "GroupCategory2", "GroupType", "GroupType2", "ReflectId", "GridNode", "DrCrMode", "DisplayMode", "Indent", "MoneyDisplayMode",
+    "OrderNumber", "Layer", "CustomCalc", "Pattern", "Version", "UpdateTime") VALUES
+    (1, 1, 12, 1, 116, '現金及び預金', '', 6, 6, 11110010, 0, 0, 0, 1, 0, 0, 3, 1, 700, 0, 1, 1, now()),
+    (2, 1, 12, 1, 116, '売上債権', '', 6, 6, 11120100, 0, 0, 0, 1, 0, 0, 3, 2, 700, 0, 1, 1, now()),
+    (3, 1, 12, 1, 116, '仕入債務', '', 6, 6, 12110100, 0, 0, 0, 2, 0, 0, 3, 3, 700, 0, 1, 1, now()),
+    (4, 1, 12, 1, 116, '資本金', '', 6, 6, 13100010, 0, 0, 0, 2, 0, 0, 3, 4, 700, 0, 1, 1, now()),
+    (5, 1, 12, 28, 116, '売上高', '', 6, 6, 21000010, 0, 0, 0, 2, 0, 0, 3, 1, 700, 0, 1, 1, now()),
+    (6, 1, 12, 28, 116, '仕入高', '', 6, 6, 22000010, 0, 0, 0, 1, 0, 0, 3, 2, 700, 0, 1, 1, now()),
+    (7, 1, 12, 28, 116, '販売費及び一般管理費', '', 6, 6, 23000010, 0, 0, 0, 1, 0, 0, 3, 3, 700, 0, 1, 1, now());
+
+-- キャッシュ・フロー計算書（ヘッダー 1 を常に使う）
+INSERT INTO "CashFlowHeader" ("Id", "Name", "Pattern", "TitleSetId", "Version") VALUES (1, '標準', 1, NULL, 1);
+
+-- 資金繰実績表（ヘッダー 1 を常に使う）
+INSERT INTO "FinancingHeader" ("Id", "Name") VALUES (1, '標準');
+-- 資金繰実績表のレイアウト（項目展開 = 5、合計 = 7）
+INSERT INTO "FinancingLayout" ("Id", "FinancingHeaderId", "DisplayItemType", "UpdateTime") VALUES (1, 1, 5, now()), (2, 1, 7, now());
+
+-- キャッシュ・フロー計算書のレイアウト（表示区分 資金 = 1、項目展開 = 5、合計 = 7。属性 間接法 = 1）
+INSERT INTO "CashFlowLayout" ("Id", "CashFlowHeaderId", "DisplayItemType", "AttributeType", "OrderNumber", "ItemName", "Indent", "Pattern", "Version", "UpdateTime") VALUES
+    (1, 1, 1, 1, 1, '現金及び現金同等物の期首残高', 0, 1, 1, now()),
+    (2, 1, 5, 1, 2, '', 1, 1, 1, now()),
+    (3, 1, 7, 1, 3, '現金及び現金同等物の増減額', 0, 1, 1, now()),
+    (4, 1, 1, 1, 4, '現金及び現金同等物の期末残高', 0, 1, 1, now());
+
+-- キャッシュ・フロー項目（属性 直接法 = 0 / 間接法 = 1、固有項目 現金 = 2 / 固有でない = 4 / 損益 = 6）
+INSERT INTO "CashFlowItem" ("Id", "Code", "Name", "OrgId", "AttributeType", "UniqueItemType", "Deletable", "UpdateTime") VALUES
+    (1, '001', '現金及び現金同等物', 0, 0, 2, false, now()),
+    (2, '101', '税引前当期純利益', 0, 1, 6, false, now()),
+    (3, '102', '売上債権の増減額', 0, 1, 4, true, now()),
+    (4, '103', '仕入債務の増減額', 0, 1, 4, true, now()),
+    (5, '301', '株式の発行による収入', 0, 1, 4, true, now());
+
+-- 初期の勘定科目属性と勘定科目のキャッシュ・フロー項目（資金の科目は直接法の現金、損益の科目は税引前当期純利益）
+UPDATE "KmkAttribute" SET "DrCfDirectId" = 1, "CrCfDirectId" = 1 WHERE "LinkNumber" = 11110010;
+UPDATE "KmkAttribute" SET "DrCfIndirectId" = 3, "CrCfIndirectId" = 3 WHERE "LinkNumber" = 11120100;
+UPDATE "KmkAttribute" SET "DrCfIndirectId" = 4, "CrCfIndirectId" = 4 WHERE "LinkNumber" = 12110100;
+UPDATE "KmkAttribute" SET "DrCfIndirectId" = 5, "CrCfIndirectId" = 5 WHERE "LinkNumber" = 13100010;
+UPDATE "KmkAttribute" SET "PlCfIndirectId" = 2 WHERE "LinkNumber" >= 20000000;
+
+-- 資金繰項目（属性 資金繰 = 0 / 増資 = 1）と、初期の勘定科目属性の資金繰項目（売上債権の回収・仕入債務の支払・増資・販管費の支払）
+INSERT INTO "FinancingItem" ("Id", "Code", "Name", "OrgId", "AttributeType", "UniqueItemType", "Deletable", "UpdateTime") VALUES
+    (1, '101', '売上代金の回収', 0, 0, 0, true, now()),
+    (2, '201', '仕入代金の支払', 0, 0, 0, true, now()),
+    (3, '202', '経費の支払', 0, 0, 0, true, now()),
+    (4, '301', '増資による収入', 0, 1, 0, true, now());
+UPDATE "KmkAttribute" SET "CrFinancingId" = 1 WHERE "LinkNumber" = 11120100;
+UPDATE "KmkAttribute" SET "DrFinancingId" = 2 WHERE "LinkNumber" = 12110100;
+UPDATE "KmkAttribute" SET "DrFinancingId" = 3 WHERE "LinkNumber" = 23000010;
+UPDATE "KmkAttribute" SET "CrFinancingId" = 4 WHERE "LinkNumber" = 13100010;
+
+UPDATE "Kmk" k SET "DrCfDirectId" = a."DrCfDirectId", "CrCfDirectId" = a."CrCfDirectId", "DrCfIndirectId" = a."DrCfIndirectId", "CrCfIndirectId" = a."CrCfIndirectId",
+    "PlCfIndirectId" = a."PlCfIndirectId", "DrFinancingId" = a."DrFinancingId", "CrFinancingId" = a."CrFinancingId"
+    FROM "KmkAttribute" a WHERE a."LinkNumber" = k."KmkAttributeLinkNumber" AND a."Pattern" = k."Pattern";

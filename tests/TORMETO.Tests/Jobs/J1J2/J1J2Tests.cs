@@ -1,0 +1,204 @@
+using System.Collections.Generic;
+using TORMETO.Acc.BusinessComponent;
+using TORMETO.Acc.BusinessEntity;
+using TORMETO.BaseFramework;
+using TORMETO.BaseFramework.BusinessComponent;
+using Xunit;
+
+namespace TORMETO.Tests.Jobs.J1J2
+{
+    /// <summary>
+    /// issue 10 の J1 (データ領域・会社・利用者) と J2 (科目マスター) を、BCFactory の業務コンポーネントを通して PostgreSQL で確かめます。
+    /// </summary>
+    public class J1J2Tests
+    {
+        private const string DataArea = "j1j2_bc";
+        private const string UserId = "j1j2user";
+        private const string OtherUserId = "j1j2other";
+
+        [Fact]
+        public void J1_NewDataArea_HoldsCompanyInitialDataAndAreaUsers()
+        {
+            JobDataArea.LogOn(DataArea, UserId);
+            IBCComp bcComp = BCFactory.Instance.CreateBCComp();
+            BEComp comp = JobDataArea.Ok(bcComp.Get()).Target;
+            Assert.Equal("001", comp.Code);
+            Assert.Equal(new IntDate(2027, 3, 31), comp.EndDate);
+            List<BEKmk> kmks = JobDataArea.Ok(BCFactory.Instance.CreateBCKmk().Find(new BEKmkCondition())).Target;
+            Assert.Contains(kmks, kmk => kmk.Code == "111" && kmk.Name == "現金");
+            Assert.Contains(kmks, kmk => kmk.Code == "191" && kmk.KmkAttributeLinkNumber == 11150100);
+            Assert.Equal(5, JobDataArea.Ok(BCFactory.Instance.CreateBCTaxClass().Find(new BETaxClassCondition())).Target.Count);
+
+            // 責任者 (ProgramLevel 0) は仕訳変更・削除権、承認権レベル 9、仕訳締切権をすべて持つ。
+            JobDataArea.AddSystemUser("j1j2chief");
+            BusinessEntityResult<BEAreaUser> inCharge = BCFactory.Instance.CreateBCAreaUser().Create(new BEAreaUser
+            {
+                UserId = "j1j2chief", NameCache = "j1j2chief", ProgramLevel = 0, AlterRight = AlterRight.Kitei, ApprovalRight = ApprovalLevel.Level9, JournalLockRight = true
+            });
+            Assert.Equal(BusinessStatus.Error, inCharge.Status);
+            Assert.Contains("[責任者] に設定されています", inCharge.ErrorMessage);
+            Assert.Contains("仕訳変更・削除権の設定", inCharge.ErrorMessage);
+            AddOtherUser();
+            List<BEAreaUser> users = JobDataArea.Ok(BCFactory.Instance.CreateBCAreaUser().Find(new BEAreaUserCondition())).Target;
+            Assert.Contains(users, user => user.UserId == UserId);
+
+            // 領域ユーザーの名前・認証はシステムユーザーと同じでなければ修正できない。
+            BEAreaUser other = users.Find(user => user.UserId == OtherUserId);
+            other.NameCache = "別の名前";
+            BusinessEntityResult<BEAreaUser> mismatch = BCFactory.Instance.CreateBCAreaUser().Modify(other);
+            Assert.Equal(BusinessStatus.Error, mismatch.Status);
+            Assert.Contains("領域ユーザーとシステムユーザーの設定が異なります。", mismatch.ErrorMessage);
+            other.NameCache = OtherUserId;
+            other.JournalLockRight = true;
+            JobDataArea.Ok(BCFactory.Instance.CreateBCAreaUser().Modify(other));
+            Assert.True(JobDataArea.Ok(BCFactory.Instance.CreateBCAreaUser().Find(new BEAreaUserCondition())).Target.Find(user => user.UserId == OtherUserId).JournalLockRight);
+        }
+
+        [Fact]
+        public void J2_Kmk_CreateFindModifyErase_DuplicateCodeRefused()
+        {
+            JobDataArea.LogOn(DataArea, UserId);
+            IBCKmk bc = BCFactory.Instance.CreateBCKmk();
+            BEKmk kmk = JobDataArea.Ok(bc.Create(NewKmk("136", "定期預金"))).Target;
+            BusinessEntityResult<BEKmk> duplicate = bc.Create(NewKmk("136", "別の預金"));
+            Assert.Equal(BusinessStatus.Error, duplicate.Status);
+            Assert.Equal("勘定科目のコード[136]はすでに登録されています。", duplicate.ErrorMessage);
+
+            kmk.Name = "定期性預金";
+            JobDataArea.Ok(bc.Modify(kmk));
+            BEKmk found = JobDataArea.Ok(bc.Find(new BEKmkCondition { Id = kmk.Id })).Target[0];
+            Assert.Equal("定期性預金", found.Name);
+
+            JobDataArea.Ok(bc.Erase(found));
+            Assert.Empty(JobDataArea.Ok(bc.Find(new BEKmkCondition { Id = kmk.Id })).Target);
+        }
+
+        [Fact]
+        public void J2_Kmk_EraseWhileHojoRefersToIt_IsRefused()
+        {
+            JobDataArea.LogOn(DataArea, UserId);
+            IBCKmk bc = BCFactory.Instance.CreateBCKmk();
+            BEKmk kmk = JobDataArea.Ok(bc.Create(NewKmk("137", "別段預金"))).Target;
+            JobDataArea.Ok(BCFactory.Instance.CreateBCHojo().Create(new BEHojo { KmkId = kmk.Id, Code = "001", ExtendedCode = "001", Name = "東西銀行", DrTaxClassId = 1, CrTaxClassId = 1 }, false));
+
+            BusinessResult erase = bc.Erase(JobDataArea.Ok(bc.Find(new BEKmkCondition { Id = kmk.Id })).Target[0]);
+            Assert.Equal(BusinessStatus.Error, erase.Status);
+            Assert.Contains("補助科目で使用されているため削除できません", erase.ErrorMessage);
+            Assert.Single(JobDataArea.Ok(BCFactory.Instance.CreateBCHojo().Find(new BEHojoCondition { KmkId = kmk.Id })).Target);
+        }
+
+        [Fact]
+        public void J2_Kmk_ModifyWithStaleUpdateTime_OrLockedByAnotherUser_IsRefused()
+        {
+            JobDataArea.LogOn(DataArea, UserId);
+            IBCKmk bc = BCFactory.Instance.CreateBCKmk();
+            BEKmk kmk = JobDataArea.Ok(bc.Create(NewKmk("138", "通知預金"))).Target;
+            BEKmk stale = (BEKmk)kmk.CloneBySerializer();
+            // 更新日時の比較は 50 ミリ秒までの差を同じとみなす (ConstraintUpdate.UpdateDiffTime)。
+            System.Threading.Thread.Sleep(100);
+            kmk.Name = "通知性預金";
+            JobDataArea.Ok(bc.Modify(kmk));
+            stale.Name = "古い名前";
+            BusinessEntityResult<BEKmk> staleResult = bc.Modify(stale);
+            Assert.Equal(BusinessStatus.Error, staleResult.Status);
+            Assert.Contains("ほかの利用者によって更新されています", staleResult.ErrorMessage);
+
+            // ほかの利用者が読み込み時にロックした科目は修正できない。
+            AddOtherUser();
+            JobDataArea.LogOn(DataArea, OtherUserId);
+            BusinessEntityWithLockResult<BEKmk> locked = JobDataArea.Ok(BCFactory.Instance.CreateBCKmk().Get(kmk.Id, 1, true));
+            JobDataArea.LogOn(DataArea, UserId);
+            BEKmk current = JobDataArea.Ok(bc.Find(new BEKmkCondition { Id = kmk.Id })).Target[0];
+            current.Name = "ロック中";
+            BusinessEntityResult<BEKmk> lockResult = bc.Modify(current);
+            Assert.Equal(BusinessStatus.Error, lockResult.Status);
+            Assert.Contains("さんが使用中です", lockResult.ErrorMessage);
+
+            JobDataArea.LogOn(DataArea, OtherUserId);
+            JobDataArea.Ok(BCCommonFactory.Instance.CreateBCExclusiveRecord().Unlock(locked.ExclusiveRecord));
+            JobDataArea.LogOn(DataArea, UserId);
+            JobDataArea.Ok(bc.Modify(current));
+        }
+
+        [Fact]
+        public void J1_Maintenance_BatchEraseKmk_ErasesOnlyUnusedDeletableAccounts()
+        {
+            JobDataArea.LogOn(DataArea, UserId);
+            IBCKmk bc = BCFactory.Instance.CreateBCKmk();
+            BEKmk unused = JobDataArea.Ok(bc.Create(NewKmk("139", "未使用の預金"))).Target;
+            BEKmk withHojo = JobDataArea.Ok(bc.Create(NewKmk("140", "補助のある預金"))).Target;
+            JobDataArea.Ok(BCFactory.Instance.CreateBCHojo().Create(new BEHojo { KmkId = withHojo.Id, Code = "001", ExtendedCode = "001", Name = "南北銀行", DrTaxClassId = 1, CrTaxClassId = 1 }, false));
+
+            JobDataArea.Ok(BCFactory.Instance.CreateBCMaintenance().BatchEraseKmk());
+            List<BEKmk> kmks = JobDataArea.Ok(bc.Find(new BEKmkCondition())).Target;
+            Assert.DoesNotContain(kmks, kmk => kmk.Id == unused.Id);
+            Assert.Contains(kmks, kmk => kmk.Id == withHojo.Id);
+            Assert.Contains(kmks, kmk => kmk.Code == "111");
+        }
+
+        [Fact]
+        public void AnnualUpdate_ToADataAreaThatIsNotUsable_IsRefused()
+        {
+            // 作成しただけ（会社の設定と作成の完了の前）の領域は使用できない状態のまま。
+            const string unusable = "j1j2_unusable";
+            BPContext context = JobDataArea.LogOn(DataArea, UserId);
+            IBCCommonDataArea areas = BCCommonFactory.Instance.CreateBCCommonDataArea();
+            context.OpenMasterSession();
+            try
+            {
+                if (areas.GetByName_Internal(unusable, DataAreaStatus.All, false) == null)
+                {
+                    BECommonDataAreaSetup setup = new BECommonDataAreaSetup { DataArea = new BECommonDataArea { Name = unusable, AreaType = ApplicationInfo.Type.ToString() } };
+                    setup.SetDefaultCatalogFileNames(ApplicationInfo.Type);
+                    JobDataArea.Ok(areas.Create(setup));
+                }
+            }
+            finally
+            {
+                context.CloseSession();
+            }
+
+            BusinessBoolResult result = BCFactory.Instance.CreateBCAnnualUpdate().IsSameCarryingOverMode(unusable, TaxAccountMode.Exclude);
+            Assert.Equal(BusinessStatus.Error, result.Status);
+            Assert.Equal("更新先領域[j1j2_unusable]は使用できない状態です。試用期間が過ぎているか、使用不可になっています。", result.ErrorMessage);
+        }
+
+        [Fact]
+        public void RecordLock_OfAnotherUser_RefusesOnlyInItsOwnDataArea()
+        {
+            IBCExclusiveRecord bc = BCCommonFactory.Instance.CreateBCExclusiveRecord();
+            BEExclusiveRecord record = new BEExclusiveRecord("J1J2Scope" + System.Guid.NewGuid().ToString("N"), 1);
+            BIExclusiveRecordResult held = LockAs(bc, record, "j1j2_scope_a", OtherUserId);
+            Assert.True(held.IsLocked);
+            Assert.False(LockAs(bc, record, "j1j2_scope_a", UserId).IsLocked);
+            BIExclusiveRecordResult elsewhere = LockAs(bc, record, "j1j2_scope_b", UserId);
+            Assert.True(elsewhere.IsLocked);
+            bc.Unlock(elsewhere.LockedRecord);
+            bc.Unlock(held.LockedRecord);
+        }
+
+        private static BIExclusiveRecordResult LockAs(IBCExclusiveRecord bc, BEExclusiveRecord record, string dataArea, string userId)
+        {
+            CallContextAccessor.ClearBPContext();
+            BPContext context = CallContextAccessor.GetBPContext();
+            context.LogOnDataArea = dataArea;
+            context.LogOnUserId = userId;
+            return bc.Lock(record);
+        }
+
+        private static void AddOtherUser()
+        {
+            JobDataArea.AddSystemUser(OtherUserId);
+            IBCAreaUser bc = BCFactory.Instance.CreateBCAreaUser();
+            if (!JobDataArea.Ok(bc.Find(new BEAreaUserCondition())).Target.Exists(user => user.UserId == OtherUserId))
+            {
+                JobDataArea.Ok(bc.Create(new BEAreaUser { UserId = OtherUserId, NameCache = OtherUserId, ShortNameCache = OtherUserId, ProgramLevel = 1, AlterRight = AlterRight.Kitei, ApprovalRight = ApprovalLevel.NoApproval }));
+            }
+        }
+
+        private static BEKmk NewKmk(string code, string name)
+        {
+            return new BEKmk { Code = code, ExtendedCode = code, Name = name, FormalName = name, Kana = name, KmkAttributeLinkNumber = 11110010, DrCrMode = DrCrMode.Dr, Pattern = 1, DrTaxClassId = 1, CrTaxClassId = 1, Deletable = true };
+        }
+    }
+}

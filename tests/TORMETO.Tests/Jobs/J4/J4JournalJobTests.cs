@@ -1,0 +1,136 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using TORMETO.Acc.BusinessComponent;
+using TORMETO.Acc.BusinessEntity;
+using TORMETO.BaseFramework;
+using TORMETO.Tests.Jobs.J1J2;
+using Xunit;
+
+namespace TORMETO.Tests.Jobs.J4
+{
+    /// <summary>
+    /// 伝票入力（BCJournal）・日付残高（BCDateZan）・残高集計（BCZanCalc）を、業務コンポーネントを通して PostgreSQL のデータ領域で確かめます。
+    /// </summary>
+    public class J4JournalJobTests : IDisposable
+    {
+        private const string DataArea = "j4_job_test";
+
+        private const string UserId = "j4user";
+
+        private readonly Dictionary<string, int> m_KmkIds;
+
+        public J4JournalJobTests()
+        {
+            JobDataArea.LogOn(DataArea, UserId);
+            m_KmkIds = JobDataArea.Ok(BCFactory.Instance.CreateBCKmk().Find(new BEKmkCondition())).Target.ToDictionary(kmk => kmk.Code, kmk => kmk.Id);
+        }
+
+        public void Dispose()
+        {
+            CallContextAccessor.ClearBPContext();
+        }
+
+        [Fact]
+        public void InputSlip_WithTaxedLine_CreatedFoundModifiedErased_DateBalancesFollow()
+        {
+            IBCJournal journal = BCFactory.Instance.CreateBCJournal();
+            // 現金 1,100 / 売上高 1,000（課税売上 10%、外税）: 税額 100 は仮受消費税の日付残高になる
+            BEInputSlip created = JobDataArea.Ok(journal.Create(CreateSlip(new IntDate(2026, 5, 10), "111", "611", 1000m, true))).Target;
+
+            BEInputSlip found = JobDataArea.Ok(journal.Find(new BEInputSlipCondition { JournalHeaderIdCollection = new List<int> { created.InputSlipHeader.Id }, JournalHeaderIdOperator = WhereQueryOperator.In })).Target.Single();
+            Assert.Equal(100m, found.InputSlipDataList.Single().CrTaxMoney);
+            Assert.Equal("売上", found.InputSlipDataList.Single().Summary);
+            Assert.Equal(1000m, MayBalance("611").CrMoney);
+            Assert.Equal(100m, MayBalance("335").CrMoney);
+            Assert.Equal(1100m, MayBalance("111").DrMoney);
+
+            // 修正は取消と新しい伝票: 税額は計算し直され、日付残高は新しい金額だけになる
+            found.InputSlipDataList.Single().CrMoney = 2000m;
+            found.InputSlipDataList.Single().DrMoney = 2200m;
+            BEInputSlip modified = JobDataArea.Ok(journal.Modify(found, false)).Target;
+            Assert.NotEqual(created.InputSlipHeader.Id, modified.InputSlipHeader.Id);
+            Assert.Equal(2000m, MayBalance("611").CrMoney);
+            Assert.Equal(200m, MayBalance("335").CrMoney);
+
+            JobDataArea.Ok(journal.Erase(modified));
+            Assert.Equal(0m, MayBalance("611").CrMoney);
+            Assert.Equal(0m, MayBalance("111").DrMoney);
+            Assert.Equal(JournalState.Erase, JobDataArea.Ok(journal.Find(new BEInputSlipCondition { JournalHeaderIdCollection = new List<int> { modified.InputSlipHeader.Id }, JournalHeaderIdOperator = WhereQueryOperator.In })).Target.Single().InputSlipHeader.State);
+        }
+
+        [Fact]
+        public void Approve_RefusedWithoutApprovalRightAndForOwnSlip_GrantedToManagerForOthersSlip()
+        {
+            IBCJournal journal = BCFactory.Instance.CreateBCJournal();
+            const string clerk = "j4clerk";
+            JobDataArea.AddSystemUser(clerk);
+            if (!JobDataArea.Ok(BCFactory.Instance.CreateBCAreaUser().Find(new BEAreaUserCondition())).Target.Exists(user => user.UserId == clerk))
+            {
+                JobDataArea.Ok(BCFactory.Instance.CreateBCAreaUser().Create(new BEAreaUser { UserId = clerk, NameCache = clerk, ShortNameCache = clerk, ProgramLevel = 1, AlterRight = AlterRight.Kitei, ApprovalRight = ApprovalLevel.NoApproval }));
+            }
+            BEInputSlip managersSlip = JobDataArea.Ok(journal.Create(CreateSlip(new IntDate(2026, 6, 10), "841", "111", 500m, false))).Target;
+
+            // 承認権のない入力者は承認できない
+            JobDataArea.LogOn(DataArea, clerk);
+            journal = BCFactory.Instance.CreateBCJournal();
+            BEInputSlip clerksSlip = JobDataArea.Ok(journal.Create(CreateSlip(new IntDate(2026, 6, 11), "841", "111", 300m, false))).Target;
+            Assert.Equal(BusinessStatus.Error, journal.Approve(Approval(clerksSlip), true).Status);
+
+            // 責任者は他人の伝票を承認できるが、自分の入力した伝票は（会社が自己承認を認めないので）承認できない
+            JobDataArea.LogOn(DataArea, UserId);
+            journal = BCFactory.Instance.CreateBCJournal();
+            BEJournalApprove approved = JobDataArea.Ok(journal.Approve(Approval(clerksSlip), true)).Target;
+            Assert.NotEqual(default(DateTime), approved.ApprovalDateTime);
+            Assert.Equal(BusinessStatus.Error, journal.Approve(Approval(managersSlip), true).Status);
+        }
+
+        [Fact]
+        public void ZanCalc_ForJuly_TakesEarlierJournalsAsPreviousBalance()
+        {
+            IBCJournal journal = BCFactory.Instance.CreateBCJournal();
+            JobDataArea.Ok(journal.Create(CreateSlip(new IntDate(2026, 6, 30), "131", "511", 3000m, false)));
+            JobDataArea.Ok(journal.Create(CreateSlip(new IntDate(2026, 7, 1), "131", "511", 500m, false)));
+            JobDataArea.Ok(journal.Create(CreateSlip(new IntDate(2026, 8, 1), "131", "511", 70m, false)));
+
+            BEZanCalc zan = JobDataArea.Ok(BCFactory.Instance.CreateBCZanCalc().Calculate(new BEZanCalcCondition
+            {
+                CalcDateFrom = new IntDate(2026, 7, 1), CalcDateTo = new IntDate(2026, 7, 31), KmkIdList = new List<int> { m_KmkIds["131"] },
+            })).Target.Single();
+            Assert.Equal(3000m, zan.ZenZanMoney);
+            Assert.Equal(500m, zan.DrMoney);
+            Assert.Equal(0m, zan.CrMoney);
+        }
+
+        private BEInputSlip CreateSlip(IntDate date, string drKmkCode, string crKmkCode, decimal money, bool taxedSales)
+        {
+            BEInputSlip slip = new BEInputSlip();
+            slip.InputSlipHeader.Date = date;
+            slip.InputSlipHeader.InputProgramClass = InputProgramClass.GeneralInputModeDay;
+            slip.InputSlipHeader.JournalClass = JournalClass.SlipIncomeExpenses;
+            slip.InputSlipHeader.InputMode = JournalInputMode.Normal;
+            BEInputSlipData data = new BEInputSlipData { DrKmkId = m_KmkIds[drKmkCode], DrBuId = 1, DrTaxClassId = 1, DrMoney = money, CrKmkId = m_KmkIds[crKmkCode], CrBuId = 1, CrTaxClassId = 1, CrMoney = money, Summary = "売上" };
+            if (taxedSales)
+            {
+                data.DrMoney = money * 1.1m;
+                data.CrTaxClassId = 2;
+                data.CrTaxCalcMode = TaxCalcMode.OutTax;
+                data.CrTaxKmkId = m_KmkIds["335"];
+            }
+            slip.InputSlipDataList.Add(data);
+            return slip;
+        }
+
+        private static BEJournalApprove Approval(BEInputSlip slip)
+        {
+            BEInputSlip found = JobDataArea.Ok(BCFactory.Instance.CreateBCJournal().Find(new BEInputSlipCondition { JournalHeaderIdCollection = new List<int> { slip.InputSlipHeader.Id }, JournalHeaderIdOperator = WhereQueryOperator.In })).Target.Single();
+            return new BEJournalApprove { JournalHeaderId = found.InputSlipHeader.Id, ApprovalRank = ApprovalRank.Section, UpdateTime = found.InputSlipHeader.UpdateTime };
+        }
+
+        private BEDateZan MayBalance(string kmkCode)
+        {
+            List<BEDateZan> rows = JobDataArea.Ok(BCFactory.Instance.CreateBCDateZan().Find(new BEDateZanCondition { KmkId = m_KmkIds[kmkCode], KmkIdOperator = WhereQueryOperator.Equal })).Target.FindAll(row => row.Date.Month == 5);
+            return new BEDateZan { DrMoney = rows.Sum(row => row.DrMoney), CrMoney = rows.Sum(row => row.CrMoney) };
+        }
+    }
+}

@@ -1,0 +1,166 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using TORMETO.Acc.BusinessComponent;
+using TORMETO.Acc.BusinessEntity;
+using TORMETO.BaseFramework;
+using TORMETO.BaseFramework.BusinessComponent;
+using Xunit;
+
+namespace TORMETO.Tests.Jobs.J7J8
+{
+    /// <summary>
+    /// 001 のジョブ J7（元帳）と J8（合計残高試算表）を、BCFactory から PostgreSQL のデータ領域に対して通します。
+    /// データ領域は初期データ（試算表パターン「標準」を含む）で作り、仕訳は BCJournal で入力します。
+    /// 4/1 普通預金 1,000,000 / 資本金、4/10 現金 300,000 / 売上高、5/15 旅費交通費 20,000 / 現金。
+    /// </summary>
+    public class J7J8JobTests : IDisposable
+    {
+        private const string DataArea = "j7j8_jobs";
+
+        private const string UserId = "j7j8user";
+
+        public J7J8JobTests()
+        {
+            ApplicationInfo.Type = ApplicationType.Acc20;
+            CallContextAccessor.ClearBPContext();
+            BPContext context = CallContextAccessor.GetBPContext();
+            context.OpenMasterSession();
+            IBCCommonDataArea areas = BCCommonFactory.Instance.CreateBCCommonDataArea();
+            try
+            {
+                Execute(context, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Schema", "00_common.sql")));
+                Execute(context, "INSERT INTO public.\"Common_App_SystemUser\" (\"UserId\", \"Name\", \"ShortName\", \"AppUserLevel\") VALUES (@p0, @p0, @p0, @p1) ON CONFLICT (\"UserId\") DO NOTHING",
+                    UserId, (int)SystemUserLevel.Administrator);
+                if (areas.GetByName_Internal(DataArea, DataAreaStatus.All, false) != null)
+                {
+                    areas.CompleteErasure(DataArea);
+                }
+                BECommonDataAreaSetup setup = new BECommonDataAreaSetup { DataArea = new BECommonDataArea { Name = DataArea, AreaType = ApplicationInfo.Type.ToString() } };
+                setup.SetDefaultCatalogFileNames(ApplicationInfo.Type);
+                BECommonDataArea area = Check(areas.Create(setup)).Target;
+                area.Status = DataAreaStatus.Onlining;
+                Check(areas.Modify(area));
+            }
+            finally
+            {
+                context.CloseSession();
+            }
+            context.LogOnUserId = UserId;
+            BEXComp xComp = new BEXComp
+            {
+                Comp = new BEComp { Code = "001", Name = "試算表の会社", Kana = "ｼｻﾝﾋｮｳ", Number = 1, StartDate = new IntDate(2026, 4, 1), EndDate = new IntDate(2027, 3, 31), KmkCodeLength = 3, KmkCodeFillZero = true, DefaultKmkAttributePattern = 1, DataVersion = "5.50" },
+                MonthRanges = Enumerable.Range(0, 12).Select(i => new BEMonthRange
+                {
+                    OrderNumber = i + 1, Month = (i + 3) % 12 + 1, Year = i < 9 ? 2026 : 2027, State = true, FromDate = new IntDate(2026, 4, 1).AddMonths(i),
+                    ToDate = new IntDate(2026, 4, 1).AddMonths(i + 1).AddDays(-1), QuarterMode = (QuarterMode)(i / 3 + 1), HalfMode = (HalfMode)(i / 6 + 1)
+                }).ToList()
+            };
+            Check(BCFactory.Instance.CreateBCAccDataArea().Modify(DataArea, xComp, 3));
+            context.OpenMasterSession();
+            try
+            {
+                Check(areas.CompleteCreation(DataArea));
+            }
+            finally
+            {
+                context.CloseSession();
+            }
+            context.LogOnDataArea = DataArea;
+            Check(BCFactory.Instance.CreateBCAreaUser().Create(new BEAreaUser { UserId = UserId, NameCache = UserId, ShortNameCache = UserId, AlterRight = AlterRight.Original, ApprovalRight = ApprovalLevel.Level9, JournalLockRight = true }));
+            Post(new IntDate(2026, 4, 1), "131", "511", 1000000m, "資本金の払込み");
+            Post(new IntDate(2026, 4, 10), "111", "611", 300000m, "現金売上");
+            Post(new IntDate(2026, 5, 15), "841", "111", 20000m, "出張旅費");
+        }
+
+        public void Dispose()
+        {
+            CallContextAccessor.ClearBPContext();
+        }
+
+        [Fact]
+        public void TrialBalance_TotalsAndClosingBalances_FollowOpeningBalancesAndJournals()
+        {
+            BITrialBalanceResult result = Check(BCFactory.Instance.CreateBCTrialBalance().CalculateOutput(TrialBalanceType.Normal, new BEAccCondition
+            {
+                TrialBalanceHeaderId = 1, CalcDateFrom = new IntDate(2026, 5, 1), CalcDateTo = new IntDate(2026, 5, 31), OtherCondition = { IsJournalCountEnable = true },
+            }, OutputSheetTypeFlags.BSType01 | OutputSheetTypeFlags.PLType01));
+
+            // 5 月: 前残は 4 月の仕訳、借方・貸方は 5 月の仕訳、残高は前残＋借方－貸方（貸方科目は逆）
+            BETrialBalance cash = result.BSList.Single(row => row.KmkId == KmkId("111"));
+            Assert.Equal(new[] { 300000m, 0m, 20000m, 280000m }, new[] { cash.ZenZan, cash.DrMoney, cash.CrMoney, cash.Zan });
+            Assert.Equal(1000000m, result.BSList.Single(row => row.KmkId == KmkId("511")).Zan);
+            BETrialBalance sales = result.PLList.Single(row => row.KmkId == KmkId("611"));
+            Assert.Equal(new[] { 300000m, 0m, 0m, 300000m }, new[] { sales.ZenZan, sales.DrMoney, sales.CrMoney, sales.Zan });
+            Assert.Equal(280000m, result.PLList.Single(row => row.ItemName == "当期純損益").Zan);
+            Assert.Equal(1280000m, result.BSList.Single(row => row.ItemName == "資産合計").Zan);
+            Assert.Equal(1280000m, result.BSList.Single(row => row.ItemName == "負債・純資産合計").Zan);
+            Assert.True(result.IsBalance);
+            Assert.Equal(20000m, result.DrTotal);
+            Assert.Equal(20000m, result.CrTotal);
+            Assert.Equal(1, result.JournalCount);
+            // 金額のない科目（売掛金）の行は出さない
+            Assert.DoesNotContain(result.BSList, row => row.KmkId == KmkId("152"));
+        }
+
+        [Fact]
+        public void GeneralLedger_RunningBalance_FollowsTheJournals()
+        {
+            IBCGeneralLedger ledger = BCFactory.Instance.CreateBCGeneralLedger();
+            BEAccCondition condition = new BEAccCondition { Kmk = KmkId("111"), CalcDateFrom = new IntDate(2026, 4, 1), CalcDateTo = new IntDate(2026, 5, 31) };
+            BIGeneralLedgerIdListResult ids = Check(ledger.FindIdList(GeneralLedgerFindIdType.Kaikei, condition));
+            BIGeneralLedgerResult output = Check(ledger.ReadOutput(ids.IdList, new BEGeneralLedgerCalculateCondition { KmkId = KmkId("111") }, false));
+
+            decimal balance = ids.ZenZan;
+            List<decimal> balances = new List<decimal>();
+            foreach (BEGeneralLedgerData data in output.DataList)
+            {
+                balance += data.DrCrMode == DrCrMode.Dr ? data.Money : -data.Money;
+                balances.Add(balance);
+            }
+            Assert.Equal(0m, ids.ZenZan);
+            Assert.Equal(new[] { 300000m, 280000m }, balances);
+            Assert.Equal(new[] { "現金売上", "出張旅費" }, output.DataList.Select(data => data.Summary));
+            Assert.Equal(KmkId("611"), output.DataList[0].MatchKmkId);
+            Assert.Equal(new IntDate(2026, 5, 15), output.HeaderList.Single(header => header.Id == output.DataList[1].JournalHeaderId).Date);
+        }
+
+        private static void Post(IntDate date, string drCode, string crCode, decimal money, string summary)
+        {
+            BEInputSlip slip = new BEInputSlip();
+            slip.InputSlipHeader.Date = date;
+            slip.InputSlipHeader.InputProgramClass = InputProgramClass.GeneralInputModeDay;
+            slip.InputSlipHeader.JournalClass = JournalClass.SlipIncomeExpenses;
+            slip.InputSlipHeader.InputMode = JournalInputMode.Normal;
+            slip.InputSlipDataList.Add(new BEInputSlipData
+            {
+                DrKmkId = KmkId(drCode), DrBuId = 1, DrTaxClassId = 1, DrMoney = money, CrKmkId = KmkId(crCode), CrBuId = 1, CrTaxClassId = 1, CrMoney = money, Summary = summary,
+            });
+            Check(BCFactory.Instance.CreateBCJournal().Create(slip));
+        }
+
+        private static int KmkId(string code)
+        {
+            return Check(BCFactory.Instance.CreateBCKmk().Find(new BEKmkCondition())).Target.Single(kmk => kmk.Code == code).Id;
+        }
+
+        private static T Check<T>(T result) where T : BusinessResult
+        {
+            Assert.True(result.Status != BusinessStatus.Error, result.ErrorCode + " " + result.ErrorMessage);
+            return result;
+        }
+
+        private static void Execute(BPContext context, string sql, params object[] values)
+        {
+            using (var command = context.CreateCommand(sql))
+            {
+                for (int i = 0; i < values.Length; i++)
+                {
+                    command.Parameters.AddWithValue("p" + i, values[i]);
+                }
+                command.ExecuteNonQuery();
+            }
+        }
+    }
+}
