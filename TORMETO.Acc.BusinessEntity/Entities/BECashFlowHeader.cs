@@ -6,7 +6,7 @@ namespace TORMETO.Acc.BusinessEntity
 {
     /// <summary>BECashFlowHeader です。</summary>
     [Serializable]
-    public class BECashFlowHeader : BusinessEntityBase, IEntityId, IMasterIntId, IDataPattern
+    public class BECashFlowHeader : BusinessEntityBase, IEntityId, IMasterIntId, IDataPattern, IEntityUpdateTime
     {
         #region コンストラクタ
 
@@ -19,6 +19,8 @@ namespace TORMETO.Acc.BusinessEntity
         #region プロパティ
 
         public int Id { get; set; }
+        /// <summary>更新日時（同時に更新されていないかを確かめる）</summary>
+        public DateTime UpdateTime { get; set; }
         public string Name { get; set; }
         public int Pattern { get; set; }
         public int TitleSetId { get; set; }

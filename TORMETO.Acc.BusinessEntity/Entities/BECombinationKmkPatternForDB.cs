@@ -26,9 +26,18 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region メソッド
 
+        /// <summary>連結科目パターンを、明細ごとに部門 ID を付けた 1 行ずつのテーブル形式に展開します。</summary>
         public static List<BECombinationKmkPatternForDB> ConvertEntityToDB(List<BECombinationKmkPattern> listBECombinationKmkPattern)
         {
-            throw new NotImplementedException();
+            var list = new List<BECombinationKmkPatternForDB>();
+            foreach (BECombinationKmkPattern pattern in listBECombinationKmkPattern)
+            {
+                foreach (BECombinationKmkPatternEntry entry in pattern.EntryList)
+                {
+                    list.Add(new BECombinationKmkPatternForDB() { BuId = pattern.BuId, KmkId = entry.KmkId, SubsidiaryKmkCode = entry.SubsidiaryKmkCode });
+                }
+            }
+            return list;
         }
 
         #endregion

@@ -78,9 +78,11 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region メソッド
 
+        /// <summary>科目データパターンの概要（ログ出力用の「パターン 概要」）を返します。一覧にないパターンは番号だけを返します。</summary>
         public static string GetDefaultKmkAttributePatternOutLine(int value)
         {
-            throw new NotImplementedException();
+            DataPattern dataPattern = DataPatternTool.DataPatternList.Find(target => target.Pattern == value);
+            return dataPattern == null ? value.ToString() : string.Format("{0} {1}", value, dataPattern.OutLine);
         }
 
         public bool Any()

@@ -6,7 +6,7 @@ namespace TORMETO.Acc.BusinessEntity
 {
     /// <summary>BEFinancingHeader です。</summary>
     [Serializable]
-    public class BEFinancingHeader : BusinessEntityBase, IEntityId, IMasterIntId
+    public class BEFinancingHeader : BusinessEntityBase, IEntityId, IMasterIntId, IEntityUpdateTime
     {
         #region コンストラクタ
 
@@ -19,6 +19,8 @@ namespace TORMETO.Acc.BusinessEntity
         #region プロパティ
 
         public int Id { get; set; }
+        /// <summary>更新日時（同時に更新されていないかを確かめる）</summary>
+        public DateTime UpdateTime { get; set; }
         public string Name { get; set; }
 
         #endregion

@@ -18,17 +18,7 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region プロパティ
 
-        public BusinessStatus Status { get; set; }
         public List<EraseResult> Target { get; set; } = new List<EraseResult>();
-
-        #endregion
-
-        #region メソッド
-
-        public void SetErrorInfo(object value, object value1)
-        {
-            throw new NotImplementedException();
-        }
 
         #endregion
     }

@@ -47,9 +47,13 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region メソッド
 
+        /// <summary>銀行振込転送区分（更新前・更新後）が設定できる値かを検証し、できない値なら TormetoBEException を投げます。</summary>
         public static void ValidateBankTransferState(BankTransferState bankTransferState, bool value, BankTransferState bankTransferState2)
         {
-            throw new NotImplementedException();
+            if (!Enum.IsDefined(typeof(BankTransferState), bankTransferState) || !Enum.IsDefined(typeof(BankTransferState), bankTransferState2))
+            {
+                throw new TormetoBEException("銀行振込転送区分に設定可能な値ではありません。");
+            }
         }
 
         /// <summary>仕訳明細の内容を検証します。</summary>

@@ -15,5 +15,24 @@ namespace TORMETO.Acc.BusinessEntity
         }
 
         #endregion
+
+        #region プロパティ
+
+        /// <summary>伝票ヘッダー ID</summary>
+        public int JournalHeaderId { get; set; }
+
+        /// <summary>伝票番号</summary>
+        public int Number { get; set; }
+
+        /// <summary>伝票日付</summary>
+        public IntDate Date { get; set; }
+
+        /// <summary>仕訳区分</summary>
+        public JournalClass JournalClass { get; set; }
+
+        /// <summary>同じ番号の伝票の数（2 以上は重複）</summary>
+        public int Count { get; set; }
+
+        #endregion
     }
 }

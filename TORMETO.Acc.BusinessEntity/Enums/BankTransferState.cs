@@ -8,5 +8,7 @@ namespace TORMETO.Acc.BusinessEntity
     public enum BankTransferState
     {
         No = 0,
+        /// <summary>転送済み（銀行振込依頼書に出力済み）</summary>
+        Transferred = 1,
     }
 }

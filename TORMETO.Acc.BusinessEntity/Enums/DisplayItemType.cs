@@ -4,7 +4,7 @@ using TORMETO.BaseFramework;
 
 namespace TORMETO.Acc.BusinessEntity
 {
-    /// <summary>DisplayItemType の区分です。体系の科目行（Kmk）と計算行（Calc）は、呼び出し元ごとの名前（KmkRow・Normal、CalculateRow・Calculation・Axis）を同じ値の別名にしています。</summary>
+    /// <summary>DisplayItemType の区分です。体系の科目行（Kmk）と計算行（Calc）は、呼び出し元ごとの名前（KmkRow・Normal・KmkItem、CalculateRow・Calculation・Axis・Item）を同じ値の別名にしています。</summary>
     public enum DisplayItemType
     {
         Amount = 0,
@@ -33,11 +33,11 @@ namespace TORMETO.Acc.BusinessEntity
         Function7 = 23,
         Function8 = 24,
         Function9 = 25,
-        General = 26,
+        General = Kmk,
         Hidden = 27,
         Hokan = 28,
         Invalid = 29,
-        Item = 30,
+        Item = Calc,
         ItemName = 31,
         Kamoku = 32,
         Keisan = 33,
@@ -45,13 +45,13 @@ namespace TORMETO.Acc.BusinessEntity
         Kmk = 35,
         KmkAttri = 36,
         KmkContrast = 37,
-        KmkItem = 38,
+        KmkItem = Kmk,
         KmkRow = Kmk,
         Kubun = 40,
         KugiritedPrint = 41,
         LayoutShrink = 42,
         Line = 43,
-        MinusGeneral = 44,
+        MinusGeneral = Calc,
         NoType1 = 45,
         Normal = Kmk,
         OpenChildKmkRow = 47,

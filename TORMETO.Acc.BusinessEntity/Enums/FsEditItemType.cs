@@ -36,7 +36,8 @@ namespace TORMETO.Acc.BusinessEntity
         PageBreak = 26,
         Position = 27,
         Rename = 28,
-        RenewName = 29,
+        /// <summary>名称変更（パターンの編集は項目名 ItemName として登録し、決算書の計算は RenewName として反映する）</summary>
+        RenewName = ItemName,
         RenewPosition = 30,
         Shrink = 31,
         String = 32,

@@ -29,7 +29,7 @@ namespace TORMETO.Acc.BusinessEntity
         SlipIncomeExpenses = 19,
         TaitaCancel = 20,
         Tekiyo = 21,
-        TransactionDetail = 22,
+        TransactionDetail = SlipIncomeExpenses,
         Transfer = 23,
         TryakeKarikataNyuukin = 24,
         UncorrectSettlement = 25,

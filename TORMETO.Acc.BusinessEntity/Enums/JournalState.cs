@@ -19,7 +19,8 @@ namespace TORMETO.Acc.BusinessEntity
         MarkAsDeleted = 8,
         MarkAsModified = 9,
         Modifyed = 10,
-        Normal = 11,
+        /// <summary>Rgt の別名（計上済み：仕訳帳が出力する伝票）。</summary>
+        Normal = Rgt,
         Regular = 12,
         ReversalSource = 13,
         Rgt = 14,

@@ -32,7 +32,7 @@ namespace TORMETO.Acc.BusinessEntity
         OnlyBu = 22,
         OnlyKmk = 23,
         Other = 24,
-        Period = 25,
+        Period = All,
         ProofSlip = 26,
         Title = 27,
         VoucherManage = All,

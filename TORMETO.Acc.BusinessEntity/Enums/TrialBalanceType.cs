@@ -11,7 +11,7 @@ namespace TORMETO.Acc.BusinessEntity
         ForeignCurrency = 1,
         MultiPeriod = 2,
         Normal = 3,
-        Other = 4,
-        WithForeignCurrency = 5,
+        Other = Normal,
+        WithForeignCurrency = ForeignCurrency,
     }
 }

@@ -39,7 +39,7 @@ namespace TORMETO.Acc.BusinessEntity
 
         /// <summary>
         /// レイアウトの順に行を作ります。項目展開の行はレイアウトの属性（直接法・間接法）の項目ごとの増減額、合計の行はそれまでの増減額の合計、
-        /// 資金の行は資金（現金及び現金同等物の項目を設定した科目）の期首残高にそれまでの増減額を足した額です。編集の名称変更と空行を反映します。
+        /// 資金の行は資金（現金及び現金同等物の項目を設定した科目）の期首残高にそれまでの増減額を足した額です。編集の名称変更（項目）と空行を反映します。
         /// </summary>
         private static List<BEFundsRow> CreateRowList(BECashFlowCalcCondition condition)
         {
@@ -50,7 +50,7 @@ namespace TORMETO.Acc.BusinessEntity
             decimal total = decimal.Zero;
             foreach (BECashFlowLayout layout in condition.LayoutList.OrderBy(item => item.OrderNumber))
             {
-                BECashFlowEdit rename = editList.LastOrDefault(edit => edit.CashFlowLayoutId == layout.Id && edit.EditItemType == CfEditItemType.Name);
+                BECashFlowEdit rename = editList.LastOrDefault(edit => edit.CashFlowLayoutId == layout.Id && edit.EditItemType == CfEditItemType.Item);
                 BEFundsRow row = new BEFundsRow { LayoutId = layout.Id, DisplayItemType = layout.DisplayItemType, Indent = layout.Indent, ItemName = rename != null ? rename.ItemName : layout.ItemName };
                 switch (layout.DisplayItemType)
                 {

@@ -12,7 +12,7 @@ namespace TORMETO.Acc.BusinessEntity
 
         /// <summary>
         /// 資金繰実績表を計算します。レイアウトの順に、項目展開の行は資金繰項目ごとの収支（項目を設定した科目の貸方の発生は収入、借方の発生は支出）、
-        /// 合計の行はそれまでの収支の合計です。編集の名称変更と空行を反映します。金額は条件の期間の合計です。
+        /// 合計の行はそれまでの収支の合計です。編集の名称変更とレイアウト挿入（行）を反映します。金額は条件の期間の合計です。
         /// </summary>
         public static void ExecuteFnMonthly(BIFinancingMonthlyResult bIFinancingMonthlyResult, BEFinancingCalcCondition financingCalcCondition)
         {
@@ -42,7 +42,7 @@ namespace TORMETO.Acc.BusinessEntity
                 {
                     rowList.Add(row);
                 }
-                foreach (BEFinancingEdit blank in editList.Where(edit => edit.FinancingLayoutId == layout.Id && edit.EditItemType == CfEditItemType.Blank).OrderBy(edit => edit.OrderNumber))
+                foreach (BEFinancingEdit blank in editList.Where(edit => edit.FinancingLayoutId == layout.Id && edit.EditItemType == CfEditItemType.Layout).OrderBy(edit => edit.OrderNumber))
                 {
                     rowList.Add(new BEFundsRow { LayoutId = layout.Id, DisplayItemType = FundsDisplayItemType.InputFreeRow, ItemName = blank.ItemName });
                 }

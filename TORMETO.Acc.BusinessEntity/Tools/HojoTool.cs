@@ -9,9 +9,14 @@ namespace TORMETO.Acc.BusinessEntity
     {
         #region メソッド
 
+        /// <summary>
+        /// 共通補助科目（科目をまたいで同じコード・名称の補助科目）の代表を、コード・名称ごとに 1 件ずつ取り出します。
+        /// 同じコード・名称の補助科目は最初に現れたものを代表とします。
+        /// </summary>
         public static List<BEHojo> PickOutOverlappingHojo(List<BEHojo> listBEHojo)
         {
-            throw new NotImplementedException();
+            var keys = new HashSet<string>();
+            return listBEHojo.FindAll(hojo => keys.Add(string.Format("[{0}][{1}]", hojo.Code, hojo.Name)));
         }
 
         #endregion

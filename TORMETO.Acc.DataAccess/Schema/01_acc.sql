@@ -247,6 +247,7 @@ CREATE TABLE "CashFlowHeader" (
     "Id" integer NOT NULL,
     "Pattern" integer,
     "Version" integer,
+    "UpdateTime" timestamp,
     CONSTRAINT "PK_CashFlowHeader" PRIMARY KEY ("Id"),
     CONSTRAINT "UK_CashFlowHeader_Name" UNIQUE ("Name")
 );
@@ -384,6 +385,7 @@ CREATE TABLE "FinancialStatementsHeader" (
     "Pattern" integer,
     "Id" integer NOT NULL,
     "Version" integer,
+    "UpdateTime" timestamp,
     CONSTRAINT "PK_FinancialStatementsHeader" PRIMARY KEY ("Id"),
     CONSTRAINT "UK_FinancialStatementHeader_Name" UNIQUE ("Name")
 );
@@ -822,6 +824,15 @@ CREATE TABLE "ReceivedJournalLog" (
     CONSTRAINT "UK_ReceivedJournalLog_DetailType_DetailId" UNIQUE ("DetailType", "DetailId")
 );
 
+CREATE TABLE "ReceivedJournalStatus" (
+    "DetailType" integer,
+    "DetailId" integer,
+    "SystemId" integer,
+    "Status" integer,
+    "UpdateTime" timestamp,
+    CONSTRAINT "UK_ReceivedJournalStatus_DetailType_DetailId" UNIQUE ("DetailType", "DetailId")
+);
+
 CREATE TABLE "ReceivedJournalPattern" (
     "TransactionDetailKeyId" integer,
     "MainBuId" integer,
@@ -1039,7 +1050,7 @@ CREATE TABLE "BudgetClass" (
 
 CREATE TABLE "BusinessAnalysisExpression" (
     "Id" integer NOT NULL,
-    "UseMode" integer,
+    "UseMode" boolean,
     "StandardValue" numeric(19,4),
     "Expression" varchar,
     "DecimalDigit" integer,
@@ -1366,6 +1377,7 @@ CREATE TABLE "CombinationKmkCode" (
 CREATE TABLE "FinancingHeader" (
     "Name" varchar,
     "Id" integer NOT NULL,
+    "UpdateTime" timestamp,
     CONSTRAINT "PK_FinancingHeader" PRIMARY KEY ("Id"),
     CONSTRAINT "UK_FinancingHeader_Name" UNIQUE ("Name")
 );

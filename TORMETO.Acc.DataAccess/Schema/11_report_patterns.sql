@@ -3,7 +3,7 @@
 -- 決算書の行は勘定科目行（表示区分 集計（合計行） = 116、グループ区分 科目 = 6）で、科目属性番号（GroupType）の勘定科目の残高の合計を表示します。
 -- 帳票区分 決算書 = 12、金額表示 金額1 = 3、位置（Layer）は科目 = 7。貸借区分 1 借方 / 2 貸方。
 
-INSERT INTO "FinancialStatementsHeader" ("Id", "Name", "Pattern", "TitleSetId", "Version") VALUES (1, '標準', 1, NULL, 1);
+INSERT INTO "FinancialStatementsHeader" ("Id", "Name", "Pattern", "TitleSetId", "Version", "UpdateTime") VALUES (1, '標準', 1, NULL, 1, now());
 
 -- 用紙区分 BS = 1（貸借対照表）、PL = 28（損益計算書）
 INSERT INTO "FinancialStatementsLayout" ("Id", "FinancialStatementsHeaderId", "ReportType", "PaperType", "DisplayItemType", "ItemName", "ItemName2",
@@ -18,19 +18,20 @@ INSERT INTO "FinancialStatementsLayout" ("Id", "FinancialStatementsHeaderId", "R
     (7, 1, 12, 28, 116, '販売費及び一般管理費', '', 6, 6, 23000010, 0, 0, 0, 1, 0, 0, 3, 3, 700, 0, 1, 1, now());
 
 -- キャッシュ・フロー計算書（ヘッダー 1 を常に使う）
-INSERT INTO "CashFlowHeader" ("Id", "Name", "Pattern", "TitleSetId", "Version") VALUES (1, '標準', 1, NULL, 1);
+INSERT INTO "CashFlowHeader" ("Id", "Name", "Pattern", "TitleSetId", "Version", "UpdateTime") VALUES (1, '標準', 1, NULL, 1, now());
 
 -- 資金繰実績表（ヘッダー 1 を常に使う）
-INSERT INTO "FinancingHeader" ("Id", "Name") VALUES (1, '標準');
+INSERT INTO "FinancingHeader" ("Id", "Name", "UpdateTime") VALUES (1, '標準', now());
 -- 資金繰実績表のレイアウト（項目展開 = 5、合計 = 7）
 INSERT INTO "FinancingLayout" ("Id", "FinancingHeaderId", "DisplayItemType", "UpdateTime") VALUES (1, 1, 5, now()), (2, 1, 7, now());
 
--- キャッシュ・フロー計算書のレイアウト（表示区分 資金 = 1、項目展開 = 5、合計 = 7。属性 間接法 = 1）
+-- キャッシュ・フロー計算書のレイアウト（表示区分 資金 = 1、項目展開 = 5、見出し = 6、合計 = 7。属性 間接法 = 1）
 INSERT INTO "CashFlowLayout" ("Id", "CashFlowHeaderId", "DisplayItemType", "AttributeType", "OrderNumber", "ItemName", "Indent", "Pattern", "Version", "UpdateTime") VALUES
     (1, 1, 1, 1, 1, '現金及び現金同等物の期首残高', 0, 1, 1, now()),
-    (2, 1, 5, 1, 2, '', 1, 1, 1, now()),
-    (3, 1, 7, 1, 3, '現金及び現金同等物の増減額', 0, 1, 1, now()),
-    (4, 1, 1, 1, 4, '現金及び現金同等物の期末残高', 0, 1, 1, now());
+    (2, 1, 6, 1, 2, 'キャッシュ・フロー', 0, 1, 1, now()),
+    (3, 1, 5, 1, 3, '', 1, 1, 1, now()),
+    (4, 1, 7, 1, 4, '現金及び現金同等物の増減額', 0, 1, 1, now()),
+    (5, 1, 1, 1, 5, '現金及び現金同等物の期末残高', 0, 1, 1, now());
 
 -- キャッシュ・フロー項目（属性 直接法 = 0 / 間接法 = 1、固有項目 現金 = 2 / 固有でない = 4 / 損益 = 6）
 INSERT INTO "CashFlowItem" ("Id", "Code", "Name", "OrgId", "AttributeType", "UniqueItemType", "Deletable", "UpdateTime") VALUES
@@ -39,6 +40,11 @@ INSERT INTO "CashFlowItem" ("Id", "Code", "Name", "OrgId", "AttributeType", "Uni
     (3, '102', '売上債権の増減額', 0, 1, 4, true, now()),
     (4, '103', '仕入債務の増減額', 0, 1, 4, true, now()),
     (5, '301', '株式の発行による収入', 0, 1, 4, true, now());
+
+-- 繰越利益剰余金の勘定科目属性（科目属性グループ 繰越欄勘定科目用施設文言属性 = 21。決算書の遡及の対象）
+INSERT INTO "KmkAttributeGroup" ("GroupType", "Pattern") VALUES (21, 1);
+INSERT INTO "KmkAttribute" ("Id", "Pattern", "LinkNumber", "Name", "FormalName", "GroupType", "DrTaxClassId", "CrTaxClassId", "UpdateTime")
+    SELECT COALESCE(MAX("Id"), 0) + 1, 1, 13300010, '繰越利益剰余金', '繰越利益剰余金', 21, 1, 1, now() FROM "KmkAttribute";
 
 -- 初期の勘定科目属性と勘定科目のキャッシュ・フロー項目（資金の科目は直接法の現金、損益の科目は税引前当期純利益）
 UPDATE "KmkAttribute" SET "DrCfDirectId" = 1, "CrCfDirectId" = 1 WHERE "LinkNumber" = 11110010;

@@ -25,3 +25,7 @@ INSERT INTO "TrialBalanceLayout" ("Id", "TrialBalanceHeaderId", "Pattern", "Pape
 
 -- 評価勘定の表示（通常の帳簿）: 0 = Add（科目行のまま表示）
 INSERT INTO "ValuationOut" ("Id", "BookType", "Kasidaore", "Genka", "Genson", "MGenka", "MGenson", "UpdateTime") VALUES (1, 30, 0, 0, 0, 0, 0, now());
+
+-- 採番（最後に払い出した ID）: パターンの複写はレイアウトの ID を採番の続きから払い出す
+INSERT INTO "IdGenerator" ("TableName", "CurrentId") VALUES ('TrialBalanceHeader', 1), ('TrialBalanceLayout', 9), ('ValuationOut', 1)
+ON CONFLICT ("TableName") DO UPDATE SET "CurrentId" = GREATEST("IdGenerator"."CurrentId", EXCLUDED."CurrentId");

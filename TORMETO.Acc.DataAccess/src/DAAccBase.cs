@@ -220,7 +220,7 @@ namespace TORMETO.Acc.DataAccess
         }
 
         /// <summary>
-        /// 列と値を検索条件の演算子で比べる SQL を返す（In / NotIn の値はリスト。Like（Contains）はリストなら含まれるか、文字列ならそのままのパターン）。
+        /// 列と値を検索条件の演算子で比べる SQL を返す（In / NotIn の値はリスト、Between は最初と最後の値の範囲。Like（Contains）はリストなら含まれるか、文字列ならそのままのパターン）。
         /// </summary>
         protected static string Compare(string column, WhereQueryOperator queryOperator, List<object> values, object value)
         {
@@ -228,12 +228,16 @@ namespace TORMETO.Acc.DataAccess
             switch (queryOperator)
             {
                 case WhereQueryOperator.NotEqual: return name + " <> " + Param(values, value);
-                case WhereQueryOperator.In: return name + " = ANY(" + Param(values, ToArray(value)) + ")";
+                case WhereQueryOperator.In:
+                case WhereQueryOperator.Or: return name + " = ANY(" + Param(values, ToArray(value)) + ")";
                 case WhereQueryOperator.NotIn: return "NOT (" + name + " = ANY(" + Param(values, ToArray(value)) + "))";
                 case WhereQueryOperator.Like:
                     return value is IEnumerable && !(value is string)
                         ? name + " = ANY(" + Param(values, ToArray(value)) + ")"
                         : name + " LIKE " + Param(values, value);
+                case WhereQueryOperator.Between:
+                    Array range = ToArray(value);
+                    return name + " BETWEEN " + Param(values, range.GetValue(0)) + " AND " + Param(values, range.GetValue(range.Length - 1));
                 case WhereQueryOperator.LessThan: return name + " < " + Param(values, value);
                 case WhereQueryOperator.LessThanOrEqual: return name + " <= " + Param(values, value);
                 case WhereQueryOperator.GreaterThan: return name + " > " + Param(values, value);
@@ -265,11 +269,11 @@ namespace TORMETO.Acc.DataAccess
         }
 
         /// <summary>
-        /// ID の検索条件を足す（演算子が In / NotIn ならリスト、指定なしなら 0 以外の値と等しい行）。
+        /// ID の検索条件を足す（演算子が In / NotIn / Or（いずれか）ならリスト、指定なしなら 0 以外の値と等しい行）。
         /// </summary>
         protected static void AddIdFilter(List<string> where, List<object> values, string column, WhereQueryOperator queryOperator, int value, List<int> collection)
         {
-            if (queryOperator == WhereQueryOperator.In || queryOperator == WhereQueryOperator.NotIn)
+            if (queryOperator == WhereQueryOperator.In || queryOperator == WhereQueryOperator.NotIn || queryOperator == WhereQueryOperator.Or)
             {
                 where.Add(Compare(column, queryOperator, values, collection ?? new List<int>()));
             }

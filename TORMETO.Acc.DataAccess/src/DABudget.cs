@@ -339,10 +339,8 @@ namespace TORMETO.Acc.DataAccess
             switch (budgetManagement)
             {
                 case BudgetManagement.Precision:
-                case BudgetManagement.Hojo:
                     return "\"HojoId\" IS NOT NULL";
                 case BudgetManagement.Overview:
-                case BudgetManagement.Rem:
                     return "\"Summary\" <> ''";
                 default:
                     return "(\"HojoId\" IS NOT NULL OR \"Summary\" <> '')";

@@ -60,11 +60,53 @@ namespace TORMETO.Acc.DataAccess
             return list;
         }
 
-        /// <summary>GetBudgetListBu</summary>
-        public List<BEBudgetReport> GetBudgetListBu(BEBudgetReportCondition budgetReportCondition, BEXComp xComp) => throw NotFilled(nameof(GetBudgetListBu));
+        /// <summary>
+        /// 予算区分の科目の予算（補助・摘要なしの行）を科目ごとに、部門ごとの期間（IntervalList）の予算額（科目の貸借の側を正）にして返します。
+        /// </summary>
+        public List<BEBudgetReport> GetBudgetListBu(BEBudgetReportCondition budgetReportCondition, BEXComp xComp)
+        {
+            Dictionary<int, BEBudgetReport> reports = new Dictionary<int, BEBudgetReport>();
+            foreach (BEBudgetCore core in this.SelectBudget(budgetReportCondition, true))
+            {
+                if (core.HojoId != 0 || !string.IsNullOrEmpty(core.Summary))
+                {
+                    continue;
+                }
+                BEBudgetReport report;
+                if (!reports.TryGetValue(core.KmkId, out report))
+                {
+                    reports.Add(core.KmkId, report = new BEBudgetReport { BudgetType = budgetReportCondition.BudgetType, KmkId = core.KmkId, MonthlyItem = NewMonthlyItems(budgetReportCondition, xComp) });
+                }
+                BEBudgetBuMonthlyItem bu = report.Bu.Find(item => item.BuId == core.BuId);
+                if (bu == null)
+                {
+                    report.Bu.Add(bu = new BEBudgetBuMonthlyItem { BuId = core.BuId, MonthlyItem = NewMonthlyItems(budgetReportCondition, xComp) });
+                }
+                AddToInterval(budgetReportCondition, xComp, bu.MonthlyItem, core);
+                AddToInterval(budgetReportCondition, xComp, report.MonthlyItem, core);
+            }
+            return new List<BEBudgetReport>(reports.Values);
+        }
 
-        /// <summary>GetRemTotalZanItemList</summary>
-        public List<BESummaryTotalResultItem> GetRemTotalZanItemList(BEBudgetReportCondition budgetReportCondition, BEComp comp, int notManageBuId, bool forUpdate) => throw NotFilled(nameof(GetRemTotalZanItemList));
+        /// <summary>
+        /// 予算の摘要ごとの実績の累計（期首から期間の最後の日まで、計上済みの仕訳のうち摘要が予算の摘要と同じ明細、科目の貸借の側を正）を返します。
+        /// </summary>
+        public List<BESummaryTotalResultItem> GetRemTotalZanItemList(BEBudgetReportCondition budgetReportCondition, BEComp comp, int notManageBuId, bool forUpdate)
+        {
+            List<object> values = new List<object>();
+            IntDate dateTo = budgetReportCondition.IntervalList.Count == 0 ? comp.EndDate : budgetReportCondition.IntervalList[budgetReportCondition.IntervalList.Count - 1].DateTo;
+            string sql = "SELECT d.\"KmkId\", r.\"Summary\", SUM(CASE WHEN d.\"DrCrMode\" = k.\"DrCrMode\" THEN 1 ELSE -1 END * "
+                + (budgetReportCondition.IsInTax ? "(d.\"Money\" + COALESCE(d.\"TaxMoney\", 0))" : "d.\"Money\"") + ") AS \"Money\" "
+                + "FROM \"JournalData\" d JOIN \"JournalHeader\" h ON h.\"Id\" = d.\"JournalHeaderId\" JOIN \"Kmk\" k ON k.\"Id\" = d.\"KmkId\" "
+                + "JOIN \"JournalRem\" r ON r.\"JournalHeaderId\" = h.\"Id\" AND r.\"LineNumber\" = d.\"LineNumber\" "
+                + "WHERE h.\"State\" = " + Param(values, JournalState.Rgt) + " AND h.\"Date\" BETWEEN " + Param(values, comp.StartDate) + " AND " + Param(values, dateTo)
+                + " AND EXISTS (SELECT 1 FROM \"Budget\" b WHERE b.\"BudgetType\" = " + Param(values, budgetReportCondition.BudgetType) + " AND b.\"KmkId\" = d.\"KmkId\" AND b.\"Summary\" = r.\"Summary\")";
+            if (budgetReportCondition.BuCondition != null && budgetReportCondition.BuCondition.BuId > 0)
+            {
+                sql += " AND d.\"BuId\" = " + Param(values, budgetReportCondition.BuCondition.BuId);
+            }
+            return this.Query<BESummaryTotalResultItem>(sql + " GROUP BY d.\"KmkId\", r.\"Summary\" ORDER BY 1, 2", values.ToArray());
+        }
 
         #region private methods
 

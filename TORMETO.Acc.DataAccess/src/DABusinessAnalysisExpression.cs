@@ -33,16 +33,33 @@ namespace TORMETO.Acc.DataAccess
         }
 
         /// <summary>DeleteItemEntryTargetKmkId</summary>
-        public void DeleteItemEntryTargetKmkId(int id) => throw NotFilled(nameof(DeleteItemEntryTargetKmkId));
+        public void DeleteItemEntryTargetKmkId(int id)
+        {
+            this.ExecuteNonQuery("DELETE FROM \"BusinessAnalysisItemEntry\" WHERE \"KmkId\" = @p0", id);
+        }
 
         /// <summary>SelectExpression</summary>
-        public List<BEBusinessAnalysisExpression> SelectExpression(List<int> intList = null, bool forUpdate = false) => throw NotFilled(nameof(SelectExpression));
+        public List<BEBusinessAnalysisExpression> SelectExpression(List<int> intList = null, bool forUpdate = false)
+        {
+            string where = intList == null ? string.Empty : " WHERE \"Id\" = ANY(@p0)";
+            string sql = "SELECT * FROM \"BusinessAnalysisExpression\"" + where + " ORDER BY \"Id\"" + (forUpdate ? " FOR UPDATE" : string.Empty);
+            return intList == null ? this.Query<BEBusinessAnalysisExpression>(sql) : this.Query<BEBusinessAnalysisExpression>(sql, intList.ToArray());
+        }
 
         /// <summary>SelectItem</summary>
-        public List<BEBusinessAnalysisItem> SelectItem(List<int> intList, bool forUpdate) => throw NotFilled(nameof(SelectItem));
+        public List<BEBusinessAnalysisItem> SelectItem(List<int> intList, bool forUpdate)
+        {
+            List<BEBusinessAnalysisItem> list = this.Query<BEBusinessAnalysisItem>("SELECT * FROM \"BusinessAnalysisItem\" WHERE \"Id\" = ANY(@p0) ORDER BY \"Code\", \"Id\"" + (forUpdate ? " FOR UPDATE" : string.Empty), intList.ToArray());
+            list.ForEach(this.SelectEntries);
+            return list;
+        }
 
         /// <summary>SelectItemCount</summary>
-        public int SelectItemCount(int id) => throw NotFilled(nameof(SelectItemCount));
+        public int SelectItemCount(int id)
+        {
+            // 勘定科目（id）を明細に使っている計算項目の数
+            return Convert.ToInt32(this.ExecuteScalar("SELECT COUNT(DISTINCT \"BusinessAnalysisItemId\") FROM \"BusinessAnalysisItemEntry\" WHERE \"KmkId\" = @p0", id));
+        }
 
         /// <summary>SelectItemEntry</summary>
         public List<BEBusinessAnalysisItemEntry> SelectItemEntry(int id, bool forUpdate)
@@ -60,7 +77,10 @@ namespace TORMETO.Acc.DataAccess
         }
 
         /// <summary>SelectItemWrapper</summary>
-        public List<BEBusinessAnalysisItem> SelectItemWrapper(int value, bool forUpdate) => throw NotFilled(nameof(SelectItemWrapper));
+        public List<BEBusinessAnalysisItem> SelectItemWrapper(int value, bool forUpdate)
+        {
+            return this.SelectItem(new List<int> { value }, forUpdate);
+        }
 
         /// <summary>SelectKmk</summary>
         public List<BEKmk> SelectKmk()
@@ -69,10 +89,17 @@ namespace TORMETO.Acc.DataAccess
         }
 
         /// <summary>UpdateExpression</summary>
-        public BEBusinessAnalysisExpression UpdateExpression(BEBusinessAnalysisExpression businessAnalysisExpression, out int affectedCount) => throw NotFilled(nameof(UpdateExpression));
+        public BEBusinessAnalysisExpression UpdateExpression(BEBusinessAnalysisExpression businessAnalysisExpression, out int affectedCount)
+        {
+            affectedCount = this.UpdateEntity("BusinessAnalysisExpression", businessAnalysisExpression, "UseMode", "StandardValue");
+            return businessAnalysisExpression;
+        }
 
         /// <summary>UpdateItem</summary>
-        public void UpdateItem(BEBusinessAnalysisItem businessAnalysisItem, out int affectedCount) => throw NotFilled(nameof(UpdateItem));
+        public void UpdateItem(BEBusinessAnalysisItem businessAnalysisItem, out int affectedCount)
+        {
+            affectedCount = this.UpdateEntity("BusinessAnalysisItem", businessAnalysisItem, ItemColumns);
+        }
 
         /// <summary>UpdateItemWrapper</summary>
         public BEBusinessAnalysisItem UpdateItemWrapper(BEBusinessAnalysisItem businessAnalysisItem, out int affectedCount)

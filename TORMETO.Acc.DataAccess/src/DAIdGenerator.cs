@@ -8,11 +8,11 @@ namespace TORMETO.BaseFramework.DataAccess
     /// </summary>
     public class DAIdGenerator : DAAccBase
     {
-        /// <summary>指定件数の ID を払い出す</summary>
+        /// <summary>指定件数の ID を払い出し、その最初の ID を返す（BCTrialBalancePattern.Create: 最初の ID は Peek の値 + 1）</summary>
         public int New(string tableName, int count)
         {
             return Convert.ToInt32(this.ExecuteScalar("INSERT INTO \"IdGenerator\" (\"TableName\", \"CurrentId\") VALUES (@p0, @p1) " +
-                "ON CONFLICT (\"TableName\") DO UPDATE SET \"CurrentId\" = \"IdGenerator\".\"CurrentId\" + @p1 RETURNING \"CurrentId\"", tableName, count));
+                "ON CONFLICT (\"TableName\") DO UPDATE SET \"CurrentId\" = \"IdGenerator\".\"CurrentId\" + @p1 RETURNING \"CurrentId\" - @p1 + 1", tableName, count));
         }
 
         /// <summary>現在のセッションで指定件数の ID を払い出す</summary>

@@ -56,7 +56,7 @@ namespace TORMETO.Acc.DataAccess
         public void BatchDeleteReflectMoneyTarget(BEPastZanReportCondition pastZanReportCondition, int kmkId, bool forUpdate, int targetBuId, BuManageMode buManageMode)
         {
             List<object> values = new List<object>();
-            this.ExecuteNonQuery("DELETE FROM \"PastZan\" WHERE " + ReflectFilter(pastZanReportCondition, kmkId, forUpdate, targetBuId, values) + " AND \"HojoId\" IS NULL", values.ToArray());
+            this.ExecuteNonQuery("DELETE FROM \"PastZan\" z WHERE " + ReflectFilter(pastZanReportCondition, kmkId, forUpdate, targetBuId, values) + " AND \"HojoId\" IS NULL", values.ToArray());
         }
 
         /// <summary>過年度実績を登録します。</summary>

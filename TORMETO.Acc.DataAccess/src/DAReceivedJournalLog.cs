@@ -25,7 +25,28 @@ namespace TORMETO.Acc.DataAccess
         }
 
         /// <summary>Select</summary>
-        public List<BEReceivedJournalLog> Select(BEReceivedJournalLogCondition receivedJournalLogCondition, bool forUpdate) => throw NotFilled(nameof(Select));
+        public List<BEReceivedJournalLog> Select(BEReceivedJournalLogCondition receivedJournalLogCondition, bool forUpdate)
+        {
+            List<object> values = new List<object>();
+            return this.SelectLogs(WhereDetailIds(receivedJournalLogCondition == null ? null : receivedJournalLogCondition.IdCollection, values), forUpdate, values.ToArray());
+        }
+
+        /// <summary>
+        /// 取引明細 ID（業種・明細 ID）の一覧に合う行の条件を返す（null なら全件、空なら 0 件）。
+        /// </summary>
+        internal static string WhereDetailIds(List<MLTransactionDetailId> ids, List<object> values)
+        {
+            if (ids == null)
+            {
+                return "true";
+            }
+            List<string> where = new List<string> { "false" };
+            foreach (MLTransactionDetailId id in ids)
+            {
+                where.Add("(\"DetailType\" = " + Param(values, id.AccountId == null ? 0 : (int)id.AccountId.IndustryType) + " AND \"DetailId\" = " + Param(values, id.DetailId) + ")");
+            }
+            return "(" + string.Join(" OR ", where) + ")";
+        }
 
         /// <summary>SelectLatestDetailId</summary>
         public IEnumerable<MLAccountInfo> SelectLatestDetailId(BEReceivedJournalLogCondition receivedJournalLogCondition) => throw NotFilled(nameof(SelectLatestDetailId));

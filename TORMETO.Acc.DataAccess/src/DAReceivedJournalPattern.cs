@@ -128,6 +128,14 @@ namespace TORMETO.Acc.DataAccess
         }
 
         /// <summary>Update8PercentTaxClass</summary>
-        public void Update8PercentTaxClass() => throw NotFilled(nameof(Update8PercentTaxClass));
+        public void Update8PercentTaxClass()
+        {
+            // 相手・手数料の 8% の消費税区分を、改定後の消費税区分 (RevisedId) に置き換える（科目・補助科目と同じ）
+            foreach (string column in new[] { "MatchTaxClassId", "FeeTaxClassId" })
+            {
+                this.ExecuteNonQuery("UPDATE \"ReceivedJournalPattern\" p SET \"" + column + "\" = COALESCE((SELECT t.\"RevisedId\" FROM \"TaxClass\" t WHERE t.\"Id\" = p.\"" + column
+                    + "\" AND t.\"Rate\" = @p0 AND COALESCE(t.\"ReducedTaxRateMode\", 0) = 0), p.\"" + column + "\")", 8m);
+            }
+        }
     }
 }

@@ -11,6 +11,10 @@ namespace TORMETO.Acc.DataAccess
     public class DATaxClassModify : DAAccBase
     {
         /// <summary>SelectIdList</summary>
-        public List<BEJournalBookId> SelectIdList(BETaxClassModifyJournalBookIdCondition taxClassModifyJournalBookIdCondition) => throw NotFilled(nameof(SelectIdList));
+        public List<BEJournalBookId> SelectIdList(BETaxClassModifyJournalBookIdCondition taxClassModifyJournalBookIdCondition)
+        {
+            // 消費税区分の一括変更の対象は、同じ条件（仕訳帳の伝票 ID の条件）で仕訳帳が選ぶ伝票
+            return DAFactory.Instance.CreateDaJournalBook().SelectIdList(taxClassModifyJournalBookIdCondition, JournalNumberMode.NonCheck);
+        }
     }
 }

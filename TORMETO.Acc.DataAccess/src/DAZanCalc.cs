@@ -56,8 +56,11 @@ namespace TORMETO.Acc.DataAccess
                 : xComp.MonthRanges.ConvertAll(monthRange => new PeriodDate { DateFrom = monthRange.FromDate, DateTo = monthRange.ToDate });
             foreach (PeriodDate interval in intervals)
             {
-                BEPastCompTerm pastTerm = pastCompTermList == null ? null : pastCompTermList.Find(term => term.StartDate <= interval.DateFrom && interval.DateFrom <= term.EndDate);
-                result[interval.DateFrom] = this.Calculate(zanCalcCondition, interval.DateFrom, interval.DateTo, pastTerm);
+                // 過年度の期間は年月（日は 0: 20250400）で表されるので、月単位で比べる
+                int month = (int)interval.DateFrom / 100;
+                BEPastCompTerm pastTerm = pastCompTermList == null ? null : pastCompTermList.Find(term => (int)term.StartDate / 100 <= month && month <= (int)term.EndDate / 100);
+                result[interval.DateFrom] = pastTerm == null ? this.Calculate(zanCalcCondition, interval.DateFrom, interval.DateTo)
+                    : this.Calculate(zanCalcCondition, new IntDate(month * 100), new IntDate((int)interval.DateTo / 100 * 100), pastTerm);
             }
             return result;
         }
@@ -77,9 +80,13 @@ namespace TORMETO.Acc.DataAccess
         /// </summary>
         private List<BEZanCalc> Calculate(BEZanCalcCondition condition, IntDate dateFrom, IntDate dateTo, BEPastCompTerm pastTerm = null)
         {
+            if (condition.CalcWay == CalcWayForZanCalc.BroughtForwardAsIs && pastTerm == null)
+            {
+                return this.CalculateByMatchKmk(condition, dateFrom, dateTo);
+            }
             List<object> values = new List<object>();
-            // 過年度は過年度実績の月（期首は月 0）を、その月の 1 日の日付残高として読む
-            string source = pastTerm == null ? null : "(SELECT \"KmkId\", \"HojoId\", \"BuId\", 0 AS \"TaxClassId\", (\"Month\" / 100) * 100 + 1 AS \"Date\", \"DrMoney\", \"CrMoney\", \"DrTaxMoney\", \"CrTaxMoney\" "
+            // 過年度は過年度実績の月（期首は 0）を、その年月（日は 0）の日付残高として読む
+            string source = pastTerm == null ? null : "(SELECT \"KmkId\", \"HojoId\", \"BuId\", 0 AS \"TaxClassId\", (\"Month\" / 100) * 100 AS \"Date\", \"DrMoney\", \"CrMoney\", \"DrTaxMoney\", \"CrTaxMoney\" "
                 + "FROM \"PastZan\" WHERE \"YearBefore\" = " + Param(values, pastTerm.YearBefore) + ")";
             string from = Param(values, dateFrom);
             string to = Param(values, dateTo);
@@ -107,6 +114,33 @@ namespace TORMETO.Acc.DataAccess
                 + "FROM " + (source ?? "\"" + (byForeignCurrency ? "DateZanFCInfo" : "DateZan") + "\"") + " z JOIN \"Kmk\" k ON k.\"Id\" = z.\"KmkId\" WHERE z.\"Date\" <= " + to + fcWhere + Where(condition, values)
                 + " GROUP BY " + keys + (byForeignCurrency ? ", z.\"ForeignCurrencyId\"" : string.Empty) + " ORDER BY " + keys.Replace("\"HojoId\"", "\"HojoId\" NULLS FIRST").Replace("\"BuId\"", "\"BuId\" NULLS FIRST");
             return this.Query<BEZanCalc>(sql, values.ToArray());
+        }
+
+        /// <summary>
+        /// 相手科目別（勘定分析表）：計上済みの仕訳の明細から、科目・相手科目ごとに期間内の借方・貸方の発生を集計する（税込みのときは税額を含める）。
+        /// </summary>
+        private List<BEZanCalc> CalculateByMatchKmk(BEZanCalcCondition condition, IntDate dateFrom, IntDate dateTo)
+        {
+            List<object> values = new List<object>();
+            string money = condition.IsInTax ? "(d.\"Money\" + COALESCE(d.\"TaxMoney\", 0))" : "d.\"Money\"";
+            string sql = "SELECT d.\"KmkId\", COALESCE(d.\"MatchKmkId\", 0) AS \"MatchKmkId\", "
+                + "SUM(CASE WHEN d.\"DrCrMode\" = " + Param(values, DrCrMode.Dr) + " THEN " + money + " ELSE 0 END) AS \"DrMoney\", "
+                + "SUM(CASE WHEN d.\"DrCrMode\" = " + Param(values, DrCrMode.Cr) + " THEN " + money + " ELSE 0 END) AS \"CrMoney\" "
+                + "FROM \"JournalData\" d JOIN \"JournalHeader\" h ON h.\"Id\" = d.\"JournalHeaderId\" WHERE h.\"State\" = " + Param(values, JournalState.Rgt)
+                + " AND h.\"Date\" BETWEEN " + Param(values, dateFrom) + " AND " + Param(values, dateTo);
+            if (condition.KmkIdList != null && condition.KmkIdList.Count > 0)
+            {
+                sql += " AND d.\"KmkId\" = ANY(" + Param(values, condition.KmkIdList.ToArray()) + ")";
+            }
+            if (condition.BuCondition != null && condition.BuCondition.IsGroup && condition.BuCondition.BuGroup != null && condition.BuCondition.BuGroup.ExpandIdList.Count > 0)
+            {
+                sql += " AND COALESCE(d.\"BuId\", 0) = ANY(" + Param(values, condition.BuCondition.BuGroup.ExpandIdList.ToArray()) + ")";
+            }
+            else if (condition.BuCondition != null && condition.BuCondition.BuId != 0)
+            {
+                sql += " AND d.\"BuId\" = " + Param(values, condition.BuCondition.BuId);
+            }
+            return this.Query<BEZanCalc>(sql + " GROUP BY 1, 2 ORDER BY 1, 2", values.ToArray());
         }
 
         /// <summary>

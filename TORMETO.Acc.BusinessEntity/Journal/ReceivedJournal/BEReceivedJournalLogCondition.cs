@@ -14,9 +14,14 @@ namespace TORMETO.Acc.BusinessEntity.Journal.ReceivedJournal
         {
         }
 
+        /// <summary>取引明細 ID の一覧（IEnumerable&lt;MLTransactionDetailId&gt;）を指定して作成します。</summary>
         public BEReceivedJournalLogCondition(object value)
         {
-            throw new NotImplementedException();
+            IEnumerable<MLTransactionDetailId> ids = value as IEnumerable<MLTransactionDetailId>;
+            if (ids != null)
+            {
+                IdCollection = new List<MLTransactionDetailId>(ids);
+            }
         }
 
         #endregion
@@ -24,6 +29,8 @@ namespace TORMETO.Acc.BusinessEntity.Journal.ReceivedJournal
         #region プロパティ
 
         public int AccountInfoCollection { get; set; }
+        /// <summary>取引明細 ID の一覧です（null なら絞り込みません）。</summary>
+        public List<MLTransactionDetailId> IdCollection { get; set; }
 
         #endregion
     }

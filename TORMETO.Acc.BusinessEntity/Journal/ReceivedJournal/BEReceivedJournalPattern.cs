@@ -6,7 +6,7 @@ namespace TORMETO.Acc.BusinessEntity.Journal.ReceivedJournal
 {
     /// <summary>BEReceivedJournalPattern です。</summary>
     [Serializable]
-    public class BEReceivedJournalPattern : BusinessEntityBase
+    public class BEReceivedJournalPattern : BusinessEntityBase, IKmkMasterLock, IBuMasterLock
     {
         #region コンストラクタ
 
@@ -24,10 +24,14 @@ namespace TORMETO.Acc.BusinessEntity.Journal.ReceivedJournal
 
         #region プロパティ
 
+        /// <summary>仕訳内の部門にかかるロックの種別です（検索で設定します）。</summary>
+        public MasterLockType BuLockType { get; set; }
         public BEJournalFeeElements FeeElements { get; set; }
         public string FeeSummaryText { get; set; }
         public BETransactionDetailKey Key { get; set; }
         public int KeyId { get; set; }
+        /// <summary>仕訳内の科目にかかるロックの種別です（検索で設定します）。</summary>
+        public MasterLockType KmkLockType { get; set; }
         public int MainBuId { get; set; }
         public BEJournalElements MainElements { get; set; }
         public BEJournalElements MatchElements { get; set; }

@@ -14,9 +14,12 @@ namespace TORMETO.Acc.BusinessEntity.Journal.ReceivedJournal
         {
         }
 
+        /// <summary>取引明細 ID（MLTransactionDetailId）、キー文字列、受入仕訳状態から作成します。</summary>
         public BETransactionDetail(object value, object value1, object value2)
         {
-            throw new NotImplementedException();
+            Id = (MLTransactionDetailId)value;
+            Key = (string)value1;
+            Status = (BEReceivedJournalStatus)value2;
         }
 
         #endregion

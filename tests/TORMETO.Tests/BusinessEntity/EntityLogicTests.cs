@@ -306,5 +306,22 @@ namespace TORMETO.Tests.BusinessEntity
             terms[0].EndDate = new IntDate(2023, 3, 30);
             Assert.False(BEPastCompTerm.CheckChain(xComp, terms));
         }
+
+        [Fact]
+        public void ReserveNextScheduledDate_FollowsTypeFromTheDayAfterLastRegist()
+        {
+            // 毎月 31 日（2 月は月末）: 前回登録日 1/31 の次は 2/29（2024 年はうるう年）
+            var monthly = new BEReserve { Type = ReserveJournalType.Monthly, Month = MonthFlags.January | MonthFlags.February, Day = (Days)31, ReserveDate = new IntDate(2024, 1, 1), LastRegistDate = new IntDate(2024, 1, 31) };
+            Assert.Equal(new IntDate(2024, 2, 29), ReserveTool.GetNextScheduledDate(monthly));
+
+            // 毎月 最終週の金曜日、未登録なら予約日から
+            monthly.Day = Days.None; monthly.WeekIndex = WeekIndexFlags.Last; monthly.DayOfWeek = DayOfWeekFlags.Friday; monthly.LastRegistDate = IntDate.Empty;
+            Assert.Equal(new IntDate(2024, 1, 26), ReserveTool.GetNextScheduledDate(monthly));
+
+            // 毎週 月曜日、1 回は予約日のまま
+            var weekly = new BEReserve { Type = ReserveJournalType.Weekly, DayOfWeek = DayOfWeekFlags.Monday, LastRegistDate = new IntDate(2024, 4, 1) };
+            Assert.Equal(new IntDate(2024, 4, 8), ReserveTool.GetNextScheduledDate(weekly));
+            Assert.Equal(new IntDate(2024, 5, 3), ReserveTool.GetNextScheduledDate(new BEReserve { Type = ReserveJournalType.MovingDate, ReserveDate = new IntDate(2024, 5, 3), LastRegistDate = new IntDate(2024, 4, 1) }));
+        }
     }
 }

@@ -75,14 +75,14 @@ namespace TORMETO.Tests.Jobs.J4
             JobDataArea.LogOn(DataArea, clerk);
             journal = BCFactory.Instance.CreateBCJournal();
             BEInputSlip clerksSlip = JobDataArea.Ok(journal.Create(CreateSlip(new IntDate(2026, 6, 11), "841", "111", 300m, false))).Target;
-            Assert.Equal(BusinessStatus.Error, journal.Approve(Approval(clerksSlip), true).Status);
+            Assert.Contains("承認権がない", journal.Approve(Approval(clerksSlip), true).ErrorMessage);
 
             // 責任者は他人の伝票を承認できるが、自分の入力した伝票は（会社が自己承認を認めないので）承認できない
             JobDataArea.LogOn(DataArea, UserId);
             journal = BCFactory.Instance.CreateBCJournal();
             BEJournalApprove approved = JobDataArea.Ok(journal.Approve(Approval(clerksSlip), true)).Target;
             Assert.NotEqual(default(DateTime), approved.ApprovalDateTime);
-            Assert.Equal(BusinessStatus.Error, journal.Approve(Approval(managersSlip), true).Status);
+            Assert.Contains("自分入力仕訳", journal.Approve(Approval(managersSlip), true).ErrorMessage);
         }
 
         [Fact]

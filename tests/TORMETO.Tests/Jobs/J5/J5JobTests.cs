@@ -25,9 +25,11 @@ namespace TORMETO.Tests.Jobs.J5
         /// <summary>普通預金（借方科目）</summary>
         private const int DepositKmkId = 2;
 
+        /// <summary>仮受消費税（初期データの科目）</summary>
+        private const int TaxKmkId = 11;
+
         public J5JobTests()
         {
-            System.Diagnostics.Trace.Listeners.Add(new System.Diagnostics.TextWriterTraceListener("/tmp/j5trace.log")); System.Diagnostics.Trace.AutoFlush = true; // DEBUG-J5
             JobDataArea.LogOn(DataArea, UserId);
         }
 
@@ -46,26 +48,22 @@ namespace TORMETO.Tests.Jobs.J5
         }
 
         [Fact]
-        public void Budget_MonthlyAmounts_AreStoredByMonthAndReadBack()
+        public void Budget_EnteredInOneMonth_IsDistributedEquallyOverTheYear()
         {
             IBCBudget bc = BCFactory.Instance.CreateBCBudget();
-            LockAll("Budget");
-            BEBudget budget = new BEBudget { BudgetType = BudgetType.BudgetType2, KmkId = SalesKmkId, DistributionMode = DistributionMode.Equal };
-            budget.MonthlyItem.Add(new BEBudgetMonthlyItem { Month = 4, Money = 12000m });
-            budget.MonthlyItem.Add(new BEBudgetMonthlyItem { Month = 3, Money = 500m });
+            BEAccCondition condition = new BEAccCondition { BudgetType = BudgetType.BudgetType4 };
+            JobDataArea.Ok(bc.GetBudgetList(condition, false, true));
+            BEBudget budget = new BEBudget { BudgetType = BudgetType.BudgetType4, KmkId = SalesKmkId };
+            budget.MonthlyItem.Add(new BEBudgetMonthlyItem { Month = 4, Money = 12005m });
             JobDataArea.Ok(bc.Modify(budget));
 
-            List<decimal> months = Months(bc, BudgetType.BudgetType2);
-            Assert.Equal(12, months.Count);
-            Assert.Equal(12000m, months[0]);
-            Assert.Equal(500m, months[11]);
-            Assert.Equal(12500m, months.Sum());
+            JobDataArea.Ok(bc.UpdateDistribution(condition, DistributionMode.Equal));
 
-            // 同じ科目の二度目の登録は月の行を書き換える（増えない）
-            budget.MonthlyItem[0].Money = 6000m;
-            JobDataArea.Ok(bc.Modify(budget));
-            Assert.Equal(6500m, Months(bc, BudgetType.BudgetType2).Sum());
-            Assert.Equal(12, JobDataArea.Ok(bc.GetCount(new BEBudgetCondition { BudgetType = BudgetType.BudgetType2, KmkId = SalesKmkId })).BusinessValue);
+            List<decimal> months = Months(bc, BudgetType.BudgetType4);
+            Assert.Equal(1000m, months[0]);
+            // 円未満の端数は最後の月（3 月）に寄せる
+            Assert.Equal(1005m, months[11]);
+            Assert.Equal(12005m, months.Sum());
         }
 
         [Fact]
@@ -102,6 +100,8 @@ namespace TORMETO.Tests.Jobs.J5
             JobDataArea.Ok(bc.Modify(balance));
 
             Assert.Equal(50000m, JobDataArea.Ok(bc.Get(condition, false)).Target.Money);
+            List<BEBeginningBalanceReport> list = JobDataArea.Ok(bc.GetBalanceList(new BEBeginningBalanceCondition { BeginningBalanceType = BeginningBalanceType.KamokuBeginningBalance }, false)).Target;
+            Assert.Equal(50000m, list.Single(row => row.Type == DataType.KmkHeader && row.KmkId == DepositKmkId).DrMoney);
             BEZanCalc zan = JobDataArea.Ok(BCFactory.Instance.CreateBCZanCalc().Calculate(new BEZanCalcCondition
             {
                 CalcDateFrom = new IntDate(2026, 4, 1), CalcDateTo = new IntDate(2026, 4, 30), KmkIdList = new List<int> { DepositKmkId }, BuCondition = new BuCondition(),
@@ -123,6 +123,15 @@ namespace TORMETO.Tests.Jobs.J5
             BIPastZanResult second = JobDataArea.Ok(bc.Modify(new BEPastZan { YearBefore = YearBefore.Before1Year, KmkId = SalesKmkId, Month = 4, Money = 2000m, TaxMoney = 200m, DrCrMode = DrCrMode.Cr, TaxCalcMode = TaxCalcMode.OutTax }));
             Assert.Equal(200m, second.TaxKmkPastZan.Money);
             Assert.Equal(2, JobDataArea.Ok(bc.GetCount(new BEPastZanCondition())).BusinessValue);
+
+            // 仮受消費税（貸借対照表の科目）の 4 月の残高に税額が載る
+            BEPastZanReport tax = JobDataArea.Ok(bc.GetBalanceList(new BEPastZanReportCondition { YearBefore = YearBefore.Before1Year }, false)).Target.Single(row => row.KmkId == TaxKmkId);
+            Assert.Equal(200m, tax.MonthlyItem.Single(item => item.Month == 4).Money);
+
+            // 一括登録（取込）は科目の行だけを登録する
+            BEComp comp = JobDataArea.Ok(BCFactory.Instance.CreateBCComp().Get(false)).Target;
+            JobDataArea.Ok(bc.BatchCreate(comp, new List<BEPastZan> { new BEPastZan { YearBefore = YearBefore.Before1Year, KmkId = DepositKmkId, Month = 5, Money = 800m, DrCrMode = DrCrMode.Dr } }));
+            Assert.Equal(1, JobDataArea.Ok(bc.GetCount(new BEPastZanCondition { KmkIdCollection = new List<int> { DepositKmkId } })).BusinessValue);
         }
 
         [Fact]

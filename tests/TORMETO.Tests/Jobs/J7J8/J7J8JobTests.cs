@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using TORMETO.Acc.BusinessComponent;
 using TORMETO.Acc.BusinessEntity;
+using TORMETO.Acc.DataAccess;
 using TORMETO.BaseFramework;
 using TORMETO.BaseFramework.BusinessComponent;
 using Xunit;
@@ -20,6 +21,8 @@ namespace TORMETO.Tests.Jobs.J7J8
         private const string DataArea = "j7j8_jobs";
 
         private const string UserId = "j7j8user";
+
+        private readonly int m_BankHojoId;
 
         public J7J8JobTests()
         {
@@ -50,7 +53,7 @@ namespace TORMETO.Tests.Jobs.J7J8
             context.LogOnUserId = UserId;
             BEXComp xComp = new BEXComp
             {
-                Comp = new BEComp { Code = "001", Name = "試算表の会社", Kana = "ｼｻﾝﾋｮｳ", Number = 1, StartDate = new IntDate(2026, 4, 1), EndDate = new IntDate(2027, 3, 31), KmkCodeLength = 3, KmkCodeFillZero = true, DefaultKmkAttributePattern = 1, DataVersion = "5.50" },
+                Comp = new BEComp { Code = "001", Name = "試算表の会社", Kana = "ｼｻﾝﾋｮｳ", Number = 3, StartDate = new IntDate(2026, 4, 1), EndDate = new IntDate(2027, 3, 31), KmkCodeLength = 3, KmkCodeFillZero = true, DefaultKmkAttributePattern = 1, DataVersion = "5.50" },
                 MonthRanges = Enumerable.Range(0, 12).Select(i => new BEMonthRange
                 {
                     OrderNumber = i + 1, Month = (i + 3) % 12 + 1, Year = i < 9 ? 2026 : 2027, State = true, FromDate = new IntDate(2026, 4, 1).AddMonths(i),
@@ -69,7 +72,8 @@ namespace TORMETO.Tests.Jobs.J7J8
             }
             context.LogOnDataArea = DataArea;
             Check(BCFactory.Instance.CreateBCAreaUser().Create(new BEAreaUser { UserId = UserId, NameCache = UserId, ShortNameCache = UserId, AlterRight = AlterRight.Original, ApprovalRight = ApprovalLevel.Level9, JournalLockRight = true }));
-            Post(new IntDate(2026, 4, 1), "131", "511", 1000000m, "資本金の払込み");
+            m_BankHojoId = Check(BCFactory.Instance.CreateBCHojo().Create(new BEHojo { KmkId = KmkId("131"), Code = "001", ExtendedCode = "001", Name = "東西銀行", DrTaxClassId = 1, CrTaxClassId = 1 }, false)).Target.Id;
+            Post(new IntDate(2026, 4, 1), "131", "511", 1000000m, "資本金の払込み", m_BankHojoId);
             Post(new IntDate(2026, 4, 10), "111", "611", 300000m, "現金売上");
             Post(new IntDate(2026, 5, 15), "841", "111", 20000m, "出張旅費");
         }
@@ -126,7 +130,99 @@ namespace TORMETO.Tests.Jobs.J7J8
             Assert.Equal(new IntDate(2026, 5, 15), output.HeaderList.Single(header => header.Id == output.DataList[1].JournalHeaderId).Date);
         }
 
-        private static void Post(IntDate date, string drCode, string crCode, decimal money, string summary)
+        [Fact]
+        public void PrevComparisonMonthly_ByHojo_ComparesEachMonthWithThePreviousYear()
+        {
+            // 前年（過年度 1 年前）の実績: 期首残高 500,000、2025 年 5 月の入金 200,000（補助 東西銀行）
+            Check(BCFactory.Instance.CreateBCPastCompTerm().Initialize());
+            BPContext context = CallContextAccessor.GetBPContext();
+            context.OpenSession();
+            try
+            {
+                DAPastZan pastZan = DAFactory.Instance.CreateDAPastZan();
+                pastZan.Insert(new BEPastZanCore { YearBefore = YearBefore.Before1Year, Month = IntDate.Empty, JournalClass = JournalClass.Kisyu, KmkId = KmkId("131"), HojoId = m_BankHojoId, DrMoney = 500000m });
+                pastZan.Insert(new BEPastZanCore { YearBefore = YearBefore.Before1Year, Month = new IntDate(2025, 5, 1), JournalClass = JournalClass.Normal, KmkId = KmkId("131"), HojoId = m_BankHojoId, DrMoney = 200000m });
+            }
+            finally
+            {
+                context.CloseSession();
+            }
+            BEAccCondition condition = new BEAccCondition { Kmk = KmkId("131"), CalcType = CalcType.Balance, IntervalType = IntervalType.Month };
+            condition.IntervalList.AddRange(Enumerable.Range(0, 3).Select(i => new PeriodDate { DateFrom = new IntDate(2026, 4, 1).AddMonths(i), DateTo = new IntDate(2026, 4, 1).AddMonths(i + 1).AddDays(-1) }));
+
+            BIPrevComparisonMonthlyHojoResult result = Check(BCFactory.Instance.CreateBCPrevComparisonMonthly().CalculateOutput_Hojo(condition));
+
+            // 月末残高: 当年は 4/1 の入金から 1,000,000、前年は期首 500,000 に 5 月の 200,000 が加わる
+            BEPrevComparisonMonthlyHojo bank = result.PrevComparisonMonthlyHojoList.Single(row => row.Type == DataType.Normal);
+            Assert.Equal(m_BankHojoId, bank.HojoId);
+            Assert.Equal(new[] { 1000000m, 1000000m, 1000000m }, bank.ItemList.Select(item => item.Money));
+            Assert.Equal(new[] { 500000m, 700000m, 700000m }, bank.ItemList.Select(item => item.PrevMoney));
+            Assert.Equal(200m, bank.ItemList[0].Ratio);
+            // 補助の合計と科目との差額（補助のない金額）
+            Assert.Equal(bank.ItemList.Select(item => item.Money), result.PrevComparisonMonthlyHojoList.Single(row => row.Type == DataType.Total).ItemList.Select(item => item.Money));
+            Assert.All(result.PrevComparisonMonthlyHojoList.Single(row => row.Type == DataType.Difference).ItemList, item => Assert.Equal(0m, item.Money));
+        }
+
+        [Fact]
+        public void JournalBook_ListsThePostedJournals_LineByLineWithTheirSummaries()
+        {
+            IBCJournalBook book = BCFactory.Instance.CreateBCJournalBook();
+            List<BEJournalBookId> ids = Check(book.FindIdList(JournalBookFindIdType.JournalBook, new BEAccCondition { CalcDateFrom = new IntDate(2026, 4, 1), CalcDateTo = new IntDate(2026, 4, 30) })).Target;
+            BIJournalBookResult output = Check(book.ReadOutput(ids, SortOrderTypeFlags.None, false));
+
+            // 4 月の 2 枚（5 月の伝票は出ない）を日付順に、借方・貸方の 1 行ずつ
+            Assert.Equal(2, output.HeaderList.Count);
+            Assert.Equal(new[] { "資本金の払込み", "現金売上" }, output.DetailList.Select(detail => detail.Data.Summary));
+            BEJournalBookData sales = output.DetailList[1].Data;
+            Assert.Equal(new object[] { KmkId("111"), 300000m, KmkId("611"), 300000m }, new object[] { sales.DrKmkId, sales.DrMoney, sales.CrKmkId, sales.CrMoney });
+            Assert.Equal(new IntDate(2026, 4, 10), output.DetailList[1].Header.Date);
+        }
+
+        [Fact]
+        public void JournalCheckList_ListsTheSlips_AndTheHistoryOfAModifiedSlip()
+        {
+            IBCJournal journal = BCFactory.Instance.CreateBCJournal();
+            IBCJournalCheckList checkList = BCFactory.Instance.CreateBCJournalCheckList();
+            BEJournalCheckListHeader sales = Check(checkList.FindList(CheckListType.OnlyHeader, new BEAccCondition { CalcDateFrom = new IntDate(2026, 4, 10), CalcDateTo = new IntDate(2026, 4, 10) })).Target.Single();
+            BEInputSlip slip = Check(journal.Find(new BEInputSlipCondition { JournalHeaderIdCollection = new List<int> { sales.Id }, JournalHeaderIdOperator = WhereQueryOperator.In })).Target.Single();
+            slip.InputSlipDataList[0].DrMoney = slip.InputSlipDataList[0].CrMoney = 310000m;
+            int modifiedId = Check(journal.Modify(slip, false)).Target.InputSlipHeader.Id;
+
+            // 修正後の一覧は修正した伝票だけを出し、その履歴は修正前（削除）から修正後へたどる
+            List<BEJournalCheckListHeader> list = Check(checkList.FindList(CheckListType.OnlyHeader, new BEAccCondition { CalcDateFrom = new IntDate(2026, 4, 1), CalcDateTo = new IntDate(2026, 5, 31) })).Target;
+            Assert.Equal(3, list.Count);
+            Assert.Equal(sales.Id, list.Single(header => header.Id == modifiedId).OldId);
+            Assert.Equal(new[] { sales.Id, modifiedId }, Check(checkList.GetHistoryList(modifiedId)).Target.Select(header => header.Id));
+        }
+
+        [Fact]
+        public void TrialBalance_ZeroYenOption_KeepsAccountsWithoutAmounts_AndRatiosAreSharesOfTheTotalRow()
+        {
+            BITrialBalanceResult result = Check(BCFactory.Instance.CreateBCTrialBalance().CalculateOutput(TrialBalanceType.Normal, new BEAccCondition
+            {
+                TrialBalanceHeaderId = 1, CalcDateFrom = new IntDate(2026, 4, 1), CalcDateTo = new IntDate(2026, 4, 30), OtherCondition = { Is0Yen = true },
+            }, OutputSheetTypeFlags.BSType01));
+
+            // 0 円の科目（売掛金）も出し、資産の各行の構成比は資産合計（1,300,000）に対する割合
+            Assert.Equal(0m, result.BSList.Single(row => row.KmkId == KmkId("152")).Zan);
+            Assert.Equal(23.1m, result.BSList.Single(row => row.KmkId == KmkId("111")).Ratio);
+            Assert.Equal(100m, result.BSList.Single(row => row.ItemName == "資産合計").Ratio);
+            // 損益計算書を指定しなくても、貸借対照表の行は集計される（件数・合計は指定したときだけ）
+            Assert.Empty(result.PLList);
+            Assert.Equal(0, result.JournalCount);
+        }
+
+        [Fact]
+        public void GeneralLedger_PeriodStartingLater_OpensWithTheBalanceOfEarlierJournals()
+        {
+            IBCGeneralLedger ledger = BCFactory.Instance.CreateBCGeneralLedger();
+            BIGeneralLedgerIdListResult ids = Check(ledger.FindIdList(GeneralLedgerFindIdType.Kaikei, new BEAccCondition { Kmk = KmkId("111"), CalcDateFrom = new IntDate(2026, 5, 1), CalcDateTo = new IntDate(2026, 5, 31) }));
+
+            Assert.Equal(300000m, ids.ZenZan);
+            Assert.Single(ids.IdList);
+        }
+
+        private static void Post(IntDate date, string drCode, string crCode, decimal money, string summary, int drHojoId = 0)
         {
             BEInputSlip slip = new BEInputSlip();
             slip.InputSlipHeader.Date = date;
@@ -135,7 +231,7 @@ namespace TORMETO.Tests.Jobs.J7J8
             slip.InputSlipHeader.InputMode = JournalInputMode.Normal;
             slip.InputSlipDataList.Add(new BEInputSlipData
             {
-                DrKmkId = KmkId(drCode), DrBuId = 1, DrTaxClassId = 1, DrMoney = money, CrKmkId = KmkId(crCode), CrBuId = 1, CrTaxClassId = 1, CrMoney = money, Summary = summary,
+                DrKmkId = KmkId(drCode), DrHojoId = drHojoId, DrBuId = 1, DrTaxClassId = 1, DrMoney = money, CrKmkId = KmkId(crCode), CrBuId = 1, CrTaxClassId = 1, CrMoney = money, Summary = summary,
             });
             Check(BCFactory.Instance.CreateBCJournal().Create(slip));
         }

@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using TORMETO.Acc.BusinessComponent;
+using TORMETO.Acc.BusinessEntity;
+using TORMETO.BaseFramework;
+using Xunit;
+
+namespace TORMETO.Tests.Jobs.J10
+{
+    /// <summary>
+    /// 001 のジョブ J10（予算実績対比、経営分析、損益分岐点、ABC 分析、科目分析）を BCFactory から PostgreSQL に対して通します。
+    /// </summary>
+    public class J10JobTests : IDisposable
+    {
+        private readonly J10DataArea m_Area = new J10DataArea("j10_jobs");
+
+        public void Dispose()
+        {
+            m_Area.Dispose();
+        }
+
+        [Fact]
+        public void BreakEvenPoint_SplitsCostsIntoVariableAndFixed()
+        {
+            BEKmk cash = m_Area.Kmk("111");
+            BEKmk sales = m_Area.CreateKmk("612", "製品売上", "611", KmkAttributeGroupType.None, ConstantVariableCostMode.SalesAmount, 0m);
+            BEKmk purchase = m_Area.CreateKmk("712", "材料仕入", "711", KmkAttributeGroupType.CostOfSales, ConstantVariableCostMode.VariableCost, 30m);
+            BEKmk salary = m_Area.CreateKmk("822", "役員報酬", "821", KmkAttributeGroupType.SalesExpense, ConstantVariableCostMode.FixedCost, 0m);
+            m_Area.Post(new IntDate(20260410), cash, sales, 10000m);
+            m_Area.Post(new IntDate(20260415), purchase, cash, 4001m);
+            m_Area.Post(new IntDate(20260420), salary, cash, 2000m);
+
+            BEAccCondition condition = new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430), CalculationType1 = CalculationType.Month, CalculationType2 = CalculationType.None };
+            List<BEBreakEvenPoint> rows = J10DataArea.Check(BCFactory.Instance.CreateBCBreakEvenPoint().CalculateOutput(condition, false)).Target;
+
+            Assert.Equal(10000m, rows.Single(row => row.Type == ChangePLItemType.Sales).Item.Money1);
+            Assert.Equal(2801m, rows.Single(row => row.Type == ChangePLItemType.VariableCost).Item.Money1);
+            Assert.Equal(7199m, rows.Single(row => row.Type == ChangePLItemType.ContributionMargin).Item.Money1);
+            Assert.Equal(3200m, rows.Single(row => row.Type == ChangePLItemType.FixedCost).Item.Money1);
+        }
+
+        [Fact]
+        public void BudgetComparison_DiffAndRatioFollowFromBudgetAndActual()
+        {
+            BEKmk cash = m_Area.Kmk("111");
+            BEKmk sales = m_Area.Kmk("611");
+            m_Area.Budget(sales, 8000m);
+            m_Area.Post(new IntDate(20260410), cash, sales, 10000m);
+
+            BEAccCondition condition = new BEAccCondition { BudgetType = BudgetType.BudgetType1, CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430) };
+            condition.IntervalList.Add(new PeriodDate { DateFrom = new IntDate(20260401), DateTo = new IntDate(20260430) });
+            BIBudgetComparisonReportResult result = J10DataArea.Check(BCFactory.Instance.CreateBCBudgetComparisonReport().CalculateOutput(condition, OutputSheetTypeFlags.SOKUHO_AND_KANI, false, false));
+
+            BEBudgetReportItem item = result.PLList.Single(row => row.KmkId == sales.Id).ItemList[0];
+            Assert.Equal(8000m, item.BudgetMoney);
+            Assert.Equal(10000m, item.ResultsMoney);
+            Assert.Equal(2000m, item.DiffMoney);
+            Assert.Equal(125.0m, item.Ratio);
+        }
+        [Fact]
+        public void ABCAnalysis_RanksSubAccountsByBalance()
+        {
+            BEKmk receivable = m_Area.Kmk("152");
+            BEKmk sales = m_Area.Kmk("611");
+            int east = m_Area.CreateHojo(receivable, "001", "東商店");
+            int west = m_Area.CreateHojo(receivable, "002", "西商店");
+            m_Area.Post(new IntDate(20260410), receivable, sales, 3000m, east);
+            m_Area.Post(new IntDate(20260411), receivable, sales, 7000m, west);
+
+            BEAccCondition condition = new BEAccCondition { Kmk = receivable.Id, CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430) };
+            List<BEABCAnalysis> rows = J10DataArea.Check(BCFactory.Instance.CreateBCABCAnalysis().CalculateOutput(condition)).Target;
+
+            Assert.Equal(new[] { west, east }, rows.Select(row => row.HojoId).ToArray());
+            Assert.Equal(new[] { 7000m, 3000m }, rows.Select(row => row.Zan).ToArray());
+        }
+
+        [Fact]
+        public void AccountAnalysis_BreaksAnAccountDownByCounterAccount()
+        {
+            BEKmk deposit = m_Area.Kmk("131");
+            BEKmk sales = m_Area.Kmk("611");
+            BEKmk purchase = m_Area.Kmk("711");
+            m_Area.Post(new IntDate(20260410), deposit, sales, 10000m);
+            m_Area.Post(new IntDate(20260420), purchase, deposit, 4000m);
+
+            BEAccCondition condition = new BEAccCondition { Kmk = deposit.Id, CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430) };
+            List<BEAccountAnalysisReport> rows = J10DataArea.Check(BCFactory.Instance.CreateBCAccountAnalysisReport().CalculateOutput(condition)).Target;
+
+            Assert.Equal(10000m, rows.Single(row => row.KmkId == sales.Id).DrMoney);
+            Assert.Equal(4000m, rows.Single(row => row.KmkId == purchase.Id).CrMoney);
+            Assert.Equal(6000m, rows.Single(row => row.Type == DataType.Carried).CrBalance);
+            BEAccountAnalysisReport total = rows.Single(row => row.Type == DataType.Total);
+            Assert.Equal(total.DrBalance, total.CrBalance);
+        }
+        [Fact]
+        public void BusinessAnalysis_ExpressionOverItemsOfAccounts()
+        {
+            BEKmk cash = m_Area.Kmk("111");
+            BEKmk sales = m_Area.Kmk("611");
+            BEKmk purchase = m_Area.Kmk("711");
+            IBCBusinessAnalysisExpression bc = BCFactory.Instance.CreateBCBusinessAnalysisExpression();
+            List<BEBusinessAnalysisItem> items = J10DataArea.Check(bc.Find()).Target;
+            foreach (var pair in new[] { Tuple.Create("C01", sales), Tuple.Create("C02", purchase) })
+            {
+                BEBusinessAnalysisItem item = items.Single(target => target.Code == pair.Item1);
+                item.BusinessAnalysisItemEntryList = new List<BEBusinessAnalysisItemEntry> { new BEBusinessAnalysisItemEntry { DataType = BusinessAnalysisItemEntryDataType.Kmk, MarkType = MarkType.Plus, KmkId = pair.Item2.Id } };
+                J10DataArea.Check(bc.Modify(item));
+            }
+            m_Area.InsertExpression(1, "仕入比率", "C02/C01*100", 50m);
+            m_Area.Post(new IntDate(20260410), cash, sales, 10000m);
+            m_Area.Post(new IntDate(20260420), purchase, cash, 4000m);
+
+            BEAccCondition condition = new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430) };
+            BIBusinessAnalysisReportResult result = J10DataArea.Check(BCFactory.Instance.CreateBCBusinessAnalysisReport().CalculateOutput(condition));
+
+            BEBusinessAnalysisReport ratio = result.ProfitabilityList.Single();
+            Assert.Equal(40.0m, ratio.Value);
+            Assert.Equal(50m, ratio.ComparisonValue);
+            Assert.Equal(80m, ratio.Ratio);
+        }
+    }
+}

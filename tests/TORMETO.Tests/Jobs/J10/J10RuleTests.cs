@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using TORMETO.Acc.BusinessComponent;
+using TORMETO.Acc.BusinessEntity;
+using TORMETO.BaseFramework;
+using TORMETO.BaseFramework.BusinessComponent;
+using Xunit;
+
+namespace TORMETO.Tests.Jobs.J10
+{
+    /// <summary>
+    /// J10 の計算が拠り所にする規則（期首からの累計の合計列、0 円科目の省略、固定費の比率）を BCFactory から確かめます。
+    /// </summary>
+    public class J10RuleTests : IDisposable
+    {
+        private readonly J10DataArea m_Area = new J10DataArea("j10_rules");
+
+        public void Dispose()
+        {
+            m_Area.Dispose();
+        }
+
+        [Fact]
+        public void BudgetComparison_TotalFromBegin_IsTheResultSinceTheFirstMonth_AndAccountsWithoutMoneyAreLeftOut()
+        {
+            BEKmk cash = m_Area.Kmk("111");
+            BEKmk sales = m_Area.Kmk("611");
+            // 期首からの累計は予算管理方法（摘要別・補助別）ごとに集める：予算 1 を摘要別にする
+            IBCBudgetClass budgetClasses = BCFactory.Instance.CreateBCBudgetClass();
+            BusinessEntityWithLockResult<BEBudgetClass> budgetClass = J10DataArea.Check(budgetClasses.Get(J10DataArea.Check(budgetClasses.Find(new BEBudgetClassCondition { BudgetType = BudgetType.BudgetType1 })).Target.Single().Id, true));
+            budgetClass.Target.BudgetManagement = BudgetManagement.Overview;
+            J10DataArea.Check(budgetClasses.Modify(budgetClass.Target));
+            BCCommonFactory.Instance.CreateBCExclusiveRecord().BatchUnlock(new List<BEExclusiveRecord> { budgetClass.ExclusiveRecord });
+            m_Area.Budget(sales, 8000m, 4000m);
+            m_Area.Post(new IntDate(20260410), cash, sales, 10000m);
+            m_Area.Post(new IntDate(20260512), cash, sales, 3000m);
+
+            BEAccCondition condition = new BEAccCondition { BudgetType = BudgetType.BudgetType1, CalcDateFrom = new IntDate(20260501), CalcDateTo = new IntDate(20260531) };
+            condition.IntervalList.Add(new PeriodDate { DateFrom = new IntDate(20260501), DateTo = new IntDate(20260531) });
+            IBCBudgetComparisonReport bc = BCFactory.Instance.CreateBCBudgetComparisonReport();
+            BEBudgetComparisonReport plain = J10DataArea.Check(bc.CalculateOutput(condition, OutputSheetTypeFlags.SOKUHO_PRINT, false, false)).PLList.Single();
+            condition.OtherCondition.IncludesJournalClassFromBegin = true;
+            BEBudgetComparisonReport fromBegin = J10DataArea.Check(bc.CalculateOutput(condition, OutputSheetTypeFlags.SOKUHO_PRINT, false, false)).PLList.Single();
+
+            Assert.Equal(sales.Id, plain.KmkId);
+            Assert.Equal(4000m, plain.Total.BudgetMoney);
+            Assert.Equal(3000m, plain.Total.ResultsMoney);
+            Assert.Equal(-1000m, plain.Total.DiffMoney);
+            Assert.Equal(13000m, fromBegin.Total.ResultsMoney);
+            Assert.Equal(3000m, fromBegin.ItemList.Single().ResultsMoney);
+        }
+
+        [Fact]
+        public void BreakEvenPoint_FixedShareIsRoundedBeforeTheVariablePart_AndUnusedAccountsAreOmitted()
+        {
+            BEKmk cash = m_Area.Kmk("111");
+            BEKmk sales = m_Area.CreateKmk("612", "製品売上", "611", KmkAttributeGroupType.None, ConstantVariableCostMode.SalesAmount, 0m);
+            BEKmk outsourcing = m_Area.CreateKmk("713", "外注費", "711", KmkAttributeGroupType.None, ConstantVariableCostMode.VariableCost, 33.3m);
+            m_Area.CreateKmk("714", "運賃", "711", KmkAttributeGroupType.None, ConstantVariableCostMode.VariableCost, 0m);
+            m_Area.Post(new IntDate(20260410), cash, sales, 9000m);
+            m_Area.Post(new IntDate(20260415), outsourcing, cash, 1001m);
+
+            BEAccCondition condition = new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430), CalculationType1 = CalculationType.Month, CalculationType2 = CalculationType.None };
+            List<BEBreakEvenPoint> rows = J10DataArea.Check(BCFactory.Instance.CreateBCBreakEvenPoint().CalculateOutput(condition, false)).Target;
+
+            // 固定費分 333（1001 × 33.3% の四捨五入）、変動費分 668
+            Assert.Equal(668m, rows.Single(row => row.Type == ChangePLItemType.VariableCost).Item.Money1);
+            Assert.Equal(333m, rows.Single(row => row.Type == ChangePLItemType.FixedCost).Item.Money1);
+            Assert.Equal(8332m, rows.Single(row => row.Type == ChangePLItemType.ContributionMargin).Item.Money1);
+            // 発生のない 714 は省かれる（0 円科目を含めない）
+            List<int> kmkIds = KmkIds(rows).ToList();
+            Assert.Contains(outsourcing.Id, kmkIds);
+            Assert.DoesNotContain(m_Area.Kmk("714").Id, kmkIds);
+        }
+
+        [Fact]
+        public void BusinessAnalysisExpression_ModifiedOnlyUnderItsLock_AndOnlyUseModeAndStandardValueChange()
+        {
+            m_Area.InsertExpression(1, "売上高", "C01", 100m);
+            IBCBusinessAnalysisExpression bc = BCFactory.Instance.CreateBCBusinessAnalysisExpression();
+            List<BEBusinessAnalysisExpression> changed = new List<BEBusinessAnalysisExpression> { new BEBusinessAnalysisExpression { Id = 1, UseMode = false, StandardValue = 250m, Expression = "C02" } };
+
+            Assert.Equal(BusinessStatus.Error, bc.ModifyExpression(changed).Status);
+
+            BEExclusiveRecord record = new BEExclusiveRecord("BusinessAnalysisExpression", 0);
+            J10DataArea.Check(BCCommonFactory.Instance.CreateBCExclusiveRecord().Lock(record));
+            try
+            {
+                J10DataArea.Check(bc.ModifyExpression(changed));
+            }
+            finally
+            {
+                BCCommonFactory.Instance.CreateBCExclusiveRecord().BatchUnlock(new List<BEExclusiveRecord> { record });
+            }
+            BEBusinessAnalysisExpression stored = J10DataArea.Check(bc.Find_Expression()).Target.Single();
+            Assert.Equal(250m, stored.StandardValue);
+            Assert.False(stored.UseMode);
+            Assert.Equal("C01", stored.Expression);
+        }
+
+        private static IEnumerable<int> KmkIds(IEnumerable<BEBreakEvenPoint> rows)
+        {
+            return (rows ?? Enumerable.Empty<BEBreakEvenPoint>()).SelectMany(row => (row.KmkList ?? new List<BEBreakEvenPointKmk>()).Select(kmk => kmk.KmkId).Concat(KmkIds(row.ChildItem)));
+        }
+    }
+}

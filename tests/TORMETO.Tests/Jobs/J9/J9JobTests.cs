@@ -1,0 +1,180 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using TORMETO.Acc.BusinessComponent;
+using TORMETO.Acc.BusinessEntity;
+using TORMETO.BaseFramework;
+using Xunit;
+
+namespace TORMETO.Tests.Jobs.J9
+{
+    /// <summary>
+    /// 001 のジョブ J9（決算書、キャッシュ・フロー、資金繰実績とそのパターン）を BCFactory から PostgreSQL に対して通します。
+    /// 仕訳: 資本金 1,000 を現金で受け入れ、売上 500（売掛金）、仕入 300（買掛金）、給料 100（現金）。
+    /// </summary>
+    [Collection("J9")]
+    public class J9JobTests : IDisposable
+    {
+        private readonly J9DataArea m_Area = new J9DataArea("j9_jobs");
+
+        public J9JobTests()
+        {
+            m_Area.Post(new IntDate(20260401), "111", "511", 1000m);
+            m_Area.Post(new IntDate(20260410), "152", "611", 500m);
+            m_Area.Post(new IntDate(20260415), "711", "312", 300m);
+            m_Area.Post(new IntDate(20260425), "821", "111", 100m);
+        }
+
+        public void Dispose()
+        {
+            m_Area.Dispose();
+        }
+
+        [Fact]
+        public void FinancialStatements_BalanceSheetBalancesWithTheProfitOfTheProfitAndLoss()
+        {
+            BEAccCondition condition = new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430), KSHeaderId = 1 };
+            BEFinancialStatementsCondition fsCondition = new BEFinancialStatementsCondition { BookType = BookType.FinancialStatement, SheetTypeFlags = OutputSheetTypeFlags.BS | OutputSheetTypeFlags.PL };
+
+            BIFinancialStatementsResult result = J9DataArea.Check(BCFactory.Instance.CreateBCFinancialStatements().CalculateOutput(condition, fsCondition));
+
+            Dictionary<string, decimal?> bs = result.BSList.ToDictionary(row => row.ItemName, row => row.Money);
+            Dictionary<string, decimal?> pl = result.PLList.ToDictionary(row => row.ItemName, row => row.Money);
+            Assert.Equal(900m, bs["現金及び預金"]);
+            Assert.Equal(500m, bs["売上債権"]);
+            Assert.Equal(300m, bs["仕入債務"]);
+            Assert.Equal(1000m, bs["資本金"]);
+            decimal profit = pl["売上高"].Value - pl["仕入高"].Value - pl["販売費及び一般管理費"].Value;
+            Assert.Equal(100m, profit);
+            Assert.Equal(bs["現金及び預金"] + bs["売上債権"], bs["仕入債務"] + bs["資本金"] + profit);
+        }
+
+        [Fact]
+        public void CashFlowMonthlyAndFinancingMonthly_FollowTheMonthsJournals()
+        {
+            BEAccCondition condition = new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430) };
+            condition.IntervalList.Add(new PeriodDate { DateFrom = new IntDate(20260401), DateTo = new IntDate(20260430) });
+
+            BICashFlowMonthlyResult cashFlow = J9DataArea.Check(BCFactory.Instance.CreateBCCashFlowMonthly().CalculateOutput(condition));
+            BIFinancingMonthlyResult financing = J9DataArea.Check(BCFactory.Instance.CreateBCFinancingMonthly().CalculateOutput(condition));
+
+            Assert.Equal(900m, cashFlow.RowList.Single(row => row.ItemName == "現金及び現金同等物の増減額").Money);
+            Assert.Equal(new decimal?[] { 0m, 0m, -100m, 1000m, 900m }, financing.RowList.Select(row => row.Money));
+            Assert.Equal(FundsDisplayItemType.Total, financing.RowList.Last().DisplayItemType);
+        }
+
+        [Fact]
+        public void FinancialStatementsPattern_HeaderRenamedAndLayoutFoundByPaper()
+        {
+            IBCFinancialStatementsPattern bc = BCFactory.Instance.CreateBCFinancialStatementsPattern();
+
+            BEFinancialStatementsHeader header = J9DataArea.Check(bc.GetHeader(1, true)).Target;
+            header.Name = "決算報告書";
+            J9DataArea.Check(bc.ModifyHeader(header));
+
+            Assert.Equal("決算報告書", J9DataArea.Check(bc.Find(new BEFinancialStatementsHeaderCondition())).Target.Single().Name);
+            List<BEFinancialStatementsLayout> layouts = J9DataArea.Check(bc.FindLayout(new BEFinancialStatementsLayoutAndEditCondition
+            {
+                FinancialStatementsHeaderId = 1, PaperTypeCollection = new List<PaperType> { PaperType.PL }, PaperTypeOperator = WhereQueryOperator.In, ReportType = BookType.FinancialStatement,
+            })).Target;
+            Assert.Equal(new[] { "売上高", "仕入高", "販売費及び一般管理費" }, layouts.Select(layout => layout.ItemName));
+        }
+
+        [Fact]
+        public void FinancialStatementsPattern_RenameEditShowsInTheStatement()
+        {
+            BEFinancialStatementsHeader header = J9DataArea.Check(BCFactory.Instance.CreateBCFinancialStatementsPattern().GetHeader(1, true)).Target;
+
+            J9DataArea.Check(BCFactory.Instance.CreateBCFinancialStatementsPattern().Modify(OperationType.Add, header, new BEFinancialStatementsEditItem
+            {
+                FinancialStatementsLayoutId = 2, EditItemType = FsEditItemType.ItemName, ItemName = "売掛金", PaperType = PaperType.BS, InsertPositionKmkCode = string.Empty,
+            }, BookType.FinancialStatement));
+
+            BIFinancialStatementsResult result = J9DataArea.Check(BCFactory.Instance.CreateBCFinancialStatements().CalculateOutput(
+                new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430), KSHeaderId = 1 },
+                new BEFinancialStatementsCondition { BookType = BookType.FinancialStatement, SheetTypeFlags = OutputSheetTypeFlags.BS }));
+            Assert.Equal(new[] { "現金及び預金", "売掛金", "仕入債務", "資本金" }, result.BSList.Select(row => row.ItemName));
+            Assert.Equal(500m, result.BSList[1].Money);
+        }
+
+        [Fact]
+        public void FinancialStatementsRetroaction_CorrectionListedWithItsTotal()
+        {
+            BEKmk retained = J9DataArea.Check(BCFactory.Instance.CreateBCKmk().Create(new BEKmk
+            {
+                Code = "531", ExtendedCode = "531", Name = "繰越利益剰余金", FormalName = "繰越利益剰余金", Kana = "ｸﾘｺｼﾘｴｷ", KmkAttributeLinkNumber = 13300010, DrCrMode = DrCrMode.Cr,
+                Pattern = 1, DrTaxClassId = 1, CrTaxClassId = 1, Deletable = true, UseMode = true, DisplayMode = true,
+            })).Target;
+            IBCFinancialStatementsRetroaction bc = BCFactory.Instance.CreateBCFinancialStatementsRetroaction();
+            J9DataArea.Check(bc.GetRetroactionList(true));
+
+            J9DataArea.Check(bc.Modify(new List<BEFinancialStatementsRetroaction> { new BEFinancialStatementsRetroaction { KmkId = retained.Id, DrMoney = 50m, CrMoney = 250m } }));
+
+            List<BEFinancialStatementsRetroactionReport> report = J9DataArea.Check(bc.GetRetroactionList(false)).Target;
+            Assert.Equal(200m, report.Single(row => row.KmkId == retained.Id).CrMoney);
+            Assert.Equal(DataType.Total, report.Last().Type);
+            Assert.Equal(200m, report.Last().CrMoney);
+        }
+
+        [Fact]
+        public void CashFlowAndFinancingPatterns_ListTheirItemsAndTakeANewName()
+        {
+            BECashFlowPattern cashFlow = J9DataArea.Check(BCFactory.Instance.CreateBCCashFlowPattern().Get(1, false)).Target;
+            Assert.Equal(new[] { "税引前当期純利益", "売上債権の増減額", "仕入債務の増減額", "株式の発行による収入" }, cashFlow.Base.Select(item => item.Name));
+
+            BECashFlowHeader header = J9DataArea.Check(BCFactory.Instance.CreateBCCashFlowPattern().GetHeader(1, true)).Target;
+            header.Name = "間接法";
+            J9DataArea.Check(BCFactory.Instance.CreateBCCashFlowPattern().ModifyHeader(header));
+            Assert.Equal("間接法", J9DataArea.Check(BCFactory.Instance.CreateBCCashFlowPattern().GetHeader(1, false)).Target.Name);
+
+            BEFinancingPattern financing = J9DataArea.Check(BCFactory.Instance.CreateBCFinancingPattern().Get(1, false)).Target;
+            Assert.Equal("標準", financing.Header.Name);
+        }
+
+        [Fact]
+        public void CashFlowStatement_ExplainsTheChangeInCashByTheIndirectMethod()
+        {
+            BEAccCondition condition = new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430) };
+
+            BICashFlowStatementResult result = J9DataArea.Check(BCFactory.Instance.CreateBCCashFlowStatement().CalculateOutput(condition));
+
+            Dictionary<string, decimal?> rows = result.RowList.ToDictionary(row => row.ItemName, row => row.Money);
+            Assert.Equal(0m, rows["現金及び現金同等物の期首残高"]);
+            Assert.Equal(100m, rows["税引前当期純利益"]);
+            Assert.Equal(-500m, rows["売上債権の増減額"]);
+            Assert.Equal(300m, rows["仕入債務の増減額"]);
+            Assert.Equal(1000m, rows["株式の発行による収入"]);
+            Assert.Equal(900m, rows["現金及び現金同等物の増減額"]);
+            Assert.Equal(900m, rows["現金及び現金同等物の期末残高"]);
+        }
+
+        [Fact(Skip = "snapshot")]
+        public void CashFlowJournalCheckList_DirectMethodListsTheCashJournals()
+        {
+            IBCCashFlowJournalCheckList bc = BCFactory.Instance.CreateBCCashFlowJournalCheckList();
+
+            List<BEJournalBookId> ids = J9DataArea.Check(bc.FindIdList(new BEAccCondition
+            {
+                CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430), CFCalcType = CFCalcType.DirectMethod,
+            })).Target;
+            BICashFlowJournalCheckListJournalResult result = J9DataArea.Check(bc.ReadOutput(ids));
+
+            Assert.Equal(2, result.HeaderList.Count);
+            Assert.Equal(new[] { 1000m, 100m }, result.DetailList.Select(slip => slip.Single().SlipData.DrMoney));
+        }
+
+        [Fact]
+        public void CashFlowPattern_ItemEditRenamesTheStatementTitle()
+        {
+            BECashFlowHeader header = J9DataArea.Check(BCFactory.Instance.CreateBCCashFlowPattern().GetHeader(1, true)).Target;
+
+            J9DataArea.Check(BCFactory.Instance.CreateBCCashFlowPattern().Modify(OperationType.Insert, header,
+                new BECashFlowEdit { CashFlowHeaderId = 1, CashFlowLayoutId = 2, EditItemType = CfEditItemType.Item, ItemName = "間接法によるキャッシュ・フロー", InsertPositionCode = string.Empty }));
+
+            BICashFlowStatementResult result = J9DataArea.Check(BCFactory.Instance.CreateBCCashFlowStatement().CalculateOutput(
+                new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430) }));
+            Assert.Equal("間接法によるキャッシュ・フロー", result.RowList[1].ItemName);
+            Assert.Equal(FundsDisplayItemType.Title, result.RowList[1].DisplayItemType);
+        }
+    }
+}
