@@ -15,5 +15,14 @@ namespace TORMETO.Acc.BusinessEntity
         }
 
         #endregion
+
+        #region プロパティ
+
+        /// <summary>仕訳ヘッダー ID</summary>
+        public int JournalHeaderId { get; set; }
+        /// <summary>対象の仕訳データ（借方または貸方の行）の ID</summary>
+        public int JournalDataId { get; set; }
+
+        #endregion
     }
 }

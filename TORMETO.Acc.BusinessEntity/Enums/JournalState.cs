@@ -11,7 +11,8 @@ namespace TORMETO.Acc.BusinessEntity
         AmendTempDelete = 1,
         /// <summary>Unrgt の別名（承認待ち：取消で Cancel になる）。</summary>
         Approval = Unrgt,
-        Approve = 3,
+        /// <summary>Rgt の別名（承認済み：キャッシュ・フロー・資金繰仕訳の更新が対象にする計上済みの伝票）。</summary>
+        Approve = Rgt,
         AutomaticReversalSource = 4,
         Cancel = 5,
         Deleted = 6,
@@ -28,7 +29,8 @@ namespace TORMETO.Acc.BusinessEntity
         Standard = Rgt,
         Temporary = 16,
         Touroku = 17,
-        UnApprove = 18,
+        /// <summary>Unrgt の別名（未承認：キャッシュ・フロー・資金繰仕訳の更新が対象にする承認待ちの伝票）。</summary>
+        UnApprove = Unrgt,
         Unrgt = 19,
         /// <summary>Rgt の別名（計上済み：日付残高を発生させる）。</summary>
         Zan = Rgt,

@@ -9,7 +9,8 @@ namespace TORMETO.Acc.BusinessEntity
     {
         Seireki = 0,
         SeirekiNashi = 1,
-        Western = 2,
+        /// <summary>西暦（Seireki の別名。手形期日管理帳票が条件の暦をこの名前で見ます）</summary>
+        Western = Seireki,
         和暦 = 3,
     }
 }

@@ -17,7 +17,8 @@ namespace TORMETO.Acc.BusinessEntity
         Bu = 7,
         BuOrAcc = 8,
         IdAndKmkId = 9,
-        Journal = 10,
+        /// <summary>仕訳の締め（すべての締め情報から仕訳の締めを見る）</summary>
+        Journal = All,
         Km = 11,
         Kmk = 12,
         KmkAndBu = 13,

@@ -15,5 +15,15 @@ namespace TORMETO.Acc.BusinessEntity
         }
 
         #endregion
+
+        #region プロパティ
+
+        /// <summary>金額を設定する最終列番号</summary>
+        public int LastMoneySetColumnNumber { get; set; }
+
+        /// <summary>前年比月次推移表の行</summary>
+        public List<BEPrevComparisonMonthly> PrevComparisonMonthlyList { get; set; } = new List<BEPrevComparisonMonthly>();
+
+        #endregion
     }
 }

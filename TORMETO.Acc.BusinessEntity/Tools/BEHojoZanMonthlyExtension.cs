@@ -10,9 +10,19 @@ namespace TORMETO.Acc.BusinessEntity
     {
         #region メソッド
 
+        /// <summary>
+        /// 各行の合計欄（合計を持つ行だけ）を金額を設定した列（value3: 最終列番号）から組み立てます。
+        /// 発生は列の金額の合計、残高は最終列の金額です。
+        /// </summary>
         public static void AssembleMonthly(bool value, BEAccCondition accCondition, List<BEHojoZanMonthly> listBEHojoZanMonthly, object value3, object value4, List<BEPastMonthRange> listBEPastMonthRange, object value6)
         {
-            throw new NotImplementedException();
+            int lastMoneySetColumnNumber = Convert.ToInt32(value3);
+            foreach (BEHojoZanMonthly row in listBEHojoZanMonthly.Where(row => row.Total != null))
+            {
+                List<BEHojoZanMonthlyItem> items = row.ItemList.Where(item => item.ColumnNumber <= lastMoneySetColumnNumber).ToList();
+                BEHojoZanMonthlyItem last = items.OrderBy(item => item.ColumnNumber).LastOrDefault();
+                row.Total.Money = accCondition.CalcType == CalcType.Occur ? items.Sum(item => item.Money) : (last == null ? 0m : last.Money);
+            }
         }
 
         /// <summary>

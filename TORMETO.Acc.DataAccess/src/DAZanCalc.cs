@@ -102,9 +102,9 @@ namespace TORMETO.Acc.DataAccess
                 + "SUM(CASE WHEN z.\"Date\" >= " + from + " THEN z.\"DrFCTaxMoney\" ELSE 0 END) AS \"DrFCTaxMoney\", SUM(CASE WHEN z.\"Date\" >= " + from + " THEN z.\"CrFCTaxMoney\" ELSE 0 END) AS \"CrFCTaxMoney\", ";
             string fcWhere = byForeignCurrency && condition.ForeignCurrencyIdList != null && condition.ForeignCurrencyIdList.Count > 0
                 ? " AND z.\"ForeignCurrencyId\" = ANY(" + Param(values, condition.ForeignCurrencyIdList.ToArray()) + ")" : string.Empty;
-            // 合計（Sum・科目別・科目ごと）は科目ごと、科目・補助ごとは補助科目まで、消費税集計（Prov）は税区分ごとにも分ける
+            // 合計（Sum・科目別・科目ごと）は科目ごと、科目・補助ごと（補助ごとは補助科目のある行だけ）は補助科目まで、消費税集計（Prov）は税区分ごとにも分ける
             string keys = condition.CalcWay == CalcWayForZanCalc.Sum || condition.CalcWay == CalcWayForZanCalc.科目別 || condition.CalcWay == CalcWayForZanCalc.Kmk || condition.CalcWay == CalcWayForZanCalc.ByKmk ? "z.\"KmkId\""
-                : condition.CalcWay == CalcWayForZanCalc.KmkHojo || condition.CalcWay == CalcWayForZanCalc.ByKmkHojo ? "z.\"KmkId\", z.\"HojoId\""
+                : condition.CalcWay == CalcWayForZanCalc.KmkHojo || condition.CalcWay == CalcWayForZanCalc.ByKmkHojo || condition.CalcWay == CalcWayForZanCalc.Hojo ? "z.\"KmkId\", z.\"HojoId\""
                 : "z.\"KmkId\", z.\"HojoId\", z.\"BuId\"" + (condition.CalcTypes.HasFlag(CalcTypeForZanCalcFlags.Prov) ? ", z.\"TaxClassId\"" : string.Empty);
             string sql = "SELECT " + keys + ", " + fcColumns
                 + "SUM(CASE WHEN z.\"Date\" < " + from + " THEN (" + dr + " - " + cr + ") * (CASE WHEN k.\"DrCrMode\" = " + credit + " THEN -1 ELSE 1 END) ELSE 0 END) AS \"ZenZanMoney\", "
@@ -112,6 +112,7 @@ namespace TORMETO.Acc.DataAccess
                 + "SUM(CASE WHEN z.\"Date\" >= " + from + " THEN " + dr + " ELSE 0 END) AS \"DrMoney\", SUM(CASE WHEN z.\"Date\" >= " + from + " THEN " + cr + " ELSE 0 END) AS \"CrMoney\", "
                 + "SUM(CASE WHEN z.\"Date\" >= " + from + " THEN z.\"DrTaxMoney\" ELSE 0 END) AS \"DrTaxMoney\", SUM(CASE WHEN z.\"Date\" >= " + from + " THEN z.\"CrTaxMoney\" ELSE 0 END) AS \"CrTaxMoney\" "
                 + "FROM " + (source ?? "\"" + (byForeignCurrency ? "DateZanFCInfo" : "DateZan") + "\"") + " z JOIN \"Kmk\" k ON k.\"Id\" = z.\"KmkId\" WHERE z.\"Date\" <= " + to + fcWhere + Where(condition, values)
+                + (condition.CalcWay == CalcWayForZanCalc.Hojo ? " AND z.\"HojoId\" IS NOT NULL" : string.Empty)
                 + " GROUP BY " + keys + (byForeignCurrency ? ", z.\"ForeignCurrencyId\"" : string.Empty) + " ORDER BY " + keys.Replace("\"HojoId\"", "\"HojoId\" NULLS FIRST").Replace("\"BuId\"", "\"BuId\" NULLS FIRST");
             return this.Query<BEZanCalc>(sql, values.ToArray());
         }

@@ -67,7 +67,9 @@ namespace TORMETO.Examples.Acc
                 Comp = new BEComp
                 {
                     Code = "001", Name = "株式会社トルメト例", Kana = "ﾄﾙﾒﾄﾚｲ", Number = 1, StartDate = new IntDate(2026, 4, 1), EndDate = new IntDate(2027, 3, 31),
-                    KmkCodeLength = 3, KmkCodeFillZero = true, DefaultKmkAttributePattern = 1, DataVersion = "5.50"
+                    KmkCodeLength = 3, KmkCodeFillZero = true, DefaultKmkAttributePattern = 1, DataVersion = "5.50",
+                    // 伝票を部門（営業部）付きで入力するので、全科目を部門管理する。
+                    BuManageMode = BuManageMode.All
                 },
                 MonthRanges = new List<BEMonthRange>()
             };

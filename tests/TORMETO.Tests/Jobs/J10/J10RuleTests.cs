@@ -10,7 +10,7 @@ using Xunit;
 namespace TORMETO.Tests.Jobs.J10
 {
     /// <summary>
-    /// J10 の計算が拠り所にする規則（期首からの累計の合計列、0 円科目の省略、固定費の比率）を BCFactory から確かめます。
+    /// J10 の計算が拠り所にする規則（期首からの累計の合計列、0 円科目の省略、固定費の比率、指標式の修正、月別・年度比較の列）を BCFactory から確かめます。
     /// </summary>
     public class J10RuleTests : IDisposable
     {
@@ -97,6 +97,33 @@ namespace TORMETO.Tests.Jobs.J10
             Assert.Equal(250m, stored.StandardValue);
             Assert.False(stored.UseMode);
             Assert.Equal("C01", stored.Expression);
+        }
+
+        [Fact]
+        public void BusinessAnalysis_MonthlyColumnsFollowTheMonths_AndTheYearlyCurrentColumnCoversThePeriod()
+        {
+            BEKmk cash = m_Area.Kmk("111");
+            BEKmk sales = m_Area.Kmk("611");
+            IBCBusinessAnalysisExpression bc = BCFactory.Instance.CreateBCBusinessAnalysisExpression();
+            BEBusinessAnalysisItem item = J10DataArea.Check(bc.Find()).Target.Single(target => target.Code == "C01");
+            item.BusinessAnalysisItemEntryList = new List<BEBusinessAnalysisItemEntry> { new BEBusinessAnalysisItemEntry { DataType = BusinessAnalysisItemEntryDataType.Kmk, MarkType = MarkType.Plus, KmkId = sales.Id } };
+            J10DataArea.Check(bc.Modify(item));
+            m_Area.InsertExpression(1, "売上高（千円）", "C01/1000", 5m);
+            m_Area.Post(new IntDate(20260410), cash, sales, 10000m);
+            m_Area.Post(new IntDate(20260510), cash, sales, 3000m);
+
+            BEAccCondition condition = new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260531), CalcPeriodCompareType = CalcPeriodCompareType.CalcPeriod };
+            condition.IntervalList.Add(new PeriodDate { DateFrom = new IntDate(20260401), DateTo = new IntDate(20260430) });
+            condition.IntervalList.Add(new PeriodDate { DateFrom = new IntDate(20260501), DateTo = new IntDate(20260531) });
+            IBCBusinessAnalysisReport report = BCFactory.Instance.CreateBCBusinessAnalysisReport();
+            BIBusinessAnalysisMonthlyResult monthly = J10DataArea.Check(report.CalculateOutput_Monthly(condition));
+            BIBusinessAnalysisMonthlyResult yearly = J10DataArea.Check(report.CalculateOutput_Yearly(condition));
+
+            Assert.Equal(new decimal?[] { 10000m, 3000m }, monthly.ItemList.Single(row => row.Id == item.Id).ItemList.Select(column => column.Value).ToArray());
+            Assert.Equal(new decimal?[] { 10m, 3m }, monthly.ProfitabilityList.Single().ItemList.Select(column => column.Value).ToArray());
+            // 年度比較の最後の列が当年（集計期間 4～5 月）、前年以前は過年度が無いので 0
+            Assert.Equal(13m, yearly.ProfitabilityList.Single().ItemList.Last().Value);
+            Assert.Equal(0m, yearly.ProfitabilityList.Single().ItemList.First().Value);
         }
 
         private static IEnumerable<int> KmkIds(IEnumerable<BEBreakEvenPoint> rows)

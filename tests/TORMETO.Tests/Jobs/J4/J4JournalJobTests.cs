@@ -102,6 +102,18 @@ namespace TORMETO.Tests.Jobs.J4
             Assert.Equal(0m, zan.CrMoney);
         }
 
+        [Fact]
+        public void Get_InDefaultArea_ReturnsJournalWithItsLines()
+        {
+            // 初期データの会社（部門管理方法 0：管理しない）では科目のマスタロックだけを読む
+            IBCJournal journal = BCFactory.Instance.CreateBCJournal();
+            BEInputSlip created = JobDataArea.Ok(journal.Create(CreateSlip(new IntDate(2026, 9, 1), "131", "511", 800m, false))).Target;
+
+            BEJournal got = JobDataArea.Ok(journal.Get(created.InputSlipHeader.Id, false, null)).Target;
+            Assert.Equal(created.InputSlipHeader.Id, got.JournalHeader.Id);
+            Assert.Equal(1600m, got.JournalDataList.Sum(row => row.Money));
+        }
+
         private BEInputSlip CreateSlip(IntDate date, string drKmkCode, string crKmkCode, decimal money, bool taxedSales)
         {
             BEInputSlip slip = new BEInputSlip();

@@ -26,6 +26,20 @@ namespace TORMETO.Tests.Jobs.J7J8
 
         public J7J8JobTests()
         {
+            try
+            {
+                m_BankHojoId = SetUp();
+            }
+            catch
+            {
+                // 準備に失敗したときも呼び出しの文脈を残さない（後のテストに持ち越さない）
+                CallContextAccessor.ClearBPContext();
+                throw;
+            }
+        }
+
+        private static int SetUp()
+        {
             ApplicationInfo.Type = ApplicationType.Acc20;
             CallContextAccessor.ClearBPContext();
             BPContext context = CallContextAccessor.GetBPContext();
@@ -72,10 +86,11 @@ namespace TORMETO.Tests.Jobs.J7J8
             }
             context.LogOnDataArea = DataArea;
             Check(BCFactory.Instance.CreateBCAreaUser().Create(new BEAreaUser { UserId = UserId, NameCache = UserId, ShortNameCache = UserId, AlterRight = AlterRight.Original, ApprovalRight = ApprovalLevel.Level9, JournalLockRight = true }));
-            m_BankHojoId = Check(BCFactory.Instance.CreateBCHojo().Create(new BEHojo { KmkId = KmkId("131"), Code = "001", ExtendedCode = "001", Name = "東西銀行", DrTaxClassId = 1, CrTaxClassId = 1 }, false)).Target.Id;
-            Post(new IntDate(2026, 4, 1), "131", "511", 1000000m, "資本金の払込み", m_BankHojoId);
+            int bankHojoId = Check(BCFactory.Instance.CreateBCHojo().Create(new BEHojo { KmkId = KmkId("131"), Code = "001", ExtendedCode = "001", Name = "東西銀行", DrTaxClassId = 1, CrTaxClassId = 1 }, false)).Target.Id;
+            Post(new IntDate(2026, 4, 1), "131", "511", 1000000m, "資本金の払込み", bankHojoId);
             Post(new IntDate(2026, 4, 10), "111", "611", 300000m, "現金売上");
             Post(new IntDate(2026, 5, 15), "841", "111", 20000m, "出張旅費");
+            return bankHojoId;
         }
 
         public void Dispose()
@@ -161,6 +176,29 @@ namespace TORMETO.Tests.Jobs.J7J8
             // 補助の合計と科目との差額（補助のない金額）
             Assert.Equal(bank.ItemList.Select(item => item.Money), result.PrevComparisonMonthlyHojoList.Single(row => row.Type == DataType.Total).ItemList.Select(item => item.Money));
             Assert.All(result.PrevComparisonMonthlyHojoList.Single(row => row.Type == DataType.Difference).ItemList, item => Assert.Equal(0m, item.Money));
+
+            // 試算表の形式（試算表パターン「標準」の行）: 科目行と資産合計の行も前年と並ぶ
+            condition.Kmk = 0;
+            condition.TrialBalanceHeaderId = 1;
+            List<BEPrevComparisonMonthly> rows = Check(BCFactory.Instance.CreateBCPrevComparisonMonthly().CalculateOutput(condition, OutputSheetTypeFlags.BSType01)).PrevComparisonMonthlyList;
+            BEPrevComparisonMonthlyItem may = rows.Single(row => row.KmkId == KmkId("131")).ItemList[1];
+            Assert.Equal(new[] { 1000000m, 700000m, 142.9m }, new[] { may.Money, may.PrevMoney, may.Ratio });
+            Assert.Equal(new[] { 1300000m, 500000m }, rows.Single(row => row.ItemName == "資産合計").ItemList.Take(1).SelectMany(item => new[] { item.Money, item.PrevMoney }));
+        }
+
+        [Fact]
+        public void HojoZanMonthly_SubAccountBalancesByMonth_WithTheirTotal()
+        {
+            BEAccCondition condition = new BEAccCondition { Kmk = KmkId("131"), CalcType = CalcType.Occur, IntervalType = IntervalType.Month, CalcDateFrom = new IntDate(2026, 4, 1), CalcDateTo = new IntDate(2026, 5, 31) };
+            condition.IntervalList.AddRange(Enumerable.Range(0, 2).Select(i => new PeriodDate { DateFrom = new IntDate(2026, 4, 1).AddMonths(i), DateTo = new IntDate(2026, 4, 1).AddMonths(i + 1).AddDays(-1) }));
+
+            List<BEHojoZanMonthly> rows = Check(BCFactory.Instance.CreateBCHojoZanMonthly().CalculateOutput(condition)).HojoZanMonthlyList;
+
+            // 発生: 4 月の入金 1,000,000、5 月は 0。合計欄は月の合計、構成比は補助の合計に対する割合
+            BEHojoZanMonthly bank = rows.Single(row => row.Type == DataType.Normal);
+            Assert.Equal(new[] { 1000000m, 0m }, bank.ItemList.Select(item => item.Money));
+            Assert.Equal(1000000m, bank.Total.Money);
+            Assert.Equal(100m, bank.ItemList[0].Ratio);
         }
 
         [Fact]
@@ -220,6 +258,22 @@ namespace TORMETO.Tests.Jobs.J7J8
 
             Assert.Equal(300000m, ids.ZenZan);
             Assert.Single(ids.IdList);
+        }
+
+        [Fact]
+        public void TrialBalancePattern_Copy_GivesTheSameTrialBalance_AndIsErased()
+        {
+            IBCTrialBalancePattern patterns = BCFactory.Instance.CreateBCTrialBalancePattern();
+            BETrialBalanceHeader copy = Check(patterns.Create(DuplicationType.Copy, 1, 1, new BETrialBalanceHeader { Name = "標準の写し" })).Target;
+            Func<int, List<BETrialBalance>> balanceSheet = headerId => Check(BCFactory.Instance.CreateBCTrialBalance().CalculateOutput(TrialBalanceType.Normal, new BEAccCondition
+            {
+                TrialBalanceHeaderId = headerId, CalcDateFrom = new IntDate(2026, 4, 1), CalcDateTo = new IntDate(2026, 4, 30),
+            }, OutputSheetTypeFlags.BSType01)).BSList;
+
+            // 写したレイアウトの構成比の参照先も写した行を指す
+            Assert.Equal(balanceSheet(1).Select(row => row.ItemName + row.Zan + "/" + row.Ratio), balanceSheet(copy.Id).Select(row => row.ItemName + row.Zan + "/" + row.Ratio));
+            Assert.Equal(BusinessStatus.Normal, patterns.Erase(copy).Status);
+            Assert.Single(Check(patterns.Find(new BETrialBalancePatternCondition())).Target);
         }
 
         private static void Post(IntDate date, string drCode, string crCode, decimal money, string summary, int drHojoId = 0)

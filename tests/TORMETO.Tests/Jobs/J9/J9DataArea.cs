@@ -18,6 +18,23 @@ namespace TORMETO.Tests.Jobs.J9
 
         internal J9DataArea(string dataArea)
         {
+            try
+            {
+                Create(dataArea);
+            }
+            catch
+            {
+                // 例外の出たコンストラクターは Dispose されないので、ここで呼び出しの文脈を消す
+                CallContextAccessor.ClearBPContext();
+                throw;
+            }
+        }
+
+        /// <summary>
+        /// データ領域と会社、利用者を作ります。
+        /// </summary>
+        private static void Create(string dataArea)
+        {
             ApplicationInfo.Type = ApplicationType.Acc20;
             CallContextAccessor.ClearBPContext();
             BPContext context = CallContextAccessor.GetBPContext();

@@ -19,10 +19,18 @@ namespace TORMETO.Tests.Jobs.J9
 
         public J9JobTests()
         {
-            m_Area.Post(new IntDate(20260401), "111", "511", 1000m);
-            m_Area.Post(new IntDate(20260410), "152", "611", 500m);
-            m_Area.Post(new IntDate(20260415), "711", "312", 300m);
-            m_Area.Post(new IntDate(20260425), "821", "111", 100m);
+            try
+            {
+                m_Area.Post(new IntDate(20260401), "111", "511", 1000m);
+                m_Area.Post(new IntDate(20260410), "152", "611", 500m);
+                m_Area.Post(new IntDate(20260415), "711", "312", 300m);
+                m_Area.Post(new IntDate(20260425), "821", "111", 100m);
+            }
+            catch
+            {
+                m_Area.Dispose();
+                throw;
+            }
         }
 
         public void Dispose()
@@ -148,7 +156,7 @@ namespace TORMETO.Tests.Jobs.J9
             Assert.Equal(900m, rows["現金及び現金同等物の期末残高"]);
         }
 
-        [Fact(Skip = "snapshot")]
+        [Fact]
         public void CashFlowJournalCheckList_DirectMethodListsTheCashJournals()
         {
             IBCCashFlowJournalCheckList bc = BCFactory.Instance.CreateBCCashFlowJournalCheckList();
