@@ -182,7 +182,8 @@ namespace TORMETO.Acc.BusinessEntity
 
         public bool Validate_CustomerIncomeAndExpenditureAccounts(bool value, bool value1)
         {
-            return ValidateRanges();
+            // 算出（value1 = true）には共通補助科目（Hojo = 補助科目共通 ID）の指定が要る。出力候補の検索（false）は全体から探す
+            return ValidateRanges() && (!value1 || Hojo > 0);
         }
 
         public bool Validate_DailyAccount(bool value)

@@ -60,6 +60,7 @@ namespace TORMETO.Acc.BusinessEntity
                 InputSlipDataList.Add(slipData);
             }
             ChangeJournalNumber = journal.ChangeJournalNumber ? 1 : 0;
+            InputSlipAllocation = journal.JournalAllocation ?? new BEJournalAllocation();
         }
 
         #endregion
@@ -116,6 +117,7 @@ namespace TORMETO.Acc.BusinessEntity
                     UpdateTime = header.UpdateTime,
                     DateClass = BEJournalTool.GetDateClass(header.Date, header.JournalClass),
                 },
+                JournalAllocation = InputSlipAllocation ?? new BEJournalAllocation(),
             };
             int number = 0;
             foreach (var slipData in InputSlipDataList.OrderBy(data => data.LineNumber))

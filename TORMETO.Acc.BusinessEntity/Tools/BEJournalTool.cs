@@ -26,11 +26,12 @@ namespace TORMETO.Acc.BusinessEntity
         }
 
         /// <summary>
-        /// 税区分コードから消費税科目を選びます。売上系（コードが 1 で始まる）は仮受消費税、それ以外は仮払消費税です。
+        /// 税区分コードから消費税科目を選びます。売上系（コードの頭文字が A～G：輸出免税・課税１～６・国外課税）は仮受消費税、
+        /// それ以外（対象外 H0、輸入免税 P0、国内課税 Q～ などの仕入系）は仮払消費税です。
         /// </summary>
         public static int GetTaxKmkId(BEKmk suspenseConsumptionTaxKmk, BEKmk outputTaxKmk, string taxClassCode)
         {
-            BEKmk kmk = !string.IsNullOrEmpty(taxClassCode) && taxClassCode.StartsWith("1") ? outputTaxKmk : suspenseConsumptionTaxKmk;
+            BEKmk kmk = !string.IsNullOrEmpty(taxClassCode) && taxClassCode[0] >= 'A' && taxClassCode[0] <= 'G' ? outputTaxKmk : suspenseConsumptionTaxKmk;
             return kmk == null ? 0 : kmk.Id;
         }
 

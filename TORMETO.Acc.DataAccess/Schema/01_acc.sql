@@ -466,6 +466,8 @@ CREATE TABLE "HsJournalHeaderLinkInfo" (
 CREATE TABLE "JournalAllocation" (
     "AllocationId" integer,
     "BuId" integer,
+    "CalcPeriodFrom" integer,
+    "CalcPeriodTo" integer,
     "HojoId" integer,
     "JournalHeaderId" integer,
     "KmkId" integer,

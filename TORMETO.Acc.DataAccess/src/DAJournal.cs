@@ -253,6 +253,7 @@ namespace TORMETO.Acc.DataAccess
             if (affectedCount > 0)
             {
                 this.DeleteParts(journal.JournalHeader.Id, true, true);
+                this.ExecuteNonQuery("DELETE FROM \"JournalAllocation\" WHERE \"JournalHeaderId\" = @p0", journal.JournalHeader.Id);
                 this.InsertParts(journal);
             }
             return journal;
@@ -331,12 +332,20 @@ namespace TORMETO.Acc.DataAccess
         #region private methods
 
         /// <summary>
-        /// 仕訳データ・摘要・外貨情報を仕訳ヘッダー ID で登録する。
+        /// 仕訳データ・摘要・外貨情報・配賦を仕訳ヘッダー ID で登録する。
         /// </summary>
         private void InsertParts(BEJournal journal)
         {
             this.InsertData(journal);
             this.InsertRem(journal);
+            BEJournalAllocation allocation = journal.JournalAllocation;
+            if (allocation != null && (allocation.AllocationId != 0 || allocation.KmkId != 0))
+            {
+                // 配賦のある仕訳だけが配賦の行を持つ（0 の参照 ID は NULL）
+                allocation.Id = 0;
+                allocation.JournalHeaderId = journal.JournalHeader.Id;
+                this.InsertEntity("JournalAllocation", allocation, "JournalHeaderId", "?AllocationId", "?KmkId", "?HojoId", "?BuId", "CalcPeriodFrom", "CalcPeriodTo");
+            }
         }
 
         /// <summary>
@@ -390,7 +399,7 @@ namespace TORMETO.Acc.DataAccess
         }
 
         /// <summary>
-        /// 仕訳ヘッダーの仕訳データ・摘要・外貨情報を読んで仕訳にする。
+        /// 仕訳ヘッダーの仕訳データ・摘要・外貨情報・配賦を読んで仕訳にする。
         /// </summary>
         private BEJournal SelectParts(BEJournalHeader header)
         {
@@ -399,6 +408,8 @@ namespace TORMETO.Acc.DataAccess
                 "SELECT d.*, h.\"State\", h.\"DateClass\", h.\"ManageClass\" FROM \"JournalData\" d JOIN \"JournalHeader\" h ON h.\"Id\" = d.\"JournalHeaderId\" WHERE d.\"JournalHeaderId\" = @p0 ORDER BY d.\"DrCrMatchNumber\", d.\"DrCrMode\", d.\"LineNumber\"", header.Id);
             journal.JournalRemList = this.Query<BEJournalRem>("SELECT * FROM \"JournalRem\" WHERE \"JournalHeaderId\" = @p0 ORDER BY \"LineNumber\"", header.Id);
             journal.FcInfos = this.Query<BEJournalDataFCInfo>("SELECT * FROM \"JournalDataFCInfo\" WHERE \"JournalHeaderId\" = @p0 ORDER BY \"DrCrMode\", \"LineNumber\"", header.Id);
+            List<BEJournalAllocation> allocations = this.Query<BEJournalAllocation>("SELECT * FROM \"JournalAllocation\" WHERE \"JournalHeaderId\" = @p0", header.Id);
+            journal.JournalAllocation = allocations.Count == 0 ? new BEJournalAllocation() : allocations[0];
             return journal;
         }
 

@@ -20,10 +20,12 @@ namespace TORMETO.Acc.DataAccess
         /// <summary>Select</summary>
         public List<BEJournalNumberCheckList> Select(BEAccCondition accCondition, JournalNumberMode journalNumberMode)
         {
-            // 期間の伝票を番号順に、同じ番号の伝票の数とともに返す（番号の抜けと重複を見る）
+            // 期間の伝票を番号順に、同じ番号の伝票の数とともに返す（番号の抜けと重複を見る）。
+            // 番号は入力者の部門・月ごとに採番されるので、重複チェックなし（NonCheck）では部門・月ごとに見る（Unique は期間を通して）
+            string unit = journalNumberMode == JournalNumberMode.Unique ? string.Empty : "COALESCE(h.\"InputUserBuId\", 0), h.\"Date\" / 100, ";
             List<object> values = new List<object>();
-            return this.Query<BEJournalNumberCheckList>("SELECT h.\"Id\" AS \"JournalHeaderId\", h.\"Number\", h.\"Date\", h.\"JournalClass\", (count(*) OVER (PARTITION BY h.\"Number\"))::integer AS \"Count\" FROM \"JournalHeader\" h"
-                + Where(accCondition, values) + " ORDER BY h.\"Number\", h.\"Date\", h.\"Id\"", values.ToArray());
+            return this.Query<BEJournalNumberCheckList>("SELECT h.\"Id\" AS \"JournalHeaderId\", h.\"Number\", h.\"Date\", h.\"JournalClass\", (count(*) OVER (PARTITION BY " + unit + "h.\"Number\"))::integer AS \"Count\" FROM \"JournalHeader\" h"
+                + Where(accCondition, values) + " ORDER BY " + unit + "h.\"Number\", h.\"Date\", h.\"Id\"", values.ToArray());
         }
 
         #region private methods

@@ -91,24 +91,32 @@ namespace TORMETO.Acc.DataAccess
             string from = Param(values, dateFrom);
             string to = Param(values, dateTo);
             string credit = Param(values, DrCrMode.Cr);
+            // 発生順（IsOccurInOrder）の残高は期間の発生まで含めた期末の残高（元帳の期末残、補助・部門残高の差異の科目残、科目内訳書）
+            string zen = condition.IsOccurInOrder ? "z.\"Date\" <= " + to : "z.\"Date\" < " + from;
             string dr = condition.IsInTax ? "(z.\"DrMoney\" + z.\"DrTaxMoney\")" : "z.\"DrMoney\"";
             string cr = condition.IsInTax ? "(z.\"CrMoney\" + z.\"CrTaxMoney\")" : "z.\"CrMoney\"";
             // 外貨を指定した集計（外貨別）は外貨の日付残高から、外貨ごとに円と外貨の額を集計する
             bool byForeignCurrency = (condition.ForeignCurrencyIdList != null && condition.ForeignCurrencyIdList.Count > 0) || condition.CalcWay == CalcWayForZanCalc.KmkFC;
             string fcColumns = !byForeignCurrency ? string.Empty : "z.\"ForeignCurrencyId\", "
-                + "SUM(CASE WHEN z.\"Date\" < " + from + " THEN (z.\"DrFCMoney\" - z.\"CrFCMoney\") * (CASE WHEN k.\"DrCrMode\" = " + credit + " THEN -1 ELSE 1 END) ELSE 0 END) AS \"ZenZanFCMoney\", "
-                + "SUM(CASE WHEN z.\"Date\" < " + from + " THEN (z.\"DrFCTaxMoney\" - z.\"CrFCTaxMoney\") * (CASE WHEN k.\"DrCrMode\" = " + credit + " THEN -1 ELSE 1 END) ELSE 0 END) AS \"ZenZanFCTaxMoney\", "
+                + "SUM(CASE WHEN " + zen + " THEN (z.\"DrFCMoney\" - z.\"CrFCMoney\") * (CASE WHEN k.\"DrCrMode\" = " + credit + " THEN -1 ELSE 1 END) ELSE 0 END) AS \"ZenZanFCMoney\", "
+                + "SUM(CASE WHEN " + zen + " THEN (z.\"DrFCTaxMoney\" - z.\"CrFCTaxMoney\") * (CASE WHEN k.\"DrCrMode\" = " + credit + " THEN -1 ELSE 1 END) ELSE 0 END) AS \"ZenZanFCTaxMoney\", "
                 + "SUM(CASE WHEN z.\"Date\" >= " + from + " THEN z.\"DrFCMoney\" ELSE 0 END) AS \"DrFCMoney\", SUM(CASE WHEN z.\"Date\" >= " + from + " THEN z.\"CrFCMoney\" ELSE 0 END) AS \"CrFCMoney\", "
                 + "SUM(CASE WHEN z.\"Date\" >= " + from + " THEN z.\"DrFCTaxMoney\" ELSE 0 END) AS \"DrFCTaxMoney\", SUM(CASE WHEN z.\"Date\" >= " + from + " THEN z.\"CrFCTaxMoney\" ELSE 0 END) AS \"CrFCTaxMoney\", ";
             string fcWhere = byForeignCurrency && condition.ForeignCurrencyIdList != null && condition.ForeignCurrencyIdList.Count > 0
                 ? " AND z.\"ForeignCurrencyId\" = ANY(" + Param(values, condition.ForeignCurrencyIdList.ToArray()) + ")" : string.Empty;
             // 合計（Sum・科目別・科目ごと）は科目ごと、科目・補助ごと（補助ごとは補助科目のある行だけ）は補助科目まで、消費税集計（Prov）は税区分ごとにも分ける
-            string keys = condition.CalcWay == CalcWayForZanCalc.Sum || condition.CalcWay == CalcWayForZanCalc.科目別 || condition.CalcWay == CalcWayForZanCalc.Kmk || condition.CalcWay == CalcWayForZanCalc.ByKmk ? "z.\"KmkId\""
-                : condition.CalcWay == CalcWayForZanCalc.KmkHojo || condition.CalcWay == CalcWayForZanCalc.ByKmkHojo || condition.CalcWay == CalcWayForZanCalc.Hojo ? "z.\"KmkId\", z.\"HojoId\""
+            // 全体（All）はスタンプ集計表（明細データ）では科目ごと、科目内訳書（前期・当期・予定・決算時点）では補助科目ごと；
+            // 合計元帳の発生（借方・貸方発生）は科目・日付ごと、その残高（全残高）は科目ごと
+            bool all = condition.CalcWay == CalcWayForZanCalc.All;
+            string keys = condition.CalcWay == CalcWayForZanCalc.Sum || condition.CalcWay == CalcWayForZanCalc.科目別 || condition.CalcWay == CalcWayForZanCalc.Kmk || condition.CalcWay == CalcWayForZanCalc.ByKmk
+                || condition.CalcWay == CalcWayForZanCalc.ForceDirect || condition.CalcWay == CalcWayForZanCalc.ByDate || condition.CalcWay == CalcWayForZanCalc.AllZanKari_AllZanKashi || (all && condition.DataType == DataTypeForZanCalc.DetailData) ? "z.\"KmkId\""
+                : condition.CalcWay == CalcWayForZanCalc.OccurKari_OccurKashi ? "z.\"KmkId\", z.\"Date\""
+                : (all && condition.DataType == DataTypeForZanCalc.ZenKiToukiYoteiKessanJiten) || condition.CalcWay == CalcWayForZanCalc.CalcOrDirect
+                    || condition.CalcWay == CalcWayForZanCalc.KmkHojo || condition.CalcWay == CalcWayForZanCalc.ByKmkHojo || condition.CalcWay == CalcWayForZanCalc.Hojo ? "z.\"KmkId\", z.\"HojoId\""
                 : "z.\"KmkId\", z.\"HojoId\", z.\"BuId\"" + (condition.CalcTypes.HasFlag(CalcTypeForZanCalcFlags.Prov) ? ", z.\"TaxClassId\"" : string.Empty);
             string sql = "SELECT " + keys + ", " + fcColumns
-                + "SUM(CASE WHEN z.\"Date\" < " + from + " THEN (" + dr + " - " + cr + ") * (CASE WHEN k.\"DrCrMode\" = " + credit + " THEN -1 ELSE 1 END) ELSE 0 END) AS \"ZenZanMoney\", "
-                + "SUM(CASE WHEN z.\"Date\" < " + from + " THEN (z.\"DrTaxMoney\" - z.\"CrTaxMoney\") * (CASE WHEN k.\"DrCrMode\" = " + credit + " THEN -1 ELSE 1 END) ELSE 0 END) AS \"ZenZanTaxMoney\", "
+                + "SUM(CASE WHEN " + zen + " THEN (" + dr + " - " + cr + ") * (CASE WHEN k.\"DrCrMode\" = " + credit + " THEN -1 ELSE 1 END) ELSE 0 END) AS \"ZenZanMoney\", "
+                + "SUM(CASE WHEN " + zen + " THEN (z.\"DrTaxMoney\" - z.\"CrTaxMoney\") * (CASE WHEN k.\"DrCrMode\" = " + credit + " THEN -1 ELSE 1 END) ELSE 0 END) AS \"ZenZanTaxMoney\", "
                 + "SUM(CASE WHEN z.\"Date\" >= " + from + " THEN " + dr + " ELSE 0 END) AS \"DrMoney\", SUM(CASE WHEN z.\"Date\" >= " + from + " THEN " + cr + " ELSE 0 END) AS \"CrMoney\", "
                 + "SUM(CASE WHEN z.\"Date\" >= " + from + " THEN z.\"DrTaxMoney\" ELSE 0 END) AS \"DrTaxMoney\", SUM(CASE WHEN z.\"Date\" >= " + from + " THEN z.\"CrTaxMoney\" ELSE 0 END) AS \"CrTaxMoney\" "
                 + "FROM " + (source ?? "\"" + (byForeignCurrency ? "DateZanFCInfo" : "DateZan") + "\"") + " z JOIN \"Kmk\" k ON k.\"Id\" = z.\"KmkId\" WHERE z.\"Date\" <= " + to + fcWhere + Where(condition, values)
@@ -183,6 +191,15 @@ namespace TORMETO.Acc.DataAccess
             else if (condition.BuCondition != null && condition.BuCondition.Id != 0)
             {
                 where += " AND z.\"BuId\" = " + Param(values, condition.BuCondition.Id);
+            }
+            // 部門・部門グループの指定（帳票の部門欄など）：グループは展開した部門、部門はその部門
+            else if (condition.BuCondition != null && condition.BuCondition.IsGroup && condition.BuCondition.BuGroup != null && condition.BuCondition.BuGroup.ExpandIdList.Count > 0)
+            {
+                where += " AND COALESCE(z.\"BuId\", 0) = ANY(" + Param(values, condition.BuCondition.BuGroup.ExpandIdList.ToArray()) + ")";
+            }
+            else if (condition.BuCondition != null && condition.BuCondition.BuId != 0)
+            {
+                where += " AND z.\"BuId\" = " + Param(values, condition.BuCondition.BuId);
             }
             return where;
         }

@@ -114,7 +114,7 @@ namespace TORMETO.Examples.Acc
 
             // 初期データの消費税区分の名前を修正する (コード・略称・税率などはシステム管理の項目で、修正では保存した値のまま)。
             IBCTaxClass taxClasses = BCFactory.Instance.CreateBCTaxClass();
-            BETaxClass taxClass = Check(taxClasses.Find(new BETaxClassCondition { Code = "10" })).Target[0];
+            BETaxClass taxClass = Check(taxClasses.Find(new BETaxClassCondition { Code = "B5" })).Target[0];
             taxClass.Name = "課税売上10%(標準)";
             Check(taxClasses.Modify(taxClass));
 

@@ -25,14 +25,12 @@ namespace TORMETO.Tests.Jobs.J11J12
         public J11J12TaxTests()
         {
             BPContext context = JobDataArea.LogOn(DataArea, UserId);
-            // 消費税区分は初期データだけが作る (BCTaxClass に Create はない)。001 の区分コード B5 (課税売上 7.8%)・Q5 (課税仕入 7.8%) を足し、
+            // 消費税区分は初期データの B5 (課税売上 10%、国税 7.8%)・Q5 (課税仕入 10%) を使い (BCTaxClass に Create はない)、
             // 会社を一般課税にする (会社の消費税方式はデータ領域の作成 BCAccDataArea.Modify で決まる)。
             context.OpenSession();
             try
             {
-                using (var command = context.CreateCommand("INSERT INTO \"TaxClass\" (\"Id\", \"Code\", \"Name\", \"Caption\", \"Rate\", \"StartDate\", \"EndDate\", \"DrCrMode\", \"ReducedTaxRateMode\", \"TaxCalcOrderNumber\", \"UpdateTime\") " +
-                    "VALUES (101, 'B5', '課税売上10%', '課売10%', 10, 20191001, 99991231, 2, 0, 101, now()), (102, 'Q5', '課税仕入10%', '課仕10%', 10, 20191001, 99991231, 1, 0, 102, now()) ON CONFLICT DO NOTHING; " +
-                    "UPDATE \"Comp\" SET \"TaxMode\" = " + (int)TaxMode.General))
+                using (var command = context.CreateCommand("UPDATE \"Comp\" SET \"TaxMode\" = " + (int)TaxMode.General))
                 {
                     command.ExecuteNonQuery();
                 }

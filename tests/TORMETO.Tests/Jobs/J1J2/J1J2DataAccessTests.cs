@@ -62,7 +62,7 @@ namespace TORMETO.Tests.Jobs.J1J2
             Assert.Equal(1, comp.DefaultKmkAttributePattern);
             List<BEKmk> kmks = DAFactory.Instance.CreateDAKmk().SelectJoinKmk(new BEKmkCondition());
             Assert.Contains(kmks, kmk => kmk.Code == "111" && kmk.Name == "現金" && kmk.DrCrMode == DrCrMode.Dr);
-            Assert.Equal(10m, DAFactory.Instance.CreateDATaxClass().Select(new BETaxClassCondition { Code = "10" })[0].Rate);
+            Assert.Equal(10m, DAFactory.Instance.CreateDATaxClass().Select(new BETaxClassCondition { Code = "B5" })[0].Rate);
         }
 
         [Fact]

@@ -173,6 +173,32 @@ namespace TORMETO.Tests.Jobs.J5
             Assert.True(JobDataArea.Ok(BCFactory.Instance.CreateBCAllocationCalculatedItem().GetContainMasterCount(8)).BusinessValue > 0);
         }
 
+        [Fact]
+        public void InputSlip_WithAllocation_IsFoundByAllocationSearch_AndCarriesItBack()
+        {
+            BEAllocationSource source = new BEAllocationSource { KmkId = 8, BuId = 1 };
+            source.AllocationDestinationList.Add(new BEAllocationDestination { KmkId = 8, BuId = CreateBu("310"), Ratio = 100m });
+            BEAllocationPattern pattern = new BEAllocationPattern { Code = "301", Name = "仕訳配賦", AllocationMode = AllocationMode.Manual, AllocationBasis = AllocationBasis.Manual };
+            pattern.AllocationSourceList.Add(source);
+            pattern = JobDataArea.Ok(BCFactory.Instance.CreateBCAllocationPattern().Create(pattern)).Target;
+
+            // 配賦の伝票（配賦元 科目 8・部門 1、集計期間 4 月）
+            IBCJournal journal = BCFactory.Instance.CreateBCJournal();
+            BEInputSlip slip = new BEInputSlip();
+            slip.InputSlipHeader.Date = new IntDate(2026, 5, 10);
+            slip.InputSlipHeader.InputProgramClass = InputProgramClass.GeneralInputModeDay;
+            slip.InputSlipHeader.JournalClass = JournalClass.SlipIncomeExpenses;
+            slip.InputSlipHeader.InputMode = JournalInputMode.Normal;
+            slip.InputSlipDataList.Add(new BEInputSlipData { DrKmkId = DepositKmkId, DrBuId = 1, DrTaxClassId = 1, DrMoney = 500m, CrKmkId = SalesKmkId, CrBuId = 1, CrTaxClassId = 1, CrMoney = 500m });
+            slip.InputSlipAllocation = new BEJournalAllocation { AllocationId = pattern.Id, KmkId = 8, BuId = 1, CalcPeriodFrom = new IntDate(2026, 4, 1), CalcPeriodTo = new IntDate(2026, 4, 30) };
+            int id = JobDataArea.Ok(journal.Create(slip)).Target.InputSlipHeader.Id;
+
+            BEInputSlipCondition condition = new BEInputSlipCondition { InputProgramClass = InputProgramClass.内訳検索, JournalHeaderIdCollection = new List<int> { id }, JournalHeaderIdOperator = WhereQueryOperator.In };
+            Assert.Equal(new[] { DepositKmkId, SalesKmkId }, JobDataArea.Ok(journal.Find_Allocation(condition)).Target.Where(row => row.Id == id).Select(row => row.KmkId));
+            BEJournalAllocation found = JobDataArea.Ok(journal.Find(new BEInputSlipCondition { JournalHeaderIdCollection = new List<int> { id }, JournalHeaderIdOperator = WhereQueryOperator.In })).Target.Single().InputSlipAllocation;
+            Assert.Equal(new object[] { pattern.Id, 8, 0, new IntDate(2026, 4, 30) }, new object[] { found.AllocationId, found.KmkId, found.HojoId, found.CalcPeriodTo });
+        }
+
         private static int CreateBu(string code)
         {
             return JobDataArea.Ok(BCFactory.Instance.CreateBCBu().Create(new BEBu { Code = code, ExtendedCode = code, Name = "部門" + code, Kana = "ﾌﾞﾓﾝ", Deletable = true })).Target.Id;
