@@ -272,6 +272,7 @@ namespace TORMETO.Acc.BusinessComponent
             switch (TORMETO.Acc.BusinessEntity.ApplicationInfo.Type)
             {
                 case ApplicationType.Aca:
+                case ApplicationType.Acc20:
                     return new TransferDetailBusinessAnalysisForUpdate();
 
                 case ApplicationType.Tormeto:
@@ -419,6 +420,7 @@ namespace TORMETO.Acc.BusinessComponent
             RetrieveOriginDataArea();
 
             BECommonDataAreaSetup areaSetup = new BECommonDataAreaSetup();
+            areaSetup.DataArea.Name = Condition.DataAreaName;
             areaSetup.DataArea.DataVersion = OriginDataArea.DataVersion;
             areaSetup.DataArea.CompanyCode = OriginDataArea.CompanyCode;
             areaSetup.DataArea.CompanyName = OriginDataArea.CompanyName;

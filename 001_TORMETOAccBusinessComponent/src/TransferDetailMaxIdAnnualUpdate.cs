@@ -68,7 +68,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <br>Created on: 2013/03/27</br>
         protected override string TableName
         {
-            get { return "Common_Unit_MaxId"; }
+            get { return "IdGenerator"; }
         }
 
         /// <summary>

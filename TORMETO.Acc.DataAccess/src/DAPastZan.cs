@@ -154,6 +154,11 @@ namespace TORMETO.Acc.DataAccess
         public List<BEPastZanCore> Select(BEPastZanReportCondition pastZanReportCondition, int kmkId, int hojoId, bool forUpdate = false)
         {
             List<object> values = new List<object>();
+            // 条件なし（期末更新の転送）はすべての過年度実績
+            if (pastZanReportCondition == null)
+            {
+                return this.Query<BEPastZanCore>("SELECT * FROM \"PastZan\" ORDER BY \"Id\"" + (forUpdate ? " FOR UPDATE" : string.Empty));
+            }
             string sql = "SELECT * FROM \"PastZan\" WHERE COALESCE(\"BuId\", 0) = " + Param(values, pastZanReportCondition.BuId) + " AND \"YearBefore\" = " + Param(values, pastZanReportCondition.YearBefore)
                 + " AND \"JournalClass\" = " + Param(values, pastZanReportCondition.JournalClass) + " AND \"ManageClass\" = " + Param(values, pastZanReportCondition.ManageClass)
                 + " AND \"KmkId\" = " + Param(values, kmkId);

@@ -56,6 +56,11 @@ namespace TORMETO.Acc.DataAccess
         /// </summary>
         public List<BEReceivedJournalLog> SelectLatestEachKey(IEnumerable<int> intList, bool forUpdate)
         {
+            // null はすべてのキー（期末更新の転送）
+            if (intList == null)
+            {
+                return this.SelectLogs("\"Id\" IN (SELECT MAX(\"Id\") FROM \"ReceivedJournalLog\" GROUP BY \"TransactionDetailKeyId\")", forUpdate);
+            }
             return this.SelectLogs("\"Id\" IN (SELECT MAX(\"Id\") FROM \"ReceivedJournalLog\" WHERE \"TransactionDetailKeyId\" = ANY(@p0) GROUP BY \"TransactionDetailKeyId\")", forUpdate, new List<int>(intList).ToArray());
         }
 

@@ -1,24 +1,24 @@
 namespace TORMETO.BaseFramework.BusinessComponent
 {
     /// <summary>
-    /// 検索条件 (Condition) の内容が正しいことをチェックします。null の条件は、必須としない限り通します。
+    /// 検索条件 (Condition) の内容が正しいことをチェックします。null の条件は、許さないとしない限り通します。
     /// </summary>
     public class ExceptionConstraintConditionSpec : ExceptionConstraintBase
     {
-        private readonly bool m_Required;
+        private readonly bool m_AllowNull = true;
 
         /// <summary>null の条件を通す既定の作り方です。</summary>
         public ExceptionConstraintConditionSpec()
-            : this(false)
+            : this(true)
         {
         }
 
-        /// <summary>条件を必須とするかどうかを指定して作成します。</summary>
-        /// <param name="required">必須とする場合 true</param>
-        public ExceptionConstraintConditionSpec(bool required)
+        /// <summary>null の条件を通すかどうかを指定して作成します (GetBudgetTable_Internal は条件なしで true)。</summary>
+        /// <param name="allowNull">null の条件を通す場合 true</param>
+        public ExceptionConstraintConditionSpec(bool allowNull)
             : base(null)
         {
-            m_Required = required;
+            m_AllowNull = allowNull;
         }
 
         /// <summary>メッセージを指定して作成します。</summary>
@@ -33,7 +33,7 @@ namespace TORMETO.BaseFramework.BusinessComponent
         {
             if (methodContext.Condition == null)
             {
-                return m_Required ? ErrorMessageException.GetNotNullMessage("検索条件") : null;
+                return m_AllowNull ? null : ErrorMessageException.GetNotNullMessage("検索条件");
             }
             return ValidateEntity(methodContext.Condition, "検索条件");
         }

@@ -79,7 +79,7 @@ namespace TORMETO.BaseFramework.TextFileTools
         /// <returns>列番号</returns>
         protected int GetColumn(TextItemSchema schema)
         {
-            return schema.ColumnNumber >= 0 ? schema.ColumnNumber : m_Schemas.IndexOf(schema);
+            return schema.ColumnNumber > 0 ? schema.ColumnNumber - 1 : m_Schemas.IndexOf(schema);
         }
 
         /// <summary>

@@ -34,7 +34,7 @@ namespace TORMETO.BaseFramework.TextFileTools
         /// <summary>記号 (項目を識別する名前) を取得または設定します。</summary>
         public string Symbol { get; set; }
 
-        /// <summary>列番号 (0 から) を取得または設定します。負の値なら Schemas の位置です。</summary>
+        /// <summary>列番号 (1 から) を取得または設定します。0 以下なら Schemas の位置です。</summary>
         public int ColumnNumber { get; set; }
 
         /// <summary>読み込みで先頭の空白を取り除くかどうかを取得または設定します (既定は true)。</summary>

@@ -12,8 +12,8 @@ namespace TORMETO.BaseFramework
     {
         #region プロパティ
 
-        /// <summary>作成するデータ領域を取得または設定します。</summary>
-        public BECommonDataArea DataArea { get; set; }
+        /// <summary>作成するデータ領域を取得または設定します (既定は空の領域: 期末更新は項目だけを設定します)。</summary>
+        public BECommonDataArea DataArea { get; set; } = new BECommonDataArea();
 
         /// <summary>テーブル作成スクリプトのファイルを取得または設定します。</summary>
         public string TableCatalogFile { get; set; }
