@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Reflection;
@@ -62,11 +62,20 @@ namespace TORMETO.BaseFramework
             s_Handling = msg;
             try
             {
+                // キャッシュは呼び出し元からの業務の呼び出し (最も外側の呼び出し) ひとつのものです。
+                if (outer == null)
+                {
+                    CallContextAccessor.GetBPContext().Cache.Clear();
+                }
                 return Process(call);
             }
             finally
             {
                 s_Handling = outer;
+                if (outer == null)
+                {
+                    CallContextAccessor.GetBPContext().Cache.Clear();
+                }
             }
         }
 
