@@ -120,6 +120,9 @@ namespace Ookii.Dialogs.Wpf
             }
 
             var hwnd = owner is null ? IntPtr.Zero : new WindowInteropHelper(owner).Handle;
+            // The WinForms task dialog activates comctl32 v6 for itself only once visual styles are enabled (as
+            // Ookii's own dialog does); the WPF program has no manifest for it. Enabling again is a no-op.
+            Forms.Application.EnableVisualStyles();
             var result = Forms.TaskDialog.ShowDialog(hwnd, page,
                 CenterParent ? Forms.TaskDialogStartupLocation.CenterOwner : Forms.TaskDialogStartupLocation.CenterScreen);
             return map.FirstOrDefault(m => m.Native.Equals(result)).Button;
