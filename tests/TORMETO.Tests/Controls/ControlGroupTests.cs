@@ -114,6 +114,18 @@ namespace TORMETO.Tests.Controls
         }
 
         [Fact]
+        public void HelpWindowShowsItsTextWhereTheBrowserCannot()
+        {
+            using (TormetoHelpWindow window = new TormetoHelpWindow())
+            {
+                window.SetHelpContents("Sample");
+                window.Show();
+                Application.DoEvents();
+                Assert.Contains("ヘルプリソースが見つかりません", window.Controls[0].Text);
+            }
+        }
+
+        [Fact]
         public void ProductLicenseBoxTakesOnlyTheFiveByFivePattern()
         {
             Host(new TormetoProductLicenseBox(), box =>
