@@ -8,6 +8,8 @@ using HubServer;
 var builder = WebApplication.CreateBuilder(args);
 var port = builder.Configuration.GetValue("port", 5080);
 builder.WebHost.UseUrls($"http://127.0.0.1:{port}");
+// Uploads take any size the client sends (the web server's default caps a body at about 30 MB); the quota check stays in HubStore.
+builder.WebHost.ConfigureKestrel(k => k.Limits.MaxRequestBodySize = null);
 var options = builder.Configuration.GetSection("Hub").Get<HubOptions>() ?? new HubOptions();
 builder.Services.AddSingleton(options).AddSingleton<TokenService>().AddSingleton<HubStore>();
 var app = builder.Build();
