@@ -35,7 +35,10 @@ namespace TORMETO.Controls
             try
             {
                 // Mono の WebBrowser はエンジンがなく、例外も出さずに何も表示しないため、テキスト表示にする
-                if (Type.GetType("Mono.Runtime") != null) throw new PlatformNotSupportedException();
+                if (Type.GetType("Mono.Runtime") != null)
+                {
+                    throw new PlatformNotSupportedException();
+                }
                 m_Browser = new WebBrowser { Dock = DockStyle.Fill, AllowNavigation = false, IsWebBrowserContextMenuEnabled = false };
                 this.Controls.Add(m_Browser);
             }
