@@ -30,7 +30,6 @@ namespace TORMETO.Acc.BusinessEntity
         Kmk = 20,
         LocalMaster = 21,
         LockDelete = 22,
-        Normal = 23,
         NotChange = 24,
         NotExecptDelete = 25,
         On = 26,
@@ -52,6 +51,8 @@ namespace TORMETO.Acc.BusinessEntity
         ロックしない = None,
         /// <summary>マスターロックの設定がない（表示する）。None の別名。</summary>
         Show = None,
+        /// <summary>マスターロックの設定がない（予約伝票の通知の対象）。None の別名。</summary>
+        Normal = None,
         ロック = Locked,
         ロック権限無し = Locked,
         NoLock = None,

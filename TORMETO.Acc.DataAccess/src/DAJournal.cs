@@ -104,7 +104,7 @@ namespace TORMETO.Acc.DataAccess
         public List<int> Select(BEInputSlipCondition inputSlipCondition)
         {
             List<object> values = new List<object>();
-            string sql = "SELECT h.\"Id\" FROM \"JournalHeader\" h" + WhereSlip(inputSlipCondition, values) + OrderBy(inputSlipCondition.OrderByDirection);
+            string sql = "SELECT h.\"Id\" FROM \"JournalHeader\" h" + WhereSlip(inputSlipCondition, values, true) + OrderBy(inputSlipCondition.OrderByDirection);
             return this.SelectIntList(sql, values.ToArray());
         }
 
@@ -485,9 +485,9 @@ namespace TORMETO.Acc.DataAccess
         }
 
         /// <summary>
-        /// 伝票の検索条件の WHERE 句を組み立てる（科目・補助・部門はその明細を持つ伝票）。
+        /// 伝票の検索条件の WHERE 句を組み立てる（科目・補助・部門はその明細を持つ伝票。日付は dateList なら指定した日付、そのほかは範囲）。
         /// </summary>
-        private static string WhereSlip(BEInputSlipCondition condition, List<object> values)
+        private static string WhereSlip(BEInputSlipCondition condition, List<object> values, bool dateList = false)
         {
             System.Text.StringBuilder where = new System.Text.StringBuilder(" WHERE 1 = 1");
             AppendId(where, "Id", condition.JournalHeaderId, condition.JournalHeaderIdCollection, condition.JournalHeaderIdOperator, values);
@@ -499,9 +499,13 @@ namespace TORMETO.Acc.DataAccess
             {
                 where.Append(" AND ").Append(Compare("InputProgramClass", condition.InputProgramClassOperator, values, condition.InputProgramClass));
             }
-            if (condition.DateCollection.Count > 0)
+            if (condition.DateCollection.Count > 0 && dateList)
             {
-                // 日付の範囲（[0] が開始、最後が終了。1 つなら その日）
+                where.Append(" AND ").Append(Compare("Date", WhereQueryOperator.In, values, condition.DateCollection));
+            }
+            else if (condition.DateCollection.Count > 0)
+            {
+                // ID リスト・前後の伝票は日付の範囲（[0] が開始、最後が終了。1 つなら その日）
                 where.Append(" AND \"Date\" BETWEEN ").Append(Param(values, condition.DateCollection[0])).Append(" AND ").Append(Param(values, condition.DateCollection[condition.DateCollection.Count - 1]));
             }
             if (condition.ManageClassCollection.Count > 0)
@@ -514,6 +518,11 @@ namespace TORMETO.Acc.DataAccess
             }
             if (condition.KmkId != 0 || condition.HojoId != 0 || condition.BuId != 0)
             {
+                // 状態の指定がなければ、削除・取消した伝票（日付残高を戻した明細）は探さない
+                if (condition.StateCollection.Count == 0)
+                {
+                    where.Append(" AND NOT (h.\"State\" = ANY(").Append(Param(values, DeletedStates)).Append("))");
+                }
                 where.Append(" AND EXISTS (SELECT 1 FROM \"JournalData\" d WHERE d.\"JournalHeaderId\" = h.\"Id\"");
                 if (condition.KmkId != 0)
                 {

@@ -105,11 +105,11 @@ namespace TORMETO.Acc.DataAccess
             string fcWhere = byForeignCurrency && condition.ForeignCurrencyIdList != null && condition.ForeignCurrencyIdList.Count > 0
                 ? " AND z.\"ForeignCurrencyId\" = ANY(" + Param(values, condition.ForeignCurrencyIdList.ToArray()) + ")" : string.Empty;
             // 合計（Sum・科目別・科目ごと）は科目ごと、科目・補助ごと（補助ごとは補助科目のある行だけ）は補助科目まで、消費税集計（Prov）は税区分ごとにも分ける
-            // 全体（All）はスタンプ集計表（明細データ）では科目ごと、科目内訳書（前期・当期・予定・決算時点）では補助科目ごと；
+            // 全体（All）は試算表（科目）とスタンプ集計表（明細データ）では科目ごと、科目内訳書（前期・当期・予定・決算時点）では補助科目ごと；
             // 合計元帳の発生（借方・貸方発生）は科目・日付ごと、その残高（全残高）は科目ごと
             bool all = condition.CalcWay == CalcWayForZanCalc.All;
             string keys = condition.CalcWay == CalcWayForZanCalc.Sum || condition.CalcWay == CalcWayForZanCalc.科目別 || condition.CalcWay == CalcWayForZanCalc.Kmk || condition.CalcWay == CalcWayForZanCalc.ByKmk
-                || condition.CalcWay == CalcWayForZanCalc.ForceDirect || condition.CalcWay == CalcWayForZanCalc.ByDate || condition.CalcWay == CalcWayForZanCalc.AllZanKari_AllZanKashi || (all && condition.DataType == DataTypeForZanCalc.DetailData) ? "z.\"KmkId\""
+                || condition.CalcWay == CalcWayForZanCalc.ForceDirect || condition.CalcWay == CalcWayForZanCalc.ByDate || condition.CalcWay == CalcWayForZanCalc.AllZanKari_AllZanKashi || (all && (condition.DataType == DataTypeForZanCalc.DetailData || condition.DataType == DataTypeForZanCalc.Account)) ? "z.\"KmkId\""
                 : condition.CalcWay == CalcWayForZanCalc.OccurKari_OccurKashi ? "z.\"KmkId\", z.\"Date\""
                 : (all && condition.DataType == DataTypeForZanCalc.ZenKiToukiYoteiKessanJiten) || condition.CalcWay == CalcWayForZanCalc.CalcOrDirect
                     || condition.CalcWay == CalcWayForZanCalc.KmkHojo || condition.CalcWay == CalcWayForZanCalc.ByKmkHojo || condition.CalcWay == CalcWayForZanCalc.Hojo ? "z.\"KmkId\", z.\"HojoId\""

@@ -114,6 +114,61 @@ namespace TORMETO.Tests.Jobs.J4
             Assert.Equal(1600m, got.JournalDataList.Sum(row => row.Money));
         }
 
+        [Fact]
+        public void Find_ByAccountLeavesOutErasedSlips_AndDatesSelectThoseDatesOnly()
+        {
+            IBCJournal journal = BCFactory.Instance.CreateBCJournal();
+            int first = JobDataArea.Ok(journal.Create(CreateSlip(new IntDate(2026, 10, 5), "152", "611", 100m, false))).Target.InputSlipHeader.Id;
+            BEInputSlip erased = JobDataArea.Ok(journal.Create(CreateSlip(new IntDate(2026, 10, 6), "152", "611", 200m, false))).Target;
+            int third = JobDataArea.Ok(journal.Create(CreateSlip(new IntDate(2026, 10, 7), "152", "611", 300m, false))).Target.InputSlipHeader.Id;
+            JobDataArea.Ok(journal.Erase(erased));
+
+            List<int> byAccount = JobDataArea.Ok(journal.Find(new BEInputSlipCondition { KmkId = m_KmkIds["152"] })).Target.ConvertAll(slip => slip.InputSlipHeader.Id);
+            Assert.Contains(first, byAccount);
+            Assert.DoesNotContain(erased.InputSlipHeader.Id, byAccount);
+            // 日付の一覧は範囲ではなく、その日付の伝票
+            BEInputSlipCondition byDates = new BEInputSlipCondition { DateCollection = new List<IntDate> { new IntDate(2026, 10, 5), new IntDate(2026, 10, 7) } };
+            Assert.Equal(new[] { first, third }, JobDataArea.Ok(journal.Find(byDates)).Target.Select(slip => slip.InputSlipHeader.Id));
+        }
+
+        [Fact]
+        public void AutoAndPayTemplates_AfterAJournalWasPosted_AreFoundErasedAndModified()
+        {
+            JobDataArea.Ok(BCFactory.Instance.CreateBCJournal().Create(CreateSlip(new IntDate(2026, 11, 2), "131", "511", 100m, false)));
+            IBCAuto auto = BCFactory.Instance.CreateBCAuto();
+            BEAuto template = new BEAuto { Code = "01", Name = "交通費", Kana = "ｺｳﾂｳﾋ" };
+            template.AutoEntryList.Add(new BEAutoEntry { LineNumber = 1, DrKmkId = m_KmkIds["841"], DrBuId = 1, DrTaxClassId = 1, DrMoney = 1000m, CrKmkId = m_KmkIds["111"], CrBuId = 1, CrTaxClassId = 1, CrMoney = 1000m, Summary = "交通費" });
+            int id = JobDataArea.Ok(auto.Create(template)).Target.Id;
+
+            Assert.Equal("交通費", JobDataArea.Ok(auto.Find(new BEAutoCondition())).Target.Single(found => found.Id == id).Name);
+            JobDataArea.Ok(auto.Erase(JobDataArea.Ok(auto.Get(id, true)).Target));
+            Assert.DoesNotContain(JobDataArea.Ok(auto.Find(new BEAutoCondition())).Target, found => found.Id == id);
+            // 給与仕訳の設定も修正できる
+            IBCJournalPay pay = BCFactory.Instance.CreateBCJournalPay();
+            JobDataArea.Ok(pay.Get(true));
+            JobDataArea.Ok(pay.Modify(new List<BEJournalPay> { new BEJournalPay { LineNumber = 1, DrKmkId = m_KmkIds["821"], DrTaxClassId = 1, CrKmkId = m_KmkIds["111"], CrTaxClassId = 1 } }));
+            Assert.Equal(m_KmkIds["821"], JobDataArea.Ok(pay.Get(false)).Target.Single().DrKmkId);
+        }
+
+        [Fact]
+        public void Reserve_MonthlyOnThe25th_IsAnnouncedWhenDue_AfterAJournalWasPosted()
+        {
+            JobDataArea.Ok(BCFactory.Instance.CreateBCJournal().Create(CreateSlip(new IntDate(2026, 11, 3), "131", "511", 100m, false)));
+            IBCReserve reserve = BCFactory.Instance.CreateBCReserve();
+            BEReserve monthly = new BEReserve
+            {
+                Code = "01", Name = "家賃", Kana = "ﾔﾁﾝ", Type = ReserveJournalType.Monthly, Month = (MonthFlags)0xFFF, JournalClass = JournalClass.SlipIncomeExpenses,
+                Day = (Days)25, ReserveDate = new IntDate(2026, 4, 25), TotalCount = 12, RemainCount = 12,
+            };
+            monthly.ReserveEntryList.Add(new BEReserveEntry { LineNumber = 1, DrKmkId = m_KmkIds["841"], DrBuId = 1, DrTaxClassId = 1, DrMoney = 50000m, CrKmkId = m_KmkIds["131"], CrBuId = 1, CrTaxClassId = 1, CrMoney = 50000m, Summary = "家賃" });
+            int id = JobDataArea.Ok(reserve.Create(monthly)).Target.Id;
+
+            // 最初の予定日（4/25）は過ぎているので、通知の一覧に出る
+            Assert.Contains(JobDataArea.Ok(reserve.GetReserveAnnounceList()).Target, due => due.Id == id);
+            JobDataArea.Ok(reserve.Erase(JobDataArea.Ok(reserve.Get(id, false)).Target));
+            Assert.DoesNotContain(JobDataArea.Ok(reserve.Find(new BEReserveCondition())).Target, found => found.Id == id);
+        }
+
         private BEInputSlip CreateSlip(IntDate date, string drKmkCode, string crKmkCode, decimal money, bool taxedSales)
         {
             BEInputSlip slip = new BEInputSlip();

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using TORMETO.Acc.BusinessComponent;
 using TORMETO.Acc.BusinessEntity;
-using TORMETO.Acc.DataAccess;
 using TORMETO.BaseFramework;
 using TORMETO.BaseFramework.BusinessComponent;
 using Xunit;
@@ -148,20 +147,14 @@ namespace TORMETO.Tests.Jobs.J7J8
         [Fact]
         public void PrevComparisonMonthly_ByHojo_ComparesEachMonthWithThePreviousYear()
         {
-            // 前年（過年度 1 年前）の実績: 期首残高 500,000、2025 年 5 月の入金 200,000（補助 東西銀行）
+            // 前年（過年度 1 年前）の実績を入力する: 期首残高 500,000、5 月の入金 200,000（補助 東西銀行）。月は年月（2025 年 5 月は 20250500）で記録される
             Check(BCFactory.Instance.CreateBCPastCompTerm().Initialize());
-            BPContext context = CallContextAccessor.GetBPContext();
-            context.OpenSession();
-            try
-            {
-                DAPastZan pastZan = DAFactory.Instance.CreateDAPastZan();
-                pastZan.Insert(new BEPastZanCore { YearBefore = YearBefore.Before1Year, Month = IntDate.Empty, JournalClass = JournalClass.Kisyu, KmkId = KmkId("131"), HojoId = m_BankHojoId, DrMoney = 500000m });
-                pastZan.Insert(new BEPastZanCore { YearBefore = YearBefore.Before1Year, Month = new IntDate(2025, 5, 1), JournalClass = JournalClass.Normal, KmkId = KmkId("131"), HojoId = m_BankHojoId, DrMoney = 200000m });
-            }
-            finally
-            {
-                context.CloseSession();
-            }
+            BEExclusiveRecord pastZanLock = new BEExclusiveRecord("PastZan", 0) { TargetMultipleKey = BCExclusiveRecord.AllKey };
+            Check(BCCommonFactory.Instance.CreateBCExclusiveRecord().Lock(pastZanLock));
+            IBCPastZan pastZan = BCFactory.Instance.CreateBCPastZan();
+            Check(pastZan.Modify(new BEPastZan { YearBefore = YearBefore.Before1Year, JournalClass = JournalClass.Kisyu, KmkId = KmkId("131"), HojoId = m_BankHojoId, Money = 500000m, DrCrMode = DrCrMode.Dr }));
+            Check(pastZan.Modify(new BEPastZan { YearBefore = YearBefore.Before1Year, Month = 5, KmkId = KmkId("131"), HojoId = m_BankHojoId, Money = 200000m, DrCrMode = DrCrMode.Dr }));
+            Check(BCCommonFactory.Instance.CreateBCExclusiveRecord().BatchUnlock(new List<BEExclusiveRecord> { pastZanLock }));
             BEAccCondition condition = new BEAccCondition { Kmk = KmkId("131"), CalcType = CalcType.Balance, IntervalType = IntervalType.Month };
             condition.IntervalList.AddRange(Enumerable.Range(0, 3).Select(i => new PeriodDate { DateFrom = new IntDate(2026, 4, 1).AddMonths(i), DateTo = new IntDate(2026, 4, 1).AddMonths(i + 1).AddDays(-1) }));
 

@@ -172,6 +172,27 @@ namespace TORMETO.Tests.Jobs.J7J8
         }
 
         [Fact]
+        public void TrialBalance_AccountRowSumsItsDepartmentsAndSubAccounts()
+        {
+            // 6 月（ほかのテストは 4～5 月だけを見る）: 給料手当 補助「正社員」100,000（営業部）・補助「パート」50,000（管理部）/ 買掛金
+            int fullTime = JobDataArea.Ok(BCFactory.Instance.CreateBCHojo().Create(new BEHojo { KmkId = KmkId("821"), Code = "001", ExtendedCode = "001", Name = "正社員", DrTaxClassId = 1, CrTaxClassId = 1 }, false)).Target.Id;
+            int partTime = JobDataArea.Ok(BCFactory.Instance.CreateBCHojo().Create(new BEHojo { KmkId = KmkId("821"), Code = "002", ExtendedCode = "002", Name = "パート", DrTaxClassId = 1, CrTaxClassId = 1 }, false)).Target.Id;
+            Post(new IntDate(2026, 6, 10), "821", fullTime, "312", 0, s_Sales, 100000m, "6 月給与");
+            Post(new IntDate(2026, 6, 20), "821", partTime, "312", 0, s_Admin, 50000m, "6 月給与");
+
+            BITrialBalanceResult result = JobDataArea.Ok(BCFactory.Instance.CreateBCTrialBalance().CalculateOutput(TrialBalanceType.Normal, new BEAccCondition
+            {
+                TrialBalanceHeaderId = 1, CalcDateFrom = new IntDate(2026, 6, 1), CalcDateTo = new IntDate(2026, 6, 30),
+            }, OutputSheetTypeFlags.BSType01 | OutputSheetTypeFlags.PLType01));
+
+            // 全社の科目の行は部門・補助の全部の和: 現金の前残は営業部 300,000 と管理部 -20,000
+            BETrialBalance salaries = result.PLList.Single(row => row.KmkId == KmkId("821"));
+            Assert.Equal(new[] { 150000m, 150000m }, Money(salaries.DrMoney, salaries.Zan));
+            Assert.Equal(150000m, result.BSList.Single(row => row.KmkId == KmkId("312")).Zan);
+            Assert.Equal(280000m, result.BSList.Single(row => row.KmkId == KmkId("111")).ZenZan);
+        }
+
+        [Fact]
         public void JournalNumberCheckList_NumbersRunPerMonth_SoMaysFirstSlipIsNoDuplicate()
         {
             // 伝票番号は入力部門・月ごとの連番（4 月 1～3、5 月 1）：重複チェックなしの会社では月をまたぐ同じ番号は重複ではない
