@@ -84,11 +84,12 @@ namespace TORMETO.BaseFramework
         }
 
         /// <summary>
-        /// 現在の操作ログを取得します。操作ログ対象のメソッドの外では null です。
+        /// 現在の操作ログを取得します。操作ログ対象のメソッドの外 (Mono で new X().M() と書いた呼び出しなど) では、
+        /// 書き込まれない操作ログです。
         /// </summary>
         public BEOperationLog CurrentOpLog
         {
-            get { return m_OpLogFrames.Count > 0 ? m_OpLogFrames.Peek().Current : null; }
+            get { return m_OpLogFrames.Count > 0 ? m_OpLogFrames.Peek().Current : new BEOperationLog(); }
         }
 
         private DbSession CurrentSession

@@ -169,6 +169,38 @@ namespace TORMETO.Tests.Jobs.J4
             Assert.DoesNotContain(JobDataArea.Ok(reserve.Find(new BEReserveCondition())).Target, found => found.Id == id);
         }
 
+        [Fact]
+        public void AutoAndReserve_Modified_AreFoundWithTheNewValues()
+        {
+            IBCAuto auto = BCFactory.Instance.CreateBCAuto();
+            BEAuto template = new BEAuto { Code = "02", Name = "通信費", Kana = "ﾂｳｼﾝﾋ" };
+            template.AutoEntryList.Add(new BEAutoEntry { LineNumber = 1, DrKmkId = m_KmkIds["841"], DrBuId = 1, DrTaxClassId = 1, DrMoney = 1000m, CrKmkId = m_KmkIds["111"], CrBuId = 1, CrTaxClassId = 1, CrMoney = 1000m, Summary = "通信費" });
+            int autoId = JobDataArea.Ok(auto.Create(template)).Target.Id;
+            BEAuto autoRead = JobDataArea.Ok(auto.Get(autoId, true)).Target;
+            autoRead.Name = "通信費（改）";
+            autoRead.AutoEntryList.Single().DrMoney = 2000m;
+            JobDataArea.Ok(auto.Modify(autoRead));
+            BEAuto autoFound = JobDataArea.Ok(auto.Find(new BEAutoCondition())).Target.Single(found => found.Id == autoId);
+            Assert.Equal("通信費（改）", autoFound.Name);
+            Assert.Equal(2000m, autoFound.AutoEntryList.Single().DrMoney);
+
+            IBCReserve reserve = BCFactory.Instance.CreateBCReserve();
+            BEReserve monthly = new BEReserve
+            {
+                Code = "02", Name = "保険料", Kana = "ﾎｹﾝﾘｮｳ", Type = ReserveJournalType.Monthly, Month = (MonthFlags)0xFFF, JournalClass = JournalClass.SlipIncomeExpenses,
+                Day = (Days)25, ReserveDate = new IntDate(2026, 4, 25), TotalCount = 12, RemainCount = 12,
+            };
+            monthly.ReserveEntryList.Add(new BEReserveEntry { LineNumber = 1, DrKmkId = m_KmkIds["841"], DrBuId = 1, DrTaxClassId = 1, DrMoney = 3000m, CrKmkId = m_KmkIds["131"], CrBuId = 1, CrTaxClassId = 1, CrMoney = 3000m, Summary = "保険料" });
+            int reserveId = JobDataArea.Ok(reserve.Create(monthly)).Target.Id;
+            BEReserve reserveRead = JobDataArea.Ok(reserve.Get(reserveId, true)).Target;
+            reserveRead.Name = "保険料（改）";
+            reserveRead.ReserveEntryList.Single().DrMoney = 4000m;
+            JobDataArea.Ok(reserve.Modify(reserveRead));
+            BEReserve reserveFound = JobDataArea.Ok(reserve.Find(new BEReserveCondition())).Target.Single(found => found.Id == reserveId);
+            Assert.Equal("保険料（改）", reserveFound.Name);
+            Assert.Equal(4000m, reserveFound.ReserveEntryList.Single().DrMoney);
+        }
+
         private BEInputSlip CreateSlip(IntDate date, string drKmkCode, string crKmkCode, decimal money, bool taxedSales)
         {
             BEInputSlip slip = new BEInputSlip();
