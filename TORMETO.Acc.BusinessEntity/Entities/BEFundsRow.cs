@@ -28,6 +28,9 @@ namespace TORMETO.Acc.BusinessEntity
         /// <summary>金額（期間の合計。金額のない行は null）</summary>
         public decimal? Money { get; set; }
 
+        /// <summary>月次の帳票の、条件の期間（IntervalList）ごとの金額（期間の順。金額のない行は null）</summary>
+        public List<decimal?> MoneyList { get; set; } = new List<decimal?>();
+
         #endregion
     }
 }

@@ -14,9 +14,12 @@ namespace TORMETO.Acc.BusinessEntity
         {
         }
 
+        /// <summary>
+        /// 決算届の集計の条件、帳票、計算結果から作ります。この型のメンバーを読むコードはこのリポジトリになく（帳票を作る側は外にある）、
+        /// 持つ値がないので何も保持しません。
+        /// </summary>
         public BEMcaFinancialDeliverableSheets(BEAccCondition accCondition, OutputSheetTypeFlags outputSheetTypeFlags, ResultMaterial resultMaterial)
         {
-            throw new NotImplementedException();
         }
 
         #endregion

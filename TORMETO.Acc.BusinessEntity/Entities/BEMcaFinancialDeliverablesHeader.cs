@@ -29,9 +29,10 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region メソッド
 
+        /// <summary>用紙がこの決算届パターンの対象かどうかを返します。決算届パターンは用紙ごとにあり（用紙パターンは一意）、用紙パターンは対象の用紙区分の値です。</summary>
         public bool IsTarget(PaperType paperType)
         {
-            throw new NotImplementedException();
+            return PaperPattern == (int)paperType;
         }
 
         #endregion

@@ -4,7 +4,7 @@ using TORMETO.BaseFramework;
 
 namespace TORMETO.Acc.BusinessEntity
 {
-    /// <summary>BETrialBalanceAxisBaseBudgetAnalysisReport です。</summary>
+    /// <summary>予算分析表の軸の 1 行（予算の一覧の行の科目・集計対象と、予算分析表の行）です。</summary>
     [Serializable]
     public class BETrialBalanceAxisBaseBudgetAnalysisReport : BusinessEntityBase
     {
@@ -14,9 +14,21 @@ namespace TORMETO.Acc.BusinessEntity
         {
         }
 
+        /// <summary>
+        /// 予算の一覧の行（科目、計算行の集計方法と集計対象。対応する行がなければ null）と、予算分析表の行から作ります。
+        /// </summary>
         public BETrialBalanceAxisBaseBudgetAnalysisReport(BEBudgetReport budgetReport, BEBudgetAnalysisReport budgetAnalysisReport)
         {
-            throw new NotImplementedException();
+            Entity = budgetAnalysisReport;
+            DisplayItemType = budgetAnalysisReport.Type;
+            if (budgetReport != null)
+            {
+                Kmk = budgetReport.Kmk;
+                CalcWay = budgetReport.CalcWay;
+                ChildKmkIdList = budgetReport.ChildKmkIdList;
+                GroupTypeList = budgetReport.GroupTypeList;
+                Deletable = budgetReport.Deletable;
+            }
         }
 
         #endregion
@@ -24,10 +36,11 @@ namespace TORMETO.Acc.BusinessEntity
         #region プロパティ
 
         public CalcWay CalcWay { get; set; }
-        public int ChildKmkIdList { get; set; }
+        public List<int> ChildKmkIdList { get; set; } = new List<int>();
         public bool Deletable { get; set; }
         public DisplayItemType DisplayItemType { get; set; }
-        public int Entity { get; set; }
+        /// <summary>予算分析表の行</summary>
+        public BEBudgetAnalysisReport Entity { get; set; }
         public List<long> GroupTypeList { get; set; } = new List<long>();
         public BEKmk Kmk { get; set; }
 
@@ -35,14 +48,16 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region メソッド
 
+        /// <summary>予算分析表の行に金額があるかどうかを返します。</summary>
         public bool ExistsMoney()
         {
-            throw new NotImplementedException();
+            return Entity.ExistsMoney();
         }
 
+        /// <summary>ロックされた科目の行なら、予算分析表の行の金額を消します。</summary>
         public void HideItemCaseOfLock()
         {
-            throw new NotImplementedException();
+            Entity.HideItemCaseOfLock();
         }
 
         #endregion

@@ -14,9 +14,12 @@ namespace TORMETO.Acc.BusinessEntity
         {
         }
 
+        /// <summary>
+        /// 決算届の軸の条件から作ります。この型のメンバーを読むコードはこのリポジトリになく（決算届の集計は軸を計算結果に渡すだけ）、
+        /// 持つ値がないので何も保持しません。
+        /// </summary>
         public BIMcaFinancialDeliverablesAxis(BEMcaFinancialDeliverablesAxisCondition mcaFinancialDeliverablesAxisCondition)
         {
-            throw new NotImplementedException();
         }
 
         #endregion

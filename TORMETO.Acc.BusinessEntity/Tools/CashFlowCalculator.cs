@@ -10,10 +10,32 @@ namespace TORMETO.Acc.BusinessEntity
     {
         #region メソッド
 
-        /// <summary>キャッシュ・フロー計算書（月次）を計算します。金額は条件の期間の合計です。</summary>
+        /// <summary>
+        /// キャッシュ・フロー計算書（月次）を計算します。残高は期間（IntervalList）ごとに集計されている（日付が期間の初日）ので、
+        /// 行の金額は条件の期間全体（最初の期間の前残高と、すべての期間の発生）、金額の一覧は期間ごとの金額です。
+        /// </summary>
         public static void ExecuteCfMonthly(BICashFlowMonthlyResult bICashFlowMonthlyResult, BECashFlowCalcCondition cashFlowCalcCondition)
         {
-            bICashFlowMonthlyResult.RowList = CreateRowList(cashFlowCalcCondition);
+            List<PeriodDate> intervalList = cashFlowCalcCondition.AccCondition.IntervalList;
+            List<BEZanCalc> zanList = cashFlowCalcCondition.ZanCalc.Select(zan =>
+            {
+                if (intervalList.Count == 0 || zan.Date == intervalList[0].DateFrom)
+                {
+                    return zan;
+                }
+                BEZanCalc occur = zan.Clone();
+                occur.ZenZanMoney = decimal.Zero;
+                return occur;
+            }).ToList();
+            bICashFlowMonthlyResult.RowList = CreateRowList(cashFlowCalcCondition, zanList);
+            foreach (PeriodDate interval in intervalList)
+            {
+                List<BEFundsRow> intervalRowList = CreateRowList(cashFlowCalcCondition, cashFlowCalcCondition.ZanCalc.Where(zan => zan.Date == interval.DateFrom).ToList());
+                for (int i = 0; i < intervalRowList.Count; i++)
+                {
+                    bICashFlowMonthlyResult.RowList[i].MoneyList.Add(intervalRowList[i].Money);
+                }
+            }
         }
 
         /// <summary>キャッシュ・フローパターン（ヘッダー、レイアウトに並ぶ項目、編集）を作ります。</summary>
@@ -30,7 +52,7 @@ namespace TORMETO.Acc.BusinessEntity
         /// <summary>キャッシュ・フロー計算書を計算します。</summary>
         public static void ExecuteCfStatement(BICashFlowStatementResult bICashFlowStatementResult, BECashFlowCalcCondition cashFlowCalcCondition)
         {
-            bICashFlowStatementResult.RowList = CreateRowList(cashFlowCalcCondition);
+            bICashFlowStatementResult.RowList = CreateRowList(cashFlowCalcCondition, cashFlowCalcCondition.ZanCalc);
         }
 
         #endregion
@@ -41,12 +63,12 @@ namespace TORMETO.Acc.BusinessEntity
         /// レイアウトの順に行を作ります。項目展開の行はレイアウトの属性（直接法・間接法）の項目ごとの増減額、合計の行はそれまでの増減額の合計、
         /// 資金の行は資金（現金及び現金同等物の項目を設定した科目）の期首残高にそれまでの増減額を足した額です。編集の名称変更（項目）と空行を反映します。
         /// </summary>
-        private static List<BEFundsRow> CreateRowList(BECashFlowCalcCondition condition)
+        private static List<BEFundsRow> CreateRowList(BECashFlowCalcCondition condition, List<BEZanCalc> zanList)
         {
             List<BEFundsRow> rowList = new List<BEFundsRow>();
             List<BECashFlowEdit> editList = condition.MargeWithEdit ? condition.EditList : new List<BECashFlowEdit>();
             List<int> cashItemIdList = condition.ItemList.Where(IsCashItem).Select(item => item.Id).ToList();
-            List<BEZanCalc> cashZanList = condition.ZanCalc.Where(zan => zan.Kmk != null && (cashItemIdList.Contains(zan.Kmk.DrCfDirectId) || cashItemIdList.Contains(zan.Kmk.CrCfDirectId))).ToList();
+            List<BEZanCalc> cashZanList = zanList.Where(zan => zan.Kmk != null && (cashItemIdList.Contains(zan.Kmk.DrCfDirectId) || cashItemIdList.Contains(zan.Kmk.CrCfDirectId))).ToList();
             decimal total = decimal.Zero;
             foreach (BECashFlowLayout layout in condition.LayoutList.OrderBy(item => item.OrderNumber))
             {
@@ -57,7 +79,7 @@ namespace TORMETO.Acc.BusinessEntity
                     case FundsDisplayItemType.Itemize:
                         foreach (BECashFlowItem item in GetItemList(condition, layout.AttributeType))
                         {
-                            decimal money = condition.ZanCalc.Except(cashZanList).Sum(zan => GetMoney(zan, item.Id, layout.AttributeType));
+                            decimal money = zanList.Except(cashZanList).Sum(zan => GetMoney(zan, item.Id, layout.AttributeType));
                             rowList.Add(new BEFundsRow { LayoutId = layout.Id, DisplayItemType = layout.DisplayItemType, Indent = layout.Indent, ItemId = item.Id, ItemName = item.Name, Money = money });
                             total += money;
                         }

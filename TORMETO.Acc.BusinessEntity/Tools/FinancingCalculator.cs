@@ -11,10 +11,27 @@ namespace TORMETO.Acc.BusinessEntity
         #region メソッド
 
         /// <summary>
-        /// 資金繰実績表を計算します。レイアウトの順に、項目展開の行は資金繰項目ごとの収支（項目を設定した科目の貸方の発生は収入、借方の発生は支出）、
-        /// 合計の行はそれまでの収支の合計です。編集の名称変更とレイアウト挿入（行）を反映します。金額は条件の期間の合計です。
+        /// 資金繰実績表を計算します。残高は期間（IntervalList）ごとに集計されている（日付が期間の初日）ので、
+        /// 行の金額は条件の期間全体の収支、金額の一覧は期間ごとの収支です。
         /// </summary>
         public static void ExecuteFnMonthly(BIFinancingMonthlyResult bIFinancingMonthlyResult, BEFinancingCalcCondition financingCalcCondition)
+        {
+            bIFinancingMonthlyResult.RowList = CreateRowList(financingCalcCondition, financingCalcCondition.ZanCalc);
+            foreach (PeriodDate interval in financingCalcCondition.AccCondition.IntervalList)
+            {
+                List<BEFundsRow> intervalRowList = CreateRowList(financingCalcCondition, financingCalcCondition.ZanCalc.Where(zan => zan.Date == interval.DateFrom).ToList());
+                for (int i = 0; i < intervalRowList.Count; i++)
+                {
+                    bIFinancingMonthlyResult.RowList[i].MoneyList.Add(intervalRowList[i].Money);
+                }
+            }
+        }
+
+        /// <summary>
+        /// レイアウトの順に行を作ります。項目展開の行は資金繰項目ごとの収支（項目を設定した科目の貸方の発生は収入、借方の発生は支出）、
+        /// 合計の行はそれまでの収支の合計です。編集の名称変更とレイアウト挿入（行）を反映します。
+        /// </summary>
+        private static List<BEFundsRow> CreateRowList(BEFinancingCalcCondition financingCalcCondition, List<BEZanCalc> zanList)
         {
             List<BEFundsRow> rowList = new List<BEFundsRow>();
             List<BEFinancingEdit> editList = financingCalcCondition.EditList;
@@ -27,7 +44,7 @@ namespace TORMETO.Acc.BusinessEntity
                 {
                     foreach (BEFinancingItem item in GetItemList(financingCalcCondition))
                     {
-                        decimal money = financingCalcCondition.ZanCalc.Where(zan => zan.Kmk != null).Sum(zan =>
+                        decimal money = zanList.Where(zan => zan.Kmk != null).Sum(zan =>
                             (zan.Kmk.CrFinancingId == item.Id ? zan.CrMoney : decimal.Zero) - (zan.Kmk.DrFinancingId == item.Id ? zan.DrMoney : decimal.Zero));
                         rowList.Add(new BEFundsRow { LayoutId = layout.Id, DisplayItemType = layout.DisplayItemType, ItemId = item.Id, ItemName = item.Name, Money = money });
                         total += money;
@@ -47,7 +64,7 @@ namespace TORMETO.Acc.BusinessEntity
                     rowList.Add(new BEFundsRow { LayoutId = layout.Id, DisplayItemType = FundsDisplayItemType.InputFreeRow, ItemName = blank.ItemName });
                 }
             }
-            bIFinancingMonthlyResult.RowList = rowList;
+            return rowList;
         }
 
         /// <summary>資金繰パターン（ヘッダー、レイアウトに並ぶ資金繰項目、編集）を作ります。</summary>

@@ -11,11 +11,13 @@ INSERT INTO "FinancialStatementsLayout" ("Id", "FinancialStatementsHeaderId", "R
     "OrderNumber", "Layer", "CustomCalc", "Pattern", "Version", "UpdateTime") VALUES
     (1, 1, 12, 3, 116, '現金及び預金', '', 6, 6, 11110010, 0, 0, 0, 1, 0, 0, 3, 1, 700, 0, 1, 1, now()),
     (2, 1, 12, 3, 116, '売上債権', '', 6, 6, 11120100, 0, 0, 0, 1, 0, 0, 3, 2, 700, 0, 1, 1, now()),
-    (3, 1, 12, 3, 116, '仕入債務', '', 6, 6, 12110100, 0, 0, 0, 2, 0, 0, 3, 3, 700, 0, 1, 1, now()),
-    (4, 1, 12, 3, 116, '資本金', '', 6, 6, 13100010, 0, 0, 0, 2, 0, 0, 3, 4, 700, 0, 1, 1, now()),
-    (5, 1, 12, 29, 116, '売上高', '', 6, 6, 21000010, 0, 0, 0, 2, 0, 0, 3, 1, 700, 0, 1, 1, now()),
-    (6, 1, 12, 29, 116, '仕入高', '', 6, 6, 22000010, 0, 0, 0, 1, 0, 0, 3, 2, 700, 0, 1, 1, now()),
-    (7, 1, 12, 29, 116, '販売費及び一般管理費', '', 6, 6, 23000010, 0, 0, 0, 1, 0, 0, 3, 3, 700, 0, 1, 1, now());
+    (3, 1, 12, 3, 116, '仮払消費税', '', 6, 6, 11150100, 0, 0, 0, 1, 0, 0, 3, 3, 700, 0, 1, 1, now()),
+    (4, 1, 12, 3, 116, '仕入債務', '', 6, 6, 12110100, 0, 0, 0, 2, 0, 0, 3, 4, 700, 0, 1, 1, now()),
+    (5, 1, 12, 3, 116, '仮受消費税', '', 6, 6, 12120420, 0, 0, 0, 2, 0, 0, 3, 5, 700, 0, 1, 1, now()),
+    (6, 1, 12, 3, 116, '資本金', '', 6, 6, 13100010, 0, 0, 0, 2, 0, 0, 3, 6, 700, 0, 1, 1, now()),
+    (7, 1, 12, 29, 116, '売上高', '', 6, 6, 21000010, 0, 0, 0, 2, 0, 0, 3, 1, 700, 0, 1, 1, now()),
+    (8, 1, 12, 29, 116, '仕入高', '', 6, 6, 22000010, 0, 0, 0, 1, 0, 0, 3, 2, 700, 0, 1, 1, now()),
+    (9, 1, 12, 29, 116, '販売費及び一般管理費', '', 6, 6, 23000010, 0, 0, 0, 1, 0, 0, 3, 3, 700, 0, 1, 1, now());
 
 -- キャッシュ・フロー計算書（ヘッダー 1 を常に使う）
 INSERT INTO "CashFlowHeader" ("Id", "Name", "Pattern", "TitleSetId", "Version", "UpdateTime") VALUES (1, '標準', 1, NULL, 1, now());
@@ -39,18 +41,20 @@ INSERT INTO "CashFlowItem" ("Id", "Code", "Name", "OrgId", "AttributeType", "Uni
     (2, '101', '税引前当期純利益', 0, 1, 6, false, now()),
     (3, '102', '売上債権の増減額', 0, 1, 4, true, now()),
     (4, '103', '仕入債務の増減額', 0, 1, 4, true, now()),
-    (5, '301', '株式の発行による収入', 0, 1, 4, true, now());
+    (5, '301', '株式の発行による収入', 0, 1, 4, true, now()),
+    (6, '104', '消費税等の増減額', 0, 1, 4, true, now());
 
 -- 繰越利益剰余金の勘定科目属性（科目属性グループ 繰越欄勘定科目用施設文言属性 = 21。決算書の遡及の対象）
 INSERT INTO "KmkAttributeGroup" ("GroupType", "Pattern") VALUES (21, 1);
 INSERT INTO "KmkAttribute" ("Id", "Pattern", "LinkNumber", "Name", "FormalName", "GroupType", "DrTaxClassId", "CrTaxClassId", "UpdateTime")
     SELECT COALESCE(MAX("Id"), 0) + 1, 1, 13300010, '繰越利益剰余金', '繰越利益剰余金', 21, 1, 1, now() FROM "KmkAttribute";
 
--- 初期の勘定科目属性と勘定科目のキャッシュ・フロー項目（資金の科目は直接法の現金、損益の科目は税引前当期純利益）
+-- 初期の勘定科目属性と勘定科目のキャッシュ・フロー項目（資金の科目は直接法の現金、損益の科目は税引前当期純利益、仮払消費税・仮受消費税は消費税等の増減額）
 UPDATE "KmkAttribute" SET "DrCfDirectId" = 1, "CrCfDirectId" = 1 WHERE "LinkNumber" = 11110010;
 UPDATE "KmkAttribute" SET "DrCfIndirectId" = 3, "CrCfIndirectId" = 3 WHERE "LinkNumber" = 11120100;
 UPDATE "KmkAttribute" SET "DrCfIndirectId" = 4, "CrCfIndirectId" = 4 WHERE "LinkNumber" = 12110100;
 UPDATE "KmkAttribute" SET "DrCfIndirectId" = 5, "CrCfIndirectId" = 5 WHERE "LinkNumber" = 13100010;
+UPDATE "KmkAttribute" SET "DrCfIndirectId" = 6, "CrCfIndirectId" = 6 WHERE "LinkNumber" IN (11150100, 12120420);
 UPDATE "KmkAttribute" SET "PlCfIndirectId" = 2 WHERE "LinkNumber" >= 20000000;
 
 -- 資金繰項目（属性 資金繰 = 0 / 増資 = 1）と、初期の勘定科目属性の資金繰項目（売上債権の回収・仕入債務の支払・増資・販管費の支払）

@@ -25,7 +25,8 @@ namespace TORMETO.Acc.DataAccess
             {
                 where += " AND \"Id\" = " + Param(values, valuationOutCondition.Id);
             }
-            if (valuationOutCondition != null && valuationOutCondition.BookTypeOperator != WhereQueryOperator.None)
+            // 帳簿区分は 1 行ずつ登録される（UK_ValuationOut_BookType）ので、演算子の指定がなくても帳簿区分を指定すればその帳簿区分の行を返す
+            if (valuationOutCondition != null && (valuationOutCondition.BookTypeOperator != WhereQueryOperator.None || valuationOutCondition.BookType != default(BookType)))
             {
                 where += " AND " + Compare("BookType", valuationOutCondition.BookTypeOperator, values, valuationOutCondition.BookType);
             }

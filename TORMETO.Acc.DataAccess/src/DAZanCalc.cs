@@ -43,6 +43,18 @@ namespace TORMETO.Acc.DataAccess
         /// <summary>ZanCalc</summary>
         public List<BEZanCalc> ZanCalc(BEZanCalcCondition zanCalcCondition)
         {
+            // 資金の月次の帳票（仕訳（繰越前）の集計で期間（IntervalList）の指定があるもの）は、期間ごとに集計して行の日付を期間の初日にする
+            if (zanCalcCondition.DataType == DataTypeForZanCalc.JournalBeforeCarriedForward && zanCalcCondition.IntervalList != null && zanCalcCondition.IntervalList.Count > 0)
+            {
+                List<BEZanCalc> result = new List<BEZanCalc>();
+                foreach (PeriodDate interval in zanCalcCondition.IntervalList)
+                {
+                    List<BEZanCalc> intervalResult = this.Calculate(zanCalcCondition, interval.DateFrom, interval.DateTo);
+                    intervalResult.ForEach(zan => zan.Date = interval.DateFrom);
+                    result.AddRange(intervalResult);
+                }
+                return result;
+            }
             return this.Calculate(zanCalcCondition, zanCalcCondition.CalcDateFrom, zanCalcCondition.CalcDateTo);
         }
 

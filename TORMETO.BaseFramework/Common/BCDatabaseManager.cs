@@ -175,6 +175,13 @@ namespace TORMETO.BaseFramework.BusinessComponent
                     return newId.ToString();
                 }
             }
+            // スクリプトで入れていない参照先のテーブル（呼び出し側が先に登録したヘッダーなど）は、その最後の Id（0 ならテーブルの最大の Id）
+            int lastId;
+            string refTable = column.EndsWith("Id") ? column.Substring(0, column.Length - 2) : string.Empty;
+            if (condition.RefTargetTables != null && !condition.IdMaps.ContainsKey(refTable) && condition.RefTargetTables.TryGetValue(refTable, out lastId))
+            {
+                return (lastId != 0 ? lastId : Convert.ToInt32(CommonDb.Scalar(false, "SELECT COALESCE(MAX(\"Id\"), 0) FROM " + Quote(refTable)))).ToString();
+            }
             return value;
         }
 

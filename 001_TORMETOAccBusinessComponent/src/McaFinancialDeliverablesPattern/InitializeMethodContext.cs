@@ -42,7 +42,7 @@ namespace TORMETO.Acc.BusinessComponent.McaFinancialDeliverablesPattern
             }
             foreach (string table in s_TargetTables)
             {
-                if (!File.Exists(PathCreator.CreateScriptFilePath(table + ".sql")))
+                if (!File.Exists(PathCreator.CreateScriptFilePath(table + ".InitialData.sql")))
                 {
                     throw new TormetoBCException(ErrorMessageException.GetNotFindInitDataFileMessage, EventLogEntryType.Warning);
                 }
@@ -64,7 +64,7 @@ namespace TORMETO.Acc.BusinessComponent.McaFinancialDeliverablesPattern
             foreach (string table in s_TargetTables)
             {
                 condition.TargetTable = table;
-                var result = BCCommonFactory.Instance.CreateBCDatabaseManager().ExecuteScriptFile_Internal(PathCreator.CreateScriptFilePath(table + ".sql"), condition);
+                var result = BCCommonFactory.Instance.CreateBCDatabaseManager().ExecuteScriptFile_Internal(PathCreator.CreateScriptFilePath(table + ".InitialData.sql"), condition);
                 if (result.Status == BusinessStatus.Error)
                 {
                     this.SetAccConstraintError(result);

@@ -26,6 +26,7 @@ namespace TORMETO.BaseFramework
         /// <summary>
         /// 採番し直した Id を引き継ぐテーブルを取得または設定します。値は最後に採番した Id です。
         /// これらのテーブルを実行した後のスクリプトでは、列 "&lt;テーブル&gt;Id" の値を新しい Id に置き換えます。
+        /// スクリプトで実行していないテーブルの列は、その値 (0 ならテーブルの最大の Id、つまり呼び出し側が直前に登録した行) にします。
         /// </summary>
         public Dictionary<string, int> RefTargetTables { get; set; }
 

@@ -1,0 +1,1 @@
+Id	EditItemType	CalcStartKmkCode	CalcEndKmkCode	LayoutId	OrderNumber	PaperType	InsertPositionKmkCode	MoneyDisplayMode	ItemName	Text	FinancialStatementsLayoutId	ItemName2	ReportType	FinancialStatementsHeaderId

@@ -1,0 +1,2 @@
+Id	Name	Pattern	Version
+1	•W€	1	1

@@ -1,0 +1,1 @@
+Id	PaperType	FinancialStatementsHeaderId	DisplayMode	OrderNumber	ItemName	Text

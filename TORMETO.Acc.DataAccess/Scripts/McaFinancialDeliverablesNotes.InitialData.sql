@@ -1,0 +1,1 @@
+HeaderId	Id	OrderNumber	DisplayMode	ItemName	Text
