@@ -153,7 +153,7 @@ namespace TORMETO.Tests.Jobs.J10
         }
 
         /// <summary>
-        /// 経営分析の指標式を 1 行登録します（指標式は初期データに無く、BC は既存の行の修正だけなので SQL で入れます）。
+        /// 経営分析の指標式を 1 行登録します（BC は既存の行の修正だけなので SQL で入れます。初期データの同じ ID の行は置き換えます）。
         /// </summary>
         internal void InsertExpression(int id, string name, string expression, decimal standardValue)
         {
@@ -162,7 +162,8 @@ namespace TORMETO.Tests.Jobs.J10
             try
             {
                 Execute(context, "INSERT INTO \"BusinessAnalysisExpression\" (\"Id\", \"UseMode\", \"StandardValue\", \"Expression\", \"DecimalDigit\", \"IndexType\", \"IntegerDigit\", \"Name\") " +
-                    "VALUES (@p0, true, @p1, @p2, 1, @p3, 3, @p4)", id, standardValue, expression, (int)IndexType.Profitability, name);
+                    "VALUES (@p0, true, @p1, @p2, 1, @p3, 3, @p4) ON CONFLICT (\"Id\") DO UPDATE SET \"StandardValue\" = @p1, \"Expression\" = @p2, \"IndexType\" = @p3, \"Name\" = @p4",
+                    id, standardValue, expression, (int)IndexType.Profitability, name);
             }
             finally
             {

@@ -59,6 +59,27 @@ namespace TORMETO.Tests.Jobs.J10
             Assert.Equal(125.0m, item.Ratio);
         }
         [Fact]
+        public void BudgetAnalysis_MonthAndCumulativeFollowFromTheComparison()
+        {
+            BEKmk cash = m_Area.Kmk("111");
+            BEKmk sales = m_Area.Kmk("611");
+            m_Area.Budget(sales, 8000m, 4000m);
+            m_Area.Post(new IntDate(20260410), cash, sales, 10000m);
+            m_Area.Post(new IntDate(20260512), cash, sales, 3000m);
+
+            // 分析対象は既定（予算と当年実績）のまま
+            BEAccCondition condition = new BEAccCondition { BudgetType = BudgetType.BudgetType1, CalcDateFrom = new IntDate(20260501), CalcDateTo = new IntDate(20260531) };
+            condition.IntervalList.Add(new PeriodDate { DateFrom = new IntDate(20260501), DateTo = new IntDate(20260531) });
+            IBCBudgetComparisonReport bc = BCFactory.Instance.CreateBCBudgetComparisonReport();
+            BEBudgetAnalysisReport row = J10DataArea.Check(bc.CalculateOutput_Analysis(condition, OutputSheetTypeFlags.SOKUHO_AND_KANI)).PLList.Single(report => report.KmkId == sales.Id);
+            J10DataArea.Check(bc.FindOutputCandidate_Analysis(condition, new BuOutputCondition { SelectType = SelectType.TOTAL }));
+
+            Assert.Equal(new[] { 4000m, 3000m, -1000m, 75.0m }, new[] { row.Month.BudgetMoney, row.Month.ResultsMoney, row.Month.DiffMoney, row.Month.Ratio });
+            Assert.Equal(new[] { 12000m, 13000m, 1000m, 108.3m }, new[] { row.Total.BudgetMoney, row.Total.ResultsMoney, row.Total.DiffMoney, row.Total.Ratio });
+            Assert.Equal(12000m, row.YearBudgetMoney);
+        }
+
+        [Fact]
         public void ABCAnalysis_RanksSubAccountsByBalance()
         {
             BEKmk receivable = m_Area.Kmk("152");
@@ -107,17 +128,18 @@ namespace TORMETO.Tests.Jobs.J10
                 item.BusinessAnalysisItemEntryList = new List<BEBusinessAnalysisItemEntry> { new BEBusinessAnalysisItemEntry { DataType = BusinessAnalysisItemEntryDataType.Kmk, MarkType = MarkType.Plus, KmkId = pair.Item2.Id } };
                 J10DataArea.Check(bc.Modify(item));
             }
-            m_Area.InsertExpression(1, "仕入比率", "C02/C01*100", 50m);
+            // 新しいデータ領域の指標式（C02/C01*100、標準値 100）
+            BEBusinessAnalysisExpression expression = J10DataArea.Check(bc.Find_Expression()).Target.Single();
             m_Area.Post(new IntDate(20260410), cash, sales, 10000m);
             m_Area.Post(new IntDate(20260420), purchase, cash, 4000m);
 
             BEAccCondition condition = new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430) };
             BIBusinessAnalysisReportResult result = J10DataArea.Check(BCFactory.Instance.CreateBCBusinessAnalysisReport().CalculateOutput(condition));
 
-            BEBusinessAnalysisReport ratio = result.ProfitabilityList.Single();
+            BEBusinessAnalysisReport ratio = result.ProfitabilityList.Single(row => row.Id == expression.Id);
             Assert.Equal(40.0m, ratio.Value);
-            Assert.Equal(50m, ratio.ComparisonValue);
-            Assert.Equal(80m, ratio.Ratio);
+            Assert.Equal(100m, ratio.ComparisonValue);
+            Assert.Equal(40m, ratio.Ratio);
         }
     }
 }

@@ -10,7 +10,7 @@ namespace TORMETO.Tests.Jobs.J11J12
 {
     /// <summary>
     /// J12 の附属明細表 (McaAnnexedDetailedStatement) を、テストが BCJournal で計上した仕訳で確かめます。
-    /// 決算届 (McaFinancialDeliverables) はパターンの検査までです (軸と帳票のエンティティは 001 に読む側がなく、パターンはスクリプトだけが作る)。
+    /// 決算届 (McaFinancialDeliverables) は初期化したパターンで集計が通るところまでです (軸と帳票のエンティティは 001 に読む側がない)。
     /// </summary>
     public class J12FinancialDeliverablesTests : IDisposable
     {
@@ -78,6 +78,21 @@ namespace TORMETO.Tests.Jobs.J11J12
                 J11J12Journals.Condition(new IntDate(2026, 4, 1), new IntDate(2027, 3, 31)), new BuOutputCondition { SelectType = SelectType.NonSelection });
 
             Assert.Equal(0, JobDataArea.Ok(result).Target.Single().Bu.BuId);
+        }
+
+        [Fact]
+        public void FinancialDeliverables_CalculateOutput_RunsOnTheInitializedPattern()
+        {
+            JobDataArea.Ok(BCFactory.Instance.CreateBCMaintenance().InitializeMcaFinancialDeliverablesPattern());
+            BEMcaFinancialDeliverablesHeader header = JobDataArea.Ok(BCFactory.Instance.CreateBCMcaFinancialDeliverablesPattern().Find()).Target.Single();
+            BEAccCondition condition = J11J12Journals.Condition(new IntDate(2026, 4, 1), new IntDate(2027, 3, 31));
+            condition.McaFinancialDeliverablesPattern = header.Id;
+
+            BusinessEntityResult<BEMcaFinancialDeliverableSheets> result = BCFactory.Instance.CreateBCMcaFinancialDeliverables().CalculateOutput(condition, OutputSheetTypeFlags.BalanceSheet);
+
+            Assert.NotNull(JobDataArea.Ok(result).Target);
+            Assert.True(header.IsTarget(PaperType.BalanceSheet));
+            Assert.False(header.IsTarget(PaperType.PL));
         }
 
         [Fact]

@@ -72,6 +72,66 @@ namespace TORMETO.Tests.Jobs.J9
         }
 
         [Fact]
+        public void FinancialStatements_TaxAccountsHaveTheirRows_AndTheCashFlowClosesAtTheCash()
+        {
+            // 仮払消費税 30 を現金で払い、仮受消費税 50 を現金で受け取る：現金 1,000 - 100 - 30 + 50 = 920
+            m_Area.Post(new IntDate(20260426), "191", "111", 30m);
+            m_Area.Post(new IntDate(20260427), "111", "335", 50m);
+            BEAccCondition condition = new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430), KSHeaderId = 1 };
+
+            BIFinancialStatementsResult statements = J9DataArea.Check(BCFactory.Instance.CreateBCFinancialStatements().CalculateOutput(
+                condition, new BEFinancialStatementsCondition { BookType = BookType.FinancialStatement, SheetTypeFlags = OutputSheetTypeFlags.BS }));
+            BICashFlowStatementResult cashFlow = J9DataArea.Check(BCFactory.Instance.CreateBCCashFlowStatement().CalculateOutput(condition));
+
+            Assert.Equal(new decimal?[] { 920m, 500m, 30m, 300m, 50m, 1000m }, statements.BSList.Select(row => row.Money));
+            Assert.Equal(20m, cashFlow.RowList.Single(row => row.ItemName == "消費税等の増減額").Money);
+            Assert.Equal(920m, cashFlow.RowList.Last().Money);
+        }
+
+        [Fact]
+        public void CashFlowMonthlyAndFinancingMonthly_KeepTheFigureOfEachInterval()
+        {
+            m_Area.Post(new IntDate(20260510), "111", "152", 200m);
+            BEAccCondition condition = new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260531) };
+            condition.IntervalList.Add(new PeriodDate { DateFrom = new IntDate(20260401), DateTo = new IntDate(20260430) });
+            condition.IntervalList.Add(new PeriodDate { DateFrom = new IntDate(20260501), DateTo = new IntDate(20260531) });
+
+            BICashFlowMonthlyResult cashFlow = J9DataArea.Check(BCFactory.Instance.CreateBCCashFlowMonthly().CalculateOutput(condition));
+            BIFinancingMonthlyResult financing = J9DataArea.Check(BCFactory.Instance.CreateBCFinancingMonthly().CalculateOutput(condition));
+
+            BEFundsRow change = cashFlow.RowList.Single(row => row.ItemName == "現金及び現金同等物の増減額");
+            Assert.Equal(1100m, change.Money);
+            Assert.Equal(new decimal?[] { 900m, 200m }, change.MoneyList);
+            Assert.Equal(new decimal?[] { 900m, 1100m }, cashFlow.RowList.Last().MoneyList);
+            Assert.Equal(new decimal?[] { 900m, 200m }, financing.RowList.Last().MoneyList);
+        }
+
+        [Fact]
+        public void FinancialStatementsPattern_GetListsTheRowsOfThePattern()
+        {
+            BEFinancialStatementsPattern pattern = J9DataArea.Check(BCFactory.Instance.CreateBCFinancialStatementsPattern().Get(1, false, OutputSheetTypeFlags.BS | OutputSheetTypeFlags.PL, BookType.FinancialStatement)).Target;
+
+            Assert.Equal(new[] { "現金及び預金", "売上債権", "仮払消費税", "仕入債務", "仮受消費税", "資本金", "売上高", "仕入高", "販売費及び一般管理費" }, pattern.Base.Select(item => item.ItemName));
+        }
+
+        [Fact]
+        public void FinancialStatementsPattern_CreatedFromTheDataPatternAndFromAStatement()
+        {
+            IBCFinancialStatementsPattern bc = BCFactory.Instance.CreateBCFinancialStatementsPattern();
+
+            BEFinancialStatementsHeader fromPattern = J9DataArea.Check(bc.Create(DuplicationType.Pattern, 0, 1, new BEFinancialStatementsHeader { Name = "初期" })).Target;
+            BEFinancialStatementsHeader fromStatement = J9DataArea.Check(bc.Create(DuplicationType.Annual, 1, 0, new BEFinancialStatementsHeader { Name = "複写" })).Target;
+
+            foreach (BEFinancialStatementsHeader header in new[] { fromPattern, fromStatement })
+            {
+                BIFinancialStatementsResult result = J9DataArea.Check(BCFactory.Instance.CreateBCFinancialStatements().CalculateOutput(
+                    new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430), KSHeaderId = header.Id },
+                    new BEFinancialStatementsCondition { BookType = BookType.FinancialStatement, SheetTypeFlags = OutputSheetTypeFlags.PL }));
+                Assert.Equal(new decimal?[] { 500m, 300m, 100m }, result.PLList.Select(row => row.Money));
+            }
+        }
+
+        [Fact]
         public void FinancialStatementsPattern_HeaderRenamedAndLayoutFoundByPaper()
         {
             IBCFinancialStatementsPattern bc = BCFactory.Instance.CreateBCFinancialStatementsPattern();
@@ -101,7 +161,7 @@ namespace TORMETO.Tests.Jobs.J9
             BIFinancialStatementsResult result = J9DataArea.Check(BCFactory.Instance.CreateBCFinancialStatements().CalculateOutput(
                 new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430), KSHeaderId = 1 },
                 new BEFinancialStatementsCondition { BookType = BookType.FinancialStatement, SheetTypeFlags = OutputSheetTypeFlags.BS }));
-            Assert.Equal(new[] { "現金及び預金", "売掛金", "仕入債務", "資本金" }, result.BSList.Select(row => row.ItemName));
+            Assert.Equal(new[] { "現金及び預金", "売掛金", "仮払消費税", "仕入債務", "仮受消費税", "資本金" }, result.BSList.Select(row => row.ItemName));
             Assert.Equal(500m, result.BSList[1].Money);
         }
 
@@ -128,7 +188,7 @@ namespace TORMETO.Tests.Jobs.J9
         public void CashFlowAndFinancingPatterns_ListTheirItemsAndTakeANewName()
         {
             BECashFlowPattern cashFlow = J9DataArea.Check(BCFactory.Instance.CreateBCCashFlowPattern().Get(1, false)).Target;
-            Assert.Equal(new[] { "税引前当期純利益", "売上債権の増減額", "仕入債務の増減額", "株式の発行による収入" }, cashFlow.Base.Select(item => item.Name));
+            Assert.Equal(new[] { "税引前当期純利益", "売上債権の増減額", "仕入債務の増減額", "消費税等の増減額", "株式の発行による収入" }, cashFlow.Base.Select(item => item.Name));
 
             BECashFlowHeader header = J9DataArea.Check(BCFactory.Instance.CreateBCCashFlowPattern().GetHeader(1, true)).Target;
             header.Name = "間接法";
