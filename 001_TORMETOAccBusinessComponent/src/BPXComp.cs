@@ -102,9 +102,16 @@ namespace TORMETO.Acc.BusinessComponent
             // 月期間情報データアクセスロジック
             BusinessEntityResult<List<BEMonthRange>> beMonthRangeResult;
             // Month ranges are rebuilt against the new start and end dates, so this must follow
-            // the company update. Its status is not checked; whatever Target it returns goes into
-            // the result.
+            // the company update.
             beMonthRangeResult = Acc.BusinessComponent.BCFactory.Instance.CreateBCMonthRangeInternal().Modify_Internal(beXComp.MonthRanges, beXComp.Comp.StartDate, beXComp.Comp.EndDate);
+
+            // 月期間情報が更新できなければ、エラーを返す（会社情報の更新も取り消す）。
+            if (beMonthRangeResult.Status != BusinessStatus.Ok)
+            {
+                businessEntityResult.SetErrorInfo(beMonthRangeResult.ErrorCode, beMonthRangeResult.ErrorMessage);
+                businessEntityResult.InnerResult = beMonthRangeResult;
+                return businessEntityResult;
+            }
 
             // A fresh entity is returned so the caller gets the values as stored, not the object
             // it passed in.

@@ -6,7 +6,7 @@ namespace TORMETO.Acc.BusinessEntity
 {
     /// <summary>BEBankInformation です。</summary>
     [Serializable]
-    public class BEBankInformation : BusinessEntityBase
+    public class BEBankInformation : BusinessEntityBase, IEntityId
     {
         #region コンストラクタ
 
@@ -20,6 +20,12 @@ namespace TORMETO.Acc.BusinessEntity
 
         public BEBank Bank { get; set; }
         public BEBankBranch BankBranch { get; set; }
+
+        /// <summary>金融機関の ID（金融機関情報の取得・ロックの対象）</summary>
+        int IEntityId.Id
+        {
+            get { return Bank == null ? 0 : Bank.Id; }
+        }
 
         #endregion
     }

@@ -125,10 +125,12 @@ namespace TORMETO.Acc.BusinessEntity
                 if (slipData.DrKmkId != 0)
                 {
                     journal.JournalDataList.Add(CreateJournalData(journal.JournalHeader, slipData, DrCrMode.Dr, ++number));
+                    AddFCInfo(journal, slipData.DrFCInfo, DrCrMode.Dr, slipData.LineNumber);
                 }
                 if (slipData.CrKmkId != 0)
                 {
                     journal.JournalDataList.Add(CreateJournalData(journal.JournalHeader, slipData, DrCrMode.Cr, ++number));
+                    AddFCInfo(journal, slipData.CrFCInfo, DrCrMode.Cr, slipData.LineNumber);
                 }
                 if (!string.IsNullOrEmpty(slipData.Summary) || !string.IsNullOrEmpty(slipData.Number1) || !string.IsNullOrEmpty(slipData.Number2))
                 {
@@ -207,6 +209,15 @@ namespace TORMETO.Acc.BusinessEntity
                 return kmk.TaxRoundMode;
             }
             return TaxRoundType.RoundDown;
+        }
+
+        /// <summary>明細の外貨情報（外貨の金額）を、仕訳の同じ貸借・行番号の外貨情報にします。</summary>
+        private static void AddFCInfo(BEJournal journal, BEInputSlipDataFCInfo fcInfo, DrCrMode drCrMode, int lineNumber)
+        {
+            if (fcInfo != null && fcInfo.ForeignCurrencyId != 0)
+            {
+                journal.FcInfos.Add(new BEJournalDataFCInfo { DrCrMode = drCrMode, LineNumber = lineNumber, ForeignCurrencyId = fcInfo.ForeignCurrencyId, Money = fcInfo.Money, TaxMoney = fcInfo.TaxMoney });
+            }
         }
 
         private static BEJournalData CreateJournalData(BEJournalHeader header, BEInputSlipData slipData, DrCrMode drCrMode, int number)

@@ -1185,7 +1185,7 @@ CREATE TABLE "Hs" (
     "IntroductionTime" timestamp,
     "UpdateTime" timestamp,
     CONSTRAINT "PK_Hs" PRIMARY KEY ("Id"),
-    CONSTRAINT "UK_PartnerCode" UNIQUE ("PartnerCode")
+    CONSTRAINT "UK_PartnerCode" UNIQUE ("Code")
 );
 
 CREATE TABLE "JournalErrorMessage" (

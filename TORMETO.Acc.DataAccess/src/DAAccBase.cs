@@ -269,11 +269,11 @@ namespace TORMETO.Acc.DataAccess
         }
 
         /// <summary>
-        /// ID の検索条件を足す（演算子が In / NotIn / Or（いずれか）ならリスト、指定なしなら 0 以外の値と等しい行）。
+        /// ID の検索条件を足す（演算子が In / NotIn / Or（いずれか）/ Like（含まれる）ならリスト、指定なしなら 0 以外の値と等しい行）。
         /// </summary>
         protected static void AddIdFilter(List<string> where, List<object> values, string column, WhereQueryOperator queryOperator, int value, List<int> collection)
         {
-            if (queryOperator == WhereQueryOperator.In || queryOperator == WhereQueryOperator.NotIn || queryOperator == WhereQueryOperator.Or)
+            if (queryOperator == WhereQueryOperator.In || queryOperator == WhereQueryOperator.NotIn || queryOperator == WhereQueryOperator.Or || queryOperator == WhereQueryOperator.Like)
             {
                 where.Add(Compare(column, queryOperator, values, collection ?? new List<int>()));
             }

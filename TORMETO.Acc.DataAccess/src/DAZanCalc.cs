@@ -95,8 +95,10 @@ namespace TORMETO.Acc.DataAccess
             string zen = condition.IsOccurInOrder ? "z.\"Date\" <= " + to : "z.\"Date\" < " + from;
             string dr = condition.IsInTax ? "(z.\"DrMoney\" + z.\"DrTaxMoney\")" : "z.\"DrMoney\"";
             string cr = condition.IsInTax ? "(z.\"CrMoney\" + z.\"CrTaxMoney\")" : "z.\"CrMoney\"";
-            // 外貨を指定した集計（外貨別）は外貨の日付残高から、外貨ごとに円と外貨の額を集計する
-            bool byForeignCurrency = (condition.ForeignCurrencyIdList != null && condition.ForeignCurrencyIdList.Count > 0) || condition.CalcWay == CalcWayForZanCalc.KmkFC;
+            // 外貨を指定した集計（外貨別）は外貨の日付残高から、外貨ごとに円と外貨の額を集計する。
+            // 外貨一覧表（BCForeignCurrencyReportList）の外貨科目残高（期首日を除く・科目の使用を問わない）は科目・外貨ごと
+            bool foreignCurrencyList = condition.CalcWay == (CalcWayForZanCalc.ExcludeStartDate | CalcWayForZanCalc.IgnoreKmkUsage);
+            bool byForeignCurrency = (condition.ForeignCurrencyIdList != null && condition.ForeignCurrencyIdList.Count > 0) || condition.CalcWay == CalcWayForZanCalc.KmkFC || foreignCurrencyList;
             string fcColumns = !byForeignCurrency ? string.Empty : "z.\"ForeignCurrencyId\", "
                 + "SUM(CASE WHEN " + zen + " THEN (z.\"DrFCMoney\" - z.\"CrFCMoney\") * (CASE WHEN k.\"DrCrMode\" = " + credit + " THEN -1 ELSE 1 END) ELSE 0 END) AS \"ZenZanFCMoney\", "
                 + "SUM(CASE WHEN " + zen + " THEN (z.\"DrFCTaxMoney\" - z.\"CrFCTaxMoney\") * (CASE WHEN k.\"DrCrMode\" = " + credit + " THEN -1 ELSE 1 END) ELSE 0 END) AS \"ZenZanFCTaxMoney\", "
@@ -109,7 +111,7 @@ namespace TORMETO.Acc.DataAccess
             // 合計元帳の発生（借方・貸方発生）は科目・日付ごと、その残高（全残高）は科目ごと
             bool all = condition.CalcWay == CalcWayForZanCalc.All;
             string keys = condition.CalcWay == CalcWayForZanCalc.Sum || condition.CalcWay == CalcWayForZanCalc.科目別 || condition.CalcWay == CalcWayForZanCalc.Kmk || condition.CalcWay == CalcWayForZanCalc.ByKmk
-                || condition.CalcWay == CalcWayForZanCalc.ForceDirect || condition.CalcWay == CalcWayForZanCalc.ByDate || condition.CalcWay == CalcWayForZanCalc.AllZanKari_AllZanKashi || (all && condition.DataType == DataTypeForZanCalc.DetailData) ? "z.\"KmkId\""
+                || condition.CalcWay == CalcWayForZanCalc.ForceDirect || condition.CalcWay == CalcWayForZanCalc.ByDate || condition.CalcWay == CalcWayForZanCalc.AllZanKari_AllZanKashi || (all && condition.DataType == DataTypeForZanCalc.DetailData) || foreignCurrencyList ? "z.\"KmkId\""
                 : condition.CalcWay == CalcWayForZanCalc.OccurKari_OccurKashi ? "z.\"KmkId\", z.\"Date\""
                 : (all && condition.DataType == DataTypeForZanCalc.ZenKiToukiYoteiKessanJiten) || condition.CalcWay == CalcWayForZanCalc.CalcOrDirect
                     || condition.CalcWay == CalcWayForZanCalc.KmkHojo || condition.CalcWay == CalcWayForZanCalc.ByKmkHojo || condition.CalcWay == CalcWayForZanCalc.Hojo ? "z.\"KmkId\", z.\"HojoId\""

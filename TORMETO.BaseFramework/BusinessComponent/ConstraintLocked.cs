@@ -1,3 +1,8 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
 namespace TORMETO.BaseFramework.BusinessComponent
 {
     /// <summary>
@@ -33,11 +38,24 @@ namespace TORMETO.BaseFramework.BusinessComponent
 
         /// <summary>
         /// 呼び出し元がメソッドコンテキストの対象のロックを持っているかどうかを返します。
+        /// allIdLocked では、すべての対象のロックか、対象のリスト (ICollectionMethodContext.Targets) のそれぞれのロックを持っていることです。
         /// </summary>
         internal static bool IsCallerLocking(BCMethodContext methodContext, bool allIdLocked)
         {
             BEExclusiveRecord record = new BEExclusiveRecord(methodContext.LockName, methodContext.GetLockTargetId());
             record.TargetMultipleKey = allIdLocked ? BCExclusiveRecord.AllKey : methodContext.GetLockTargetKey();
+            if (IsCallerLocking(record))
+            {
+                return true;
+            }
+            Type collection = methodContext.GetType().GetInterfaces().FirstOrDefault(type => type.IsGenericType && type.GetGenericTypeDefinition() == typeof(ICollectionMethodContext<>));
+            IEnumerable targets = allIdLocked && collection != null ? collection.GetProperty("Targets").GetValue(methodContext, null) as IEnumerable : null;
+            List<int> ids = targets == null ? new List<int>() : targets.Cast<object>().Select(target => target is IEntityId ? ((IEntityId)target).Id : 0).ToList();
+            return ids.Count > 0 && ids.All(id => IsCallerLocking(new BEExclusiveRecord(methodContext.LockName, id)));
+        }
+
+        private static bool IsCallerLocking(BEExclusiveRecord record)
+        {
             BusinessBoolResult result = BCCommonFactory.Instance.CreateBCExclusiveRecord().IsCallerLocking(record, true);
             return result.Status != BusinessStatus.Error && result.BusinessValue;
         }

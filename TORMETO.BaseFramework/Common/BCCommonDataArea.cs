@@ -25,7 +25,7 @@ namespace TORMETO.BaseFramework.BusinessComponent
         #region 取得
 
         /// <summary>
-        /// 使用できる (Normal の) データ領域か、作成・切り離しの途中 (Onlining / Offlining) のデータ領域を名前で取得します
+        /// 使用できる (Normal の) データ領域か、作成の途中 (Onlining) のデータ領域を名前で取得します
         /// (BCAccDataArea.Modify は作成中の領域を読みます)。
         /// </summary>
         /// <param name="name">名前</param>
@@ -33,7 +33,7 @@ namespace TORMETO.BaseFramework.BusinessComponent
         public BECommonDataArea GetByName_Internal(string name)
         {
             BECommonDataArea area = GetByName_Internal(name, null, false);
-            return area != null && (area.Status == DataAreaStatus.Normal || area.Status == DataAreaStatus.Onlining || area.Status == DataAreaStatus.Offlining) ? area : null;
+            return area != null && (area.Status == DataAreaStatus.Normal || area.Status == DataAreaStatus.Onlining) ? area : null;
         }
 
         /// <summary>

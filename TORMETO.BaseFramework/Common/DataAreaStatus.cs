@@ -30,9 +30,6 @@ namespace TORMETO.BaseFramework
         /// <summary>オンライン化中</summary>
         Onlining = 6,
 
-        /// <summary>オフライン化中</summary>
-        Offlining = 7,
-
         /// <summary>コンバート中</summary>
         Convert = 8,
 
@@ -75,6 +72,9 @@ namespace TORMETO.BaseFramework
 
         /// <summary>Normal の別名。</summary>
         InUse = Normal,
+
+        /// <summary>Invalid の別名 (ロック中。BCAccDataArea.Modify が「ロック中」として受け付けます)。</summary>
+        Offlining = Invalid,
 
         #endregion
     }
