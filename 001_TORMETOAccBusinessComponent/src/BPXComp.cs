@@ -110,6 +110,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 businessEntityResult.SetErrorInfo(beMonthRangeResult.ErrorCode, beMonthRangeResult.ErrorMessage);
                 businessEntityResult.InnerResult = beMonthRangeResult;
+                context.Unlock();
                 return businessEntityResult;
             }
 

@@ -121,6 +121,89 @@ namespace TORMETO.Tests.Jobs.J1J2
         }
 
         [Fact]
+        public void J2_Hojo_ChangeCode_StoresTheNewCode()
+        {
+            JobDataArea.LogOn(DataArea, UserId);
+            BEKmk kmk = JobDataArea.Ok(BCFactory.Instance.CreateBCKmk().Create(NewKmk("143", "コード変更の預金"))).Target;
+            IBCHojo bc = BCFactory.Instance.CreateBCHojo();
+            BEHojo hojo = JobDataArea.Ok(bc.Create(new BEHojo { KmkId = kmk.Id, Code = "002", ExtendedCode = "002", Name = "南北銀行", DrTaxClassId = 1, CrTaxClassId = 1 }, false)).Target;
+
+            BEHojo found = JobDataArea.Ok(bc.Find(new BEHojoCondition { Id = hojo.Id })).Target[0];
+            found.Code = "003";
+            found.ExtendedCode = "003";
+            JobDataArea.Ok(bc.ChangeCode(found));
+            Assert.Equal("003", JobDataArea.Ok(bc.GetSimple(hojo.Id)).Target.Code);
+        }
+
+        [Fact]
+        public void J2_Kmk_ModifyTaxCategory_OfAnAccountLockedByGet_IsStored()
+        {
+            JobDataArea.LogOn(DataArea, UserId);
+            IBCKmk bc = BCFactory.Instance.CreateBCKmk();
+            BEKmk kmk = JobDataArea.Ok(bc.Create(NewKmk("144", "消費税分類の預金"))).Target;
+            BusinessEntityWithLockResult<BEKmk> locked = JobDataArea.Ok(bc.Get(kmk.Id, 1, true));
+            locked.Target.TaxCategory = TaxCategory.ForeignTaxable;
+
+            JobDataArea.Ok(bc.ModifyTaxCategory(new List<BEKmk> { locked.Target }));
+            BCCommonFactory.Instance.CreateBCExclusiveRecord().Unlock(locked.ExclusiveRecord);
+            Assert.Equal(TaxCategory.ForeignTaxable, JobDataArea.Ok(bc.Find(new BEKmkCondition { Id = kmk.Id })).Target[0].TaxCategory);
+        }
+
+        [Fact]
+        public void J1_AccDataArea_ModifyNameAndKana_OfTheLockedArea_RenamesTheCompany()
+        {
+            BPContext context = JobDataArea.LogOn(DataArea, UserId);
+            IBCCommonDataArea areas = BCCommonFactory.Instance.CreateBCCommonDataArea();
+            context.OpenMasterSession();
+            JobDataArea.Ok(areas.Lock(DataArea));
+            context.CloseSession();
+            try
+            {
+                JobDataArea.Ok(BCFactory.Instance.CreateBCAccDataArea().Modify(DataArea, "改名した会社", "ｶｲﾒｲ"));
+            }
+            finally
+            {
+                context.OpenMasterSession();
+                areas.Unlock(DataArea);
+                context.CloseSession();
+            }
+            Assert.Equal("改名した会社", JobDataArea.Ok(BCFactory.Instance.CreateBCComp().Get()).Target.Name);
+        }
+
+        [Fact]
+        public void J1_BPXComp_Modify_WithAGapInTheMonthRanges_IsRefusedAndNothingIsStored()
+        {
+            JobDataArea.LogOn(DataArea, UserId);
+            IBPXComp bp = BCFactory.Instance.CreateBPXComp();
+            BEXComp xComp = JobDataArea.Ok(bp.Get(false)).Target;
+            xComp.MonthRanges[1].FromDate = new IntDate(2026, 6, 1);
+
+            Assert.Equal(BusinessStatus.Error, bp.Modify(xComp).Status);
+            Assert.Equal(new IntDate(2026, 5, 1), JobDataArea.Ok(BCFactory.Instance.CreateBCMonthRange().Find(new BEMonthRangeCondition())).Target[1].FromDate);
+        }
+
+        [Fact]
+        public void J1_Hs_Create_WithACodeAlreadyUsed_IsRefused()
+        {
+            JobDataArea.LogOn(DataArea, UserId);
+            IBCHs bc = BCFactory.Instance.CreateBCHs();
+            JobDataArea.Ok(bc.Create(new BEHs { Code = "01", Name = "北海道支店", PartnerCode = "P01" }));
+
+            BusinessEntityResult<BEHs> duplicate = bc.Create(new BEHs { Code = "01", Name = "重複", PartnerCode = "P09" });
+            Assert.Equal("本社支社情報のコード[01]はすでに登録されています。", duplicate.ErrorMessage);
+            Assert.Single(JobDataArea.Ok(bc.Find(new BEHsCondition())).Target);
+        }
+
+        [Fact]
+        public void J1_ApprovalCaption_OfANewDataArea_IsFound()
+        {
+            JobDataArea.LogOn(DataArea, UserId);
+            BEApprovalCaption caption = JobDataArea.Ok(BCFactory.Instance.CreateBCApprovalCaption().Get(false)).Target;
+
+            Assert.Equal(1, caption.Id);
+        }
+
+        [Fact]
         public void J1_Maintenance_BatchEraseKmk_ErasesOnlyUnusedDeletableAccounts()
         {
             JobDataArea.LogOn(DataArea, UserId);

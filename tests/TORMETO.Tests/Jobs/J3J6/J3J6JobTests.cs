@@ -75,6 +75,21 @@ namespace TORMETO.Tests.Jobs.J3J6
         }
 
         [Fact]
+        public void Bank_ModifyBankInformation_OfOneOfTwoBanks_StoresTheNewBranchName()
+        {
+            IBCBank bc = BCFactory.Instance.CreateBCBank();
+            BEBankInformation info = bc.CreateBankInformation(NewBankInformation()).Target;
+            bc.CreateBankInformation(new BEBankInformation { Bank = new BEBank { Code = "0009", Name = "三井銀行", Kana = "ﾐﾂｲ" }, BankBranch = new BEBankBranch { Code = "200", Name = "東京支店", Kana = "ﾄｳｷｮｳ" } });
+            BEBankInformation modified = new BEBankInformation { Bank = bc.GetBank(info.Bank.Id, false).Target, BankBranch = bc.GetBankBranch(info.BankBranch.Id).Target };
+            modified.BankBranch.Name = "本店営業部";
+
+            BusinessEntityResult<BEBankInformation> result = bc.ModifyBankInformation(modified);
+
+            Assert.True(BusinessStatus.Normal == result.Status, result.ErrorMessage);
+            Assert.Equal("本店営業部", bc.GetBankBranch(info.BankBranch.Id).Target.Name);
+        }
+
+        [Fact]
         public void CompanyAccount_SameBranchKindAndNumber_IsRefused_AndKeepsItsBranchFromErase()
         {
             IBCBank bc = BCFactory.Instance.CreateBCBank();

@@ -6,6 +6,7 @@ using TORMETO.Acc.BusinessComponent;
 using TORMETO.Acc.BusinessEntity;
 using TORMETO.Acc.DataAccess;
 using TORMETO.BaseFramework;
+using TORMETO.Tests.Jobs.J1J2;
 using Xunit;
 
 namespace TORMETO.Tests.Jobs.J3J6
@@ -131,6 +132,58 @@ namespace TORMETO.Tests.Jobs.J3J6
             Assert.Equal(333.33m, result.Target[1].FcZan);
             Assert.Equal(48000m, result.Target[1].Zan);
             Assert.Equal(10000m, result.Target[2].Zan);
+        }
+
+        [Fact]
+        public void ForeignCurrencyJournal_GivesForeignBalances_TheListRow_AndTheValuation()
+        {
+            JobDataArea.LogOn("j3j6_fc", "j3j6fcuser");
+            Dictionary<string, int> kmkIds = JobDataArea.Ok(BCFactory.Instance.CreateBCKmk().Find(new BEKmkCondition())).Target.ToDictionary(kmk => kmk.Code, kmk => kmk.Id);
+            IBCComp bcComp = BCFactory.Instance.CreateBCComp();
+            BEComp comp = JobDataArea.Ok(bcComp.Get()).Target;
+            comp.ForeignCurrencyCodeLength = 3;
+            comp.ExchangeRateCodeLength = 3;
+            comp.ExchangeRoundMode = FractionRoundType.Roundoff;
+            JobDataArea.Ok(bcComp.Modify_ForeignData(comp));
+            BEForeignCurrency usd = JobDataArea.Ok(BCFactory.Instance.CreateBCForeignCurrency().Create(new BEForeignCurrency { Code = "USD", Name = "米ドル", ISOCurrencyCode = "USD", DecimalPlaces = 2 })).Target;
+            // 普通預金を為替換算する（差損は旅費交通費、差益は売上高に計上するだけの試し）
+            BEExchangePattern pattern = JobDataArea.Ok(BCFactory.Instance.CreateBCExchangePattern().Create(new BEExchangePattern
+            {
+                Code = "1", Name = "外貨預金", DrKmkId = kmkIds["841"], CrKmkId = kmkIds["611"],
+                ExchangePatternEntryList = new List<BEExchangePatternEntry> { new BEExchangePatternEntry { KmkId = kmkIds["131"] } },
+            })).Target;
+            // 普通預金 48,000 円（333.33 ドル、144 円）/ 現金
+            BEInputSlip slip = new BEInputSlip();
+            slip.InputSlipHeader.Date = new IntDate(2026, 4, 15);
+            slip.InputSlipHeader.InputProgramClass = InputProgramClass.GeneralInputModeDay;
+            slip.InputSlipHeader.JournalClass = JournalClass.SlipIncomeExpenses;
+            slip.InputSlipHeader.InputMode = JournalInputMode.Normal;
+            slip.InputSlipDataList.Add(new BEInputSlipData
+            {
+                DrKmkId = kmkIds["131"], DrBuId = 1, DrTaxClassId = 1, DrMoney = 48000m, CrKmkId = kmkIds["111"], CrBuId = 1, CrTaxClassId = 1, CrMoney = 48000m,
+                DrFCInfo = new BEInputSlipDataFCInfo { ForeignCurrencyId = usd.Id, Money = 333.33m, Rate = 144m },
+            });
+            JobDataArea.Ok(BCFactory.Instance.CreateBCJournal().Create(slip));
+
+            BEZanCalc zan = JobDataArea.Ok(BCFactory.Instance.CreateBCZanCalc().Calculate(new BEZanCalcCondition
+            {
+                CalcDateFrom = new IntDate(2026, 4, 1), CalcDateTo = new IntDate(2026, 4, 30), ForeignCurrencyIdList = new List<int> { usd.Id },
+            })).Target.Single(row => row.KmkId == kmkIds["131"]);
+            Assert.Equal(333.33m, zan.DrFCMoney);
+            BEForeignCurrencyItem listed = JobDataArea.Ok(BCFactory.Instance.CreateBCForeignCurrencyReportList().CalculateOutput(new BEAccCondition
+            {
+                CalcDateFrom = new IntDate(2026, 4, 1), CalcDateTo = new IntDate(2026, 4, 30), KmkList = new List<int> { kmkIds["131"] },
+            })).Target.Single().ItemList.Single(item => item.ForeignCurrencyId == usd.Id);
+            Assert.Equal(333.33m, listed.FcMoney);
+            Assert.Equal(48000m, listed.Money);
+            BIExchangeDataResult valued = BCFactory.Instance.CreateBCExchangeData().CalculateOutput(new BEAccCondition
+            {
+                CalcDateFrom = new IntDate(2026, 4, 1), CalcDateTo = new IntDate(2027, 3, 31), ExchangePattern = pattern.Id, ForeignCurrency = usd.Id,
+                ForeignCurrencyRateCondition = new BEForeignCurrencyRateCondition { Id = usd.Id, Rate = 150.25m },
+            });
+            BEExchangeDataReport row = valued.ReportList.Single(report => report.Type == DataType.Normal);
+            Assert.Equal(50083m, row.AfterExchangeMoney);
+            Assert.Equal(2083m, row.ExchangeDifferenceDr);
         }
 
         [Fact]
