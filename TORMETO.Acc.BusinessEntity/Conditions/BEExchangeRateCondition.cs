@@ -21,14 +21,5 @@ namespace TORMETO.Acc.BusinessEntity
         public int Id { get; set; }
 
         #endregion
-
-        #region メソッド
-
-        public void Validate_TaxClassModify(bool value)
-        {
-            throw new NotImplementedException();
-        }
-
-        #endregion
     }
 }

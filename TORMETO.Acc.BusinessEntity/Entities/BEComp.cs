@@ -85,24 +85,9 @@ namespace TORMETO.Acc.BusinessEntity
             return dataPattern == null ? value.ToString() : string.Format("{0} {1}", value, dataPattern.OutLine);
         }
 
-        public bool Any()
-        {
-            throw new NotImplementedException();
-        }
-
         public BEComp Clone()
         {
             return (BEComp)CloneBySerializer();
-        }
-
-        public System.Collections.IList GetAllList()
-        {
-            throw new NotImplementedException();
-        }
-
-        public IReadOnlyDictionary<int, BEMcaBusinessAnalysisLayout> ToDictionary(object value)
-        {
-            throw new NotImplementedException();
         }
 
         #endregion

@@ -28,6 +28,7 @@ namespace TORMETO.Acc.BusinessEntity
                     if (data.DrCrMode == DrCrMode.Dr)
                     {
                         slipData.DrId = data.Number;
+                        slipData.DrStamp = data.Stamp;
                         slipData.DrKmkId = data.KmkId;
                         slipData.DrHojoId = data.HojoId;
                         slipData.DrBuId = data.BuId;
@@ -40,6 +41,7 @@ namespace TORMETO.Acc.BusinessEntity
                     else
                     {
                         slipData.CrId = data.Number;
+                        slipData.CrStamp = data.Stamp;
                         slipData.CrKmkId = data.KmkId;
                         slipData.CrHojoId = data.HojoId;
                         slipData.CrBuId = data.BuId;
@@ -56,6 +58,8 @@ namespace TORMETO.Acc.BusinessEntity
                     slipData.Summary = lineRem.Summary;
                     slipData.Number1 = lineRem.Number1;
                     slipData.Number2 = lineRem.Number2;
+                    slipData.RemId = lineRem.Id;
+                    slipData.LabelId = lineRem.LabelId;
                 }
                 InputSlipDataList.Add(slipData);
             }
@@ -111,6 +115,7 @@ namespace TORMETO.Acc.BusinessEntity
                     ManageClass = header.ManageClass,
                     InputProgramClass = header.InputProgramClass,
                     InputMode = header.InputMode,
+                    InputModuleName = header.InputModuleName,
                     AuxiliaryInputMode = header.AuxiliaryInputMode,
                     InputAreaUserId = header.InputAreaUserId,
                     InputDateTime = header.InputDateTime,
@@ -130,7 +135,7 @@ namespace TORMETO.Acc.BusinessEntity
                 {
                     journal.JournalDataList.Add(CreateJournalData(journal.JournalHeader, slipData, DrCrMode.Cr, ++number));
                 }
-                if (!string.IsNullOrEmpty(slipData.Summary) || !string.IsNullOrEmpty(slipData.Number1) || !string.IsNullOrEmpty(slipData.Number2))
+                if (!string.IsNullOrEmpty(slipData.Summary) || !string.IsNullOrEmpty(slipData.Number1) || !string.IsNullOrEmpty(slipData.Number2) || slipData.LabelId != 0)
                 {
                     journal.JournalRemList.Add(new BEJournalRem
                     {
@@ -139,6 +144,7 @@ namespace TORMETO.Acc.BusinessEntity
                         Summary = slipData.Summary,
                         Number1 = slipData.Number1,
                         Number2 = slipData.Number2,
+                        LabelId = slipData.LabelId,
                     });
                 }
             }
@@ -235,6 +241,7 @@ namespace TORMETO.Acc.BusinessEntity
                 MatchTaxClassId = dr ? slipData.CrTaxClassId : slipData.DrTaxClassId,
                 MatchTaxKmkId = dr ? slipData.CrTaxKmkId : slipData.DrTaxKmkId,
                 MatchTaxMoney = dr ? slipData.CrTaxMoney : slipData.DrTaxMoney,
+                Stamp = dr ? slipData.DrStamp : slipData.CrStamp,
             };
         }
 

@@ -24,6 +24,7 @@ namespace TORMETO.Acc.BusinessEntity
             ManageClass = journalHeader.ManageClass;
             InputProgramClass = journalHeader.InputProgramClass;
             InputMode = journalHeader.InputMode;
+            InputModuleName = journalHeader.InputModuleName;
             AuxiliaryInputMode = journalHeader.AuxiliaryInputMode;
             InputAreaUserId = journalHeader.InputAreaUserId;
             InputDateTime = journalHeader.InputDateTime;

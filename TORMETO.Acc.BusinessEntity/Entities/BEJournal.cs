@@ -65,14 +65,26 @@ namespace TORMETO.Acc.BusinessEntity
             return dataKmkId == kmkId && (hojoId == 0 || dataHojoId == hojoId) && (buId == 0 || dataBuId == buId);
         }
 
+        /// <summary>
+        /// フセンの情報を仕訳に入れます。フセンの ID（摘要の ID）の摘要にフセンを付けます（LabelId が 0 なら外します）。
+        /// </summary>
         public void InputLabelInfo(BEJournalLabel journalLabel)
         {
-            throw new NotImplementedException();
+            foreach (BEJournalRem rem in JournalRemList.FindAll(rem => rem.Id == journalLabel.Id))
+            {
+                rem.LabelId = journalLabel.LabelId;
+            }
         }
 
+        /// <summary>
+        /// スタンプの情報を仕訳に入れます。仕訳のすべての仕訳データにスタンプを押します（Stamp が 0 なら外します）。
+        /// </summary>
         public void InputStampInfo(BEJournalStamp journalStamp)
         {
-            throw new NotImplementedException();
+            foreach (BEJournalData data in JournalDataList)
+            {
+                data.Stamp = journalStamp.Stamp;
+            }
         }
 
         /// <summary>

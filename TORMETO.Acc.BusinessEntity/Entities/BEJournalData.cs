@@ -37,6 +37,8 @@ namespace TORMETO.Acc.BusinessEntity
         public decimal MatchTaxMoney { get; set; }
         public decimal NonVanishMoney { get; set; }
         public int Number { get; set; }
+        /// <summary>スタンプ（0 はスタンプなし）</summary>
+        public int Stamp { get; set; }
         public JournalState State { get; set; }
         public TaxCalcMode TaxCalcMode { get; set; }
         public int TaxClassId { get; set; }

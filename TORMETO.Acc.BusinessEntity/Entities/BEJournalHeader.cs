@@ -39,6 +39,8 @@ namespace TORMETO.Acc.BusinessEntity
         public int InputAreaUserId { get; set; }
         public DateTime InputDateTime { get; set; }
         public JournalInputMode InputMode { get; set; }
+        /// <summary>入力モジュール名</summary>
+        public string InputModuleName { get; set; }
         public InputProgramClass InputProgramClass { get; set; }
         public int InputUserBuId { get; set; }
         public JournalClass JournalClass { get; set; }

@@ -20,6 +20,8 @@ namespace TORMETO.Acc.BusinessEntity
 
         public int Id { get; set; }
         public int JournalHeaderId { get; set; }
+        /// <summary>摘要に付けるフセンの ID（0 はフセンを外す）</summary>
+        public int LabelId { get; set; }
         public DateTime UpdateTime { get; set; }
 
         #endregion

@@ -20,6 +20,8 @@ namespace TORMETO.Acc.BusinessEntity
 
         public int Id { get; set; }
         public int JournalHeaderId { get; set; }
+        /// <summary>フセン ID（0 はフセンなし）</summary>
+        public int LabelId { get; set; }
         public int LineNumber { get; set; }
         public string Number1 { get; set; }
         public string Number2 { get; set; }

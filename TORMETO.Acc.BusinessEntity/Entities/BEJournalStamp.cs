@@ -20,6 +20,8 @@ namespace TORMETO.Acc.BusinessEntity
 
         public int Id { get; set; }
         public int JournalHeaderId { get; set; }
+        /// <summary>仕訳データに押すスタンプ（0 はスタンプを外す）</summary>
+        public int Stamp { get; set; }
         public DateTime UpdateTime { get; set; }
 
         #endregion

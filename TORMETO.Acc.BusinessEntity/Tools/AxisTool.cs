@@ -10,9 +10,60 @@ namespace TORMETO.Acc.BusinessEntity
     {
         #region メソッド
 
+        /// <summary>
+        /// 編集の行（区切り・見出し・改ページ・計算など）を挿入する位置を返します。編集のレイアウトの行のうち、
+        /// 挿入位置の科目コード以後のコードの科目行（同じコードの科目行の前）か、同じ挿入位置で表示順が後の編集の行の前です。
+        /// そのような行がなければレイアウトの最後の行のあと、レイアウトの行がなければ一覧の最後です。コードは照合順序で比べます。
+        /// </summary>
         public static int GetInsertPosition<TAxis, TEdit>(List<TAxis> axisList, TEdit edit, DatabaseCollationType databaseCollationType) where TAxis : BETrialBalanceItem
         {
-            throw new NotImplementedException();
+            int layoutId = Convert.ToInt32(GetPropertyValue(edit, "TrialBalanceLayoutId") ?? GetPropertyValue(edit, "FinancialStatementsLayoutId"));
+            string insertCode = (string)GetPropertyValue(edit, "InsertPositionKmkCode") ?? string.Empty;
+            int orderNumber = Convert.ToInt32(GetPropertyValue(edit, "OrderNumber"));
+            int lastIndex = -1;
+            for (int i = 0; i < axisList.Count; i++)
+            {
+                TAxis axis = axisList[i];
+                if (axis.LayoutId != layoutId)
+                {
+                    continue;
+                }
+                lastIndex = i;
+                BEKmk kmk = GetPropertyValue(axis, "Kmk") as BEKmk;
+                if (!BEKmk.IsNullOrEmpty(kmk))
+                {
+                    if (StringTool.Compare(kmk.Code, insertCode, databaseCollationType) >= 0)
+                    {
+                        return i;
+                    }
+                }
+                else if (IsEditAxis(axis))
+                {
+                    int compare = StringTool.Compare((string)GetPropertyValue(axis, "ItemCode") ?? string.Empty, insertCode, databaseCollationType);
+                    if (compare > 0 || (compare == 0 && axis.OrderNumber > orderNumber))
+                    {
+                        return i;
+                    }
+                }
+            }
+            return lastIndex < 0 ? axisList.Count : lastIndex + 1;
+        }
+
+        /// <summary>編集から作った行（試算表は追加の行、財務諸表は編集 ID のある行）かどうかを返します。</summary>
+        private static bool IsEditAxis(object axis)
+        {
+            object axisType = GetPropertyValue(axis, "AxisType");
+            if (axisType != null)
+            {
+                return (AxisType)axisType == AxisType.Add;
+            }
+            return Convert.ToInt32(GetPropertyValue(axis, "EditId")) != 0;
+        }
+
+        /// <summary>プロパティの値を返します。そのプロパティがなければ null。</summary>
+        private static object GetPropertyValue(object entity, string name)
+        {
+            return entity.GetType().GetProperty(name)?.GetValue(entity);
         }
 
         /// <summary>
@@ -27,9 +78,18 @@ namespace TORMETO.Acc.BusinessEntity
             return groupTypes.Where(item => listBEKmkAttributeGroup.Exists(group => group.GroupType == item)).ToList();
         }
 
+        /// <summary>
+        /// 評価勘定（貸倒引当金、減価償却累計額、減損損失累計額）の科目なら評価勘定の区分を返します。評価勘定でない科目と、科目がないときは null。
+        /// </summary>
         public static KmkAttributeType? GetKmkAttributeType(BEKmk kmk)
         {
-            throw new NotImplementedException();
+            if (BEKmk.IsNullOrEmpty(kmk))
+            {
+                return null;
+            }
+            bool isValuation = kmk.IsGroupType(KmkAttributeGroupType.KasidaoreRyudou) || kmk.IsGroupType(KmkAttributeGroupType.KasidaoreKotei) || kmk.IsGroupType(KmkAttributeGroupType.KasidaoreToushi)
+                || kmk.IsGroupType(KmkAttributeGroupType.Genka) || kmk.IsGroupType(KmkAttributeGroupType.Genson) || kmk.IsGroupType(KmkAttributeGroupType.MGenka) || kmk.IsGroupType(KmkAttributeGroupType.MGenson);
+            return isValuation ? KmkAttributeType.ValuationCount : (KmkAttributeType?)null;
         }
 
         /// <summary>出力する帳票の種類の組から、同じ名前の用紙区分の一覧を作成します。</summary>

@@ -46,9 +46,12 @@ namespace TORMETO.Acc.BusinessEntity
             return columnNumber == 0 ? row.Total : row.ItemList.Find(item => item.ColumnNumber == columnNumber);
         }
 
+        /// <summary>
+        /// 科目の集計方法を返します。貸借対照表の科目はいつも累計（TotalMoney）で、それ以外の科目は指定の集計方法です。
+        /// </summary>
         public static CalcType GetCalcType(CalcType calcType, BEKmk kmk)
         {
-            throw new NotImplementedException();
+            return kmk.IsGroupType(KmkAttributeGroupType.BS) ? CalcType.TotalMoney : calcType;
         }
 
         /// <summary>条件に合う行を一覧から取り除きます。</summary>

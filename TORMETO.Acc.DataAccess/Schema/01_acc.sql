@@ -521,6 +521,7 @@ CREATE TABLE "JournalData" (
     "KmkLockType" integer,
     "BuLockType" integer,
     "DrCrMatchNumber" integer,
+    "Stamp" integer,
     "UpdateTime" timestamp,
     CONSTRAINT "PK_JournalData" PRIMARY KEY ("Id"),
     CONSTRAINT "UK_JounalData_JournalHeaderId_DrCrMode_LineNumber" UNIQUE ("JournalHeaderId", "DrCrMode", "LineNumber")
@@ -562,6 +563,7 @@ CREATE TABLE "JournalHeader" (
     "DeleteDateTime" timestamp,
     "InputDateTime" timestamp,
     "InputMode" integer,
+    "InputModuleName" varchar,
     "OrgId" integer,
     "UpdateTime" timestamp,
     CONSTRAINT "PK_JournalHeader" PRIMARY KEY ("Id")

@@ -133,8 +133,11 @@ namespace TORMETO.Acc.DataAccess
             this.ExecuteNonQuery("DELETE FROM \"HojoUnion\" u WHERE u.\"Id\" = @p0 AND NOT EXISTS (SELECT 1 FROM \"Hojo\" h WHERE h.\"HojoUnionId\" = u.\"Id\")", hojo.HojoUnionId);
         }
 
-        /// <summary>ExistsCRKmkHojo</summary>
-        public bool ExistsCRKmkHojo() => throw NotFilled(nameof(ExistsCRKmkHojo));
+        /// <summary>貸方残の勘定科目の補助科目があるかどうかを返します。</summary>
+        public bool ExistsCRKmkHojo()
+        {
+            return Convert.ToBoolean(this.ExecuteScalar("SELECT EXISTS (SELECT 1 FROM \"Hojo\" h JOIN \"Kmk\" k ON k.\"Id\" = h.\"KmkId\" WHERE k.\"DrCrMode\" = @p0)", DrCrMode.Cr));
+        }
 
         /// <summary>Insert</summary>
         public BEHojo Insert(BEHojo hojo, bool forUpdate)

@@ -60,8 +60,20 @@ namespace TORMETO.Acc.DataAccess
         /// <summary>GetHighestApprovalLevel</summary>
         public BEJournalApprovalLevel GetHighestApprovalLevel() => throw NotFilled(nameof(GetHighestApprovalLevel));
 
-        /// <summary>GetInputModuleName</summary>
-        public List<string> GetInputModuleName() => throw NotFilled(nameof(GetInputModuleName));
+        /// <summary>仕訳の入力モジュール名を重複なく名前の順に返します。</summary>
+        public List<string> GetInputModuleName()
+        {
+            List<string> names = new List<string>();
+            using (System.Data.Common.DbCommand command = this.CreateCommand("SELECT DISTINCT \"InputModuleName\" FROM \"JournalHeader\" WHERE COALESCE(\"InputModuleName\", '') <> '' ORDER BY 1"))
+            using (System.Data.Common.DbDataReader reader = command.ExecuteReader())
+            {
+                while (reader.Read())
+                {
+                    names.Add(reader.GetString(0));
+                }
+            }
+            return names;
+        }
 
         /// <summary>GetInputUserList</summary>
         public List<int> GetInputUserList()
@@ -196,7 +208,8 @@ namespace TORMETO.Acc.DataAccess
         /// <summary>SelectJournalRemAndHeader</summary>
         public BEJournal SelectJournalRemAndHeader(int labelId, bool forUpdate)
         {
-            object id = this.ExecuteScalar("SELECT \"JournalHeaderId\" FROM \"JournalRem\" WHERE \"LabelId\" = @p0 LIMIT 1", labelId);
+            // フセンの ID は摘要の ID
+            object id = this.ExecuteScalar("SELECT \"JournalHeaderId\" FROM \"JournalRem\" WHERE \"Id\" = @p0", labelId);
             return id == null || id is DBNull ? null : this.SelectJournalDataAndHeader(Convert.ToInt32(id), forUpdate);
         }
 
@@ -308,7 +321,7 @@ namespace TORMETO.Acc.DataAccess
             "?ApprovalAreaUserId1", "?ApprovalAreaUserId2", "?ApprovalAreaUserId3", "?ApprovalAreaUserId4",
             "ApprovalDateTime1", "ApprovalDateTime2", "ApprovalDateTime3", "ApprovalDateTime4", "ApprovalRank", "AuxiliaryInputMode",
             "Date", "DateClass", "?DeleteAreaUserId", "DeleteDateTime", "?DeleteUserBuId", "?HsId", "?InputAreaUserId", "InputDateTime",
-            "InputMode", "InputProgramClass", "?InputUserBuId", "JournalClass", "ManageClass", "Number", "?OldId", "OrgId", "State",
+            "InputMode", "InputModuleName", "InputProgramClass", "?InputUserBuId", "JournalClass", "ManageClass", "Number", "?OldId", "OrgId", "State",
         };
 
         /// <summary>
@@ -319,7 +332,7 @@ namespace TORMETO.Acc.DataAccess
             "JournalHeaderId", "?BuId", "?HojoId", "?KmkId", "?MatchBuId", "?MatchHojoId", "?MatchKmkId", "?MatchTaxClassId", "?MatchTaxKmkId",
             "?TaxClassId", "?TaxKmkId", "DrCrMode", "LineNumber", "Number", "CfFundTradeMode", "CfPLTradeMode", "CfAutoCalcTaxMode",
             "FinancingTradeMode", "Money", "TaxMoney", "IsSetAutoShokuchi", "MatchTaxMoney", "TaxCalcMode", "NonVanishMoney",
-            "KmkLockType", "BuLockType", "DrCrMatchNumber", "BankTransferState",
+            "KmkLockType", "BuLockType", "DrCrMatchNumber", "BankTransferState", "Stamp",
         };
 
         /// <summary>
@@ -378,7 +391,7 @@ namespace TORMETO.Acc.DataAccess
             foreach (BEJournalRem rem in journal.JournalRemList)
             {
                 rem.JournalHeaderId = journal.JournalHeader.Id;
-                this.InsertEntity("JournalRem", rem, "JournalHeaderId", "LineNumber", "Number1", "Number2", "Summary");
+                this.InsertEntity("JournalRem", rem, "JournalHeaderId", "?LabelId", "LineNumber", "Number1", "Number2", "Summary");
             }
         }
 

@@ -99,8 +99,13 @@ namespace TORMETO.Acc.DataAccess
             this.ExecuteNonQuery("DELETE FROM \"PastZan\" WHERE \"BuId\" = @p0", buId);
         }
 
-        /// <summary>BatchEraseLabel</summary>
-        public void BatchEraseLabel(BEMaintenanceJournalCondition maintenanceJournalCondition) => throw NotFilled(nameof(BatchEraseLabel));
+        /// <summary>日付の範囲の伝票の摘要からフセンを外します。</summary>
+        public void BatchEraseLabel(BEMaintenanceJournalCondition maintenanceJournalCondition)
+        {
+            List<object> values = new List<object>();
+            string where = JournalTargetWhere(values, maintenanceJournalCondition.DateFrom, maintenanceJournalCondition.DateTo, IntDate.Empty, default(JournalClass), IntDate.Empty, null);
+            this.ExecuteNonQuery("UPDATE \"JournalRem\" r SET \"LabelId\" = NULL FROM \"JournalHeader\" h WHERE h.\"Id\" = r.\"JournalHeaderId\" AND r.\"LabelId\" IS NOT NULL AND " + where, values.ToArray());
+        }
 
         /// <summary>BatchEraseLogicalDeletedData</summary>
         public void BatchEraseLogicalDeletedData(IntDate fromDate, IntDate toDate, IntDate journalLockDate, JournalClass journalLockJournalClass, IntDate minHistoryDate)
@@ -108,8 +113,13 @@ namespace TORMETO.Acc.DataAccess
             this.DeleteJournals(fromDate, toDate, journalLockDate, journalLockJournalClass, minHistoryDate, DeletedStates);
         }
 
-        /// <summary>BatchEraseStamp</summary>
-        public void BatchEraseStamp(BEMaintenanceJournalCondition maintenanceJournalCondition) => throw NotFilled(nameof(BatchEraseStamp));
+        /// <summary>日付の範囲の伝票の仕訳データからスタンプを外します。</summary>
+        public void BatchEraseStamp(BEMaintenanceJournalCondition maintenanceJournalCondition)
+        {
+            List<object> values = new List<object>();
+            string where = JournalTargetWhere(values, maintenanceJournalCondition.DateFrom, maintenanceJournalCondition.DateTo, IntDate.Empty, default(JournalClass), IntDate.Empty, null);
+            this.ExecuteNonQuery("UPDATE \"JournalData\" d SET \"Stamp\" = 0 FROM \"JournalHeader\" h WHERE h.\"Id\" = d.\"JournalHeaderId\" AND d.\"Stamp\" <> 0 AND " + where, values.ToArray());
+        }
 
         /// <summary>BatchUpdateConnectionKmk</summary>
         public void BatchUpdateConnectionKmk(List<int> intList)
