@@ -10,9 +10,23 @@ namespace TORMETO.Acc.BusinessEntity
     {
         #region メソッド
 
+        /// <summary>
+        /// 月次推移表の各行の合計欄（合計を持つ行だけ）を、金額を設定した列（LastMoneySetColumnNumber まで）から組み立てます。
+        /// 集計方法が発生なら列の金額の合計、残高（貸借対照表の行はいつも残高）なら金額を設定した最後の列の金額です。
+        /// </summary>
         public static void AssembleMonthly(bool value, BEAccCondition accCondition, BITrialBalanceMonthlyResult bITrialBalanceMonthlyResult, object value3, List<BEPastMonthRange> listBEPastMonthRange, object value5, List<BEKmk> listBEKmk)
         {
-            throw new NotImplementedException();
+            int lastMoneySetColumnNumber = bITrialBalanceMonthlyResult.LastMoneySetColumnNumber;
+            foreach (var list in new[] { bITrialBalanceMonthlyResult.BSList, bITrialBalanceMonthlyResult.PLList, bITrialBalanceMonthlyResult.CRList })
+            {
+                if (list == null) continue;
+                foreach (var row in list.Where(row => row.Total != null))
+                {
+                    var items = row.ItemList.Where(item => item.ColumnNumber <= lastMoneySetColumnNumber).OrderBy(item => item.ColumnNumber).ToList();
+                    bool isOccur = BETrialBalanceAxisBaseReportMoneyInfo.IsOccur(accCondition.CalcType) && !BETrialBalanceAxisBaseReportMoneyInfo.IsBalanceSheet(row.PaperType);
+                    row.Total.Money = isOccur ? items.Sum(item => item.Money) : (items.Count == 0 ? 0m : items[items.Count - 1].Money);
+                }
+            }
         }
 
         /// <summary>

@@ -15,6 +15,9 @@ INSERT INTO "Bu" ("Id", "Code", "ExtendedCode", "Name", "Kana", "Deletable", "Up
 -- 共通部門の月別自動付番カウンタ（部門を作ると BCBu がその部門のカウンタを作るのと同じ）
 INSERT INTO "JournalNumber" ("Id", "BuId", "UpdateTime") VALUES (2, 1, now());
 
+-- フセン（摘要に付けるフセンのマスター。フセンは作成・削除せず、更新だけする）
+INSERT INTO "Label" ("Id", "UpdateTime") VALUES (1, now()), (2, now()), (3, now()), (4, now()), (5, now());
+
 -- 消費税区分。コードは業務コンポーネントの課税区分コード（BCTaxReport の消費税区分リスト）：00 は関連しない区分（マスターの既定・為替差損益の仕訳）、
 -- 頭文字 B は課税売上（課税１）、Q は課税仕入（国内課税１）、末尾 5 は 10%、6 は 8%(軽減)。
 INSERT INTO "TaxClass" ("Id", "Code", "Name", "Caption", "Rate", "StartDate", "EndDate", "DrCrMode", "ReducedTaxRateMode", "TaxCalcOrderNumber", "UpdateTime") VALUES

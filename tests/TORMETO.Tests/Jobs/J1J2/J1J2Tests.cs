@@ -88,6 +88,16 @@ namespace TORMETO.Tests.Jobs.J1J2
         }
 
         [Fact]
+        public void J2_Hojo_ContainsCRKmk_FindsTheHojoOfACreditAccount()
+        {
+            JobDataArea.LogOn(DataArea, UserId);
+            int payableId = JobDataArea.Ok(BCFactory.Instance.CreateBCKmk().Find(new BEKmkCondition())).Target.Find(kmk => kmk.Code == "312").Id;
+            JobDataArea.Ok(BCFactory.Instance.CreateBCHojo().Create(new BEHojo { KmkId = payableId, Code = "001", ExtendedCode = "001", Name = "東西商事", DrTaxClassId = 1, CrTaxClassId = 1 }, false));
+
+            Assert.True(JobDataArea.Ok(BCFactory.Instance.CreateBCHojo().ContainsCRKmk_Internal()).BusinessValue);
+        }
+
+        [Fact]
         public void J2_Kmk_ModifyWithStaleUpdateTime_OrLockedByAnotherUser_IsRefused()
         {
             JobDataArea.LogOn(DataArea, UserId);

@@ -114,6 +114,48 @@ namespace TORMETO.Tests.Jobs.J4
             Assert.Equal(1600m, got.JournalDataList.Sum(row => row.Money));
         }
 
+        [Fact]
+        public void LabelAndStamp_PutOnTheSlip_AndBatchErased()
+        {
+            IBCJournal journal = BCFactory.Instance.CreateBCJournal();
+            BEInputSlip created = JobDataArea.Ok(journal.Create(CreateSlip(new IntDate(2026, 10, 1), "131", "511", 400m, false))).Target;
+            int headerId = created.InputSlipHeader.Id;
+
+            // フセンは摘要（RemId）に、スタンプは伝票の仕訳データに付く
+            JobDataArea.Ok(journal.ModifyLabel(new BEJournalLabel { Id = FindLine(headerId).RemId, JournalHeaderId = headerId, LabelId = 2 }, null));
+            JobDataArea.Ok(journal.ModifyStamp(new BEJournalStamp { Id = headerId, JournalHeaderId = headerId, Stamp = 1 }, null));
+            BEInputSlipData line = FindLine(headerId);
+            Assert.Equal(2, line.LabelId);
+            Assert.Equal(1, line.DrStamp);
+            Assert.Equal(1, line.CrStamp);
+
+            // 保守の一括削除は日付の範囲の伝票から外す
+            IBCMaintenance maintenance = BCFactory.Instance.CreateBCMaintenance();
+            BEMaintenanceJournalCondition october = new BEMaintenanceJournalCondition { DateFrom = new IntDate(2026, 10, 1), DateTo = new IntDate(2026, 10, 31) };
+            JobDataArea.Ok(maintenance.BatchEraseLabel(october));
+            JobDataArea.Ok(maintenance.BatchEraseStamp(october));
+            line = FindLine(headerId);
+            Assert.Equal(0, line.LabelId);
+            Assert.Equal(0, line.DrStamp);
+        }
+
+        [Fact]
+        public void GetInputModuleName_ListsTheModuleOfASlip()
+        {
+            IBCJournal journal = BCFactory.Instance.CreateBCJournal();
+            BEInputSlip slip = CreateSlip(new IntDate(2026, 10, 2), "131", "511", 300m, false);
+            slip.InputSlipHeader.InputMode = JournalInputMode.Manual;
+            slip.InputSlipHeader.InputModuleName = "j4module";
+            JobDataArea.Ok(journal.Create(slip));
+
+            Assert.Contains("j4module", JobDataArea.Ok(journal.GetInputModuleName()).Target);
+        }
+
+        private static BEInputSlipData FindLine(int headerId)
+        {
+            return JobDataArea.Ok(BCFactory.Instance.CreateBCJournal().Find(new BEInputSlipCondition { JournalHeaderIdCollection = new List<int> { headerId }, JournalHeaderIdOperator = WhereQueryOperator.In })).Target.Single().InputSlipDataList.Single();
+        }
+
         private BEInputSlip CreateSlip(IntDate date, string drKmkCode, string crKmkCode, decimal money, bool taxedSales)
         {
             BEInputSlip slip = new BEInputSlip();

@@ -187,6 +187,21 @@ namespace TORMETO.Tests.Jobs.J7J8
         }
 
         [Fact]
+        public void PrevComparisonMonthly_ByHojo_Occur_AddsTheTotalColumn()
+        {
+            BEAccCondition condition = new BEAccCondition { Kmk = KmkId("131"), CalcType = CalcType.Occur, IntervalType = IntervalType.Month };
+            condition.IntervalList.AddRange(Enumerable.Range(0, 2).Select(i => new PeriodDate { DateFrom = new IntDate(2026, 4, 1).AddMonths(i), DateTo = new IntDate(2026, 4, 1).AddMonths(i + 1).AddDays(-1) }));
+
+            BIPrevComparisonMonthlyHojoResult result = Check(BCFactory.Instance.CreateBCPrevComparisonMonthly().CalculateOutput_Hojo(condition));
+
+            // 発生: 4 月の入金 1,000,000、5 月は 0。月の列のあとの 3 列目が合計
+            BEPrevComparisonMonthlyHojo bank = result.PrevComparisonMonthlyHojoList.Single(row => row.Type == DataType.Normal);
+            Assert.Equal(new[] { 1000000m, 0m, 1000000m }, bank.ItemList.Select(item => item.Money));
+            Assert.Equal(3, bank.ItemList[2].ColumnNumber);
+            Assert.Equal(bank.ItemList[0].PrevMoney + bank.ItemList[1].PrevMoney, bank.ItemList[2].PrevMoney);
+        }
+
+        [Fact]
         public void HojoZanMonthly_SubAccountBalancesByMonth_WithTheirTotal()
         {
             BEAccCondition condition = new BEAccCondition { Kmk = KmkId("131"), CalcType = CalcType.Occur, IntervalType = IntervalType.Month, CalcDateFrom = new IntDate(2026, 4, 1), CalcDateTo = new IntDate(2026, 5, 31) };
