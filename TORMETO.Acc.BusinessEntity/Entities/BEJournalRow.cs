@@ -18,6 +18,8 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region プロパティ
 
+        /// <summary>行（貸借一致番号が同じ）の借方・貸方の仕訳データ</summary>
+        public List<BEJournalData> JournalDataList { get; set; } = new List<BEJournalData>();
         public List<BEJournalRefMaster> JournalRefMasterList { get; set; } = new List<BEJournalRefMaster>();
 
         #endregion

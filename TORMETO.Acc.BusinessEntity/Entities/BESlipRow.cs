@@ -14,9 +14,26 @@ namespace TORMETO.Acc.BusinessEntity
         {
         }
 
-        public BESlipRow(object value)
+        /// <summary>伝票の行から作ります。借方・貸方の仕訳データの科目・補助・税区分・消費税科目を持ちます。</summary>
+        public BESlipRow(BEJournalRow journalRow)
         {
-            throw new NotImplementedException();
+            foreach (BEJournalData data in journalRow.JournalDataList)
+            {
+                if (data.DrCrMode == DrCrMode.Dr)
+                {
+                    DrKmkId = data.KmkId;
+                    DrHojoId = data.HojoId;
+                    DrTaxClassId = data.TaxClassId;
+                    DrTaxKmkId = data.TaxKmkId;
+                }
+                else
+                {
+                    CrKmkId = data.KmkId;
+                    CrHojoId = data.HojoId;
+                    CrTaxClassId = data.TaxClassId;
+                    CrTaxKmkId = data.TaxKmkId;
+                }
+            }
         }
 
         #endregion

@@ -213,8 +213,40 @@ namespace TORMETO.Acc.DataAccess
             return id == null || id is DBNull ? null : this.SelectJournalDataAndHeader(Convert.ToInt32(id), forUpdate);
         }
 
-        /// <summary>SelectJournalRow</summary>
-        public List<BEJournalRow> SelectJournalRow(BESlipRowCondition slipRowCondition) => throw NotFilled(nameof(SelectJournalRow));
+        /// <summary>
+        /// 計上済み・承認待ちの伝票の仕訳データを、伝票の行（貸借一致番号が同じ借方と貸方）ごとに日付・番号順で返します。
+        /// 補助の指定なしを考慮する（IsConsiderUnspecifiedHojo）ときは、科目の組み合わせのどれかに借方か貸方が一致する行だけです
+        /// （補助 0 は補助のない行、科目・税区分の 0 はすべて）。考慮しないときの組み合わせは呼び出し側が絞り込みます。
+        /// </summary>
+        public List<BEJournalRow> SelectJournalRow(BESlipRowCondition slipRowCondition)
+        {
+            List<BEJournalData> dataList = this.Query<BEJournalData>("SELECT d.* FROM \"JournalData\" d JOIN \"JournalHeader\" h ON h.\"Id\" = d.\"JournalHeaderId\" WHERE h.\"State\" = ANY(@p0) ORDER BY h.\"Date\", h.\"Number\", h.\"Id\", d.\"DrCrMatchNumber\", d.\"DrCrMode\"",
+                new int[] { (int)JournalState.Rgt, (int)JournalState.Unrgt });
+            List<BEJournalRow> rows = new List<BEJournalRow>();
+            List<BEJournalRow> lines = new List<BEJournalRow>();
+            foreach (BEJournalData data in dataList)
+            {
+                BEJournalRow last = lines.Count == 0 ? null : lines[lines.Count - 1];
+                if (last == null || last.JournalDataList[0].JournalHeaderId != data.JournalHeaderId || last.JournalDataList[0].DrCrMatchNumber != data.DrCrMatchNumber)
+                {
+                    last = new BEJournalRow();
+                    lines.Add(last);
+                }
+                last.JournalDataList.Add(data);
+            }
+            foreach (BEJournalRow row in lines)
+            {
+                row.JournalRefMasterList = row.JournalDataList.ConvertAll(data => new BEJournalRefMaster { KmkId = data.KmkId, HojoId = data.HojoId, BuId = data.BuId, TaxClassId = data.TaxClassId });
+                if (slipRowCondition.IsConsiderUnspecifiedHojo && slipRowCondition.BEMasterCombinationList.Count > 0
+                    && !slipRowCondition.BEMasterCombinationList.Exists(combination => row.JournalDataList.Exists(data =>
+                        (combination.KmkId == 0 || combination.KmkId == data.KmkId) && combination.HojoId == data.HojoId && (combination.TaxClassId == 0 || combination.TaxClassId == data.TaxClassId))))
+                {
+                    continue;
+                }
+                rows.Add(row);
+            }
+            return rows;
+        }
 
         /// <summary>SelectJournalTyobo</summary>
         public List<BEJournal> SelectJournalTyobo(BEJournalHeaderCondition journalHeaderCondition, bool forUpdate)

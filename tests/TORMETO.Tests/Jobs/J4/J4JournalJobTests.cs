@@ -151,6 +151,22 @@ namespace TORMETO.Tests.Jobs.J4
             Assert.Contains("j4module", JobDataArea.Ok(journal.GetInputModuleName()).Target);
         }
 
+        [Fact]
+        public void FindSlipRowConsiderUnspecifiedHojo_ReturnsTheLinesOfTheAccountWithoutHojo()
+        {
+            IBCJournal journal = BCFactory.Instance.CreateBCJournal();
+            JobDataArea.Ok(journal.Create(CreateSlip(new IntDate(2026, 10, 3), "841", "111", 1234m, false)));
+
+            BESlipRowCondition condition = new BESlipRowCondition();
+            condition.BEMasterCombinationList.Add(new BEMasterCombination { KmkId = m_KmkIds["841"] });
+            List<BESlipRow> rows = JobDataArea.Ok(journal.FindSlipRowConsiderUnspecifiedHojo(condition)).Target;
+
+            // 旅費交通費（補助なし）の行だけが、借方・貸方の科目とともに返る
+            Assert.NotEmpty(rows);
+            Assert.All(rows, row => Assert.True(row.DrKmkId == m_KmkIds["841"] || row.CrKmkId == m_KmkIds["841"]));
+            Assert.Contains(rows, row => row.DrKmkId == m_KmkIds["841"] && row.CrKmkId == m_KmkIds["111"] && row.DrTaxClassId == 1);
+        }
+
         private static BEInputSlipData FindLine(int headerId)
         {
             return JobDataArea.Ok(BCFactory.Instance.CreateBCJournal().Find(new BEInputSlipCondition { JournalHeaderIdCollection = new List<int> { headerId }, JournalHeaderIdOperator = WhereQueryOperator.In })).Target.Single().InputSlipDataList.Single();
