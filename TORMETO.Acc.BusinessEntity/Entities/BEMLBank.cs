@@ -33,9 +33,10 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region メソッド
 
+        /// <summary>更新（登録）した銀行設定を、この金融機関の登録する銀行設定にします。</summary>
         public void UpdateBankSetting(BEMLBankSetting mLBankSetting)
         {
-            throw new NotImplementedException();
+            RegistTargetBankSetting = mLBankSetting;
         }
 
         #endregion

@@ -33,9 +33,10 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region メソッド
 
+        /// <summary>更新（登録）したカード設定を、このカードの登録するカード設定にします。</summary>
         public void UpdateCardSetting(BEMLCardSetting mLCardSetting)
         {
-            throw new NotImplementedException();
+            RegistTargetCardSetting = mLCardSetting;
         }
 
         #endregion

@@ -132,6 +132,18 @@ namespace TORMETO.Tests.Jobs.J3J6
         }
 
         [Fact]
+        public void MoneyLookBank_Modify_StoresItsBankSetting_AndReturnsIt()
+        {
+            BEMLBankSetting setting = new BEMLBankSetting { MLAccountId = new MLAccountId((MLIndustryType)1, 502), KmkId = 2, BankName = "りそな銀行", BranchName = "本店", DepositType = (AccountKind)1, Number = "2345678" };
+
+            BEMLBank bank = BCFactory.Instance.CreateBPMLBank().Modify(new BEMLBank { RegistTargetBankSetting = setting }).Target;
+
+            BEMLBankSetting found = BCFactory.Instance.CreateBCMLBankSetting().Find(new BEMLBankSettingCondition { SystemId = 502 }).Target.Single();
+            Assert.Equal(found.Id, bank.RegistTargetBankSetting.Id);
+            Assert.Equal("2345678", bank.RegistTargetBankSetting.Number);
+        }
+
+        [Fact]
         public void MoneyLookBankSetting_StoredAndFound_SameExternalAccountRefused()
         {
             IBCMLBankSetting bc = BCFactory.Instance.CreateBCMLBankSetting();
