@@ -215,8 +215,8 @@ namespace TORMETO.Acc.DataAccess
 
         /// <summary>
         /// 計上済み・承認待ちの伝票の仕訳データを、伝票の行（貸借一致番号が同じ借方と貸方）ごとに日付・番号順で返します。
-        /// 補助の指定なしを考慮する（IsConsiderUnspecifiedHojo）ときは、科目の組み合わせのどれかに借方か貸方が一致する行だけです
-        /// （補助 0 は補助のない行、科目・税区分の 0 はすべて）。考慮しないときの組み合わせは呼び出し側が絞り込みます。
+        /// 科目の組み合わせがあれば、そのどれかに借方か貸方が一致する行だけです（科目・税区分の 0 はすべて、補助の 0 は
+        /// 補助の指定なしを考慮する（IsConsiderUnspecifiedHojo）とき補助のない行、考慮しないときすべて）。
         /// </summary>
         public List<BEJournalRow> SelectJournalRow(BESlipRowCondition slipRowCondition)
         {
@@ -237,9 +237,11 @@ namespace TORMETO.Acc.DataAccess
             foreach (BEJournalRow row in lines)
             {
                 row.JournalRefMasterList = row.JournalDataList.ConvertAll(data => new BEJournalRefMaster { KmkId = data.KmkId, HojoId = data.HojoId, BuId = data.BuId, TaxClassId = data.TaxClassId });
-                if (slipRowCondition.IsConsiderUnspecifiedHojo && slipRowCondition.BEMasterCombinationList.Count > 0
+                if (slipRowCondition.BEMasterCombinationList.Count > 0
                     && !slipRowCondition.BEMasterCombinationList.Exists(combination => row.JournalDataList.Exists(data =>
-                        (combination.KmkId == 0 || combination.KmkId == data.KmkId) && combination.HojoId == data.HojoId && (combination.TaxClassId == 0 || combination.TaxClassId == data.TaxClassId))))
+                        (combination.KmkId == 0 || combination.KmkId == data.KmkId)
+                        && (combination.HojoId == data.HojoId || (combination.HojoId == 0 && !slipRowCondition.IsConsiderUnspecifiedHojo))
+                        && (combination.TaxClassId == 0 || combination.TaxClassId == data.TaxClassId))))
                 {
                     continue;
                 }

@@ -244,7 +244,7 @@ namespace TORMETO.Tests.Jobs.J4
             IBCJournal journal = BCFactory.Instance.CreateBCJournal();
             JobDataArea.Ok(journal.Create(CreateSlip(new IntDate(2026, 10, 3), "841", "111", 1234m, false)));
 
-            BESlipRowCondition condition = new BESlipRowCondition();
+            BESlipRowCondition condition = new BESlipRowCondition { IsConsiderUnspecifiedHojo = true };
             condition.BEMasterCombinationList.Add(new BEMasterCombination { KmkId = m_KmkIds["841"] });
             List<BESlipRow> rows = JobDataArea.Ok(journal.FindSlipRowConsiderUnspecifiedHojo(condition)).Target;
 
