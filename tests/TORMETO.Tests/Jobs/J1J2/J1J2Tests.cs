@@ -91,8 +91,10 @@ namespace TORMETO.Tests.Jobs.J1J2
         public void J2_Hojo_ContainsCRKmk_FindsTheHojoOfACreditAccount()
         {
             JobDataArea.LogOn(DataArea, UserId);
-            int payableId = JobDataArea.Ok(BCFactory.Instance.CreateBCKmk().Find(new BEKmkCondition())).Target.Find(kmk => kmk.Code == "312").Id;
-            JobDataArea.Ok(BCFactory.Instance.CreateBCHojo().Create(new BEHojo { KmkId = payableId, Code = "001", ExtendedCode = "001", Name = "東西商事", DrTaxClassId = 1, CrTaxClassId = 1 }, false));
+            BEKmk payable = NewKmk("318", "未払金");
+            payable.DrCrMode = DrCrMode.Cr;
+            payable = JobDataArea.Ok(BCFactory.Instance.CreateBCKmk().Create(payable)).Target;
+            JobDataArea.Ok(BCFactory.Instance.CreateBCHojo().Create(new BEHojo { KmkId = payable.Id, Code = "001", ExtendedCode = "001", Name = "東西商事", DrTaxClassId = 1, CrTaxClassId = 1 }, false));
 
             Assert.True(JobDataArea.Ok(BCFactory.Instance.CreateBCHojo().ContainsCRKmk_Internal()).BusinessValue);
         }
