@@ -51,7 +51,7 @@ namespace TORMETO.Acc.BusinessEntity
         /// </summary>
         public static CalcType GetCalcType(CalcType calcType, BEKmk kmk)
         {
-            return kmk.IsGroupType(KmkAttributeGroupType.BS) ? CalcType.TotalMoney : calcType;
+            return kmk.IsGroupType(KmkAttributeGroupType.BSGroup) ? CalcType.TotalMoney : calcType;
         }
 
         /// <summary>条件に合う行を一覧から取り除きます。</summary>

@@ -284,6 +284,29 @@ namespace TORMETO.Tests.Jobs.J7J8
             Assert.Single(Check(patterns.Find(new BETrialBalancePatternCondition())).Target);
         }
 
+        [Fact]
+        public void TrialBalancePattern_CalcRowEdit_IsInsertedBeforeItsAccount()
+        {
+            IBCTrialBalancePattern patterns = BCFactory.Instance.CreateBCTrialBalancePattern();
+            BETrialBalanceHeader copy = Check(patterns.Create(DuplicationType.Copy, 1, 1, new BETrialBalanceHeader { Name = "編集の写し" })).Target;
+            try
+            {
+                int assets = Check(patterns.FindLayout(new BETrialBalanceLayoutAndEditCondition { TrialBalanceHeaderId = copy.Id })).Target.Single(layout => layout.ItemName == "資産").Id;
+                // 計算行（現金 111～普通預金 131 の計）は挿入位置の科目（売掛金 152）の行の前に入る
+                Check(patterns.Modify(OperationType.Add, Check(patterns.GetHeader(copy.Id, true)).Target, new BETrialBalanceEditItem { TrialBalanceLayoutId = assets, PaperType = PaperType.BSType01, DisplayItemType = DisplayItemType.Calc, InsertPositionKmkCode = "152", CalcStartKmkCode = "111", CalcEndKmkCode = "131", DrCrMode = DrCrMode.Dr, ItemName = "現金預金計" }));
+                List<BETrialBalance> rows = Check(BCFactory.Instance.CreateBCTrialBalance().CalculateOutput(TrialBalanceType.Normal, new BEAccCondition
+                {
+                    TrialBalanceHeaderId = copy.Id, CalcDateFrom = new IntDate(2026, 4, 1), CalcDateTo = new IntDate(2026, 4, 30), OtherCondition = { Is0Yen = true },
+                }, OutputSheetTypeFlags.BSType01)).BSList;
+                Assert.Equal(rows.FindIndex(row => row.KmkId == KmkId("152")) - 1, rows.FindIndex(row => row.ItemName == "現金預金計"));
+                Assert.Equal(1300000m, rows.Single(row => row.ItemName == "現金預金計").Zan);
+            }
+            finally
+            {
+                Assert.Equal(BusinessStatus.Normal, patterns.Erase(Check(patterns.GetHeader(copy.Id, true)).Target).Status);
+            }
+        }
+
         private static void Post(IntDate date, string drCode, string crCode, decimal money, string summary, int drHojoId = 0)
         {
             BEInputSlip slip = new BEInputSlip();
