@@ -60,8 +60,20 @@ namespace TORMETO.Acc.DataAccess
         /// <summary>GetHighestApprovalLevel</summary>
         public BEJournalApprovalLevel GetHighestApprovalLevel() => throw NotFilled(nameof(GetHighestApprovalLevel));
 
-        /// <summary>GetInputModuleName</summary>
-        public List<string> GetInputModuleName() => throw NotFilled(nameof(GetInputModuleName));
+        /// <summary>仕訳の入力モジュール名を重複なく名前の順に返します。</summary>
+        public List<string> GetInputModuleName()
+        {
+            List<string> names = new List<string>();
+            using (System.Data.Common.DbCommand command = this.CreateCommand("SELECT DISTINCT \"InputModuleName\" FROM \"JournalHeader\" WHERE COALESCE(\"InputModuleName\", '') <> '' ORDER BY 1"))
+            using (System.Data.Common.DbDataReader reader = command.ExecuteReader())
+            {
+                while (reader.Read())
+                {
+                    names.Add(reader.GetString(0));
+                }
+            }
+            return names;
+        }
 
         /// <summary>GetInputUserList</summary>
         public List<int> GetInputUserList()
@@ -196,12 +208,47 @@ namespace TORMETO.Acc.DataAccess
         /// <summary>SelectJournalRemAndHeader</summary>
         public BEJournal SelectJournalRemAndHeader(int labelId, bool forUpdate)
         {
-            object id = this.ExecuteScalar("SELECT \"JournalHeaderId\" FROM \"JournalRem\" WHERE \"LabelId\" = @p0 LIMIT 1", labelId);
+            // フセンの ID は摘要の ID
+            object id = this.ExecuteScalar("SELECT \"JournalHeaderId\" FROM \"JournalRem\" WHERE \"Id\" = @p0", labelId);
             return id == null || id is DBNull ? null : this.SelectJournalDataAndHeader(Convert.ToInt32(id), forUpdate);
         }
 
-        /// <summary>SelectJournalRow</summary>
-        public List<BEJournalRow> SelectJournalRow(BESlipRowCondition slipRowCondition) => throw NotFilled(nameof(SelectJournalRow));
+        /// <summary>
+        /// 計上済み・承認待ちの伝票の仕訳データを、伝票の行（貸借一致番号が同じ借方と貸方）ごとに日付・番号順で返します。
+        /// 科目の組み合わせがあれば、そのどれかに借方か貸方が一致する行だけです（科目・税区分の 0 はすべて、補助の 0 は
+        /// 補助の指定なしを考慮する（IsConsiderUnspecifiedHojo）とき補助のない行、考慮しないときすべて）。
+        /// </summary>
+        public List<BEJournalRow> SelectJournalRow(BESlipRowCondition slipRowCondition)
+        {
+            List<BEJournalData> dataList = this.Query<BEJournalData>("SELECT d.* FROM \"JournalData\" d JOIN \"JournalHeader\" h ON h.\"Id\" = d.\"JournalHeaderId\" WHERE h.\"State\" = ANY(@p0) ORDER BY h.\"Date\", h.\"Number\", h.\"Id\", d.\"DrCrMatchNumber\", d.\"DrCrMode\"",
+                new int[] { (int)JournalState.Rgt, (int)JournalState.Unrgt });
+            List<BEJournalRow> rows = new List<BEJournalRow>();
+            List<BEJournalRow> lines = new List<BEJournalRow>();
+            foreach (BEJournalData data in dataList)
+            {
+                BEJournalRow last = lines.Count == 0 ? null : lines[lines.Count - 1];
+                if (last == null || last.JournalDataList[0].JournalHeaderId != data.JournalHeaderId || last.JournalDataList[0].DrCrMatchNumber != data.DrCrMatchNumber)
+                {
+                    last = new BEJournalRow();
+                    lines.Add(last);
+                }
+                last.JournalDataList.Add(data);
+            }
+            foreach (BEJournalRow row in lines)
+            {
+                row.JournalRefMasterList = row.JournalDataList.ConvertAll(data => new BEJournalRefMaster { KmkId = data.KmkId, HojoId = data.HojoId, BuId = data.BuId, TaxClassId = data.TaxClassId });
+                if (slipRowCondition.BEMasterCombinationList.Count > 0
+                    && !slipRowCondition.BEMasterCombinationList.Exists(combination => row.JournalDataList.Exists(data =>
+                        (combination.KmkId == 0 || combination.KmkId == data.KmkId)
+                        && (combination.HojoId == data.HojoId || (combination.HojoId == 0 && !slipRowCondition.IsConsiderUnspecifiedHojo))
+                        && (combination.TaxClassId == 0 || combination.TaxClassId == data.TaxClassId))))
+                {
+                    continue;
+                }
+                rows.Add(row);
+            }
+            return rows;
+        }
 
         /// <summary>SelectJournalTyobo</summary>
         public List<BEJournal> SelectJournalTyobo(BEJournalHeaderCondition journalHeaderCondition, bool forUpdate)
@@ -308,7 +355,7 @@ namespace TORMETO.Acc.DataAccess
             "?ApprovalAreaUserId1", "?ApprovalAreaUserId2", "?ApprovalAreaUserId3", "?ApprovalAreaUserId4",
             "ApprovalDateTime1", "ApprovalDateTime2", "ApprovalDateTime3", "ApprovalDateTime4", "ApprovalRank", "AuxiliaryInputMode",
             "Date", "DateClass", "?DeleteAreaUserId", "DeleteDateTime", "?DeleteUserBuId", "?HsId", "?InputAreaUserId", "InputDateTime",
-            "InputMode", "InputProgramClass", "?InputUserBuId", "JournalClass", "ManageClass", "Number", "?OldId", "OrgId", "State",
+            "InputMode", "InputModuleName", "InputProgramClass", "?InputUserBuId", "JournalClass", "ManageClass", "Number", "?OldId", "OrgId", "State",
         };
 
         /// <summary>
@@ -319,7 +366,7 @@ namespace TORMETO.Acc.DataAccess
             "JournalHeaderId", "?BuId", "?HojoId", "?KmkId", "?MatchBuId", "?MatchHojoId", "?MatchKmkId", "?MatchTaxClassId", "?MatchTaxKmkId",
             "?TaxClassId", "?TaxKmkId", "DrCrMode", "LineNumber", "Number", "CfFundTradeMode", "CfPLTradeMode", "CfAutoCalcTaxMode",
             "FinancingTradeMode", "Money", "TaxMoney", "IsSetAutoShokuchi", "MatchTaxMoney", "TaxCalcMode", "NonVanishMoney",
-            "KmkLockType", "BuLockType", "DrCrMatchNumber", "BankTransferState",
+            "KmkLockType", "BuLockType", "DrCrMatchNumber", "BankTransferState", "Stamp",
         };
 
         /// <summary>
@@ -378,7 +425,7 @@ namespace TORMETO.Acc.DataAccess
             foreach (BEJournalRem rem in journal.JournalRemList)
             {
                 rem.JournalHeaderId = journal.JournalHeader.Id;
-                this.InsertEntity("JournalRem", rem, "JournalHeaderId", "LineNumber", "Number1", "Number2", "Summary");
+                this.InsertEntity("JournalRem", rem, "JournalHeaderId", "?LabelId", "LineNumber", "Number1", "Number2", "Summary");
             }
         }
 

@@ -88,6 +88,18 @@ namespace TORMETO.Tests.Jobs.J1J2
         }
 
         [Fact]
+        public void J2_Hojo_ContainsCRKmk_FindsTheHojoOfACreditAccount()
+        {
+            JobDataArea.LogOn(DataArea, UserId);
+            BEKmk payable = NewKmk("318", "未払金");
+            payable.DrCrMode = DrCrMode.Cr;
+            payable = JobDataArea.Ok(BCFactory.Instance.CreateBCKmk().Create(payable)).Target;
+            JobDataArea.Ok(BCFactory.Instance.CreateBCHojo().Create(new BEHojo { KmkId = payable.Id, Code = "001", ExtendedCode = "001", Name = "東西商事", DrTaxClassId = 1, CrTaxClassId = 1 }, false));
+
+            Assert.True(JobDataArea.Ok(BCFactory.Instance.CreateBCHojo().ContainsCRKmk_Internal()).BusinessValue);
+        }
+
+        [Fact]
         public void J2_Kmk_ModifyWithStaleUpdateTime_OrLockedByAnotherUser_IsRefused()
         {
             JobDataArea.LogOn(DataArea, UserId);

@@ -180,6 +180,21 @@ namespace TORMETO.Tests.Jobs.J7J8
         }
 
         [Fact]
+        public void PrevComparisonMonthly_ByHojo_Occur_AddsTheTotalColumn()
+        {
+            BEAccCondition condition = new BEAccCondition { Kmk = KmkId("131"), CalcType = CalcType.Occur, IntervalType = IntervalType.Month };
+            condition.IntervalList.AddRange(Enumerable.Range(0, 2).Select(i => new PeriodDate { DateFrom = new IntDate(2026, 4, 1).AddMonths(i), DateTo = new IntDate(2026, 4, 1).AddMonths(i + 1).AddDays(-1) }));
+
+            BIPrevComparisonMonthlyHojoResult result = Check(BCFactory.Instance.CreateBCPrevComparisonMonthly().CalculateOutput_Hojo(condition));
+
+            // 発生: 4 月の入金 1,000,000、5 月は 0。月の列のあとの 3 列目が合計
+            BEPrevComparisonMonthlyHojo bank = result.PrevComparisonMonthlyHojoList.Single(row => row.Type == DataType.Normal);
+            Assert.Equal(new[] { 1000000m, 0m, 1000000m }, bank.ItemList.Select(item => item.Money));
+            Assert.Equal(3, bank.ItemList[2].ColumnNumber);
+            Assert.Equal(bank.ItemList[0].PrevMoney + bank.ItemList[1].PrevMoney, bank.ItemList[2].PrevMoney);
+        }
+
+        [Fact]
         public void HojoZanMonthly_SubAccountBalancesByMonth_WithTheirTotal()
         {
             BEAccCondition condition = new BEAccCondition { Kmk = KmkId("131"), CalcType = CalcType.Occur, IntervalType = IntervalType.Month, CalcDateFrom = new IntDate(2026, 4, 1), CalcDateTo = new IntDate(2026, 5, 31) };
@@ -267,6 +282,29 @@ namespace TORMETO.Tests.Jobs.J7J8
             Assert.Equal(balanceSheet(1).Select(row => row.ItemName + row.Zan + "/" + row.Ratio), balanceSheet(copy.Id).Select(row => row.ItemName + row.Zan + "/" + row.Ratio));
             Assert.Equal(BusinessStatus.Normal, patterns.Erase(copy).Status);
             Assert.Single(Check(patterns.Find(new BETrialBalancePatternCondition())).Target);
+        }
+
+        [Fact]
+        public void TrialBalancePattern_CalcRowEdit_IsInsertedBeforeItsAccount()
+        {
+            IBCTrialBalancePattern patterns = BCFactory.Instance.CreateBCTrialBalancePattern();
+            BETrialBalanceHeader copy = Check(patterns.Create(DuplicationType.Copy, 1, 1, new BETrialBalanceHeader { Name = "編集の写し" })).Target;
+            try
+            {
+                int assets = Check(patterns.FindLayout(new BETrialBalanceLayoutAndEditCondition { TrialBalanceHeaderId = copy.Id })).Target.Single(layout => layout.ItemName == "資産").Id;
+                // 計算行（現金 111～普通預金 131 の計）は挿入位置の科目（売掛金 152）の行の前に入る
+                Check(patterns.Modify(OperationType.Add, Check(patterns.GetHeader(copy.Id, true)).Target, new BETrialBalanceEditItem { TrialBalanceLayoutId = assets, PaperType = PaperType.BSType01, DisplayItemType = DisplayItemType.Calc, InsertPositionKmkCode = "152", CalcStartKmkCode = "111", CalcEndKmkCode = "131", DrCrMode = DrCrMode.Dr, ItemName = "現金預金計" }));
+                List<BETrialBalance> rows = Check(BCFactory.Instance.CreateBCTrialBalance().CalculateOutput(TrialBalanceType.Normal, new BEAccCondition
+                {
+                    TrialBalanceHeaderId = copy.Id, CalcDateFrom = new IntDate(2026, 4, 1), CalcDateTo = new IntDate(2026, 4, 30), OtherCondition = { Is0Yen = true },
+                }, OutputSheetTypeFlags.BSType01)).BSList;
+                Assert.Equal(rows.FindIndex(row => row.KmkId == KmkId("152")) - 1, rows.FindIndex(row => row.ItemName == "現金預金計"));
+                Assert.Equal(1300000m, rows.Single(row => row.ItemName == "現金預金計").Zan);
+            }
+            finally
+            {
+                Assert.Equal(BusinessStatus.Normal, patterns.Erase(Check(patterns.GetHeader(copy.Id, true)).Target).Status);
+            }
         }
 
         private static void Post(IntDate date, string drCode, string crCode, decimal money, string summary, int drHojoId = 0)
