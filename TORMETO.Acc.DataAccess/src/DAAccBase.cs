@@ -86,7 +86,7 @@ namespace TORMETO.Acc.DataAccess
             {
                 try
                 {
-                    return command.ExecuteNonQuery();
+                    return CallContextAccessor.GetBPContext().ExecuteStatement(() => command.ExecuteNonQuery());
                 }
                 catch (DbException ex)
                 {
@@ -104,7 +104,7 @@ namespace TORMETO.Acc.DataAccess
             {
                 try
                 {
-                    return command.ExecuteScalar();
+                    return CallContextAccessor.GetBPContext().ExecuteStatement(() => command.ExecuteScalar());
                 }
                 catch (DbException ex)
                 {
@@ -123,18 +123,22 @@ namespace TORMETO.Acc.DataAccess
             {
                 try
                 {
-                    using (DbDataReader reader = command.ExecuteReader())
+                    CallContextAccessor.GetBPContext().ExecuteStatement(() =>
                     {
-                        while (reader.Read())
+                        using (DbDataReader reader = command.ExecuteReader())
                         {
-                            T entity = new T();
-                            for (int i = 0; i < reader.FieldCount; i++)
+                            while (reader.Read())
                             {
-                                SetValue(entity, reader.GetName(i), reader.GetValue(i));
+                                T entity = new T();
+                                for (int i = 0; i < reader.FieldCount; i++)
+                                {
+                                    SetValue(entity, reader.GetName(i), reader.GetValue(i));
+                                }
+                                list.Add(entity);
                             }
-                            list.Add(entity);
                         }
-                    }
+                        return list;
+                    });
                 }
                 catch (DbException ex)
                 {

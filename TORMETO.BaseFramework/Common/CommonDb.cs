@@ -82,7 +82,7 @@ namespace TORMETO.BaseFramework.BusinessComponent
                 using (NpgsqlCommand command = context.CreateCommand(sql))
                 {
                     AddParameters(command, values);
-                    return action(command);
+                    return context.ExecuteStatement(() => action(command));
                 }
             }
             using (NpgsqlConnection connection = new NpgsqlConnection(DbSession.GetConnectionString()))

@@ -12,6 +12,13 @@ namespace TORMETO.BaseFramework
     /// </summary>
     public class BPContext
     {
+        #region 定数
+
+        /// <summary>1 つの SQL 文のためのセーブポイントの名前です。</summary>
+        private const string StatementSavepoint = "tormeto_statement";
+
+        #endregion
+
         #region フィールド
 
         private readonly Stack<DbSession> m_Sessions = new Stack<DbSession>();
@@ -147,6 +154,17 @@ namespace TORMETO.BaseFramework
         }
 
         /// <summary>
+        /// 開いているセッションをすべて閉じます。終わっていないトランザクションはロールバックします。
+        /// </summary>
+        internal void CloseAllSessions()
+        {
+            while (m_Sessions.Count > 0)
+            {
+                m_Sessions.Pop().Dispose();
+            }
+        }
+
+        /// <summary>
         /// 現在のセッションと独立した新しいセッションを開きます (RequiresNew、NotSupported 用)。
         /// </summary>
         internal void OpenIndependentSession()
@@ -228,6 +246,36 @@ namespace TORMETO.BaseFramework
             DbSession session = CurrentSession;
             NpgsqlConnection connection = session.Connection;
             return new NpgsqlCommand(commandText, connection, session.Transaction);
+        }
+
+        /// <summary>
+        /// 1 つの SQL 文を実行します。トランザクション中ならセーブポイントの下で実行し、失敗したときはセーブポイントまで戻すので、
+        /// 呼び出し元が例外 (制約違反など) を受け止めたあともトランザクションを使い続けられます (データアクセス層用)。
+        /// </summary>
+        /// <typeparam name="T">結果の型</typeparam>
+        /// <param name="statement">SQL 文を実行する処理</param>
+        /// <returns>結果</returns>
+        public T ExecuteStatement<T>(Func<T> statement)
+        {
+            NpgsqlTransaction transaction = Transaction;
+            if (transaction == null)
+            {
+                return statement();
+            }
+            transaction.Save(StatementSavepoint);
+            T result;
+            try
+            {
+                result = statement();
+            }
+            catch
+            {
+                transaction.Rollback(StatementSavepoint);
+                transaction.Release(StatementSavepoint);
+                throw;
+            }
+            transaction.Release(StatementSavepoint);
+            return result;
         }
 
         #endregion

@@ -27,9 +27,15 @@ namespace TORMETO.BaseFramework
 
         /// <summary>
         /// 現在の論理呼び出しの BPContext を破棄します。次の GetBPContext で新しく作成されます。
+        /// 破棄する BPContext に開いたままのセッションがあれば閉じます (終わっていないトランザクションはロールバックします)。
         /// </summary>
         public static void ClearBPContext()
         {
+            BPContext context = CallContext.LogicalGetData(BPContextKey) as BPContext;
+            if (context != null)
+            {
+                context.CloseAllSessions();
+            }
             CallContext.FreeNamedDataSlot(BPContextKey);
         }
     }
