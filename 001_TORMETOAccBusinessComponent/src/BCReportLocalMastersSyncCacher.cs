@@ -86,8 +86,8 @@ namespace TORMETO.Acc.BusinessComponent
                 if (result.Status == BusinessStatus.ERROR)
                 {
                     // Each failure overwrites the error fields, so with several failures only the
-                    // last one's code, message and inner result are kept in Result. The Status of
-                    // Result is never set here; use the return value to tell success.
+                    // last one's code, message and inner result are kept in Result. Setting the
+                    // error code makes Result an error; the return value tells success as well.
                     this.m_Result.ErrorCode = result.ErrorCode;
                     this.m_Result.ErrorMessage = result.ErrorMessage;
                     this.m_Result.InnerResult = result.InnerResult;

@@ -28,12 +28,19 @@ namespace TORMETO.BaseFramework
         }
 
         /// <summary>
-        /// エラーコードを取得または設定します。
+        /// エラーコードを取得または設定します。エラーコードを設定すると、状態はエラーになります。
         /// </summary>
         public string ErrorCode
         {
             get { return m_ErrorCode; }
-            set { m_ErrorCode = value; }
+            set
+            {
+                m_ErrorCode = value;
+                if (!string.IsNullOrEmpty(value))
+                {
+                    m_Status = BusinessStatus.Error;
+                }
+            }
         }
 
         /// <summary>
