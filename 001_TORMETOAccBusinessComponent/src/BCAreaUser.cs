@@ -634,10 +634,12 @@ namespace TORMETO.Acc.BusinessComponent
             BusinessEntityResult<List<BEMasterLock>> result = new BusinessEntityResult<List<BEMasterLock>>();
 
             // Locks are read for the logged-on user only. The false flag is passed to
-            // SelectMasterLock as is.
+            // SelectMasterLock as is. A logged-on user who is not an area user of the current
+            // area (a new area of the year-end update before its area users are copied) has no
+            // locks.
             BECommonAreaUser commonAreaUser = BCCommonFactory.Instance.CreateBCCommonAreaUser().GetLogOnUser_Internal();
 
-            result.Target = DAFactory.Instance.CreateDAAccAreaUser().SelectMasterLock(type, commonAreaUser.Id, false);
+            result.Target = commonAreaUser == null ? new List<BEMasterLock>() : DAFactory.Instance.CreateDAAccAreaUser().SelectMasterLock(type, commonAreaUser.Id, false);
             return result;
         }
 

@@ -147,9 +147,9 @@ namespace TORMETO.Acc.BusinessComponent
                 idGenerator.New("Common_Unit_OpLog", operationLogResult.BusinessValue);
 
                 // ユーザー管理OPのリセット
-                int areaUserId = BCFactory.Instance.CreateBCAreaUser().Find(null).Target.Max(target => target.Id);
-                // Max throws on an empty sequence, so with no area users the catch below reports a
-                // database error.
+                // The area users are copied to a new area only after this step, so an area
+                // without area users yet counts from 0.
+                int areaUserId = BCFactory.Instance.CreateBCAreaUser().Find(null).Target.Select(target => target.Id).DefaultIfEmpty().Max();
                 idGenerator.New("Common_App_AreaUser", areaUserId);
 
             }

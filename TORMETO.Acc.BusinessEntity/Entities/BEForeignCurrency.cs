@@ -19,7 +19,7 @@ namespace TORMETO.Acc.BusinessEntity
         #region プロパティ
 
         public string Code { get; set; }
-        public int DecimalPlaces { get; set; }
+        public decimal DecimalPlaces { get; set; }
         public int HsId { get; set; }
         public string ISOCurrencyCode { get; set; }
         public int Id { get; set; }

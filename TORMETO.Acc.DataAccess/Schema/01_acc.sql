@@ -1085,6 +1085,22 @@ CREATE TABLE "EDocLink" (
     CONSTRAINT "PK_EDocLink" PRIMARY KEY ("Id")
 );
 
+-- 期末更新で移すだけのテーブルです (列を読み書きする業務コンポーネントはありません)。
+CREATE TABLE "EDoc_UploadDataArea" (
+    "Id" integer NOT NULL,
+    CONSTRAINT "PK_EDoc_UploadDataArea" PRIMARY KEY ("Id")
+);
+
+CREATE TABLE "EDoc_UploadSetting" (
+    "Id" integer NOT NULL,
+    CONSTRAINT "PK_EDoc_UploadSetting" PRIMARY KEY ("Id")
+);
+
+CREATE TABLE "Common_App_ProgramLevelPerm" (
+    "Id" integer NOT NULL,
+    CONSTRAINT "PK_Common_App_ProgramLevelPerm" PRIMARY KEY ("Id")
+);
+
 CREATE TABLE "ExchangeRate" (
     "Id" integer NOT NULL,
     "Code" varchar,

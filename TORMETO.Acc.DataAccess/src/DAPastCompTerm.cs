@@ -25,6 +25,8 @@ namespace TORMETO.Acc.DataAccess
         /// <summary>InsertWrapper</summary>
         public BEPastCompTerm InsertWrapper(BEPastCompTerm pastCompTerm)
         {
+            // 過年度会計期間は月度範囲と同じく登録のたびに ID を払い出す（期末更新は前期の期間を 1 年ずらして登録し直す）
+            pastCompTerm.Id = 0;
             this.InsertEntity("PastCompTerm", pastCompTerm, Columns);
             this.InsertMonthRanges(pastCompTerm);
             return pastCompTerm;

@@ -102,7 +102,7 @@ namespace TORMETO.Acc.DataAccess
         /// </summary>
         private static string IdColumn(ReserveKmkHojoType reserveKmkHojoType)
         {
-            return reserveKmkHojoType == ReserveKmkHojoType.HojoKari || reserveKmkHojoType == ReserveKmkHojoType.HojoKashi ? "HojoId" : "KmkId";
+            return reserveKmkHojoType == ReserveKmkHojoType.HojoKari ? "HojoId" : "KmkId";
         }
 
         #endregion

@@ -46,7 +46,19 @@ namespace TORMETO.BaseFramework.BusinessComponent
             using (NpgsqlConnection connection = new NpgsqlConnection(DbSession.GetConnectionString()))
             {
                 connection.Open();
-                string table = BCDatabaseManager.Quote(BackupWork.GetDatabase(key)) + "." + BCDatabaseManager.Quote(tableName);
+                string database = BackupWork.GetDatabase(key);
+                string table = BCDatabaseManager.Quote(database) + "." + BCDatabaseManager.Quote(tableName);
+                NpgsqlTransaction transaction = connection.BeginTransaction();
+                if (BackupWork.IsCommonTable(connection, database, tableName))
+                {
+                    // public にある共通のテーブルは、このデータ領域の行だけを書き出します。
+                    using (NpgsqlCommand command = new NpgsqlCommand("CREATE TEMP TABLE backup_rows ON COMMIT DROP AS SELECT * FROM public." + BCDatabaseManager.Quote(tableName) + " WHERE \"DataArea\" = @p0", connection, transaction))
+                    {
+                        command.Parameters.AddWithValue("p0", database);
+                        command.ExecuteNonQuery();
+                    }
+                    table = "backup_rows";
+                }
                 using (TextReader reader = connection.BeginTextExport("COPY " + table + " TO STDOUT"))
                 using (StreamWriter writer = new StreamWriter(path, false, new System.Text.UTF8Encoding(false)))
                 {
@@ -57,6 +69,7 @@ namespace TORMETO.BaseFramework.BusinessComponent
                         writer.Write(buffer, 0, count);
                     }
                 }
+                transaction.Commit();
             }
             return new BIBackupResult { Key = key, DataHash = BackupWork.Hash(path), DataSize = new FileInfo(path).Length };
         }

@@ -97,7 +97,7 @@ namespace TORMETO.BaseFramework.BusinessComponent
         #region 作成・変更
 
         /// <summary>
-        /// データ領域を作成します。スキーマを作り、テーブル作成スクリプトを実行して、使用不可 (Invalid) の状態で登録します。
+        /// データ領域を作成します。スキーマを作り、テーブル作成スクリプトと初期データを実行して、メンテナンス中 (MaintenanceMode) の状態で登録します。
         /// 使用できるようにするには CompleteCreation を呼びます。
         /// </summary>
         /// <param name="setup">設定</param>
@@ -120,7 +120,7 @@ namespace TORMETO.BaseFramework.BusinessComponent
             {
                 plugin.OnMakeDataAreaInfo(area);
             }
-            area.Status = DataAreaStatus.Invalid;
+            area.Status = DataAreaStatus.MaintenanceMode;
             Save(area, true);
             CommonDb.Execute(false, "CREATE SCHEMA " + BCDatabaseManager.Quote(area.Name));
             if (!string.IsNullOrEmpty(setup.TableCatalogFile) && File.Exists(setup.TableCatalogFile))
@@ -130,6 +130,11 @@ namespace TORMETO.BaseFramework.BusinessComponent
                 try
                 {
                     CommonDb.Execute(false, File.ReadAllText(setup.TableCatalogFile));
+                    // 初期データ (期末更新の新しい領域のように指定が空なら入れません)
+                    if (!string.IsNullOrEmpty(setup.InitialDataCatalogFile) && File.Exists(setup.InitialDataCatalogFile))
+                    {
+                        CommonDb.Execute(false, File.ReadAllText(setup.InitialDataCatalogFile));
+                    }
                 }
                 finally
                 {
@@ -142,11 +147,31 @@ namespace TORMETO.BaseFramework.BusinessComponent
 
         /// <summary>
         /// 作成したデータ領域を使用できる状態 (Normal) にします。
+        /// データ領域の情報 (会社名、期間など) は、領域に登録された会社情報からプラグインで作ります。
         /// </summary>
         /// <param name="name">名前</param>
         /// <returns>データ領域</returns>
         public BusinessEntityResult<BECommonDataArea> CompleteCreation(string name)
         {
+            BECommonDataArea area = GetByName_Internal(name, null, false);
+            if (area != null)
+            {
+                BPContext context = CallContextAccessor.GetBPContext();
+                context.OpenMasterSession();
+                try
+                {
+                    context.ChangeDatabase(name);
+                    foreach (IBCAppDataAreaPlugin plugin in AppPlugins.Create<IBCAppDataAreaPlugin>())
+                    {
+                        plugin.OnMakeDataAreaInfo(area);
+                    }
+                }
+                finally
+                {
+                    context.CloseSession();
+                }
+                Save(area, false);
+            }
             return ChangeStatus(name, DataAreaStatus.Normal, null);
         }
 

@@ -47,23 +47,54 @@ namespace TORMETO.BaseFramework.BusinessComponent
         {
             BusinessResult result = new BusinessResult();
             string path = BackupWork.GetTableFile(key, tableName);
+            if (!File.Exists(path))
+            {
+                // 空のテーブルのデータは 1 つも届かないので、空のデータにします。
+                File.WriteAllBytes(path, new byte[0]);
+            }
             if (BackupWork.Hash(path) != dataHash)
             {
                 result.SetErrorInfo(ErrCode + "030" + "313", "復元するデータ[" + tableName + "]が壊れています。");
                 return result;
             }
-            string table = BCDatabaseManager.Quote(BackupWork.GetDatabase(key)) + "." + BCDatabaseManager.Quote(tableName);
+            string database = BackupWork.GetDatabase(key);
+            string table = BCDatabaseManager.Quote(database) + "." + BCDatabaseManager.Quote(tableName);
             BPContext context = CallContextAccessor.GetBPContext();
             NpgsqlConnection connection = context.Connection;
-            using (NpgsqlCommand command = context.CreateCommand("DELETE FROM " + table))
+            if (BackupWork.IsCommonTable(connection, database, tableName))
             {
+                // public にある共通のテーブルは、このデータ領域の行だけを入れ替えます (ID は払い出し直し、データ領域名はこの領域にします)。
+                string common = "public." + BCDatabaseManager.Quote(tableName);
+                Execute(context, "CREATE TEMP TABLE recovery_rows (LIKE " + common + ")");
+                Import(connection, "recovery_rows", path);
+                Execute(context, "DELETE FROM " + common + " WHERE \"DataArea\" = @p0", database);
+                Execute(context, "UPDATE recovery_rows SET \"DataArea\" = @p0, \"Id\" = nextval(pg_get_serial_sequence(@p1, 'Id'))", database, common);
+                Execute(context, "INSERT INTO " + common + " SELECT * FROM recovery_rows; DROP TABLE recovery_rows");
+                return result;
+            }
+            Execute(context, "DELETE FROM " + table);
+            Import(connection, table, path);
+            return result;
+        }
+
+        private static void Execute(BPContext context, string sql, params object[] values)
+        {
+            using (NpgsqlCommand command = context.CreateCommand(sql))
+            {
+                for (int i = 0; i < values.Length; i++)
+                {
+                    command.Parameters.AddWithValue("p" + i, values[i]);
+                }
                 command.ExecuteNonQuery();
             }
+        }
+
+        private static void Import(NpgsqlConnection connection, string table, string path)
+        {
             using (TextWriter writer = connection.BeginTextImport("COPY " + table + " FROM STDIN"))
             {
                 writer.Write(File.ReadAllText(path, new System.Text.UTF8Encoding(false)));
             }
-            return result;
         }
 
         /// <summary>

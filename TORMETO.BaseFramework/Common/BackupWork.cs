@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Security.Cryptography;
 using System.Text;
+using Npgsql;
 
 namespace TORMETO.BaseFramework.BusinessComponent
 {
@@ -32,6 +33,19 @@ namespace TORMETO.BaseFramework.BusinessComponent
         internal static string GetTableFile(string key, string tableName)
         {
             return Path.Combine(GetDirectory(key), Uri.EscapeDataString(tableName) + ".copy");
+        }
+
+        /// <summary>
+        /// データ領域に無く public にある共通のテーブル (データ領域名の列 "DataArea" で行を分けるテーブル) かどうかを返します。
+        /// </summary>
+        internal static bool IsCommonTable(NpgsqlConnection connection, string databaseName, string tableName)
+        {
+            using (NpgsqlCommand command = new NpgsqlCommand("SELECT to_regclass(quote_ident(@p0) || '.' || quote_ident(@p1)) IS NULL AND to_regclass('public.' || quote_ident(@p1)) IS NOT NULL", connection))
+            {
+                command.Parameters.AddWithValue("p0", databaseName);
+                command.Parameters.AddWithValue("p1", tableName);
+                return (bool)command.ExecuteScalar();
+            }
         }
 
         /// <summary>作業フォルダーを削除します。</summary>

@@ -24,9 +24,6 @@ namespace TORMETO.BaseFramework
         /// <summary>会社によるロック中</summary>
         LockedByCompany = 4,
 
-        /// <summary>期末更新中</summary>
-        BeingUpdated = 5,
-
         /// <summary>オンライン化中</summary>
         Onlining = 6,
 
@@ -66,6 +63,9 @@ namespace TORMETO.BaseFramework
 
         /// <summary>InActice の別名。</summary>
         UnPublished = InActice,
+
+        /// <summary>期末更新中。期末更新は領域をロック (Lock) するので、Invalid の別名。</summary>
+        BeingUpdated = Invalid,
 
         /// <summary>Normal の別名。</summary>
         Running = Normal,

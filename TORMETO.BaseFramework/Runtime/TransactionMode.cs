@@ -58,8 +58,8 @@ namespace TORMETO.BaseFramework
         /// <summary>Required の別名。</summary>
         Auto = Required,
 
-        /// <summary>RequiresNew の別名。</summary>
-        Always = RequiresNew,
+        /// <summary>Required の別名 (いつもトランザクションの中で実行します。呼び出し元のトランザクションがあれば参加します)。</summary>
+        Always = Required,
 
         /// <summary>NotSupported の別名。</summary>
         Suppress = NotSupported,

@@ -43,7 +43,7 @@ namespace TORMETO.Examples.Acc
             }
             context.LogOnUserId = UserId;
 
-            // データ領域を作り (テーブル作成スクリプト Schema\Acc20.sql は初期データを含む)、会社を設定して使用できる状態にする。
+            // データ領域を作り (テーブル作成スクリプト Schema\Acc20.sql と初期データ Schema\Acc20.InitialData.sql)、会社を設定して使用できる状態にする。
             IBCCommonDataArea areas = BCCommonFactory.Instance.CreateBCCommonDataArea();
             context.OpenMasterSession();
             try

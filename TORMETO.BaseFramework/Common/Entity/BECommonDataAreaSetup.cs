@@ -30,7 +30,7 @@ namespace TORMETO.BaseFramework
 
         /// <summary>
         /// アプリケーションの既定のスクリプトファイル名を設定します。ファイルはアプリケーションのフォルダーの
-        /// Schema\&lt;種類&gt;.sql と InitialData\&lt;種類&gt;.txt です。
+        /// Schema\&lt;種類&gt;.sql と Schema\&lt;種類&gt;.InitialData.sql です。
         /// </summary>
         /// <param name="applicationInfo">アプリケーション (ToString が種類の名前)</param>
         public void SetDefaultCatalogFileNames(object applicationInfo)
@@ -38,7 +38,7 @@ namespace TORMETO.BaseFramework
             string kind = applicationInfo == null ? "Common" : applicationInfo.ToString();
             string baseDirectory = AppDomain.CurrentDomain.BaseDirectory;
             TableCatalogFile = Path.Combine(Path.Combine(baseDirectory, "Schema"), kind + ".sql");
-            InitialDataCatalogFile = Path.Combine(Path.Combine(baseDirectory, "InitialData"), kind + ".txt");
+            InitialDataCatalogFile = Path.Combine(Path.Combine(baseDirectory, "Schema"), kind + ".InitialData.sql");
         }
 
         /// <summary>

@@ -9,7 +9,7 @@ using Xunit;
 namespace TORMETO.Tests.Jobs.J1J2
 {
     /// <summary>
-    /// issue 10 (J1/J2) の土台: データ領域の作成 (BCCommonDataArea.Create と Schema\Acc20.sql) が初期データを入れ、
+    /// issue 10 (J1/J2) の土台: データ領域の作成 (BCCommonDataArea.Create と Schema\Acc20.sql、Schema\Acc20.InitialData.sql) が初期データを入れ、
     /// 科目マスターのデータアクセスが一意・参照の制約を制約名で返すことを、PostgreSQL で確かめます。
     /// </summary>
     [Collection("J1J2")]
