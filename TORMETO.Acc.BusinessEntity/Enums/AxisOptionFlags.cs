@@ -4,9 +4,10 @@ using TORMETO.BaseFramework;
 
 namespace TORMETO.Acc.BusinessEntity
 {
-    /// <summary>AxisOptionFlags の区分です。</summary>
+    /// <summary>AxisOptionFlags の区分です。48 個のフラグが 1 ビットずつになるよう long です（int では 32 以上のシフトが下位のビットと重なる）。
+    /// 呼び出し元が int にして調べるフラグ（UseMedicalAccount、KawariterikobiWithKarikatakanjyo）は int に収まるビットです。</summary>
     [Flags]
-    public enum AxisOptionFlags
+    public enum AxisOptionFlags : long
     {
         None = 0,
         AxisClone = 1 << 0,
@@ -39,24 +40,24 @@ namespace TORMETO.Acc.BusinessEntity
         Layout = 1 << 27,
         LooseCostAttachment = 1 << 28,
         MainKmk = 1 << 29,
-        NoneGetAdditionalInformationDifferenceTarget = 1 << 30,
-        NoneGetEdit = 1 << 31,
-        NotKmkDefaultDrCr = 1 << 32,
-        NotKmkLink = 1 << 33,
-        NotMeisai = 1 << 34,
-        OmitCloseAccount = 1 << 35,
-        OmitDisplay = 1 << 36,
-        OmitTrialDisplayOff = 1 << 37,
-        Output = 1 << 38,
-        PLData = 1 << 39,
-        PastComparison = 1 << 40,
-        RetrieveDisplaySetting = 1 << 41,
-        SitekakuLimit = 1 << 42,
-        Title = 1 << 43,
-        UseMedicalAccount = 1 << 44,
-        合計試算表除外 = 1 << 45,
-        残高リストのみ = 1 << 46,
-        試し印字 = 1 << 47,
-        限定なし = 1 << 48,
+        NoneGetAdditionalInformationDifferenceTarget = 1L << 44,
+        NoneGetEdit = 1L << 31,
+        NotKmkDefaultDrCr = 1L << 32,
+        NotKmkLink = 1L << 33,
+        NotMeisai = 1L << 34,
+        OmitCloseAccount = 1L << 35,
+        OmitDisplay = 1L << 36,
+        OmitTrialDisplayOff = 1L << 37,
+        Output = 1L << 38,
+        PLData = 1L << 39,
+        PastComparison = 1L << 40,
+        RetrieveDisplaySetting = 1L << 41,
+        SitekakuLimit = 1L << 42,
+        Title = 1L << 43,
+        UseMedicalAccount = 1 << 30,
+        合計試算表除外 = 1L << 45,
+        残高リストのみ = 1L << 46,
+        試し印字 = 1L << 47,
+        限定なし = 1L << 48,
     }
 }

@@ -4,6 +4,8 @@ namespace TORMETO.Acc.BusinessEntity
 {
     /// <summary>
     /// 科目属性グループの種別です。科目・レイアウトの GroupType (long) と相互に変換できます。
+    /// 勘定科目属性が属するグループ（資産・負債・純資産・売上高・売上原価・販売費及び一般管理費・繰越欄の科目）は、ほかの値と重ならない
+    /// 1 ビットずつの値です。決算書の計算行はグループをビットで照合する（(グループ &amp; 科目のグループ種別) == グループ）ので、連番ではほかのグループの科目も拾います。
     /// </summary>
     [Serializable]
     public struct KmkAttributeGroupType : IEquatable<KmkAttributeGroupType>
@@ -39,7 +41,7 @@ namespace TORMETO.Acc.BusinessEntity
         public static readonly KmkAttributeGroupType Bu = new KmkAttributeGroupType(18);
         public static readonly KmkAttributeGroupType BuDep = new KmkAttributeGroupType(19);
         public static readonly KmkAttributeGroupType BuGroupType = new KmkAttributeGroupType(20);
-        public static readonly KmkAttributeGroupType CarryforwardKmkFacilityPhraseAttribute = new KmkAttributeGroupType(21);
+        public static readonly KmkAttributeGroupType CarryforwardKmkFacilityPhraseAttribute = new KmkAttributeGroupType(1L << 14);
         public static readonly KmkAttributeGroupType Cash = new KmkAttributeGroupType(22);
         public static readonly KmkAttributeGroupType CommonTaxPayment = new KmkAttributeGroupType(23);
         public static readonly KmkAttributeGroupType CompareKamoku = new KmkAttributeGroupType(24);
@@ -47,7 +49,7 @@ namespace TORMETO.Acc.BusinessEntity
         public static readonly KmkAttributeGroupType CopyproductionCost = new KmkAttributeGroupType(26);
         public static readonly KmkAttributeGroupType Cost = new KmkAttributeGroupType(27);
         public static readonly KmkAttributeGroupType CostLoss = new KmkAttributeGroupType(28);
-        public static readonly KmkAttributeGroupType CostOfSales = new KmkAttributeGroupType(29);
+        public static readonly KmkAttributeGroupType CostOfSales = new KmkAttributeGroupType(1L << 12);
         public static readonly KmkAttributeGroupType CostProductionNo90 = new KmkAttributeGroupType(30);
         public static readonly KmkAttributeGroupType CrCr = new KmkAttributeGroupType(31);
         public static readonly KmkAttributeGroupType CreditAllowance = new KmkAttributeGroupType(32);
@@ -99,7 +101,7 @@ namespace TORMETO.Acc.BusinessEntity
         public static readonly KmkAttributeGroupType KasidaoreToushi = new KmkAttributeGroupType(78);
         public static readonly KmkAttributeGroupType KmkGroupAggregateAndBsPL = new KmkAttributeGroupType(79);
         public static readonly KmkAttributeGroupType KuriKoshi = new KmkAttributeGroupType(80);
-        public static readonly KmkAttributeGroupType Liabilities = new KmkAttributeGroupType(81);
+        public static readonly KmkAttributeGroupType Liabilities = new KmkAttributeGroupType(1L << 9);
         public static readonly KmkAttributeGroupType Liability = new KmkAttributeGroupType(82);
         public static readonly KmkAttributeGroupType LimitedPartnership = new KmkAttributeGroupType(83);
         public static readonly KmkAttributeGroupType LimitedPartnershipInvestor = new KmkAttributeGroupType(84);
@@ -113,7 +115,7 @@ namespace TORMETO.Acc.BusinessEntity
         public static readonly KmkAttributeGroupType MaintenanceKmkFA = new KmkAttributeGroupType(92);
         public static readonly KmkAttributeGroupType MaterialCostOfSavings = new KmkAttributeGroupType(93);
         public static readonly KmkAttributeGroupType Naiyou = new KmkAttributeGroupType(94);
-        public static readonly KmkAttributeGroupType NetAssets = new KmkAttributeGroupType(95);
+        public static readonly KmkAttributeGroupType NetAssets = new KmkAttributeGroupType(1L << 10);
         public static readonly KmkAttributeGroupType NonOperatingExpanse = new KmkAttributeGroupType(96);
         public static readonly KmkAttributeGroupType NonOperatingExpense = new KmkAttributeGroupType(97);
         public static readonly KmkAttributeGroupType NonOperatingIncome = new KmkAttributeGroupType(98);
@@ -139,16 +141,16 @@ namespace TORMETO.Acc.BusinessEntity
         public static readonly KmkAttributeGroupType SEEvaluation = new KmkAttributeGroupType(118);
         public static readonly KmkAttributeGroupType SELib = new KmkAttributeGroupType(119);
         public static readonly KmkAttributeGroupType SEWarrant = new KmkAttributeGroupType(120);
-        public static readonly KmkAttributeGroupType SalesAccount = new KmkAttributeGroupType(121);
+        public static readonly KmkAttributeGroupType SalesAccount = new KmkAttributeGroupType(1L << 11);
         public static readonly KmkAttributeGroupType SalesCompanyTack = new KmkAttributeGroupType(122);
-        public static readonly KmkAttributeGroupType SalesExpense = new KmkAttributeGroupType(123);
+        public static readonly KmkAttributeGroupType SalesExpense = new KmkAttributeGroupType(1L << 13);
         public static readonly KmkAttributeGroupType SalesMiddleItem = new KmkAttributeGroupType(124);
         public static readonly KmkAttributeGroupType ShortTermFinancialStuffOrTradingSecurities = new KmkAttributeGroupType(125);
         public static readonly KmkAttributeGroupType SoleOwnershipEquity = new KmkAttributeGroupType(126);
         public static readonly KmkAttributeGroupType SubKmk_Ukinin_Kinyu = new KmkAttributeGroupType(127);
         public static readonly KmkAttributeGroupType SundryAccountMask = new KmkAttributeGroupType(128);
         public static readonly KmkAttributeGroupType TinSonEki = new KmkAttributeGroupType(129);
-        public static readonly KmkAttributeGroupType TotalAssets = new KmkAttributeGroupType(130);
+        public static readonly KmkAttributeGroupType TotalAssets = new KmkAttributeGroupType(1L << 8);
         public static readonly KmkAttributeGroupType TotalofE = new KmkAttributeGroupType(131);
         public static readonly KmkAttributeGroupType TotalofJ = new KmkAttributeGroupType(132);
         public static readonly KmkAttributeGroupType TransferEntry = new KmkAttributeGroupType(133);

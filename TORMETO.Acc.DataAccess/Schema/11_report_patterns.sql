@@ -5,7 +5,9 @@
 
 INSERT INTO "FinancialStatementsHeader" ("Id", "Name", "Pattern", "TitleSetId", "Version", "UpdateTime") VALUES (1, '標準', 1, NULL, 1, now());
 
--- 用紙区分 BS = 1（貸借対照表）、PL = 28（損益計算書）
+-- 用紙区分 BS = 3（貸借対照表）、PL = 29（損益計算書）。
+-- 貸借対照表の当期純損益（出力順 7）は集計の行（グループ区分 計算 = 1、グループ種別 当期純損益 = 34）で、同じ出力順の計算式の行（表示区分 80）が
+-- その行に当期純損益の構成グループ（売上高・売上原価・販売費及び一般管理費）を渡す。行の金額はそのグループの科目の残高の合計（貸方）。
 INSERT INTO "FinancialStatementsLayout" ("Id", "FinancialStatementsHeaderId", "ReportType", "PaperType", "DisplayItemType", "ItemName", "ItemName2",
     "GroupCategory", "GroupCategory2", "GroupType", "GroupType2", "ReflectId", "GridNode", "DrCrMode", "DisplayMode", "Indent", "MoneyDisplayMode",
     "OrderNumber", "Layer", "CustomCalc", "Pattern", "Version", "UpdateTime") VALUES
@@ -17,7 +19,9 @@ INSERT INTO "FinancialStatementsLayout" ("Id", "FinancialStatementsHeaderId", "R
     (6, 1, 12, 3, 116, '資本金', '', 6, 6, 13100010, 0, 0, 0, 2, 0, 0, 3, 6, 700, 0, 1, 1, now()),
     (7, 1, 12, 29, 116, '売上高', '', 6, 6, 21000010, 0, 0, 0, 2, 0, 0, 3, 1, 700, 0, 1, 1, now()),
     (8, 1, 12, 29, 116, '仕入高', '', 6, 6, 22000010, 0, 0, 0, 1, 0, 0, 3, 2, 700, 0, 1, 1, now()),
-    (9, 1, 12, 29, 116, '販売費及び一般管理費', '', 6, 6, 23000010, 0, 0, 0, 1, 0, 0, 3, 3, 700, 0, 1, 1, now());
+    (9, 1, 12, 29, 116, '販売費及び一般管理費', '', 6, 6, 23000010, 0, 0, 0, 1, 0, 0, 3, 3, 700, 0, 1, 1, now()),
+    (10, 1, 12, 3, 116, '当期純損益', '', 1, 6, 34, 0, 0, 0, 2, 0, 0, 3, 7, 700, 0, 1, 1, now()),
+    (11, 1, 12, 3, 80, '当期純損益', '', 1, 6, 34, 0, 0, 0, 2, 0, 0, 3, 7, 700, 0, 1, 1, now());
 
 -- キャッシュ・フロー計算書（ヘッダー 1 を常に使う）
 INSERT INTO "CashFlowHeader" ("Id", "Name", "Pattern", "TitleSetId", "Version", "UpdateTime") VALUES (1, '標準', 1, NULL, 1, now());
@@ -44,10 +48,10 @@ INSERT INTO "CashFlowItem" ("Id", "Code", "Name", "OrgId", "AttributeType", "Uni
     (5, '301', '株式の発行による収入', 0, 1, 4, true, now()),
     (6, '104', '消費税等の増減額', 0, 1, 4, true, now());
 
--- 繰越利益剰余金の勘定科目属性（科目属性グループ 繰越欄勘定科目用施設文言属性 = 21。決算書の遡及の対象）
-INSERT INTO "KmkAttributeGroup" ("GroupType", "Pattern") VALUES (21, 1);
+-- 繰越利益剰余金の勘定科目属性（科目属性グループ 繰越欄勘定科目用施設文言属性 = 16384。決算書の遡及の対象）
+INSERT INTO "KmkAttributeGroup" ("GroupType", "Pattern") VALUES (16384, 1);
 INSERT INTO "KmkAttribute" ("Id", "Pattern", "LinkNumber", "Name", "FormalName", "GroupType", "DrTaxClassId", "CrTaxClassId", "UpdateTime")
-    SELECT COALESCE(MAX("Id"), 0) + 1, 1, 13300010, '繰越利益剰余金', '繰越利益剰余金', 21, 1, 1, now() FROM "KmkAttribute";
+    SELECT COALESCE(MAX("Id"), 0) + 1, 1, 13300010, '繰越利益剰余金', '繰越利益剰余金', 16384, 1, 1, now() FROM "KmkAttribute";
 
 -- 初期の勘定科目属性と勘定科目のキャッシュ・フロー項目（資金の科目は直接法の現金、損益の科目は税引前当期純利益、仮払消費税・仮受消費税は消費税等の増減額）
 UPDATE "KmkAttribute" SET "DrCfDirectId" = 1, "CrCfDirectId" = 1 WHERE "LinkNumber" = 11110010;

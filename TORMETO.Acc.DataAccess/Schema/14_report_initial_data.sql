@@ -9,7 +9,8 @@ INSERT INTO "ValuationOut" ("Id", "BookType", "Kasidaore", "Genka", "Genson", "M
 INSERT INTO "IdGenerator" ("TableName", "CurrentId") SELECT 'ValuationOut', MAX("Id") FROM "ValuationOut"
 ON CONFLICT ("TableName") DO UPDATE SET "CurrentId" = GREATEST("IdGenerator"."CurrentId", EXCLUDED."CurrentId");
 
--- 経営分析の指標式（経営分析表が計算する式。計算項目 C01～C41 は BusinessAnalysisItem.InitialData.sql から、その科目は利用者が設定する）。
+-- 経営分析の指標式（経営分析表が計算する式。計算項目 C01～C41 は BusinessAnalysisItem.InitialData.sql から。
+-- C01・C02 は試算表パターンの集計項目 T01 売上高・T02 売上原価（BusinessAnalysisItemEntry.InitialData.sql）、ほかの項目の科目は利用者が設定する）。
 -- 指標区分 2 = 収益性、小数点以下 1 桁、整数 3 桁。指標式の修正（IBCBusinessAnalysisExpression.ModifyExpression）はこの行を書き換える。
 INSERT INTO "BusinessAnalysisExpression" ("Id", "UseMode", "StandardValue", "Expression", "DecimalDigit", "IndexType", "IntegerDigit", "Name", "UpdateTime") VALUES
     (1, true, 100, 'C02/C01*100', 1, 2, 3, '計算項目C02の計算項目C01に対する比率', now());

@@ -141,5 +141,21 @@ namespace TORMETO.Tests.Jobs.J10
             Assert.Equal(100m, ratio.ComparisonValue);
             Assert.Equal(40m, ratio.Ratio);
         }
+
+        [Fact]
+        public void BusinessAnalysis_TotalItemsOfANewAreaFeedItsExpression()
+        {
+            BEKmk cash = m_Area.Kmk("111");
+            List<BEBusinessAnalysisTotalItem> totals = J10DataArea.Check(BCFactory.Instance.CreateBCBusinessAnalysisExpression().Find_Total()).Target;
+            m_Area.Post(new IntDate(20260410), cash, m_Area.Kmk("611"), 10000m);
+            m_Area.Post(new IntDate(20260420), m_Area.Kmk("711"), cash, 4000m);
+
+            // 計算項目 C01・C02 は初期データで集計項目 T01 売上高・T02 売上原価を指す：C02/C01*100 = 4,000/10,000*100
+            BIBusinessAnalysisReportResult result = J10DataArea.Check(BCFactory.Instance.CreateBCBusinessAnalysisReport().CalculateOutput(
+                new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430) }));
+
+            Assert.Equal(new[] { "T01", "T02" }, totals.Select(total => total.Code));
+            Assert.Equal(40.0m, result.ProfitabilityList.Single().Value);
+        }
     }
 }

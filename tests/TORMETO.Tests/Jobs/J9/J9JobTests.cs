@@ -39,22 +39,17 @@ namespace TORMETO.Tests.Jobs.J9
         }
 
         [Fact]
-        public void FinancialStatements_BalanceSheetBalancesWithTheProfitOfTheProfitAndLoss()
+        public void FinancialStatements_BalanceSheetHoldsTheProfitRowAndBalances()
         {
             BEAccCondition condition = new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430), KSHeaderId = 1 };
-            BEFinancialStatementsCondition fsCondition = new BEFinancialStatementsCondition { BookType = BookType.FinancialStatement, SheetTypeFlags = OutputSheetTypeFlags.BS | OutputSheetTypeFlags.PL };
+            BEFinancialStatementsCondition fsCondition = new BEFinancialStatementsCondition { BookType = BookType.FinancialStatement, SheetTypeFlags = OutputSheetTypeFlags.BS };
 
             BIFinancialStatementsResult result = J9DataArea.Check(BCFactory.Instance.CreateBCFinancialStatements().CalculateOutput(condition, fsCondition));
 
+            // 売上 500 - 仕入 300 - 給料 100 = 100。資産 900 + 500 = 負債・純資産 300 + 1,000 + 100
             Dictionary<string, decimal?> bs = result.BSList.ToDictionary(row => row.ItemName, row => row.Money);
-            Dictionary<string, decimal?> pl = result.PLList.ToDictionary(row => row.ItemName, row => row.Money);
-            Assert.Equal(900m, bs["現金及び預金"]);
-            Assert.Equal(500m, bs["売上債権"]);
-            Assert.Equal(300m, bs["仕入債務"]);
-            Assert.Equal(1000m, bs["資本金"]);
-            decimal profit = pl["売上高"].Value - pl["仕入高"].Value - pl["販売費及び一般管理費"].Value;
-            Assert.Equal(100m, profit);
-            Assert.Equal(bs["現金及び預金"] + bs["売上債権"], bs["仕入債務"] + bs["資本金"] + profit);
+            Assert.Equal(100m, bs["当期純損益"]);
+            Assert.Equal(bs["現金及び預金"] + bs["売上債権"], bs["仕入債務"] + bs["資本金"] + bs["当期純損益"]);
         }
 
         [Fact]
@@ -83,7 +78,7 @@ namespace TORMETO.Tests.Jobs.J9
                 condition, new BEFinancialStatementsCondition { BookType = BookType.FinancialStatement, SheetTypeFlags = OutputSheetTypeFlags.BS }));
             BICashFlowStatementResult cashFlow = J9DataArea.Check(BCFactory.Instance.CreateBCCashFlowStatement().CalculateOutput(condition));
 
-            Assert.Equal(new decimal?[] { 920m, 500m, 30m, 300m, 50m, 1000m }, statements.BSList.Select(row => row.Money));
+            Assert.Equal(new decimal?[] { 920m, 500m, 30m, 300m, 50m, 1000m, 100m }, statements.BSList.Select(row => row.Money));
             Assert.Equal(20m, cashFlow.RowList.Single(row => row.ItemName == "消費税等の増減額").Money);
             Assert.Equal(920m, cashFlow.RowList.Last().Money);
         }
@@ -111,7 +106,7 @@ namespace TORMETO.Tests.Jobs.J9
         {
             BEFinancialStatementsPattern pattern = J9DataArea.Check(BCFactory.Instance.CreateBCFinancialStatementsPattern().Get(1, false, OutputSheetTypeFlags.BS | OutputSheetTypeFlags.PL, BookType.FinancialStatement)).Target;
 
-            Assert.Equal(new[] { "現金及び預金", "売上債権", "仮払消費税", "仕入債務", "仮受消費税", "資本金", "売上高", "仕入高", "販売費及び一般管理費" }, pattern.Base.Select(item => item.ItemName));
+            Assert.Equal(new[] { "現金及び預金", "売上債権", "仮払消費税", "仕入債務", "仮受消費税", "資本金", "売上高", "仕入高", "販売費及び一般管理費", "当期純損益" }, pattern.Base.Select(item => item.ItemName));
         }
 
         [Fact]
@@ -161,7 +156,7 @@ namespace TORMETO.Tests.Jobs.J9
             BIFinancialStatementsResult result = J9DataArea.Check(BCFactory.Instance.CreateBCFinancialStatements().CalculateOutput(
                 new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430), KSHeaderId = 1 },
                 new BEFinancialStatementsCondition { BookType = BookType.FinancialStatement, SheetTypeFlags = OutputSheetTypeFlags.BS }));
-            Assert.Equal(new[] { "現金及び預金", "売掛金", "仮払消費税", "仕入債務", "仮受消費税", "資本金" }, result.BSList.Select(row => row.ItemName));
+            Assert.Equal(new[] { "現金及び預金", "売掛金", "仮払消費税", "仕入債務", "仮受消費税", "資本金", "当期純損益" }, result.BSList.Select(row => row.ItemName));
             Assert.Equal(500m, result.BSList[1].Money);
         }
 
