@@ -18,7 +18,8 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region プロパティ
 
-        public ExternalMasterType ExternalMasterType { get; set; }
+        /// <summary>外部マスターの種類（null なら種類を問わない。ID だけで読むとき）</summary>
+        public ExternalMasterType? ExternalMasterType { get; set; }
         public int Id { get; set; }
         public List<int> IdCollection { get; set; } = new List<int>();
         public WhereQueryOperator IdOperator { get; set; }

@@ -107,7 +107,11 @@ namespace TORMETO.Acc.DataAccess
             {
                 return string.Empty;
             }
-            List<string> where = new List<string> { Compare("ExternalMasterType", WhereQueryOperator.Equal, values, condition.ExternalMasterType) };
+            List<string> where = new List<string>();
+            if (condition.ExternalMasterType.HasValue)
+            {
+                where.Add(Compare("ExternalMasterType", WhereQueryOperator.Equal, values, condition.ExternalMasterType.Value));
+            }
             if (condition.IdCollection != null && condition.IdCollection.Count > 0)
             {
                 where.Add(Compare("Id", condition.IdOperator, values, condition.IdCollection));
@@ -127,7 +131,7 @@ namespace TORMETO.Acc.DataAccess
             {
                 where.Add(Compare("Id", condition.SystemIdOperator, values, condition.SystemId).Replace("\"Id\"", systemId));
             }
-            return " WHERE " + string.Join(" AND ", where);
+            return where.Count == 0 ? string.Empty : " WHERE " + string.Join(" AND ", where);
         }
 
         #endregion

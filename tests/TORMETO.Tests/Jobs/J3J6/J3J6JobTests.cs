@@ -190,6 +190,20 @@ namespace TORMETO.Tests.Jobs.J3J6
         }
 
         [Fact]
+        public void MoneyLookCardSetting_StoredByModify_IsGotAndErasedById()
+        {
+            IBCMLCardSetting bc = BCFactory.Instance.CreateBCMLCardSetting();
+            BEMLCardSetting created = bc.Modify(new BEMLCardSetting { MLAccountId = new MLAccountId((MLIndustryType)2, 801), KmkId = 2, Name = "テストカード", Type = "VISA", UsingJournalReceive = true }).Target;
+
+            BusinessEntityWithLockResult<BEMLCardSetting> got = bc.Get(created.Id, 801, false);
+
+            Assert.True(BusinessStatus.Normal == got.Status, got.ErrorMessage);
+            Assert.Equal("テストカード", got.Target.Name);
+            Assert.Equal(BusinessStatus.Normal, bc.Erase(got.Target).Status);
+            Assert.Empty(bc.Find(null).Target);
+        }
+
+        [Fact]
         public void ValuationOut_StoredRowModified_ContradictoryDepreciationAndImpairmentDisplayRefused()
         {
             BPContext context = CallContextAccessor.GetBPContext();
