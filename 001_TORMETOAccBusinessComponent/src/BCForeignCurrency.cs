@@ -375,7 +375,16 @@ namespace TORMETO.Acc.BusinessComponent
                 existing = DAFactory.Instance.CreateDAForeignCurrency().Select(null, false);
                 createList.RemoveAll(target => existing.Exists(current => current.Code == target.Code));
             }
-            createList.ForEach(target => target.Id = 0);
+            // 移す外貨は元の ID を OrgId に残します。新しい領域への完全取込みでは ID もそのままにします
+            // (日次発生データ外貨情報などが同じ ID で参照します)。再取込みでは ID を払い出し直します。
+            createList.ForEach(target =>
+            {
+                target.OrgId = target.Id;
+                if (reUpdate)
+                {
+                    target.Id = 0;
+                }
+            });
 
             BusinessEntityResult<List<BEForeignCurrency>> result = BatchCreate(createList, MethodCode_UpdateAnnual);
             if (result.Status == BusinessStatus.Error)

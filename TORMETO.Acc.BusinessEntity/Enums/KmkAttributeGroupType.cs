@@ -32,10 +32,8 @@ namespace TORMETO.Acc.BusinessEntity
         public static readonly KmkAttributeGroupType Asset = new KmkAttributeGroupType(9);
         public static readonly KmkAttributeGroupType Assets = new KmkAttributeGroupType(10);
         public static readonly KmkAttributeGroupType AssetsLiabilities = new KmkAttributeGroupType(11);
-        public static readonly KmkAttributeGroupType BS = new KmkAttributeGroupType(12);
         public static readonly KmkAttributeGroupType BSGroup = new KmkAttributeGroupType(13);
         public static readonly KmkAttributeGroupType BalanceSheet = new KmkAttributeGroupType(14);
-        public static readonly KmkAttributeGroupType BalanceSheetPL = new KmkAttributeGroupType(15);
         public static readonly KmkAttributeGroupType BranchShopMask = new KmkAttributeGroupType(16);
         public static readonly KmkAttributeGroupType BsKmkTotal = new KmkAttributeGroupType(17);
         public static readonly KmkAttributeGroupType Bu = new KmkAttributeGroupType(18);
@@ -59,7 +57,6 @@ namespace TORMETO.Acc.BusinessEntity
         public static readonly KmkAttributeGroupType DSDST = new KmkAttributeGroupType(36);
         public static readonly KmkAttributeGroupType Debit = new KmkAttributeGroupType(37);
         public static readonly KmkAttributeGroupType DepositAccount = new KmkAttributeGroupType(38);
-        public static readonly KmkAttributeGroupType DepositBalance = new KmkAttributeGroupType(39);
         public static readonly KmkAttributeGroupType EarnedSurplusCarriedForward = new KmkAttributeGroupType(40);
         public static readonly KmkAttributeGroupType Equity = new KmkAttributeGroupType(41);
         public static readonly KmkAttributeGroupType Evaluation = new KmkAttributeGroupType(42);
@@ -100,7 +97,6 @@ namespace TORMETO.Acc.BusinessEntity
         public static readonly KmkAttributeGroupType KasidaoreRyudou = new KmkAttributeGroupType(77);
         public static readonly KmkAttributeGroupType KasidaoreToushi = new KmkAttributeGroupType(78);
         public static readonly KmkAttributeGroupType KmkGroupAggregateAndBsPL = new KmkAttributeGroupType(79);
-        public static readonly KmkAttributeGroupType KuriKoshi = new KmkAttributeGroupType(80);
         public static readonly KmkAttributeGroupType Liabilities = new KmkAttributeGroupType(1L << 9);
         public static readonly KmkAttributeGroupType Liability = new KmkAttributeGroupType(82);
         public static readonly KmkAttributeGroupType LimitedPartnership = new KmkAttributeGroupType(83);
@@ -121,10 +117,8 @@ namespace TORMETO.Acc.BusinessEntity
         public static readonly KmkAttributeGroupType NonOperatingIncome = new KmkAttributeGroupType(98);
         public static readonly KmkAttributeGroupType OperatingIncomeMask = new KmkAttributeGroupType(99);
         public static readonly KmkAttributeGroupType OutputsCapital = new KmkAttributeGroupType(100);
-        public static readonly KmkAttributeGroupType PL = new KmkAttributeGroupType(101);
         public static readonly KmkAttributeGroupType PLGroup = new KmkAttributeGroupType(102);
         public static readonly KmkAttributeGroupType PLKmkIndependence_AllGroup = new KmkAttributeGroupType(103);
-        public static readonly KmkAttributeGroupType PLTo = new KmkAttributeGroupType(104);
         public static readonly KmkAttributeGroupType PLorBSTosoku = new KmkAttributeGroupType(105);
         public static readonly KmkAttributeGroupType PeriodPurchase = new KmkAttributeGroupType(106);
         public static readonly KmkAttributeGroupType Pl = new KmkAttributeGroupType(107);
@@ -174,6 +168,25 @@ namespace TORMETO.Acc.BusinessEntity
         public static readonly KmkAttributeGroupType 損益科目 = new KmkAttributeGroupType(150);
         public static readonly KmkAttributeGroupType 期首商品棚卸高 = new KmkAttributeGroupType(151);
         public static readonly KmkAttributeGroupType 買掛金 = new KmkAttributeGroupType(152);
+
+        #endregion
+
+        #region 別名
+
+        // 期首残高の繰越 (BCDateZan、BCDateZanFCInfo の GetBalanceBroughtForward_Internal) が呼ぶ名前です。
+
+        /// <summary>貸借対照表の科目。BSGroup の別名。</summary>
+        public static readonly KmkAttributeGroupType BS = BSGroup;
+        /// <summary>損益科目でも繰越科目でもない、繰り越す貸借対照表の科目。BSGroup の別名。</summary>
+        public static readonly KmkAttributeGroupType BalanceSheetPL = BSGroup;
+        /// <summary>損益計算書の科目。PLGroup の別名。</summary>
+        public static readonly KmkAttributeGroupType PL = PLGroup;
+        /// <summary>損益計算書の科目 (残高を繰越科目へまとめる)。PLGroup の別名。</summary>
+        public static readonly KmkAttributeGroupType DepositBalance = PLGroup;
+        /// <summary>損益の繰越科目 (繰越利益剰余金)。CarryforwardKmkFacilityPhraseAttribute の別名。</summary>
+        public static readonly KmkAttributeGroupType PLTo = CarryforwardKmkFacilityPhraseAttribute;
+        /// <summary>CarryforwardKmkFacilityPhraseAttribute の別名。</summary>
+        public static readonly KmkAttributeGroupType KuriKoshi = CarryforwardKmkFacilityPhraseAttribute;
 
         #endregion
 

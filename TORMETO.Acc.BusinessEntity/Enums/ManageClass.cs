@@ -5,44 +5,94 @@ using TORMETO.BaseFramework;
 namespace TORMETO.Acc.BusinessEntity
 {
     /// <summary>ManageClass の区分です。</summary>
+    /// <remarks>
+    /// 管理区分は 11 です (過年度実績の集計 BCPastZanMethodContext が受け付ける名前)。仕訳の検索 (BCJournalMethodContextFindIdList) と
+    /// データ領域からの再集計 (BCPastZan.CalculateFromDataArea) は同じ 11 を別の名前で (同じ順に) 呼ぶので、それらは別名です。
+    /// 会計で入力した伝票と残高 (None、NotSet、NORMAL、UnManage、Shisan) は管理なし (初期値) です。
+    /// </remarks>
     public enum ManageClass
     {
-        Bumon = 0,
-        Bumon1 = 1,
-        Bumon2 = 2,
-        Bumon3 = 3,
-        Bumon4 = 4,
-        Bumon5 = 5,
-        Busyomei = 6,
-        Dataskbn1 = 7,
-        Dataskbn2 = 8,
-        Dataskbn3 = 9,
-        Dataskbn4 = 10,
-        Dataskbn5 = 11,
-        Dataskbn6 = 12,
-        Default = 13,
-        Dorito = 14,
-        Henpyouno = 15,
-        Init = 16,
-        NORMAL = 17,
-        None = 18,
-        NotManage = 19,
-        NotSet = 20,
-        Project = 21,
-        Sasimodoshi = 22,
-        Shisan = 23,
-        SubSystem1 = 24,
-        SubSystem10 = 25,
-        SubSystem2 = 26,
-        SubSystem3 = 27,
-        SubSystem4 = 28,
-        SubSystem5 = 29,
-        SubSystem6 = 30,
-        SubSystem7 = 31,
-        SubSystem8 = 32,
-        SubSystem9 = 33,
-        Tantousya = 34,
-        Torihikisaki = 35,
-        UnManage = 36,
+        #region 値
+
+        NotManage = 0,
+        Torihikisaki = 1,
+        Bumon = 2,
+        Project = 3,
+        Dorito = 4,
+        Sasimodoshi = 5,
+        Bumon1 = 6,
+        Bumon2 = 7,
+        Bumon3 = 8,
+        Bumon4 = 9,
+        Bumon5 = 10,
+
+        #endregion
+
+        #region 別名 (仕訳の検索)
+
+        /// <summary>NotManage の別名。</summary>
+        Default = NotManage,
+        /// <summary>Bumon の別名。</summary>
+        Busyomei = Bumon,
+        /// <summary>Project の別名。</summary>
+        Tantousya = Project,
+        /// <summary>Dorito の別名。</summary>
+        Dataskbn1 = Dorito,
+        /// <summary>Sasimodoshi の別名。</summary>
+        Dataskbn2 = Sasimodoshi,
+        /// <summary>Bumon1 の別名。</summary>
+        Dataskbn3 = Bumon1,
+        /// <summary>Bumon2 の別名。</summary>
+        Dataskbn4 = Bumon2,
+        /// <summary>Bumon3 の別名。</summary>
+        Dataskbn5 = Bumon3,
+        /// <summary>Bumon4 の別名。</summary>
+        Dataskbn6 = Bumon4,
+        /// <summary>Bumon5 の別名。</summary>
+        Henpyouno = Bumon5,
+
+        #endregion
+
+        #region 別名 (データ領域からの再集計)
+
+        /// <summary>初期値。NotManage の別名。</summary>
+        Init = NotManage,
+        /// <summary>Torihikisaki の別名。</summary>
+        SubSystem1 = Torihikisaki,
+        /// <summary>Bumon の別名。</summary>
+        SubSystem2 = Bumon,
+        /// <summary>Project の別名。</summary>
+        SubSystem3 = Project,
+        /// <summary>Dorito の別名。</summary>
+        SubSystem4 = Dorito,
+        /// <summary>Sasimodoshi の別名。</summary>
+        SubSystem5 = Sasimodoshi,
+        /// <summary>Bumon1 の別名。</summary>
+        SubSystem6 = Bumon1,
+        /// <summary>Bumon2 の別名。</summary>
+        SubSystem7 = Bumon2,
+        /// <summary>Bumon3 の別名。</summary>
+        SubSystem8 = Bumon3,
+        /// <summary>Bumon4 の別名。</summary>
+        SubSystem9 = Bumon4,
+        /// <summary>Bumon5 の別名。</summary>
+        SubSystem10 = Bumon5,
+
+        #endregion
+
+        #region 別名 (会計の伝票と残高)
+
+        /// <summary>NotManage の別名。</summary>
+        None = NotManage,
+        /// <summary>NotManage の別名。</summary>
+        NotSet = NotManage,
+        /// <summary>NotManage の別名。</summary>
+        NORMAL = NotManage,
+        /// <summary>NotManage の別名。</summary>
+        UnManage = NotManage,
+        /// <summary>資産。NotManage の別名。</summary>
+        Shisan = NotManage,
+
+        #endregion
     }
 }

@@ -3,7 +3,13 @@
 -- 決算書の行は勘定科目行（表示区分 集計（合計行） = 116、グループ区分 科目 = 6）で、科目属性番号（GroupType）の勘定科目の残高の合計を表示します。
 -- 帳票区分 決算書 = 12、金額表示 金額1 = 3、位置（Layer）は科目 = 7。貸借区分 1 借方 / 2 貸方。
 
-INSERT INTO "FinancialStatementsHeader" ("Id", "Name", "Pattern", "TitleSetId", "Version", "UpdateTime") VALUES (1, '標準', 1, NULL, 1, now());
+-- 帳票タイトルセット（決算書のヘッダーは 1、キャッシュ・フロー計算書のヘッダーは 2 を使う。期末更新はヘッダーのタイトルセットを新しい領域のものに付け替える）。
+-- 帳簿区分 BookType: 決算書 = 0（BalanceSheet）、キャッシュ・フロー = 2（CashFlow）。
+INSERT INTO "TitleSet" ("Id", "BookType", "Name", "BSTitle", "PLTitle", "CRTitle", "SGTitle", "SETitle", "NTTitle", "CFTitle", "CoverTitle", "UpdateTime") VALUES
+    (1, 0, '標準', '貸借対照表', '損益計算書', '製造原価報告書', '販売費及び一般管理費内訳書', '株主資本等変動計算書', '個別注記表', NULL, '決算報告書', now()),
+    (2, 2, '標準', NULL, NULL, NULL, NULL, NULL, NULL, 'キャッシュ・フロー計算書', NULL, now());
+
+INSERT INTO "FinancialStatementsHeader" ("Id", "Name", "Pattern", "TitleSetId", "Version", "UpdateTime") VALUES (1, '標準', 1, 1, 1, now());
 
 -- 用紙区分 BS = 3（貸借対照表）、PL = 29（損益計算書）。
 -- 貸借対照表の当期純損益（出力順 7）は集計の行（グループ区分 計算 = 1、グループ種別 当期純損益 = 34）で、同じ出力順の計算式の行（表示区分 80）が
@@ -24,7 +30,7 @@ INSERT INTO "FinancialStatementsLayout" ("Id", "FinancialStatementsHeaderId", "R
     (11, 1, 12, 3, 80, '当期純損益', '', 1, 6, 34, 0, 0, 0, 2, 0, 0, 3, 7, 700, 0, 1, 1, now());
 
 -- キャッシュ・フロー計算書（ヘッダー 1 を常に使う）
-INSERT INTO "CashFlowHeader" ("Id", "Name", "Pattern", "TitleSetId", "Version", "UpdateTime") VALUES (1, '標準', 1, NULL, 1, now());
+INSERT INTO "CashFlowHeader" ("Id", "Name", "Pattern", "TitleSetId", "Version", "UpdateTime") VALUES (1, '標準', 1, 2, 1, now());
 
 -- 資金繰実績表（ヘッダー 1 を常に使う）
 INSERT INTO "FinancingHeader" ("Id", "Name", "UpdateTime") VALUES (1, '標準', now());

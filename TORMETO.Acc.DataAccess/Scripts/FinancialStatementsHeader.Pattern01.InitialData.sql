@@ -1,2 +1,2 @@
-Id	Name	Pattern	Version
-1	•W€	1	1
+Id	Name	Pattern	TitleSetId	Version
+1	•W€	1	1	1

@@ -172,11 +172,12 @@ namespace TORMETO.BaseFramework
             // 例外を宣言された戻り値の型の結果に変換します。
             ret = ConvertException(call, ret, method, exceptionContext, methodException);
 
-            // コミットは例外が無く、結果がエラーでないときだけです。
+            // コミットは例外が無く、結果がエラーでないときだけです。メソッドが自分でトランザクションを終えていれば
+            // (期末再更新のように) 何もしません。
             bool success = IsSuccess(ret);
             try
             {
-                if (beganTransaction)
+                if (beganTransaction && context.IsInTransaction)
                 {
                     if (success)
                     {
