@@ -99,6 +99,49 @@ namespace TORMETO.Tests.Jobs.J1J2
         }
 
         [Fact]
+        public void YearEndUpdate_IntoANewArea_CarriesTheClosingBalancesForward()
+        {
+            BPContext context = JobDataArea.LogOn(DataArea, UserId);
+            string next = DataArea + "_y2";
+            IBCCommonDataArea areas = BCCommonFactory.Instance.CreateBCCommonDataArea();
+            context.OpenMasterSession();
+            try
+            {
+                if (areas.GetByName_Internal(next, DataAreaStatus.All, false) != null)
+                {
+                    areas.CompleteErasure(next);
+                }
+            }
+            finally
+            {
+                context.CloseSession();
+            }
+            Dictionary<string, int> kmkIds = JobDataArea.Ok(BCFactory.Instance.CreateBCKmk().Find(new BEKmkCondition())).Target.ToDictionary(kmk => kmk.Code, kmk => kmk.Id);
+            int retainedId = JobDataArea.Ok(BCFactory.Instance.CreateBCKmk().Create(new BEKmk { Code = "531", ExtendedCode = "531", Name = "繰越利益剰余金", FormalName = "繰越利益剰余金", Kana = "ｸﾘｺｼ", KmkAttributeLinkNumber = 13300010, DrCrMode = DrCrMode.Cr, Pattern = 1, DrTaxClassId = 1, CrTaxClassId = 1, Deletable = true, UseMode = true, DisplayMode = true })).Target.Id;
+            BEInputSlip slip = new BEInputSlip();
+            slip.InputSlipHeader.Date = new IntDate(2026, 7, 1);
+            slip.InputSlipHeader.InputProgramClass = InputProgramClass.GeneralInputModeDay;
+            slip.InputSlipHeader.JournalClass = JournalClass.SlipIncomeExpenses;
+            slip.InputSlipHeader.InputMode = JournalInputMode.Normal;
+            slip.InputSlipDataList.Add(new BEInputSlipData { DrKmkId = kmkIds["111"], DrBuId = 1, DrTaxClassId = 1, DrMoney = 700m, CrKmkId = kmkIds["611"], CrBuId = 1, CrTaxClassId = 1, CrMoney = 700m });
+            JobDataArea.Ok(BCFactory.Instance.CreateBCJournal().Create(slip));
+            int areaUserId = JobDataArea.Ok(BCFactory.Instance.CreateBCAreaUser().Find(null)).Target.Single(user => user.UserId == UserId).Id;
+            JobDataArea.Ok(BCFactory.Instance.CreateBCReserveKmkHojo().BatchModify(ReserveKmkHojoType.General, new List<BEReserveKmkHojo> { new BEReserveKmkHojo { AreaUserId = areaUserId, Name = "予約", OrderNumber = 1, ReserveIdList = new List<int> { kmkIds["111"] } } }));
+            List<BEZanCalc> closing = JobDataArea.Ok(BCFactory.Instance.CreateBCZanCalc().Calculate(new BEZanCalcCondition { CalcDateFrom = new IntDate(2026, 4, 1), CalcDateTo = new IntDate(2027, 3, 31) })).Target;
+
+            IBCAnnualUpdate annualUpdate = BCFactory.Instance.CreateBCAnnualUpdate();
+            JobDataArea.Ok(annualUpdate.Transfer(new BEAnnualUpdateCondition { DataAreaName = next, TaxAccountMode = TaxAccountMode.Exclude }));
+
+            // 翌期の領域は税抜で繰り越し、再更新でき、期首残高は今期の期末残高 (現金は借方残、売上高は繰越利益剰余金の貸方残へ)
+            Assert.True(JobDataArea.Ok(annualUpdate.IsSameCarryingOverMode(next, TaxAccountMode.Exclude)).BusinessValue);
+            JobDataArea.Ok(annualUpdate.ReTransfer(new BEAnnualUpdateCondition { DataAreaName = next, TaxAccountMode = TaxAccountMode.Exclude }));
+            context.LogOnDataArea = next;
+            List<BEZanCalc> opening = JobDataArea.Ok(BCFactory.Instance.CreateBCZanCalc().Calculate(new BEZanCalcCondition { CalcDateFrom = new IntDate(2027, 4, 1), CalcDateTo = new IntDate(2027, 4, 30) })).Target;
+            Assert.Equal(closing.Where(zan => zan.KmkId == kmkIds["111"]).Sum(zan => zan.DrMoney - zan.CrMoney), opening.Where(zan => zan.KmkId == kmkIds["111"]).Sum(zan => zan.ZenZanMoney));
+            Assert.Equal(closing.Where(zan => zan.KmkId == kmkIds["611"]).Sum(zan => zan.CrMoney - zan.DrMoney), opening.Where(zan => zan.KmkId == retainedId).Sum(zan => zan.ZenZanMoney));
+        }
+
+        [Fact]
         public void CompanySetUp_FillsTheCommonDataAreaRow()
         {
             JobDataArea.LogOn(DataArea, UserId);
