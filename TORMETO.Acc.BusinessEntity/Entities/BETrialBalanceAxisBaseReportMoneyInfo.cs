@@ -43,12 +43,11 @@ namespace TORMETO.Acc.BusinessEntity
 
         /// <summary>
         /// 用紙区分と集計方法に応じた金額を取得します。
-        /// 貸借対照表の科目は常に残高金額、それ以外は集計方法が発生のとき発生金額、そうでなければ残高金額です。
+        /// 集計方法が発生なら発生金額、それ以外では貸借対照表の科目は常に残高金額、それ以外は集計方法が決算か貸借対照表のみ累計のとき発生金額、そうでなければ残高金額です。
         /// </summary>
         public decimal GetMoney(PaperType paperType)
         {
-            if (IsBalanceSheet(paperType)) return m_TotalMoney;
-            return IsOccur(m_CalcType) ? m_OccurMoney : m_TotalMoney;
+            return IsOccur(m_CalcType, paperType) ? m_OccurMoney : m_TotalMoney;
         }
 
         /// <summary>貸借対照表の用紙区分かどうかを判定します。</summary>
@@ -57,10 +56,10 @@ namespace TORMETO.Acc.BusinessEntity
             return paperType == PaperType.BS || paperType == PaperType.Bs || paperType == PaperType.BalanceSheet || paperType == PaperType.BSType01;
         }
 
-        /// <summary>発生金額を表示する集計方法かどうかを判定します。</summary>
-        internal static bool IsOccur(CalcType calcType)
+        /// <summary>用紙区分と集計方法から、発生金額を表示するかどうかを判定します（月次推移表の発生は貸借対照表も発生、貸借対照表のみ累計は損益計算書などが発生）。</summary>
+        internal static bool IsOccur(CalcType calcType, PaperType paperType)
         {
-            return calcType == CalcType.Occur || calcType == CalcType.OccurMoney || calcType == CalcType.AccountPeriod;
+            return calcType == CalcType.Occur || (!IsBalanceSheet(paperType) && (calcType == CalcType.AccountPeriod || calcType == CalcType.TotalOnlyBalanceSheet));
         }
 
         #endregion

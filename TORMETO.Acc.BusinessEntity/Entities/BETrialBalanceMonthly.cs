@@ -20,7 +20,8 @@ namespace TORMETO.Acc.BusinessEntity
 
         public List<BETrialBalanceMonthlyBu> BuList { get; set; } = new List<BETrialBalanceMonthlyBu>();
         public int ComponentRatioDivId { get; set; }
-        public DisplayItemType DisplayItemType { get; set; }
+        /// <summary>表示項目種です。集計で作る科目の行は種別を設定しないので、科目行（Kmk）で始まります。</summary>
+        public DisplayItemType DisplayItemType { get; set; } = DisplayItemType.Kmk;
         public string InsertPositionKmkCode { get; set; }
         public List<BETrialBalanceMonthlyItem> ItemList { get; set; } = new List<BETrialBalanceMonthlyItem>();
         public string ItemName { get; set; }

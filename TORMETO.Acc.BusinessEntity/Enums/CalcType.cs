@@ -8,7 +8,7 @@ namespace TORMETO.Acc.BusinessEntity
     public enum CalcType
     {
         AccountPeriod = 0,
-        AccretedTotalMoney = 1,
+        AccretedTotalMoney = TotalOnlyBalanceSheet,
         All = 2,
         Balance = 3,
         CompaToDateBalance = Occur,
@@ -21,9 +21,9 @@ namespace TORMETO.Acc.BusinessEntity
         NotCount_Carrayover = 11,
         Occur = 12,
         OccurBalance = 13,
-        OccurMoney = 14,
+        OccurMoney = Occur,
         Total = Balance,
-        TotalMoney = 16,
+        TotalMoney = Total,
         TotalOnlyBalanceSheet = 17,
         UnClosed = 18,
     }

@@ -4,10 +4,10 @@ using TORMETO.BaseFramework;
 
 namespace TORMETO.Acc.BusinessEntity
 {
-    /// <summary>DisplayItemType の区分です。体系の科目行（Kmk）と計算行（Calc）は、呼び出し元ごとの名前（KmkRow・Normal・KmkItem、CalculateRow・Calculation・Axis・Item）を同じ値の別名にしています。</summary>
+    /// <summary>DisplayItemType の区分です。体系の科目行（Kmk）、計算行（Calc）、合算（Combine）は、呼び出し元ごとの名前（KmkRow・Normal・KmkItem・Kamoku・レイアウトの金額設定区分の Amount、CalculateRow・Calculation・Axis・Item・Keisan、CombineKmk）を同じ値の別名にしています。</summary>
     public enum DisplayItemType
     {
-        Amount = 0,
+        Amount = Kmk,
         AssetBaseLine = 1,
         Axis = Calc,
         Blank = 3,
@@ -21,7 +21,7 @@ namespace TORMETO.Acc.BusinessEntity
         ChangeMasterName = 11,
         CloseHojoAccount = 12,
         Combine = 13,
-        CombineKmk = 14,
+        CombineKmk = Combine,
         DiffAmountRow = 15,
         Display = 16,
         Expand = 17,
@@ -39,8 +39,8 @@ namespace TORMETO.Acc.BusinessEntity
         Invalid = 29,
         Item = Calc,
         ItemName = 31,
-        Kamoku = 32,
-        Keisan = 33,
+        Kamoku = Kmk,
+        Keisan = Calc,
         KisyuYearComp = 34,
         Kmk = 35,
         KmkAttri = 36,

@@ -12,7 +12,7 @@ namespace TORMETO.Acc.BusinessEntity
 
         /// <summary>
         /// 月次推移表の各行の合計欄（合計を持つ行だけ）を、金額を設定した列（LastMoneySetColumnNumber まで）から組み立てます。
-        /// 集計方法が発生なら列の金額の合計、残高（貸借対照表の行はいつも残高）なら金額を設定した最後の列の金額です。
+        /// 発生金額を表示する行（集計方法が発生、貸借対照表のみ累計の貸借対照表以外）なら列の金額の合計、残高の行なら金額を設定した最後の列の金額です。
         /// </summary>
         public static void AssembleMonthly(bool value, BEAccCondition accCondition, BITrialBalanceMonthlyResult bITrialBalanceMonthlyResult, object value3, List<BEPastMonthRange> listBEPastMonthRange, object value5, List<BEKmk> listBEKmk)
         {
@@ -23,7 +23,7 @@ namespace TORMETO.Acc.BusinessEntity
                 foreach (var row in list.Where(row => row.Total != null))
                 {
                     var items = row.ItemList.Where(item => item.ColumnNumber <= lastMoneySetColumnNumber).OrderBy(item => item.ColumnNumber).ToList();
-                    bool isOccur = BETrialBalanceAxisBaseReportMoneyInfo.IsOccur(accCondition.CalcType) && !BETrialBalanceAxisBaseReportMoneyInfo.IsBalanceSheet(row.PaperType);
+                    bool isOccur = BETrialBalanceAxisBaseReportMoneyInfo.IsOccur(accCondition.CalcType, row.PaperType);
                     row.Total.Money = isOccur ? items.Sum(item => item.Money) : (items.Count == 0 ? 0m : items[items.Count - 1].Money);
                 }
             }

@@ -118,13 +118,14 @@ namespace TORMETO.Acc.DataAccess
                 + "SUM(CASE WHEN z.\"Date\" >= " + from + " THEN z.\"DrFCTaxMoney\" ELSE 0 END) AS \"DrFCTaxMoney\", SUM(CASE WHEN z.\"Date\" >= " + from + " THEN z.\"CrFCTaxMoney\" ELSE 0 END) AS \"CrFCTaxMoney\", ";
             string fcWhere = byForeignCurrency && condition.ForeignCurrencyIdList != null && condition.ForeignCurrencyIdList.Count > 0
                 ? " AND z.\"ForeignCurrencyId\" = ANY(" + Param(values, condition.ForeignCurrencyIdList.ToArray()) + ")" : string.Empty;
-            // 合計（Sum・科目別・科目ごと）は科目ごと、科目・補助ごと（補助ごとは補助科目のある行だけ）は補助科目まで、消費税集計（Prov）は税区分ごとにも分ける
+            // 合計（Sum・科目別・科目ごと）と月次推移表の科目残高（Normal）は科目ごと、科目・補助ごと（補助ごとは補助科目のある行だけ）は補助科目まで、消費税集計（Prov）は税区分ごとにも分ける
             // 全体（All）は試算表（科目）とスタンプ集計表（明細データ）では科目ごと、科目内訳書（前期・当期・予定・決算時点）では補助科目ごと；
-            // 合計元帳の発生（借方・貸方発生）は科目・日付ごと、その残高（全残高）は科目ごと
+            // 合計元帳の発生（借方・貸方発生）は科目・日付ごと、その残高（全残高）は科目ごと、月次推移表の部門別（Bu）は科目・部門ごと
             bool all = condition.CalcWay == CalcWayForZanCalc.All;
-            string keys = condition.CalcWay == CalcWayForZanCalc.Sum || condition.CalcWay == CalcWayForZanCalc.科目別 || condition.CalcWay == CalcWayForZanCalc.Kmk || condition.CalcWay == CalcWayForZanCalc.ByKmk
+            string keys = condition.CalcWay == CalcWayForZanCalc.Sum || condition.CalcWay == CalcWayForZanCalc.Normal || condition.CalcWay == CalcWayForZanCalc.科目別 || condition.CalcWay == CalcWayForZanCalc.Kmk || condition.CalcWay == CalcWayForZanCalc.ByKmk
                 || condition.CalcWay == CalcWayForZanCalc.ForceDirect || condition.CalcWay == CalcWayForZanCalc.ByDate || condition.CalcWay == CalcWayForZanCalc.AllZanKari_AllZanKashi || (all && (condition.DataType == DataTypeForZanCalc.DetailData || condition.DataType == DataTypeForZanCalc.Account)) || foreignCurrencyList ? "z.\"KmkId\""
                 : condition.CalcWay == CalcWayForZanCalc.OccurKari_OccurKashi ? "z.\"KmkId\", z.\"Date\""
+                : condition.CalcWay == CalcWayForZanCalc.Bu ? "z.\"KmkId\", z.\"BuId\""
                 : (all && condition.DataType == DataTypeForZanCalc.ZenKiToukiYoteiKessanJiten) || condition.CalcWay == CalcWayForZanCalc.CalcOrDirect
                     || condition.CalcWay == CalcWayForZanCalc.KmkHojo || condition.CalcWay == CalcWayForZanCalc.ByKmkHojo || condition.CalcWay == CalcWayForZanCalc.Hojo ? "z.\"KmkId\", z.\"HojoId\""
                 : "z.\"KmkId\", z.\"HojoId\", z.\"BuId\"" + (condition.CalcTypes.HasFlag(CalcTypeForZanCalcFlags.Prov) ? ", z.\"TaxClassId\"" : string.Empty);

@@ -275,7 +275,7 @@ namespace TORMETO.Tests.BusinessEntity
         public void BeforeMergeAxisMoney_BalanceSheetShowsBalanceOtherwiseByCalcType()
         {
             var occur = new BETrialBalanceMonthlyItem();
-            occur.SetBeforeMergeAxisMoneyInfo(CalcType.Occur, 30m, 130m);
+            occur.SetBeforeMergeAxisMoneyInfo(CalcType.TotalOnlyBalanceSheet, 30m, 130m);
             Assert.Equal(130m, occur.GetBeforeMergeAxisMoney(PaperType.BS));
             Assert.Equal(30m, occur.GetBeforeMergeAxisMoney(PaperType.PL));
 
@@ -284,7 +284,7 @@ namespace TORMETO.Tests.BusinessEntity
             Assert.Equal(130m, total.GetBeforeMergeAxisMoney(PaperType.PL));
 
             var zeroOccur = new BETrialBalanceMonthlyItem();
-            zeroOccur.SetBeforeMergeAxisMoneyInfo(CalcType.Occur, 0m, 50m);
+            zeroOccur.SetBeforeMergeAxisMoneyInfo(CalcType.TotalOnlyBalanceSheet, 0m, 50m);
             var monthly = new BETrialBalanceMonthly { PaperType = PaperType.PL };
             monthly.ItemList.Add(zeroOccur);
             Assert.False(monthly.ExistsMoney());

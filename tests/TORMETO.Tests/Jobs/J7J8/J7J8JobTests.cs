@@ -307,6 +307,33 @@ namespace TORMETO.Tests.Jobs.J7J8
             }
         }
 
+        [Fact]
+        public void TrialBalanceMonthly_TwoMonths_EachMonthAndTheTotal_PerCalcType_OnAnEditedPattern()
+        {
+            // 写したパターンで現金を普通預金へ合算し、現金～普通預金の計算行（現金預金計）を売掛金の前に入れる
+            IBCTrialBalancePattern patterns = BCFactory.Instance.CreateBCTrialBalancePattern();
+            BETrialBalanceHeader copy = Check(patterns.Create(DuplicationType.Copy, 1, 1, new BETrialBalanceHeader { Name = "月次の写し" })).Target;
+            int assets = Check(patterns.FindLayout(new BETrialBalanceLayoutAndEditCondition { TrialBalanceHeaderId = copy.Id })).Target.Single(layout => layout.ItemName == "資産").Id;
+            Check(patterns.Modify(OperationType.Add, Check(patterns.GetHeader(copy.Id, true)).Target, new BETrialBalanceEditItem { TrialBalanceLayoutId = assets, PaperType = PaperType.BSType01, DisplayItemType = DisplayItemType.Combine, CombineForKmkId = KmkId("131"), CombineFromKmkIdList = { KmkId("111") }, DrCrMode = DrCrMode.Dr }));
+            Check(patterns.Modify(OperationType.Add, Check(patterns.GetHeader(copy.Id, true)).Target, new BETrialBalanceEditItem { TrialBalanceLayoutId = assets, PaperType = PaperType.BSType01, DisplayItemType = DisplayItemType.Calc, InsertPositionKmkCode = "152", CalcStartKmkCode = "111", CalcEndKmkCode = "131", DrCrMode = DrCrMode.Dr, ItemName = "現金預金計" }));
+            BEAccCondition condition = new BEAccCondition { TrialBalanceHeaderId = copy.Id, CalcPeriodMonthlyType = CalcPeriodMonthlyType.Period };
+            condition.IntervalList.AddRange(Enumerable.Range(0, 2).Select(i => new PeriodDate { DateFrom = new IntDate(2026, 4, 1).AddMonths(i), DateTo = new IntDate(2026, 4, 1).AddMonths(i + 1).AddDays(-1) }));
+            BCTrialBalanceMonthly monthly = new BCTrialBalanceMonthly();
+            Func<CalcType, string[]> figures = calcType =>
+            {
+                condition.CalcType = calcType;
+                BITrialBalanceMonthlyResult result = Check(monthly.CalculateOutput(condition, OutputSheetTypeFlags.BS | OutputSheetTypeFlags.PL));
+                return result.BSList.Concat(result.PLList).Where(row => row.KmkId == KmkId("131") || row.ItemName == "現金預金計" || row.ItemName == "当期純損益")
+                    .Select(row => string.Join(",", row.ItemList.Select(item => (int)item.Money)) + "/" + (int)row.Total.Money).ToArray();
+            };
+
+            // 普通預金（現金を合算）と現金預金計: 4 月 1,000,000＋300,000、5 月 -20,000。当期純損益: 4 月 300,000、5 月 -20,000
+            // 発生は月の発生と合計、累計は月末の残高と最後の月、貸借対照表のみ累計は貸借対照表が累計で損益計算書が発生
+            Assert.Equal(new[] { "1300000,-20000/1280000", "1300000,-20000/1280000", "300000,-20000/280000" }, figures(CalcType.Occur));
+            Assert.Equal(new[] { "1300000,1280000/1280000", "1300000,1280000/1280000", "300000,280000/280000" }, figures(CalcType.Total));
+            Assert.Equal(new[] { "1300000,1280000/1280000", "1300000,1280000/1280000", "300000,-20000/280000" }, figures(CalcType.TotalOnlyBalanceSheet));
+        }
+
         private static void Post(IntDate date, string drCode, string crCode, decimal money, string summary, int drHojoId = 0)
         {
             BEInputSlip slip = new BEInputSlip();

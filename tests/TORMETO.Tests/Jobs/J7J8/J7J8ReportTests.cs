@@ -216,6 +216,26 @@ namespace TORMETO.Tests.Jobs.J7J8
             Assert.Equal(new[] { "20260515:0:20000" }, days.TotalLedgerList.Select(row => row.Date + ":" + (int)row.DrMoney + ":" + (int)row.CrMoney));
         }
 
+        [Fact]
+        public void TrialBalanceMonthly_ByDepartment_EachMonthPerDepartment()
+        {
+            // 6 月: 現金 1,000 / 売上高 補助「南北商事」（営業部）。売上高は営業部に補助 2 つ
+            int otherHojo = JobDataArea.Ok(BCFactory.Instance.CreateBCHojo().Create(new BEHojo { KmkId = KmkId("611"), Code = "002", ExtendedCode = "002", Name = "南北商事", DrTaxClassId = 1, CrTaxClassId = 1 }, false)).Target.Id;
+            Post(new IntDate(2026, 6, 5), "111", 0, "611", otherHojo, s_Sales, 1000m, "6 月の現金売上");
+            BEAccCondition condition = new BEAccCondition { TrialBalanceHeaderId = 1, CalcType = CalcType.Occur, CalcPeriodMonthlyType = CalcPeriodMonthlyType.Period, BuCalcType = BuCalcType.Bu };
+            condition.IntervalList.AddRange(Enumerable.Range(0, 2).Select(i => new PeriodDate { DateFrom = new IntDate(2026, 5, 1).AddMonths(i), DateTo = new IntDate(2026, 5, 1).AddMonths(i + 1).AddDays(-1) }));
+            BCTrialBalanceMonthly monthly = new BCTrialBalanceMonthly();
+
+            BITrialBalanceMonthlyResult result = JobDataArea.Ok(monthly.CalculateOutput_Bu(condition, OutputSheetTypeFlags.KmkSheet | OutputSheetTypeFlags.BuSheet));
+
+            // 5・6 月の発生: 現金は管理部 5 月 -20,000、営業部 6 月 1,000（全社の合計 -19,000）。売上高は営業部 6 月 1,000（金額のない部門は出さない）
+            Func<BETrialBalanceMonthly, string[]> departments = row => row.BuList.Select(bu => bu.Id + ":" + string.Join(",", bu.ItemList.Select(item => (int)item.Money))).ToArray();
+            BETrialBalanceMonthly cash = result.BSList.Single(row => row.KmkId == KmkId("111"));
+            Assert.Equal(new[] { -20000m, 1000m, -19000m }, cash.ItemList.Select(item => item.Money).Concat(new[] { cash.Total.Money }));
+            Assert.Equal(new[] { s_Sales + ":0,1000", s_Admin + ":-20000,0" }, departments(cash));
+            Assert.Equal(new[] { s_Sales + ":0,1000" }, departments(result.PLList.Single(row => row.KmkId == KmkId("611"))));
+        }
+
         private static BEAccCondition Condition(int kmkId, int hojo = 0)
         {
             return new BEAccCondition { TrialBalanceHeaderId = 1, Kmk = kmkId, Hojo = hojo, CalcDateFrom = new IntDate(2026, 4, 1), CalcDateTo = new IntDate(2026, 5, 31), CalcType = CalcType.Balance, IntervalType = IntervalType.Month };
