@@ -43,14 +43,17 @@ namespace TORMETO.Acc.DataAccess
         /// <summary>ZanCalc</summary>
         public List<BEZanCalc> ZanCalc(BEZanCalcCondition zanCalcCondition)
         {
-            // 資金の月次の帳票（仕訳（繰越前）の集計で期間（IntervalList）の指定があるもの）は、期間ごとに集計して行の日付を期間の初日にする
-            if (zanCalcCondition.DataType == DataTypeForZanCalc.JournalBeforeCarriedForward && zanCalcCondition.IntervalList != null && zanCalcCondition.IntervalList.Count > 0)
+            // 資金の月次の帳票（仕訳（繰越前）の集計で期間（IntervalList）の指定があるもの）と過年度実績の取込（SyohensaiInput）は、期間ごとに集計して行の日付を期間の初日にする。
+            // 過年度実績の取込は、最初の期間より前の借方・貸方を期首の行（仕訳区分 期首、日付なし）にし、期間の行を通常の仕訳にする
+            bool pastZanInput = zanCalcCondition.DataType == DataTypeForZanCalc.SyohensaiInput;
+            if ((zanCalcCondition.DataType == DataTypeForZanCalc.JournalBeforeCarriedForward || pastZanInput) && zanCalcCondition.IntervalList != null && zanCalcCondition.IntervalList.Count > 0)
             {
-                List<BEZanCalc> result = new List<BEZanCalc>();
+                List<BEZanCalc> result = !pastZanInput ? new List<BEZanCalc>() : this.Calculate(zanCalcCondition, IntDate.Empty, zanCalcCondition.IntervalList[0].DateFrom.AddDays(-1));
+                result.ForEach(zan => zan.JournalClass = JournalClass.Kisyu);
                 foreach (PeriodDate interval in zanCalcCondition.IntervalList)
                 {
                     List<BEZanCalc> intervalResult = this.Calculate(zanCalcCondition, interval.DateFrom, interval.DateTo);
-                    intervalResult.ForEach(zan => zan.Date = interval.DateFrom);
+                    intervalResult.ForEach(zan => { zan.Date = interval.DateFrom; zan.JournalClass = pastZanInput ? JournalClass.Normal : zan.JournalClass; });
                     result.AddRange(intervalResult);
                 }
                 return result;
