@@ -83,7 +83,8 @@ namespace TORMETO.Acc.DataAccess
         {
             foreach (BEHojo hojo in hojoList)
             {
-                hojo.HojoUnionId = this.NewId("HojoUnion");
+                // ID の決まっている結合（年度更新で移す補助科目の結合）はその ID のまま登録する
+                hojo.HojoUnionId = hojo.HojoUnionId != 0 ? hojo.HojoUnionId : this.NewId("HojoUnion");
                 this.ExecuteNonQuery("INSERT INTO \"HojoUnion\" (\"Id\", \"Code\", \"Name\", \"ExtendedCode\", \"UpdateTime\") VALUES (@p0, @p1, @p2, @p3, now())",
                     hojo.HojoUnionId, hojo.Code, hojo.Name, hojo.ExtendedCode);
             }
@@ -168,6 +169,7 @@ namespace TORMETO.Acc.DataAccess
         {
             // 共通の補助科目から外し、この勘定科目だけの補助科目結合にする
             int oldUnionId = hojo.HojoUnionId;
+            hojo.HojoUnionId = 0;
             this.BatchInsertHojoUnion(new List<BEHojo> { hojo });
             this.ExecuteNonQuery("UPDATE \"Hojo\" SET \"HojoUnionId\" = @p0 WHERE \"Id\" = @p1", hojo.HojoUnionId, hojo.Id);
             this.ExecuteNonQuery("DELETE FROM \"HojoUnion\" u WHERE u.\"Id\" = @p0 AND NOT EXISTS (SELECT 1 FROM \"Hojo\" h WHERE h.\"HojoUnionId\" = u.\"Id\")", oldUnionId);
