@@ -44,7 +44,7 @@ INSERT INTO "KmkAttribute" ("Id", "Pattern", "LinkNumber", "Name", "FormalName",
     (9, 1, 22000010, '仕入高', '仕入高', NULL, 4, 4, now()),
     (10, 1, 23000010, '販売費及び一般管理費', '販売費及び一般管理費', NULL, 4, 4, now());
 
--- 勘定科目（データパターン 1）
+-- 勘定科目（データパターン 1）。531 繰越利益剰余金は期末更新が損益を繰り越す科目（科目属性 13300010 は 11_report_patterns.sql）
 INSERT INTO "Kmk" ("Id", "Code", "ExtendedCode", "Name", "FormalName", "Kana", "IncomeType", "DrCrMode", "KmkAttributeLinkNumber", "Pattern",
     "DrTaxClassId", "CrTaxClassId", "UseMode", "Deletable", "DisplayMode", "UpdateTime") VALUES
     (1, '111', '111', '現金', '現金', 'ｹﾞﾝｷﾝ', 0, 1, 11110010, 1, 1, 1, true, false, true, now()),
@@ -58,7 +58,8 @@ INSERT INTO "Kmk" ("Id", "Code", "ExtendedCode", "Name", "FormalName", "Kana", "
     (9, '841', '841', '旅費交通費', '旅費交通費', 'ﾘｮﾋｺｳﾂｳﾋ', 0, 1, 23000010, 1, 4, 4, true, true, true, now()),
     (10, '191', '191', '仮払消費税', '仮払消費税', 'ｶﾘﾊﾞﾗｲｼｮｳﾋｾﾞｲ', 0, 1, 11150100, 1, 1, 1, true, false, true, now()),
     (11, '335', '335', '仮受消費税', '仮受消費税', 'ｶﾘｳｹｼｮｳﾋｾﾞｲ', 0, 2, 12120420, 1, 1, 1, true, false, true, now()),
-    (12, '999', '999', '諸口', '諸口', 'ｼｮｸﾁ', 0, 1, 19900010, 1, 1, 1, true, false, true, now());
+    (12, '999', '999', '諸口', '諸口', 'ｼｮｸﾁ', 0, 1, 19900010, 1, 1, 1, true, false, true, now()),
+    (13, '531', '531', '繰越利益剰余金', '繰越利益剰余金', 'ｸﾘｺｼﾘｴｷｼﾞｮｳﾖｷﾝ', 0, 2, 13300010, 1, 1, 1, true, false, true, now());
 
 -- 消費税情報（消費税申告書の集計条件。項目名は消費税計算ツールの集計条件の名前。DataType 0 は数値）
 INSERT INTO "TaxInfo" ("Id", "ItemName", "DataType", "Numeric", "Money", "Text", "Overwrite", "UpdateTime") VALUES

@@ -163,11 +163,7 @@ namespace TORMETO.Tests.Jobs.J9
         [Fact]
         public void FinancialStatementsRetroaction_CorrectionListedWithItsTotal()
         {
-            BEKmk retained = J9DataArea.Check(BCFactory.Instance.CreateBCKmk().Create(new BEKmk
-            {
-                Code = "531", ExtendedCode = "531", Name = "繰越利益剰余金", FormalName = "繰越利益剰余金", Kana = "ｸﾘｺｼﾘｴｷ", KmkAttributeLinkNumber = 13300010, DrCrMode = DrCrMode.Cr,
-                Pattern = 1, DrTaxClassId = 1, CrTaxClassId = 1, Deletable = true, UseMode = true, DisplayMode = true,
-            })).Target;
+            BEKmk retained = J9DataArea.Check(BCFactory.Instance.CreateBCKmk().Find(new BEKmkCondition())).Target.Single(kmk => kmk.Code == "531");
             IBCFinancialStatementsRetroaction bc = BCFactory.Instance.CreateBCFinancialStatementsRetroaction();
             J9DataArea.Check(bc.GetRetroactionList(true));
 
