@@ -17,10 +17,12 @@ namespace TORMETO.Acc.DataAccess
         private static readonly string[] Columns = { "?ConnectionKmkId", "?CrCfDirectId", "?CrCfIndirectId", "?CrFinancingId", "?CrTaxClassId", "?DrCfDirectId", "?DrCfIndirectId", "?DrFinancingId", "?DrTaxClassId", "?HsId", "?PlCfIndirectId", "Code", "IncomeType", "ExtendedCode", "DrCrMode", "Name", "KmkLockType", "?OrgId", "HojoCount", "KmkAttributeLinkNumber", "ConstantVariableCostMode", "FixedCostRatio", "UseMode", "GroupType", "CfPriorityMode", "Pattern", "FormalName", "Kana", "Deletable", "TaxRoundMode", "DisplayMode", "TaxCalcMode", "TaxCategory", "VanishMode", "Reserve1", "Reserve2", "Reserve3" };
 
         /// <summary>
-        /// 勘定科目の検索（補助科目数は補助科目の行から数え、グループ種別は科目属性にあればそれを読む）
+        /// 勘定科目の検索（補助科目数は補助科目の行から数え、グループ種別は科目属性にあればそれを読む。
+        /// 科目体系のない行（期末更新で移した勘定科目。移す項目に科目体系はない）は会社の科目体系の科目属性を読む）
         /// </summary>
         private const string SelectSql = "SELECT k.*, (SELECT count(*) FROM \"Hojo\" h WHERE h.\"KmkId\" = k.\"Id\")::integer AS \"HojoCount\", " +
-            "(SELECT a.\"GroupType\" FROM \"KmkAttribute\" a WHERE a.\"LinkNumber\" = k.\"KmkAttributeLinkNumber\" AND a.\"Pattern\" = k.\"Pattern\" LIMIT 1) AS \"GroupType\" FROM \"Kmk\" k";
+            "(SELECT a.\"GroupType\" FROM \"KmkAttribute\" a WHERE a.\"LinkNumber\" = k.\"KmkAttributeLinkNumber\" " +
+            "AND a.\"Pattern\" = COALESCE(NULLIF(k.\"Pattern\", 0), (SELECT c.\"DefaultKmkAttributePattern\" FROM \"Comp\" c ORDER BY c.\"Id\" LIMIT 1)) LIMIT 1) AS \"GroupType\" FROM \"Kmk\" k";
 
         /// <summary>
         /// 勘定科目の検索条件を WHERE 句にする。

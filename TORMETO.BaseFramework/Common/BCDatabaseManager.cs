@@ -28,7 +28,7 @@ namespace TORMETO.BaseFramework.BusinessComponent
         }
 
         /// <summary>
-        /// 初期データのスクリプトを現在のデータベースの TargetTable に入れます。
+        /// 初期データのスクリプトを現在のデータベースのスクリプトの表（ファイル名の先頭の表名: 表名.InitialData.sql など）に入れます。
         /// スクリプトは Shift_JIS のタブ区切りで、1 行目が列名、2 行目からが行です。空の値は NULL です。
         /// </summary>
         /// <param name="filePath">スクリプトのパス</param>
@@ -41,7 +41,8 @@ namespace TORMETO.BaseFramework.BusinessComponent
             {
                 return new BusinessIntResult();
             }
-            string table = Quote(condition.TargetTable);
+            // TargetTable は呼び出し側の対象で、スクリプトの表と違うことがある（期末更新のスクリプトの手順はどれも KmkAttribute）
+            string table = Quote(Path.GetFileName(filePath).Split('.')[0]);
             string[] columns = lines[0].Split('\t');
             bool autoNewId = condition.AutoNewId || (condition.Behavior & DatabaseScriptBehavior.AutoNewId) != 0;
             bool update = (condition.Behavior & DatabaseScriptBehavior.Update) != 0;
