@@ -117,7 +117,6 @@ namespace TORMETO.Tests.Jobs.J1J2
                 context.CloseSession();
             }
             Dictionary<string, int> kmkIds = JobDataArea.Ok(BCFactory.Instance.CreateBCKmk().Find(new BEKmkCondition())).Target.ToDictionary(kmk => kmk.Code, kmk => kmk.Id);
-            int retainedId = JobDataArea.Ok(BCFactory.Instance.CreateBCKmk().Create(new BEKmk { Code = "531", ExtendedCode = "531", Name = "繰越利益剰余金", FormalName = "繰越利益剰余金", Kana = "ｸﾘｺｼ", KmkAttributeLinkNumber = 13300010, DrCrMode = DrCrMode.Cr, Pattern = 1, DrTaxClassId = 1, CrTaxClassId = 1, Deletable = true, UseMode = true, DisplayMode = true })).Target.Id;
             BEInputSlip slip = new BEInputSlip();
             slip.InputSlipHeader.Date = new IntDate(2026, 7, 1);
             slip.InputSlipHeader.InputProgramClass = InputProgramClass.GeneralInputModeDay;
@@ -127,6 +126,9 @@ namespace TORMETO.Tests.Jobs.J1J2
             JobDataArea.Ok(BCFactory.Instance.CreateBCJournal().Create(slip));
             int areaUserId = JobDataArea.Ok(BCFactory.Instance.CreateBCAreaUser().Find(null)).Target.Single(user => user.UserId == UserId).Id;
             JobDataArea.Ok(BCFactory.Instance.CreateBCReserveKmkHojo().BatchModify(ReserveKmkHojoType.General, new List<BEReserveKmkHojo> { new BEReserveKmkHojo { AreaUserId = areaUserId, Name = "予約", OrderNumber = 1, ReserveIdList = new List<int> { kmkIds["111"] } } }));
+            // 補助科目の振込先 (補助の結合を指す) も翌期へ移る
+            int payeeUnionId = JobDataArea.Ok(BCFactory.Instance.CreateBCHojo().Create(new BEHojo { KmkId = kmkIds["312"], Code = "001", ExtendedCode = "001", Name = "東西商事", Kana = "ﾄｳｻﾞｲ", DrTaxClassId = 1, CrTaxClassId = 1, BankTransferMode = BankTransferMode.Create }, false)).Target.HojoUnionId;
+            JobDataArea.Ok(BCFactory.Instance.CreateBCBankTransfer().Create(new BEBankTransfer { HojoUnionId = payeeUnionId, HojoCode = "001", Name = "東西商事", Kana = "ﾄｳｻﾞｲ" }));
             List<BEZanCalc> closing = JobDataArea.Ok(BCFactory.Instance.CreateBCZanCalc().Calculate(new BEZanCalcCondition { CalcDateFrom = new IntDate(2026, 4, 1), CalcDateTo = new IntDate(2027, 3, 31) })).Target;
 
             IBCAnnualUpdate annualUpdate = BCFactory.Instance.CreateBCAnnualUpdate();
@@ -138,7 +140,11 @@ namespace TORMETO.Tests.Jobs.J1J2
             context.LogOnDataArea = next;
             List<BEZanCalc> opening = JobDataArea.Ok(BCFactory.Instance.CreateBCZanCalc().Calculate(new BEZanCalcCondition { CalcDateFrom = new IntDate(2027, 4, 1), CalcDateTo = new IntDate(2027, 4, 30) })).Target;
             Assert.Equal(closing.Where(zan => zan.KmkId == kmkIds["111"]).Sum(zan => zan.DrMoney - zan.CrMoney), opening.Where(zan => zan.KmkId == kmkIds["111"]).Sum(zan => zan.ZenZanMoney));
-            Assert.Equal(closing.Where(zan => zan.KmkId == kmkIds["611"]).Sum(zan => zan.CrMoney - zan.DrMoney), opening.Where(zan => zan.KmkId == retainedId).Sum(zan => zan.ZenZanMoney));
+            Assert.Equal(closing.Where(zan => zan.KmkId == kmkIds["611"]).Sum(zan => zan.CrMoney - zan.DrMoney), opening.Where(zan => zan.KmkId == kmkIds["531"]).Sum(zan => zan.ZenZanMoney));
+            Assert.Equal(payeeUnionId, JobDataArea.Ok(BCFactory.Instance.CreateBCBankTransfer().Find(new BEBankTransferCondition())).Target.Single().HojoUnionId);
+            // 翌期の過年度実績 (前年比の今期分) は今期の期首残高 (月度 0) と月ごとの発生: 現金は期首 0、7 月に 700
+            List<BEPastZanMonthlyItem> cash = JobDataArea.Ok(BCFactory.Instance.CreateBCPastZan().GetBalanceList(new BEPastZanReportCondition { YearBefore = YearBefore.One }, false)).Target.Single(row => row.KmkId == kmkIds["111"]).MonthlyItem;
+            Assert.Equal(new[] { 0m, 700m }, new[] { cash.Single(item => item.Month == 0).Money, cash.Single(item => item.Month == 7).Money });
         }
 
         [Fact]
