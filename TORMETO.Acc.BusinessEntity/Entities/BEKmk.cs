@@ -81,10 +81,11 @@ namespace TORMETO.Acc.BusinessEntity
             return KmkLockType != MasterLockType.LockedMaster;
         }
 
-        /// <summary>科目が指定の科目属性グループ（またはそれを含むまとめたグループ）に属するかどうかを返します。</summary>
+        /// <summary>科目が指定の科目属性グループ（またはそれを含むまとめたグループ）に属するかどうかを返します。
+        /// 科目属性のグループ種別は 1 ビットずつのグループをいくつか持てる（繰越利益剰余金は純資産と繰越欄の科目）。</summary>
         public bool IsGroupType(long groupType)
         {
-            return GroupType == groupType || KmkAttributeGroupTool.ContainsGroupType(groupType, GroupType);
+            return GroupType == groupType || (groupType != 0 && (GroupType & groupType) == groupType) || KmkAttributeGroupTool.ContainsGroupType(groupType, GroupType);
         }
 
         #endregion

@@ -6,6 +6,7 @@ namespace TORMETO.Acc.BusinessEntity
     /// 科目属性グループの種別です。科目・レイアウトの GroupType (long) と相互に変換できます。
     /// 勘定科目属性が属するグループ（資産・負債・純資産・売上高・売上原価・販売費及び一般管理費・繰越欄の科目）は、ほかのどの値とも重ならない
     /// 1 ビットずつです。決算書の計算は (グループ &amp; 科目のグループ種別) == グループ で照合するので、連番どうしではビットの重なる別のグループの科目も拾います。
+    /// 科目属性はそのビットをいくつか持てます（繰越利益剰余金は純資産と繰越欄の科目の 2 ビット）。
     /// </summary>
     [Serializable]
     public struct KmkAttributeGroupType : IEquatable<KmkAttributeGroupType>

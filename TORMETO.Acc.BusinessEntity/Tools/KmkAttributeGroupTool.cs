@@ -36,11 +36,11 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region メソッド
 
-        /// <summary>科目属性グループ memberGroupType が、まとめたグループ groupType に含まれるかどうかを返します。</summary>
+        /// <summary>科目属性グループ memberGroupType（いくつかのグループのビットの和のこともある）が、まとめたグループ groupType に含まれるかどうかを返します。</summary>
         public static bool ContainsGroupType(long groupType, long memberGroupType)
         {
             long[] memberGroupTypes;
-            return s_MemberGroupTypes.TryGetValue(groupType, out memberGroupTypes) && Array.IndexOf(memberGroupTypes, memberGroupType) >= 0;
+            return s_MemberGroupTypes.TryGetValue(groupType, out memberGroupTypes) && Array.Exists(memberGroupTypes, member => (memberGroupType & member) == member);
         }
 
         /// <summary>データパターンでの計算グループの計算区分が、指定の計算区分と一致するかどうかを返します。</summary>

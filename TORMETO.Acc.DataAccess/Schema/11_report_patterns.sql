@@ -27,7 +27,8 @@ INSERT INTO "FinancialStatementsLayout" ("Id", "FinancialStatementsHeaderId", "R
     (8, 1, 12, 29, 116, '仕入高', '', 6, 6, 22000010, 0, 0, 0, 1, 0, 0, 3, 2, 700, 0, 1, 1, now()),
     (9, 1, 12, 29, 116, '販売費及び一般管理費', '', 6, 6, 23000010, 0, 0, 0, 1, 0, 0, 3, 3, 700, 0, 1, 1, now()),
     (10, 1, 12, 3, 116, '当期純損益', '', 1, 6, 34, 0, 0, 0, 2, 0, 0, 3, 7, 700, 0, 1, 1, now()),
-    (11, 1, 12, 3, 80, '当期純損益', '', 1, 6, 34, 0, 0, 0, 2, 0, 0, 3, 7, 700, 0, 1, 1, now());
+    (11, 1, 12, 3, 80, '当期純損益', '', 1, 6, 34, 0, 0, 0, 2, 0, 0, 3, 7, 700, 0, 1, 1, now()),
+    (12, 1, 12, 3, 116, '繰越利益剰余金', '', 6, 6, 13300010, 0, 0, 0, 2, 0, 0, 3, 8, 700, 0, 1, 1, now());
 
 -- キャッシュ・フロー計算書（ヘッダー 1 を常に使う）
 INSERT INTO "CashFlowHeader" ("Id", "Name", "Pattern", "TitleSetId", "Version", "UpdateTime") VALUES (1, '標準', 1, 2, 1, now());
@@ -54,10 +55,11 @@ INSERT INTO "CashFlowItem" ("Id", "Code", "Name", "OrgId", "AttributeType", "Uni
     (5, '301', '株式の発行による収入', 0, 1, 4, true, now()),
     (6, '104', '消費税等の増減額', 0, 1, 4, true, now());
 
--- 繰越利益剰余金の勘定科目属性（科目属性グループ 繰越欄勘定科目用施設文言属性 = 16384。決算書の遡及の対象）
-INSERT INTO "KmkAttributeGroup" ("GroupType", "Pattern") VALUES (16384, 1);
+-- 繰越利益剰余金の勘定科目属性（科目属性グループ 繰越欄勘定科目用施設文言属性 = 16384。期末更新が損益を繰り越す科目、決算書の遡及の対象）。
+-- グループ種別は純資産（1024）と繰越欄の 2 ビット 17408: 試算表・決算書の純資産にも入る。
+INSERT INTO "KmkAttributeGroup" ("GroupType", "Pattern") VALUES (16384, 1), (17408, 1);
 INSERT INTO "KmkAttribute" ("Id", "Pattern", "LinkNumber", "Name", "FormalName", "GroupType", "DrTaxClassId", "CrTaxClassId", "UpdateTime")
-    SELECT COALESCE(MAX("Id"), 0) + 1, 1, 13300010, '繰越利益剰余金', '繰越利益剰余金', 16384, 1, 1, now() FROM "KmkAttribute";
+    SELECT COALESCE(MAX("Id"), 0) + 1, 1, 13300010, '繰越利益剰余金', '繰越利益剰余金', 17408, 1, 1, now() FROM "KmkAttribute";
 
 -- 初期の勘定科目属性と勘定科目のキャッシュ・フロー項目（資金の科目は直接法の現金、損益の科目は税引前当期純利益、仮払消費税・仮受消費税は消費税等の増減額）
 UPDATE "KmkAttribute" SET "DrCfDirectId" = 1, "CrCfDirectId" = 1 WHERE "LinkNumber" = 11110010;

@@ -10,3 +10,4 @@ Id	FinancialStatementsHeaderId	ReportType	PaperType	DisplayItemType	ItemName	Ite
 9	1	12	29	116	”Ì”„”ï‹y‚Ñˆê”ÊŠÇ—”ï		6	6	23000010	0	0	0	1	0	0	3	3	700	0	1	1
 10	1	12	3	116	“–Šúƒ‘¹‰v		1	6	34	0	0	0	2	0	0	3	7	700	0	1	1
 11	1	12	3	80	“–Šúƒ‘¹‰v		1	6	34	0	0	0	2	0	0	3	7	700	0	1	1
+12	1	12	3	116	ŒJ‰z—˜‰vè—]‹à		6	6	13300010	0	0	0	2	0	0	3	8	700	0	1	1

@@ -8,3 +8,4 @@ GroupType	Pattern
 4096	1
 8192	1
 16384	1
+17408	1

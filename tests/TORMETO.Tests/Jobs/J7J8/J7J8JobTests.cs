@@ -259,6 +259,20 @@ namespace TORMETO.Tests.Jobs.J7J8
         }
 
         [Fact]
+        public void TrialBalance_RetainedEarnings_IsInNetAssets_AndTheBalanceSheetBalances()
+        {
+            // 4/20 現金 50,000 / 繰越利益剰余金: 資産 1,350,000 = 資本金 1,000,000 + 繰越利益剰余金 50,000 + 当期純損益 300,000
+            Post(new IntDate(2026, 4, 20), "111", "531", 50000m, "繰越利益剰余金");
+            List<BETrialBalance> rows = Check(BCFactory.Instance.CreateBCTrialBalance().CalculateOutput(TrialBalanceType.Normal, new BEAccCondition
+            {
+                TrialBalanceHeaderId = 1, CalcDateFrom = new IntDate(2026, 4, 1), CalcDateTo = new IntDate(2026, 4, 30),
+            }, OutputSheetTypeFlags.BSType01)).BSList;
+
+            Assert.Equal(50000m, rows.Single(row => row.KmkId == KmkId("531")).Zan);
+            Assert.Equal(new[] { 1350000m, 1350000m }, new[] { rows.Single(row => row.ItemName == "資産合計").Zan, rows.Single(row => row.ItemName == "負債・純資産合計").Zan });
+        }
+
+        [Fact]
         public void GeneralLedger_PeriodStartingLater_OpensWithTheBalanceOfEarlierJournals()
         {
             IBCGeneralLedger ledger = BCFactory.Instance.CreateBCGeneralLedger();

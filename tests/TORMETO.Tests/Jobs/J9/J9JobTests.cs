@@ -78,7 +78,7 @@ namespace TORMETO.Tests.Jobs.J9
                 condition, new BEFinancialStatementsCondition { BookType = BookType.FinancialStatement, SheetTypeFlags = OutputSheetTypeFlags.BS }));
             BICashFlowStatementResult cashFlow = J9DataArea.Check(BCFactory.Instance.CreateBCCashFlowStatement().CalculateOutput(condition));
 
-            Assert.Equal(new decimal?[] { 920m, 500m, 30m, 300m, 50m, 1000m, 100m }, statements.BSList.Select(row => row.Money));
+            Assert.Equal(new decimal?[] { 920m, 500m, 30m, 300m, 50m, 1000m, 100m, 0m }, statements.BSList.Select(row => row.Money));
             Assert.Equal(20m, cashFlow.RowList.Single(row => row.ItemName == "消費税等の増減額").Money);
             Assert.Equal(920m, cashFlow.RowList.Last().Money);
         }
@@ -106,7 +106,7 @@ namespace TORMETO.Tests.Jobs.J9
         {
             BEFinancialStatementsPattern pattern = J9DataArea.Check(BCFactory.Instance.CreateBCFinancialStatementsPattern().Get(1, false, OutputSheetTypeFlags.BS | OutputSheetTypeFlags.PL, BookType.FinancialStatement)).Target;
 
-            Assert.Equal(new[] { "現金及び預金", "売上債権", "仮払消費税", "仕入債務", "仮受消費税", "資本金", "売上高", "仕入高", "販売費及び一般管理費", "当期純損益" }, pattern.Base.Select(item => item.ItemName));
+            Assert.Equal(new[] { "現金及び預金", "売上債権", "仮払消費税", "仕入債務", "仮受消費税", "資本金", "売上高", "仕入高", "販売費及び一般管理費", "当期純損益", "繰越利益剰余金" }, pattern.Base.Select(item => item.ItemName));
         }
 
         [Fact]
@@ -156,7 +156,7 @@ namespace TORMETO.Tests.Jobs.J9
             BIFinancialStatementsResult result = J9DataArea.Check(BCFactory.Instance.CreateBCFinancialStatements().CalculateOutput(
                 new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430), KSHeaderId = 1 },
                 new BEFinancialStatementsCondition { BookType = BookType.FinancialStatement, SheetTypeFlags = OutputSheetTypeFlags.BS }));
-            Assert.Equal(new[] { "現金及び預金", "売掛金", "仮払消費税", "仕入債務", "仮受消費税", "資本金", "当期純損益" }, result.BSList.Select(row => row.ItemName));
+            Assert.Equal(new[] { "現金及び預金", "売掛金", "仮払消費税", "仕入債務", "仮受消費税", "資本金", "当期純損益", "繰越利益剰余金" }, result.BSList.Select(row => row.ItemName));
             Assert.Equal(500m, result.BSList[1].Money);
         }
 
