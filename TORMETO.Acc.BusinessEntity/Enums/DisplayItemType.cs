@@ -4,7 +4,7 @@ using TORMETO.BaseFramework;
 
 namespace TORMETO.Acc.BusinessEntity
 {
-    /// <summary>DisplayItemType の区分です。体系の科目行（Kmk）、計算行（Calc）、合算（Combine）は、呼び出し元ごとの名前（KmkRow・Normal・KmkItem・Kamoku・レイアウトの金額設定区分の Amount、CalculateRow・Calculation・Axis・Item・Keisan、CombineKmk）を同じ値の別名にしています。</summary>
+    /// <summary>DisplayItemType の区分です。体系の科目行（Kmk）、計算行（Calc）、合算（Combine）は、呼び出し元ごとの名前（KmkRow・Normal・KmkItem・Kamoku・レイアウトの金額設定区分の Amount、CalculateRow・Calculation・Axis・Item・Keisan・前年比較の ItemName、CombineKmk）を同じ値の別名にしています。</summary>
     public enum DisplayItemType
     {
         Amount = Kmk,
@@ -38,7 +38,7 @@ namespace TORMETO.Acc.BusinessEntity
         Hokan = 28,
         Invalid = 29,
         Item = Calc,
-        ItemName = 31,
+        ItemName = Calc,
         Kamoku = Kmk,
         Keisan = Calc,
         KisyuYearComp = 34,

@@ -58,7 +58,9 @@ namespace TORMETO.Acc.DataAccess
                 }
                 return result;
             }
-            return this.Calculate(zanCalcCondition, zanCalcCondition.CalcDateFrom, zanCalcCondition.CalcDateTo);
+            // 過年度の期間（前年比較の試算表などの過年度の列）は年月（日は 0: 20250400）で表されるので、その年度（YearBefore）の過年度実績から集計する
+            bool pastTerm = zanCalcCondition.CalcDateTo != IntDate.Empty && (int)zanCalcCondition.CalcDateFrom % 100 == 0 && (int)zanCalcCondition.CalcDateTo % 100 == 0;
+            return this.Calculate(zanCalcCondition, zanCalcCondition.CalcDateFrom, zanCalcCondition.CalcDateTo, pastTerm ? new BEPastCompTerm { YearBefore = zanCalcCondition.YearBefore } : null);
         }
 
         /// <summary>ZanCalcMonthly</summary>

@@ -180,6 +180,36 @@ namespace TORMETO.Tests.Jobs.J7J8
         }
 
         [Fact]
+        public void TrialBalancePastComparison_ThisYearAndThePreviousYear_WithTheDifferenceAndItsRatio()
+        {
+            // 前年（過年度 1 年前）の実績を入力する: 売上高 4 月 400,000、5 月 100,000
+            Check(BCFactory.Instance.CreateBCPastCompTerm().Initialize());
+            BEExclusiveRecord pastZanLock = new BEExclusiveRecord("PastZan", 0) { TargetMultipleKey = BCExclusiveRecord.AllKey };
+            Check(BCCommonFactory.Instance.CreateBCExclusiveRecord().Lock(pastZanLock));
+            IBCPastZan pastZan = BCFactory.Instance.CreateBCPastZan();
+            Check(pastZan.Modify(new BEPastZan { YearBefore = YearBefore.Before1Year, Month = 4, KmkId = KmkId("611"), Money = 400000m, DrCrMode = DrCrMode.Cr }));
+            Check(pastZan.Modify(new BEPastZan { YearBefore = YearBefore.Before1Year, Month = 5, KmkId = KmkId("611"), Money = 100000m, DrCrMode = DrCrMode.Cr }));
+            Check(BCCommonFactory.Instance.CreateBCExclusiveRecord().BatchUnlock(new List<BEExclusiveRecord> { pastZanLock }));
+            BCTrialBalancePastComparison comparison = new BCTrialBalancePastComparison();
+            Func<BEAccCondition, List<BETrialBalancePastComparison>> profitAndLoss = condition =>
+            {
+                condition.TrialBalanceHeaderId = 1;
+                return Check(comparison.CalculateOutput(condition, OutputSheetTypeFlags.BS | OutputSheetTypeFlags.PL | OutputSheetTypeFlags.Normal)).PLList;
+            };
+            Func<BETrialBalancePastComparison, IEnumerable<decimal>> money = row => new[] { YearColumnType.Current, YearColumnType.Before1, YearColumnType.Difference }.Select(column => row.ItemDictionary[column].Money);
+
+            // 決算期単位（既定）: 売上高は当期 300,000、前期 500,000、差額 -200,000（前期比 -40%、当期は前期の 60%）。当期純損益（計算行）は旅費 20,000 を引いた額
+            List<BETrialBalancePastComparison> term = profitAndLoss(new BEAccCondition());
+            BETrialBalancePastComparison sales = term.Single(row => row.KmkId == KmkId("611"));
+            Assert.Equal(new[] { 300000m, 500000m, -200000m }, money(sales));
+            Assert.Equal(new[] { 60m, -40m }, new[] { sales.ItemDictionary[YearColumnType.Current].YearToYearComparison, sales.ItemDictionary[YearColumnType.Difference].YearToYearComparison });
+            Assert.Equal(new[] { 280000m, 500000m, -220000m }, money(term.Single(row => row.ItemName == "当期純損益")));
+            // 日付の指定（4 月）: 前期も同じ月（2025 年 4 月）
+            List<BETrialBalancePastComparison> april = profitAndLoss(new BEAccCondition { CalcPeriodCompareType = CalcPeriodCompareType.Month, CalcDateFrom = new IntDate(2026, 4, 1), CalcDateTo = new IntDate(2026, 4, 30) });
+            Assert.Equal(new[] { 300000m, 400000m, -100000m }, money(april.Single(row => row.KmkId == KmkId("611"))));
+        }
+
+        [Fact]
         public void PrevComparisonMonthly_ByHojo_Occur_AddsTheTotalColumn()
         {
             BEAccCondition condition = new BEAccCondition { Kmk = KmkId("131"), CalcType = CalcType.Occur, IntervalType = IntervalType.Month };
