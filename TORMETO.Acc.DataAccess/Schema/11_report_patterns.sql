@@ -30,6 +30,14 @@ INSERT INTO "FinancialStatementsLayout" ("Id", "FinancialStatementsHeaderId", "R
     (11, 1, 12, 3, 80, '当期純損益', '', 1, 6, 34, 0, 0, 0, 2, 0, 0, 3, 7, 700, 0, 1, 1, now()),
     (12, 1, 12, 3, 116, '繰越利益剰余金', '', 6, 6, 13300010, 0, 0, 0, 2, 0, 0, 3, 8, 700, 0, 1, 1, now());
 
+-- 前期比較の決算書（帳票区分 前期比較 PeriodPrevious = Normal = 30。前期と当期の 2 列なので金額表示は 金額1・金額2 = 4）は決算書と同じ行（Id は決算書の行の Id + 12）。
+INSERT INTO "FinancialStatementsLayout" ("Id", "FinancialStatementsHeaderId", "ReportType", "PaperType", "DisplayItemType", "ItemName", "ItemName2",
+    "GroupCategory", "GroupCategory2", "GroupType", "GroupType2", "ReflectId", "GridNode", "DrCrMode", "DisplayMode", "Indent", "MoneyDisplayMode",
+    "OrderNumber", "Layer", "CustomCalc", "Pattern", "Version", "UpdateTime")
+    SELECT "Id" + 12, "FinancialStatementsHeaderId", 30, "PaperType", "DisplayItemType", "ItemName", "ItemName2", "GroupCategory", "GroupCategory2", "GroupType", "GroupType2",
+        "ReflectId", "GridNode", "DrCrMode", "DisplayMode", "Indent", 4, "OrderNumber", "Layer", "CustomCalc", "Pattern", "Version", now()
+    FROM "FinancialStatementsLayout" WHERE "ReportType" = 12;
+
 -- キャッシュ・フロー計算書（ヘッダー 1 を常に使う）
 INSERT INTO "CashFlowHeader" ("Id", "Name", "Pattern", "TitleSetId", "Version", "UpdateTime") VALUES (1, '標準', 1, 2, 1, now());
 

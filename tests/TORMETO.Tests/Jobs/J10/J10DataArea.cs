@@ -9,7 +9,7 @@ using TORMETO.BaseFramework.BusinessComponent;
 namespace TORMETO.Tests.Jobs.J10
 {
     /// <summary>
-    /// J10 のテストが使うデータ領域です。データ領域と会社（2026/4/1～2027/3/31、月度 12）、利用者、
+    /// J10 のテストが使うデータ領域です。データ領域と会社（2026/4/1～2027/3/31、月度 12、期は number）、利用者、
     /// 損益の科目を BCFactory で作り、仕訳を BCJournal で計上します。
     /// </summary>
     internal sealed class J10DataArea : IDisposable
@@ -18,7 +18,7 @@ namespace TORMETO.Tests.Jobs.J10
 
         private readonly string m_UserId;
 
-        internal J10DataArea(string dataArea)
+        internal J10DataArea(string dataArea, short number = 1)
         {
             m_UserId = dataArea;
             ApplicationInfo.Type = ApplicationType.Acc20;
@@ -58,7 +58,7 @@ namespace TORMETO.Tests.Jobs.J10
             {
                 Comp = new BEComp
                 {
-                    Code = "001", Name = "J10", Kana = "J10", Number = 1, StartDate = StartDate, EndDate = StartDate.AddYears(1).AddDays(-1),
+                    Code = "001", Name = "J10", Kana = "J10", Number = number, StartDate = StartDate, EndDate = StartDate.AddYears(1).AddDays(-1),
                     KmkCodeLength = 3, KmkCodeFillZero = true, DefaultKmkAttributePattern = 1, DataVersion = "5.50"
                 },
                 MonthRanges = new List<BEMonthRange>()
@@ -168,6 +168,27 @@ namespace TORMETO.Tests.Jobs.J10
             finally
             {
                 context.CloseSession();
+            }
+        }
+
+        /// <summary>
+        /// 過年度実績を IBCPastZan.Modify で入力します（過年度会計期間を作り、過年度実績の全体ロックを取って、解除します）。
+        /// </summary>
+        internal void PastZan(params BEPastZan[] rows)
+        {
+            Check(BCFactory.Instance.CreateBCPastCompTerm().Initialize());
+            BEExclusiveRecord all = new BEExclusiveRecord("PastZan", 0) { TargetMultipleKey = BCExclusiveRecord.AllKey };
+            Check(BCCommonFactory.Instance.CreateBCExclusiveRecord().Lock(all));
+            try
+            {
+                foreach (BEPastZan row in rows)
+                {
+                    Check(BCFactory.Instance.CreateBCPastZan().Modify(row));
+                }
+            }
+            finally
+            {
+                BCCommonFactory.Instance.CreateBCExclusiveRecord().BatchUnlock(new List<BEExclusiveRecord> { all });
             }
         }
 

@@ -10,10 +10,11 @@ namespace TORMETO.Tests.Jobs.J10
 {
     /// <summary>
     /// 001 のジョブ J10（予算実績対比、経営分析、損益分岐点、ABC 分析、科目分析）を BCFactory から PostgreSQL に対して通します。
+    /// 会社は第 2 期（前期の過年度会計期間があり、前年の列は IBCPastZan.Modify で入力した過年度実績を読む）。
     /// </summary>
     public class J10JobTests : IDisposable
     {
-        private readonly J10DataArea m_Area = new J10DataArea("j10_jobs");
+        private readonly J10DataArea m_Area = new J10DataArea("j10_jobs", 2);
 
         public void Dispose()
         {
@@ -38,6 +39,27 @@ namespace TORMETO.Tests.Jobs.J10
             Assert.Equal(2801m, rows.Single(row => row.Type == ChangePLItemType.VariableCost).Item.Money1);
             Assert.Equal(7199m, rows.Single(row => row.Type == ChangePLItemType.ContributionMargin).Item.Money1);
             Assert.Equal(3200m, rows.Single(row => row.Type == ChangePLItemType.FixedCost).Item.Money1);
+        }
+
+        [Fact]
+        public void BreakEvenPoint_PreviousYearSideReadsThePastBalances()
+        {
+            BEKmk cash = m_Area.Kmk("111");
+            BEKmk sales = m_Area.CreateKmk("612", "製品売上", "611", KmkAttributeGroupType.None, ConstantVariableCostMode.SalesAmount, 0m);
+            BEKmk purchase = m_Area.CreateKmk("712", "材料仕入", "711", KmkAttributeGroupType.CostOfSales, ConstantVariableCostMode.VariableCost, 30m);
+            m_Area.Post(new IntDate(20260410), cash, sales, 10000m);
+            // 前年 4 月: 製品売上 8,000、材料仕入 3,000（固定費率 30%：変動費 2,100、固定費 900）
+            m_Area.PastZan(new BEPastZan { YearBefore = YearBefore.Before1Year, Month = 4, KmkId = sales.Id, Money = 8000m, DrCrMode = DrCrMode.Cr },
+                new BEPastZan { YearBefore = YearBefore.Before1Year, Month = 4, KmkId = purchase.Id, Money = 3000m, DrCrMode = DrCrMode.Dr });
+
+            BEAccCondition condition = new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430), CalculationType1 = CalculationType.Month, CalculationType2 = CalculationType.CumulativeMonth };
+            List<BEBreakEvenPoint> rows = J10DataArea.Check(BCFactory.Instance.CreateBCBreakEvenPoint().CalculateOutput(condition, false)).Target;
+
+            // 計算区分 1（当月）は Money1、計算区分 2（前年同月）は Money2
+            Func<ChangePLItemType, decimal[]> money = type => rows.Where(row => row.Type == type).Select(row => new[] { row.Item.Money1, row.Item.Money2 }).Single();
+            Assert.Equal(new[] { 10000m, 8000m }, money(ChangePLItemType.Sales));
+            Assert.Equal(new[] { 0m, 2100m }, money(ChangePLItemType.VariableCost));
+            Assert.Equal(new[] { 0m, 900m }, money(ChangePLItemType.FixedCost));
         }
 
         [Fact]
@@ -156,6 +178,24 @@ namespace TORMETO.Tests.Jobs.J10
 
             Assert.Equal(new[] { "T01", "T02" }, totals.Select(total => total.Code));
             Assert.Equal(40.0m, result.ProfitabilityList.Single().Value);
+        }
+
+        [Fact]
+        public void BusinessAnalysis_ComparedWithThePreviousYear_ReadsThePastBalances()
+        {
+            BEKmk cash = m_Area.Kmk("111");
+            m_Area.Post(new IntDate(20260410), cash, m_Area.Kmk("611"), 10000m);
+            m_Area.Post(new IntDate(20260420), m_Area.Kmk("711"), cash, 4000m);
+            // 前年 4 月: 売上高 8,000、仕入高 2,000
+            m_Area.PastZan(new BEPastZan { YearBefore = YearBefore.Before1Year, Month = 4, KmkId = m_Area.Kmk("611").Id, Money = 8000m, DrCrMode = DrCrMode.Cr },
+                new BEPastZan { YearBefore = YearBefore.Before1Year, Month = 4, KmkId = m_Area.Kmk("711").Id, Money = 2000m, DrCrMode = DrCrMode.Dr });
+
+            BIBusinessAnalysisReportResult result = J10DataArea.Check(BCFactory.Instance.CreateBCBusinessAnalysisReport().CalculateOutput(
+                new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430), ComparisonType = ComparisonType.Past_1_2 }));
+
+            // 当年 C02/C01*100 = 4,000/10,000*100 = 40、前年 2,000/8,000*100 = 25（比較値）、比率 40/25 = 160%
+            BEBusinessAnalysisReport ratio = result.ProfitabilityList.Single();
+            Assert.Equal(new decimal?[] { 40.0m, 25.0m, 160m }, new[] { ratio.Value, ratio.ComparisonValue, ratio.Ratio });
         }
     }
 }

@@ -9,18 +9,18 @@ using TORMETO.BaseFramework.BusinessComponent;
 namespace TORMETO.Tests.Jobs.J9
 {
     /// <summary>
-    /// J9 のテストが使うデータ領域です。データ領域（初期の勘定科目と帳票パターン）と会社（2026/4/1～2027/3/31）、利用者を
+    /// J9 のテストが使うデータ領域です。データ領域（初期の勘定科目と帳票パターン）と会社（2026/4/1～2027/3/31、期は number）、利用者を
     /// BCFactory で作り、仕訳を BCJournal で計上します。
     /// </summary>
     internal sealed class J9DataArea : IDisposable
     {
         internal static readonly IntDate StartDate = new IntDate(2026, 4, 1);
 
-        internal J9DataArea(string dataArea)
+        internal J9DataArea(string dataArea, short number = 1)
         {
             try
             {
-                Create(dataArea);
+                Create(dataArea, number);
             }
             catch
             {
@@ -33,7 +33,7 @@ namespace TORMETO.Tests.Jobs.J9
         /// <summary>
         /// データ領域と会社、利用者を作ります。
         /// </summary>
-        private static void Create(string dataArea)
+        private static void Create(string dataArea, short number)
         {
             ApplicationInfo.Type = ApplicationType.Acc20;
             CallContextAccessor.ClearBPContext();
@@ -66,7 +66,7 @@ namespace TORMETO.Tests.Jobs.J9
             {
                 Comp = new BEComp
                 {
-                    Code = "001", Name = "J9", Kana = "J9", Number = 1, StartDate = StartDate, EndDate = StartDate.AddYears(1).AddDays(-1),
+                    Code = "001", Name = "J9", Kana = "J9", Number = number, StartDate = StartDate, EndDate = StartDate.AddYears(1).AddDays(-1),
                     KmkCodeLength = 3, KmkCodeFillZero = true, DefaultKmkAttributePattern = 1, DataVersion = "5.50"
                 },
                 MonthRanges = new List<BEMonthRange>()
@@ -127,6 +127,27 @@ namespace TORMETO.Tests.Jobs.J9
             slip.InputSlipHeader.InputMode = JournalInputMode.Manual;
             slip.InputSlipDataList.Add(new BEInputSlipData { LineNumber = 1, DrKmkId = Kmk(drCode).Id, DrBuId = 1, CrBuId = 1, DrMoney = money, DrTaxClassId = 1, CrKmkId = Kmk(crCode).Id, CrMoney = money, CrTaxClassId = 1 });
             Check(BCFactory.Instance.CreateBCJournal().Create(slip));
+        }
+
+        /// <summary>
+        /// 過年度実績を IBCPastZan.Modify で入力します（過年度会計期間を作り、過年度実績の全体ロックを取って、解除します）。
+        /// </summary>
+        internal void PastZan(params BEPastZan[] rows)
+        {
+            Check(BCFactory.Instance.CreateBCPastCompTerm().Initialize());
+            BEExclusiveRecord all = new BEExclusiveRecord("PastZan", 0) { TargetMultipleKey = BCExclusiveRecord.AllKey };
+            Check(BCCommonFactory.Instance.CreateBCExclusiveRecord().Lock(all));
+            try
+            {
+                foreach (BEPastZan row in rows)
+                {
+                    Check(BCFactory.Instance.CreateBCPastZan().Modify(row));
+                }
+            }
+            finally
+            {
+                BCCommonFactory.Instance.CreateBCExclusiveRecord().BatchUnlock(new List<BEExclusiveRecord> { all });
+            }
         }
 
         public void Dispose()

@@ -10,12 +10,12 @@ namespace TORMETO.Tests.Jobs.J9
 {
     /// <summary>
     /// 001 のジョブ J9（決算書、キャッシュ・フロー、資金繰実績とそのパターン）を BCFactory から PostgreSQL に対して通します。
-    /// 仕訳: 資本金 1,000 を現金で受け入れ、売上 500（売掛金）、仕入 300（買掛金）、給料 100（現金）。
+    /// 会社は第 2 期（前期の過年度会計期間がある）。仕訳: 資本金 1,000 を現金で受け入れ、売上 500（売掛金）、仕入 300（買掛金）、給料 100（現金）。
     /// </summary>
     [Collection("J9")]
     public class J9JobTests : IDisposable
     {
-        private readonly J9DataArea m_Area = new J9DataArea("j9_jobs");
+        private readonly J9DataArea m_Area = new J9DataArea("j9_jobs", 2);
 
         public J9JobTests()
         {
@@ -50,6 +50,26 @@ namespace TORMETO.Tests.Jobs.J9
             Dictionary<string, decimal?> bs = result.BSList.ToDictionary(row => row.ItemName, row => row.Money);
             Assert.Equal(100m, bs["当期純損益"]);
             Assert.Equal(bs["現金及び預金"] + bs["売上債権"], bs["仕入債務"] + bs["資本金"] + bs["当期純損益"]);
+        }
+
+        [Fact]
+        public void FinancialStatementsPeriodPrevious_PreviousYearColumnShowsThePastBalances()
+        {
+            // 前期（過年度 1 年前）の実績: 期首 現金 700、4 月 売上高 400・仕入高 250
+            m_Area.PastZan(new BEPastZan { YearBefore = YearBefore.Before1Year, JournalClass = JournalClass.Kisyu, KmkId = m_Area.Kmk("111").Id, Money = 700m, DrCrMode = DrCrMode.Dr },
+                new BEPastZan { YearBefore = YearBefore.Before1Year, Month = 4, KmkId = m_Area.Kmk("611").Id, Money = 400m, DrCrMode = DrCrMode.Cr },
+                new BEPastZan { YearBefore = YearBefore.Before1Year, Month = 4, KmkId = m_Area.Kmk("711").Id, Money = 250m, DrCrMode = DrCrMode.Dr });
+
+            BIFinancialStatementsResult result = J9DataArea.Check(BCFactory.Instance.CreateBCFinancialStatements().CalculateOutput(
+                new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430), KSHeaderId = 1 },
+                new BEFinancialStatementsCondition { BookType = BookType.PeriodPrevious, SheetTypeFlags = OutputSheetTypeFlags.BS | OutputSheetTypeFlags.PL }));
+
+            // 前期の 4 月（Money）、当期の 4 月（Money2）、差額：売上高 400 / 500 / 100、当期純損益 400 - 250 = 150 / 500 - 300 - 100 = 100 / -50、
+            // 前期の現金は期首の 700（当期 1,000 - 100 = 900）
+            Func<List<BEFinancialStatements>, string, decimal?[]> money = (rows, name) => rows.Where(row => row.ItemName == name).Select(row => new[] { row.Money, row.Money2, row.DiffMoney }).Single();
+            Assert.Equal(new decimal?[] { 400m, 500m, 100m }, money(result.PLList, "売上高"));
+            Assert.Equal(new decimal?[] { 150m, 100m, -50m }, money(result.BSList, "当期純損益"));
+            Assert.Equal(new decimal?[] { 700m, 900m, 200m }, money(result.BSList, "現金及び預金"));
         }
 
         [Fact]
