@@ -171,27 +171,6 @@ namespace TORMETO.Tests.Jobs.J10
             }
         }
 
-        /// <summary>
-        /// 過年度実績を IBCPastZan.Modify で入力します（過年度会計期間を作り、過年度実績の全体ロックを取って、解除します）。
-        /// </summary>
-        internal void PastZan(params BEPastZan[] rows)
-        {
-            Check(BCFactory.Instance.CreateBCPastCompTerm().Initialize());
-            BEExclusiveRecord all = new BEExclusiveRecord("PastZan", 0) { TargetMultipleKey = BCExclusiveRecord.AllKey };
-            Check(BCCommonFactory.Instance.CreateBCExclusiveRecord().Lock(all));
-            try
-            {
-                foreach (BEPastZan row in rows)
-                {
-                    Check(BCFactory.Instance.CreateBCPastZan().Modify(row));
-                }
-            }
-            finally
-            {
-                BCCommonFactory.Instance.CreateBCExclusiveRecord().BatchUnlock(new List<BEExclusiveRecord> { all });
-            }
-        }
-
         public void Dispose()
         {
             CallContextAccessor.ClearBPContext();

@@ -4,6 +4,7 @@ using System.Linq;
 using TORMETO.Acc.BusinessComponent;
 using TORMETO.Acc.BusinessEntity;
 using TORMETO.BaseFramework;
+using TORMETO.Tests.Jobs.J1J2;
 using Xunit;
 
 namespace TORMETO.Tests.Jobs.J10
@@ -49,7 +50,7 @@ namespace TORMETO.Tests.Jobs.J10
             BEKmk purchase = m_Area.CreateKmk("712", "材料仕入", "711", KmkAttributeGroupType.CostOfSales, ConstantVariableCostMode.VariableCost, 30m);
             m_Area.Post(new IntDate(20260410), cash, sales, 10000m);
             // 前年 4 月: 製品売上 8,000、材料仕入 3,000（固定費率 30%：変動費 2,100、固定費 900）
-            m_Area.PastZan(new BEPastZan { YearBefore = YearBefore.Before1Year, Month = 4, KmkId = sales.Id, Money = 8000m, DrCrMode = DrCrMode.Cr },
+            JobDataArea.PastZan(new BEPastZan { YearBefore = YearBefore.Before1Year, Month = 4, KmkId = sales.Id, Money = 8000m, DrCrMode = DrCrMode.Cr },
                 new BEPastZan { YearBefore = YearBefore.Before1Year, Month = 4, KmkId = purchase.Id, Money = 3000m, DrCrMode = DrCrMode.Dr });
 
             BEAccCondition condition = new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430), CalculationType1 = CalculationType.Month, CalculationType2 = CalculationType.CumulativeMonth };
@@ -187,7 +188,7 @@ namespace TORMETO.Tests.Jobs.J10
             m_Area.Post(new IntDate(20260410), cash, m_Area.Kmk("611"), 10000m);
             m_Area.Post(new IntDate(20260420), m_Area.Kmk("711"), cash, 4000m);
             // 前年 4 月: 売上高 8,000、仕入高 2,000
-            m_Area.PastZan(new BEPastZan { YearBefore = YearBefore.Before1Year, Month = 4, KmkId = m_Area.Kmk("611").Id, Money = 8000m, DrCrMode = DrCrMode.Cr },
+            JobDataArea.PastZan(new BEPastZan { YearBefore = YearBefore.Before1Year, Month = 4, KmkId = m_Area.Kmk("611").Id, Money = 8000m, DrCrMode = DrCrMode.Cr },
                 new BEPastZan { YearBefore = YearBefore.Before1Year, Month = 4, KmkId = m_Area.Kmk("711").Id, Money = 2000m, DrCrMode = DrCrMode.Dr });
 
             BIBusinessAnalysisReportResult result = J10DataArea.Check(BCFactory.Instance.CreateBCBusinessAnalysisReport().CalculateOutput(

@@ -51,6 +51,27 @@ namespace TORMETO.Tests.Jobs.J1J2
         }
 
         /// <summary>
+        /// 過年度実績を IBCPastZan.Modify で入力します（過年度会計期間を作り、過年度実績の全体ロックを取って、解除します）。
+        /// </summary>
+        internal static void PastZan(params BEPastZan[] rows)
+        {
+            Ok(BCFactory.Instance.CreateBCPastCompTerm().Initialize());
+            BEExclusiveRecord all = new BEExclusiveRecord("PastZan", 0) { TargetMultipleKey = BCExclusiveRecord.AllKey };
+            Ok(BCCommonFactory.Instance.CreateBCExclusiveRecord().Lock(all));
+            try
+            {
+                foreach (BEPastZan row in rows)
+                {
+                    Ok(BCFactory.Instance.CreateBCPastZan().Modify(row));
+                }
+            }
+            finally
+            {
+                BCCommonFactory.Instance.CreateBCExclusiveRecord().BatchUnlock(new List<BEExclusiveRecord> { all });
+            }
+        }
+
+        /// <summary>
         /// システムの利用者を登録します (データ領域の利用者にするには、そのあと BCAreaUser.Create)。
         /// </summary>
         internal static void AddSystemUser(string userId)

@@ -4,6 +4,7 @@ using System.Linq;
 using TORMETO.Acc.BusinessComponent;
 using TORMETO.Acc.BusinessEntity;
 using TORMETO.BaseFramework;
+using TORMETO.Tests.Jobs.J1J2;
 using Xunit;
 
 namespace TORMETO.Tests.Jobs.J9
@@ -56,7 +57,7 @@ namespace TORMETO.Tests.Jobs.J9
         public void FinancialStatementsPeriodPrevious_PreviousYearColumnShowsThePastBalances()
         {
             // 前期（過年度 1 年前）の実績: 期首 現金 700、4 月 売上高 400・仕入高 250
-            m_Area.PastZan(new BEPastZan { YearBefore = YearBefore.Before1Year, JournalClass = JournalClass.Kisyu, KmkId = m_Area.Kmk("111").Id, Money = 700m, DrCrMode = DrCrMode.Dr },
+            JobDataArea.PastZan(new BEPastZan { YearBefore = YearBefore.Before1Year, JournalClass = JournalClass.Kisyu, KmkId = m_Area.Kmk("111").Id, Money = 700m, DrCrMode = DrCrMode.Dr },
                 new BEPastZan { YearBefore = YearBefore.Before1Year, Month = 4, KmkId = m_Area.Kmk("611").Id, Money = 400m, DrCrMode = DrCrMode.Cr },
                 new BEPastZan { YearBefore = YearBefore.Before1Year, Month = 4, KmkId = m_Area.Kmk("711").Id, Money = 250m, DrCrMode = DrCrMode.Dr });
 
