@@ -127,6 +127,13 @@ namespace TORMETO.Acc.BusinessComponent
             // true the list is never read.
             BEZanCalcCondition zanCalcCondition = CreateZanCalcCondition(beCondition, null, true);
             var resultZan = BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(zanCalcCondition, ctx.Comp);
+            if (resultZan.Status == BusinessStatus.NG)
+            {
+                result.SetErrorInfo(resultZan.ErrorCode.Substring(8), resultZan.ErrorMessage);
+                result.InnerResult = resultZan;
+
+                return result;
+            }
             // The balances are keyed by HojoId, so the calculation must return at most one row per
             // sub-account or ToDictionary throws.
             var zanCalcDictionary = resultZan.Target.ToDictionary(zan => zan.HojoId);
