@@ -619,6 +619,8 @@ namespace TORMETO.Acc.BusinessComponent
             // The session is switched to the named data area before the company record is read.
             BPContext context = CallContextAccessor.GetBPContext();
             context.OpenSession();
+            try
+            {
 
             context.ChangeDatabase(dataAreaName);
 
@@ -674,9 +676,12 @@ namespace TORMETO.Acc.BusinessComponent
                 result.BusinessValue = true;
             }
 
-            context.CloseSession();
-
             return result;
+            }
+            finally
+            {
+                context.CloseSession();
+            }
         }
 
         /// <summary>
