@@ -110,10 +110,9 @@ namespace TORMETO.Acc.BusinessComponent {
 			}
 			var condition = new BECommonDataAreaCondition() { Name = this.TargetName };
 			var source = BCCommonFactory.Instance.CreateBCCommonDataArea().Find(condition).Target;
-			// This indexes the first element without checking the count. An empty result therefore
-			// throws instead of returning false, and false comes only when the first element is
-			// itself null.
-			this.Source = source[0];
+			// An empty result leaves Source null, so false is returned when no data area with the
+			// name exists or when the first element is itself null.
+			this.Source = source.FirstOrDefault();
 			return this.Source != null;
 		}
 
