@@ -130,6 +130,13 @@ namespace TORMETO.Acc.BusinessComponent
             var zanResultForNormal = BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(
                                             zanCondition,
                                             context.Comp);
+            if (zanResultForNormal.Status == BusinessStatus.ApplicationError)
+            {
+                result.SetErrorInfo(zanResultForNormal.ErrorCode.Substring(8),
+                                    zanResultForNormal.ErrorMessage);
+                result.InnerResult = zanResultForNormal;
+                return result;
+            }
 
             // The second calculation runs with Normal and the Nessai type. Its ZenZanMoney values
             // build the brought-forward row.
@@ -137,6 +144,13 @@ namespace TORMETO.Acc.BusinessComponent
             var zanResultForCarried = BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(
                                             zanCondition,
                                             context.Comp);
+            if (zanResultForCarried.Status == BusinessStatus.ApplicationError)
+            {
+                result.SetErrorInfo(zanResultForCarried.ErrorCode.Substring(8),
+                                    zanResultForCarried.ErrorMessage);
+                result.InnerResult = zanResultForCarried;
+                return result;
+            }
 
             result = this.CalcOutput(zanResultForNormal.Target, zanResultForCarried.Target, authorityKmkMasterResult.Target);
             return result;
