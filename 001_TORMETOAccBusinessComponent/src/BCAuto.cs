@@ -167,6 +167,9 @@ namespace TORMETO.Acc.BusinessComponent
                     return false;
                 });
 
+            if (exist)
+                return result;
+
             var beAutoRegistedList = new List<BEAuto>();
 		    try
 		    {
