@@ -107,6 +107,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 result.SetErrorInfo(cacher.Result.ErrorCode.Substring(8), cacher.Result.ErrorMessage);
                 result.InnerResult = cacher.Result;
+                bPContext.CloseSession();
                 return result;
             }
             // CarryingOverMode decides below whether consumption-tax settlement is included in the
@@ -114,6 +115,7 @@ namespace TORMETO.Acc.BusinessComponent
             // exception.
             if (context.Comp.CarryingOverMode == CarryingOverMode.None)
             {
+                bPContext.CloseSession();
                 throw new TormetoBCException("前期からの消費税の更新方法が不明です。", EventLogEntryType.Error);
             }
             // Runs inside the previous-area session, so this reads the previous period's company
@@ -123,6 +125,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 result.SetErrorInfo(prevComp.ErrorCode.Substring(8), prevComp.ErrorMessage);
                 result.InnerResult = prevComp;
+                bPContext.CloseSession();
                 return result;
             }
             // Previous-period closing balances. The second argument is true only in
@@ -132,6 +135,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 result.SetErrorInfo(balanceBroughtForward.ErrorCode.Substring(8), balanceBroughtForward.ErrorMessage);
                 result.InnerResult = balanceBroughtForward;
+                bPContext.CloseSession();
                 return result;
             }
             BusinessEntityResult<List<BEKmk>> prevKmkFindResult = BCFactory.Instance.CreateBCKmk().Find(new BEKmkCondition {
@@ -143,6 +147,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 result.SetErrorInfo(prevKmkFindResult.ErrorCode.Substring(8), prevKmkFindResult.ErrorMessage);
                 result.InnerResult = prevKmkFindResult;
+                bPContext.CloseSession();
                 return result;
             }
             BusinessEntityResult<List<BEHojoSimple>> prevHojoFindResult = BCFactory.Instance.CreateBCHojo().FindSimple(new BEHojoCondition {
@@ -152,6 +157,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 result.SetErrorInfo(prevHojoFindResult.ErrorCode.Substring(8), prevHojoFindResult.ErrorMessage);
                 result.InnerResult = prevHojoFindResult;
+                bPContext.CloseSession();
                 return result;
             }
             BusinessEntityResult<List<BEBu>> prevBuFindResult = BCFactory.Instance.CreateBCBu().Find(new BEBuCondition {
@@ -161,6 +167,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 result.SetErrorInfo(prevBuFindResult.ErrorCode.Substring(8), prevBuFindResult.ErrorMessage);
                 result.InnerResult = prevBuFindResult;
+                bPContext.CloseSession();
                 return result;
             }
             // Leaves the previous area. The caches are synced again so the following ByCache finds
@@ -703,6 +710,8 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     return 0;
                 }
+                row1Code = string.Empty;
+                row2Code = string.Empty;
                 if (row1.CurrentHojo != null)
                 {
                     row1Code = row1.CurrentHojo.Code;
