@@ -1590,7 +1590,8 @@ namespace TORMETO.Acc.BusinessComponent
 
             result.Target = methodContext.Source;
             result.ExclusiveRecord = methodContext.ExclusiveRecord;
-            // IsRepeatedLock is not copied here, unlike GetBank.
+            // Tells the caller whether the lock was already held, as in GetBank.
+            result.IsRepeatedLock = methodContext.IsRepeatedLock;
             return result;
         }
 
