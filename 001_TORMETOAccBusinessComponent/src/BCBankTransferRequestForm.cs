@@ -993,7 +993,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 var accountBankBind = (
                 accountBindTransfer.Exists(
-                                              tr => tr.Id == detail.DrHojo.HojoUnionId)
+                                              tr => tr.HojoUnionId == detail.DrHojo.HojoUnionId)
                                               && detail.DrHojo.BankTransferMode == BankTransferMode.Header);
                 var select = bankTransferId != 0
                                             && detail.DrHojo.HojoUnionId == hojoUnionId
