@@ -230,8 +230,8 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             /// <summary>
-            /// Writes the merged balance only to the natural-side field and leaves the opposite
-            /// field as it is. For example, a debit account with source Dr 100 Cr 30 and
+            /// Writes the merged balance to the natural-side field and clears the opposite
+            /// field. For example, a debit account with source Dr 100 Cr 30 and
             /// destination Dr 50 Cr 0 ends up with destination Dr 120 Cr 0.
             /// </summary>
             protected IDateZan AdjustAfterTransferEntity(IDateZan sourceDateZan, IDateZan destinationDateZan, DrCrMode drCrMode)
@@ -241,10 +241,12 @@ namespace TORMETO.Acc.BusinessComponent
                     //借方科目
                     case DrCrMode.Debit:
                         destinationDateZan.DrMoney = CalcTransferMoney(sourceDateZan.DrMoney, sourceDateZan.CrMoney, drCrMode) + CalcTransferMoney(destinationDateZan.DrMoney, destinationDateZan.CrMoney, drCrMode);
+                        destinationDateZan.CrMoney = decimal.Zero;
                         break;
                     //貸方科目
                     case DrCrMode.Credit:
                         destinationDateZan.CrMoney = CalcTransferMoney(sourceDateZan.DrMoney, sourceDateZan.CrMoney, drCrMode) + CalcTransferMoney(destinationDateZan.DrMoney, destinationDateZan.CrMoney, drCrMode);
+                        destinationDateZan.DrMoney = decimal.Zero;
                         break;
                     default:
                         return null;
@@ -266,10 +268,12 @@ namespace TORMETO.Acc.BusinessComponent
                     //借方科目
                     case DrCrMode.Debit:
                         destinationFcInfo.DrFCMoney = CalcTransferMoney(sourceFcInfo.DrFCMoney, sourceFcInfo.CrFCMoney, drCrMode) + CalcTransferMoney(destinationFcInfo.DrFCMoney, destinationFcInfo.CrFCMoney, drCrMode);
+                        destinationFcInfo.CrFCMoney = decimal.Zero;
                         return destinationFcInfo;
                     //貸方科目
                     case DrCrMode.Credit:
                         destinationFcInfo.CrFCMoney = CalcTransferMoney(sourceFcInfo.DrFCMoney, sourceFcInfo.CrFCMoney, drCrMode) + CalcTransferMoney(destinationFcInfo.DrFCMoney, destinationFcInfo.CrFCMoney, drCrMode);
+                        destinationFcInfo.DrFCMoney = decimal.Zero;
                         return destinationFcInfo;
                     default:
                         return null;
