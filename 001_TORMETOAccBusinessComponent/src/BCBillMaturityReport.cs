@@ -248,6 +248,7 @@ namespace TORMETO.Acc.BusinessComponent
                 if (!syncCacher.SyncCacheLocalMasters())
                 {
                     methodContext.SetAccConstraintError(syncCacher.Result);
+                    bpContext.CloseSession();
                     return result;
                 }
                 AccLog.Lap("前期のマスター同期完了");
@@ -261,6 +262,7 @@ namespace TORMETO.Acc.BusinessComponent
                 if (previousAreaKmkResult.Status == BusinessStatus.Error)
                 {
                     methodContext.SetAccConstraintError(previousAreaKmkResult);
+                    bpContext.CloseSession();
                     return result;
                 }
                 Dictionary<int, BEKmk> previousAreaKmkDictionary = previousAreaKmkResult.Target.ToDictionary(kmk => kmk.Id);
@@ -271,6 +273,7 @@ namespace TORMETO.Acc.BusinessComponent
                 if (previousAreaHojoSimpleResult.Status == BusinessStatus.Error)
                 {
                     methodContext.SetAccConstraintError(previousAreaHojoSimpleResult);
+                    bpContext.CloseSession();
                     return result;
                 }
                 AccLog.Lap("前期の補助科目の取得完了");
