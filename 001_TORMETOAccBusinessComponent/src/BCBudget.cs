@@ -3212,9 +3212,9 @@ namespace TORMETO.Acc.BusinessComponent
                     return searchResult;
                 }
 
-                // AddRemCore returns the department's summaries with the new one included. Index 0
-                // is the new item only when its order is 1 and the list has no other entries.
-                searchResult.Target = addResult.Target[0];
+                // AddRemCore returns the department's summaries with the new one included. The new
+                // item in that list is the instance passed in, with its final order set.
+                searchResult.Target = remItem;
             }
 
             return searchResult;
