@@ -483,6 +483,8 @@ namespace TORMETO.Acc.BusinessComponent
                 }
             });
 
+            if (pastPeriodDateList.Count == 0) { return null; }
+
             //使用会計
             condition.YearBefore = YearBefore.Previous;
             //前年期間
