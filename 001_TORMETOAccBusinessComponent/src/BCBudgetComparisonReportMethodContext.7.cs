@@ -492,17 +492,29 @@ namespace TORMETO.Acc.BusinessComponent
 
                 this.m_Condition = condition;
                 this.m_KmkList = new List<BEKmk>(kmkCollection);
-                // Keyed by account ID alone, without the paper type. ToDictionary throws if two
-                // account rows share an ID.
+                // Keyed by account ID alone, without the paper type. When account rows share an ID,
+                // one that has money is kept if there is one, else the first.
                 this.m_BudgetAnalysisReportKmkDictionary = reportCollection
                     .Where(delegate(BETrialBalanceAxisBaseBudgetAnalysisReport report)
                     {
                         return report.DisplayItemType == DisplayItemType.Kmk;
                     })
-                    .ToDictionary(delegate(BETrialBalanceAxisBaseBudgetAnalysisReport budgetReport)
+                    .GroupBy(delegate(BETrialBalanceAxisBaseBudgetAnalysisReport budgetReport)
                     {
                         return budgetReport.Kmk.Id;
-                    });
+                    })
+                    .ToDictionary(
+                        delegate(IGrouping<int, BETrialBalanceAxisBaseBudgetAnalysisReport> group)
+                        {
+                            return group.Key;
+                        },
+                        delegate(IGrouping<int, BETrialBalanceAxisBaseBudgetAnalysisReport> group)
+                        {
+                            return group.FirstOrDefault(delegate(BETrialBalanceAxisBaseBudgetAnalysisReport budgetReport)
+                            {
+                                return budgetReport.ExistsMoney();
+                            }) ?? group.First();
+                        });
             }
 
             #endregion
