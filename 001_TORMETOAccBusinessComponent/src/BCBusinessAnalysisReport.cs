@@ -819,8 +819,12 @@ namespace TORMETO.Acc.BusinessComponent
                     else
                     {
                         // 計算行の金額一覧から分析項目の金額を取得できなかった場合は置き換えない
-                        BEBusinessAnalysisMonthlyItem monthlyItem = analysisCalculationMonthlyList.Find(mcalc => mcalc.Id == targetItem.Id)
-                                            .ItemList.Find(mcalcList => mcalcList.ColumnNumber == columnNumber);
+                        BEBusinessAnalysisCalculationMonthly calculationMonthly = analysisCalculationMonthlyList.Find(mcalc => mcalc.Id == targetItem.Id);
+                        if (calculationMonthly == null)
+                        {
+                            continue;
+                        }
+                        BEBusinessAnalysisMonthlyItem monthlyItem = calculationMonthly.ItemList.Find(mcalcList => mcalcList.ColumnNumber == columnNumber);
                         if (monthlyItem == null)
                         {
                             continue;
