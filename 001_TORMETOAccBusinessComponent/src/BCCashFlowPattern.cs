@@ -769,9 +769,9 @@ namespace TORMETO.Acc.BusinessComponent
                         throw;
                 }
 
-                // The context was built on a plain BusinessResult, and the error result is cast to
-                // the header result type only to return it.
-                return (BusinessEntityResult<BECashFlowHeader>)methodContext.SetConstraintError(resultConstraintReferenceTo);
+                // The context was built on a plain BusinessResult, and the error result is returned
+                // as that type.
+                return (BusinessResult)methodContext.SetConstraintError(resultConstraintReferenceTo);
             }
 
             return businessResult;
