@@ -409,6 +409,7 @@ namespace TORMETO.Acc.BusinessComponent
             result = context.CheckConstraint(new ConstraintBeginAllLocksAssociatedData());
             if (result.Status == BusinessStatus.Error)
             {
+                context.Unlocks();
                 return result;
             }
 
@@ -421,6 +422,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 context.SetConstraintError(receiveResult.ErrorCode.Substring(8, 3), receiveResult.ErrorMessage);
                 result.InnerResult = receiveResult;
+                context.Unlocks();
                 return result;                
             }
 
@@ -433,6 +435,7 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     result.SetErrorInfo(receiveResult.ErrorCode.Substring(8, 3), receiveResult.ErrorMessage);
                     result.InnerResult = receiveResult;
+                    context.Unlocks();
                     return result;
                 }
             }
