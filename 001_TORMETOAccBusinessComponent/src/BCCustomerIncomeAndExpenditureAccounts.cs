@@ -101,6 +101,12 @@ namespace TORMETO.Acc.BusinessComponent
             hojoIdList = context.CommonHojoList.ConvertAll(hojo => hojo.Id);
             BEZanCalcCondition calcCondition = CreateZanCalcCondition(beCondition, context.Comp.BuManageMode, hojoIdList, true);
             BusinessEntityResult<List<BEZanCalc>> zanInfo = BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(calcCondition, context.Comp);
+            if (zanInfo.Status == BusinessStatus.ApplicationError)
+            {
+                beResult.SetErrorInfo(zanInfo.ErrorCode.Substring(8), zanInfo.ErrorMessage);
+                beResult.InnerResult = zanInfo;
+                return beResult;
+            }
             // Account masters are joined onto the balances before CalcOutput, which reads zan.Kmk
             // for lock state, department group type and DrCrMode.
             zanInfo.Target.Join(kmkResult.Target);
