@@ -104,6 +104,12 @@ namespace TORMETO.Acc.BusinessComponent
             //残高取得
             BEZanCalcCondition zanCondition = CreateZanCalcCondition(beCondition, mc.Comp.BuManageMode, false);
             var zanList = BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(zanCondition, mc.Comp);
+            if (zanList.Status == BusinessStatus.Warning)
+            {
+                biResult.SetErrorInfo(zanList.ErrorCode.Substring(8), zanList.ErrorMessage);
+                biResult.InnerResult = zanList;
+                return biResult;
+            }
 
             //出力対象算出
             biResult.Target.AddRange(CalcOutput(beCondition, kmkList.Target, zanList.Target, mc.Comp));
