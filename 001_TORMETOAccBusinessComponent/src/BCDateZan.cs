@@ -574,6 +574,10 @@ namespace TORMETO.Acc.BusinessComponent
 				if (beKmk.IsGroupType(KmkAttributeGroupType.DepositBalance)
 						|| beKmk == kurikosiKmk)
 				{
+					if (kurikosiKmk == null)
+					{
+						return;
+					}
 					BEDateZan kurikoshiZan = null;
 					if (kurikoshiZanList.ContainsKey(beDateZan.BuId))
 					{
