@@ -502,14 +502,14 @@ namespace TORMETO.Acc.BusinessComponent
         private bool ValidateExchangeDifference(List<BEExchangeDataReport> exchangeDataReportList)
         {
             // The total row is left out because only single-row differences become voucher lines.
-            // A difference above 99,999,999,999 fails the check.
+            // A difference above 9,999,999,999 fails the check.
             var hasOverflow = exchangeDataReportList.Where(report => report.Type == DataType.Normal).ToList().Exists(
                 report =>
                 {
                     var exchangeDifferenceDr = report.ExchangeDifferenceDr.GetValueOrDefault();
                     var exchangeDifferenceCr = report.ExchangeDifferenceCr.GetValueOrDefault();
-                    if (exchangeDifferenceDr > 99999999999 || exchangeDifferenceDr < -9999999999
-                    || exchangeDifferenceCr > 99999999999 || exchangeDifferenceCr < -9999999999)
+                    if (exchangeDifferenceDr > 9999999999 || exchangeDifferenceDr < -9999999999
+                    || exchangeDifferenceCr > 9999999999 || exchangeDifferenceCr < -9999999999)
                     {
                         return true;
                     }
