@@ -244,9 +244,12 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.RetrieveForeignCurrency();
             methodContext.RetrieveMonthRange();
             List<BEPastMonthRange> pastMonthRangeList = new List<BEPastMonthRange>();
+            BEExchangeRate sourceRate = (BEExchangeRate)methodContext.Source;
             if (beExchangeRate.Unit == ExchangeRateUnit.YearlyExchangeRate)
             {
-                if (beExchangeRate.ExchangeRateEntryList.Exists(entry => entry.PreviousPeriodRate))
+                if (beExchangeRate.ExchangeRateEntryList.Exists(entry => entry.PreviousPeriodRate)
+                    || (sourceRate.Unit == beExchangeRate.Unit
+                        && sourceRate.ExchangeRateEntryList.Exists(entry => entry.PreviousPeriodRate)))
                 {
                     methodContext.RetrievePastCompTermBefore1Year();
                     pastMonthRangeList.AddRange(methodContext.PastCompTermBefore1Year.PastMonthRangeList);
