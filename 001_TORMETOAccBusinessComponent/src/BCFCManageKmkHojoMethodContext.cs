@@ -515,9 +515,9 @@ namespace TORMETO.Acc.BusinessComponent
                 }
 
                 BEHojoSimple beHojoSimple;
-                // A sub-account that is not found passes silently. Error 007 is raised only when a
-                // found sub-account belongs to a different account than KmkId.
-                if (bcMethodContext.HojoDictionary.TryGetValue(being.HojoId, out beHojoSimple) && being.KmkId != beHojoSimple.KmkId)
+                // Error 007 is raised when the sub-account is not found or when it
+                // belongs to a different account than KmkId.
+                if (!bcMethodContext.HojoDictionary.TryGetValue(being.HojoId, out beHojoSimple) || being.KmkId != beHojoSimple.KmkId)
                 {
                     methodContext.SetConstraintError("007", ErrorMessageConstraint.GetNotExistRefMasterMessage1("外貨管理科目・補助", "補助科目"));
                     return;
