@@ -465,7 +465,8 @@ namespace TORMETO.Acc.BusinessComponent
                     }
                 }
                 //計算行に判定グループを設定
-                SetGroupTypeList(new List<BEFinancialStatementsAxis>() { calculationAxis }, layout);
+                if (calculationAxis != null)
+                    SetGroupTypeList(new List<BEFinancialStatementsAxis>() { calculationAxis }, layout);
             }
            
             /// <summary>
