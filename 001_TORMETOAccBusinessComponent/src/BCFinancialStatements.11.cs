@@ -254,6 +254,10 @@ namespace TORMETO.Acc.BusinessComponent
                         return;
                     }
                     var adjustLayout = layoutList.LastOrDefault(pred => pred.Id < layout.Id);
+                    if (adjustLayout == null)
+                    {
+                        return;
+                    }
                     layoutList
                         .FindAll(match => match.OrderNumber == adjustLayout.OrderNumber)
                         .ForEach(adjust => adjust.Layer = adjust.Layer / 10 * 10 + layerSingledigit);
