@@ -118,6 +118,11 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="axis">決算書集計軸</param>
 		private void SetDiffMoneyAndRatio(BookType bookType, BEFinancialStatementsAxis axis)
 		{
+			if (axis == null)
+			{
+				return;
+			}
+
 			// Only normal books get a difference and ratio. Other book types keep whatever values
 			// the axis already has.
 			switch (bookType)
@@ -139,7 +144,7 @@ namespace TORMETO.Acc.BusinessComponent
 					}
 
 					// ０除算を防ぐ
-					if (axis.Money1 == decimal.Zero)
+					if (axis.Money1 == null || axis.Money1 == decimal.Zero)
 					{
 						// 前期末残高が０の場合は、比率を出力しない。
 						axis.Ratio = null;
