@@ -186,9 +186,12 @@ namespace TORMETO.Acc.BusinessComponent
                         break;
                 }
 
-                // From here on, the row type always comes from the axis. SetMoneyForKmkSE may
-                // already have remapped it to the occurring type.
-                feData.SERowType = axis.SeRowType;
+                // From here on, the row type comes from the axis, except for the current-year
+                // profit row. SetMoneyForKmkSE may already have remapped it to the occurring type.
+                if (axis.DisplayItemType != FsDisplayItemType.IntegratedChangeInNetAssets)
+                {
+                    feData.SERowType = axis.SeRowType;
+                }
 
                 if (result)
                 {
