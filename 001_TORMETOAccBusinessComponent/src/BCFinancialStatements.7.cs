@@ -235,8 +235,8 @@ namespace TORMETO.Acc.BusinessComponent
                     });
                     break;
                 case SERowType.BringForward:       //繰越
-                    // BringForward ignores is0Yen: a zero carried-forward row never prints here.
-                    isOutput = axis.Money1 != decimal.Zero;
+                    // BringForward prints when is0Yen is set or its amount is non-zero.
+                    isOutput = (is0Yen || axis.Money1 != decimal.Zero) ? true : false;
                     break;
             }
             return isOutput;
