@@ -377,7 +377,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <returns>処理結果を保持した[決算書ヘッダー]を返却します。</returns>
     /// <remarks>Acc.BusinessComponent.Exceptions.VersionMismatchException 例外が発生する可能性があります。</remarks>
     [MethodExceptionAttribute(ExceptionVerbType.Update, ErrCode = ErrCode + "703900")]
-    [TransactionSupport(TransactionMode.ReadOnly)]
+    [TransactionSupport(TransactionMode.Required)]
     AccBusinessEntityResult<BEFinancialStatementsHeader> IBCFinancialStatementsPatternInternal.Initialize_Internal(BEFinancialStatementsHeader beFinancialStatementsHeader)
     {
       //実行結果
@@ -423,8 +423,8 @@ namespace TORMETO.Acc.BusinessComponent
 
         //決算書パターン初期化SQLを実行する
         var subResult = ExecuteReInitScript(context, beFinancialStatementsHeader.Id);
-        // When the script fails, its result is nested in InnerResult and the method returns
-        // without unlocking.
+        // When the script fails, its result is nested in InnerResult. The constraint error that
+        // ExecuteReInitScript set has already released the context lock.
         if (subResult.Status == BusinessStatus.ERROR)
         {
           result.InnerResult = subResult;
@@ -454,9 +454,10 @@ namespace TORMETO.Acc.BusinessComponent
         var initializeContext = new BCFinancialStatementsPatternInitializeDataContext(result, MethodCode_Initialize_Internal);
         result.InnerResult = initializeContext.InitializeData(beFinancialStatementsHeader.Pattern);
         // A warning or error from the data import ends the call early, leaving the header changes
-        // in place and the context lock unreleased.
+        // in place after releasing the context lock.
         if (initializeContext.isWarnError(result.InnerResult))
         {
+          context.Unlock();
           return result;
         }
       }
