@@ -405,7 +405,7 @@ namespace TORMETO.Acc.BusinessComponent
 					case BookType.KoudouCostManufacturingCostList:
 						{
 							// Find returns null when no new title set has the same book type and
-							// name, and reading .Id then throws. Several old entries may point to
+							// name, and that old id is then left out. Several old entries may point to
 							// the same new id, but each old id can appear only once because
 							// Dictionary.Add rejects a duplicate key.
 							var manyToOneItem = newTitleSetList.Find((newItem) =>
@@ -413,7 +413,10 @@ namespace TORMETO.Acc.BusinessComponent
 								return oldTitle.BookType == newItem.BookType
 									&& StringTool.Equals(oldTitle.Name, newItem.Name, collationType);
 							});
-							result.Add(oldTitle.Id, manyToOneItem.Id);
+							if (manyToOneItem != null)
+							{
+								result.Add(oldTitle.Id, manyToOneItem.Id);
+							}
 							break;
 						}
 					default:
