@@ -376,6 +376,7 @@ namespace TORMETO.Acc.BusinessComponent
             // on FK_Kmk_* if an account still refers to a deletable item.
             AccBusinessResult bKmkResult = BCFactory.Instance.CreateBCKmkInternal().UpdateFinancing_Internal();
             if (bKmkResult.Status == BusinessStatus.Error) {
+                methodContext.SetConstraintError(bKmkResult.ErrorCode.Substring(8), bKmkResult.ErrorMessage);
                 bResult.InnerResult = bKmkResult;
                 return bResult;
             }
