@@ -73,6 +73,21 @@ namespace TORMETO.Acc.BusinessComponent
             BusinessEntityResult<List<BEFinancingLayout>> result2 = BCFactory.Instance.CreateBCFinancingPattern().FindLayout(condition2);
             BusinessEntityResult<List<BEFinancingEdit>> result3 = BCFactory.Instance.CreateBCFinancingPatternInternal().FindEdit_Internal(condition2);
             BusinessEntityResult<List<BEFinancingItem>> result4 = BCFactory.Instance.CreateBCFinancingItem().Find(null);
+            if (result2.Status == BusinessStatus.Error)
+            {
+                target.SetErrorInfo(result2.ErrorCode, result2.ErrorMessage);
+                return target;
+            }
+            if (result3.Status == BusinessStatus.Error)
+            {
+                target.SetErrorInfo(result3.ErrorCode, result3.ErrorMessage);
+                return target;
+            }
+            if (result4.Status == BusinessStatus.Error)
+            {
+                target.SetErrorInfo(result4.ErrorCode, result4.ErrorMessage);
+                return target;
+            }
             List<BEFundsCalcJournal> journalList = TORMETO.Acc.DataAccess.DAFactory.Instance.CreateDAFunds().SelectFinancingMonthly(accCondition, context.Comp.StartDate);
             // Accounts are attached to journal rows and balance rows before the calculation. Both
             // lists use the same account list, loaded with the company's default attribute
