@@ -362,7 +362,7 @@ namespace TORMETO.Acc.BusinessComponent
             // 残高条件クラスの生成
             BEZanCalcCondition condition = CreateZanCalcCondition(isKmkZan, beCondition);
 
-            // A failed balance calculation is not checked here; only the rows in Target are used.
+            // A failed balance calculation raises an exception; only the rows in Target are used.
             List<BEZanCalc> zanList = new List<BEZanCalc>();
 
             // 科目IDリストの指定がある場合
@@ -392,6 +392,10 @@ namespace TORMETO.Acc.BusinessComponent
                     // 勘定残高を計算
                     BusinessEntityResult<List<BEZanCalc>> calcResult =
                         BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(condition, masterManager.Comp);
+                    if (calcResult.Status == BusinessStatus.Error)
+                    {
+                        throw new InvalidOperationException(calcResult.ErrorMessage);
+                    }
 
                     if (calcResult.Target.Count > 0)
                     {
@@ -406,6 +410,10 @@ namespace TORMETO.Acc.BusinessComponent
                 // 勘定残高を計算
                 BusinessEntityResult<List<BEZanCalc>> calcResult =
                     BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(condition, masterManager.Comp);
+                if (calcResult.Status == BusinessStatus.Error)
+                {
+                    throw new InvalidOperationException(calcResult.ErrorMessage);
+                }
 
                 if (calcResult.Target.Count > 0)
                 {
@@ -991,16 +999,15 @@ namespace TORMETO.Acc.BusinessComponent
                 BusinessEntityResult<List<int>> kmkZanResult = existsKmkZanFunc(kmkZanCalcCondition);
                 if (kmkZanResult.Status == BusinessStatus.Error)
                 {
-                    // On an error, the IDs found in earlier blocks are still returned, and the
-                    // error itself is not passed to the caller.
-                    return kmkIdListInZan;
+                    // On an error, no partial ID list is returned; the error is raised instead.
+                    throw new InvalidOperationException(kmkZanResult.ErrorMessage);
                 }
 
                 // 外貨残高存在チェック
                 BusinessEntityResult<List<int>> kmkFCZanResult = existsKmkZanFunc(kmkFCZanClacCondition);
                 if (kmkFCZanResult.Status == BusinessStatus.Error)
                 {
-                    return kmkIdListInZan;
+                    throw new InvalidOperationException(kmkFCZanResult.ErrorMessage);
                 }
 
                 // Union removes duplicates within a block. IDs in different blocks come from
