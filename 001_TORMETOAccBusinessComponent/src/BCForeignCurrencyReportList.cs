@@ -939,8 +939,8 @@ namespace TORMETO.Acc.BusinessComponent
             CalcWayForZanCalc calcWay = isKmkZan ? CalcWayForZanCalc.Plain : CalcWayForZanCalc.ExcludeStartDate | CalcWayForZanCalc.IgnoreKmkUsage;
             
             CalcTypeForZanCalcFlags calcTypes = CalcTypeForZanCalcFlags.MainLedger;
-            // NotCount_Carrayover adds the carryover flag to the main ledger data.
-            if (beCondition.CalcType == CalcType.NotCount_Carrayover)
+            // Every calc type except NotCount_Carrayover adds the carryover flag to the main ledger data.
+            if (beCondition.CalcType != CalcType.NotCount_Carrayover)
             {
                 calcTypes |= CalcTypeForZanCalcFlags.Carrayover;
             }
