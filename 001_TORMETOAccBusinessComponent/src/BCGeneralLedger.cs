@@ -685,7 +685,7 @@ namespace TORMETO.Acc.BusinessComponent
                         AccLog.Lap("次科目　BCGeneralLedger FindNeighbor() 制約チェック完了");
 
                         // 科目か補助科目か(true:科目、false:補助科目)
-                        bool isKmk = (type == GeneralLedgerFindIdType.Kaikei || type == GeneralLedgerFindIdType.Cash || type == GeneralLedgerFindIdType.Bank || type == GeneralLedgerFindIdType.FD);
+                        bool isKmk = (type == GeneralLedgerFindIdType.Kaikei || type == GeneralLedgerFindIdType.Cash || type == GeneralLedgerFindIdType.Bank || type == GeneralLedgerFindIdType.FD || type == GeneralLedgerFindIdType.FDWithAdditionalColumns);
 
                         // 部マスタ
                         List<BEBu> buList = null;
