@@ -336,9 +336,9 @@ namespace TORMETO.Acc.BusinessComponent
             var daHojo = DAFactory.Instance.CreateDAHojo();
             try
             {
-                // The second argument is true when the union list is not empty. This lets the data
+                // The second argument is true when another sub-account shares the union. This lets the data
                 // access layer treat the shared union rows differently from a lone sub-account.
-                daHojo.Delete(target, commonHojoList.Count > 0);
+                daHojo.Delete(target, commonHojoList.Any(commonHojo => commonHojo.Id != beHojo.Id));
             }
             catch (ReferenceConstraintException refEx)
             {
