@@ -292,17 +292,37 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 補助科目条件に対する制約チェック処理を追加する。
             context.Constraints.Add(new ExceptionConstraintConditionSpec());
+            context.Constraints.Add(new ExceptionConstraintHojoPreviousArea());
+            context.Constraints.Add(new ConstraintExistPreviousDataArea(ConstraintExistPreviousDataArea.CheckType.Condition));
 
-            // Only the condition specification is checked. Counts always use the current area,
-            // because AreaType has no effect here.
+            // The checks and the area switch follow the same order as in Find, so the same rules
+            // apply.
             result = (BusinessIntResult)context.CheckConstraints();
             if (result.Status == BusinessStatus.Error)
             {//制約エラーまたは例外発生
                 return result;
             }
 
-            // 補助科目情報数取得処理
-            result.BusinessValue = DAFactory.Instance.CreateDAHojo().SelectCount(beCondition);
+            // 呼び出し元が前期補助を要求した場合、BPがそれを反映します。
+            var bpcontext = CallContextAccessor.GetBPContext();
+            if (beCondition != null && beCondition.AreaType == AreaType.Previous)
+            {
+                bpcontext.ChangeDatabase(context.Comp.PreviousAreaName);
+            }
+
+            try
+            {
+                // 補助科目情報数取得処理
+                result.BusinessValue = DAFactory.Instance.CreateDAHojo().SelectCount(beCondition);
+            }
+            finally
+            {
+                // 前期補助科目へのデータエリア変更を元に戻します。
+                if (beCondition != null && beCondition.AreaType == AreaType.Previous)
+                {
+                    bpcontext.ChangeBackDatabase();
+                }
+            }
 
             // 終了
             return result;
