@@ -115,7 +115,7 @@ namespace TORMETO.Acc.BusinessComponent
                         // are padded here.
                         BEMasterLog beMasterLog = new BEMasterLog
                         {
-                            Kind = MasterLogKind.Kamoku,
+                            Kind = MasterLogKind.Hojo,
                             Type = MasterLogType.Update,
                             NewCode = target.Code,
                             NewName = target.Name,
