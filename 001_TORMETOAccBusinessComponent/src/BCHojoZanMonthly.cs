@@ -1122,9 +1122,13 @@ namespace TORMETO.Acc.BusinessComponent
 						// 残集計内部メソッドを呼ぶ
 						BusinessEntityResult<List<int>> iterationResult = BCFactory.Instance.CreateBCZanCalcInternal().ExistsKmkZanMonthly_Internal(zanCondition, beXComp, pastCompTermList);
 
-						// A failed existence check is treated like no data and skips the
-						// department instead of returning the error.
-						if ((iterationResult.Status == BusinessStatus.Error) || iterationResult.Target.Count <= 0)
+						// A failed existence check stops the search with an exception; a
+						// department with no data is skipped.
+						if (iterationResult.Status == BusinessStatus.Error)
+						{
+							throw new InvalidOperationException(iterationResult.ErrorMessage);
+						}
+						if (iterationResult.Target.Count <= 0)
 						{
 							return;
 						}
