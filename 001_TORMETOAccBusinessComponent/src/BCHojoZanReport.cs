@@ -116,8 +116,20 @@ namespace TORMETO.Acc.BusinessComponent
 
 			// 補助別の残高
 			var zanCalcResult = GetZanCalc(beCondition, methodContext.Comp, true);
+			if (zanCalcResult.Status == BusinessStatus.Error)
+			{
+				targetResult.SetErrorInfo(zanCalcResult.ErrorCode.Substring(8), zanCalcResult.ErrorMessage);
+				targetResult.InnerResult = zanCalcResult;
+				return targetResult;
+			}
 			// 科目残高（差異行の算出に用いる）
 			var kmkZanCalcResult = GetZanCalc(beCondition, methodContext.Comp, false);
+			if (kmkZanCalcResult.Status == BusinessStatus.Error)
+			{
+				targetResult.SetErrorInfo(kmkZanCalcResult.ErrorCode.Substring(8), kmkZanCalcResult.ErrorMessage);
+				targetResult.InnerResult = kmkZanCalcResult;
+				return targetResult;
+			}
 
 			targetResult = CalcOutput(beCondition, beHojoSimples.Target, zanCalcResult.Target, methodContext.Kmk, kmkZanCalcResult.Target);
 			return targetResult;
