@@ -682,7 +682,7 @@ namespace TORMETO.Acc.BusinessComponent
 			#region 分散データ伝票リンク情報の導入時確定処理
 
 			//	分散データ伝票リンク情報を作成済みかどうか
-			bool isHsDataCreated = beHsForUpdate.CreationTime != DateTimeExtension.Empty;
+			bool isHsDataCreated = mc.Source.CreationTime != DateTimeExtension.Empty;
 
 			BusinessEntityResult<List<BEHsJournalHeaderLinkInfo>> resultOfBC =
 				BCFactory.Instance.CreateBCHsJournalHeaderLinkInfoInternal().PrepareHsIntroduction_Internal(beHsForUpdate.Id, isHsDataCreated);
