@@ -123,16 +123,42 @@ namespace TORMETO.Acc.BusinessComponent
         public BusinessIntResult GetCount(BEKmkCondition beCondition)
         {
             BusinessIntResult result = new BusinessIntResult();
-            BCMethodContext context = new BCKmkMethodContext(result);
+            BCKmkMethodContext context = new BCKmkMethodContext(result);
             context.Condition = beCondition;
             context.MethodCode = MethodCode_GetCount;
             context.Constraints.Add(new ExceptionConstraintConditionSpec());
             result = context.CheckConstraints() as BusinessIntResult;
             if (result.Status == BusinessStatus.Error) return result;
-            // Unlike Find, this count passes beCondition as given. It neither switches to the
-            // previous-year database nor fills in a default pattern.
-            int count = DAFactory.Instance.CreateDAKmk().SelectCountJoinKmk(beCondition);
-            result.BusinessValue = count;
+            // Like Find, this count switches to the previous-year database when asked and fills in
+            // the default pattern when pattern 0 is given.
+            BPContext bpContext = CallContextAccessor.GetBPContext();
+            if (beCondition != null && beCondition.AreaType == AreaType.Previous)
+            {
+                if (context.Comp == null && !context.RetrieveComp()) return result;
+                bpContext.ChangeDatabase(context.Comp.PreviousAreaName);
+            }
+            try
+            {
+                BEKmkCondition condition = beCondition ?? new BEKmkCondition();
+                if (condition.Pattern == 0)
+                {
+                    if (condition.AreaType == AreaType.Previous)
+                    {
+                        context.Comp = null;
+                    }
+                    if (!context.RetrieveComp()) return result;
+                    condition.Pattern = context.Comp.DefaultKmkAttributePattern;
+                }
+                int count = DAFactory.Instance.CreateDAKmk().SelectCountJoinKmk(condition);
+                result.BusinessValue = count;
+            }
+            finally
+            {
+                if (beCondition != null && beCondition.AreaType == AreaType.Previous)
+                {
+                    bpContext.ChangeBackDatabase();
+                }
+            }
             return result;
         }
 
