@@ -191,11 +191,10 @@ namespace TORMETO.Acc.BusinessComponent
                     return;
                 }
 
-                // Short-circuit order: the lookups run only when TargetAttribute is not yet
-                // loaded. Returns only when both lookups fail. If exactly one lookup succeeds, the
-                // code goes on and reads both TargetAttribute and Comp.
-                if (bcContext.TargetAttribute == null
-                    && (bcContext.RetrieveKmkAttribute() == false && bcContext.RetrieveComp() == false))
+                // The attribute lookup runs only when TargetAttribute is not yet loaded. The
+                // company lookup always runs. Returns when either one fails.
+                if ((bcContext.TargetAttribute == null && bcContext.RetrieveKmkAttribute() == false)
+                    || bcContext.RetrieveComp() == false)
                 {
                     return;
                 }
