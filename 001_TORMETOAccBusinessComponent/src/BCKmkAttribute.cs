@@ -240,7 +240,15 @@ namespace TORMETO.Acc.BusinessComponent
                     return result;
                 }
 
-                DAFactory.Instance.CreateDAKmkAttribute().Update5PercentTaxClass();
+                try
+                {
+                    DAFactory.Instance.CreateDAKmkAttribute().Update5PercentTaxClass();
+                }
+                catch
+                {
+                    context.Unlock();
+                    throw;
+                }
             }
             finally
             {
@@ -252,8 +260,8 @@ namespace TORMETO.Acc.BusinessComponent
                 }
             }
 
-            // The sync log and context unlock run only when the update did not throw; the
-            // constraint-error return above skips them as well.
+            // The sync log runs only when the update did not throw; a failed update releases the
+            // context locks before rethrowing. The constraint-error return above skips both.
             DAFactory.Instance.CreateDAKmkAttribute().WriteSynclog_AllRecordUpdate();
             context.Unlock();
 
