@@ -156,9 +156,8 @@ namespace TORMETO.Acc.BusinessComponent
                 return false;
             }
 
-            // Indexing [0] requires a non-empty result; an empty list throws here instead of
-            // returning false.
-            if (areaRes.Target[0] == null)
+            // Indexing [0] requires a non-empty result; an empty list returns false.
+            if (areaRes.Target.Count == 0 || areaRes.Target[0] == null)
             {
                 return false;
             }
