@@ -179,7 +179,7 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     return BusinessResult;
                 }
-                logCreator.SetTaxClass(new List<BETaxClass>() { BeforeTaxClass, AfterTaxClass });
+                logCreator.SetTaxClass(new List<BETaxClass>() { BeforeTaxClass, AfterTaxClass }.GroupBy(taxClass => taxClass.Id).Select(group => group.First()));
             }
             else
             {
