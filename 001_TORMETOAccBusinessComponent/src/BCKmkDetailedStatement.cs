@@ -116,6 +116,12 @@ namespace TORMETO.Acc.BusinessComponent
             // * 残高計算
             //***********************
             var zanCalcResult = BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(zanCalcCondition, context.Comp);
+            if (zanCalcResult.Status == BusinessStatus.Error)
+            {
+                beResult.SetErrorInfo(zanCalcResult.ErrorCode.Substring(8), zanCalcResult.ErrorMessage);
+                beResult.InnerResult = zanCalcResult;
+                return beResult;
+            }
 
             //***********************
             // * 残高並び替え
