@@ -60,6 +60,10 @@ namespace TORMETO.Acc.BusinessComponent
         {
             if (PreviousAreaUser == null)
             {
+                //会社情報取得
+                if (RetrieveComp() == false)
+                    return false;
+
                 var res = BCFactory.Instance.CreateBCAreaUser().IsAreaUser(Comp.PreviousAreaName);
                 if (res.Status == BusinessStatus.Failed)
                 {
