@@ -115,7 +115,7 @@ namespace TORMETO.Acc.BusinessComponent
             // Using a HashSet turns each lookup into a constant-time check, so a large year-end
             // carryover avoids a repeated list search.
             var kmkIdSet = new HashSet<int>(m_KmkList.Select(kmk => kmk.Id));
-            var hojoIdSet = new HashSet<int>(m_HojoList.Select(hojo => hojo.Id));
+            var hojoIdSet = new HashSet<KeyValuePair<int, int>>(m_HojoList.Select(hojo => new KeyValuePair<int, int>(hojo.KmkId, hojo.Id)));
 
             return this.Targets.ConvertAll(beMLCardSetting =>
             {
@@ -126,10 +126,10 @@ namespace TORMETO.Acc.BusinessComponent
                     // link still carries over and just needs a new account chosen.
                     newEntity.KmkId = 0;
                 }
-                if (!hojoIdSet.Contains(newEntity.HojoId))
+                if (!hojoIdSet.Contains(new KeyValuePair<int, int>(newEntity.KmkId, newEntity.HojoId)))
                 {
-                    // HojoId is checked on its own against all Hojo ids, so a Hojo id that exists
-                    // under a different Kmk is still kept.
+                    // HojoId is checked together with the carried-over KmkId, so a Hojo id that exists
+                    // only under a different Kmk is cleared.
                     newEntity.HojoId = 0;
                 }
 
