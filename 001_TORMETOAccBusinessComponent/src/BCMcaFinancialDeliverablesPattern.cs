@@ -557,17 +557,22 @@ namespace TORMETO.Acc.BusinessComponent
                 return businessResult;
             }
 
-            // データ削除
-            this.DeleteMcaFinancialDeliverablesDataAll();
-
-            // コネクトデータ作成
-            if (methodContext.ExecuteScriptFile() == false)
+            try
             {
-                return businessResult;
-            }
+                // データ削除
+                this.DeleteMcaFinancialDeliverablesDataAll();
 
-            // ロック解除
-            methodContext.Unlock();
+                // コネクトデータ作成
+                if (methodContext.ExecuteScriptFile() == false)
+                {
+                    return businessResult;
+                }
+            }
+            finally
+            {
+                // ロック解除
+                methodContext.Unlock();
+            }
 
             return businessResult;
         }
