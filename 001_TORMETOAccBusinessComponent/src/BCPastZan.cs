@@ -2661,11 +2661,11 @@ namespace TORMETO.Acc.BusinessComponent
                 // 期首残高
                 PaperType targetPaperType = PaperType.Balance;
 
-                // A Profit-group account keeps Balance (with opening), a Cost-group account uses
-                // Profit (no opening), and any other keeps Balance.
+                // A Profit-group or Cost-group account uses Profit (no opening), and any other
+                // keeps Balance.
                 if (methodContext.Kmk.IsGroupType(KmkAttributeGroupType.Profit))
                 {
-                    targetPaperType = PaperType.Balance;
+                    targetPaperType = PaperType.Profit;
                 }
                 else if (methodContext.Kmk.IsGroupType(KmkAttributeGroupType.Cost))
                 {
