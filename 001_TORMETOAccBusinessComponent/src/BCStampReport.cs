@@ -90,6 +90,12 @@ namespace TORMETO.Acc.BusinessComponent
             // Passing false applies the stamp filter, so only stamped data is totalled.
             BEZanCalcCondition zanCalcCondition = CreateZanCalcCondition(beCondition, methodContext.Comp.BuManageMode, false);
             BusinessEntityResult<List<BEZanCalc>> zanCalcResult = BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(zanCalcCondition, methodContext.Comp);
+            if (zanCalcResult.Status == BusinessStatus.Error)
+            {
+                result.SetErrorInfo(zanCalcResult.ErrorCode.Substring(8), zanCalcResult.ErrorMessage);
+                result.InnerResult = zanCalcResult;
+                return result;
+            }
             result = CalcOutput(zanCalcResult.Target, kmkResult.Target);
 
             return result;
