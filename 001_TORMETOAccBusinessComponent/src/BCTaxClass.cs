@@ -6,6 +6,7 @@ using TORMETO.BaseFramework.DB;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace TORMETO.Acc.BusinessComponent
 {
@@ -221,7 +222,9 @@ namespace TORMETO.Acc.BusinessComponent
 
             #region 改正後税区分のチェック
             // 改正後税区分として参照される税区分が先に作成されるよう並べ替える
-            beTaxClassList.Sort(ContaintsTaxClassRef);
+            List<BETaxClass> orderedList = beTaxClassList.OrderBy(e => GetRevisedDepth(beTaxClassList, e)).ToList();
+            beTaxClassList.Clear();
+            beTaxClassList.AddRange(orderedList);
             #endregion
 
             List<BETaxClass> createdList = new List<BETaxClass>();
@@ -460,43 +463,24 @@ namespace TORMETO.Acc.BusinessComponent
 
         #endregion
         /// <summary>
-        /// Comparison used to sort a batch so that a tax class comes before any class that names it
-        /// as its revised class. An entry with RevisedId 0, or one that points at itself, counts as
-        /// a root and sorts ahead of one that points elsewhere. When both are roots, or neither
-        /// links to the other, it returns 0 and leaves their relative order to List.Sort.
+        /// Number of revised-class links that can be followed from the target within the list.
         /// </summary>
-        private static int ContaintsTaxClassRef(BETaxClass beTaxClass1, BETaxClass beTaxClass2)
+        private static int GetRevisedDepth(List<BETaxClass> list, BETaxClass target)
         {
-            if (beTaxClass1.RevisedId == 0 && beTaxClass2.RevisedId == 0)
+            int depth = 0;
+            BETaxClass current = target;
+            while (depth < list.Count && current.RevisedId != 0 && current.RevisedId != current.Id)
             {
-                return 0;
+                int revisedId = current.RevisedId;
+                BETaxClass next = list.Find(e => e.Id == revisedId);
+                if (next == null)
+                {
+                    break;
+                }
+                current = next;
+                depth++;
             }
-            // Self-reference (Id equal to RevisedId) is treated like "no revision", so two such
-            // rows are considered equal.
-            if (beTaxClass1.Id == beTaxClass1.RevisedId && beTaxClass2.Id == beTaxClass2.RevisedId)
-            {
-                return 0;
-            }
-            if (beTaxClass1.RevisedId == 0 || beTaxClass1.Id == beTaxClass1.RevisedId)
-            {
-                return -1;
-            }
-            if (beTaxClass2.RevisedId == 0 || beTaxClass2.Id == beTaxClass2.RevisedId)
-            {
-                return 1;
-            }
-            // Example: if class 1 has Id 5 and class 2 has RevisedId 5, class 1 is the revised
-            // target and must be inserted first, so it returns -1.
-            if (beTaxClass1.Id == beTaxClass2.RevisedId)
-            {
-                return -1;
-            }
-            else if (beTaxClass1.RevisedId == beTaxClass2.Id)
-            {
-                return 1;
-            }
-
-            return 0;
+            return depth;
         }
     }
 
