@@ -119,6 +119,7 @@ namespace TORMETO.Acc.BusinessComponent
             // A failed lookup or a null first entry leaves CurrentDataArea unchanged and reports
             // false.
             if (result.Status == BusinessStatus.Error ||
+                result.Target.Count == 0 ||
                 result.Target[0] == null)
             {
                 return false;
