@@ -696,10 +696,10 @@ namespace TORMETO.Acc.BusinessComponent
                         break;
                     case MoneyCalcType.MoneyFromTaxMoney:
                         // Inside-tax amounts are re-split from the gross: at a 10% rate with an
-                        // outside-tax calculation, gross 1100 gives tax 110 and money 990,
-                        // assuming TaxTool applies the rate to the given base.
+                        // inside-tax calculation, gross 1100 gives tax 100 and money 1000,
+                        // assuming TaxTool extracts the tax from the given gross.
                         decimal tempMoney = baseMoney + baseTaxMoney;
-                        taxMoney = TaxTool.Calculate(tempMoney, m_AfterTaxClass.Rate, TaxCalcMode.OutTax, taxRoundType);
+                        taxMoney = TaxTool.Calculate(tempMoney, m_AfterTaxClass.Rate, TaxCalcMode.InTax, taxRoundType);
                         money = tempMoney - taxMoney;
                         break;
                     case MoneyCalcType.NotCalc:
