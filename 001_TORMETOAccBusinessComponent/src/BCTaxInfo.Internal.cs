@@ -520,13 +520,16 @@ namespace TORMETO.Acc.BusinessComponent
             var query = DAFactory.Instance.CreateDATaxInfo();
             var records = query.Select(condition);
             
-            // These throws come after the locks were taken but outside the try/finally below.
+            // These throws come after the locks were taken and outside the try/finally below, so
+            // the locks are released before each throw.
             if (records.Count == 0)
             {
+                methodContext.Unlock();
                 throw new TormetoBCException("変更する対象の業種指定方法がありませんでした", EventLogEntryType.Error);
             }
             else if (1 < records.Count)
             {
+                methodContext.Unlock();
                 throw new TormetoBCException("変更する対象の業種指定方法が複数ありました", EventLogEntryType.Error);
             }
 
