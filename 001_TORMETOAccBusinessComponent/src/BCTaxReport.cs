@@ -704,12 +704,11 @@ namespace TORMETO.Acc.BusinessComponent
         #region 集計の関数
 
         /// <summary>
-        /// These are the leading characters of the reverse-charge tax codes. The codes beginning ﾃ
-        /// and ﾄ in the code list are not covered here, so they take the ordinary tax path.
+        /// These are the leading characters of the reverse-charge tax codes.
         /// </summary>
         private readonly List<string> m_ReverseChargeTaxList = new List<string>()
         {
-            "ｺ", "ｻ", "ｽ", "ｾ", "ﾀ", "ﾁ"
+            "ｺ", "ｻ", "ｽ", "ｾ", "ﾀ", "ﾁ", "ﾃ", "ﾄ"
         };
 
         private void SortZanCalc(List<BEZanCalc> targetZanList, BusinessType businessType, DatabaseCollationType collationType)
