@@ -309,8 +309,9 @@ namespace TORMETO.Acc.BusinessComponent
                     var result = BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(cond, beComp);
                     if (result.Status == BusinessStatus.Failed)
                     {
-                        // A failed balance calculation drops this column without reporting an
-                        // error; the other columns are still built.
+                        // A failed balance calculation is recorded as this context's error and
+                        // this column is dropped.
+                        this.SetAccConstraintError(result);
                         return;
                     }
 
