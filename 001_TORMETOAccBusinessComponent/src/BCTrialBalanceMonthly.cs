@@ -2227,15 +2227,15 @@ namespace TORMETO.Acc.BusinessComponent
             /// <returns>インスタンスで作成したBusinessResult</returns>
             protected virtual BusinessResult SetZanCalcMonthly(BCTrialBalanceMonthlyMethodContext methodContext)
             {
-                // On success the container is built a second time for storage, so the balance
-                // calculation runs twice. When the first attempt fails, nothing is stored, and the
-                // result read below is whatever the context already held.
-                if (this.GetZanDictionaryContainer(methodContext).BusinessResult.Status == BusinessStatus.Successful)
+                // The container is built once and stored on success. When the build fails,
+                // nothing is stored and its result is returned.
+                ZanDictionaryContainer zanDictContainer = this.GetZanDictionaryContainer(methodContext);
+                if (zanDictContainer.BusinessResult.Status == BusinessStatus.Successful)
                 {
-                    methodContext.SetKmkZanDictionaryContainer(this.GetZanDictionaryContainer(methodContext));
+                    methodContext.SetKmkZanDictionaryContainer(zanDictContainer);
                 }
 
-                return methodContext.KmkZanDictionaryContainer.BusinessResult;
+                return zanDictContainer.BusinessResult;
             }
 
             /// <summary>残高を取得する
@@ -2759,6 +2759,11 @@ namespace TORMETO.Acc.BusinessComponent
 
                         if (kmkRow.BuList != null || childMonthly.BuList != null)
                         {
+                            if (kmkRow.BuList == null)
+                            {
+                                kmkRow.BuList = new List<BETrialBalanceMonthlyBu>();
+                            }
+
                             this.SetCombinationRowBuItemList(buIdList, kmkRow, childMonthly, kmkAttType, beAxis, childKmk.DrCrMode);
                         }
 
@@ -3315,14 +3320,15 @@ namespace TORMETO.Acc.BusinessComponent
                     return zanCalcResult;
                 }
 
-                // The per-department balances are fetched the same way, building the container
-                // again for storage once the first build succeeds.
-                if (this.GetZanDictionaryContainer(methodContext).BusinessResult.Status == BusinessStatus.Successful)
+                // The per-department balances are fetched the same way, storing the container
+                // once the build succeeds.
+                ZanDictionaryContainer buZanDictContainer = this.GetZanDictionaryContainer(methodContext);
+                if (buZanDictContainer.BusinessResult.Status == BusinessStatus.Successful)
                 {
-                    methodContext.SetKmkBuZanDictionaryContainer(this.GetZanDictionaryContainer(methodContext));
+                    methodContext.SetKmkBuZanDictionaryContainer(buZanDictContainer);
                 }
 
-                return methodContext.KmkBuZanDictionaryContainer.BusinessResult;
+                return buZanDictContainer.BusinessResult;
             }
 
             /// <summary>残高を取得する
