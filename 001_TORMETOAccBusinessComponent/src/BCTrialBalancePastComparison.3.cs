@@ -651,6 +651,7 @@ namespace TORMETO.Acc.BusinessComponent
                         //残高が0円で補助科目の際は、補助先にも該当の科目が存在しなければ終わり
                         //そもそも補助先科目は標準科目しか指定できないので、仮科目チェックは無い
                         BEZanCalcCondition zanteisanOrMonthlyTarget = CreateZanCalcCondition(beCondition, periodDate, yearColumnType, CalcWayForZanCalc.HojoKmkTarget);
+                        zanteisanOrMonthlyTarget.BuCondition = buCondition;
                         return ExiststZanMoney(zanteisanOrMonthlyTarget, beXComp.Comp);
 
                         #endregion
