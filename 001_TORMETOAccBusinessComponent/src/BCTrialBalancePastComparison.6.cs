@@ -91,6 +91,10 @@ namespace TORMETO.Acc.BusinessComponent
                         // TryGetValue leaves targetItem null when the column is absent.
                         // CalcCompositionRatio treats null as "no share".
                         pastComparison.ItemDictionary.TryGetValue(yearColumnType, out targetItem);
+                        if (targetItem == null)
+                        {
+                            return;
+                        }
 
                         targetItem.CompositionRatio = this.CalcCompositionRatio(targetItem, basePastComparison, yearColumnType);
                         targetItem.YearToYearComparison = this.CalcYearToYearComparison(pastComparison.ItemDictionary, yearColumnType, methodContext.Condition.OtherCondition.Is5Periods);
