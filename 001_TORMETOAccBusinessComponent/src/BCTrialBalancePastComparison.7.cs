@@ -88,7 +88,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // account row the calculation row draws from, even if its own amounts are all
                 // zero.
                 if (targetKmkPastComparisonList != null && targetKmkPastComparisonList.Exists
-                    (kmkPastComparison => kmkPastComparison.BuList.Exists(buItem => buItem.Id == pastComparisonBu.Id && this.ExistsPastComparisonBuMoney(buItem, yearColumnTypeList))))
+                    (kmkPastComparison => kmkPastComparison.BuList != null && kmkPastComparison.BuList.Exists(buItem => buItem.Id == pastComparisonBu.Id && this.ExistsPastComparisonBuMoney(buItem, yearColumnTypeList))))
                 {
                     return false;
                 }
