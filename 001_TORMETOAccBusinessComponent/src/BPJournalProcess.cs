@@ -166,10 +166,15 @@ namespace TORMETO.Acc.BusinessComponent
                 return methodContext.SatisfiesConstraints<BEInputSlipResultList>();
             };
 
-            // On a constraint error this returns without entering the try block, so the finally
-            // unlock does not run for that path.
+            // On a constraint error this returns without entering the try block, so the journal
+            // number lock is released here for that path.
             if (methodContext.TransactionScope(func).Status == BusinessStatus.Error)
             {
+                Func<BusinessResult> constraintUnlockFunc = () =>
+                {
+                    return methodContext.UnlockJournalNumber();
+                };
+                methodContext.TransactionScope(constraintUnlockFunc);
                 return resultList;
             }
 
