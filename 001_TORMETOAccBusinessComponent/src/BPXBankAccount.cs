@@ -578,6 +578,12 @@ namespace TORMETO.Acc.BusinessComponent
         {
             BusinessResult result = new BusinessResult();
             BusinessResult<List<int>> bankResult = BCFactory.Instance.CreateBCBankAccountConnectionKmkInternal().ModifyConnectionItem_Internal(entryItemType, idList);
+            if (bankResult.Status == BusinessStatus.Error)
+            {
+                result.SetErrorInfo(bankResult.ErrorCode, bankResult.ErrorMessage);
+                result.InnerResult = bankResult;
+                return result;
+            }
 
             // 1件以上ある場合のみ更新する
             if (bankResult.BusinessValue == null || bankResult.BusinessValue.Count < 1)
