@@ -246,8 +246,10 @@ namespace TORMETO.Acc.BusinessComponent
             if (PreviousAreaUser != null)
                 return true;
 
-            // This reads Comp directly and does not call RetrieveComp, so RetrieveComp or
-            // RetrievePreviousDataArea must run first or Comp is null.
+            // The prior-year area name is stored on the company, so Comp is loaded first.
+            if (RetrieveComp() == false)
+                return false;
+
             var brAreaUser = BCFactory.Instance.CreateBCAreaUser().IsAreaUser(Comp.PreviousAreaName);
             if (brAreaUser.Status == BusinessStatus.Error)
             {
