@@ -125,9 +125,9 @@ namespace TORMETO.Acc.BusinessComponent
                                 if (backupResult.Status == BusinessStatus.Error)
                                 {
                                     methodContext.SetConstraintError(backupResult.ErrorCode.Substring(8), backupResult.ErrorMessage);
-                                    // A failed block sets the flag but the loop keeps going and
-                                    // writes that result's DataBlock.
+                                    // A failed block sets the flag and stops the loop.
                                     fileResult = false;
+                                    break;
                                 }
 
                                 stream.Position = dataOffset;
