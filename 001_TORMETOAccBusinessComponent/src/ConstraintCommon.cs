@@ -267,8 +267,9 @@ namespace TORMETO.Acc.BusinessComponent
                 // name would throw a FormatException.
                 messageText.AppendFormat(errorMessage, methodContext.ExceptionErrorCode);
                 messageText.AppendLine();
-                // Assumes methodContext.Condition is not null.
-                messageText.Append(methodContext.Condition.GetInvalidMessage());
+                // The condition's invalid message is added only when a condition is present.
+                if (methodContext.Condition != null)
+                    messageText.Append(methodContext.Condition.GetInvalidMessage());
 
                 throw new TormetoBCException(messageText.ToString(), EventLogEntryType.Warning);
             }
