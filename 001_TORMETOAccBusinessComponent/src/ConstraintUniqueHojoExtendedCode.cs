@@ -88,8 +88,8 @@ namespace TORMETO.Acc.BusinessComponent
                 // Source がセットされていなかったら再取得
                 if (methodContext.Source == null)
                 {
-                    // When Retrieve returns true, the check ends without an error.
-                    if (bcContext.Retrieve(target.Id, false))
+                    // When Retrieve returns false, the check ends without an error.
+                    if (!bcContext.Retrieve(target.Id, false))
                     {
                         return;
                     }
