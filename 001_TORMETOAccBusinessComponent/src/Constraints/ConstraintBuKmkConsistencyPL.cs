@@ -71,10 +71,11 @@ namespace TORMETO.Acc.BusinessComponent.Constraints
                 // rule only applies when both are given.
                 return; // 単純に戻る
             }
-            // The return values are ignored here, so Comp and Kmk must already be loadable at this
-            // point or the following property reads fail.
-            context.RetrieveComp();
-            context.RetrieveKmk();
+            // A failed master lookup ends the check without raising the constraint error.
+            if (!context.RetrieveComp() || !context.RetrieveKmk())
+            {
+                return;
+            }
             if (context.Comp.BuManageMode == BuManageMode.KmkPL && condition.BuCondition.BuId > 0)
             {
                 // Only an account outside the P/L group is rejected; a P/L account combined with a
