@@ -36,7 +36,7 @@ namespace TORMETO.Acc.BusinessComponent.Constraints
 				ConstraintRefMasterLockRefMaster constraint = new ConstraintRefMasterLockRefMaster(ConstraintRefMasterLockRefMaster.CheckType.Kmk, ConstraintRefMasterLockRefMaster.EntityType.Condition);
 
 				// Exists stops at the first account for which the delegate returns true, meaning
-				// the first whose lock check succeeds; later accounts are not checked.
+				// the first whose lock check fails; later accounts are not checked.
 				beCondition.KmkList.Exists(delegate(int kmkId)
 				{
 					// The inner constraint reads a single account from the condition, so each ID
@@ -47,7 +47,7 @@ namespace TORMETO.Acc.BusinessComponent.Constraints
 					// iteration retrieves fresh data.
 					beCondition.Kmk = 0;
 					context.Kmk = null;
-					return result;
+					return !result;
 				});
 			}
 
