@@ -79,10 +79,13 @@ namespace TORMETO.Acc.BusinessComponent.Constraints
 
             // チェック対象部門
             context.RetrieveBu(condition.BuCondition);
-            // If RetrieveBu leaves a succeeded status, the department passes without testing Bu or
-            // BuGroup.
-            if (context.BusinessResult.Status == BusinessStatus.Succeeded)
-                return true;
+            // If RetrieveBu does not leave a succeeded status, the department is reported as
+            // missing; otherwise Bu or BuGroup is tested below.
+            if (context.BusinessResult.Status != BusinessStatus.Succeeded)
+            {
+                m_ErrorName = condition.BuCondition.IsGroup ? "部門グループ" : "部門";
+                return false;
+            }
 
             if (condition.BuCondition.IsGroup)
             {
