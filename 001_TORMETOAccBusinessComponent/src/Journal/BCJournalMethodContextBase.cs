@@ -761,10 +761,10 @@ namespace TORMETO.Acc.BusinessComponent.Journal
         /// <returns></returns>
         public bool RetrieveTaxKmk()
         {
-            // Only the Shokuchi flag is requested. KaribaraiZei and KariukeZei are set here only
-            // from accounts already in KmkDictionary, and their absence is not reported as an
-            // error.
-            return this.RetrieveZeiAndShokuchi(RetrieveKmkType.Shokuchi);
+            // KaribaraiZei, KariukeZei and Shokuchi are requested. Accounts not already in
+            // KmkDictionary are queried, and a missing one is reported as an error.
+            return this.RetrieveZeiAndShokuchi(
+                RetrieveKmkType.KaribaraiZei | RetrieveKmkType.KariukeZei | RetrieveKmkType.Shokuchi);
         }
 
         #endregion
