@@ -167,12 +167,23 @@ namespace TORMETO.Acc.BusinessComponent.Journal
 			var context = CallContextAccessor.GetBPContext();
 			context.OpenSession();
 			context.BeginTransaction();
-			// The database switch comes before Execute so that its reads and writes go to the
-			// previous area.
-			context.ChangeDatabase( this.Comp.PreviousAreaName );
-			Execute( journalHeaderIdList, journalDataIdList, transferState );
-			context.CommitTransaction();
-			context.CloseSession();
+			try
+			{
+				// The database switch comes before Execute so that its reads and writes go to the
+				// previous area.
+				context.ChangeDatabase( this.Comp.PreviousAreaName );
+				Execute( journalHeaderIdList, journalDataIdList, transferState );
+				context.CommitTransaction();
+			}
+			catch
+			{
+				context.RollbackTransaction();
+				throw;
+			}
+			finally
+			{
+				context.CloseSession();
+			}
 		}
 
 		public bool RetrievePreviousDataArea()
