@@ -149,6 +149,15 @@ namespace TORMETO.Acc.BusinessComponent
 
             currentIntervalList.ForEach(currentPeriodDate =>
             {
+                if (GetPeriodContainsMonthRangeList(monthRangeList, currentPeriodDate).Count == 0)
+                {
+                    if (requiresAddBlankInterval)
+                    {
+                        prevIntervalList.Add(new PeriodDate());
+                    }
+                    return;
+                }
+
                 // Rows are kept when their QuarterMode equals the mode of the current interval and
                 // their Month is in calculationTermMonths.
                 var pastMonthRangeList = GetQuarterModeContainPastMonthRangeList(
@@ -216,8 +225,7 @@ namespace TORMETO.Acc.BusinessComponent
         )
         {
             // Find returns the first active overlapping range, so a period spanning several ranges
-            // takes its quarter mode from the earliest in list order; if none overlaps, Find
-            // yields null and reading QuarterMode throws.
+            // takes its quarter mode from the earliest in list order.
             return monthRangeList.Find(monthRange =>
             {
                 // 無効状態は除外
