@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using TORMETO.BaseFramework;
 using TORMETO.BaseFramework.TextFileTools;
@@ -185,8 +186,8 @@ namespace TORMETO.Acc.BusinessComponent
                                     writer.AddItem(schema, (string)value);
                                     break;
 
-                                // DateTime columns are skipped when writing.
                                 case TextItemType.DateTime:
+                                    writer.AddItem(schema, ((DateTime)value).ToString(CultureInfo.InvariantCulture));
                                     break;
                             }
                         });
