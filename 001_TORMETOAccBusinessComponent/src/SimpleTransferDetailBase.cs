@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using TORMETO.BaseFramework;
 using TORMETO.BaseFramework.TextFileTools;
@@ -201,9 +202,8 @@ namespace TORMETO.Acc.BusinessComponent
                                     writer.AddItem(schema, (string)value);
                                     break;
 
-                                // DateTime columns are never written, so such columns hold no
-                                // value in the file.
                                 case TextItemType.DateTime:
+                                    writer.AddItem(schema, ((DateTime)value).ToString(CultureInfo.InvariantCulture));
                                     break;
                             }
                         });
