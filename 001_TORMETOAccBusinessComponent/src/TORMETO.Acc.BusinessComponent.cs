@@ -58,9 +58,9 @@ namespace TORMETO.Acc.BusinessComponent
         return;
       }
 
-      // Department locks are skipped when the company uses BuManageMode.Manage or the pattern's
-      // BuOrderType is OrderBusiness.
-      if (Comp.BuManageMode == BuManageMode.Manage ||
+      // Department locks are skipped when the company does not manage departments or the
+      // pattern's BuOrderType is OrderBusiness.
+      if (Comp.BuManageMode == BuManageMode.NotManage ||
           beExchangePattern.BuOrderType == BuOrderType.OrderBusiness)
       {
         return;
