@@ -127,7 +127,7 @@ namespace TORMETO.Controls
         m_TitleBorderStyle = this.m_TitleBorderStyle,
         m_UnitLabel = this.m_UnitLabel.Clone(),
         m_UseTitle = this.m_UseTitle,
-        m_ValueCollection = this.m_ValueCollection,
+        m_ValueCollection = new List<float>(this.m_ValueCollection),
         m_ValueLabelCollection = this.ValueLabelCollectionClone(),
         m_ValueShift = this.m_ValueShift
       };
