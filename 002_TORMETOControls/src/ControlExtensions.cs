@@ -336,24 +336,26 @@ namespace TORMETO.Controls
                         // value for an unchecked box.
                         var values = Enum.GetValues(propertyInfo.PropertyType);
                         object defvalue = null;
+                        bool isChecked = false;
                         foreach (var obj in values)
                         {
                             if (defvalue == null)
                             {
                                 defvalue = obj;
                             }
-                            // Boxes are visited in enum order, and each visited box overwrites the
-                            // property, so the last box found decides the result. For example, if
-                            // A is the fallback and B and C have boxes with only B checked, B is
-                            // written first and then C's unchecked box writes A.
+                            // Boxes are visited in enum order; a checked box writes its member, and
+                            // an unchecked box writes the fallback only while no checked box has
+                            // been seen. For example, if A is the fallback and B and C have boxes
+                            // with only B checked, the result is B.
                             TormetoCheckBox ctrl2 = controls.Find<TormetoCheckBox>(string.Format("CheckBox{0}{1}{2}", prefix, propertyInfo.Name, obj));
                             if (ctrl2 != null)
                             {
                                 if (ctrl2.Checked)
                                 {
                                     propertyInfo.SetValue(entity, obj);
+                                    isChecked = true;
                                 }
-                                else
+                                else if (!isChecked)
                                 {
                                     propertyInfo.SetValue(entity, defvalue);
                                 }
@@ -382,16 +384,16 @@ namespace TORMETO.Controls
                     TormetoLabeledTextBox ctrl1 = controls.Find<TormetoLabeledTextBox>(string.Format("LabeledTextBox{0}{1}", prefix, propertyInfo.Name));
                     if (ctrl1 != null)
                     {
-                        // A string comparison is ordinal, so null and an empty string count as
-                        // different.
-                        if (ctrl1.Text != value)
+                        // A null value compares as an empty string, since a text box reads back
+                        // an empty string after being given null.
+                        if (ctrl1.Text != (value ?? string.Empty))
                         {
                             return true;
                         }
                         continue;
                     }
                     TormetoTextBox ctrl2 = controls.Find<TormetoTextBox>(string.Format("TextBox{0}{1}", prefix, propertyInfo.Name));
-                    if (ctrl2 != null && ctrl2.Text != value)
+                    if (ctrl2 != null && ctrl2.Text != (value ?? string.Empty))
                     {
                         return true;
                     }
@@ -548,9 +550,9 @@ namespace TORMETO.Controls
                                     methodInfo.Invoke(null, new object[] { (int)ctrl1.Value, true, ctrl1 });
                                     continue;
                                 }
-                                // This lookup uses the "TextNumericUpDown" prefix, not the
-                                // "NumericUpDown" prefix that the other methods use.
-                                TormetoNumericUpDown ctrl2 = controls.Find<TormetoNumericUpDown>(string.Format("TextNumericUpDown{0}{1}", prefix, propertyName));
+                                // This lookup uses the "NumericUpDown" prefix, as the other
+                                // methods do.
+                                TormetoNumericUpDown ctrl2 = controls.Find<TormetoNumericUpDown>(string.Format("NumericUpDown{0}{1}", prefix, propertyName));
                                 if (ctrl2 != null)
                                 {
                                     methodInfo.Invoke(null, new object[] { (int)ctrl2.Value, true, ctrl2 });
@@ -567,9 +569,9 @@ namespace TORMETO.Controls
                                 }
                                 else
                                 {
-                                    // The checkbox fallback and ordering here match
-                                    // GetEntityValue, so each box's rule receives the value that
-                                    // box would store.
+                                    // The checkbox fallback and ordering here follow
+                                    // GetEntityValue, so each box's rule receives the value for
+                                    // that box's checked state.
                                     var values = Enum.GetValues(parameter.ParameterType);
                                     object defvalue = null;
                                     foreach (var obj in values)
