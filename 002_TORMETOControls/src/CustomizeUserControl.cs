@@ -382,7 +382,7 @@ namespace TORMETO.Controls
 			}
 
 			//キャレット位置
-			int caretPos = this.SelectionStart;
+			int caretPos = this.SelectionStart + this.SelectionLength;
 			//コンマが入るとポジション位置ずれる
 			string beforeValue = Text;
 			// Setting Text runs OnTextChanged, which may reformat and add commas before the caret
