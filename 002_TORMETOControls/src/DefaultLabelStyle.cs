@@ -156,9 +156,12 @@ namespace TORMETO.Controls {
             // Color.FromArgb(0xFF, 0x00, 0x00): "Red", "Blue", "Aqua"
             try
             {
-                KnownColor known = (KnownColor)Enum.Parse(typeof(KnownColor), value);
-                result = Color.FromKnownColor(known);
-                return true;
+                if (Enum.IsDefined(typeof(KnownColor), value.Trim()))
+                {
+                    KnownColor known = (KnownColor)Enum.Parse(typeof(KnownColor), value);
+                    result = Color.FromKnownColor(known);
+                    return true;
+                }
             }
             catch
             {
