@@ -68,8 +68,9 @@ namespace TORMETO.Controls
       }
       set
       {
-        // Each set appends another rectangle to the path instead of replacing it, so only the
-        // first one set is read back by the getter.
+        // Each set replaces the rectangle held in the path, so the getter reads back the
+        // last one set.
+        m_AreaPath.Reset();
         m_AreaPath.AddRectangle(value);
       }
     }
