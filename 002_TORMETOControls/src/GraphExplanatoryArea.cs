@@ -35,9 +35,8 @@ namespace TORMETO.Controls
         public float SymbolLength
         {
             // Symbol width equals the tallest legend text height plus left and right padding, so
-            // the marker scales with the font. Max throws on an empty collection, so this must not
-            // be read before at least one legend entry exists.
-            get { return ExplanatoryCollection.Max(explanatory => explanatory.TextRectangle.Height) + AreaPadding.Left + AreaPadding.Right; }
+            // the marker scales with the font. An empty collection counts as a text height of zero.
+            get { return ExplanatoryCollection.Select(explanatory => explanatory.TextRectangle.Height).DefaultIfEmpty().Max() + AreaPadding.Left + AreaPadding.Right; }
         }
         /// <summary>凡例コレクション</summary>
         protected List<Explanatory> ExplanatoryCollection
