@@ -50,7 +50,10 @@ namespace TORMETO.Controls
                 // be read without a paint context. Text wraps at a layout width of 1000. Every
                 // read remeasures with the current text, font and format, and stores the result
                 // back into m_TextRectangle.
-                m_TextRectangle = new RectangleF(m_TextRectangle.Location, ctr.CreateGraphics().MeasureString(m_Text, m_TextFont, 1000, m_TextFormat));
+                using (var g = ctr.CreateGraphics())
+                {
+                    m_TextRectangle = new RectangleF(m_TextRectangle.Location, g.MeasureString(m_Text, m_TextFont, 1000, m_TextFormat));
+                }
                 ctr.Dispose();
                 return m_TextRectangle;
             }
