@@ -205,6 +205,7 @@ namespace TORMETO.Controls
         {
             this.m_TargetGraph = targetGraph;
             this.m_ViewSetting = viewSetting;
+            this.m_HoverTimer.Start();
         }
 
         /// <summary>
@@ -214,6 +215,14 @@ namespace TORMETO.Controls
         /// <param name="e">イベントパラメータ</param>
         private void HoverTimer_Tick(object sender, EventArgs e)
         {
+            // Once the control is gone the timer has nothing left to serve, so it is stopped;
+            // SetSetting starts it again for the next box.
+            if (this.m_TargetGraph.IsDisposed)
+            {
+                this.m_HoverTimer.Stop();
+                return;
+            }
+
             // Elapsed hover time grows by one timer interval per tick. GraphMouseMove resets it to
             // zero, so it measures how long the cursor has stayed still.
             this.m_HoverTime += this.m_HoverTimer.Interval;
@@ -227,9 +236,7 @@ namespace TORMETO.Controls
                 // collection. The tip is hidden rather than showing a value with no series name.
                 if (this.m_SeriesCollection.FindParent(this.m_TargetData) == null)
                 {
-                    // The timer keeps ticking for the painter's whole life, so the control may
-                    // already be disposed when this runs; Hide is only called while it still
-                    // exists.
+                    // Hide is only called while the control still exists.
                     if (!this.m_TargetGraph.IsDisposed)
                     {
                         this.m_ValueTip.Hide(this.m_TargetGraph);
@@ -465,6 +472,12 @@ namespace TORMETO.Controls
             this.m_SecondaryVerticalTitleArea.StandardFont = this.m_ViewSetting.GraphFont;
             this.m_SecondaryVerticalTitleArea.StandardFontColor = this.m_ViewSetting.GraphForeColor;
             this.m_SecondaryVerticalTitleArea.BorderColor = this.m_ViewSetting.AreaBorderColor;
+
+            this.m_SecondaryHorizontalTitleArea.TitleText = this.m_ViewSetting.SecondaryHorizontalAxis.Title;
+            this.m_SecondaryHorizontalTitleArea.BorderStyle = this.m_ViewSetting.SecondaryHorizontalAxis.TitleBorderStyle;
+            this.m_SecondaryHorizontalTitleArea.StandardFont = this.m_ViewSetting.GraphFont;
+            this.m_SecondaryHorizontalTitleArea.StandardFontColor = this.m_ViewSetting.GraphForeColor;
+            this.m_SecondaryHorizontalTitleArea.BorderColor = this.m_ViewSetting.AreaBorderColor;
 
             this.m_ExplanatoryArea.Visible = this.m_ViewSetting.UseExplanatory;
             this.m_TitleArea.Visible = this.m_ViewSetting.UseGraphTitle;
