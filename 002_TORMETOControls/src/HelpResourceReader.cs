@@ -89,7 +89,7 @@ namespace TORMETO.Controls
 
             // 引数として与えられたリソースファイルをキーとする、
             // リソースマネージャを生成する
-            if (m_Manager == null)
+            if (m_Manager == null || m_Manager.BaseName != m_HelpResourceName + extension)
             {
                 m_Manager = CreateResourceManager(extension);
                 if (m_Manager == null)
