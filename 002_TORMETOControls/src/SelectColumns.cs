@@ -656,7 +656,7 @@ namespace TORMETO.Controls
                 if (0 < columnCount)
                 {
                     // 右方向
-                    for (; currentColumn < this.m_Parent.BodyColumns.Count - 1; currentColumn++)
+                    for (; currentColumn < this.m_Parent.BodyColumns.Count; currentColumn++)
                     {
                         // 移動先の列が編集可能である場合
                         if (this.m_Parent.CanFocusInputColumn(currentRow, currentColumn))
