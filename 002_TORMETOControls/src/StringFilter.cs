@@ -402,8 +402,8 @@ namespace TORMETO.Controls
             { return false; }
             // 全銀協項目種別(半角カナ文字列)
             if ((this.FilterTextFlags & AllowTextFlags.EDI) == AllowTextFlags.EDI
-                && ZenginkyoTool.ConsistsEntirelyZenginkyoChar(ch.ToString(), ZenginkyoItemType.C))
-                return true;
+                && !ZenginkyoTool.ConsistsEntirelyZenginkyoChar(ch.ToString(), ZenginkyoItemType.C))
+                return false;
             //どの条件にも引っ掛からなければ入力を許可する。
             return true;
         }
