@@ -17,11 +17,11 @@ namespace TORMETO.Controls
         /// <param name="inputValue">金額を指定してください。</param>
         public static float RoundOff(float inputValue)
         {
-            // Scaling by 10000 and casting to int truncates toward zero and overflows for
-            // magnitudes near 214748. The rounding then works on the digit in the thousands place
+            // Scaling by 10000 and casting to long truncates toward zero.
+            // The rounding then works on the digit in the thousands place
             // of the scaled value, that is the first decimal of the input. For example 12.56 gives
             // 125600; its digit 5 rounds up to 130000, and the method returns 13.
-            int roundOff = (int)(inputValue * 10000);
+            long roundOff = (long)(inputValue * 10000);
 
             int nife = (int)Math.Pow(10, 4);
             // For negative inputs the remainder and the digit are negative, so they always count
@@ -34,7 +34,7 @@ namespace TORMETO.Controls
             else
             {
                 //5～9なら繰り上げる
-                int nokori = roundOff % nife;
+                long nokori = roundOff % nife;
                 roundOff = roundOff - nokori + ((0 < nokori) ? nife : 0);
             }
             inputValue = roundOff;
