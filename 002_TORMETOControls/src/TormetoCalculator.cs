@@ -83,10 +83,17 @@ namespace TORMETO.Controls
 
             // The style is kept in ControlSettings, not on this form, so a change of
             // CalculatorStyle relays out this form through UpdateLayout.
-            ControlSettings.CalculatorStyleChanged += (sender, e) =>
-            {
-                this.UpdateLayout();
-            };
+            ControlSettings.CalculatorStyleChanged += this.ControlSettings_CalculatorStyleChanged;
+        }
+
+        /// <summary>
+        /// 表示スタイル変更時のイベントハンドラ
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void ControlSettings_CalculatorStyleChanged(object sender, EventArgs e)
+        {
+            this.UpdateLayout();
         }
         #endregion
 
@@ -1060,6 +1067,10 @@ namespace TORMETO.Controls
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                ControlSettings.CalculatorStyleChanged -= this.ControlSettings_CalculatorStyleChanged;
             }
             base.Dispose(disposing);
         }
