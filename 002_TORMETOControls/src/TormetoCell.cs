@@ -499,7 +499,7 @@ namespace TORMETO.Controls
                 && AutoCompleteSource == AutoCompleteSource.CustomSource)
             {
                 textBox.AutoCompleteCustomSource.AddRange(
-                    Array.ConvertAll(SelectItems, item => { return item.ToString(); }));
+                    Array.ConvertAll(Array.FindAll(SelectItems, item => item != null), item => { return item.ToString(); }));
             }
 
             // The text box alignment follows CellStyle.Alignment.
@@ -630,7 +630,7 @@ namespace TORMETO.Controls
                 && AutoCompleteSource == AutoCompleteSource.CustomSource)
             {
                 comboBox.AutoCompleteCustomSource.AddRange(
-                    Array.ConvertAll(SelectItems, item => { return item.ToString(); }));
+                    Array.ConvertAll(Array.FindAll(SelectItems, item => item != null), item => { return item.ToString(); }));
             }
             comboBox.AutoCompleteSource = AutoCompleteSource;
             comboBox.AutoCompleteMode = AutoCompleteMode;
@@ -652,7 +652,7 @@ namespace TORMETO.Controls
             {
                 foreach (object selectItem in SelectItems)
                 {
-                    string text = selectItem.ToString();
+                    string text = (selectItem != null) ? selectItem.ToString() : string.Empty;
                     // Items whose text is empty get no radio button, so DefaultItemIndex counts
                     // only the non-empty items.
                     if (0 < text.Length)
