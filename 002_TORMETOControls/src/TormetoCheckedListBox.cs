@@ -23,6 +23,9 @@ namespace TORMETO.Controls
 		/// <summary>直前のマウスクリック時選択アイテムを保持する</summary>
 		private int m_LastSelectedIndex = -1;
 
+		/// <summary>選択変更前の選択アイテムを保持する</summary>
+		private int m_PrevSelectedIndex = -1;
+
 		/// <summary>
 		/// Required designer variable.
 		/// </summary>
@@ -138,9 +141,9 @@ namespace TORMETO.Controls
 				//対個所外なら処理しない
 				return;
 			}
-			// No toggle when the clicked index equals the selection recorded by
+			// No toggle when the clicked index equals the selection held before the last
 			// OnSelectedIndexChanged.
-			if (m_LastSelectedIndex == itemIndex)
+			if (m_PrevSelectedIndex == itemIndex)
 			{
 				//直前のマウスクリック時から選択位置が
 				//変わっていいなければチェックしない
@@ -162,6 +165,8 @@ namespace TORMETO.Controls
 		protected override void OnSelectedIndexChanged(EventArgs e)
 		{
 			base.OnSelectedIndexChanged(e);
+
+			m_PrevSelectedIndex = m_LastSelectedIndex;
 
 			// Only the first selected index is kept. With nothing selected the field falls back to
 			// -1, which never equals a clicked index.
