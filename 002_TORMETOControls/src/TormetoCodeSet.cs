@@ -1801,7 +1801,7 @@ namespace TORMETO.Controls
                 // caption height of 20 give 18 by 18 at top 1.
                 this.m_HelpButton.Height = this.m_HelpButton.Width = this.m_SizeUnit.ControlHeight - 2;
                 this.m_HelpButton.Top = (this.LabelText.Height - this.m_HelpButton.Height) / 2;
-                this.m_HelpButton.Left = this.LabelText.Right - this.m_HelpButton.Width - 1;
+                this.m_HelpButton.Left = this.LabelText.Width - this.m_HelpButton.Width - 1;
             }
         }
 
