@@ -113,9 +113,10 @@ namespace TORMETO.Controls {
         [DefaultValue(typeof(Color), "Black")]
         public Color Color {
             get {
-                // An item must be selected. The constructor and AllowColorFlags select index 0
-                // whenever the list is not empty.
-                return ((ColorInfo) this.ComboColor.SelectedItem).Color;
+                // The constructor and AllowColorFlags select index 0 whenever the list is not
+                // empty. With no item selected, Color.Empty is returned.
+                ColorInfo selected = this.ComboColor.SelectedItem as ColorInfo;
+                return selected != null ? selected.Color : Color.Empty;
             }
             set {
                 // Add or update the custom entry before the search so the loop can find it. A
