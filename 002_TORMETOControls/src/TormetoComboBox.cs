@@ -203,7 +203,7 @@ namespace TORMETO.Controls
 						string v = (string)value;
 						// Text that matches no item clears the selection first, so no stale item
 						// stays selected beside free text.
-						if ( FindString( v ) < 0 ) {
+						if ( FindStringExact( v ) < 0 ) {
 							SelectedIndex = -1;
 						}
 						Text = v;
