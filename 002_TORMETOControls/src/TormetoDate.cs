@@ -739,6 +739,7 @@ namespace TORMETO.Controls
 				if (this.m_YearEnabled != value)
 				{
 					this.m_YearEnabled = value;
+					this.m_GengoEnabled = value;
 					this.EnableContorls();
 					this.LayoutControls();
 				}
@@ -2959,9 +2960,9 @@ namespace TORMETO.Controls
 			this.BasePanel.YearEnabled = this.YearEnabled;
 			this.TextYear.Enabled = this.YearEnabled;
 			this.TextDoubleYear.Enabled = this.YearEnabled;
-			// Era editing follows YearEnabled. The GengoEnabled setter runs this method again only
-			// when the value actually changes.
-			this.GengoEnabled = this.YearEnabled;
+			// Era editing is turned off while YearEnabled is false. The GengoEnabled setter runs
+			// this method again only when the value actually changes.
+			this.GengoEnabled = this.GengoEnabled && this.YearEnabled;
 			this.TextMonth.Enabled = this.MonthEnabled;
 			this.TextDay.Enabled = this.DayEnabled;
 			bool hasDay = (this.DisplayStyle == DateDisplayStyle.MonthDay || this.DisplayStyle == DateDisplayStyle.YearMonthDay);
