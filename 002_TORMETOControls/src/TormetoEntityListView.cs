@@ -410,7 +410,7 @@ namespace TORMETO.Controls
             var column = this.GetColumn(index);
             // A column's own Comparison receives the entity Tags. Otherwise the cell texts are
             // compared with the current culture.
-            if (column.Comparison != null)
+            if (column?.Comparison != null)
             {
                 // 特殊なソート
                 this.m_Items.Sort(delegate(ListViewItem x, ListViewItem y)
