@@ -258,7 +258,7 @@ namespace TORMETO.Controls
             // Horizontal/Vertical totals. For example, padding 3 on all sides turns (10,10,50,20)
             // into (7,7,56,26).
             rect.Offset(-padding.Left, -padding.Top);
-            rect.Inflate(padding.Horizontal, padding.Vertical);
+            rect.Size += padding.Size;
             return rect;
         }
 
