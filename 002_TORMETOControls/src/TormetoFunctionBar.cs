@@ -288,7 +288,7 @@ namespace TORMETO.Controls
 			{
 				foreach (FunctionButton functionButton2 in this.m_ToolStrip.Items)
 				{
-					functionButton2.Size = new Size(this.Width / 12 - 1, num2);
+					functionButton2.Size = new Size(num / 12 - 1, num2);
 				}
 			}
 			else if (num3 * num4 + size.Width * (12 - num4) < num)
