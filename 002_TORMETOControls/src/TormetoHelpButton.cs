@@ -379,7 +379,7 @@ namespace TORMETO.Controls
                 formBounds.Location = new Point(buttonBounds.Left, buttonBounds.Bottom);
             }
             // ヘルプ画面のBottomを起点とした表示ができなければ、ヘルプ画面のTopを起点とした表示にする
-            else if (formBounds.Height < buttonBounds.Top)
+            else if (formBounds.Height < buttonBounds.Top - workingArea.Top)
             {
                 // The panel fits above the button, so its bottom edge touches the button's top.
                 formBounds.Location = new Point(buttonBounds.Left, buttonBounds.Top - formBounds.Height);
@@ -449,7 +449,7 @@ namespace TORMETO.Controls
             {
                 // Example: a panel placed at top 0 that would cover a button at y=400 becomes 400
                 // high, ending at the button's top.
-                formBounds.Height = buttonBounds.Top;
+                formBounds.Height = buttonBounds.Top - formBounds.Top;
             }
         }
 
