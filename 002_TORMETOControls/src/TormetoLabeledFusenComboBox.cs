@@ -593,17 +593,14 @@ namespace TORMETO.Controls
 
                 if (m_LabelTopAlign)
                 {
-                    int labelHeight = TormetoLabel.Height;
-
                     this.TormetoLabel.Left = nLabelMargin;
                     this.TormetoLabel.Top = 0;
 
                     FusenComboBox.Top = this.TormetoLabel.Top + this.TormetoLabel.Height;
                     FusenComboBox.Left = this.TormetoLabel.Left;
-                    // This makes the height the combo top plus the label height, so a 20-pixel
-                    // label gives a combo at Top 20 and a control 40 high. It does not use the
-                    // combo's own height.
-                    Height = FusenComboBox.Top + labelHeight;
+                    // This makes the height the combo top plus the combo height, so a 20-pixel
+                    // label and a 20-pixel combo give a combo at Top 20 and a control 40 high.
+                    Height = FusenComboBox.Top + FusenComboBox.Height;
                     // Setting Width and Height here raises OnSizeChanged, which calls this method
                     // again once the handle exists. The positions in this branch depend only on
                     // the child sizes, so the nested pass repeats the same values and stops.
