@@ -145,6 +145,10 @@ namespace TORMETO.Controls
             // The size unit is built only once a handle exists, so until then UpdateLayout and
             // AutoTopMargin leave the size and margin alone.
             this.m_SizeUnit = new TORMETO.BaseFramework.ControlSizeUnit(this);
+            if (m_AutoTopMargin)
+            {
+                SetTopMargin(this, m_SizeUnit.BaseHeight);
+            }
             this.UpdateLayout();
         }
 
