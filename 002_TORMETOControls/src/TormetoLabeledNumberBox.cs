@@ -1240,12 +1240,12 @@ namespace TORMETO.Controls
                 // Handlers see this control as sender. The base TextChanged event is hidden and
                 // never raised from here.
                 TextChanged(this, e);
-                // Editing the number ticks the check box, and that raises CheckedChanged after
-                // TextChanged has run.
-                if (m_CheckVisible && m_CheckBox != null && !m_CheckBox.Checked)
-                {
-                    m_CheckBox.Checked = true;
-                }
+            }
+            // Editing the number ticks the check box, and that raises CheckedChanged after
+            // TextChanged has run.
+            if (m_CheckVisible && m_CheckBox != null && !m_CheckBox.Checked)
+            {
+                m_CheckBox.Checked = true;
             }
         }
 
@@ -1457,7 +1457,7 @@ namespace TORMETO.Controls
                 m_HelpButton.Top = (m_LabelText.Height - m_HelpButton.Height) / 2;
                 // The button is a child of the label, so it is drawn over the right end of the
                 // caption and sits 1 pixel inside the label's right edge.
-                m_HelpButton.Left = m_LabelText.Right - m_HelpButton.Width - 1;
+                m_HelpButton.Left = m_LabelText.Width - m_HelpButton.Width - 1;
             }
         }
         #endregion
