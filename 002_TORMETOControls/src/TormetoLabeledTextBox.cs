@@ -1746,7 +1746,7 @@ namespace TORMETO.Controls
                 m_HelpButton.Top = (this.m_LabelText.Height - m_HelpButton.Height) / 2;
                 // The button sits 1 px inside the label's right edge. For example, a label with
                 // Left 0 and width 120 and a button 18 wide give Left 101.
-                m_HelpButton.Left = this.m_LabelText.Right - m_HelpButton.Width - 1;
+                m_HelpButton.Left = this.m_LabelText.Width - m_HelpButton.Width - 1;
             }
         }
         #endregion
