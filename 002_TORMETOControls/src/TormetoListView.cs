@@ -504,7 +504,7 @@ namespace TORMETO.Controls
                                 e.Index = i;
                             }
                             else if (e.IsPrefixSearch == true &&
-                                CultureInfo.CurrentCulture.CompareInfo.IsPrefix(e.Text, listViewSubItem.Text,
+                                CultureInfo.CurrentCulture.CompareInfo.IsPrefix(listViewSubItem.Text, e.Text,
                                      CompareOptions.IgnoreCase) == true)
                             {
                                 e.Index = i;
@@ -1543,9 +1543,9 @@ namespace TORMETO.Controls
             ListViewItem myLvi = e.Item;
             // BackColor、ForeColor
             int captionItemLeft = 4;
-            // Every column of the row is drawn on each subitem event, so the loop reaches all of
-            // them whatever e.ColumnIndex is.
-            for (int i = 0; i < this.Columns.Count; i++)
+            // Every column of the row that has a subitem is drawn on each subitem event, so the
+            // loop reaches all of them whatever e.ColumnIndex is.
+            for (int i = 0; i < this.Columns.Count && i < myLvi.SubItems.Count; i++)
             {
                 ColumnHeader column = this.Columns[i];
                 ListViewItem.ListViewSubItem subItem = myLvi.SubItems[i];
