@@ -14,6 +14,23 @@ namespace TORMETO.Controls
     }
 
     /// <summary>
+    /// 使用中のリソースをすべてクリーンアップします。
+    /// </summary>
+    protected override void Dispose(bool disposing)
+    {
+      // The hidden calculator form is released with the box.
+      if (disposing && this.Calculator != null)
+      {
+        this.Calculator.Deactivate -= this.Calculator_Deactivate;
+        this.Calculator.FormClosing -= this.Calculator_FormClosing;
+        this.Calculator.Dispose();
+        this.Calculator = null;
+      }
+
+      base.Dispose(disposing);
+    }
+
+    /// <summary>
     /// 電卓を表示します。
     /// </summary>
     internal void ShowCalculatorDialog()
@@ -67,8 +84,11 @@ namespace TORMETO.Controls
         this.SelectAll();
       }
       frm.Hide();
-      // The close is always cancelled. Disposing the form would break the reused Calculator field.
-      e.Cancel = true;
+      // A user close is cancelled. Disposing the form would break the reused Calculator field.
+      if (e.CloseReason == CloseReason.UserClosing)
+      {
+        e.Cancel = true;
+      }
     }
   }
 }
