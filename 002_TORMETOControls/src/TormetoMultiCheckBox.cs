@@ -1599,8 +1599,8 @@ namespace TORMETO.Controls
 			set
 			{
 				// value[i] replaces the item at the i-th checked position, so value needs at least
-				// one entry per checked box. The indexer raises no ItemUpdate, so widths and
-				// layout are redone by the two calls after the loop.
+				// one entry per checked box. The indexer raises no ItemUpdate, so the boxes,
+				// widths and layout are redone by the calls after the loop.
 				for( Int32 j = 0; j < m_ItemList.Count; j++ )
 				{
 					for( Int32 i = 0; i < this.SelectedIndices.Length; i++ )
@@ -1614,6 +1614,7 @@ namespace TORMETO.Controls
 					}
 				}
 				
+                this.CreateCheckBox();
                 this.MeasuredCheckBox();
 				this.RedrawControls();
 			}
@@ -3143,6 +3144,7 @@ namespace TORMETO.Controls
 
 					// Item 最大幅から列数を取得する。
 					wx = this.Width;
+					m_RowCount = itemList.Count;
 
 					// Tries each count from max_cols to fix_cols. col_width and wx are copied only
 					// while the total width fits, and the first count that overflows ends the
@@ -3170,15 +3172,14 @@ namespace TORMETO.Controls
 							fw += w;
 						}
 
-						m_ColumnCount = cols;
-						m_RowCount = ( itemList.Count + m_ColumnCount - 1 ) / m_ColumnCount;
-
 						// グループボックスの幅を超えていたら終了
 						if( fw > dispW )
 						{
 							break;
 						}
 
+						m_ColumnCount = cols;
+						m_RowCount = ( itemList.Count + m_ColumnCount - 1 ) / m_ColumnCount;
 						wx = fw;
 						for( int c = 0; c < m_ColumnCount; c++ )
 						{
@@ -3531,7 +3532,7 @@ namespace TORMETO.Controls
 				// and 1 pixel inside the label's right edge.
 				m_HelpButton.Width = m_HelpButton.Height = m_SizeUnit.ControlHeight - 2;
 				m_HelpButton.Top = ( m_lblText.Height - m_HelpButton.Height ) / 2;
-				m_HelpButton.Left = m_lblText.Right - m_HelpButton.Width - 1;
+				m_HelpButton.Left = m_lblText.Width - m_HelpButton.Width - 1;
 			}
 		}
 
@@ -4102,6 +4103,9 @@ namespace TORMETO.Controls
 			// hidden. Before the form is shown the lists are empty and layout does nothing;
 			// VisibleChanged on the boxes starts it again once they show.
 			itemList = new ItemCollection();
+			// Items are added through IList so this temporary list does not subscribe to their
+			// events. With ItemType String, string tags are left as they are.
+			itemList.ItemType = TypeCode.String;
 			cbList = new List<CheckBox>();
 			
 			if( m_ItemList == null || m_ItemList.Count == 0
@@ -4116,7 +4120,7 @@ namespace TORMETO.Controls
 				// keeps on every ItemUpdate.
 				if( m_CbList[ i ].Visible )
 				{
-					itemList.Add( m_ItemList[ i ] );
+					( ( IList )itemList ).Add( m_ItemList[ i ] );
 					cbList.Add( m_CbList[ i ] );
 				}
 			}
