@@ -79,6 +79,22 @@ namespace TORMETO.Controls
         private void InitializeComponent()
         {
         }
+
+        /// <summary>
+        /// 使用中のリソースをすべてクリーンアップします。
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && this.Calculator != null)
+            {
+                this.Calculator.Deactivate -= this.Calculator_Deactivate;
+                this.Calculator.FormClosing -= this.Calculator_FormClosing;
+                this.Calculator.Dispose();
+                this.Calculator = null;
+            }
+
+            base.Dispose(disposing);
+        }
         #endregion
 
         #region プロパティ
@@ -2096,9 +2112,12 @@ namespace TORMETO.Controls
             }
 
             calc.Hide();
-            // The close is cancelled and the form is hidden, so the same calculator instance can
+            // A user close is cancelled and the form is hidden, so the same calculator instance can
             // be shown again.
-            e.Cancel = true;
+            if (e.CloseReason == CloseReason.UserClosing)
+            {
+                e.Cancel = true;
+            }
         }
     }
 }
