@@ -238,11 +238,11 @@ namespace TORMETO.Controls {
                     string d = string.Empty;
                     bool m; 
 
-    				// Comma group separators are stripped before counting digits and finding the
-    				// period.
+    				// Comma group separators are stripped before counting digits; the period is
+    				// found in the raw text so that it matches the caret position.
     				var test1 =  this.RemoveComma(this.Text); 
                     this.SplitNunberString(test1, ref i, ref d, out m);
-                    int dotIdx = test1.IndexOf(".");
+                    int dotIdx = this.Text.IndexOf(".");
                     if (0 <= dotIdx) {
                         if (txtbox.SelectionStart <= dotIdx) { // 小数ではない部分
                             // A key press replaces the selection, so selected digits are not
