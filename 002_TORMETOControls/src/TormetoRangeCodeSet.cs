@@ -2613,7 +2613,7 @@ namespace TORMETO.Controls
                 // vertically in the title label.
                 m_HelpButton.Width = m_HelpButton.Height = m_SizeUnit.ControlHeight - 2;
                 m_HelpButton.Top = (labelTitle.Height - m_HelpButton.Height) / 2;
-                m_HelpButton.Left = labelTitle.Right - m_HelpButton.Width - 1;
+                m_HelpButton.Left = labelTitle.Width - m_HelpButton.Width - 1;
             }
         }
         #endregion
