@@ -150,6 +150,12 @@ namespace TORMETO.Controls
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                Timer.Stop();
+                Timer.Dispose();
+                ToolTip.Dispose();
+            }
             base.Dispose(disposing);
         }
 
@@ -1935,7 +1941,7 @@ namespace TORMETO.Controls
                 // centred vertically on the title label, 1 px in from its right edge.
                 m_HelpButton.Width = m_HelpButton.Height = m_SizeUnit.ControlHeight - 2;
                 m_HelpButton.Top = (labelTitle.Height - m_HelpButton.Height) / 2;
-                m_HelpButton.Left = labelTitle.Right - m_HelpButton.Width - 1;
+                m_HelpButton.Left = labelTitle.Width - m_HelpButton.Width - 1;
             }
         }
 
