@@ -1311,7 +1311,7 @@ namespace TORMETO.Controls
                 // ControlHeight 20 and a 20-pixel label, it is 18 by 18 at top 1.
                 this.m_HelpButton.Width = this.m_HelpButton.Height = this.m_SizeUnit.ControlHeight - 2;
                 this.m_HelpButton.Top = (this.LabelTitle.Height - this.m_HelpButton.Height) / 2;
-                this.m_HelpButton.Left = this.LabelTitle.Right - this.m_HelpButton.Width - 1;
+                this.m_HelpButton.Left = this.LabelTitle.Width - this.m_HelpButton.Width - 1;
             }
         }
 
