@@ -969,6 +969,10 @@ namespace TORMETO.Controls
                 return;
             }
             
+            if (!LeaveInputRowProcess(rowIndex, cellName, Keys.None, ValidatingCause.ClientCall, true))
+            {
+                return;
+            }
             if (this.InputRow != rowIndex) {
                 // An open insert row is dropped before moving to another row.
                 if (this.IsInputEnabled)
