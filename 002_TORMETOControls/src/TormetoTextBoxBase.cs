@@ -1050,9 +1050,9 @@ namespace TORMETO.Controls
                 }
             }
 
-            // Modifier key codes are masked off so the same key with Shift or Ctrl still matches
+            // Modifier flags are masked off so the same key with Shift or Ctrl still matches
             // the cases below.
-            switch (keyData & ~(Keys.ShiftKey | Keys.ControlKey | Keys.Menu))
+            switch (keyData & Keys.KeyCode)
             {
                 case Keys.Left:
                     if (this.SelectedText.Length == 0 && this.SelectionStart == 0)
