@@ -49,11 +49,11 @@ namespace TORMETO.Controls
 			{
 				if (this.m_Parent != value)
 				{
-					// Detaching from a parent resets the level to 0 before the parent link is
-					// cleared, while Level can still read the old parent.
+					// Detaching from a parent resets the stored indent to 0, so Level reports 0
+					// once the parent link is cleared.
 					if (this.m_Parent != null && value == null)
 					{
-						this.Level = 0;
+						this.m_Indent = 0;
 					}
 
 					this.m_Parent = value;
