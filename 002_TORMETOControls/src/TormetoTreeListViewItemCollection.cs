@@ -174,6 +174,10 @@ namespace TORMETO.Controls
 					ListView listView = this.Owner as ListView;
 
 					listView.BeginUpdate();
+					if (oldItem.Items != null && oldItem.Items.Count > 0)
+					{
+						oldItem.RemoveCascadeItems(false);
+					}
 					listView.Items.Remove(oldItem);
 					this.SetOwnerCore(index, item);
 					listView.EndUpdate();
@@ -499,7 +503,7 @@ namespace TORMETO.Controls
 			else
 			{
 				// 親アイテムが展開されている場合
-				if (this.IsExpanded == true)
+				if (this.IsExpanded == true && parentIndex >= 0)
 				{
 					listView.BeginUpdate();
 					listView.Items.Insert(insertOwnerIndex, item);
