@@ -441,9 +441,14 @@ namespace TORMETO.Controls {
 
 			// X is the cell's left edge in view coordinates: the summed widths of the columns
 			// before it, plus the cell's offset inside its column, minus the horizontal scroll
-			// offset. For example, columns before it totalling 300, a cell offset of 20 and a
+			// offset for scrolling columns. For example, columns before it totalling 300, a cell offset of 20 and a
 			// scroll offset of 120 give X = 200.
-			int cellX = this.BodyColumns.CalcResizingWidth(0, colideintex) + rect.X - this.ColumnDrawStartX;
+			int cellX = this.BodyColumns.CalcResizingWidth(0, colideintex) + rect.X;
+			if(colideintex >= this.BodyColumns.Count - this.FixEndColumnCount) {
+				cellX += this.ViewClientFixEndColumnRectangle.Left - this.BodyColumns.CalcResizingWidth(0, this.BodyColumns.Count - this.FixEndColumnCount);
+			} else if(colideintex >= this.FixBeginColumnCount) {
+				cellX -= this.ColumnDrawStartX;
+			}
 			// Y counts whole body rows from the first visible row, below the header. For example,
 			// HeadHeight 24, BodyHeight 20, rowIndex 7 and ViewRowStart 3 give Y = 24 + 20*4 +
 			// rect.Y. A row above ViewRowStart gives a Y above the body, and no visibility check
@@ -811,6 +816,7 @@ namespace TORMETO.Controls {
 					bool isedittingcell = false;
 					for(int col = 0; col < this.BodyColumns.Count; col++) {
 						if(this.GetEditModeCellFromColumn(col)) {
+							isedittingcell = true;
 							break;
 						}
 					}
@@ -1146,12 +1152,11 @@ namespace TORMETO.Controls {
 				return false;
 			}
 
-			// The loop checks rowIndex on every pass rather than i, so it repeats the same
-			// single-row check up to VScrollableDataRowCount times. With zero rows it returns
+			// The loop checks each row up to VScrollableDataRowCount. With zero rows it returns
 			// false.
 			for(int i = 0; i < this.VScrollableDataRowCount; i++) {
 				// CanFocusColumnCore が true になる処理が1つでもあれば true を返す
-				if(this.CanFocusColumnCore(columnIndex, rowIndex)) {
+				if(this.CanFocusColumnCore(columnIndex, i)) {
 					return true;
 				}
 			}
