@@ -102,7 +102,7 @@ namespace TORMETO.Controls
 					// the left edge of the fixed-end area rather than to the scroll position.
 					rect.X = this.ViewClientFixEndColumnRectangle.Left;
 					rect.X += this.BodyColumns.CalcResizingWidth(
-                        BodyColumns.Count - this.FixEndColumnCount, area.Right);
+                        BodyColumns.Count - this.FixEndColumnCount, area.Left);
 				}
 			}
 
