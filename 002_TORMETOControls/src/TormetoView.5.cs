@@ -468,7 +468,7 @@ namespace TORMETO.Controls
                     // when the pointer is not over the column's right edge.
                     if (0 <= headColIndex)
                     {
-                        var columnStartX = this.BodyColumns.CalcResizingWidth(0, headColIndex);
+                        var columnStartX = this.HeadColumns.CalcResizingWidth(0, headColIndex);
                         var columnDrawStartX = this.GetDrawStratX(headColIndex);
                         var resizeTarget = false;
                         var headColumn = this.HeadColumns[headColIndex];
