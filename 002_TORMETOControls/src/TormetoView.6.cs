@@ -435,6 +435,13 @@ namespace TORMETO.Controls
         /// <param name="newRowCell">設定する外観情報</param>
         private void SetRowCell(int rowIndex, string cellName, TormetoRowCell newRowCell)
         {
+            TormetoCell cell = BodyColumns.GetCell(cellName);
+
+            if (cell == null || cell.ParentColumn == null)
+            {
+                return;
+            }
+
             // Creates the row style entry on first use for that row index.
             TormetoRow row = null;
 
@@ -448,9 +455,8 @@ namespace TORMETO.Controls
                 Rows[rowIndex] = row;
             }
 
-            // The cell name must belong to a body column; an unknown name causes a null
-            // dereference here.
-            string columnName = BodyColumns.GetCell(cellName).ParentColumn.Name;
+            // The cell name must belong to a body column; an unknown name is ignored above.
+            string columnName = cell.ParentColumn.Name;
 
             TormetoRowColumn rowColumn = row.FindColumn(columnName);
 
