@@ -392,7 +392,7 @@ namespace TORMETO.Controls
 
                             if (accWidth == 0)
                             {
-                                scrollColumnStart = 0;
+                                scrollColumnStart = BodyColumns.Count - FixEndColumnCount - 1;
                             }
                             else
                             {
