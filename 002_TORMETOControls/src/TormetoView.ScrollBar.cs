@@ -8,7 +8,9 @@ namespace TORMETO.Controls
         {
             // Repaint only when neither bar will move; a changed value repaints through its
             // ValueChanged handler.
-            if (invalidateBody && vScrollValue < 0 && hScrollValue < 0)
+            bool vMoves = VScrollBar.IsSafeRange(vScrollValue) && VScrollBar.Value != vScrollValue;
+            bool hMoves = HScrollBar.IsSafeRange(hScrollValue) && HScrollBar.Value != hScrollValue;
+            if (invalidateBody && !vMoves && !hMoves)
             {
                 InvalidateHelper(ViewBodyRectangle);
             }
