@@ -304,7 +304,7 @@ namespace TORMETO.Controls
                             // measurement before it is drawn.
                             if ((drawFormat.FormatFlags & StringFormatFlags.NoWrap) == 0)
                             {
-                                cellString = InsertNewLineCharWordWrap(graph, cellString, this.Font, drawRect);
+                                cellString = InsertNewLineCharWordWrap(graph, cellString, drawFont, drawRect);
                             }
                             TextRenderer.DrawText(graph, cellString, drawFont, drawRect, drawBrush.Color, flags);
                         }
