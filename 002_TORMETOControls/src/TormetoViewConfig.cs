@@ -161,9 +161,16 @@ namespace TORMETO.Controls
             {
                 using (ProfileSettings settings = ProfileSettings.CreateCommonProfile(AppId))
                 {
-                    // When the system setting is in use, the system's count is saved, so the
-                    // "System" marker is not written back.
-                    settings.Sections[SectionName].Entries["MouseWheelScrollLines"].SetInt(MouseWheelScrollLines);
+                    // When the system setting is in use, the "System" marker is written back
+                    // instead of a count.
+                    if (UseSystemMouseWheelScrollLines)
+                    {
+                        settings.Sections[SectionName].Entries["MouseWheelScrollLines"].SetString(MouseWheelScrollLines_System);
+                    }
+                    else
+                    {
+                        settings.Sections[SectionName].Entries["MouseWheelScrollLines"].SetInt(MouseWheelScrollLines);
+                    }
                     settings.Save();
                 }
             }
