@@ -245,6 +245,10 @@ namespace TORMETO.Controls
 			}
 			foreach( int iCount in temp.Keys )
 			{
+				this.m_DataRows.Remove(iCount-1);
+			}
+			foreach( int iCount in temp.Keys )
+			{
 				this.m_DataRows[iCount] = temp[iCount];
 			}
 			
@@ -283,6 +287,11 @@ namespace TORMETO.Controls
 					temp.Add(iCount-1, this.m_DataRows[iCount]);
 					countMax = Math.Max(countMax, iCount);
 				}
+			}
+			this.m_DataRows.Remove(rowIndex);
+			foreach( int iCount in temp.Keys )
+			{
+				this.m_DataRows.Remove(iCount+1);
 			}
 			foreach( int iCount in temp.Keys )
 			{
