@@ -40,7 +40,21 @@ public static class EntityFrameworkHelper
             //データベースを作成（同時に、整合性検証の例外発生のため）
             dbContext.Database.EnsureCreated();
             //データベースが壊れていないか検査（壊れていると例外発生）
-            dbContext.Database.ExecuteSql($"pragma integrity_check;");
+            dbContext.Database.OpenConnection();
+            try
+            {
+                using DbCommand cmd = dbContext.Database.GetDbConnection().CreateCommand();
+                cmd.CommandText = "pragma integrity_check;";
+                string? result = cmd.ExecuteScalar() as string;
+                if (!string.Equals(result, "ok", StringComparison.OrdinalIgnoreCase))
+                {
+                    throw new SqliteException($"integrity_check: {result}", SQLitePCL.raw.SQLITE_CORRUPT);
+                }
+            }
+            finally
+            {
+                dbContext.Database.CloseConnection();
+            }
             if (dispose)
             {
                 dbContext.Dispose();
