@@ -88,9 +88,14 @@ public static class FileSystemUtils
             ReturnSpecialDirectories = false,
             AttributesToSkip = FileAttributes.None,
         };
+        var ignoredDirPrefixes = new List<string>();
         foreach (var fs in Directory.EnumerateFileSystemEntries(PathExtendedPrefixIfNeeded(path), searchPattern, enumerationOptions))
         {
             var name = Path.GetFileName(fs);
+            if (ignoredDirPrefixes.Exists(p => fs.StartsWith(p, StringComparison.OrdinalIgnoreCase)))
+            {
+                continue;
+            }
             // Entries that cannot be opened, for example deleted during enumeration, are skipped
             // silently.
             if (!TryGetFileInformationByHandle(fs, out var fileInfo))
@@ -106,7 +111,12 @@ public static class FileSystemUtils
             }
             else
             {
-                if (!includeDirs || ignoreDirs?.IsMatch(name) == true) continue;
+                if (ignoreDirs?.IsMatch(name) == true)
+                {
+                    ignoredDirPrefixes.Add(fs + Path.DirectorySeparatorChar);
+                    continue;
+                }
+                if (!includeDirs) continue;
             }
             yield return new FileSystemData()
             {
