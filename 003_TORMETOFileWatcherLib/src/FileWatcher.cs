@@ -144,6 +144,8 @@ namespace TORMETO.FileWatcherLib
                     {
                         // The folder reappearing resumes watching only if the caller still wants
                         // it enabled.
+                        if (flag && EnableRaisingEvents && !watcher.EnableRaisingEvents)
+                            timer.Start();
                         watcher.EnableRaisingEvents = flag && EnableRaisingEvents;
                     }
                     catch (Exception exception)
@@ -355,6 +357,7 @@ namespace TORMETO.FileWatcherLib
                                     {
                                         fcea.ChangeType = FileWatcherChangeTypes.Moved;
                                         fcea.OldFullPath = deleteFcea.OldFullPath ?? deleteFcea.FullPath;
+                                        reserved.Remove(deleteFcea.FullPath);
                                     }
                                 }
                                 fcea.Modified = args.Modified;
@@ -405,7 +408,7 @@ namespace TORMETO.FileWatcherLib
                                     if (fcer.ChangeType.HasFlagOther(FileWatcherChangeTypes.Renamed))
                                     {
                                         FireChanged(fcer);
-                                        reserved.Remove(args.FullPath);
+                                        reserved.Remove(args.OldFullPath);
                                         fse.RemoveByKey(args.FullPath);
                                         fcer = null;
                                     }
@@ -450,7 +453,14 @@ namespace TORMETO.FileWatcherLib
                 }
                 finally
                 {
-                    db.SaveChanges();
+                    try
+                    {
+                        db.SaveChanges();
+                    }
+                    catch (Exception exception)
+                    {
+                        Log.Error(exception, $"FileWatcher.MergeReserved error");
+                    }
                 }
             }
         }
