@@ -57,7 +57,7 @@ public static class AtomicFile
 		// GetDirectoryName returns null for a root path; an empty result would make
 		// CreateDirectory throw.
 		var dir = Path.GetDirectoryName(path);
-		if (dir is not null)
+		if (!string.IsNullOrEmpty(dir))
 			Directory.CreateDirectory(dir);
 
 		var now = DateTime.Now;
