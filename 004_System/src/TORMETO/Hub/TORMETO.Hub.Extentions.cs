@@ -25,7 +25,7 @@ public static class Extentions
 
 		// The old value is detached before replacement, so the JSON never keeps two values under
 		// one name.
-		value?.Remove();
+		value?.Parent?.Remove();
 		// The new T is created here and added to the token, so repeated calls return that same
 		// instance.
 		if (defaultValue is null)
@@ -98,8 +98,8 @@ public static class Extentions
 		if (message.RequestUri is null)
 			return message;
 
-		// Names and values are URL-encoded; an empty container still adds an empty Cookie header.
-		var value = string.Join("; ", cookieContainer.GetCookies(message.RequestUri).Cast<Cookie>().Select(cookie => HttpUtility.UrlEncode(cookie.Name) + "=" + HttpUtility.UrlEncode(cookie.Value)));
+		// Names and values are sent as stored; an empty container still adds an empty Cookie header.
+		var value = string.Join("; ", cookieContainer.GetCookies(message.RequestUri).Cast<Cookie>().Select(cookie => cookie.Name + "=" + cookie.Value));
 		message.Headers.Add("Cookie", value);
 		return message;
 	}
