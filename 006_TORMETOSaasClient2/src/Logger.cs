@@ -187,12 +187,14 @@ namespace TORMETO.SaasClient2
             if(Level < LogLevel.Info && !force)
                 return;
 
+            bool needFlush;
             lock (m_Logs)
             {
                 m_Logs.Add(string.Format("{0:HH:mm:ss.fff}\tInfo\t{1}", DateTime.Now, value ?? string.Empty));
-                if (MaxBufferCount <= m_Logs.Count)
-                    Flush();
+                needFlush = MaxBufferCount <= m_Logs.Count;
             }
+            if (needFlush)
+                Flush();
         }
 
         public void Debug(string value = null)
@@ -225,12 +227,14 @@ namespace TORMETO.SaasClient2
                 value = className + "." + methodName;
             }
 
+            bool needFlush;
             lock (m_Logs)
             {
                 m_Logs.Add(string.Format("{0:HH:mm:ss.fff}\tDebug\t{1}", DateTime.Now, value));
-                if (MaxBufferCount <= m_Logs.Count)
-                    Flush();
+                needFlush = MaxBufferCount <= m_Logs.Count;
             }
+            if (needFlush)
+                Flush();
         }
 
         void Flush()
