@@ -113,6 +113,9 @@ namespace TORMETO.SaasClient2
                     catch (HttpRequestException)
                     {
                     }
+                    catch (TaskCanceledException)
+                    {
+                    }
                     catch (Saas2Exception)
                     {
                     }
