@@ -187,12 +187,12 @@ namespace TORMETO.SaasClient2
                     return Convert.ToInt64(fieldValue.Value);
                 case Types.FLOAT:
                 case Types.REAL:
-                    return Convert.ToSingle(fieldValue.Value);
+                    return Convert.ToSingle(fieldValue.Value, CultureInfo.InvariantCulture);
                 case Types.DOUBLE:
-                    return Convert.ToDouble(fieldValue.Value);
+                    return Convert.ToDouble(fieldValue.Value, CultureInfo.InvariantCulture);
                 case Types.NUMERIC:
                 case Types.DECIMAL:
-                    return Convert.ToDecimal(fieldValue.Value);
+                    return Convert.ToDecimal(fieldValue.Value, CultureInfo.InvariantCulture);
                 case Types.BIT:
                 case Types.BOOLEAN:
                     // Convert.ToBoolean on a string accepts only "True" or "False",
