@@ -61,8 +61,8 @@ namespace System.Windows
 
                 // 現在のモニターの作業領域の輪郭に重なる四角形を取得する
                 var workArea = WorkArea;
-                // If the saved rectangle lies entirely outside the work area, IntersectRect swaps
-                // the edges, so the width and height are still non-negative.
+                // If the saved rectangle lies entirely outside the work area, IntersectRect collapses
+                // the edges, so the width and height are zero.
                 var intersectRect = IntersectRect(in workArea, in windowPlacement.rcNormalPosition);
 
                 // 四角形が一定のサイズ以下の場合はウィンドウの位置を中央にする
@@ -150,12 +150,12 @@ namespace System.Windows
                 Bottom = Math.Min(rect1.Bottom, rect2.Bottom)
             };
 
-            // When the rectangles do not overlap, the edges cross, and swapping them keeps Width
-            // and Height from going negative.
+            // When the rectangles do not overlap, the edges cross, and collapsing them gives a
+            // zero Width and Height.
             if (rect.Right < rect.Left)
-                (rect.Left, rect.Right) = (rect.Right, rect.Left);
+                rect.Right = rect.Left;
             if (rect.Bottom < rect.Top)
-                (rect.Top, rect.Bottom) = (rect.Bottom, rect.Top);
+                rect.Bottom = rect.Top;
 
             return rect;
         }
