@@ -618,12 +618,15 @@ namespace TORMETO.Acc.BusinessComponent
 					return;
 				}
 
-				// kurikosiKmk is dereferenced below. The pattern must therefore contain a
-				// carry-forward account whenever any profit-and-loss row has a nonzero balance, or
-				// a NullReferenceException is thrown.
+				// Without a carry-forward account in the pattern, profit-and-loss rows are not
+				// carried forward.
 				if (beKmk.IsGroupType(KmkAttributeGroupType.PL)
 					|| beKmk == kurikosiKmk)
 				{
+					if (kurikosiKmk == null)
+					{
+						return;
+					}
 					Dictionary<int, BEDateZanFCInfo> kurikoshiForeignZanDic = null;
 					if (!kurikoshiZanDict.TryGetValue(beDateZanFCInfo.BuId, out kurikoshiForeignZanDic))
 					{
