@@ -107,8 +107,8 @@ namespace TORMETO.Acc.BusinessComponent
             if (result.Status == BusinessStatus.Error) return result;
 
             result.Target = methodContext.ExecuteGet(forUpdate);  //取得処理
-            // Unlike the deliverables Get, IsRepeatedLock is not copied into the result.
             result.ExclusiveRecord = methodContext.ExclusiveRecord;
+            result.IsRepeatedLock = methodContext.IsRepeatedLock;
 
             return result;
         }
