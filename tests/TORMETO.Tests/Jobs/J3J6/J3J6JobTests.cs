@@ -147,6 +147,41 @@ namespace TORMETO.Tests.Jobs.J3J6
         }
 
         [Fact]
+        public void YearlyExchangeRate_ModifiedWithoutItsPreviousYearRate_IsStored()
+        {
+            // 前期（1 年前）の会計期間と月度範囲
+            BPContext context = CallContextAccessor.GetBPContext();
+            context.OpenSession();
+            Execute(context, "INSERT INTO \"PastCompTerm\" (\"Id\", \"YearBefore\", \"StartDate\", \"EndDate\") VALUES (1, " + (int)YearBefore.Before1Year + ", 20240401, 20250331); " +
+                "INSERT INTO \"PastMonthRange\" (\"Id\", \"Year\", \"Month\", \"State\", \"FromDate\", \"ToDate\", \"OrderNumber\", \"YearBefore\") " +
+                "SELECT n, EXTRACT(YEAR FROM d)::int, EXTRACT(MONTH FROM d)::int, true, to_char(d, 'YYYYMMDD')::int, " +
+                "to_char(d + interval '1 month' - interval '1 day', 'YYYYMMDD')::int, n, " + (int)YearBefore.Before1Year + " FROM (SELECT n, date '2024-04-01' + (n - 1) * interval '1 month' AS d FROM generate_series(1, 12) n) m");
+            context.CloseSession();
+            BEForeignCurrency usd = BCFactory.Instance.CreateBCForeignCurrency().Create(new BEForeignCurrency { Code = "USD", Name = "米ドル", ISOCurrencyCode = "USD", DecimalPlaces = 2 }).Target;
+            IBCExchangeRate bcRate = BCFactory.Instance.CreateBCExchangeRate();
+            BusinessEntityResult<BEExchangeRate> created = bcRate.Create(new BEExchangeRate
+            {
+                Code = "002",
+                Name = "月末レート",
+                Unit = ExchangeRateUnit.YearlyExchangeRate,
+                ExchangeRateEntryList = new List<BEExchangeRateEntry>
+                {
+                    new BEExchangeRateEntry { ForeignCurrencyId = usd.Id, Month = 3, Rate = 140m, PreviousPeriodRate = true },
+                    new BEExchangeRateEntry { ForeignCurrencyId = usd.Id, Month = 4, Rate = 150.25m },
+                },
+            });
+            Assert.True(BusinessStatus.Normal == created.Status, created.ErrorMessage);
+
+            // 前期のレートを消して修正する
+            BEExchangeRate rate = bcRate.Find(new BEExchangeRateCondition()).Target.Single();
+            rate.ExchangeRateEntryList.RemoveAll(entry => entry.PreviousPeriodRate);
+            BusinessEntityResult<BEExchangeRate> modified = bcRate.Modify(rate);
+
+            Assert.True(BusinessStatus.Normal == modified.Status, modified.ErrorMessage);
+            Assert.Equal(150.25m, bcRate.Find(new BEExchangeRateCondition()).Target.Single().ExchangeRateEntryList.Single().Rate);
+        }
+
+        [Fact]
         public void MoneyLookBank_Modify_StoresItsBankSetting_AndReturnsIt()
         {
             BEMLBankSetting setting = new BEMLBankSetting { MLAccountId = new MLAccountId((MLIndustryType)1, 502), KmkId = 2, BankName = "りそな銀行", BranchName = "本店", DepositType = (AccountKind)1, Number = "2345678" };

@@ -104,6 +104,30 @@ namespace TORMETO.Tests.Jobs.J5
         }
 
         [Fact]
+        public void ReceivedBudgets_WithNewSummaries_EachReturnTheirOwnSummary()
+        {
+            IBCBudget bc = BCFactory.Instance.CreateBCBudget();
+            LockAll("Budget");
+            int commonBu = JobDataArea.Ok(BCFactory.Instance.CreateBCBu().GetCommonBu()).Target.Id;
+            List<BEBudgetForRecieve> received = new[] { "受信広告", "受信販促" }.Select(summary =>
+            {
+                BEBudget budget = new BEBudget { BudgetType = BudgetType.BudgetType4, BuId = commonBu, KmkId = SalesKmkId, Summary = summary };
+                budget.MonthlyItem.Add(new BEBudgetMonthlyItem { Month = 4, Money = 100m });
+                return new BEBudgetForRecieve
+                {
+                    Budget = budget,
+                    RemItem = new BEBudgetRemItem { BudgetType = BudgetType.BudgetType4, BuId = commonBu, KmkId = SalesKmkId, Summary = summary },
+                };
+            }).ToList();
+
+            BEBudgetForReceiveResultList results = JobDataArea.Ok(bc.BatchModifyForReceive(received, false));
+
+            // 2 件目の摘要行は 1 件目の後ろに追加され、結果はその摘要行を返す
+            Assert.Equal(new[] { "受信広告", "受信販促" }, results.Target.Select(result => JobDataArea.Ok(result).Target.RemItem.Summary));
+            Assert.Equal(new[] { 1, 2 }, results.Target.Select(result => result.Target.RemItem.SummaryOrder));
+        }
+
+        [Fact]
         public void BudgetClassCopy_CopiesTheSourceBudgets_AndRefusesTheSameType()
         {
             IBCBudgetClass bc = BCFactory.Instance.CreateBCBudgetClass();
