@@ -145,6 +145,18 @@ namespace TORMETO.Tests.Jobs.J7J8
         }
 
         [Fact]
+        public void GeneralLedger_FindNeighbor_FDRegisterWithAdditionalColumns_StepsByAccountLikeTheFDRegister()
+        {
+            // 追加列のある FD 元帳も科目単位の元帳: 次科目は FD 元帳と同じ科目になる（補助科目は読まない）
+            IBCGeneralLedger ledger = BCFactory.Instance.CreateBCGeneralLedger();
+            BEAccCondition condition = new BEAccCondition { Kmk = KmkId("111"), CalcDateFrom = new IntDate(2026, 4, 1), CalcDateTo = new IntDate(2026, 5, 31) };
+            int fd = Check(ledger.FindNeighbor(GeneralLedgerFindIdType.FD, condition, true, null)).BusinessValue;
+
+            Assert.NotEqual(0, fd);
+            Assert.Equal(fd, Check(ledger.FindNeighbor(GeneralLedgerFindIdType.FDWithAdditionalColumns, condition, true, null)).BusinessValue);
+        }
+
+        [Fact]
         public void PrevComparisonMonthly_ByHojo_ComparesEachMonthWithThePreviousYear()
         {
             // 前年（過年度 1 年前）の実績を入力する: 期首残高 500,000、5 月の入金 200,000（補助 東西銀行）。月は年月（2025 年 5 月は 20250500）で記録される
