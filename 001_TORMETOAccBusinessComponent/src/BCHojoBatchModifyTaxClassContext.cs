@@ -98,7 +98,7 @@ namespace TORMETO.Acc.BusinessComponent
 				}
 				// Only the two chosen tax classes are needed because every changed sub-account
 				// moved from BeforeTaxClass to AfterTaxClass.
-				creator.SetTaxClass(new List<BETaxClass> { BeforeTaxClass, AfterTaxClass });
+				creator.SetTaxClass(new List<BETaxClass> { BeforeTaxClass, AfterTaxClass }.GroupBy(taxClass => taxClass.Id).Select(group => group.First()));
 			}
 			else	// 任意の税区分から
 			{
