@@ -113,7 +113,7 @@ namespace TORMETO.Acc.BusinessComponent
             var kmkIdSet = new HashSet<int>(m_KmkList.Select(kmk => kmk.Id));
             // A null master list makes Select throw ArgumentNullException; an empty list clears
             // every reference to 0.
-            var hojoIdSet = new HashSet<int>(m_HojoList.Select(hojo => hojo.Id));
+            var hojoIdSet = new HashSet<KeyValuePair<int, int>>(m_HojoList.Select(hojo => new KeyValuePair<int, int>(hojo.KmkId, hojo.Id)));
 
             return Targets
                 .ConvertAll
@@ -127,7 +127,7 @@ namespace TORMETO.Acc.BusinessComponent
                         // in the new year's masters. For example, KmkId 15 missing from m_KmkList
                         // becomes 0.
                         if (!kmkIdSet.Contains(updateTarget.KmkId)) { updateTarget.KmkId = 0; }
-                        if (!hojoIdSet.Contains(updateTarget.HojoId)) { updateTarget.HojoId = 0; }
+                        if (!hojoIdSet.Contains(new KeyValuePair<int, int>(updateTarget.KmkId, updateTarget.HojoId))) { updateTarget.HojoId = 0; }
                         return updateTarget;
                     }
                 );
