@@ -232,6 +232,18 @@ namespace TORMETO.Tests.Jobs.J1J2
         }
 
         [Fact]
+        public void J1_Maintenance_BatchModifyTaxClass_FromATaxClassToTheSameOne_Succeeds()
+        {
+            JobDataArea.LogOn(DataArea, UserId);
+            IBCKmk bc = BCFactory.Instance.CreateBCKmk();
+            BEKmk kmk = JobDataArea.Ok(bc.Create(NewKmk("145", "税区分を一括変更する預金"))).Target;
+
+            // 変更前と変更後に同じ税区分を選んでも、一括変更は操作ログまで済んで正常に終わる
+            JobDataArea.Ok(BCFactory.Instance.CreateBCMaintenance().BatchModifyTaxClass_Kmk(new BEKmkBatchModifyTaxClassCondition { IdList = new List<int> { kmk.Id }, ModifyInfo = new TaxClassModifyInfo { BeforeTaxClassId = 1, AfterTaxClassId = 1 } }));
+            Assert.Equal(1, JobDataArea.Ok(bc.Find(new BEKmkCondition { Id = kmk.Id })).Target[0].DrTaxClassId);
+        }
+
+        [Fact]
         public void AnnualUpdate_ToADataAreaThatIsNotUsable_IsRefused()
         {
             // 作成しただけ（会社の設定と作成の完了の前）の領域は使用できない状態のまま。

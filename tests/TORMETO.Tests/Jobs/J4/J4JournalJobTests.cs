@@ -254,6 +254,25 @@ namespace TORMETO.Tests.Jobs.J4
             Assert.Contains(rows, row => row.DrKmkId == m_KmkIds["841"] && row.CrKmkId == m_KmkIds["111"] && row.DrTaxClassId == 1);
         }
 
+        [Fact]
+        public void BatchCreateTransactionWhole_RefusedForALackingApprovalRight_LeavesTheJournalNumberToOthers()
+        {
+            const string clerk = "j4clerk";
+            JobDataArea.AddSystemUser(clerk);
+            if (!JobDataArea.Ok(BCFactory.Instance.CreateBCAreaUser().Find(new BEAreaUserCondition())).Target.Exists(user => user.UserId == clerk))
+            {
+                JobDataArea.Ok(BCFactory.Instance.CreateBCAreaUser().Create(new BEAreaUser { UserId = clerk, NameCache = clerk, ShortNameCache = clerk, ProgramLevel = 1, AlterRight = AlterRight.Kitei, ApprovalRight = ApprovalLevel.NoApproval }));
+            }
+
+            // 承認権のない入力者が承認済みで一括登録しようとすると断られる
+            JobDataArea.LogOn(DataArea, clerk);
+            Assert.Equal(BusinessStatus.Error, BCFactory.Instance.CreateBPJournalProcess().BatchCreateTransactionWhole(new List<BEInputSlip> { CreateSlip(new IntDate(2026, 12, 1), "841", "111", 100m, false) }, ApprovalRank.Section).Status);
+
+            // 断られた後に仕訳番号のロックは残らず、ほかの利用者が一括登録できる
+            JobDataArea.LogOn(DataArea, UserId);
+            Assert.Single(JobDataArea.Ok(BCFactory.Instance.CreateBPJournalProcess().BatchCreateTransactionWhole(new List<BEInputSlip> { CreateSlip(new IntDate(2026, 12, 2), "841", "111", 200m, false) }, ApprovalRank.None)).Target);
+        }
+
         private static BEInputSlipData FindLine(int headerId)
         {
             return JobDataArea.Ok(BCFactory.Instance.CreateBCJournal().Find(new BEInputSlipCondition { JournalHeaderIdCollection = new List<int> { headerId }, JournalHeaderIdOperator = WhereQueryOperator.In })).Target.Single().InputSlipDataList.Single();
