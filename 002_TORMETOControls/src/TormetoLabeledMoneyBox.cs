@@ -1146,7 +1146,7 @@ namespace TORMETO.Controls
                 // an 18x18 button, and a label 20 high gives Top = (20 - 18) / 2 = 1.
                 m_HelpButton.Height = m_HelpButton.Width = m_SizeUnit.ControlHeight - 2;
                 m_HelpButton.Top = (m_LabelText.Height - m_HelpButton.Height) / 2;
-                m_HelpButton.Left = m_LabelText.Right - m_HelpButton.Width - 1;
+                m_HelpButton.Left = m_LabelText.Width - m_HelpButton.Width - 1;
             }
         }
 
