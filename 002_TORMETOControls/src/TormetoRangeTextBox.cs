@@ -1489,7 +1489,7 @@ namespace TORMETO.Controls
 				// 18 × 18 at top 1.
 				m_HelpButton.Width = m_HelpButton.Height = m_SizeUnit.ControlHeight - 2;
 				m_HelpButton.Top = (this.LabelTitle.Height - m_HelpButton.Height) / 2;
-				m_HelpButton.Left = this.LabelTitle.Right - m_HelpButton.Width - 1;
+				m_HelpButton.Left = this.LabelTitle.Width - m_HelpButton.Width - 1;
 			}
 
 		}
