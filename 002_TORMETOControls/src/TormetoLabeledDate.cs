@@ -1027,9 +1027,9 @@ namespace TORMETO.Controls
                 // The button is centred vertically in the label: a label height of 20 and a button
                 // of 18 give Top 1.
                 this.m_HelpButton.Top = (this.LabelTitle.Height - this.m_HelpButton.Height) / 2;
-                // The button sits 1 px in from the label's right end: a label right of 120 and a
+                // The button sits 1 px in from the label's right end: a label 120 wide and a
                 // button of 18 give Left 101.
-                this.m_HelpButton.Left = this.LabelTitle.Right - this.m_HelpButton.Width - 1;
+                this.m_HelpButton.Left = this.LabelTitle.Width - this.m_HelpButton.Width - 1;
             }
         }
 
