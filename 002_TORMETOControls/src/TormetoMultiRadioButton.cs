@@ -2721,7 +2721,7 @@ namespace TORMETO.Controls
                 // its right edge; ControlHeight 20 gives 18.
                 m_HelpButton.Height = m_HelpButton.Width = m_SizeUnit.ControlHeight - 2;
                 m_HelpButton.Top = (m_lblText.Height - m_HelpButton.Height) / 2;
-                m_HelpButton.Left = m_lblText.Right - m_HelpButton.Width - 1;
+                m_HelpButton.Left = m_lblText.Width - m_HelpButton.Width - 1;
             }
         }
         private int FieldWidth
