@@ -1032,7 +1032,7 @@ namespace TORMETO.Controls
                 // gives an 18x18 button with Top (20 - 18) / 2 = 1.
                 m_HelpButton.Height = m_HelpButton.Width = m_SizeUnit.ControlHeight - 2;
                 m_HelpButton.Top = (m_TormetoLabel.Height - m_HelpButton.Height) / 2;
-                m_HelpButton.Left = m_TormetoLabel.Right - m_HelpButton.Width - 1;
+                m_HelpButton.Left = m_TormetoLabel.Width - m_HelpButton.Width - 1;
             }
         }
         #endregion //コントロール配置を更新(ここまで)
