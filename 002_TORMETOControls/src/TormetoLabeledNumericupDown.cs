@@ -1004,7 +1004,7 @@ namespace TORMETO.Controls
                 // Centred vertically in the caption. With a caption 20 high and an 18-high button,
                 // Top is 1.
                 m_HelpButton.Top = (m_LabelText.Height - m_HelpButton.Height) / 2;
-                m_HelpButton.Left = m_LabelText.Right - m_HelpButton.Width - 1;
+                m_HelpButton.Left = m_LabelText.Width - m_HelpButton.Width - 1;
             }
         }
 
