@@ -153,14 +153,13 @@ namespace TORMETO.Controls
                 // Unlike the other forwarders, this one passes the inner money box as sender, not
                 // this control.
                 this.TextChanged(sender, e);
+            }
 
-                // When the checkbox is shown and still unticked, editing the amount ticks it. This
-                // step sits inside the subscriber check, so it only runs while a TextChanged
-                // handler is attached.
-                if (m_CheckVisible && m_CheckBox != null && !m_CheckBox.Checked)
-                {
-                    m_CheckBox.Checked = true;
-                }
+            // When the checkbox is shown and still unticked, editing the amount ticks it, whether
+            // or not a TextChanged handler is attached.
+            if (m_CheckVisible && m_CheckBox != null && !m_CheckBox.Checked)
+            {
+                m_CheckBox.Checked = true;
             }
         }
 
