@@ -786,15 +786,15 @@ namespace TORMETO.Controls
             if (ValueChanged != null)
             {
                 this.ValueChanged(this, e);
-                // Entering a value ticks the box. Through CheckBox_CheckedChanged this also raises
-                // CheckedChanged.
-                if (m_CheckVisible)
+            }
+            // Entering a value ticks the box. Through CheckBox_CheckedChanged this also raises
+            // CheckedChanged.
+            if (m_CheckVisible)
+            {
+                if (m_CheckBox != null && m_CheckBox.Checked == false)
                 {
-                    if (m_CheckBox != null && m_CheckBox.Checked == false)
-                    {
-                        // 値が入力されたらチェックボックスを選択状態にする
-                        m_CheckBox.Checked = true;
-                    }
+                    // 値が入力されたらチェックボックスを選択状態にする
+                    m_CheckBox.Checked = true;
                 }
             }
         }
