@@ -2444,6 +2444,7 @@ namespace TORMETO.Controls
                     // Seeds the first column with the widest button in case no trial count fits.
                     wArray[0] = m_RbtWidthMax;
                     mWidth = this.Width;
+                    m_RowCount = ilist.Count;
                     for (k = minSize; k <= defCols; k++)
                     {
                         for (i = 0; i < colWidths.Length; i++)
@@ -2460,15 +2461,14 @@ namespace TORMETO.Controls
                         {
                             size += t;
                         }
-                        // Each trial sets m_ColumnCount and m_RowCount before the fit check.
-                        // wArray and mWidth are updated only for counts whose total width fits in
-                        // FieldWidth.
-                        m_ColumnCount = k;
-                        m_RowCount = (ilist.Count + m_ColumnCount - 1) / m_ColumnCount;
+                        // m_ColumnCount, m_RowCount, wArray and mWidth are updated only for
+                        // counts whose total width fits in FieldWidth.
                         if (size > v1)
                         {
                             break;
                         }
+                        m_ColumnCount = k;
+                        m_RowCount = (ilist.Count + m_ColumnCount - 1) / m_ColumnCount;
                         mWidth = size;
                         for (i = 0; i < m_ColumnCount; i++)
                         {
