@@ -3174,6 +3174,9 @@ namespace TORMETO.Controls
             // order. Their positions differ from SelectedIndex and from positions in m_RbtList as
             // soon as one button is hidden.
             itemList = new TormetoMultiRadioButton.ItemCollection();
+            // Items are added through IList so this temporary list does not subscribe to their
+            // events. With ItemType String, string tags are left as they are.
+            itemList.ItemType = TypeCode.String;
             rbtList = new List<RadioButton>();
             if (this.m_ItemList == null || this.m_ItemList.Count == 0 || this.m_RbtList == null || this.m_RbtList.Count == 0)
             {
@@ -3187,7 +3190,7 @@ namespace TORMETO.Controls
                 // visible.
                 if (this.m_RbtList[i].Visible)
                 {
-                    itemList.Add(this.m_ItemList[i]);
+                    ((IList)itemList).Add(this.m_ItemList[i]);
                     rbtList.Add(this.m_RbtList[i]);                    
                 }
             }
