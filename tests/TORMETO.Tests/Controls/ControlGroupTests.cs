@@ -36,6 +36,44 @@ namespace TORMETO.Tests.Controls
         }
 
         [Fact]
+        public void TextBoxMovesFocusWithTheArrowKeyAtItsEnd()
+        {
+            KeyBox first = new KeyBox();
+            int moved = 0;
+            first.LeaveAutoNext += (sender, e) => moved++;
+            using (Form form = new Form())
+            {
+                form.Controls.Add(first);
+                form.Controls.Add(new TormetoTextBox { Top = 40 });
+                form.Show();
+                Application.DoEvents();
+                first.Focus();
+                Assert.True(first.Press(Keys.Right));
+                Assert.Equal(1, moved);
+                form.Close();
+            }
+        }
+
+        private class KeyBox : TormetoTextBox
+        {
+            public bool Press(Keys key)
+            {
+                return ProcessDialogKey(key);
+            }
+        }
+
+        [Fact]
+        public void LabeledNumberBoxTicksItsCheckBoxOnEdit()
+        {
+            Host(new TormetoLabeledNumberBox { CheckVisible = true }, box =>
+            {
+                box.Checked = false;
+                box.Text = "12";
+                Assert.True(box.Checked);
+            });
+        }
+
+        [Fact]
         public void MoneyBoxReadsAndFormatsAmounts()
         {
             Host(new TormetoLabeledMoneyBox(), box =>
@@ -168,6 +206,25 @@ namespace TORMETO.Tests.Controls
                 int collapsed = ((ListView)t).Items.Count;
                 parent.Expand();
                 Assert.Equal(collapsed + 1, ((ListView)t).Items.Count);
+            });
+        }
+
+        [Fact]
+        public void TreeListViewReplacedItemTakesItsChildRowsAlong()
+        {
+            TormetoTreeListView tree = new TormetoTreeListView();
+            tree.Columns.Add("name", 100);
+            TormetoTreeListViewItem root = new TormetoTreeListViewItem { Text = "資産" };
+            TormetoTreeListViewItem group = new TormetoTreeListViewItem { Text = "流動資産" };
+            group.Items.Add(new TormetoTreeListViewItem { Text = "現金" });
+            root.Items.Add(group);
+            tree.Items.Add(root);
+            Host(tree, t =>
+            {
+                root.ExpandAll();
+                Assert.Equal(3, ((ListView)t).Items.Count);
+                root.Items[0] = new TormetoTreeListViewItem { Text = "固定資産" };
+                Assert.Equal(2, ((ListView)t).Items.Count);
             });
         }
 
