@@ -4,6 +4,7 @@ namespace TORMETO.SaasClient2
     using System.Collections;
     using System.Data;
     using System.Data.Common;
+    using System.Globalization;
 
     /// <summary>
     /// 現在行の値を配列で持つデータリーダーの共通部分です。
@@ -56,11 +57,11 @@ namespace TORMETO.SaasClient2
 
         public override DateTime GetDateTime(int ordinal) => Convert.ToDateTime(this.GetValue(ordinal));
 
-        public override decimal GetDecimal(int ordinal) => Convert.ToDecimal(this.GetValue(ordinal));
+        public override decimal GetDecimal(int ordinal) => Convert.ToDecimal(this.GetValue(ordinal), CultureInfo.InvariantCulture);
 
-        public override double GetDouble(int ordinal) => Convert.ToDouble(this.GetValue(ordinal));
+        public override double GetDouble(int ordinal) => Convert.ToDouble(this.GetValue(ordinal), CultureInfo.InvariantCulture);
 
-        public override float GetFloat(int ordinal) => Convert.ToSingle(this.GetValue(ordinal));
+        public override float GetFloat(int ordinal) => Convert.ToSingle(this.GetValue(ordinal), CultureInfo.InvariantCulture);
 
         public override Guid GetGuid(int ordinal) => new Guid(this.GetString(ordinal));
 
