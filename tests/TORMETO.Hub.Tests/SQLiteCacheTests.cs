@@ -1,3 +1,4 @@
+using Microsoft.Data.Sqlite;
 using Microsoft.EntityFrameworkCore;
 using TORMETO.FileWatcherLib;
 using Xunit;
@@ -34,6 +35,39 @@ public class SQLiteCacheTests
 		db.FileSystems.Add(new FileSystemEntry { FullPath = "/w/a.txt", FileId = "1" });
 		db.SaveChanges();
 		Assert.Single(db.FileSystems.AsNoTracking());
+	}
+
+	[Fact]
+	public void VerifyAndRepair_MovesAsideAFileThatOpensButFailsTheIntegrityCheck()
+	{
+		new FileSystemDbContext().VerifyAndRepairSQLite(createIfNotExists: true);
+		using (var db = new FileSystemDbContext())
+		{
+			db.FileSystems.Add(new FileSystemEntry { FullPath = "/w/a.txt", FileId = "1" });
+			db.SaveChanges();
+		}
+		SqliteConnection.ClearAllPools();
+		int pageSize, offset;
+		using (var conn = new SqliteConnection($"Data Source={FileSystemDbContext.DatabaseFilePath};Pooling=False"))
+		{
+			conn.Open();
+			using var cmd = conn.CreateCommand();
+			cmd.CommandText = "PRAGMA journal_mode = DELETE;";
+			cmd.ExecuteNonQuery();
+			cmd.CommandText = "PRAGMA page_size;";
+			pageSize = Convert.ToInt32(cmd.ExecuteScalar());
+			cmd.CommandText = "SELECT rootpage FROM sqlite_master WHERE name LIKE 'sqlite_autoindex_FileSystems%';";
+			offset = (Convert.ToInt32(cmd.ExecuteScalar()) - 1) * pageSize;
+		}
+		// The key in the primary-key index no longer matches its row: the file opens, but the check finds it damaged.
+		var bytes = File.ReadAllBytes(FileSystemDbContext.DatabaseFilePath!);
+		var at = offset + bytes.AsSpan(offset, pageSize).IndexOf("/w/a.txt"u8);
+		bytes[at + 3] = (byte)'b';
+		File.WriteAllBytes(FileSystemDbContext.DatabaseFilePath!, bytes);
+
+		new FileSystemDbContext().VerifyAndRepairSQLite(createIfNotExists: true);
+
+		Assert.Single(Directory.GetFiles(m_Dir, "cache_damaged_*.db"));
 	}
 
 	[Fact]

@@ -2,6 +2,7 @@ namespace TORMETO.Tests.SaasClient2
 {
     using System;
     using System.Data;
+    using System.Globalization;
     using System.Linq;
     using System.Threading;
     using System.Threading.Tasks;
@@ -74,6 +75,22 @@ namespace TORMETO.Tests.SaasClient2
                     }
                     Assert.Equal(rows, count);
                 }
+            }
+        }
+
+        [Fact]
+        public void Reader_ReadsFractionalNumbersAlikeUnderAnyCulture()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try {
+                using (var conn = this.m_Servlet.Open())
+                using (var reader = Command(conn, "SELECT 1.5::numeric, 2.25::float8, 0.5::real").ExecuteReader()) {
+                    Assert.True(reader.Read());
+                    Assert.Equal(new object[] { 1.5m, 2.25d, 0.5f }, Enumerable.Range(0, reader.FieldCount).Select(reader.GetValue).ToArray());
+                }
+            } finally {
+                Thread.CurrentThread.CurrentCulture = culture;
             }
         }
 
