@@ -40,8 +40,9 @@ namespace TORMETO.Controls
 
                 changePoints.Add(graphPoint);
 
-                // A 14 px circle around each point is added to the data's path, so repeated draws
-                // keep adding circles to the same path.
+                // A 14 px circle around each point replaces the data's path, so repeated draws
+                // keep only the circle of the last draw.
+                data.AreaPath.Reset();
                 data.AreaPath.AddEllipse(graphPoint.X - 7, graphPoint.Y - 7, 14, 14);
             });
 
