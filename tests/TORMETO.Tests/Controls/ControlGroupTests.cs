@@ -119,6 +119,25 @@ namespace TORMETO.Tests.Controls
         }
 
         [Fact]
+        public void EntityTakesTheCheckedBoxOfAnEnum()
+        {
+            Panel panel = new Panel();
+            panel.Controls.Add(new TormetoCheckBox { Name = "CheckBoxDayMonday", Checked = true });
+            panel.Controls.Add(new TormetoCheckBox { Name = "CheckBoxDayTuesday", Checked = false });
+            Host(panel, p =>
+            {
+                DayEntity entity = new DayEntity();
+                p.GetEntityValue(entity);
+                Assert.Equal(DayOfWeek.Monday, entity.Day);
+            });
+        }
+
+        public class DayEntity
+        {
+            public DayOfWeek Day { get; set; }
+        }
+
+        [Fact]
         public void TableAsksRowsThroughDemandCellData()
         {
             TormetoTable table = new TormetoTable();

@@ -97,6 +97,22 @@ namespace TORMETO.Tests.Controls
         }
 
         [Fact]
+        public void EdiFilterRejectsCharactersOutsideTheZenginSet()
+        {
+            StringFilter filter = new StringFilter { FilterTextFlags = AllowTextFlags.EDI };
+            Assert.True(filter.IsAllowChar('ｱ'));
+            Assert.False(filter.IsAllowChar('a'));
+            Assert.False(filter.IsAllowChar('あ'));
+        }
+
+        [Fact]
+        public void TableRoundOffKeepsLargeAmounts()
+        {
+            Assert.Equal(13f, TableTool.RoundOff(12.56f));
+            Assert.Equal(250001f, TableTool.RoundOff(250000.5f));
+        }
+
+        [Fact]
         public void RowBufferDropsTheOldestRow()
         {
             QueuedHashtable<int, string> rows = new QueuedHashtable<int, string>(2);
