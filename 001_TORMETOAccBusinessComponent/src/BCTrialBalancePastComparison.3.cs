@@ -338,6 +338,10 @@ namespace TORMETO.Acc.BusinessComponent
 
                     BETrialBalancePastComparisonItem item = null;
                     pastComparison.ItemDictionary.TryGetValue(yearColumnType, out item);
+                    if (item == null)
+                    {
+                        return;
+                    }
 
                     // The composition ratio and the year-on-year figure are worked out separately
                     // for every column of the row.
