@@ -328,7 +328,7 @@ namespace TORMETO.Acc.BusinessComponent
             if (reUpdate)
             {
                 // Runs before any inserts, so the Id and name unique keys are free when the list
-                // is re-created with its own Ids.
+                // is re-created under new Ids.
                 da.DeleteAll(true);
             }
             List<BETitleSet> allTitleList = new List<BETitleSet>();
