@@ -1300,7 +1300,15 @@ namespace TORMETO.Acc.BusinessComponent
 			}
 
 			// SyncLogにログを記録する前にパフォーマンス改善のためAll更新をしないといけない
-			DAFactory.Instance.CreateDAAuto().Update5PercentTaxClass();
+			try
+			{
+				DAFactory.Instance.CreateDAAuto().Update5PercentTaxClass();
+			}
+			catch
+			{
+				methodContext.Unlock();
+				throw;
+			}
 
 			// 全レコード更新
 			DAFactory.Instance.CreateDAAuto().WriteSyncLog_AllRecordUpdate();

@@ -172,7 +172,15 @@ namespace TORMETO.Acc.BusinessComponent
                 result.ExclusiveLockUser = methodContext.ExclusiveLockUser;
                 return result;
             }
-            DAFactory.Instance.CreateDAHojo().Update5PercentTaxClass();
+            try
+            {
+                DAFactory.Instance.CreateDAHojo().Update5PercentTaxClass();
+            }
+            catch
+            {
+                methodContext.Unlock();
+                throw;
+            }
             // A sync log entry is written for the whole table, not per row, because every record
             // may have changed.
             DAFactory.Instance.CreateDAHojo().WriteSynclog_AllRecordUpdate();

@@ -293,9 +293,17 @@ namespace TORMETO.Acc.BusinessComponent
                 return bcResult;
             }
 
-            TORMETO.Acc.DataAccess.DAFactory.Instance.CreateDAJournalPay().Update5PercentTaxClass();
+            try
+            {
+                TORMETO.Acc.DataAccess.DAFactory.Instance.CreateDAJournalPay().Update5PercentTaxClass();
+            }
+            catch
+            {
+                bcContext.Unlock();
+                throw;
+            }
 
-            // Locks are released only after a successful update; the early error return leaves
+            // A failed update releases the locks before rethrowing; the early error return leaves
             // nothing to release.
             bcContext.Unlock();
             return bcResult;

@@ -1502,7 +1502,15 @@ namespace TORMETO.Acc.BusinessComponent {
 				return accResult;
 			}
 			// 予約伝票内容テーブルの税区分を8％に更新
-			DAFactory.Instance.CreateDAReserve().Update5PercentTaxClass();
+			try
+			{
+				DAFactory.Instance.CreateDAReserve().Update5PercentTaxClass();
+			}
+			catch
+			{
+				methodContext.Unlock();
+				throw;
+			}
 			DAFactory.Instance.CreateDAReserve().WriteSyncLog_AllRecordUpdate();
 
 			methodContext.Unlock();

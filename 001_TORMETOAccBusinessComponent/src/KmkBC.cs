@@ -615,12 +615,19 @@ namespace TORMETO.Acc.BusinessComponent
 
 			// The synchronization log records that all rows were updated, so cached copies reload
 			// the whole table.
-			DAFactory.Instance.CreateDAKmk().Update5PercentTaxClass();
+			try
+			{
+				DAFactory.Instance.CreateDAKmk().Update5PercentTaxClass();
+			}
+			catch
+			{
+				methodContext.Unlock();
+				throw;
+			}
 
 			//同期ログに書き込む
 			DAFactory.Instance.CreateDAKmk().WriteSynclog_AllRecordUpdate();
-			// Unlocks only after both the update and the sync log write have finished. If either
-			// one throws, this unlock is never reached.
+			// A failed update has released the locks before rethrowing.
 			methodContext.Unlock();
 
 			return retVal;
