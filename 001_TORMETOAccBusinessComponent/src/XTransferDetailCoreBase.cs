@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using TORMETO.BaseFramework;
 using TORMETO.BaseFramework.TextFileTools;
@@ -164,8 +165,8 @@ namespace TORMETO.Acc.BusinessComponent
                                     writer.AddItem(schema, (string)value);
                                     break;
 
-                                // DateTime columns are not written.
                                 case TextItemType.DateTime:
+                                    writer.AddItem(schema, ((DateTime)value).ToString(CultureInfo.InvariantCulture));
                                     break;
                             }
                         });
