@@ -60,6 +60,18 @@ namespace TORMETO.Tests.Jobs.J4
         }
 
         [Fact]
+        public void ZanCalc_ForADepartmentThatDoesNotExist_IsRefused()
+        {
+            BusinessEntityResult<List<BEZanCalc>> result = BCFactory.Instance.CreateBCZanCalc().Calculate(new BEZanCalcCondition
+            {
+                CalcDateFrom = new IntDate(2026, 4, 1), CalcDateTo = new IntDate(2026, 4, 30), KmkIdList = new List<int> { m_KmkIds["111"] }, BuCondition = new BuCondition { BuId = 999999 },
+            });
+
+            Assert.Equal(BusinessStatus.Error, result.Status);
+            Assert.Contains("指定した [部門] は存在しません。", result.ErrorMessage);
+        }
+
+        [Fact]
         public void Approve_RefusedWithoutApprovalRightAndForOwnSlip_GrantedToManagerForOthersSlip()
         {
             IBCJournal journal = BCFactory.Instance.CreateBCJournal();
