@@ -22,7 +22,10 @@ namespace TORMETO.Acc.BusinessComponent.Constraints
                 return;
             }
 
-            context.RetrieveKmk();
+            if (!context.RetrieveKmk())
+            {
+                return;
+            }
 
             // Only a P/L account triggers the check; a B/S account may use "指定なし".
             if (!context.Kmk.IsGroupType(KmkAttributeGroupType.IsPLKmk))
