@@ -125,7 +125,10 @@ namespace TORMETO.Acc.BusinessComponent.Constraints
                 return true;
             }
 
-            context.RetrieveKmk();
+            if (!context.RetrieveKmk())
+            {
+                return true;
+            }
 
             if (context.Kmk.KmkLockType != MasterLockType.RefLock)
             {
