@@ -294,8 +294,14 @@ namespace TORMETO.UploadClient
 			{
 				// Runs on every path, including the early returns, so that merged or new
 				// reservations are saved before the semaphore is released.
-				dbContext.SaveChanges();
-				this.semaphore.Release();
+				try
+				{
+					dbContext.SaveChanges();
+				}
+				finally
+				{
+					this.semaphore.Release();
+				}
 			}
 		}
 
@@ -348,6 +354,8 @@ namespace TORMETO.UploadClient
 				var index = 0;
 				foreach (var taskReserved in currentTaskReserveds)
 				{
+					if (this.Status is UploadTaskManagerStatus.Suspending or UploadTaskManagerStatus.Suspend) break;
+
 					if (this.IsIgnorePath(taskReserved.FullPath))
 					{
 						// 予約中の除外パスだと判明したタスクは破棄
@@ -472,13 +480,22 @@ namespace TORMETO.UploadClient
 			{
 				// Saved even after an exception, so that removals and status changes made before
 				// the failure are kept.
-				dbContext?.SaveChangesWithFixTaskReserveds(true);
-				dbContext?.Dispose();
-
-				if (allLocked)
+				try
 				{
-					this.semaphore.Release();
-					this.timerFillTask.Start();
+					dbContext?.SaveChangesWithFixTaskReserveds(true);
+				}
+				finally
+				{
+					dbContext?.Dispose();
+
+					if (allLocked)
+					{
+						this.semaphore.Release();
+						if (this.Status is not (UploadTaskManagerStatus.Suspending or UploadTaskManagerStatus.Suspend))
+						{
+							this.timerFillTask.Start();
+						}
+					}
 				}
 			}
 		}
