@@ -63,7 +63,7 @@ public class TokenTests
 				var parts = token.id_token.Split('.');
 				var claims = JObject.Parse(Encoding.ASCII.GetString(parts[1].FromBase64UrlWithoutPadding()));
 				claims["sub"] = "someone-else";
-				token.id_token = $"{parts[0]}.{Encoding.UTF8.GetBytes(claims.ToString(Formatting.None)).ToBase64UrlWithoutPaddhing()}.{parts[2]}";
+				token.id_token = $"{parts[0]}.{Encoding.UTF8.GetBytes(claims.ToString(Formatting.None)).ToBase64UrlWithoutPadding()}.{parts[2]}";
 				break;
 			case "nonce": token.nonce = "another-nonce"; break;
 			case "issuer": issuer = "http://issuer.invalid"; break;

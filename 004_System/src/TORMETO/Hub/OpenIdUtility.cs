@@ -30,7 +30,7 @@ namespace TORMETO.Hub
 		/// 暗号学的に安全な（と思われる）Base64URL エンコードされたランダムな文字列を作成する。
 		/// </summary>
 		/// <param name="bytes">文字列を作成するのに使用するバイト数。</param>
-		/// <returns>作成されたランダムな文字列（Base64URL = <see cref="ToBase64UrlWithoutPaddhing(byte[])"/> エンコード）。</returns>
+		/// <returns>作成されたランダムな文字列（Base64URL = <see cref="ToBase64UrlWithoutPadding(byte[])"/> エンコード）。</returns>
 		public static string CreateRandomUrlSafeBase64String(int bytes)
 		{
 			// Uses the system cryptographic random source, not System.Random, because the result
@@ -39,7 +39,7 @@ namespace TORMETO.Hub
 			{
 				var Data = new byte[bytes];
 				Generator.GetBytes(Data);
-				return ToBase64UrlWithoutPaddhing(Data);
+				return ToBase64UrlWithoutPadding(Data);
 			}
 		}
 
@@ -47,14 +47,14 @@ namespace TORMETO.Hub
 		/// コードチャレンジを作成します。
 		/// </summary>
 		/// <param name="codeVerifier">コード検証子。</param>
-		/// <returns>コードチャレンジ（Base64URL = <see cref="ToBase64UrlWithoutPaddhing(byte[])"/>）。</returns>
+		/// <returns>コードチャレンジ（Base64URL = <see cref="ToBase64UrlWithoutPadding(byte[])"/>）。</returns>
 		public static string CreateCodeChallenge(string codeVerifier)
 		{
 			using (var sha256 = SHA256.Create())
 			{
 				// PKCE S256: the challenge is the Base64URL form of SHA-256 over the ASCII bytes
 				// of the verifier, so it is always 43 characters long.
-				return ToBase64UrlWithoutPaddhing(sha256.ComputeHash(Encoding.ASCII.GetBytes(codeVerifier)));
+				return ToBase64UrlWithoutPadding(sha256.ComputeHash(Encoding.ASCII.GetBytes(codeVerifier)));
 			}
 		}
 
@@ -63,7 +63,7 @@ namespace TORMETO.Hub
 		/// </summary>
 		/// <param name="bytes">変換したいバイト配列。</param>
 		/// <returns>文字配列に表される同等の文字列。</returns>
-		public static string ToBase64UrlWithoutPaddhing(this byte[] bytes)
+		public static string ToBase64UrlWithoutPadding(this byte[] bytes)
 		{
 			if (bytes == null)
 			{
