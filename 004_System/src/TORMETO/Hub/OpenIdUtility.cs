@@ -185,9 +185,9 @@ namespace TORMETO.Hub
 				}
 #pragma warning restore CA1416
 				// netsh で除外（予約）されているポート番号の範囲を取得する。
-				using (var prcNetStat = new Process())
+				using (var prcNetsh = new Process())
 				{
-					prcNetStat.StartInfo = new ProcessStartInfo
+					prcNetsh.StartInfo = new ProcessStartInfo
 					{
 						FileName = Environment.GetEnvironmentVariable("ComSpec")!,
 						Arguments = "/c netsh int ipv4 show excludedportrange protocol=tcp",
@@ -196,7 +196,7 @@ namespace TORMETO.Hub
 						RedirectStandardOutput = true,
 					};
 					var semaphore = new SemaphoreSlim(1, 1);
-					prcNetStat.OutputDataReceived += (sender, e) =>
+					prcNetsh.OutputDataReceived += (sender, e) =>
 					{
 						try
 						{
@@ -226,9 +226,9 @@ namespace TORMETO.Hub
 					};
 					// The Windows ComSpec shell runs netsh; on a failure the catch below keeps
 					// whatever ports were already gathered.
-					prcNetStat.Start();
-					prcNetStat.BeginOutputReadLine();
-					prcNetStat.WaitForExit();
+					prcNetsh.Start();
+					prcNetsh.BeginOutputReadLine();
+					prcNetsh.WaitForExit();
 					// OutputDataReceived の処理中に WaitForExit から制御が戻った場合に備えて処理完了を待つ
 					semaphore.Wait();
 #pragma warning disable CA1806, IDE0059
