@@ -146,7 +146,7 @@ public static class FileSystemUtils
     {
         // Only local absolute paths of 260 characters or more get the \\?\ prefix to bypass
         // MAX_PATH; any path starting with \\, whether UNC or already prefixed, is left unchanged.
-        return path != null && path.Length >= 260 && Path.IsPathFullyQualified(path) && !path.StartsWith(@"\\", StringComparison.OrdinalIgnoreCase) ? @"\\?\" + path : path;
+        return path != null && path.Length >= MAX_PATH && Path.IsPathFullyQualified(path) && !path.StartsWith(@"\\", StringComparison.OrdinalIgnoreCase) ? @"\\?\" + path : path;
     }
 
     /// <summary>
@@ -164,8 +164,8 @@ public static class FileSystemUtils
         }
         path = Path.GetFullPath(path);
         var r = GetFileAttributes(PathExtendedPrefixIfNeeded(path));
-        // 0xFFFFFFFF is INVALID_FILE_ATTRIBUTES, the failure return of GetFileAttributes.
-        if (r != (FileFlagsAndAttributes)0xffffffff)
+        // INVALID_FILE_ATTRIBUTES is the failure return of GetFileAttributes.
+        if (r != (FileFlagsAndAttributes)INVALID_FILE_ATTRIBUTES)
         {
             attributes = (FileAttributes)r;
             return true;
