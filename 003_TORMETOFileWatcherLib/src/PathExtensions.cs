@@ -231,11 +231,10 @@ public static class PathExtensions
 
         string pathFile;
         //（例 \fullPath = "D:\\abc\\eee"）
-        string type0 = fullPath;
         //（例 Path.GetPathRoot(fullPath) = "D:\\", rootLength = 3）
         int rootLength = Path.GetPathRoot(fullPath)!.Length;
         //（例 splitPath = {"abc","eee"}）
-        string[] splitPath = type0[rootLength..type0.Length].Split(Path.DirectorySeparatorChar);
+        string[] splitPath = fullPath[rootLength..fullPath.Length].Split(Path.DirectorySeparatorChar);
 
         //（例 pathFile = "D:\\"）
         pathFile = Path.GetPathRoot(fullPath)!;
