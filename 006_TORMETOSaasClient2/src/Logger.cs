@@ -24,7 +24,7 @@ namespace TORMETO.SaasClient2
         /// a Logger.
         /// </summary>
         static Logger s_Instance;
-        static readonly Regex s_rxHaed = new Regex (@"^\s*", RegexOptions.Multiline | RegexOptions.Compiled);
+        static readonly Regex s_rxHead = new Regex (@"^\s*", RegexOptions.Multiline | RegexOptions.Compiled);
         /// <summary>
         /// Static, so every Logger instance shares one gate around file writes.
         /// </summary>
@@ -162,7 +162,7 @@ namespace TORMETO.SaasClient2
                     sb.AppendLine($"{indent}StackTrace =");
                     // The regex matches the start of every line, so each stack trace line gets the
                     // indent for its layer.
-                    sb.AppendLine(s_rxHaed.Replace(ex.StackTrace.Trim(), indent));
+                    sb.AppendLine(s_rxHead.Replace(ex.StackTrace.Trim(), indent));
                 }
 
                 sb.AppendLine();
