@@ -253,9 +253,9 @@ public partial class App : Application
 コンソールセッション: {(SystemParameters.IsRemoteSession ? "ターミナル サービス セッション" : "標準セッション")}
 ".Trim());
 
-        var logPath2 = Path.Combine(appDataDir, @"Logs/HubCoreError-.log");
+        var hubCoreLogPath = Path.Combine(appDataDir, @"Logs/HubCoreError-.log");
         TORMETOHubClient.Logger = new LoggerConfiguration()
-            .WriteTo.File(logPath2, logLevel)
+            .WriteTo.File(hubCoreLogPath, logLevel)
             .WriteTo.Debug(logLevel)
             .CreateLogger();
 
