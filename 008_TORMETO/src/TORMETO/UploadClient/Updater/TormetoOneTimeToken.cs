@@ -13,8 +13,8 @@ namespace TORMETO.UploadClient.Updater
 
             // The UTC time to the second is part of the message, so the token changes every second
             // and both sides must agree on the time.
-            string yyyymmdd = DateTime.Now.ToUniversalTime().ToSeirekiString("yyyy/MM/dd HH:mm:ss");
-            byte[] message = Encoding.UTF8.GetBytes($"{challengeKey}{yyyymmdd}");
+            string timestamp = DateTime.Now.ToUniversalTime().ToSeirekiString("yyyy/MM/dd HH:mm:ss");
+            byte[] message = Encoding.UTF8.GetBytes($"{challengeKey}{timestamp}");
             // On little-endian machines the message bytes are reversed before hashing, so the
             // token depends on the machine's byte order.
             if (BitConverter.IsLittleEndian)
