@@ -93,7 +93,7 @@ internal partial class LoginViewModel : ObservableObject
     [RelayCommand]
     private void OnOpenHelp()
     {
-        ShellHelper.ShellExecute("https://help.example/hub/doc/edoc_upload/index.html");
+        ShellHelper.ShellExecute(App.HelpUrl);
     }
 
     [RelayCommand]

@@ -178,7 +178,7 @@ namespace TORMETO.UploadClient.ViewModels
         [RelayCommand]
         private void OnOpenHelp()
         {
-            ShellHelper.ShellExecute("https://help.example/hub/doc/edoc_upload/index.html");
+            ShellHelper.ShellExecute(App.HelpUrl);
         }
 
         [RelayCommand]
