@@ -131,7 +131,7 @@ internal partial class GeneralPageViewModel : ObservableObject
     [RelayCommand]
     private void OnResetUserPropertyFileExtension()
     {
-        UserPropertyFileExtension = ".edocprops".TrimStart('.');
+        UserPropertyFileExtension = UserPropertyCsvHelper.DefaultExtension.TrimStart('.');
     }
 
     /// <summary>
@@ -140,7 +140,7 @@ internal partial class GeneralPageViewModel : ObservableObject
     /// </summary>
     partial void OnUserPropertyFileExtensionChanged(string value)
     {
-        UserPropertyFileExtension = FileWatcherLib.PathExtensions.ExtensionNormalize(value, ".edocprops").TrimStart('.');
+        UserPropertyFileExtension = FileWatcherLib.PathExtensions.ExtensionNormalize(value, UserPropertyCsvHelper.DefaultExtension).TrimStart('.');
     }
 
     public void CopyTo(UserSettings settings)
