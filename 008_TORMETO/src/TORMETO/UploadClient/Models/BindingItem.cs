@@ -9,8 +9,6 @@ namespace TORMETO.UploadClient.Models
         {
             this.Text = text;
             this.Value = value;
-            // This line discards its result and has no effect on the item.
-            _ = Tuple.Create(1);
         }
 
         public string Text { get; }
