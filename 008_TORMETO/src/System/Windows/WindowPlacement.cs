@@ -78,9 +78,6 @@ namespace System.Windows
                     );
                 }
 
-                // 現在のプライマリスクリーンの解像度の取得
-                _ = new Size(SystemParameters.PrimaryScreenWidth, SystemParameters.PrimaryScreenHeight);
-
                 // 値を修正
                 // 必ず length は現在の length - rcDevice を入れる
                 windowPlacement.length = (uint)(Marshal.SizeOf(windowPlacement) -
