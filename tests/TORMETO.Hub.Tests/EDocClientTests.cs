@@ -5,7 +5,7 @@ using Xunit;
 
 namespace TORMETO.Hub.Tests;
 
-/// <summary>One test per eDoc operation the upload tool uses, through EDocClient against the stand-in.</summary>
+/// <summary>One test per eDoc operation the upload tool uses, through EDocClient against the Hub test server.</summary>
 [Collection("Hub")]
 public class EDocClientTests
 {

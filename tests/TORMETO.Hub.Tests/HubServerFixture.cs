@@ -10,7 +10,7 @@ using Xunit;
 namespace TORMETO.Hub.Tests;
 
 /// <summary>
-/// Starts the Hub stand-in (stubs/HubServer) on a free 127.0.0.1 port with a 1 MiB quota, points the client's
+/// Starts the Hub test server (stubs/HubServer) on a free 127.0.0.1 port with a 1 MiB quota, points the client's
 /// caches at a temporary folder (proxy: Direct) and signs in once through the real PKCE browser flow; the
 /// "browser" is an xdg-open on PATH that follows the authorize redirect with curl.
 /// </summary>

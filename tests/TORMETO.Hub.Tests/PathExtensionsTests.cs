@@ -9,7 +9,7 @@ public class PathExtensionsTests
 	private static string P(params string[] names) => Path.GetFullPath(Path.Combine(new[] { Path.GetPathRoot(Path.GetTempPath())! }.Concat(names).ToArray()));
 
 	[Theory]
-	[InlineData(new[] { "a", "b", "c" }, new[] { "a" }, true)]        // two levels up (was accepted as unrelated)
+	[InlineData(new[] { "a", "b", "c" }, new[] { "a" }, true)]        // two levels up
 	[InlineData(new[] { "a", "b" }, new[] { "a" }, true)]             // one level up
 	[InlineData(new[] { "a", "b" }, new[] { "a", "b" }, true)]        // same
 	[InlineData(new[] { "a" }, new[] { "a", "b", "c" }, true)]        // below
