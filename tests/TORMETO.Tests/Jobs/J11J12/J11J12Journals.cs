@@ -1,7 +1,7 @@
 using TORMETO.Acc.BusinessComponent;
 using TORMETO.Acc.BusinessEntity;
 using TORMETO.BaseFramework;
-using TORMETO.Tests.Jobs.J1J2;
+using TORMETO.Tests.Jobs.DataAreaAndAccounts;
 
 namespace TORMETO.Tests.Jobs.J11J12
 {

@@ -6,7 +6,7 @@ using TORMETO.Acc.BusinessComponent;
 using TORMETO.Acc.BusinessEntity;
 using TORMETO.Acc.DataAccess;
 using TORMETO.BaseFramework;
-using TORMETO.Tests.Jobs.J1J2;
+using TORMETO.Tests.Jobs.DataAreaAndAccounts;
 using Xunit;
 
 namespace TORMETO.Tests.Jobs.J3J6

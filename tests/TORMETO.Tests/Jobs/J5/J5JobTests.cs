@@ -5,7 +5,7 @@ using TORMETO.Acc.BusinessComponent;
 using TORMETO.Acc.BusinessEntity;
 using TORMETO.BaseFramework;
 using TORMETO.BaseFramework.BusinessComponent;
-using TORMETO.Tests.Jobs.J1J2;
+using TORMETO.Tests.Jobs.DataAreaAndAccounts;
 using Xunit;
 
 namespace TORMETO.Tests.Jobs.J5

@@ -4,7 +4,7 @@ using System.Linq;
 using TORMETO.Acc.BusinessComponent;
 using TORMETO.Acc.BusinessEntity;
 using TORMETO.BaseFramework;
-using TORMETO.Tests.Jobs.J1J2;
+using TORMETO.Tests.Jobs.DataAreaAndAccounts;
 using Xunit;
 
 namespace TORMETO.Tests.Jobs.J7J8

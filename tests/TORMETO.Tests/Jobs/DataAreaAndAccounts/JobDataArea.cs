@@ -7,7 +7,7 @@ using TORMETO.BaseFramework;
 using TORMETO.BaseFramework.BusinessComponent;
 using Xunit;
 
-namespace TORMETO.Tests.Jobs.J1J2
+namespace TORMETO.Tests.Jobs.DataAreaAndAccounts
 {
     /// <summary>
     /// ジョブのテストのデータ領域です。業務コンポーネントの作成の手順 (BCCommonDataArea.Create → BCAccDataArea.Modify →

@@ -7,13 +7,13 @@ using TORMETO.BaseFramework;
 using TORMETO.BaseFramework.BusinessComponent;
 using Xunit;
 
-namespace TORMETO.Tests.Jobs.J1J2
+namespace TORMETO.Tests.Jobs.DataAreaAndAccounts
 {
     /// <summary>
-    /// issue 19 のフレームワークの不具合 (呼び出しのキャッシュ、失敗した文のあとのトランザクション、期末更新のバックアップと
+    /// フレームワークの処理 (呼び出しのキャッシュ、失敗した文のあとのトランザクション、期末更新のバックアップと
     /// データ領域の情報、排他処理) を、呼び出し元と同じように業務コンポーネントを続けて呼んで PostgreSQL で確かめます。
     /// </summary>
-    public class J1J2FrameworkTests : IDisposable
+    public class FrameworkCallTests : IDisposable
     {
         private const string DataArea = "h19_fw_test";
 

@@ -5,19 +5,19 @@ using TORMETO.BaseFramework;
 using TORMETO.BaseFramework.BusinessComponent;
 using Xunit;
 
-namespace TORMETO.Tests.Jobs.J1J2
+namespace TORMETO.Tests.Jobs.DataAreaAndAccounts
 {
     /// <summary>
-    /// issue 10 の J1 (データ領域・会社・利用者) と J2 (科目マスター) を、BCFactory の業務コンポーネントを通して PostgreSQL で確かめます。
+    /// データ領域・会社・利用者と科目マスターを、BCFactory の業務コンポーネントを通して PostgreSQL で確かめます。
     /// </summary>
-    public class J1J2Tests
+    public class DataAreaAndAccountsTests
     {
         private const string DataArea = "j1j2_bc";
         private const string UserId = "j1j2user";
         private const string OtherUserId = "j1j2other";
 
         [Fact]
-        public void J1_NewDataArea_HoldsCompanyInitialDataAndAreaUsers()
+        public void NewDataArea_HoldsCompanyInitialDataAndAreaUsers()
         {
             JobDataArea.LogOn(DataArea, UserId);
             IBCComp bcComp = BCFactory.Instance.CreateBCComp();
@@ -55,7 +55,7 @@ namespace TORMETO.Tests.Jobs.J1J2
         }
 
         [Fact]
-        public void J2_Kmk_CreateFindModifyErase_DuplicateCodeRefused()
+        public void Kmk_CreateFindModifyErase_DuplicateCodeRefused()
         {
             JobDataArea.LogOn(DataArea, UserId);
             IBCKmk bc = BCFactory.Instance.CreateBCKmk();
@@ -74,7 +74,7 @@ namespace TORMETO.Tests.Jobs.J1J2
         }
 
         [Fact]
-        public void J2_Kmk_EraseWhileHojoRefersToIt_IsRefused()
+        public void Kmk_EraseWhileHojoRefersToIt_IsRefused()
         {
             JobDataArea.LogOn(DataArea, UserId);
             IBCKmk bc = BCFactory.Instance.CreateBCKmk();
@@ -88,7 +88,7 @@ namespace TORMETO.Tests.Jobs.J1J2
         }
 
         [Fact]
-        public void J2_Hojo_ContainsCRKmk_FindsTheHojoOfACreditAccount()
+        public void Hojo_ContainsCRKmk_FindsTheHojoOfACreditAccount()
         {
             JobDataArea.LogOn(DataArea, UserId);
             BEKmk payable = NewKmk("318", "未払金");
@@ -100,7 +100,7 @@ namespace TORMETO.Tests.Jobs.J1J2
         }
 
         [Fact]
-        public void J2_Kmk_ModifyWithStaleUpdateTime_OrLockedByAnotherUser_IsRefused()
+        public void Kmk_ModifyWithStaleUpdateTime_OrLockedByAnotherUser_IsRefused()
         {
             JobDataArea.LogOn(DataArea, UserId);
             IBCKmk bc = BCFactory.Instance.CreateBCKmk();
@@ -133,7 +133,7 @@ namespace TORMETO.Tests.Jobs.J1J2
         }
 
         [Fact]
-        public void J2_Hojo_ChangeCode_StoresTheNewCode()
+        public void Hojo_ChangeCode_StoresTheNewCode()
         {
             JobDataArea.LogOn(DataArea, UserId);
             BEKmk kmk = JobDataArea.Ok(BCFactory.Instance.CreateBCKmk().Create(NewKmk("143", "コード変更の預金"))).Target;
@@ -148,7 +148,7 @@ namespace TORMETO.Tests.Jobs.J1J2
         }
 
         [Fact]
-        public void J2_Kmk_ModifyTaxCategory_OfAnAccountLockedByGet_IsStored()
+        public void Kmk_ModifyTaxCategory_OfAnAccountLockedByGet_IsStored()
         {
             JobDataArea.LogOn(DataArea, UserId);
             IBCKmk bc = BCFactory.Instance.CreateBCKmk();
@@ -162,7 +162,7 @@ namespace TORMETO.Tests.Jobs.J1J2
         }
 
         [Fact]
-        public void J1_AccDataArea_ModifyNameAndKana_OfTheLockedArea_RenamesTheCompany()
+        public void AccDataArea_ModifyNameAndKana_OfTheLockedArea_RenamesTheCompany()
         {
             BPContext context = JobDataArea.LogOn(DataArea, UserId);
             IBCCommonDataArea areas = BCCommonFactory.Instance.CreateBCCommonDataArea();
@@ -183,7 +183,7 @@ namespace TORMETO.Tests.Jobs.J1J2
         }
 
         [Fact]
-        public void J1_BPXComp_Modify_WithAGapInTheMonthRanges_IsRefusedAndNothingIsStored()
+        public void BPXComp_Modify_WithAGapInTheMonthRanges_IsRefusedAndNothingIsStored()
         {
             JobDataArea.LogOn(DataArea, UserId);
             IBPXComp bp = BCFactory.Instance.CreateBPXComp();
@@ -195,7 +195,7 @@ namespace TORMETO.Tests.Jobs.J1J2
         }
 
         [Fact]
-        public void J1_Hs_Create_WithACodeAlreadyUsed_IsRefused()
+        public void Hs_Create_WithACodeAlreadyUsed_IsRefused()
         {
             JobDataArea.LogOn(DataArea, UserId);
             IBCHs bc = BCFactory.Instance.CreateBCHs();
@@ -207,7 +207,7 @@ namespace TORMETO.Tests.Jobs.J1J2
         }
 
         [Fact]
-        public void J1_ApprovalCaption_OfANewDataArea_IsFound()
+        public void ApprovalCaption_OfANewDataArea_IsFound()
         {
             JobDataArea.LogOn(DataArea, UserId);
             BEApprovalCaption caption = JobDataArea.Ok(BCFactory.Instance.CreateBCApprovalCaption().Get(false)).Target;
@@ -216,7 +216,7 @@ namespace TORMETO.Tests.Jobs.J1J2
         }
 
         [Fact]
-        public void J1_Maintenance_BatchEraseKmk_ErasesOnlyUnusedDeletableAccounts()
+        public void Maintenance_BatchEraseKmk_ErasesOnlyUnusedDeletableAccounts()
         {
             JobDataArea.LogOn(DataArea, UserId);
             IBCKmk bc = BCFactory.Instance.CreateBCKmk();
@@ -232,7 +232,7 @@ namespace TORMETO.Tests.Jobs.J1J2
         }
 
         [Fact]
-        public void J1_Maintenance_BatchModifyTaxClass_FromATaxClassToTheSameOne_Succeeds()
+        public void Maintenance_BatchModifyTaxClass_FromATaxClassToTheSameOne_Succeeds()
         {
             JobDataArea.LogOn(DataArea, UserId);
             IBCKmk bc = BCFactory.Instance.CreateBCKmk();

@@ -6,20 +6,20 @@ using TORMETO.BaseFramework;
 using TORMETO.BaseFramework.BusinessComponent;
 using Xunit;
 
-namespace TORMETO.Tests.Jobs.J1J2
+namespace TORMETO.Tests.Jobs.DataAreaAndAccounts
 {
     /// <summary>
-    /// issue 10 (J1/J2) の土台: データ領域の作成 (BCCommonDataArea.Create と Schema\Acc20.sql、Schema\Acc20.InitialData.sql) が初期データを入れ、
+    /// データ領域の作成 (BCCommonDataArea.Create と Schema\Acc20.sql、Schema\Acc20.InitialData.sql) が初期データを入れ、
     /// 科目マスターのデータアクセスが一意・参照の制約を制約名で返すことを、PostgreSQL で確かめます。
     /// </summary>
-    [Collection("J1J2")]
-    public class J1J2DataAccessTests : IDisposable
+    [Collection("DataAreaAndAccounts")]
+    public class DataAreaAndAccountsDataAccessTests : IDisposable
     {
         private const string DataArea = "j1j2_da_test";
 
         private readonly BPContext m_Context;
 
-        public J1J2DataAccessTests()
+        public DataAreaAndAccountsDataAccessTests()
         {
             CallContextAccessor.ClearBPContext();
             m_Context = CallContextAccessor.GetBPContext();
