@@ -9,20 +9,20 @@ using TORMETO.BaseFramework;
 using TORMETO.Tests.Jobs.DataAreaAndAccounts;
 using Xunit;
 
-namespace TORMETO.Tests.Jobs.J3J6
+namespace TORMETO.Tests.Jobs.BanksAndForeignCurrency
 {
     /// <summary>
-    /// 仕訳・残高から求める J3 / J6 の帳票データを BCFactory から求めます：振込依頼書（振込先ごとの差引未調整）、
+    /// 仕訳・残高から求める金融機関・外貨の帳票データを BCFactory から求めます：振込依頼書（振込先ごとの差引未調整）、
     /// 外貨集計表（科目・外貨・差額の行）、登録した期末レートによる外貨残高の為替換算（換算差額と為替換算伝票）。
     /// </summary>
-    [Collection("J3J6")]
-    public class J3J6ReportJobTests : IDisposable
+    [Collection("BanksAndForeignCurrency")]
+    public class BanksAndForeignCurrencyReportJobTests : IDisposable
     {
         private const string DataArea = "j3j6_reports";
 
         private readonly string m_UserId = "j3j6v" + Guid.NewGuid().ToString("N").Substring(0, 8);
 
-        public J3J6ReportJobTests()
+        public BanksAndForeignCurrencyReportJobTests()
         {
             CallContextAccessor.ClearBPContext();
             BPContext context = CallContextAccessor.GetBPContext();

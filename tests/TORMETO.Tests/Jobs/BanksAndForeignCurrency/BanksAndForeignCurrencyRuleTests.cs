@@ -7,19 +7,19 @@ using TORMETO.Acc.DataAccess;
 using TORMETO.BaseFramework;
 using Xunit;
 
-namespace TORMETO.Tests.Jobs.J3J6
+namespace TORMETO.Tests.Jobs.BanksAndForeignCurrency
 {
     /// <summary>
-    /// J3（金融機関・会社口座）と J6（外貨・為替）が頼る規則：マスタ削除時の参照の片付け、為替レート明細の並び、外貨ごとの残高集計。
+    /// 金融機関・会社口座と外貨・為替が頼る規則：マスタ削除時の参照の片付け、為替レート明細の並び、外貨ごとの残高集計。
     /// </summary>
-    [Collection("J3J6")]
-    public class J3J6RuleTests : IDisposable
+    [Collection("BanksAndForeignCurrency")]
+    public class BanksAndForeignCurrencyRuleTests : IDisposable
     {
         private const string DataArea = "j3j6_rules";
 
         private readonly BPContext m_Context;
 
-        public J3J6RuleTests()
+        public BanksAndForeignCurrencyRuleTests()
         {
             CallContextAccessor.ClearBPContext();
             m_Context = CallContextAccessor.GetBPContext();

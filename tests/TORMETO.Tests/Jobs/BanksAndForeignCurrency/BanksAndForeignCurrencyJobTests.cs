@@ -7,19 +7,19 @@ using TORMETO.Acc.BusinessEntity;
 using TORMETO.BaseFramework;
 using Xunit;
 
-namespace TORMETO.Tests.Jobs.J3J6
+namespace TORMETO.Tests.Jobs.BanksAndForeignCurrency
 {
     /// <summary>
-    /// 001 のジョブ J3（金融機関・会社口座）と J6（外貨・為替レート）を BCFactory から PostgreSQL に対して通します。
+    /// 001 の金融機関・会社口座と外貨・為替レートを BCFactory から PostgreSQL に対して通します。
     /// </summary>
-    [Collection("J3J6")]
-    public class J3J6JobTests : IDisposable
+    [Collection("BanksAndForeignCurrency")]
+    public class BanksAndForeignCurrencyJobTests : IDisposable
     {
         private const string DataArea = "j3j6_jobs";
 
         private readonly string m_UserId = "j3j6" + Guid.NewGuid().ToString("N").Substring(0, 8);
 
-        public J3J6JobTests()
+        public BanksAndForeignCurrencyJobTests()
         {
             CallContextAccessor.ClearBPContext();
             BPContext context = CallContextAccessor.GetBPContext();
