@@ -7,16 +7,16 @@ using TORMETO.BaseFramework;
 using TORMETO.Tests.Jobs.DataAreaAndAccounts;
 using Xunit;
 
-namespace TORMETO.Tests.Jobs.J4
+namespace TORMETO.Tests.Jobs.Journals
 {
     /// <summary>
     /// 受入仕訳設定（BPJournalPatternSelector）を、業務プロセスを通して PostgreSQL のデータ領域で確かめます。
     /// </summary>
-    public class J4ReceivedJournalTests : IDisposable
+    public class ReceivedJournalTests : IDisposable
     {
         private const string DataArea = "j4_received_test";
 
-        public J4ReceivedJournalTests()
+        public ReceivedJournalTests()
         {
             JobDataArea.LogOn(DataArea, "j4recv");
         }

@@ -7,12 +7,12 @@ using TORMETO.BaseFramework;
 using TORMETO.Tests.Jobs.DataAreaAndAccounts;
 using Xunit;
 
-namespace TORMETO.Tests.Jobs.J4
+namespace TORMETO.Tests.Jobs.Journals
 {
     /// <summary>
     /// 伝票入力（BCJournal）・日付残高（BCDateZan）・残高集計（BCZanCalc）を、業務コンポーネントを通して PostgreSQL のデータ領域で確かめます。
     /// </summary>
-    public class J4JournalJobTests : IDisposable
+    public class JournalJobTests : IDisposable
     {
         private const string DataArea = "j4_job_test";
 
@@ -20,7 +20,7 @@ namespace TORMETO.Tests.Jobs.J4
 
         private readonly Dictionary<string, int> m_KmkIds;
 
-        public J4JournalJobTests()
+        public JournalJobTests()
         {
             JobDataArea.LogOn(DataArea, UserId);
             m_KmkIds = JobDataArea.Ok(BCFactory.Instance.CreateBCKmk().Find(new BEKmkCondition())).Target.ToDictionary(kmk => kmk.Code, kmk => kmk.Id);

@@ -7,12 +7,12 @@ using TORMETO.Acc.DataAccess;
 using TORMETO.BaseFramework;
 using Xunit;
 
-namespace TORMETO.Tests.Jobs.J4
+namespace TORMETO.Tests.Jobs.Journals
 {
     /// <summary>
     /// 仕訳・日付残高・残高集計のデータアクセスを PostgreSQL のデータ領域で確かめます。
     /// </summary>
-    public class J4JournalDataAccessTests : IDisposable
+    public class JournalDataAccessTests : IDisposable
     {
         private const string DataArea = "j4_journal_test";
 
@@ -20,7 +20,7 @@ namespace TORMETO.Tests.Jobs.J4
 
         private readonly BPContext m_Context;
 
-        public J4JournalDataAccessTests()
+        public JournalDataAccessTests()
         {
             CallContextAccessor.ClearBPContext();
             m_Context = CallContextAccessor.GetBPContext();
