@@ -8,12 +8,12 @@ using TORMETO.BaseFramework.BusinessComponent;
 using TORMETO.Tests.Jobs.DataAreaAndAccounts;
 using Xunit;
 
-namespace TORMETO.Tests.Jobs.J5
+namespace TORMETO.Tests.Jobs.Budgets
 {
     /// <summary>
-    /// J5 のジョブが頼る規則（摘要行の表示順序、予算区分の複写、配賦パターンの拒否、過年度実績の 0 円、月別配分）を確かめます。
+    /// 予算・過年度実績・配賦が頼る規則（摘要行の表示順序、予算区分の複写、配賦パターンの拒否、過年度実績の 0 円、月別配分）を確かめます。
     /// </summary>
-    public class J5RuleTests : IDisposable
+    public class BudgetRuleTests : IDisposable
     {
         private const string DataArea = "j5_rules";
 
@@ -25,7 +25,7 @@ namespace TORMETO.Tests.Jobs.J5
         /// <summary>仮受消費税（初期データの科目）</summary>
         private const int TaxKmkId = 11;
 
-        public J5RuleTests()
+        public BudgetRuleTests()
         {
             JobDataArea.LogOn(DataArea, UserId);
         }

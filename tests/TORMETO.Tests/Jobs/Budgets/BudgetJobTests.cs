@@ -8,12 +8,12 @@ using TORMETO.BaseFramework.BusinessComponent;
 using TORMETO.Tests.Jobs.DataAreaAndAccounts;
 using Xunit;
 
-namespace TORMETO.Tests.Jobs.J5
+namespace TORMETO.Tests.Jobs.Budgets
 {
     /// <summary>
-    /// 001 のジョブ J5（期首残高、過年度実績、予算、予算区分、配賦基準・実績計算項目・配賦パターン）を BCFactory から PostgreSQL のデータ領域で通します。
+    /// 001 の期首残高、過年度実績、予算、予算区分、配賦基準・実績計算項目・配賦パターンを BCFactory から PostgreSQL のデータ領域で通します。
     /// </summary>
-    public class J5JobTests : IDisposable
+    public class BudgetJobTests : IDisposable
     {
         private const string DataArea = "j5_jobs";
 
@@ -28,7 +28,7 @@ namespace TORMETO.Tests.Jobs.J5
         /// <summary>仮受消費税（初期データの科目）</summary>
         private const int TaxKmkId = 11;
 
-        public J5JobTests()
+        public BudgetJobTests()
         {
             JobDataArea.LogOn(DataArea, UserId);
         }
