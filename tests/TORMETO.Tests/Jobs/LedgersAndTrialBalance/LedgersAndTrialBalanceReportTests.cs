@@ -7,14 +7,14 @@ using TORMETO.BaseFramework;
 using TORMETO.Tests.Jobs.DataAreaAndAccounts;
 using Xunit;
 
-namespace TORMETO.Tests.Jobs.J7J8
+namespace TORMETO.Tests.Jobs.LedgersAndTrialBalance
 {
     /// <summary>
-    /// 001 のジョブ J7（帳票）と J8（部門別一覧表）の帳票を、BCFactory から PostgreSQL のデータ領域に対して通します。
+    /// 001 の帳票と部門別一覧表を、BCFactory から PostgreSQL のデータ領域に対して通します。
     /// 会社は全科目を部門管理し、仕訳は BCJournal で入力します（部門 営業部・管理部、共通補助「東西商事」は売掛金と売上高に）:
     /// 4/1 普通預金(東西銀行) 1,000,000 / 資本金（管理部）、4/10 現金 300,000 / 売上高、4/20 売掛金 200,000 / 売上高（営業部）、5/15 旅費交通費 20,000 / 現金（管理部）。
     /// </summary>
-    public class J7J8ReportTests : IDisposable
+    public class LedgersAndTrialBalanceReportTests : IDisposable
     {
         private const string DataArea = "j7c_jobs";
 
@@ -22,7 +22,7 @@ namespace TORMETO.Tests.Jobs.J7J8
 
         private static int s_Sales, s_Admin, s_BankHojo, s_CustomerHojo, s_CustomerUnion;
 
-        public J7J8ReportTests()
+        public LedgersAndTrialBalanceReportTests()
         {
             try
             {

@@ -8,14 +8,14 @@ using TORMETO.BaseFramework;
 using TORMETO.BaseFramework.BusinessComponent;
 using Xunit;
 
-namespace TORMETO.Tests.Jobs.J7J8
+namespace TORMETO.Tests.Jobs.LedgersAndTrialBalance
 {
     /// <summary>
-    /// 001 のジョブ J7（元帳）と J8（合計残高試算表）を、BCFactory から PostgreSQL のデータ領域に対して通します。
+    /// 001 の元帳と合計残高試算表を、BCFactory から PostgreSQL のデータ領域に対して通します。
     /// データ領域は初期データ（試算表パターン「標準」を含む）で作り、仕訳は BCJournal で入力します。
     /// 4/1 普通預金 1,000,000 / 資本金、4/10 現金 300,000 / 売上高、5/15 旅費交通費 20,000 / 現金。
     /// </summary>
-    public class J7J8JobTests : IDisposable
+    public class LedgersAndTrialBalanceJobTests : IDisposable
     {
         private const string DataArea = "j7j8_jobs";
 
@@ -23,7 +23,7 @@ namespace TORMETO.Tests.Jobs.J7J8
 
         private readonly int m_BankHojoId;
 
-        public J7J8JobTests()
+        public LedgersAndTrialBalanceJobTests()
         {
             try
             {
