@@ -6,14 +6,14 @@ using TORMETO.BaseFramework;
 using TORMETO.Tests.Jobs.DataAreaAndAccounts;
 using Xunit;
 
-namespace TORMETO.Tests.Jobs.J7b
+namespace TORMETO.Tests.Jobs.CashFlowActualsAndBills
 {
     /// <summary>
-    /// 001 のジョブ J7 のうち資金繰実績明細書（キャッシュ・フロー・資金繰）と手形期日管理帳票を、BCFactory から PostgreSQL のデータ領域に対して通します。
+    /// 001 の資金繰実績明細書（キャッシュ・フロー・資金繰）と手形期日管理帳票を、BCFactory から PostgreSQL のデータ領域に対して通します。
     /// 仕訳は BCJournal で入力します: 4/1 普通預金 1,000,000 / 資本金（補助 増資、補助優先で間接法の「株式の発行による収入」）、
     /// 4/20 受取手形 500,000 / 売上高（期日 260731）、4/25 受取手形 80,000 / 売上高（期日 260831）。
     /// </summary>
-    public class J7bJobTests : IDisposable
+    public class CashFlowActualsAndBillsJobTests : IDisposable
     {
         private const string DataArea = "j7b_jobs";
 
@@ -23,7 +23,7 @@ namespace TORMETO.Tests.Jobs.J7b
 
         private static bool s_Posted;
 
-        public J7bJobTests()
+        public CashFlowActualsAndBillsJobTests()
         {
             try
             {
