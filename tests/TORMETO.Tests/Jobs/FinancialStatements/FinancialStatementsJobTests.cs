@@ -7,18 +7,18 @@ using TORMETO.BaseFramework;
 using TORMETO.Tests.Jobs.DataAreaAndAccounts;
 using Xunit;
 
-namespace TORMETO.Tests.Jobs.J9
+namespace TORMETO.Tests.Jobs.FinancialStatements
 {
     /// <summary>
-    /// 001 のジョブ J9（決算書、キャッシュ・フロー、資金繰実績とそのパターン）を BCFactory から PostgreSQL に対して通します。
+    /// 001 の決算書、キャッシュ・フロー、資金繰実績とそのパターンを BCFactory から PostgreSQL に対して通します。
     /// 会社は第 2 期（前期の過年度会計期間がある）。仕訳: 資本金 1,000 を現金で受け入れ、売上 500（売掛金）、仕入 300（買掛金）、給料 100（現金）。
     /// </summary>
-    [Collection("J9")]
-    public class J9JobTests : IDisposable
+    [Collection("FinancialStatements")]
+    public class FinancialStatementsJobTests : IDisposable
     {
-        private readonly J9DataArea m_Area = new J9DataArea("j9_jobs", 2);
+        private readonly FinancialStatementsDataArea m_Area = new FinancialStatementsDataArea("j9_jobs", 2);
 
-        public J9JobTests()
+        public FinancialStatementsJobTests()
         {
             try
             {
@@ -45,7 +45,7 @@ namespace TORMETO.Tests.Jobs.J9
             BEAccCondition condition = new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430), KSHeaderId = 1 };
             BEFinancialStatementsCondition fsCondition = new BEFinancialStatementsCondition { BookType = BookType.FinancialStatement, SheetTypeFlags = OutputSheetTypeFlags.BS };
 
-            BIFinancialStatementsResult result = J9DataArea.Check(BCFactory.Instance.CreateBCFinancialStatements().CalculateOutput(condition, fsCondition));
+            BIFinancialStatementsResult result = FinancialStatementsDataArea.Check(BCFactory.Instance.CreateBCFinancialStatements().CalculateOutput(condition, fsCondition));
 
             // 売上 500 - 仕入 300 - 給料 100 = 100。資産 900 + 500 = 負債・純資産 300 + 1,000 + 100
             Dictionary<string, decimal?> bs = result.BSList.ToDictionary(row => row.ItemName, row => row.Money);
@@ -61,7 +61,7 @@ namespace TORMETO.Tests.Jobs.J9
                 new BEPastZan { YearBefore = YearBefore.Before1Year, Month = 4, KmkId = m_Area.Kmk("611").Id, Money = 400m, DrCrMode = DrCrMode.Cr },
                 new BEPastZan { YearBefore = YearBefore.Before1Year, Month = 4, KmkId = m_Area.Kmk("711").Id, Money = 250m, DrCrMode = DrCrMode.Dr });
 
-            BIFinancialStatementsResult result = J9DataArea.Check(BCFactory.Instance.CreateBCFinancialStatements().CalculateOutput(
+            BIFinancialStatementsResult result = FinancialStatementsDataArea.Check(BCFactory.Instance.CreateBCFinancialStatements().CalculateOutput(
                 new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430), KSHeaderId = 1 },
                 new BEFinancialStatementsCondition { BookType = BookType.PeriodPrevious, SheetTypeFlags = OutputSheetTypeFlags.BS | OutputSheetTypeFlags.PL }));
 
@@ -79,8 +79,8 @@ namespace TORMETO.Tests.Jobs.J9
             BEAccCondition condition = new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430) };
             condition.IntervalList.Add(new PeriodDate { DateFrom = new IntDate(20260401), DateTo = new IntDate(20260430) });
 
-            BICashFlowMonthlyResult cashFlow = J9DataArea.Check(BCFactory.Instance.CreateBCCashFlowMonthly().CalculateOutput(condition));
-            BIFinancingMonthlyResult financing = J9DataArea.Check(BCFactory.Instance.CreateBCFinancingMonthly().CalculateOutput(condition));
+            BICashFlowMonthlyResult cashFlow = FinancialStatementsDataArea.Check(BCFactory.Instance.CreateBCCashFlowMonthly().CalculateOutput(condition));
+            BIFinancingMonthlyResult financing = FinancialStatementsDataArea.Check(BCFactory.Instance.CreateBCFinancingMonthly().CalculateOutput(condition));
 
             Assert.Equal(900m, cashFlow.RowList.Single(row => row.ItemName == "現金及び現金同等物の増減額").Money);
             Assert.Equal(new decimal?[] { 0m, 0m, -100m, 1000m, 900m }, financing.RowList.Select(row => row.Money));
@@ -95,9 +95,9 @@ namespace TORMETO.Tests.Jobs.J9
             m_Area.Post(new IntDate(20260427), "111", "335", 50m);
             BEAccCondition condition = new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430), KSHeaderId = 1 };
 
-            BIFinancialStatementsResult statements = J9DataArea.Check(BCFactory.Instance.CreateBCFinancialStatements().CalculateOutput(
+            BIFinancialStatementsResult statements = FinancialStatementsDataArea.Check(BCFactory.Instance.CreateBCFinancialStatements().CalculateOutput(
                 condition, new BEFinancialStatementsCondition { BookType = BookType.FinancialStatement, SheetTypeFlags = OutputSheetTypeFlags.BS }));
-            BICashFlowStatementResult cashFlow = J9DataArea.Check(BCFactory.Instance.CreateBCCashFlowStatement().CalculateOutput(condition));
+            BICashFlowStatementResult cashFlow = FinancialStatementsDataArea.Check(BCFactory.Instance.CreateBCCashFlowStatement().CalculateOutput(condition));
 
             Assert.Equal(new decimal?[] { 920m, 500m, 30m, 300m, 50m, 1000m, 100m, 0m }, statements.BSList.Select(row => row.Money));
             Assert.Equal(20m, cashFlow.RowList.Single(row => row.ItemName == "消費税等の増減額").Money);
@@ -112,8 +112,8 @@ namespace TORMETO.Tests.Jobs.J9
             condition.IntervalList.Add(new PeriodDate { DateFrom = new IntDate(20260401), DateTo = new IntDate(20260430) });
             condition.IntervalList.Add(new PeriodDate { DateFrom = new IntDate(20260501), DateTo = new IntDate(20260531) });
 
-            BICashFlowMonthlyResult cashFlow = J9DataArea.Check(BCFactory.Instance.CreateBCCashFlowMonthly().CalculateOutput(condition));
-            BIFinancingMonthlyResult financing = J9DataArea.Check(BCFactory.Instance.CreateBCFinancingMonthly().CalculateOutput(condition));
+            BICashFlowMonthlyResult cashFlow = FinancialStatementsDataArea.Check(BCFactory.Instance.CreateBCCashFlowMonthly().CalculateOutput(condition));
+            BIFinancingMonthlyResult financing = FinancialStatementsDataArea.Check(BCFactory.Instance.CreateBCFinancingMonthly().CalculateOutput(condition));
 
             BEFundsRow change = cashFlow.RowList.Single(row => row.ItemName == "現金及び現金同等物の増減額");
             Assert.Equal(1100m, change.Money);
@@ -125,7 +125,7 @@ namespace TORMETO.Tests.Jobs.J9
         [Fact]
         public void FinancialStatementsPattern_GetListsTheRowsOfThePattern()
         {
-            BEFinancialStatementsPattern pattern = J9DataArea.Check(BCFactory.Instance.CreateBCFinancialStatementsPattern().Get(1, false, OutputSheetTypeFlags.BS | OutputSheetTypeFlags.PL, BookType.FinancialStatement)).Target;
+            BEFinancialStatementsPattern pattern = FinancialStatementsDataArea.Check(BCFactory.Instance.CreateBCFinancialStatementsPattern().Get(1, false, OutputSheetTypeFlags.BS | OutputSheetTypeFlags.PL, BookType.FinancialStatement)).Target;
 
             Assert.Equal(new[] { "現金及び預金", "売上債権", "仮払消費税", "仕入債務", "仮受消費税", "資本金", "売上高", "仕入高", "販売費及び一般管理費", "当期純損益", "繰越利益剰余金" }, pattern.Base.Select(item => item.ItemName));
         }
@@ -135,12 +135,12 @@ namespace TORMETO.Tests.Jobs.J9
         {
             IBCFinancialStatementsPattern bc = BCFactory.Instance.CreateBCFinancialStatementsPattern();
 
-            BEFinancialStatementsHeader fromPattern = J9DataArea.Check(bc.Create(DuplicationType.Pattern, 0, 1, new BEFinancialStatementsHeader { Name = "初期" })).Target;
-            BEFinancialStatementsHeader fromStatement = J9DataArea.Check(bc.Create(DuplicationType.Annual, 1, 0, new BEFinancialStatementsHeader { Name = "複写" })).Target;
+            BEFinancialStatementsHeader fromPattern = FinancialStatementsDataArea.Check(bc.Create(DuplicationType.Pattern, 0, 1, new BEFinancialStatementsHeader { Name = "初期" })).Target;
+            BEFinancialStatementsHeader fromStatement = FinancialStatementsDataArea.Check(bc.Create(DuplicationType.Annual, 1, 0, new BEFinancialStatementsHeader { Name = "複写" })).Target;
 
             foreach (BEFinancialStatementsHeader header in new[] { fromPattern, fromStatement })
             {
-                BIFinancialStatementsResult result = J9DataArea.Check(BCFactory.Instance.CreateBCFinancialStatements().CalculateOutput(
+                BIFinancialStatementsResult result = FinancialStatementsDataArea.Check(BCFactory.Instance.CreateBCFinancialStatements().CalculateOutput(
                     new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430), KSHeaderId = header.Id },
                     new BEFinancialStatementsCondition { BookType = BookType.FinancialStatement, SheetTypeFlags = OutputSheetTypeFlags.PL }));
                 Assert.Equal(new decimal?[] { 500m, 300m, 100m }, result.PLList.Select(row => row.Money));
@@ -152,12 +152,12 @@ namespace TORMETO.Tests.Jobs.J9
         {
             IBCFinancialStatementsPattern bc = BCFactory.Instance.CreateBCFinancialStatementsPattern();
 
-            BEFinancialStatementsHeader header = J9DataArea.Check(bc.GetHeader(1, true)).Target;
+            BEFinancialStatementsHeader header = FinancialStatementsDataArea.Check(bc.GetHeader(1, true)).Target;
             header.Name = "決算報告書";
-            J9DataArea.Check(bc.ModifyHeader(header));
+            FinancialStatementsDataArea.Check(bc.ModifyHeader(header));
 
-            Assert.Equal("決算報告書", J9DataArea.Check(bc.Find(new BEFinancialStatementsHeaderCondition())).Target.Single().Name);
-            List<BEFinancialStatementsLayout> layouts = J9DataArea.Check(bc.FindLayout(new BEFinancialStatementsLayoutAndEditCondition
+            Assert.Equal("決算報告書", FinancialStatementsDataArea.Check(bc.Find(new BEFinancialStatementsHeaderCondition())).Target.Single().Name);
+            List<BEFinancialStatementsLayout> layouts = FinancialStatementsDataArea.Check(bc.FindLayout(new BEFinancialStatementsLayoutAndEditCondition
             {
                 FinancialStatementsHeaderId = 1, PaperTypeCollection = new List<PaperType> { PaperType.PL }, PaperTypeOperator = WhereQueryOperator.In, ReportType = BookType.FinancialStatement,
             })).Target;
@@ -167,14 +167,14 @@ namespace TORMETO.Tests.Jobs.J9
         [Fact]
         public void FinancialStatementsPattern_RenameEditShowsInTheStatement()
         {
-            BEFinancialStatementsHeader header = J9DataArea.Check(BCFactory.Instance.CreateBCFinancialStatementsPattern().GetHeader(1, true)).Target;
+            BEFinancialStatementsHeader header = FinancialStatementsDataArea.Check(BCFactory.Instance.CreateBCFinancialStatementsPattern().GetHeader(1, true)).Target;
 
-            J9DataArea.Check(BCFactory.Instance.CreateBCFinancialStatementsPattern().Modify(OperationType.Add, header, new BEFinancialStatementsEditItem
+            FinancialStatementsDataArea.Check(BCFactory.Instance.CreateBCFinancialStatementsPattern().Modify(OperationType.Add, header, new BEFinancialStatementsEditItem
             {
                 FinancialStatementsLayoutId = 2, EditItemType = FsEditItemType.ItemName, ItemName = "売掛金", PaperType = PaperType.BS, InsertPositionKmkCode = string.Empty,
             }, BookType.FinancialStatement));
 
-            BIFinancialStatementsResult result = J9DataArea.Check(BCFactory.Instance.CreateBCFinancialStatements().CalculateOutput(
+            BIFinancialStatementsResult result = FinancialStatementsDataArea.Check(BCFactory.Instance.CreateBCFinancialStatements().CalculateOutput(
                 new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430), KSHeaderId = 1 },
                 new BEFinancialStatementsCondition { BookType = BookType.FinancialStatement, SheetTypeFlags = OutputSheetTypeFlags.BS }));
             Assert.Equal(new[] { "現金及び預金", "売掛金", "仮払消費税", "仕入債務", "仮受消費税", "資本金", "当期純損益", "繰越利益剰余金" }, result.BSList.Select(row => row.ItemName));
@@ -184,13 +184,13 @@ namespace TORMETO.Tests.Jobs.J9
         [Fact]
         public void FinancialStatementsRetroaction_CorrectionListedWithItsTotal()
         {
-            BEKmk retained = J9DataArea.Check(BCFactory.Instance.CreateBCKmk().Find(new BEKmkCondition())).Target.Single(kmk => kmk.Code == "531");
+            BEKmk retained = FinancialStatementsDataArea.Check(BCFactory.Instance.CreateBCKmk().Find(new BEKmkCondition())).Target.Single(kmk => kmk.Code == "531");
             IBCFinancialStatementsRetroaction bc = BCFactory.Instance.CreateBCFinancialStatementsRetroaction();
-            J9DataArea.Check(bc.GetRetroactionList(true));
+            FinancialStatementsDataArea.Check(bc.GetRetroactionList(true));
 
-            J9DataArea.Check(bc.Modify(new List<BEFinancialStatementsRetroaction> { new BEFinancialStatementsRetroaction { KmkId = retained.Id, DrMoney = 50m, CrMoney = 250m } }));
+            FinancialStatementsDataArea.Check(bc.Modify(new List<BEFinancialStatementsRetroaction> { new BEFinancialStatementsRetroaction { KmkId = retained.Id, DrMoney = 50m, CrMoney = 250m } }));
 
-            List<BEFinancialStatementsRetroactionReport> report = J9DataArea.Check(bc.GetRetroactionList(false)).Target;
+            List<BEFinancialStatementsRetroactionReport> report = FinancialStatementsDataArea.Check(bc.GetRetroactionList(false)).Target;
             Assert.Equal(200m, report.Single(row => row.KmkId == retained.Id).CrMoney);
             Assert.Equal(DataType.Total, report.Last().Type);
             Assert.Equal(200m, report.Last().CrMoney);
@@ -199,15 +199,15 @@ namespace TORMETO.Tests.Jobs.J9
         [Fact]
         public void CashFlowAndFinancingPatterns_ListTheirItemsAndTakeANewName()
         {
-            BECashFlowPattern cashFlow = J9DataArea.Check(BCFactory.Instance.CreateBCCashFlowPattern().Get(1, false)).Target;
+            BECashFlowPattern cashFlow = FinancialStatementsDataArea.Check(BCFactory.Instance.CreateBCCashFlowPattern().Get(1, false)).Target;
             Assert.Equal(new[] { "税引前当期純利益", "売上債権の増減額", "仕入債務の増減額", "消費税等の増減額", "株式の発行による収入" }, cashFlow.Base.Select(item => item.Name));
 
-            BECashFlowHeader header = J9DataArea.Check(BCFactory.Instance.CreateBCCashFlowPattern().GetHeader(1, true)).Target;
+            BECashFlowHeader header = FinancialStatementsDataArea.Check(BCFactory.Instance.CreateBCCashFlowPattern().GetHeader(1, true)).Target;
             header.Name = "間接法";
-            J9DataArea.Check(BCFactory.Instance.CreateBCCashFlowPattern().ModifyHeader(header));
-            Assert.Equal("間接法", J9DataArea.Check(BCFactory.Instance.CreateBCCashFlowPattern().GetHeader(1, false)).Target.Name);
+            FinancialStatementsDataArea.Check(BCFactory.Instance.CreateBCCashFlowPattern().ModifyHeader(header));
+            Assert.Equal("間接法", FinancialStatementsDataArea.Check(BCFactory.Instance.CreateBCCashFlowPattern().GetHeader(1, false)).Target.Name);
 
-            BEFinancingPattern financing = J9DataArea.Check(BCFactory.Instance.CreateBCFinancingPattern().Get(1, false)).Target;
+            BEFinancingPattern financing = FinancialStatementsDataArea.Check(BCFactory.Instance.CreateBCFinancingPattern().Get(1, false)).Target;
             Assert.Equal("標準", financing.Header.Name);
         }
 
@@ -216,7 +216,7 @@ namespace TORMETO.Tests.Jobs.J9
         {
             BEAccCondition condition = new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430) };
 
-            BICashFlowStatementResult result = J9DataArea.Check(BCFactory.Instance.CreateBCCashFlowStatement().CalculateOutput(condition));
+            BICashFlowStatementResult result = FinancialStatementsDataArea.Check(BCFactory.Instance.CreateBCCashFlowStatement().CalculateOutput(condition));
 
             Dictionary<string, decimal?> rows = result.RowList.ToDictionary(row => row.ItemName, row => row.Money);
             Assert.Equal(0m, rows["現金及び現金同等物の期首残高"]);
@@ -233,11 +233,11 @@ namespace TORMETO.Tests.Jobs.J9
         {
             IBCCashFlowJournalCheckList bc = BCFactory.Instance.CreateBCCashFlowJournalCheckList();
 
-            List<BEJournalBookId> ids = J9DataArea.Check(bc.FindIdList(new BEAccCondition
+            List<BEJournalBookId> ids = FinancialStatementsDataArea.Check(bc.FindIdList(new BEAccCondition
             {
                 CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430), CFCalcType = CFCalcType.DirectMethod,
             })).Target;
-            BICashFlowJournalCheckListJournalResult result = J9DataArea.Check(bc.ReadOutput(ids));
+            BICashFlowJournalCheckListJournalResult result = FinancialStatementsDataArea.Check(bc.ReadOutput(ids));
 
             Assert.Equal(2, result.HeaderList.Count);
             Assert.Equal(new[] { 1000m, 100m }, result.DetailList.Select(slip => slip.Single().SlipData.DrMoney));
@@ -246,12 +246,12 @@ namespace TORMETO.Tests.Jobs.J9
         [Fact]
         public void CashFlowPattern_ItemEditRenamesTheStatementTitle()
         {
-            BECashFlowHeader header = J9DataArea.Check(BCFactory.Instance.CreateBCCashFlowPattern().GetHeader(1, true)).Target;
+            BECashFlowHeader header = FinancialStatementsDataArea.Check(BCFactory.Instance.CreateBCCashFlowPattern().GetHeader(1, true)).Target;
 
-            J9DataArea.Check(BCFactory.Instance.CreateBCCashFlowPattern().Modify(OperationType.Insert, header,
+            FinancialStatementsDataArea.Check(BCFactory.Instance.CreateBCCashFlowPattern().Modify(OperationType.Insert, header,
                 new BECashFlowEdit { CashFlowHeaderId = 1, CashFlowLayoutId = 2, EditItemType = CfEditItemType.Item, ItemName = "間接法によるキャッシュ・フロー", InsertPositionCode = string.Empty }));
 
-            BICashFlowStatementResult result = J9DataArea.Check(BCFactory.Instance.CreateBCCashFlowStatement().CalculateOutput(
+            BICashFlowStatementResult result = FinancialStatementsDataArea.Check(BCFactory.Instance.CreateBCCashFlowStatement().CalculateOutput(
                 new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430) }));
             Assert.Equal("間接法によるキャッシュ・フロー", result.RowList[1].ItemName);
             Assert.Equal(FundsDisplayItemType.Title, result.RowList[1].DisplayItemType);

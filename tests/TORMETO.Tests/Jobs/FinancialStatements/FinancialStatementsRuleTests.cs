@@ -5,13 +5,13 @@ using TORMETO.Acc.BusinessEntity;
 using TORMETO.BaseFramework;
 using Xunit;
 
-namespace TORMETO.Tests.Jobs.J9
+namespace TORMETO.Tests.Jobs.FinancialStatements
 {
     /// <summary>
-    /// J9 の計算が拠る規則（出力する帳票の種類、金額単位の丸め、パターンの無い計算の拒否）を確かめます。
+    /// 決算書の計算が拠る規則（出力する帳票の種類、金額単位の丸め、パターンの無い計算の拒否）を確かめます。
     /// </summary>
-    [Collection("J9")]
-    public class J9RuleTests
+    [Collection("FinancialStatements")]
+    public class FinancialStatementsRuleTests
     {
         [Fact]
         public void SheetTypeFlags_AboveBit31_SelectOnlyTheirOwnPaper()
@@ -30,7 +30,7 @@ namespace TORMETO.Tests.Jobs.J9
         [Fact]
         public void FinancialStatements_WithoutThePattern_IsRefused()
         {
-            using (new J9DataArea("j9_rules"))
+            using (new FinancialStatementsDataArea("j9_rules"))
             {
                 BIFinancialStatementsResult result = BCFactory.Instance.CreateBCFinancialStatements().CalculateOutput(
                     new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430), KSHeaderId = 99 },

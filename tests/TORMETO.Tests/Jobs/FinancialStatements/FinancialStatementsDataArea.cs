@@ -6,17 +6,17 @@ using TORMETO.Acc.BusinessEntity;
 using TORMETO.BaseFramework;
 using TORMETO.BaseFramework.BusinessComponent;
 
-namespace TORMETO.Tests.Jobs.J9
+namespace TORMETO.Tests.Jobs.FinancialStatements
 {
     /// <summary>
-    /// J9 のテストが使うデータ領域です。データ領域（初期の勘定科目と帳票パターン）と会社（2026/4/1～2027/3/31、期は number）、利用者を
+    /// 決算書のテストが使うデータ領域です。データ領域（初期の勘定科目と帳票パターン）と会社（2026/4/1～2027/3/31、期は number）、利用者を
     /// BCFactory で作り、仕訳を BCJournal で計上します。
     /// </summary>
-    internal sealed class J9DataArea : IDisposable
+    internal sealed class FinancialStatementsDataArea : IDisposable
     {
         internal static readonly IntDate StartDate = new IntDate(2026, 4, 1);
 
-        internal J9DataArea(string dataArea, short number = 1)
+        internal FinancialStatementsDataArea(string dataArea, short number = 1)
         {
             try
             {
@@ -66,7 +66,7 @@ namespace TORMETO.Tests.Jobs.J9
             {
                 Comp = new BEComp
                 {
-                    Code = "001", Name = "J9", Kana = "J9", Number = number, StartDate = StartDate, EndDate = StartDate.AddYears(1).AddDays(-1),
+                    Code = "001", Name = "決算書", Kana = "ｹｯｻﾝｼｮ", Number = number, StartDate = StartDate, EndDate = StartDate.AddYears(1).AddDays(-1),
                     KmkCodeLength = 3, KmkCodeFillZero = true, DefaultKmkAttributePattern = 1, DataVersion = "5.50"
                 },
                 MonthRanges = new List<BEMonthRange>()
