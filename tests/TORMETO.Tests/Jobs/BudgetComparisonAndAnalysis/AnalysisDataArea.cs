@@ -6,19 +6,19 @@ using TORMETO.Acc.BusinessEntity;
 using TORMETO.BaseFramework;
 using TORMETO.BaseFramework.BusinessComponent;
 
-namespace TORMETO.Tests.Jobs.J10
+namespace TORMETO.Tests.Jobs.BudgetComparisonAndAnalysis
 {
     /// <summary>
-    /// J10 のテストが使うデータ領域です。データ領域と会社（2026/4/1～2027/3/31、月度 12、期は number）、利用者、
+    /// 予算実績対比と分析のテストが使うデータ領域です。データ領域と会社（2026/4/1～2027/3/31、月度 12、期は number）、利用者、
     /// 損益の科目を BCFactory で作り、仕訳を BCJournal で計上します。
     /// </summary>
-    internal sealed class J10DataArea : IDisposable
+    internal sealed class AnalysisDataArea : IDisposable
     {
         internal static readonly IntDate StartDate = new IntDate(2026, 4, 1);
 
         private readonly string m_UserId;
 
-        internal J10DataArea(string dataArea, short number = 1)
+        internal AnalysisDataArea(string dataArea, short number = 1)
         {
             m_UserId = dataArea;
             ApplicationInfo.Type = ApplicationType.Acc20;
@@ -58,7 +58,7 @@ namespace TORMETO.Tests.Jobs.J10
             {
                 Comp = new BEComp
                 {
-                    Code = "001", Name = "J10", Kana = "J10", Number = number, StartDate = StartDate, EndDate = StartDate.AddYears(1).AddDays(-1),
+                    Code = "001", Name = "分析", Kana = "ﾌﾞﾝｾｷ", Number = number, StartDate = StartDate, EndDate = StartDate.AddYears(1).AddDays(-1),
                     KmkCodeLength = 3, KmkCodeFillZero = true, DefaultKmkAttributePattern = 1, DataVersion = "5.50"
                 },
                 MonthRanges = new List<BEMonthRange>()

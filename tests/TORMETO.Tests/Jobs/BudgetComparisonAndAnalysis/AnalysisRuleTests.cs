@@ -7,14 +7,14 @@ using TORMETO.BaseFramework;
 using TORMETO.BaseFramework.BusinessComponent;
 using Xunit;
 
-namespace TORMETO.Tests.Jobs.J10
+namespace TORMETO.Tests.Jobs.BudgetComparisonAndAnalysis
 {
     /// <summary>
-    /// J10 の計算が拠り所にする規則（期首からの累計の合計列、0 円科目の省略、固定費の比率、指標式の修正、月別・年度比較の列）を BCFactory から確かめます。
+    /// 予算実績対比と分析の計算が拠り所にする規則（期首からの累計の合計列、0 円科目の省略、固定費の比率、指標式の修正、月別・年度比較の列）を BCFactory から確かめます。
     /// </summary>
-    public class J10RuleTests : IDisposable
+    public class AnalysisRuleTests : IDisposable
     {
-        private readonly J10DataArea m_Area = new J10DataArea("j10_rules");
+        private readonly AnalysisDataArea m_Area = new AnalysisDataArea("j10_rules");
 
         public void Dispose()
         {
@@ -28,9 +28,9 @@ namespace TORMETO.Tests.Jobs.J10
             BEKmk sales = m_Area.Kmk("611");
             // 期首からの累計は予算管理方法（摘要別・補助別）ごとに集める：予算 1 を摘要別にする
             IBCBudgetClass budgetClasses = BCFactory.Instance.CreateBCBudgetClass();
-            BusinessEntityWithLockResult<BEBudgetClass> budgetClass = J10DataArea.Check(budgetClasses.Get(J10DataArea.Check(budgetClasses.Find(new BEBudgetClassCondition { BudgetType = BudgetType.BudgetType1 })).Target.Single().Id, true));
+            BusinessEntityWithLockResult<BEBudgetClass> budgetClass = AnalysisDataArea.Check(budgetClasses.Get(AnalysisDataArea.Check(budgetClasses.Find(new BEBudgetClassCondition { BudgetType = BudgetType.BudgetType1 })).Target.Single().Id, true));
             budgetClass.Target.BudgetManagement = BudgetManagement.Overview;
-            J10DataArea.Check(budgetClasses.Modify(budgetClass.Target));
+            AnalysisDataArea.Check(budgetClasses.Modify(budgetClass.Target));
             BCCommonFactory.Instance.CreateBCExclusiveRecord().BatchUnlock(new List<BEExclusiveRecord> { budgetClass.ExclusiveRecord });
             m_Area.Budget(sales, 8000m, 4000m);
             m_Area.Post(new IntDate(20260410), cash, sales, 10000m);
@@ -39,9 +39,9 @@ namespace TORMETO.Tests.Jobs.J10
             BEAccCondition condition = new BEAccCondition { BudgetType = BudgetType.BudgetType1, CalcDateFrom = new IntDate(20260501), CalcDateTo = new IntDate(20260531) };
             condition.IntervalList.Add(new PeriodDate { DateFrom = new IntDate(20260501), DateTo = new IntDate(20260531) });
             IBCBudgetComparisonReport bc = BCFactory.Instance.CreateBCBudgetComparisonReport();
-            BEBudgetComparisonReport plain = J10DataArea.Check(bc.CalculateOutput(condition, OutputSheetTypeFlags.SOKUHO_PRINT, false, false)).PLList.Single();
+            BEBudgetComparisonReport plain = AnalysisDataArea.Check(bc.CalculateOutput(condition, OutputSheetTypeFlags.SOKUHO_PRINT, false, false)).PLList.Single();
             condition.OtherCondition.IncludesJournalClassFromBegin = true;
-            BEBudgetComparisonReport fromBegin = J10DataArea.Check(bc.CalculateOutput(condition, OutputSheetTypeFlags.SOKUHO_PRINT, false, false)).PLList.Single();
+            BEBudgetComparisonReport fromBegin = AnalysisDataArea.Check(bc.CalculateOutput(condition, OutputSheetTypeFlags.SOKUHO_PRINT, false, false)).PLList.Single();
 
             Assert.Equal(sales.Id, plain.KmkId);
             Assert.Equal(4000m, plain.Total.BudgetMoney);
@@ -62,7 +62,7 @@ namespace TORMETO.Tests.Jobs.J10
             m_Area.Post(new IntDate(20260415), outsourcing, cash, 1001m);
 
             BEAccCondition condition = new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430), CalculationType1 = CalculationType.Month, CalculationType2 = CalculationType.None };
-            List<BEBreakEvenPoint> rows = J10DataArea.Check(BCFactory.Instance.CreateBCBreakEvenPoint().CalculateOutput(condition, false)).Target;
+            List<BEBreakEvenPoint> rows = AnalysisDataArea.Check(BCFactory.Instance.CreateBCBreakEvenPoint().CalculateOutput(condition, false)).Target;
 
             // 固定費分 333（1001 × 33.3% の四捨五入）、変動費分 668
             Assert.Equal(668m, rows.Single(row => row.Type == ChangePLItemType.VariableCost).Item.Money1);
@@ -84,16 +84,16 @@ namespace TORMETO.Tests.Jobs.J10
             Assert.Equal(BusinessStatus.Error, bc.ModifyExpression(changed).Status);
 
             BEExclusiveRecord record = new BEExclusiveRecord("BusinessAnalysisExpression", 0);
-            J10DataArea.Check(BCCommonFactory.Instance.CreateBCExclusiveRecord().Lock(record));
+            AnalysisDataArea.Check(BCCommonFactory.Instance.CreateBCExclusiveRecord().Lock(record));
             try
             {
-                J10DataArea.Check(bc.ModifyExpression(changed));
+                AnalysisDataArea.Check(bc.ModifyExpression(changed));
             }
             finally
             {
                 BCCommonFactory.Instance.CreateBCExclusiveRecord().BatchUnlock(new List<BEExclusiveRecord> { record });
             }
-            BEBusinessAnalysisExpression stored = J10DataArea.Check(bc.Find_Expression()).Target.Single();
+            BEBusinessAnalysisExpression stored = AnalysisDataArea.Check(bc.Find_Expression()).Target.Single();
             Assert.Equal(250m, stored.StandardValue);
             Assert.False(stored.UseMode);
             Assert.Equal("C01", stored.Expression);
@@ -105,9 +105,9 @@ namespace TORMETO.Tests.Jobs.J10
             BEKmk cash = m_Area.Kmk("111");
             BEKmk sales = m_Area.Kmk("611");
             IBCBusinessAnalysisExpression bc = BCFactory.Instance.CreateBCBusinessAnalysisExpression();
-            BEBusinessAnalysisItem item = J10DataArea.Check(bc.Find()).Target.Single(target => target.Code == "C01");
+            BEBusinessAnalysisItem item = AnalysisDataArea.Check(bc.Find()).Target.Single(target => target.Code == "C01");
             item.BusinessAnalysisItemEntryList = new List<BEBusinessAnalysisItemEntry> { new BEBusinessAnalysisItemEntry { DataType = BusinessAnalysisItemEntryDataType.Kmk, MarkType = MarkType.Plus, KmkId = sales.Id } };
-            J10DataArea.Check(bc.Modify(item));
+            AnalysisDataArea.Check(bc.Modify(item));
             m_Area.InsertExpression(1, "売上高（千円）", "C01/1000", 5m);
             m_Area.Post(new IntDate(20260410), cash, sales, 10000m);
             m_Area.Post(new IntDate(20260510), cash, sales, 3000m);
@@ -116,8 +116,8 @@ namespace TORMETO.Tests.Jobs.J10
             condition.IntervalList.Add(new PeriodDate { DateFrom = new IntDate(20260401), DateTo = new IntDate(20260430) });
             condition.IntervalList.Add(new PeriodDate { DateFrom = new IntDate(20260501), DateTo = new IntDate(20260531) });
             IBCBusinessAnalysisReport report = BCFactory.Instance.CreateBCBusinessAnalysisReport();
-            BIBusinessAnalysisMonthlyResult monthly = J10DataArea.Check(report.CalculateOutput_Monthly(condition));
-            BIBusinessAnalysisMonthlyResult yearly = J10DataArea.Check(report.CalculateOutput_Yearly(condition));
+            BIBusinessAnalysisMonthlyResult monthly = AnalysisDataArea.Check(report.CalculateOutput_Monthly(condition));
+            BIBusinessAnalysisMonthlyResult yearly = AnalysisDataArea.Check(report.CalculateOutput_Yearly(condition));
 
             Assert.Equal(new decimal?[] { 10000m, 3000m }, monthly.ItemList.Single(row => row.Id == item.Id).ItemList.Select(column => column.Value).ToArray());
             Assert.Equal(new decimal?[] { 10m, 3m }, monthly.ProfitabilityList.Single().ItemList.Select(column => column.Value).ToArray());
