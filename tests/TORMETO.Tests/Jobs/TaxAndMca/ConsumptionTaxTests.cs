@@ -7,12 +7,12 @@ using TORMETO.BaseFramework;
 using TORMETO.Tests.Jobs.DataAreaAndAccounts;
 using Xunit;
 
-namespace TORMETO.Tests.Jobs.J11J12
+namespace TORMETO.Tests.Jobs.TaxAndMca
 {
     /// <summary>
-    /// J11 の消費税集計表 (BCTaxReport) と消費税申告書 (BCTaxReturnForm) を、テストが BCJournal で計上した課税の仕訳で確かめます。
+    /// 消費税集計表 (BCTaxReport) と消費税申告書 (BCTaxReturnForm) を、テストが BCJournal で計上した課税の仕訳で確かめます。
     /// </summary>
-    public class J11J12TaxTests : IDisposable
+    public class ConsumptionTaxTests : IDisposable
     {
         private const string DataArea = "j11j12_tax";
 
@@ -22,7 +22,7 @@ namespace TORMETO.Tests.Jobs.J11J12
 
         private readonly BETaxClass m_Purchase;
 
-        public J11J12TaxTests()
+        public ConsumptionTaxTests()
         {
             BPContext context = JobDataArea.LogOn(DataArea, UserId);
             // 消費税区分は初期データの B5 (課税売上 10%、国税 7.8%)・Q5 (課税仕入 10%) を使い (BCTaxClass に Create はない)、
@@ -99,7 +99,7 @@ namespace TORMETO.Tests.Jobs.J11J12
                 context.CloseSession();
             }
 
-            BusinessEntityResult<BETaxReturnForm> result = BCFactory.Instance.CreateBCTaxReturnForm().CalculateOutput(J11J12Journals.Condition(new IntDate(2026, 9, 1), new IntDate(2026, 9, 30)));
+            BusinessEntityResult<BETaxReturnForm> result = BCFactory.Instance.CreateBCTaxReturnForm().CalculateOutput(TaxAndMcaJournals.Condition(new IntDate(2026, 9, 1), new IntDate(2026, 9, 30)));
 
             Assert.Equal(BusinessStatus.Error, result.Status);
             Assert.Contains("免税事業者", result.ErrorMessage);
@@ -111,9 +111,9 @@ namespace TORMETO.Tests.Jobs.J11J12
         private BEAccCondition PostSalesAndPurchase(int monthNumber)
         {
             IntDate month = new IntDate(2026, monthNumber, 1);
-            J11J12Journals.Post(month.AddDays(4), "152", "611", 100000m, null, m_Sales);
-            J11J12Journals.Post(month.AddDays(9), "711", "312", 50000m, m_Purchase, null);
-            return J11J12Journals.Condition(month, month.AddMonths(1).AddDays(-1));
+            TaxAndMcaJournals.Post(month.AddDays(4), "152", "611", 100000m, null, m_Sales);
+            TaxAndMcaJournals.Post(month.AddDays(9), "711", "312", 50000m, m_Purchase, null);
+            return TaxAndMcaJournals.Condition(month, month.AddMonths(1).AddDays(-1));
         }
     }
 }

@@ -7,18 +7,18 @@ using TORMETO.BaseFramework;
 using TORMETO.Tests.Jobs.DataAreaAndAccounts;
 using Xunit;
 
-namespace TORMETO.Tests.Jobs.J11J12
+namespace TORMETO.Tests.Jobs.TaxAndMca
 {
     /// <summary>
-    /// J12 の経営分析表 (McaBusinessAnalysis*) を、テストが BCJournal で計上した仕訳と初期パターン (12_mca_patterns.sql) で確かめます。
+    /// 経営分析表 (McaBusinessAnalysis*) を、テストが BCJournal で計上した仕訳と初期パターン (12_mca_patterns.sql) で確かめます。
     /// </summary>
-    public class J11J12McaTests : IDisposable
+    public class McaBusinessAnalysisTests : IDisposable
     {
         private const string DataArea = "j11j12_mca";
 
         private const string UserId = "j11j12mca";
 
-        public J11J12McaTests()
+        public McaBusinessAnalysisTests()
         {
             JobDataArea.LogOn(DataArea, UserId);
         }
@@ -32,15 +32,15 @@ namespace TORMETO.Tests.Jobs.J11J12
         public void BusinessAnalysisReport_FollowsPostedJournalsAndInputItems()
         {
             // 4～6 月: 売上 300,000、仕入 120,000、給料 60,000。従業員数 (入力項目 I01) は 3 人。
-            J11J12Journals.Post(new IntDate(2026, 4, 10), "131", "611", 300000m);
-            J11J12Journals.Post(new IntDate(2026, 5, 10), "711", "131", 120000m);
-            J11J12Journals.Post(new IntDate(2026, 6, 10), "821", "131", 60000m);
+            TaxAndMcaJournals.Post(new IntDate(2026, 4, 10), "131", "611", 300000m);
+            TaxAndMcaJournals.Post(new IntDate(2026, 5, 10), "711", "131", 120000m);
+            TaxAndMcaJournals.Post(new IntDate(2026, 6, 10), "821", "131", 60000m);
             IBCMcaBusinessAnalysisInputItem inputItems = BCFactory.Instance.CreateBCMcaBusinessAnalysisInputItem();
             List<BEMcaBusinessAnalysisInputItem> items = JobDataArea.Ok(inputItems.Get(true)).Target;
             items.Single(item => item.Code == "I01").Value = 3m;
             JobDataArea.Ok(inputItems.Modify(items));
 
-            BIMcaBusinessAnalysisReportResult result = BCFactory.Instance.CreateBCMcaBusinessAnalysisReport().CalculateOutput(J11J12Journals.Condition(new IntDate(2026, 4, 1), new IntDate(2026, 6, 30)));
+            BIMcaBusinessAnalysisReportResult result = BCFactory.Instance.CreateBCMcaBusinessAnalysisReport().CalculateOutput(TaxAndMcaJournals.Condition(new IntDate(2026, 4, 1), new IntDate(2026, 6, 30)));
 
             JobDataArea.Ok(result);
             Func<string, decimal?> item = code => result.CalculationResultList.Single(r => r.Item.Code == code).ItemList[0].Value;

@@ -3,12 +3,12 @@ using TORMETO.Acc.BusinessEntity;
 using TORMETO.BaseFramework;
 using TORMETO.Tests.Jobs.DataAreaAndAccounts;
 
-namespace TORMETO.Tests.Jobs.J11J12
+namespace TORMETO.Tests.Jobs.TaxAndMca
 {
     /// <summary>
-    /// J11/J12 のテストが仕訳を BCJournal で計上し、集計の条件を作る手順です。
+    /// 消費税・経営分析表・附属明細表のテストが仕訳を BCJournal で計上し、集計の条件を作る手順です。
     /// </summary>
-    internal static class J11J12Journals
+    internal static class TaxAndMcaJournals
     {
         /// <summary>
         /// 借方・貸方の科目 (コード) と金額の入力伝票を 1 枚計上します。課税の行は税区分と税金科目 (外税) を付けます。
