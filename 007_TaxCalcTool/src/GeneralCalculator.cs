@@ -49,7 +49,7 @@ namespace TaxCalcTool
             get
             {
                 売上積み上げ方式 value = (売上積み上げ方式)(int)GetInputValue("売上積み上げ方式").Value;
-                if (value != 売上積み上げ方式.税込積上 && value != 売上積み上げ方式.売上積上)
+                if (value != 売上積み上げ方式.原則 && value != 売上積み上げ方式.売上積上)
                 {
                     throw new TaxCalcException("想定外の [売上積み上げ方式] です。仕様もしくは実装ミスが考えられます。");
                 }
@@ -67,7 +67,7 @@ namespace TaxCalcTool
             get
             {
                 仕入積み上げ方式 value = (仕入積み上げ方式)(int)GetInputValue("仕入積み上げ方式").Value;
-                if (value != 仕入積み上げ方式.税込積上 && value != 仕入積み上げ方式.仕入積上)
+                if (value != 仕入積み上げ方式.原則 && value != 仕入積み上げ方式.仕入積上)
                 {
                     throw new TaxCalcException("想定外の [仕入積み上げ方式] です。仕様もしくは実装ミスが考えられます。");
                 }
@@ -85,7 +85,7 @@ namespace TaxCalcTool
             get
             {
                 課税貨物に係る消費税額 value = (課税貨物に係る消費税額)(int)GetInputValue("課税貨物に係る消費税額に入力額を使用").Value;
-                if (value != 課税貨物に係る消費税額.入力額 && value != 課税貨物に係る消費税額.消費税額積上合計額)
+                if (value != 課税貨物に係る消費税額.入力額 && value != 課税貨物に係る消費税額.集計額)
                 {
                     throw new TaxCalcException("想定外の [課税貨物に係る消費税額上げ方式] です。仕様もしくは実装ミスが考えられます。");
                 }
@@ -142,7 +142,7 @@ namespace TaxCalcTool
         /// <returns>フラグ項目</returns>
         protected override string GetFlagValueCore()
         {
-            // Builds a report of the selected modes. m_RateDeductedTotalType reads 未定義 until
+            // Builds a report of the selected modes. m_RateDeductedTotalType reads 初期状態 until
             // GetRateDeductedTotalValue has run.
             StringBuilder report = new StringBuilder();
             report.AppendLine(string.Format("売上積み上げ方式：{0}", SalePileCalc));
@@ -370,7 +370,7 @@ namespace TaxCalcTool
             // = 10,000,000, which gives 300,000 at 3%.
             Table[1] = Calc_税込金額_100_103("B1");
             Table[2] = Get_税抜金額("B1");
-            if (SalePileCalc == 売上積み上げ方式.税込積上)
+            if (SalePileCalc == 売上積み上げ方式.原則)
             {
                 Table[3] = Table[1];
             }
@@ -385,7 +385,7 @@ namespace TaxCalcTool
             Table[6] = Get_積上消費税額("B1");
             // Output tax is either rate × base or the accumulated tax as entered, depending on the
             // same setting.
-            if (SalePileCalc == 売上積み上げ方式.税込積上)
+            if (SalePileCalc == 売上積み上げ方式.原則)
             {
                 Table[7] = Table[5];
             }
@@ -396,7 +396,7 @@ namespace TaxCalcTool
 
             Table[8] = Calc_税込金額_100_105("B3");
             Table[9] = Get_税抜金額("B3");
-            if (SalePileCalc == 売上積み上げ方式.税込積上)
+            if (SalePileCalc == 売上積み上げ方式.原則)
             {
                 Table[10] = Table[8];
             }
@@ -409,7 +409,7 @@ namespace TaxCalcTool
             // At 4% the accumulated amount is scaled by 4/5, and at 6.3% (row 412) by 63/80. This
             // keeps only the national portion of the accumulated tax.
             Table[13] = Calc_積上消費税額_4_5("B3");
-            if (SalePileCalc == 売上積み上げ方式.税込積上)
+            if (SalePileCalc == 売上積み上げ方式.原則)
             {
                 Table[14] = Table[12];
             }
@@ -420,7 +420,7 @@ namespace TaxCalcTool
 
             Table[15] = Calc_税込金額_100_108("B4");
             Table[16] = Get_税抜金額("B4");
-            if (SalePileCalc == 売上積み上げ方式.税込積上)
+            if (SalePileCalc == 売上積み上げ方式.原則)
             {
                 Table[17] = Table[15];
             }
@@ -431,7 +431,7 @@ namespace TaxCalcTool
             Table[18] = Operator.RoundDown1k(Table[17]);
             Table[19] = CalcHelper_63_1000(Table[18]);
             Table[20] = Calc_積上消費税額_63_80("B4");
-            if (SalePileCalc == 売上積み上げ方式.税込積上)
+            if (SalePileCalc == 売上積み上げ方式.原則)
             {
                 Table[21] = Table[19];
             }
@@ -512,7 +512,7 @@ namespace TaxCalcTool
             Table[401] = CalcAdd_税込金額("Q1", "S1", "U1");
             Table[402] = CalcHelper_3_103(Table[401]);
             Table[403] = CalcAdd_積上消費税額("Q1", "S1", "U1");
-            if (StockPileCalc == 仕入積み上げ方式.税込積上)
+            if (StockPileCalc == 仕入積み上げ方式.原則)
             {
                 Table[404] = Table[402];
             }
@@ -531,7 +531,7 @@ namespace TaxCalcTool
             Table[410] = CalcHelper_4_105(Table[409]);
             var zantei411 = CalcAdd_積上消費税額("Q3", "S3", "U3");
             Table[411] = CalcHelper_4_5(zantei411);
-            if (StockPileCalc == 仕入積み上げ方式.税込積上)
+            if (StockPileCalc == 仕入積み上げ方式.原則)
             {
                 Table[412] = Table[410];
             }
@@ -548,7 +548,7 @@ namespace TaxCalcTool
             Table[418] = CalcHelper_63_1080(Table[417]);
             var zantei419 = CalcAdd_積上消費税額("Q4", "S4", "U4");
             Table[419] = CalcHelper_63_80(zantei419);
-            if (StockPileCalc == 仕入積み上げ方式.税込積上)
+            if (StockPileCalc == 仕入積み上げ方式.原則)
             {
                 Table[420] = Table[418];
             }
@@ -574,7 +574,7 @@ namespace TaxCalcTool
             {
                 Table[506] = Table[504];
             }
-            else if (TaxationCargo == 課税貨物に係る消費税額.消費税額積上合計額)
+            else if (TaxationCargo == 課税貨物に係る消費税額.集計額)
             {
                 Table[506] = Table[505];
             }
@@ -587,7 +587,7 @@ namespace TaxCalcTool
             {
                 Table[512] = Table[510];
             }
-            else if (TaxationCargo == 課税貨物に係る消費税額.消費税額積上合計額)
+            else if (TaxationCargo == 課税貨物に係る消費税額.集計額)
             {
                 Table[512] = Table[511];
             }
@@ -600,7 +600,7 @@ namespace TaxCalcTool
             {
                 Table[518] = Table[516];
             }
-            else if (TaxationCargo == 課税貨物に係る消費税額.消費税額積上合計額)
+            else if (TaxationCargo == 課税貨物に係る消費税額.集計額)
             {
                 Table[518] = Table[517];
             }
@@ -676,7 +676,7 @@ namespace TaxCalcTool
 
             Table[801] = Calc_税込金額_3_103("S1");
             Table[802] = Get_積上消費税額("S1");
-            if (StockPileCalc == 仕入積み上げ方式.税込積上)
+            if (StockPileCalc == 仕入積み上げ方式.原則)
             {
                 Table[803] = Table[801];
             }
@@ -693,7 +693,7 @@ namespace TaxCalcTool
             {
                 Table[807] = Table[502];
             }
-            else if (TaxationCargo == 課税貨物に係る消費税額.消費税額積上合計額)
+            else if (TaxationCargo == 課税貨物に係る消費税額.集計額)
             {
                 Table[807] = Table[806];
             }
@@ -701,7 +701,7 @@ namespace TaxCalcTool
 
             Table[809] = Calc_税込金額_4_105("S3");
             Table[810] = Calc_積上消費税額_4_5("S3");
-            if (StockPileCalc == 仕入積み上げ方式.税込積上)
+            if (StockPileCalc == 仕入積み上げ方式.原則)
             {
                 Table[811] = Table[809];
             }
@@ -716,7 +716,7 @@ namespace TaxCalcTool
             {
                 Table[815] = Table[508];
             }
-            else if (TaxationCargo == 課税貨物に係る消費税額.消費税額積上合計額)
+            else if (TaxationCargo == 課税貨物に係る消費税額.集計額)
             {
                 Table[815] = Table[814];
             }
@@ -724,7 +724,7 @@ namespace TaxCalcTool
 
             Table[817] = Calc_税込金額_63_1080("S4");
             Table[818] = Calc_積上消費税額_63_80("S4");
-            if (StockPileCalc == 仕入積み上げ方式.税込積上)
+            if (StockPileCalc == 仕入積み上げ方式.原則)
             {
                 Table[819] = Table[817];
             }
@@ -739,7 +739,7 @@ namespace TaxCalcTool
             {
                 Table[823] = Table[514];
             }
-            else if (TaxationCargo == 課税貨物に係る消費税額.消費税額積上合計額)
+            else if (TaxationCargo == 課税貨物に係る消費税額.集計額)
             {
                 Table[823] = Table[822];
             }
@@ -749,7 +749,7 @@ namespace TaxCalcTool
 
             Table[901] = Calc_税込金額_3_103("Q1");
             Table[902] = Get_積上消費税額("Q1");
-            if (StockPileCalc == 仕入積み上げ方式.税込積上)
+            if (StockPileCalc == 仕入積み上げ方式.原則)
             {
                 Table[903] = Table[901];
             }
@@ -764,7 +764,7 @@ namespace TaxCalcTool
             {
                 Table[907] = Table[501];
             }
-            else if (TaxationCargo == 課税貨物に係る消費税額.消費税額積上合計額)
+            else if (TaxationCargo == 課税貨物に係る消費税額.集計額)
             {
                 Table[907] = Table[906];
             }
@@ -772,7 +772,7 @@ namespace TaxCalcTool
 
             Table[909] = Calc_税込金額_4_105("Q3");
             Table[910] = Calc_積上消費税額_4_5("Q3");
-            if (StockPileCalc == 仕入積み上げ方式.税込積上)
+            if (StockPileCalc == 仕入積み上げ方式.原則)
             {
                 Table[911] = Table[909];
             }
@@ -787,7 +787,7 @@ namespace TaxCalcTool
             {
                 Table[915] = Table[507];
             }
-            else if (TaxationCargo == 課税貨物に係る消費税額.消費税額積上合計額)
+            else if (TaxationCargo == 課税貨物に係る消費税額.集計額)
             {
                 Table[915] = Table[914];
             }
@@ -795,7 +795,7 @@ namespace TaxCalcTool
 
             Table[917] = Calc_税込金額_63_1080("Q4");
             Table[918] = Calc_積上消費税額_63_80("Q4");
-            if (StockPileCalc == 仕入積み上げ方式.税込積上)
+            if (StockPileCalc == 仕入積み上げ方式.原則)
             {
                 Table[919] = Table[917];
             }
@@ -810,7 +810,7 @@ namespace TaxCalcTool
             {
                 Table[923] = Table[513];
             }
-            else if (TaxationCargo == 課税貨物に係る消費税額.消費税額積上合計額)
+            else if (TaxationCargo == 課税貨物に係る消費税額.集計額)
             {
                 Table[923] = Table[922];
             }
@@ -1571,7 +1571,7 @@ namespace TaxCalcTool
                     "U1", "U3",
                     "V1", "V3",
                 };
-                if (TaxationCargo == 課税貨物に係る消費税額.消費税額積上合計額)
+                if (TaxationCargo == 課税貨物に係る消費税額.集計額)
                 {
                     oldTaxCode.AddRange(new List<string> {
                         "ｳ1", "ｳ3",
@@ -1938,10 +1938,10 @@ namespace TaxCalcTool
         /// </summary>
         private decimal GetRateDeductedTotalValue()
         {
-            // 未定義 marks "not chosen yet". Selection runs only on the first call. It reads
+            // 初期状態 marks "not chosen yet". Selection runs only on the first call. It reads
             // Table[304] and Table[305], so the first call must come after those rows are filled,
             // which is why CalculateCore calls it after the 300 block.
-            if(m_RateDeductedTotalType == 全額控除となる割合.未定義)
+            if(m_RateDeductedTotalType == 全額控除となる割合.初期状態)
             {
                 m_RateDeductedTotalType = SelectedRateDeductedTotalType();
             }

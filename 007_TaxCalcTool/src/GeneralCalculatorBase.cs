@@ -40,7 +40,7 @@ namespace TaxCalcTool
                 int Key = (int) GetInputValue("売上積み上げ方式").Value;
                 // Only the two known methods are accepted, so an unexpected stored key fails here
                 // instead of flowing into the calculation as an undefined enum value.
-                if (Key != (int) 売上積み上げ方式.原則方式 && Key != (int) 売上積み上げ方式.売上積上)
+                if (Key != (int) 売上積み上げ方式.原則 && Key != (int) 売上積み上げ方式.売上積上)
                 {
                     throw new TaxCalcException("想定外の [売上積み上げ方式] です。仕様もしくは実装ミスが考えられます。");
                 }
@@ -57,7 +57,7 @@ namespace TaxCalcTool
             get
             {
                 int Key = (int) GetInputValue("仕入積み上げ方式").Value;
-                if (Key != (int) 仕入積み上げ方式.原則方式 && Key != (int) 仕入積み上げ方式.仕入積上)
+                if (Key != (int) 仕入積み上げ方式.原則 && Key != (int) 仕入積み上げ方式.仕入積上)
                 {
                     throw new TaxCalcException("想定外の [仕入積み上げ方式] です。仕様もしくは実装ミスが考えられます。");
                 }
@@ -74,7 +74,7 @@ namespace TaxCalcTool
             get
             {
                 int Key = (int) GetInputValue("課税貨物に係る消費税額に入力額を使用").Value;
-                if (Key != (int) 課税貨物に係る消費税額.原則 && Key != (int) 課税貨物に係る消費税額.入力額)
+                if (Key != (int) 課税貨物に係る消費税額.集計額 && Key != (int) 課税貨物に係る消費税額.入力額)
                 {
                     throw new TaxCalcException("想定外の [課税貨物に係る消費税額上げ方式] です。仕様もしくは実装ミスが考えられます。");
                 }
@@ -264,7 +264,7 @@ namespace TaxCalcTool
         {
             // The chosen type is cached in the property on first use, so later calls skip the
             // input lookup and keep returning the same rate even if the sales arguments differ.
-            if (this.RateDeductedTotalType == 全額控除となる割合.未指定)
+            if (this.RateDeductedTotalType == 全額控除となる割合.初期状態)
             {
                 this.RateDeductedTotalType = this.SelectedRateDeductedTotalType(課税売上額, 免税売上額);
             }
@@ -279,8 +279,8 @@ namespace TaxCalcTool
             }
             else
             {
-                // Reached only if the property holds a value other than Rate100, Rate95 or 未指定,
-                // since 未指定 is replaced just above.
+                // Reached only if the property holds a value other than Rate100, Rate95 or 初期状態,
+                // since 初期状態 is replaced just above.
                 throw new System.ArgumentException($"不正なRateDeductedTotal {this.RateDeductedTotalType} が指定されました。");
             }
         }
@@ -312,7 +312,7 @@ namespace TaxCalcTool
 
             // ② プルダウン指定が「選択してください」⇒基本的な分岐
 
-            if (Rate95Value == 仕入控除税額の計算方法_95.未指定 &&
+            if (Rate95Value == 仕入控除税額の計算方法_95.自動で判定する &&
                 Operator.GreaterThanOrEqual(this.CalcTaxableStartDate(), Date1989) &&
                 Operator.GreaterThan(this.CalcAmountTaxableSales(課税売上額, 免税売上額), Million500Yen)
                )

@@ -188,17 +188,17 @@ namespace TaxCalcTool
             // and the recorded tax-exclusive amount (積上). With neither mode set, t3 keeps its
             // earlier value. The same pattern repeats for t6, t9 and the tax rows.
             Table[t2] = Get_税抜金額(TaxClassCode.B1, 業種区分.指定なし);
-            if (SalePileCalc is 売上積み上げ方式.原則法_率積) Table[t3] = Table[t1];
+            if (SalePileCalc is 売上積み上げ方式.原則) Table[t3] = Table[t1];
             else if (SalePileCalc is 売上積み上げ方式.売上積上) Table[t3] = Table[t2];
 
             Table[t4] = Calc_税込金額_100_105(TaxClassCode.B3, 業種区分.指定なし);
             Table[t5] = Get_税抜金額(TaxClassCode.B3, 業種区分.指定なし);
-            if (SalePileCalc is 売上積み上げ方式.原則法_率積) Table[t6] = Table[t4];
+            if (SalePileCalc is 売上積み上げ方式.原則) Table[t6] = Table[t4];
             else if (SalePileCalc is 売上積み上げ方式.売上積上) Table[t6] = Table[t5];
 
             Table[t7] = Calc_税込金額_100_108(TaxClassCode.B4, 業種区分.指定なし);
             Table[t8] = Get_税抜金額(TaxClassCode.B4, 業種区分.指定なし);
-            if (SalePileCalc is 売上積み上げ方式.原則法_率積) Table[t9] = Table[t7];
+            if (SalePileCalc is 売上積み上げ方式.原則) Table[t9] = Table[t7];
             else if (SalePileCalc is 売上積み上げ方式.売上積上) Table[t9] = Table[t8];
 
 
@@ -328,13 +328,13 @@ namespace TaxCalcTool
             // applies to the rounded base rather than the raw sales.
             Table[t502] = CalcHelper_3_100(Table[t501]);
             Table[t503] = Get_積上消費税額(TaxClassCode.B1, 業種区分.指定なし);
-            if (SalePileCalc is 売上積み上げ方式.原則法_率積) Table[t504] = Table[t502];
+            if (SalePileCalc is 売上積み上げ方式.原則) Table[t504] = Table[t502];
             else if (SalePileCalc is 売上積み上げ方式.売上積上) Table[t504] = Table[t503];
 
             Table[t505] = Table[t6].RoundDown1k();
             Table[t506] = CalcHelper_4_100(Table[t505]);
             Table[t507] = Calc_積上消費税額_4_5(TaxClassCode.B3, 業種区分.指定なし);
-            if (SalePileCalc is 売上積み上げ方式.原則法_率積) Table[t508] = Table[t506];
+            if (SalePileCalc is 売上積み上げ方式.原則) Table[t508] = Table[t506];
             else if (SalePileCalc is 売上積み上げ方式.売上積上) Table[t508] = Table[t507];
 
             Table[t509] = Table[t9].RoundDown1k();
@@ -349,7 +349,7 @@ namespace TaxCalcTool
             // In 積上 mode the reverse-charge tax is added on top of the recorded sales tax, because
             // recorded tax covers only ordinary sales.
             Table[t515] = Table[t513].SafeAdd(Table[t514]);
-            if (SalePileCalc is 売上積み上げ方式.原則法_率積) Table[t516] = Table[t512];
+            if (SalePileCalc is 売上積み上げ方式.原則) Table[t516] = Table[t512];
             else if (SalePileCalc is 売上積み上げ方式.売上積上) Table[t516] = Table[t515];
 
             Table[t517] = Table[t501].SafeAdd(Table[t505], Table[t511]);
@@ -369,7 +369,7 @@ namespace TaxCalcTool
             Table[t701] = CalcAdd_税込金額(TaxClassCode.Q1, TaxClassCode.S1, TaxClassCode.U1);
             Table[t702] = CalcHelper_3_103(Table[t701]);
             Table[t703] = CalcAdd_積上消費税額(TaxClassCode.Q1, TaxClassCode.S1, TaxClassCode.U1);
-            if (StockPileCalc is 仕入積み上げ方式.原則法_率積) Table[t704] = Table[t702];
+            if (StockPileCalc is 仕入積み上げ方式.原則) Table[t704] = Table[t702];
             else if (StockPileCalc is 仕入積み上げ方式.仕入積上) Table[t704] = Table[t703];
 
             Table[t705] = CalcAdd_税込金額(TaxClassCode.R1, TaxClassCode.T1, TaxClassCode.V1);
@@ -383,7 +383,7 @@ namespace TaxCalcTool
             Table[t710] = CalcHelper_4_105(Table[t709]);
             tmp = CalcAdd_積上消費税額(TaxClassCode.Q3, TaxClassCode.S3, TaxClassCode.U3);
             Table[t711] = CalcHelper_4_5(tmp);
-            if (StockPileCalc is 仕入積み上げ方式.原則法_率積) Table[t712] = Table[t710];
+            if (StockPileCalc is 仕入積み上げ方式.原則) Table[t712] = Table[t710];
             else if (StockPileCalc is 仕入積み上げ方式.仕入積上) Table[t712] = Table[t711];
 
             Table[t713] = CalcAdd_税込金額(TaxClassCode.R3, TaxClassCode.T3, TaxClassCode.V3);
@@ -395,7 +395,7 @@ namespace TaxCalcTool
             Table[t718] = CalcHelper_63_1080(Table[t717]);
             tmp = CalcAdd_積上消費税額(TaxClassCode.Q4, TaxClassCode.S4, TaxClassCode.U4);
             Table[t719] = CalcHelper_63_80(tmp);
-            if (StockPileCalc is 仕入積み上げ方式.原則法_率積) Table[t720] = Table[t718];
+            if (StockPileCalc is 仕入積み上げ方式.原則) Table[t720] = Table[t718];
             else if (StockPileCalc is 仕入積み上げ方式.仕入積上) Table[t720] = Table[t719];
 
             Table[t721] = CalcAdd_税込金額(TaxClassCode.R4, TaxClassCode.T4, TaxClassCode.V4);
@@ -427,7 +427,7 @@ namespace TaxCalcTool
             // Selects the entered amount or the per-code amount, depending on how cargo tax is
             // computed. With neither setting the row is left as it was.
             if (TaxationCargo is 課税貨物に係る消費税額.入力額) Table[t806] = Table[t804];
-            else if (TaxationCargo is 課税貨物に係る消費税額.原則法_率積) Table[t806] = Table[t805];
+            else if (TaxationCargo is 課税貨物に係る消費税額.集計額) Table[t806] = Table[t805];
             Table[t807] = GetInputValue("課税貨物に係る消費税額_共通のみ4%");
             if (InputTaxCreditType is 仕入控除税額の計算方法.個別対応方式)
             {
@@ -442,7 +442,7 @@ namespace TaxCalcTool
             Table[t810] = Table[t807].SafeAdd(Table[t808], Table[t809]);
             Table[t811] = CalcAdd_Sub_積上消費税額(TaxClassCode.ｳ3, TaxClassCode.ｵ3, TaxClassCode.ｷ3, TaxClassCode.ｴ3, TaxClassCode.ｶ3, TaxClassCode.ｸ3);
             if (TaxationCargo is 課税貨物に係る消費税額.入力額) Table[t812] = Table[t810];
-            else if (TaxationCargo is 課税貨物に係る消費税額.原則法_率積) Table[t812] = Table[t811];
+            else if (TaxationCargo is 課税貨物に係る消費税額.集計額) Table[t812] = Table[t811];
             Table[t813] = GetInputValue("課税貨物に係る消費税額_共通のみ6.3%");
             if (InputTaxCreditType is 仕入控除税額の計算方法.個別対応方式)
             {
@@ -457,7 +457,7 @@ namespace TaxCalcTool
             Table[t816] = Table[t813].SafeAdd(Table[t814], Table[t815]);
             Table[t817] = CalcAdd_Sub_積上消費税額(TaxClassCode.ｳ4, TaxClassCode.ｵ4, TaxClassCode.ｷ4, TaxClassCode.ｴ4, TaxClassCode.ｶ4, TaxClassCode.ｸ4);
             if (TaxationCargo is 課税貨物に係る消費税額.入力額) Table[t818] = Table[t816];
-            else if (TaxationCargo is 課税貨物に係る消費税額.原則法_率積) Table[t818] = Table[t817];
+            else if (TaxationCargo is 課税貨物に係る消費税額.集計額) Table[t818] = Table[t817];
             Table[t819] = Table[t806].SafeAdd(Table[t812], Table[t818]);
 
             // ②　納税義務の免除を受けないこと（又は受けなくなったこと）に伴う消費税額の調整額
@@ -526,7 +526,7 @@ namespace TaxCalcTool
 
             Table[t1101] = Calc_税込金額_3_103(TaxClassCode.S1, 業種区分.指定なし);
             Table[t1102] = Get_積上消費税額(TaxClassCode.S1, 業種区分.指定なし);
-            if (StockPileCalc is 仕入積み上げ方式.原則法_率積) Table[t1103] = Table[t1101];
+            if (StockPileCalc is 仕入積み上げ方式.原則) Table[t1103] = Table[t1101];
             else if (StockPileCalc is 仕入積み上げ方式.仕入積上) Table[t1103] = Table[t1102];
             Table[t1104] = Calc_税込金額_3_103(TaxClassCode.T1, 業種区分.指定なし);
             Table[t1105] = Table[t1103].SafeSub(Table[t1104]);
@@ -534,23 +534,23 @@ namespace TaxCalcTool
             // When cargo tax is entered, the taxable-only entry t802 feeds this column. Under the
             // proportional method that entry is null.
             if (TaxationCargo is 課税貨物に係る消費税額.入力額) Table[t1107] = Table[t802];
-            else if (TaxationCargo is 課税貨物に係る消費税額.原則法_率積) Table[t1107] = Table[t1106];
+            else if (TaxationCargo is 課税貨物に係る消費税額.集計額) Table[t1107] = Table[t1106];
             Table[t1108] = Table[t1105].SafeAdd(Table[t1107], Table[t902]);
 
             Table[t1109] = Calc_税込金額_4_105(TaxClassCode.S3, 業種区分.指定なし);
             Table[t1110] = Calc_積上消費税額_4_5(TaxClassCode.S3, 業種区分.指定なし);
-            if (StockPileCalc is 仕入積み上げ方式.原則法_率積) Table[t1111] = Table[t1109];
+            if (StockPileCalc is 仕入積み上げ方式.原則) Table[t1111] = Table[t1109];
             else if (StockPileCalc is 仕入積み上げ方式.仕入積上) Table[t1111] = Table[t1110];
             Table[t1112] = Calc_税込金額_4_105(TaxClassCode.T3, 業種区分.指定なし);
             Table[t1113] = Table[t1111].SafeSub(Table[t1112]);
             Table[t1114] = CalcSub_積上消費税額(TaxClassCode.ｵ3, TaxClassCode.ｶ3);
             if (TaxationCargo is 課税貨物に係る消費税額.入力額) Table[t1115] = Table[t808];
-            else if (TaxationCargo is 課税貨物に係る消費税額.原則法_率積) Table[t1115] = Table[t1114];
+            else if (TaxationCargo is 課税貨物に係る消費税額.集計額) Table[t1115] = Table[t1114];
             Table[t1116] = Table[t1113].SafeAdd(Table[t1115], Table[t906]);
 
             Table[t1117] = Calc_税込金額_63_1080(TaxClassCode.S4, 業種区分.指定なし);
             Table[t1118] = Calc_積上消費税額_63_80(TaxClassCode.S4, 業種区分.指定なし);
-            if (StockPileCalc is 仕入積み上げ方式.原則法_率積) Table[t1119] = Table[t1117];
+            if (StockPileCalc is 仕入積み上げ方式.原則) Table[t1119] = Table[t1117];
             else if (StockPileCalc is 仕入積み上げ方式.仕入積上) Table[t1119] = Table[t1118];
             Table[t1120] = Calc_税込金額_63_1080(TaxClassCode.T4, 業種区分.指定なし);
             Table[t1121] = Table[t1119].SafeSub(Table[t1120]);
@@ -586,7 +586,7 @@ namespace TaxCalcTool
             Table[t1124] = Table[t1122].SafeSub(Table[t1123]);
             Table[t1125] = CalcSub_積上消費税額(TaxClassCode.ｵ4, TaxClassCode.ｶ4);
             if (TaxationCargo is 課税貨物に係る消費税額.入力額) Table[t1126] = Table[t814];
-            else if (TaxationCargo is 課税貨物に係る消費税額.原則法_率積) Table[t1126] = Table[t1125];
+            else if (TaxationCargo is 課税貨物に係る消費税額.集計額) Table[t1126] = Table[t1125];
             Table[t1127] = Table[t1121].SafeAdd(Table[t1124], Table[t1126], Table[t910]);
 
             Table[t1128] = Table[t1108].SafeAdd(Table[t1116], Table[t1127]);
@@ -594,29 +594,29 @@ namespace TaxCalcTool
 
             Table[t1201] = Calc_税込金額_3_103(TaxClassCode.Q1, 業種区分.指定なし);
             Table[t1202] = Get_積上消費税額(TaxClassCode.Q1, 業種区分.指定なし);
-            if (StockPileCalc is 仕入積み上げ方式.原則法_率積) Table[t1203] = Table[t1201];
+            if (StockPileCalc is 仕入積み上げ方式.原則) Table[t1203] = Table[t1201];
             else if (StockPileCalc is 仕入積み上げ方式.仕入積上) Table[t1203] = Table[t1202];
             Table[t1204] = Calc_税込金額_3_103(TaxClassCode.R1, 業種区分.指定なし);
             Table[t1205] = Table[t1203].SafeSub(Table[t1204]);
             Table[t1206] = CalcSub_積上消費税額(TaxClassCode.ｳ1, TaxClassCode.ｴ1);
             if (TaxationCargo is 課税貨物に係る消費税額.入力額) Table[t1207] = Table[t801];
-            else if (TaxationCargo is 課税貨物に係る消費税額.原則法_率積) Table[t1207] = Table[t1206];
+            else if (TaxationCargo is 課税貨物に係る消費税額.集計額) Table[t1207] = Table[t1206];
             Table[t1208] = Table[t1205].SafeAdd(Table[t1207], Table[t901]);
 
             Table[t1209] = Calc_税込金額_4_105(TaxClassCode.Q3, 業種区分.指定なし);
             Table[t1210] = Calc_積上消費税額_4_5(TaxClassCode.Q3, 業種区分.指定なし);
-            if (StockPileCalc is 仕入積み上げ方式.原則法_率積) Table[t1211] = Table[t1209];
+            if (StockPileCalc is 仕入積み上げ方式.原則) Table[t1211] = Table[t1209];
             else if (StockPileCalc is 仕入積み上げ方式.仕入積上) Table[t1211] = Table[t1210];
             Table[t1212] = Calc_税込金額_4_105(TaxClassCode.R3, 業種区分.指定なし);
             Table[t1213] = Table[t1211].SafeSub(Table[t1212]);
             Table[t1214] = CalcSub_積上消費税額(TaxClassCode.ｳ3, TaxClassCode.ｴ3);
             if (TaxationCargo is 課税貨物に係る消費税額.入力額) Table[t1215] = Table[t807];
-            else if (TaxationCargo is 課税貨物に係る消費税額.原則法_率積) Table[t1215] = Table[t1214];
+            else if (TaxationCargo is 課税貨物に係る消費税額.集計額) Table[t1215] = Table[t1214];
             Table[t1216] = Table[t1213].SafeAdd(Table[t1215], Table[t905]);
 
             Table[t1217] = Calc_税込金額_63_1080(TaxClassCode.Q4, 業種区分.指定なし);
             Table[t1218] = Calc_積上消費税額_63_80(TaxClassCode.Q4, 業種区分.指定なし);
-            if (StockPileCalc is 仕入積み上げ方式.原則法_率積) Table[t1219] = Table[t1217];
+            if (StockPileCalc is 仕入積み上げ方式.原則) Table[t1219] = Table[t1217];
             else if (StockPileCalc is 仕入積み上げ方式.仕入積上) Table[t1219] = Table[t1218];
             Table[t1220] = Calc_税込金額_63_1080(TaxClassCode.R4, 業種区分.指定なし);
             Table[t1221] = Table[t1219].SafeSub(Table[t1220]);
@@ -647,7 +647,7 @@ namespace TaxCalcTool
             Table[t1224] = Table[t1222].SafeSub(Table[t1223]);
             Table[t1225] = CalcSub_積上消費税額(TaxClassCode.ｳ4, TaxClassCode.ｴ4);
             if (TaxationCargo is 課税貨物に係る消費税額.入力額) Table[t1226] = Table[t813];
-            else if (TaxationCargo is 課税貨物に係る消費税額.原則法_率積) Table[t1226] = Table[t1225];
+            else if (TaxationCargo is 課税貨物に係る消費税額.集計額) Table[t1226] = Table[t1225];
             Table[t1227] = Table[t1221].SafeAdd(Table[t1224], Table[t1226], Table[t909]);
 
             Table[t1228] = Table[t1208].SafeAdd(Table[t1216], Table[t1227]);
@@ -1135,7 +1135,7 @@ namespace TaxCalcTool
                     TaxClassCode.V1, TaxClassCode.V3,
                 };
                 // 原則法（割り戻し計算）を選択している場合
-                if (TaxationCargo is 課税貨物に係る消費税額.原則法_率積)
+                if (TaxationCargo is 課税貨物に係る消費税額.集計額)
                 {
                     // Cargo codes are old-rate codes only under the per-code method. With entered
                     // amounts they carry no money and the entered rows are checked instead.

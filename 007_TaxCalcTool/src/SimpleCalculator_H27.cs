@@ -17,7 +17,7 @@ namespace TaxCalcTool
             get
             {
                 var value = (積み上げ方式)GetInputValue("積み上げ方式").Value;
-                if (value != 積み上げ方式.下限
+                if (value != 積み上げ方式.原則
                     && value != 積み上げ方式.積上)
                 {
                     throw new TaxCalcException("想定外の [積み上げ方式] です。仕様もしくは実装ミスが考えられます。");
@@ -278,7 +278,7 @@ namespace TaxCalcTool
             this.Table[2] = this.Get_税抜金額("B1", 業種区分.合計);
 
             //3
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[3] = this.Table[1];
             }
@@ -297,7 +297,7 @@ namespace TaxCalcTool
             this.Table[6] = this.Get_積上消費税額("B1", 業種区分.合計);
 
             //7
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[7] = this.Table[5];
             }
@@ -313,7 +313,7 @@ namespace TaxCalcTool
             this.Table[9] = this.Get_税抜金額("B3", 業種区分.合計);
 
             //10
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[10] = this.Table[8];
             }
@@ -332,7 +332,7 @@ namespace TaxCalcTool
             this.Table[13] = this.Calc_積上消費税額_4_5("B3", 業種区分.合計);
 
             //14
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[14] = this.Table[12];
             }
@@ -348,7 +348,7 @@ namespace TaxCalcTool
             this.Table[16] = this.Get_税抜金額("B4", 業種区分.合計);
 
             //17
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[17] = this.Table[15];
             }
@@ -367,7 +367,7 @@ namespace TaxCalcTool
             this.Table[20] = this.Calc_積上消費税額_63_80("B4", 業種区分.合計);
 
             //21
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[21] = this.Table[19];
             }
@@ -459,7 +459,7 @@ namespace TaxCalcTool
 
             this.Table[302] = this.Get_税抜金額("B1", 業種区分.第１業種);
 
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[303] = this.Table[301];
             }
@@ -472,7 +472,7 @@ namespace TaxCalcTool
 
             this.Table[305] = this.Get_税抜金額("B3", 業種区分.第１業種);
 
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[306] = this.Table[304];
             }
@@ -485,7 +485,7 @@ namespace TaxCalcTool
 
             this.Table[308] = this.Get_税抜金額("B4", 業種区分.第１業種);
 
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[309] = this.Table[307];
             }
@@ -516,7 +516,7 @@ namespace TaxCalcTool
             //401
             this.Table[401] = this.Calc_税込金額_3_103("B1", 業種区分.第１業種);
             this.Table[402] = this.Get_積上消費税額("B1", 業種区分.第１業種);
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[403] = this.Table[401];
             }
@@ -527,7 +527,7 @@ namespace TaxCalcTool
 
             this.Table[404] = this.Calc_税込金額_4_105("B3", 業種区分.第１業種);
             this.Table[405] = this.Calc_積上消費税額_4_5("B3", 業種区分.第１業種);
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[406] = this.Table[404];
             }
@@ -538,7 +538,7 @@ namespace TaxCalcTool
 
             this.Table[407] = this.Calc_税込金額_63_1080("B4", 業種区分.第１業種);
             this.Table[408] = this.Calc_積上消費税額_63_80("B4", 業種区分.第１業種);
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[409] = this.Table[407];
             }
@@ -566,7 +566,7 @@ namespace TaxCalcTool
             //501
             this.Table[501] = this.Calc_税込金額_100_103("B1", 業種区分.第２業種);
             this.Table[502] = this.Get_税抜金額("B1", 業種区分.第２業種);
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[503] = this.Table[501];
             }
@@ -577,7 +577,7 @@ namespace TaxCalcTool
 
             this.Table[504] = this.Calc_税込金額_100_105("B3", 業種区分.第２業種);
             this.Table[505] = this.Get_税抜金額("B3", 業種区分.第２業種);
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[506] = this.Table[504];
             }
@@ -588,7 +588,7 @@ namespace TaxCalcTool
 
             this.Table[507] = this.Calc_税込金額_100_108("B4", 業種区分.第２業種);
             this.Table[508] = this.Get_税抜金額("B4", 業種区分.第２業種);
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[509] = this.Table[507];
             }
@@ -609,7 +609,7 @@ namespace TaxCalcTool
             //601
             this.Table[601] = this.Calc_税込金額_3_103("B1", 業種区分.第２業種);
             this.Table[602] = this.Get_積上消費税額("B1", 業種区分.第２業種);
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[603] = this.Table[601];
             }
@@ -620,7 +620,7 @@ namespace TaxCalcTool
 
             this.Table[604] = this.Calc_税込金額_4_105("B3", 業種区分.第２業種);
             this.Table[605] = this.Calc_積上消費税額_4_5("B3", 業種区分.第２業種);
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[606] = this.Table[604];
             }
@@ -631,7 +631,7 @@ namespace TaxCalcTool
 
             this.Table[607] = this.Calc_税込金額_63_1080("B4", 業種区分.第２業種);
             this.Table[608] = this.Calc_積上消費税額_63_80("B4", 業種区分.第２業種);
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[609] = this.Table[607];
             }
@@ -654,7 +654,7 @@ namespace TaxCalcTool
             //701
             this.Table[701] = this.Calc_税込金額_100_103("B1", 業種区分.第３業種);
             this.Table[702] = this.Get_税抜金額("B1", 業種区分.第３業種);
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[703] = this.Table[701];
             }
@@ -665,7 +665,7 @@ namespace TaxCalcTool
 
             this.Table[704] = this.Calc_税込金額_100_105("B3", 業種区分.第３業種);
             this.Table[705] = this.Get_税抜金額("B3", 業種区分.第３業種);
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[706] = this.Table[704];
             }
@@ -676,7 +676,7 @@ namespace TaxCalcTool
 
             this.Table[707] = this.Calc_税込金額_100_108("B4", 業種区分.第３業種);
             this.Table[708] = this.Get_税抜金額("B4", 業種区分.第３業種);
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[709] = this.Table[707];
             }
@@ -697,7 +697,7 @@ namespace TaxCalcTool
             //801
             this.Table[801] = this.Calc_税込金額_3_103("B1", 業種区分.第３業種);
             this.Table[802] = this.Get_積上消費税額("B1", 業種区分.第３業種);
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[803] = this.Table[801];
             }
@@ -708,7 +708,7 @@ namespace TaxCalcTool
 
             this.Table[804] = this.Calc_税込金額_4_105("B3", 業種区分.第３業種);
             this.Table[805] = this.Calc_積上消費税額_4_5("B3", 業種区分.第３業種);
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[806] = this.Table[804];
             }
@@ -719,7 +719,7 @@ namespace TaxCalcTool
 
             this.Table[807] = this.Calc_税込金額_63_1080("B4", 業種区分.第３業種);
             this.Table[808] = this.Calc_積上消費税額_63_80("B4", 業種区分.第３業種);
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[809] = this.Table[807];
             }
@@ -742,7 +742,7 @@ namespace TaxCalcTool
             //901
             this.Table[901] = this.Calc_税込金額_100_103("B1", 業種区分.第４業種);
             this.Table[902] = this.Get_税抜金額("B1", 業種区分.第４業種);
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[903] = this.Table[901];
             }
@@ -753,7 +753,7 @@ namespace TaxCalcTool
 
             this.Table[904] = this.Calc_税込金額_100_105("B3", 業種区分.第４業種);
             this.Table[905] = this.Get_税抜金額("B3", 業種区分.第４業種);
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[906] = this.Table[904];
             }
@@ -764,7 +764,7 @@ namespace TaxCalcTool
 
             this.Table[907] = this.Calc_税込金額_100_108("B4", 業種区分.第４業種);
             this.Table[908] = this.Get_税抜金額("B4", 業種区分.第４業種);
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[909] = this.Table[907];
             }
@@ -785,7 +785,7 @@ namespace TaxCalcTool
             //1001
             this.Table[1001] = this.Calc_税込金額_3_103("B1", 業種区分.第４業種);
             this.Table[1002] = this.Get_積上消費税額("B1", 業種区分.第４業種);
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[1003] = this.Table[1001];
             }
@@ -796,7 +796,7 @@ namespace TaxCalcTool
 
             this.Table[1004] = this.Calc_税込金額_4_105("B3", 業種区分.第４業種);
             this.Table[1005] = this.Calc_積上消費税額_4_5("B3", 業種区分.第４業種);
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[1006] = this.Table[1004];
             }
@@ -807,7 +807,7 @@ namespace TaxCalcTool
 
             this.Table[1007] = this.Calc_税込金額_63_1080("B4", 業種区分.第４業種);
             this.Table[1008] = this.Calc_積上消費税額_63_80("B4", 業種区分.第４業種);
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[1009] = this.Table[1007];
             }
@@ -830,7 +830,7 @@ namespace TaxCalcTool
             //1101
             this.Table[1101] = this.Calc_税込金額_100_103("B1", 業種区分.第５業種);
             this.Table[1102] = this.Get_税抜金額("B1", 業種区分.第５業種);
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[1103] = this.Table[1101];
             }
@@ -841,7 +841,7 @@ namespace TaxCalcTool
 
             this.Table[1104] = this.Calc_税込金額_100_105("B3", 業種区分.第５業種);
             this.Table[1105] = this.Get_税抜金額("B3", 業種区分.第５業種);
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[1106] = this.Table[1104];
             }
@@ -852,7 +852,7 @@ namespace TaxCalcTool
 
             this.Table[1107] = this.Calc_税込金額_100_108("B4", 業種区分.第５業種);
             this.Table[1108] = this.Get_税抜金額("B4", 業種区分.第５業種);
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[1109] = this.Table[1107];
             }
@@ -873,7 +873,7 @@ namespace TaxCalcTool
             //1201
             this.Table[1201] = this.Calc_税込金額_3_103("B1", 業種区分.第５業種);
             this.Table[1202] = this.Get_積上消費税額("B1", 業種区分.第５業種);
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[1203] = this.Table[1201];
             }
@@ -884,7 +884,7 @@ namespace TaxCalcTool
 
             this.Table[1204] = this.Calc_税込金額_4_105("B3", 業種区分.第５業種);
             this.Table[1205] = this.Calc_積上消費税額_4_5("B3", 業種区分.第５業種);
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[1206] = this.Table[1204];
             }
@@ -895,7 +895,7 @@ namespace TaxCalcTool
 
             this.Table[1207] = this.Calc_税込金額_63_1080("B4", 業種区分.第５業種);
             this.Table[1208] = this.Calc_積上消費税額_63_80("B4", 業種区分.第５業種);
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[1209] = this.Table[1207];
             }
@@ -918,7 +918,7 @@ namespace TaxCalcTool
             //1301
             this.Table[1301] = this.Calc_税込金額_100_103("B1", 業種区分.第６業種);
             this.Table[1302] = this.Get_税抜金額("B1", 業種区分.第６業種);
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[1303] = this.Table[1301];
             }
@@ -929,7 +929,7 @@ namespace TaxCalcTool
 
             this.Table[1304] = this.Calc_税込金額_100_105("B3", 業種区分.第６業種);
             this.Table[1305] = this.Get_税抜金額("B3", 業種区分.第６業種);
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[1306] = this.Table[1304];
             }
@@ -940,7 +940,7 @@ namespace TaxCalcTool
 
             this.Table[1307] = this.Calc_税込金額_100_108("B4", 業種区分.第６業種);
             this.Table[1308] = this.Get_税抜金額("B4", 業種区分.第６業種);
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[1309] = this.Table[1307];
             }
@@ -961,7 +961,7 @@ namespace TaxCalcTool
             //1401
             this.Table[1401] = this.Calc_税込金額_3_103("B1", 業種区分.第６業種);
             this.Table[1402] = this.Get_積上消費税額("B1", 業種区分.第６業種);
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[1403] = this.Table[1401];
             }
@@ -972,7 +972,7 @@ namespace TaxCalcTool
 
             this.Table[1404] = this.Calc_税込金額_4_105("B3", 業種区分.第６業種);
             this.Table[1405] = this.Calc_積上消費税額_4_5("B3", 業種区分.第６業種);
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[1406] = this.Table[1404];
             }
@@ -983,7 +983,7 @@ namespace TaxCalcTool
 
             this.Table[1407] = this.Calc_税込金額_63_1080("B4", 業種区分.第６業種);
             this.Table[1408] = this.Calc_積上消費税額_63_80("B4", 業種区分.第６業種);
-            if (this.PileCalc == 積み上げ方式.下限)
+            if (this.PileCalc == 積み上げ方式.原則)
             {
                 this.Table[1409] = this.Table[1407];
             }

@@ -94,10 +94,10 @@ namespace TaxCalcTool
                     // value.
                     積み上げ方式 backCalc = (積み上げ方式)(int)this.GetInputValue("積み上げ方式").Value;
 
-                    // Only 割戻 and 積上 are accepted. Any other number, including one a new enum
+                    // Only 原則 and 積上 are accepted. Any other number, including one a new enum
                     // member would take, stops the calculation here instead of computing under an
                     // unknown method.
-                    if (backCalc != 積み上げ方式.割戻
+                    if (backCalc != 積み上げ方式.原則
                         && backCalc != 積み上げ方式.積上)
                     {
                         // This is thrown on the first read of PileCalc, so GetFlagValueCore can

@@ -16,7 +16,7 @@ namespace TaxCalcTool
             // calculated case is listed first, so check the order carefully at each call site.
             switch (type)
             {
-                case 課税貨物に係る消費税額.算出額:
+                case 課税貨物に係る消費税額.集計額:
                     return calcValue;
                 case 課税貨物に係る消費税額.入力額:
                     return inputValue;
