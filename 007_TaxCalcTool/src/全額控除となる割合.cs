@@ -7,9 +7,6 @@ namespace TaxCalcTool
     {
         初期状態,
         Rate100,
-        Rate95,
-        // 呼び出し側の別名（初期状態と同じ値）
-        未指定 = 初期状態,
-        未定義 = 初期状態
+        Rate95
     }
 }
