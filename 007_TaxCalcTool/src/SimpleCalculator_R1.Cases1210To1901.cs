@@ -7,7 +7,7 @@ namespace TaxCalcTool
     {
         #region private
 
-        // PileCalc は SimpleCalculator_R1.10.cs の入力値を読む方を使う（こちらは値が設定されず常に原則になる重複）
+        // PileCalc は SimpleCalculator_R1.Initialize.cs の入力値を読む方を使う（こちらは値が設定されず常に原則になる重複）
         // /// <summary>
         // /// Selects between the user-entered figure and the computed one in the 個別対応方式 cases. In the
         // /// 積み上げ方式 the value is entered by hand, per the existing comments.
