@@ -14,7 +14,7 @@ namespace TaxCalcTool
 			// The six codes step by 3 from 1926 to 1941, offset 0 within each group of three.
 			// Calc_Case_3004 and Calc_Case_3007 use the parallel sequences, so keep the three
 			// lists aligned when one changes.
-			return 金額が存在するものがあればその金額_全てに存在しない場合はnull( (short)1926, (short)1929, (short)1932, (short)1935, (short)1938, (short)1941 );
+			return 金額が存在するものがあればその金額_全てに存在しない場合はnull( 1926, 1929, 1932, 1935, 1938, 1941 );
 		}
 
 		/// <summary>
@@ -24,7 +24,7 @@ namespace TaxCalcTool
 		/// </summary>
 		protected virtual decimal? Calc_Case_3004()
 		{
-			return 金額が存在するものがあればその金額_全てに存在しない場合はnull( (short)1904, (short)1908, (short)1912, (short)1916, (short)1920, (short)1924 );
+			return 金額が存在するものがあればその金額_全てに存在しない場合はnull( 1904, 1908, 1912, 1916, 1920, 1924 );
 		}
 
 		/// <summary>
@@ -33,7 +33,7 @@ namespace TaxCalcTool
 		/// </summary>
 		protected virtual decimal? Calc_Case_3007()
 		{
-			return 金額が存在するものがあればその金額_全てに存在しない場合はnull( (short)1927, (short)1930, (short)1933, (short)1936, (short)1939, (short)1942 );
+			return 金額が存在するものがあればその金額_全てに存在しない場合はnull( 1927, 1930, 1933, 1936, 1939, 1942 );
 		}
 
 		/// <summary>

@@ -186,32 +186,32 @@ namespace TaxCalcTool
         /// </summary>
         protected virtual decimal? Calc_Case_3901()
         {
-            return Operator.RoundOff1k(Table[(short)316]);
+            return Operator.RoundOff1k(Table[316]);
         }
 
         protected virtual decimal? Calc_Case_3902()
         {
-            return Operator.RoundOff1k(Table[(short)516]);
+            return Operator.RoundOff1k(Table[516]);
         }
 
         protected virtual decimal? Calc_Case_3903()
         {
-            return Operator.RoundOff1k(Table[(short)716]);
+            return Operator.RoundOff1k(Table[716]);
         }
 
         protected virtual decimal? Calc_Case_3904()
         {
-            return Operator.RoundOff1k(Table[(short)916]);
+            return Operator.RoundOff1k(Table[916]);
         }
 
         protected virtual decimal? Calc_Case_3905()
         {
-            return Operator.RoundOff1k(Table[(short)1116]);
+            return Operator.RoundOff1k(Table[1116]);
         }
 
         protected virtual decimal? Calc_Case_3906()
         {
-            return Operator.RoundOff1k(Table[(short)1316]);
+            return Operator.RoundOff1k(Table[1316]);
         }
 
         /// <summary>
@@ -220,32 +220,32 @@ namespace TaxCalcTool
         /// </summary>
         protected virtual decimal? Calc_Case_3907()
         {
-            return Operator.AdjustPercent(Operator.HundredfoldRoundDownDigith1(Table[(short)1701]));
+            return Operator.AdjustPercent(Operator.HundredfoldRoundDownDigith1(Table[1701]));
         }
 
         protected virtual decimal? Calc_Case_3908()
         {
-            return Operator.AdjustPercent(Operator.HundredfoldRoundDownDigith1(Table[(short)1702]));
+            return Operator.AdjustPercent(Operator.HundredfoldRoundDownDigith1(Table[1702]));
         }
 
         protected virtual decimal? Calc_Case_3909()
         {
-            return Operator.AdjustPercent(Operator.HundredfoldRoundDownDigith1(Table[(short)1703]));
+            return Operator.AdjustPercent(Operator.HundredfoldRoundDownDigith1(Table[1703]));
         }
 
         protected virtual decimal? Calc_Case_3910()
         {
-            return Operator.AdjustPercent(Operator.HundredfoldRoundDownDigith1(Table[(short)1704]));
+            return Operator.AdjustPercent(Operator.HundredfoldRoundDownDigith1(Table[1704]));
         }
 
         protected virtual decimal? Calc_Case_3911()
         {
-            return Operator.AdjustPercent(Operator.HundredfoldRoundDownDigith1(Table[(short)1705]));
+            return Operator.AdjustPercent(Operator.HundredfoldRoundDownDigith1(Table[1705]));
         }
 
         protected virtual decimal? Calc_Case_3912()
         {
-            return Operator.AdjustPercent(Operator.HundredfoldRoundDownDigith1(Table[(short)1706]));
+            return Operator.AdjustPercent(Operator.HundredfoldRoundDownDigith1(Table[1706]));
         }
 
         protected virtual decimal? Calc_Case_3913()
@@ -253,13 +253,13 @@ namespace TaxCalcTool
             // Table[2704] takes precedence when positive; otherwise a positive Table[2701] is
             // reported with its sign changed, so the result is negative. If neither is positive
             // the line is left empty (null), not 0.
-            if (Table[(short)2704, State.IsGreaterThanZero])
+            if (Table[2704, State.IsGreaterThanZero])
             {
-                return Table[(short)2704];
+                return Table[2704];
             }
-            else if (Table[(short)2701, State.IsGreaterThanZero])
+            else if (Table[2701, State.IsGreaterThanZero])
             {
-                return Operator.ChangeSign(Table[(short)2701]);
+                return Operator.ChangeSign(Table[2701]);
             }
             else
             {
@@ -271,13 +271,13 @@ namespace TaxCalcTool
         {
             // Same precedence as Calc_Case_3913 for the pair 2705/2702: a positive 2705 is
             // returned as is, a positive 2702 with its sign flipped, otherwise null.
-            if (Table[(short)2705, State.IsGreaterThanZero])
+            if (Table[2705, State.IsGreaterThanZero])
             {
-                return Table[(short)2705];
+                return Table[2705];
             }
-            else if (Table[(short)2702, State.IsGreaterThanZero])
+            else if (Table[2702, State.IsGreaterThanZero])
             {
-                return Operator.ChangeSign(Table[(short)2702]);
+                return Operator.ChangeSign(Table[2702]);
             }
             else
             {
@@ -292,7 +292,7 @@ namespace TaxCalcTool
             // A 1 is returned only when Table[1895] is at least 2 and Table[2304] exceeds
             // Table[2028]; every other case, including a null operand, yields 0 rather than null,
             // so this line always reports a value.
-            if ((Operator.GreaterThanOrEqual(Table[(short)1895], new decimal?((decimal)num1)) && Operator.GreaterThan(Table[(short)2304], Table[(short)2028])))
+            if ((Operator.GreaterThanOrEqual(Table[1895], new decimal?((decimal)num1)) && Operator.GreaterThan(Table[2304], Table[2028])))
             {
                 return new decimal?((decimal)num2);
             }
@@ -450,7 +450,7 @@ namespace TaxCalcTool
             int num1 = 2;
             // Category figures are reported only when Table[1895] is at least 2; below that, or
             // when it is null, the line stays empty (null) rather than 0.
-            if ((Operator.GreaterThanOrEqual(Table[(short)1895], new decimal?((decimal)num1))))
+            if ((Operator.GreaterThanOrEqual(Table[1895], new decimal?((decimal)num1))))
             {
 
                 return Table[key1];
@@ -473,7 +473,7 @@ namespace TaxCalcTool
             int num1 = 2;
             // Same gate on Table[1895] as Calc_課税売上高or消費税額; the share is computed only when it is
             // at least 2, otherwise null.
-            if ((Operator.GreaterThanOrEqual(Table[(short)1895], new decimal?((decimal)num1))))
+            if ((Operator.GreaterThanOrEqual(Table[1895], new decimal?((decimal)num1))))
             {
                 return Operator.HundredfoldRoundDownDigith1(Table[key1]);
             }
