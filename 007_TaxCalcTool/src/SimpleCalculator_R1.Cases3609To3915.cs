@@ -287,20 +287,16 @@ namespace TaxCalcTool
 
         protected virtual decimal? Calc_Case_3915()
         {
-            int num1 = 2;
-            int num2 = 1;
             // A 1 is returned only when Table[1895] is at least 2 and Table[2304] exceeds
             // Table[2028]; every other case, including a null operand, yields 0 rather than null,
             // so this line always reports a value.
-            if ((Operator.GreaterThanOrEqual(Table[1895], new decimal?((decimal)num1)) && Operator.GreaterThan(Table[2304], Table[2028])))
+            if ((Operator.GreaterThanOrEqual(Table[1895], 2) && Operator.GreaterThan(Table[2304], Table[2028])))
             {
-                return new decimal?((decimal)num2);
+                return 1;
             }
             else
             {
-                decimal num3;
-                num3 = default(decimal);
-                return new decimal?(num3);
+                return 0;
             }
         }
 
@@ -447,10 +443,9 @@ namespace TaxCalcTool
 
         protected decimal? Calc_課税売上高or消費税額(short key1)
         {
-            int num1 = 2;
             // Category figures are reported only when Table[1895] is at least 2; below that, or
             // when it is null, the line stays empty (null) rather than 0.
-            if ((Operator.GreaterThanOrEqual(Table[1895], new decimal?((decimal)num1))))
+            if ((Operator.GreaterThanOrEqual(Table[1895], 2)))
             {
 
                 return Table[key1];
@@ -470,10 +465,9 @@ namespace TaxCalcTool
 
         protected decimal? Calc_売上割合(short key1)
         {
-            int num1 = 2;
             // Same gate on Table[1895] as Calc_課税売上高or消費税額; the share is computed only when it is
             // at least 2, otherwise null.
-            if ((Operator.GreaterThanOrEqual(Table[1895], new decimal?((decimal)num1))))
+            if ((Operator.GreaterThanOrEqual(Table[1895], 2)))
             {
                 return Operator.HundredfoldRoundDownDigith1(Table[key1]);
             }
