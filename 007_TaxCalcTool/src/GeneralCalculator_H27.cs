@@ -661,7 +661,7 @@ namespace TaxCalcTool
             // t1001–t1003 is credited. Otherwise it is 含む (1) for the individual method or 含まない
             // (2) for the proportional method. The return lines ロ/ハ/ニ and the t2505–t2524 blocks
             // branch on this value.
-            if (Table[t1301].SafeEquals(0.95m) && Table[t311].GreaterThanOrEqual(Table[t1301])) Table[t1302] = 0m;
+            if (Table[t1301].SafeEquals(RateDeductedTotal_Rate95) && Table[t311].GreaterThanOrEqual(Table[t1301])) Table[t1302] = 0m;
             else if (InputTaxCreditType is 仕入控除税額の計算方法.個別対応方式) Table[t1302] = 含む;
             else Table[t1302] = 含まない;
 

@@ -207,7 +207,7 @@ namespace TaxCalcTool
 			// Deduction is taken in full, and no method is chosen, only when [1301] is exactly
 			// 0.95 and [311] is at least that. Any other ratio leaves the choice to
 			// InputTaxCreditType.
-			if (Table[1301].SafeEquals(0.95m) && Table[311].GreaterThanOrEqual(Table[1301])) {
+			if (Table[1301].SafeEquals(RateDeductedTotal_Rate95) && Table[311].GreaterThanOrEqual(Table[1301])) {
 				return 0;
 			} else if (this.InputTaxCreditType == 仕入控除税額の計算方法.個別対応方式) {
 				// 1 selects the itemised (individual) figures from the 1400 block, and 2 selects
