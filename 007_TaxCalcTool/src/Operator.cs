@@ -487,10 +487,10 @@ namespace TaxCalcTool
                 return null;
             }
 
-            decimal? _Zahbe = new decimal?(MAX_バーセント);
-            if (GreaterThan(target, _Zahbe))
+            decimal? _MaxPercent = new decimal?(MAX_バーセント);
+            if (GreaterThan(target, _MaxPercent))
             {
-                return _Zahbe;
+                return _MaxPercent;
             }
             else
             {
