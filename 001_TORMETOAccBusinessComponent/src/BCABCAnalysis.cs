@@ -103,7 +103,7 @@ namespace TORMETO.Acc.BusinessComponent
             // CheckConstraints returns the result object that is used from here on, which replaces
             // the instance created above.
             result = (BIABCAnalysisResult)ctx.CheckConstraints();
-            if (result.Status == BusinessStatus.NG)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -111,7 +111,7 @@ namespace TORMETO.Acc.BusinessComponent
             // ctx.Kmk is read here and ctx.Comp below; both are expected to be filled during the
             // constraint checks, since this method does not set them itself.
             var resultHojo = BCFactory.Instance.CreateBCHojo().FindSimple(new BEHojoCondition() { KmkId = ctx.Kmk.Id, ByCache = true });
-            if (resultHojo.Status == BusinessStatus.NG)
+            if (resultHojo.Status == BusinessStatus.Error)
             {
                 result.SetErrorInfo(resultHojo.ErrorCode.Substring(8), resultHojo.ErrorMessage);
                 result.InnerResult = resultHojo;
@@ -127,7 +127,7 @@ namespace TORMETO.Acc.BusinessComponent
             // true the list is never read.
             BEZanCalcCondition zanCalcCondition = CreateZanCalcCondition(beCondition, null, true);
             var resultZan = BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(zanCalcCondition, ctx.Comp);
-            if (resultZan.Status == BusinessStatus.NG)
+            if (resultZan.Status == BusinessStatus.Error)
             {
                 result.SetErrorInfo(resultZan.ErrorCode.Substring(8), resultZan.ErrorMessage);
                 result.InnerResult = resultZan;
@@ -194,7 +194,7 @@ namespace TORMETO.Acc.BusinessComponent
             ctx.Constraints.Add(new ExceptionConstraintEntitySpec(kmkOutputCondition, "条件指示"));
 
             result = (BusinessEntityResult<List<BEOutputCandidate>>)ctx.CheckConstraints();
-            if (result.Status == BusinessStatus.NG)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -439,7 +439,7 @@ namespace TORMETO.Acc.BusinessComponent
                 var resultZan = BCFactory.Instance.CreateBCZanCalcInternal().ExistsKmkZan_Internal(zanCondition, beComp);
                 // A failed lookup or an empty one skips only this department; the error is not
                 // passed to the caller, and the other departments still run.
-                if (resultZan.Status == BusinessStatus.NG || resultZan.Target.Count <= 0)
+                if (resultZan.Status == BusinessStatus.Error || resultZan.Target.Count <= 0)
                 {
                     return;
                 }

@@ -38,7 +38,7 @@ namespace TORMETO.Acc.BusinessComponent {
 					}
 
 					var result = BCCommonFactory.Instance.CreateBCDatabaseManager().ExecuteScriptFile_Internal(filePath, condition);
-					if (result.Status == BusinessStatus.Constraint)
+					if (result.Status == BusinessStatus.Error)
 					{
 						// Copies the constraint into this context and returns the context's
 						// result, so the caller sees the script's error code rather than an empty
@@ -125,7 +125,7 @@ namespace TORMETO.Acc.BusinessComponent {
 	        string dataAreaType = "Acc10Unit";
             // Only legacy data areas of the "Acc10Unit" type that are Online are listed.
             BusinessEntityResult<List<BECommonDataArea>> beCommonDataAreaResult = BCCommonFactory.Instance.CreateBCCommonDataArea().FindLegacies_Internal(dataAreaType, DataAreaStatus.Online);
-	        if (beCommonDataAreaResult.Status == BusinessStatus.Constraint)
+	        if (beCommonDataAreaResult.Status == BusinessStatus.Error)
 	        {
                 this.SetConstraintError(beCommonDataAreaResult.ErrorCode, beCommonDataAreaResult.ErrorMessage);
                 return false;
@@ -192,7 +192,7 @@ namespace TORMETO.Acc.BusinessComponent {
                 // On an add-in lookup constraint, the error is recorded on the context and this
                 // company is skipped. The loop still goes on, so the returned list can be partial
                 // while the context holds the last error.
-                if (dataAreaAddinResult.Status == BusinessStatus.Constraint)
+                if (dataAreaAddinResult.Status == BusinessStatus.Error)
                 {
                     this.SetConstraintError(dataAreaAddinResult.ErrorCode,
                                             dataAreaAddinResult.ErrorMessage);
@@ -231,28 +231,28 @@ namespace TORMETO.Acc.BusinessComponent {
 
             //各基本データ勘定科目テンプレート情報の作成
             var btgResult = BCFactory.Instance.CreateBCKmkInternal().InitializeData_Internal(dataPattern);
-            if (btgResult.Status == BusinessStatus.Constraint)
+            if (btgResult.Status == BusinessStatus.Error)
             {
                 return btgResult;
             }
 
             //各基本データ補助科目テンプレート情報を作成する。
             var bhtResult = BCFactory.Instance.CreateBCAutoInternal().InitializeData_Internal(dataPattern);
-            if (bhtResult.Status == BusinessStatus.Constraint)
+            if (bhtResult.Status == BusinessStatus.Error)
             {
                 return bhtResult;
             }
 
             //各基本データ科目配列パターンテンプレート情報の作成
             var bztResult = BCFactory.Instance.CreateBCFinancialStatementsPatternInternal().InitializeData_Internal(dataPattern);
-            if (bztResult.Status == BusinessStatus.Constraint)
+            if (bztResult.Status == BusinessStatus.Error)
             {
                 return bztResult;
             }
 
             //各基本データ試算表集計パターンテンプレート情報の作成
             var bghtResult = BCFactory.Instance.CreateBCTrialBalancePatternInternal().InitializeData_Internal(dataPattern);
-            if (bghtResult.Status == BusinessStatus.Constraint)
+            if (bghtResult.Status == BusinessStatus.Error)
             {
                 return bghtResult;
             }

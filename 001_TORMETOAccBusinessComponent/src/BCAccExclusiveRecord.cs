@@ -212,7 +212,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 // Only Target[0] is used. If several rows match the Id, the rest are ignored.
                 BusinessEntityResult<List<BEKmk>> retKmk = BCFactory.Instance.CreateBCKmk().Find(new BEKmkCondition() { Id = beRecord.TargetId });
-                if (retKmk.Status == BusinessStatus.Normal && 0 < retKmk.Target.Count)
+                if (retKmk.Status == BusinessStatus.Completed && 0 < retKmk.Target.Count)
                 {
                     // 一致したコードのレコードあり
                     BEKmk entity = retKmk.Target[0];
@@ -236,7 +236,7 @@ namespace TORMETO.Acc.BusinessComponent
             else
             {
                 BusinessEntityResult<List<BEHojo>> retHojo = BCFactory.Instance.CreateBCHojo().Find(new BEHojoCondition() { Id = beRecord.TargetId });
-                if (retHojo.Status == BusinessStatus.Normal && 0 < retHojo.Target.Count)
+                if (retHojo.Status == BusinessStatus.Completed && 0 < retHojo.Target.Count)
                 {
                     // 一致したコードのレコードあり
                     BEHojo entity = retHojo.Target[0];
@@ -261,7 +261,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // This lookup goes through the common sub-account list instead of Find. The second
                 // argument is passed as 0 exactly as shown.
                 BusinessEntityResult<List<BEHojoSimple>> retHojo = BCFactory.Instance.CreateBCHojo().GetCommonHojoSimpleList(beRecord.TargetId, 0);
-                if (retHojo.Status == BusinessStatus.Normal && 0 < retHojo.Target.Count)
+                if (retHojo.Status == BusinessStatus.Completed && 0 < retHojo.Target.Count)
                 {
                     // 一致したコードのレコードあり
                     BEHojoSimple entity = retHojo.Target[0];
@@ -286,7 +286,7 @@ namespace TORMETO.Acc.BusinessComponent
             else
             {
                 BusinessEntityResult<List<BEBu>> retBu = BCFactory.Instance.CreateBCBu().Find(new BEBuCondition() { Id = beRecord.TargetId });
-                if (retBu.Status == BusinessStatus.Normal && 0 < retBu.Target.Count)
+                if (retBu.Status == BusinessStatus.Completed && 0 < retBu.Target.Count)
                 {
                     // 一致したコードのレコードあり
                     BEBu entity = retBu.Target[0];
@@ -311,7 +311,7 @@ namespace TORMETO.Acc.BusinessComponent
             else
             {
                 BusinessEntityResult<List<BEBuGroup>> retBuGroup = BCFactory.Instance.CreateBCBuGroup().Find(new BEBuGroupCondition() { Id = beRecord.TargetId });
-                if (retBuGroup.Status == BusinessStatus.Normal && 0 < retBuGroup.Target.Count)
+                if (retBuGroup.Status == BusinessStatus.Completed && 0 < retBuGroup.Target.Count)
                 {
                     // 一致したコードのレコードあり
                     BEBuGroup entity = retBuGroup.Target[0];
@@ -334,7 +334,7 @@ namespace TORMETO.Acc.BusinessComponent
             else
             {
                 BusinessEntityResult<List<BEHs>> retHsRcd = BCFactory.Instance.CreateBCHs().Find(new BEHsCondition() { Id = beRecord.TargetId });
-                if (retHsRcd.Status == BusinessStatus.Normal && 0 < retHsRcd.Target.Count)
+                if (retHsRcd.Status == BusinessStatus.Completed && 0 < retHsRcd.Target.Count)
                 {
                     // 一致したコードのレコードあり
                     BEHs entity = retHsRcd.Target[0];
@@ -357,7 +357,7 @@ namespace TORMETO.Acc.BusinessComponent
             else
             {
                 BusinessEntityResult<List<BEFinancingItem>> retFinancingItemRecd = BCFactory.Instance.CreateBCFinancingItem().Find(new BEFinancingItemCondition() { Id = beRecord.TargetId });
-                if (retFinancingItemRecd.Status == BusinessStatus.Normal && 0 < retFinancingItemRecd.Target.Count)
+                if (retFinancingItemRecd.Status == BusinessStatus.Completed && 0 < retFinancingItemRecd.Target.Count)
                 {
                     // 一致したコードのレコードあり
                     BEFinancingItem entity = retFinancingItemRecd.Target[0];
@@ -380,7 +380,7 @@ namespace TORMETO.Acc.BusinessComponent
             else
             {
                 BusinessEntityResult<List<BEFinancingHeader>> retFinancingPatternRecd = BCFactory.Instance.CreateBCFinancingPattern().Find(new BEFinancingPatternCondition() { Id = beRecord.TargetId });
-                if (retFinancingPatternRecd.Status == BusinessStatus.Normal && 0 < retFinancingPatternRecd.Target.Count)
+                if (retFinancingPatternRecd.Status == BusinessStatus.Completed && 0 < retFinancingPatternRecd.Target.Count)
                 {
                     // 一致したコードのレコードあり
                     BEFinancingHeader entity = retFinancingPatternRecd.Target[0];
@@ -404,7 +404,7 @@ namespace TORMETO.Acc.BusinessComponent
             else
             {
                 BusinessEntityResult<List<BECashFlowItem>> retCashFlowItemRecd = BCFactory.Instance.CreateBCCashFlowItem().Find(new BECashFlowItemCondition() { Id = beRecord.TargetId });
-                if (retCashFlowItemRecd.Status == BusinessStatus.Normal && 0 < retCashFlowItemRecd.Target.Count)
+                if (retCashFlowItemRecd.Status == BusinessStatus.Completed && 0 < retCashFlowItemRecd.Target.Count)
                 {
                     // 一致したコードのレコードあり
                     BECashFlowItem entity = retCashFlowItemRecd.Target[0];
@@ -427,7 +427,7 @@ namespace TORMETO.Acc.BusinessComponent
             else
             {
                 BusinessEntityResult<List<BECashFlowHeader>> retCashFlowPatternRecd = BCFactory.Instance.CreateBCCashFlowPattern().Find(new BECashFlowPatternCondition() { Id = beRecord.TargetId });
-                if (retCashFlowPatternRecd.Status == BusinessStatus.Normal && 0 < retCashFlowPatternRecd.Target.Count)
+                if (retCashFlowPatternRecd.Status == BusinessStatus.Completed && 0 < retCashFlowPatternRecd.Target.Count)
                 {
                     // 一致したコードのレコードあり
                     BECashFlowHeader entity = retCashFlowPatternRecd.Target[0];
@@ -450,7 +450,7 @@ namespace TORMETO.Acc.BusinessComponent
             else
             {
                 BusinessEntityResult<List<BETrialBalanceHeader>> retTrialBalancePatternRecd = BCFactory.Instance.CreateBCTrialBalancePattern().Find(new BETrialBalancePatternCondition() { Id = beRecord.TargetId });
-                if (retTrialBalancePatternRecd.Status == BusinessStatus.Normal && 0 < retTrialBalancePatternRecd.Target.Count)
+                if (retTrialBalancePatternRecd.Status == BusinessStatus.Completed && 0 < retTrialBalancePatternRecd.Target.Count)
                 {
                     // 一致したコードのレコードあり
                     BETrialBalanceHeader entity = retTrialBalancePatternRecd.Target[0];
@@ -473,7 +473,7 @@ namespace TORMETO.Acc.BusinessComponent
             else
             {
                 BusinessEntityResult<List<BEFinancialStatementsHeader>> retFinancialStatementsPatternRecd = BCFactory.Instance.CreateBCFinancialStatementsPattern().Find(new BEFinancialStatementsHeaderCondition() { Id = beRecord.TargetId });
-                if (retFinancialStatementsPatternRecd.Status == BusinessStatus.Normal && 0 < retFinancialStatementsPatternRecd.Target.Count)
+                if (retFinancialStatementsPatternRecd.Status == BusinessStatus.Completed && 0 < retFinancialStatementsPatternRecd.Target.Count)
                 {
                     // 一致したコードのレコードあり
                     BEFinancialStatementsHeader entity = retFinancialStatementsPatternRecd.Target[0];
@@ -496,7 +496,7 @@ namespace TORMETO.Acc.BusinessComponent
             else
             {
                 BusinessEntityResult<List<BERem>> retRem = BCFactory.Instance.CreateBCRem().Find(new BERemCondition() { Id = beRecord.TargetId });
-                if (retRem.Status == BusinessStatus.Normal && 0 < retRem.Target.Count)
+                if (retRem.Status == BusinessStatus.Completed && 0 < retRem.Target.Count)
                 {
                     // 一致したコードのレコードあり
                     BERem entity = retRem.Target[0];
@@ -519,7 +519,7 @@ namespace TORMETO.Acc.BusinessComponent
             else
             {
                 BusinessEntityResult<List<BEAuto>> retAuto = BCFactory.Instance.CreateBCAuto().Find(new BEAutoCondition() { Id = beRecord.TargetId });
-                if (retAuto.Status == BusinessStatus.Normal && 0 < retAuto.Target.Count)
+                if (retAuto.Status == BusinessStatus.Completed && 0 < retAuto.Target.Count)
                 {
                     // 一致したコードのレコードあり
                     BEAuto entity = retAuto.Target[0];
@@ -542,7 +542,7 @@ namespace TORMETO.Acc.BusinessComponent
             else
             {
                 BusinessEntityResult<List<BEReserve>> retReserve = BCFactory.Instance.CreateBCReserve().Find(new BEReserveCondition() { Id = beRecord.TargetId });
-                if (retReserve.Status == BusinessStatus.Normal && 0 < retReserve.Target.Count)
+                if (retReserve.Status == BusinessStatus.Completed && 0 < retReserve.Target.Count)
                 {
                     // 一致したコードのレコードあり
                     BEReserve entity = retReserve.Target[0];
@@ -565,7 +565,7 @@ namespace TORMETO.Acc.BusinessComponent
             else
             {
                 BusinessEntityResult<List<BETaxClass>> retTaxClass = BCFactory.Instance.CreateBCTaxClass().Find(new BETaxClassCondition() { Id = beRecord.TargetId });
-                if (retTaxClass.Status == BusinessStatus.Normal && 0 < retTaxClass.Target.Count)
+                if (retTaxClass.Status == BusinessStatus.Completed && 0 < retTaxClass.Target.Count)
                 {
                     // 一致したコードのレコードあり
                     BETaxClass entity = retTaxClass.Target[0];
@@ -590,7 +590,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // This component, like several below, is created with new directly instead of
                 // through BCFactory.
                 BusinessEntityResult<List<BEAllocationPattern>> retAllocationPattern = new BCAllocationPattern().Find(new BEAllocationPatternCondition() { Id = beRecord.TargetId });
-                if (retAllocationPattern.Status == BusinessStatus.Normal && 0 < retAllocationPattern.Target.Count)
+                if (retAllocationPattern.Status == BusinessStatus.Completed && 0 < retAllocationPattern.Target.Count)
                 {
                     // 一致したコードのレコードあり
                     BEAllocationPattern entity = retAllocationPattern.Target[0];
@@ -613,7 +613,7 @@ namespace TORMETO.Acc.BusinessComponent
             else
             {
                 BusinessEntityResult<List<BEJournalErrorMessage>> retJournalErrirMessageDetails = new BCJournalErrorMessage().Find(new BEJournalErrorMessageCondition() { Id = beRecord.TargetId });
-                if (retJournalErrirMessageDetails.Status == BusinessStatus.Normal && 0 < retJournalErrirMessageDetails.Target.Count)
+                if (retJournalErrirMessageDetails.Status == BusinessStatus.Completed && 0 < retJournalErrirMessageDetails.Target.Count)
                 {
                     // 一致したコードのレコードあり
                     BEJournalErrorMessage entity = retJournalErrirMessageDetails.Target[0];
@@ -639,7 +639,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // Bank accounts, banks and branches all come from the same bank component, through
                 // FindAccount, FindBank and FindBankBranch respectively.
                 BusinessEntityResult<List<BEBankAccount>> retBankInfo = BCFactory.Instance.CreateBCBank().FindAccount(new BEBankAccountCondition() { Id = beRecord.TargetId });
-                if (retBankInfo.Status == BusinessStatus.Normal && 0 < retBankInfo.Target.Count)
+                if (retBankInfo.Status == BusinessStatus.Completed && 0 < retBankInfo.Target.Count)
                 {
                     // 一致したコードのレコードあり
                     BEBankAccount entity = retBankInfo.Target[0];
@@ -662,7 +662,7 @@ namespace TORMETO.Acc.BusinessComponent
             else
             {
                 BusinessEntityResult<List<BEBank>> retBank = BCFactory.Instance.CreateBCBank().FindBank(new BEBankCondition() { Id = beRecord.TargetId });
-                if (retBank.Status == BusinessStatus.Normal && 0 < retBank.Target.Count)
+                if (retBank.Status == BusinessStatus.Completed && 0 < retBank.Target.Count)
                 {
                     // 一致したコードのレコードあり
                     BEBank entity = retBank.Target[0];
@@ -685,7 +685,7 @@ namespace TORMETO.Acc.BusinessComponent
             else
             {
                 BusinessEntityResult<List<BEBankBranch>> retBankBranch = BCFactory.Instance.CreateBCBank().FindBankBranch(new BEBankBranchCondition() { Id = beRecord.TargetId });
-                if (retBankBranch.Status == BusinessStatus.Normal && 0 < retBankBranch.Target.Count)
+                if (retBankBranch.Status == BusinessStatus.Completed && 0 < retBankBranch.Target.Count)
                 {
                     // 一致したコードのレコードあり
                     BEBankBranch entity = retBankBranch.Target[0];
@@ -710,7 +710,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // Despite the lock name, TargetId is looked up as an area user. The description
                 // shows that user's UserId, not an account or sub-account.
                 BusinessEntityWithLockResult<BEAreaUser> retAreaUser = BCFactory.Instance.CreateBCAreaUser().Get(beRecord.TargetId, false);
-                if (retAreaUser.Status == BusinessStatus.Normal)
+                if (retAreaUser.Status == BusinessStatus.Completed)
                 {
                     // The UserId is appended directly after the prefix's trailing space. For
                     // example, UserId "u01" gives "予約科目・補助 u01". No code or name is added.
@@ -733,7 +733,7 @@ namespace TORMETO.Acc.BusinessComponent
             else
             {
                 BusinessEntityResult<List<BEJournalHeader>> retHeader = BCFactory.Instance.CreateBCJournalInternal().FindHeader_Internal(new BEJournalHeaderCondition() { Id = beRecord.TargetId });
-                if (retHeader.Status == BusinessStatus.Normal && 0 < retHeader.Target.Count)
+                if (retHeader.Status == BusinessStatus.Completed && 0 < retHeader.Target.Count)
                 {
                     // 一致したコードのレコードあり
                     BEJournalHeader entity = retHeader.Target[0];
@@ -758,7 +758,7 @@ namespace TORMETO.Acc.BusinessComponent
             else
             {
                 BusinessEntityResult<List<BEBu>> retBu = BCFactory.Instance.CreateBCBu().Find(new BEBuCondition() { Id = beRecord.TargetId });
-                if (retBu.Status == BusinessStatus.Normal && 0 < retBu.Target.Count)
+                if (retBu.Status == BusinessStatus.Completed && 0 < retBu.Target.Count)
                 {
                     // 一致したコードのレコードあり
                     BEBu entity = retBu.Target[0];
@@ -781,7 +781,7 @@ namespace TORMETO.Acc.BusinessComponent
             else
             {
                 BusinessEntityResult<List<BEBu>> retBu = BCFactory.Instance.CreateBCBu().Find(new BEBuCondition() { Id = beRecord.TargetId });
-                if (retBu.Status == BusinessStatus.Normal && 0 < retBu.Target.Count)
+                if (retBu.Status == BusinessStatus.Completed && 0 < retBu.Target.Count)
                 {
                     // 一致したコードのレコードあり
                     BEBu entity = retBu.Target[0];
@@ -806,7 +806,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // Get returns a single entity, not a list, so there is no count check. A Normal
                 // status alone is taken to mean Target is set.
                 BusinessEntityWithLockResult<BEBusinessAnalysisItem> retBusinessAnalysisItem = BCFactory.Instance.CreateBCBusinessAnalysisExpression().Get(beRecord.TargetId, false);
-                if (retBusinessAnalysisItem.Status == BusinessStatus.Normal)
+                if (retBusinessAnalysisItem.Status == BusinessStatus.Completed)
                 {
                     BEBusinessAnalysisItem entity = retBusinessAnalysisItem.Target;
                     beRecord.ProgramDetails += string.Format("{0} {1}", entity.Code, entity.Name);
@@ -828,7 +828,7 @@ namespace TORMETO.Acc.BusinessComponent
             else
             {
                 BusinessEntityResult<List<BEFileReceivePattern>> retFileReceivePattern = BCFactory.Instance.CreateBCFileReceivePattern().Find(new BEFileReceivePatternCondition() { Id = beRecord.TargetId });
-                if (retFileReceivePattern.Status == BusinessStatus.Normal && 0 < retFileReceivePattern.Target.Count)
+                if (retFileReceivePattern.Status == BusinessStatus.Completed && 0 < retFileReceivePattern.Target.Count)
                 {
                     // 一致したコードのレコードあり
                     BEFileReceivePattern entity = retFileReceivePattern.Target[0];
@@ -853,7 +853,7 @@ namespace TORMETO.Acc.BusinessComponent
             else
             {
                 BusinessEntityResult<List<BEListCondition>> retListCondition = BCFactory.Instance.CreateBCListCondition().Find(new BEListConditionCondition() { Id = beRecord.TargetId });
-                if (retListCondition.Status == BusinessStatus.Normal && 0 < retListCondition.Target.Count)
+                if (retListCondition.Status == BusinessStatus.Completed && 0 < retListCondition.Target.Count)
                 {
                     // 一致したコードのレコードあり
                     BEListCondition entity = retListCondition.Target[0];
@@ -897,7 +897,7 @@ namespace TORMETO.Acc.BusinessComponent
             else
             {
                 BusinessEntityResult<List<BETitleSet>> retTitleSet = new BCTitleSet().Find(new BETitleSetCondition() { Id = beRecord.TargetId });
-                if (retTitleSet.Status == BusinessStatus.Normal && 0 < retTitleSet.Target.Count)
+                if (retTitleSet.Status == BusinessStatus.Completed && 0 < retTitleSet.Target.Count)
                 {
                     // 一致したコードのレコードあり
                     BETitleSet entity = retTitleSet.Target[0];
@@ -921,7 +921,7 @@ namespace TORMETO.Acc.BusinessComponent
             else
             {
                 BusinessEntityResult<List<BEValuationOut>> retValuationOut = BCFactory.Instance.CreateBCValuationOut().Find(new BEValuationOutCondition() { Id = beRecord.TargetId });
-                if (retValuationOut.Status == BusinessStatus.Normal && 0 < retValuationOut.Target.Count)
+                if (retValuationOut.Status == BusinessStatus.Completed && 0 < retValuationOut.Target.Count)
                 {
                     // 一致したコードのレコードあり
                     BEValuationOut entity = retValuationOut.Target[0];
@@ -998,7 +998,7 @@ namespace TORMETO.Acc.BusinessComponent
             else
             {
                 BusinessEntityResult<List<BEFeeClass>> ret = new BCFeeClass().Find(new BEFeeClassCondition() { Id = beRecord.TargetId });
-                if (ret.Status == BusinessStatus.Normal && 0 < ret.Target.Count)
+                if (ret.Status == BusinessStatus.Completed && 0 < ret.Target.Count)
                 {
                     // 一致したコードのレコードあり
                     BEFeeClass entity = ret.Target[0];
@@ -1023,7 +1023,7 @@ namespace TORMETO.Acc.BusinessComponent
             else
             {
                 BusinessEntityResult<List<BEEBBankSetting>> ret = new BCEBBankSetting().Find(new BEEBBankSettingCondition() { Id = beRecord.TargetId });
-                if (ret.Status == BusinessStatus.Normal && 0 < ret.Target.Count)
+                if (ret.Status == BusinessStatus.Completed && 0 < ret.Target.Count)
                 {
                     // 一致したコードのレコードあり
                     BEEBBankSetting entity = ret.Target[0];
@@ -1050,7 +1050,7 @@ namespace TORMETO.Acc.BusinessComponent
             else
             {
                 BusinessEntityResult<List<BEEBJournalSetting>> ret = new BCEBJournalSetting().Find(new BEEBJournalSettingCondition() { Id = beRecord.TargetId });
-                if (ret.Status == BusinessStatus.Normal && 0 < ret.Target.Count)
+                if (ret.Status == BusinessStatus.Completed && 0 < ret.Target.Count)
                 {
                     // 一致したコードのレコードあり
                     BEEBJournalSetting entity = ret.Target[0];
@@ -1078,7 +1078,7 @@ namespace TORMETO.Acc.BusinessComponent
                 BusinessEntityResult<List<BETsConnectionItem>> ret = new BCTsConnectionItem().Find(new BETsConnectionItemCondition() { Id = beRecord.TargetId });
                 // This check is the same as "0 < Count" used elsewhere, and is written the other
                 // way round.
-                if (ret.Status == BusinessStatus.Normal && ret.Target.Count > 0)
+                if (ret.Status == BusinessStatus.Completed && ret.Target.Count > 0)
                 {
                     // 一致したコードのレコードあり
                     BETsConnectionItem entity = ret.Target[0];
@@ -1102,7 +1102,7 @@ namespace TORMETO.Acc.BusinessComponent
             else
             {
                 BusinessEntityResult<List<BEForeignCurrency>> ret = BCFactory.Instance.CreateBCForeignCurrency().Find(new BEForeignCurrencyCondition() { Id = beRecord.TargetId });
-                if (ret.Status == BusinessStatus.Normal && 0 < ret.Target.Count)
+                if (ret.Status == BusinessStatus.Completed && 0 < ret.Target.Count)
                 {
                     // 一致したコードのレコードあり
                     BEForeignCurrency entity = ret.Target[0];
@@ -1126,7 +1126,7 @@ namespace TORMETO.Acc.BusinessComponent
             else
             {
                 BusinessEntityResult<List<BEExchangeRate>> ret = new BCExchangeRate().Find(new BEExchangeRateCondition() { Id = beRecord.TargetId });
-                if (ret.Status == BusinessStatus.Normal && ret.Target.Count > 0)
+                if (ret.Status == BusinessStatus.Completed && ret.Target.Count > 0)
                 {
                     // 一致したコードのレコードあり
                     BEExchangeRate entity = ret.Target[0];
@@ -1150,7 +1150,7 @@ namespace TORMETO.Acc.BusinessComponent
             else
             {
                 BusinessEntityResult<List<BEExchangePattern>> ret = new BCExchangePattern().Find(new BEExchangePatternCondition() { Id = beRecord.TargetId });
-                if (ret.Status == BusinessStatus.Normal && ret.Target.Count > 0)
+                if (ret.Status == BusinessStatus.Completed && ret.Target.Count > 0)
                 {
                     // 一致したコードのレコードあり
                     BEExchangePattern entity = ret.Target[0];
@@ -1175,7 +1175,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 // Budget classes show only the name, taken directly from Target[0].
                 BusinessEntityResult<List<BEBudgetClass>> ret = BCFactory.Instance.CreateBCBudgetClass().Find(new BEBudgetClassCondition() { Id = beRecord.TargetId }); 
-                if (ret.Status == BusinessStatus.Normal && ret.Target.Count > 0)
+                if (ret.Status == BusinessStatus.Completed && ret.Target.Count > 0)
                 {
                     // 一致したコードのレコードあり
                     beRecord.ProgramDetails += ret.Target[0].Name;
@@ -1204,7 +1204,7 @@ namespace TORMETO.Acc.BusinessComponent
             // When TargetId is 0, Find still runs with Id 0, and the text shows only the prefix
             // unless a row matches.
             BusinessEntityResult<List<BEAllocationCalculatedItem>> ret = new BCAllocationCalculatedItem().Find(new BEAllocationCalculatedItemCondition() { Id = beRecord.TargetId });
-            if (ret.Status == BusinessStatus.Normal && ret.Target.Count > 0)
+            if (ret.Status == BusinessStatus.Completed && ret.Target.Count > 0)
             {
                 // 一致したコードのレコードあり
                 BEAllocationCalculatedItem entity = ret.Target[0];
@@ -1227,7 +1227,7 @@ namespace TORMETO.Acc.BusinessComponent
             else
             {
                 BusinessEntityResult<List<BEAllocationBasis>> ret = new BCAllocationBasis().Find(new BEAllocationBasisCondition() { Id = beRecord.TargetId });
-                if (ret.Status == BusinessStatus.Normal && ret.Target.Count > 0)
+                if (ret.Status == BusinessStatus.Completed && ret.Target.Count > 0)
                 {
                     // 一致したコードのレコードあり
                     BEAllocationBasis entity = ret.Target[0];
@@ -1253,7 +1253,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // Like the other Get-based lookups, only a Normal status is checked before Target
                 // is read.
                 BusinessEntityWithLockResult<BEMcaBusinessAnalysisCalculationItem> ret = BCFactory.Instance.CreateBCMcaBusinessAnalysisCalculationItem().Get(beRecord.TargetId, false);
-                if (ret.Status == BusinessStatus.Normal)
+                if (ret.Status == BusinessStatus.Completed)
                 {
                     beRecord.ProgramDetails += string.Format("{0} {1}", ret.Target.Code, ret.Target.Name);
                 }
@@ -1314,7 +1314,7 @@ namespace TORMETO.Acc.BusinessComponent
             // The lookup matches on SystemId, not Id. TargetId must therefore hold the setting's
             // system id.
             BusinessEntityResult<List<BEMLBankSetting>> ret = BCFactory.Instance.CreateBCMLBankSetting().Find(new BEMLBankSettingCondition() { SystemId = beRecord.TargetId });
-            if (ret.Status == BusinessStatus.Normal && ret.Target.Count > 0)
+            if (ret.Status == BusinessStatus.Completed && ret.Target.Count > 0)
             {
                 BEMLBankSetting beBankSetting = ret.Target[0];
                 // The deposit type is shown through its enum field text, not its numeric value.
@@ -1344,7 +1344,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             BusinessEntityResult<List<BEMLCardSetting>> ret = BCFactory.Instance.CreateBCMLCardSetting().Find(new BEMLCardSettingCondition() { SystemId = beRecord.TargetId });
-            if (ret.Status == BusinessStatus.Normal && ret.Target.Count > 0)
+            if (ret.Status == BusinessStatus.Completed && ret.Target.Count > 0)
             {
                 BEMLCardSetting beCardSetting = ret.Target[0];
                 // Type is formatted through its default ToString, followed by the card name.
@@ -1370,7 +1370,7 @@ namespace TORMETO.Acc.BusinessComponent
             // If the lookup is not Normal, strName stays empty. The result is then "決算届パターン " with
             // a trailing space and no name.
             string strName = string.Empty;
-            if (retMcaFinancialDeliverablesPattern.Status == BusinessStatus.Normal)
+            if (retMcaFinancialDeliverablesPattern.Status == BusinessStatus.Completed)
             {
                 // This relies on Header being set whenever the status is Normal.
                 strName = retMcaFinancialDeliverablesPattern.Target.Header.Name;

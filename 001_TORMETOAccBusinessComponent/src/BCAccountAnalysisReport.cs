@@ -99,7 +99,7 @@ namespace TORMETO.Acc.BusinessComponent
             // The checker returns the result to use from here on, replacing the local instance.
             // Only ApplicationError stops processing.
             result = context.CheckConstraints() as BusinessEntityResult<List<BEAccountAnalysisReport>>;
-            if (result.Status == BusinessStatus.ApplicationError)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -116,7 +116,7 @@ namespace TORMETO.Acc.BusinessComponent
                                             });
             // The account list is restricted to the company's default attribute pattern with
             // UseMode set. Only accounts in this list can become period rows.
-            if (authorityKmkMasterResult.Status == BusinessStatus.ApplicationError)
+            if (authorityKmkMasterResult.Status == BusinessStatus.Error)
             {
                 result.SetErrorInfo(authorityKmkMasterResult.ErrorCode.Substring(8),
                                     authorityKmkMasterResult.ErrorMessage);
@@ -130,7 +130,7 @@ namespace TORMETO.Acc.BusinessComponent
             var zanResultForNormal = BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(
                                             zanCondition,
                                             context.Comp);
-            if (zanResultForNormal.Status == BusinessStatus.ApplicationError)
+            if (zanResultForNormal.Status == BusinessStatus.Error)
             {
                 result.SetErrorInfo(zanResultForNormal.ErrorCode.Substring(8),
                                     zanResultForNormal.ErrorMessage);
@@ -144,7 +144,7 @@ namespace TORMETO.Acc.BusinessComponent
             var zanResultForCarried = BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(
                                             zanCondition,
                                             context.Comp);
-            if (zanResultForCarried.Status == BusinessStatus.ApplicationError)
+            if (zanResultForCarried.Status == BusinessStatus.Error)
             {
                 result.SetErrorInfo(zanResultForCarried.ErrorCode.Substring(8),
                                     zanResultForCarried.ErrorMessage);
@@ -197,7 +197,7 @@ namespace TORMETO.Acc.BusinessComponent
             context.Constraints.Add(new ExceptionConstraintEntitySpec(kmkOutputCondition, "条件指示"));
 
             result = context.CheckConstraints() as BusinessEntityResult<List<BEOutputCandidate>>;
-            if (result.Status == BusinessStatus.ApplicationError)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -580,7 +580,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // A failed balance check for one department is dropped silently. The remaining
                 // departments are still processed, so the result can be partial while still
                 // reporting success.
-                if (result.Status == BusinessStatus.ApplicationError)
+                if (result.Status == BusinessStatus.Error)
                 {
                     return;
                 }

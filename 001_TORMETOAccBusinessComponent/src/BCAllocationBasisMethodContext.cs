@@ -158,7 +158,7 @@ namespace TORMETO.Acc.BusinessComponent
             condtion.IdOperator = WhereQueryOperator.Contains;
             BusinessEntityResult<List<BEAllocationCalculatedItem>> result = BCFactory.Instance.CreateBCAllocationCalculatedItem().Find(condtion);
 
-            if (result.Status == BusinessStatus.Invalid)
+            if (result.Status == BusinessStatus.Error)
             {
                 // ErrorCode.Substring(8, 3) passes only the three characters from index 8 onward
                 // (indexes 8 to 10) to SetConstraintError. The inner result's code must therefore
@@ -185,7 +185,7 @@ namespace TORMETO.Acc.BusinessComponent
             // The collation type is stored only on success. On failure DatabaseCollationType keeps
             // its previous value and the error is in the returned result.
             BusinessResult<DatabaseCollationType> result = BCCommonFactory.Instance.CreateBCDatabaseManager().GetDatabaseCollation(string.Empty);
-            if (result.Status == BusinessStatus.Invalid)
+            if (result.Status == BusinessStatus.Error)
             {
                 base.SetConstraintError(result.ErrorCode.Substring(8, 3), result.ErrorMessage);
                 BusinessResult.InnerResult = result;
@@ -220,7 +220,7 @@ namespace TORMETO.Acc.BusinessComponent
             var result = BCCommonFactory.Instance.CreateBCExclusiveRecord()
                 .BatchAllLocks_Internal(markerTuples.Keys.ToList());
 
-            if (result.Status == BusinessStatus.Invalid)
+            if (result.Status == BusinessStatus.Error)
             {
                 base.SetConstraintError(result.ErrorCode.Substring(8, 3), result.ErrorMessage);
                 BusinessResult.InnerResult = result;
@@ -263,7 +263,7 @@ namespace TORMETO.Acc.BusinessComponent
 		    var result = BCFactory.Instance.CreateBCAllocationPatternInternal().ModifyEntry_Internal(
                 EntryItemType.AllocationBasis, new List<int>() { allocationBasisId }, false);
 
-            if (result.Status == BusinessStatus.Invalid)
+            if (result.Status == BusinessStatus.Error)
             {
                 base.SetConstraintError(result.ErrorCode.Substring(8, 3), result.ErrorMessage);
                 BusinessResult.InnerResult = result;
@@ -297,7 +297,7 @@ namespace TORMETO.Acc.BusinessComponent
             if (m_LockedRecords.Exists(lockedRecord =>
                 {
                     unlockResult = BCCommonFactory.Instance.CreateBCExclusiveRecord().Unlock(lockedRecord);
-                    return unlockResult.Status == BusinessStatus.Invalid;
+                    return unlockResult.Status == BusinessStatus.Error;
                 }))
             {
                 // m_LockedRecords is not cleared on this path. It still lists every record,

@@ -269,7 +269,7 @@ namespace TORMETO.Acc.BusinessComponent
                         BusinessEntityResult<BECommonDataArea> updateDataArea = BCCommonFactory.Instance.CreateBCCommonDataArea().CompleteCreation(methodContext.UpdateDataArea.Name);
                         // CompleteCreation still runs when result carries an error. The created
                         // area is returned as Target only when the status is Success.
-                        if (result.Status == BusinessStatus.Success)
+                        if (result.Status == BusinessStatus.Completed)
                         {//処理中に処理違反などエラーが発生していない場合のみ格納する
                             ((BusinessEntityResult<BECommonDataArea>)result).Target = updateDataArea.Target;
                         }

@@ -93,7 +93,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.MethodCode = MethodCode_UnSafeCreate;
 
             methodContext.Constraints.Add(new ExceptionConstraintCollectionNotNull<BEAreaUser>());
-            if (methodContext.CheckConstraints().Status == BusinessStatus.Abnormal)
+            if (methodContext.CheckConstraints().Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -124,7 +124,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // registerAccAreaUser false defers the accounting rows to the batch insert below.
                 BusinessEntityResult<BEAreaUser> createResult =
                     CreateCore(beAreaUser, null, null, false, true, false, methodContext.BuDic, methodContext.KmkDic);
-                if (createResult.Status == BusinessStatus.Abnormal)
+                if (createResult.Status == BusinessStatus.Error)
                 {
                     methodContext.SetConstraintError(
                         createResult.ErrorCode.Substring(8),
@@ -243,7 +243,7 @@ namespace TORMETO.Acc.BusinessComponent
             BCCommonFactory.Instance.CreateBCSyncProcess().Lock("ReserveKmkHojo");
 
             result = methodContext.CheckConstraints();
-            if (result.Status == BusinessStatus.Abnormal)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -253,7 +253,7 @@ namespace TORMETO.Acc.BusinessComponent
             #region 削除チェック
             // 予約伝票の削除チェック
             AccBusinessResult reserveResult = BCFactory.Instance.CreateBCReserveInternal().EraseReserveUser_Internal(source.Id);
-            if (reserveResult.Status == BusinessStatus.Abnormal)
+            if (reserveResult.Status == BusinessStatus.Error)
             {
                 methodContext.SetConstraintError(
                     "002",
@@ -267,7 +267,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
             // 予約科目・補助情報一時テーブルの削除チェック
             AccBusinessResult reserveKmkHojoResult = BCFactory.Instance.CreateBCReserveKmkHojoInternal().EraseUser_Internal(beAreaUser.Id);
-            if (reserveKmkHojoResult.Status == BusinessStatus.Abnormal)
+            if (reserveKmkHojoResult.Status == BusinessStatus.Error)
             {
                 methodContext.SetConstraintError(
                     "002",
@@ -281,7 +281,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
             // 一覧条件一時テーブルの削除チェック
             AccBusinessResult listResult = BCFactory.Instance.CreateBCListConditionInternal().EraseUser_Internal(beAreaUser.Id);
-            if (listResult.Status == BusinessStatus.Abnormal)
+            if (listResult.Status == BusinessStatus.Error)
             {
                 methodContext.SetConstraintError(
                     "002",
@@ -315,7 +315,7 @@ namespace TORMETO.Acc.BusinessComponent
             // Status is set before the call. The common Disable writes the entity as given.
             beAreaUser.Status = AreaUserStatus.Disabled;
             BusinessResult commonResult = BCCommonFactory.Instance.CreateBCCommonAreaUser().Disable(beAreaUser);
-            if (commonResult.Status == BusinessStatus.Abnormal)
+            if (commonResult.Status == BusinessStatus.Error)
             {
                 // Substring(8, 3) takes the three characters after position 8 of the inner code as
                 // this component's constraint code.
@@ -357,7 +357,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.Constraints.Add(new ExceptionConstraintConditionSpec());
 
             result = methodContext.CheckConstraints();
-            if (result.Status == BusinessStatus.Abnormal)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -454,7 +454,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.Constraints.Add(new ConstraintExistPreviousDataArea(ConstraintExistPreviousDataArea.CheckType.None));
 
             result = methodContext.CheckConstraints();
-            if (result.Status == BusinessStatus.Abnormal)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -555,7 +555,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.Constraints.Add(new ConstraintExist(false, "003",
                                                               ErrorMessageConstraint.GetNotExistMessage1(Info)));
             result = methodContext.CheckConstraints();
-            if (result.Status == BusinessStatus.Abnormal)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -584,7 +584,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.Constraints.Add(new ExceptionConstraintConditionSpec());
 
             result = (BusinessIntResult)methodContext.CheckConstraints();
-            if (result.Status == BusinessStatus.Abnormal)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -707,7 +707,7 @@ namespace TORMETO.Acc.BusinessComponent
                                          ErrorMessageConstraint.GetUpdateMessage3_AreaUser(Info, beAreaUser)));
 
             result = methodContext.CheckConstraints();
-            if (result.Status == BusinessStatus.Abnormal)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -761,7 +761,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.MethodCode = MethodCode_IsAreaUser;
             methodContext.Constraints.Add(new ConstraintExistDataArea(areaName));
 
-            if (methodContext.CheckConstraints().Status == BusinessStatus.Abnormal)
+            if (methodContext.CheckConstraints().Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -807,7 +807,7 @@ namespace TORMETO.Acc.BusinessComponent
             BusinessResult rUserSync = BCCommonFactory.Instance.CreateBCCommonAreaUser().SyncCache();
             // The common cache is synced first. The accounting cache is synced only if that
             // succeeds, and the count returned is the accounting rows only.
-            if (rUserSync.Status == BusinessStatus.Abnormal)
+            if (rUserSync.Status == BusinessStatus.Error)
             {
                 result.SetErrorInfo(rUserSync.ErrorCode, rUserSync.ErrorMessage);
                 result.InnerResult = rUserSync;
@@ -835,7 +835,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.MethodCode = MethodCode_UpdateAnnual;
 
             methodContext.Constraints.Add(new ExceptionConstraintCollectionNotNull<BEAreaUser>());
-            if (methodContext.CheckConstraints().Status == BusinessStatus.Abnormal)
+            if (methodContext.CheckConstraints().Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -918,7 +918,7 @@ namespace TORMETO.Acc.BusinessComponent
                     }
                     BusinessEntityResult<BEAreaUser> createResult =
                         this.CreateCore(beAreaUser, listAreaUser, null, false, true, false, buDic, kmkDic);
-                    if (createResult.Status == BusinessStatus.Abnormal)
+                    if (createResult.Status == BusinessStatus.Error)
                     {
                         methodContext.SetConstraintError(
                                 createResult.ErrorCode.Substring(8),
@@ -963,7 +963,7 @@ namespace TORMETO.Acc.BusinessComponent
                         beAreaUser.Id = listCommonData.Id;
                         beAreaUser.UpdateTime = listCommonData.UpdateTime;
                         BusinessEntityResult<BEAreaUser> modifyResult = this.ModifyCore(beAreaUser, false, false, listCommonData, null);
-                        if (modifyResult.Status == BusinessStatus.Abnormal)
+                        if (modifyResult.Status == BusinessStatus.Error)
                         {
                             methodContext.SetConstraintError(
                                     modifyResult.ErrorCode.Substring(8),
@@ -1109,7 +1109,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             methodContext.Constraints.Add(new ExceptionConstraintCollectionNotNull<BEAreaUser>());
             methodContext.Constraints.Add(new ExceptionConstraintCollectionSpec<BEAreaUser>());
-            if (methodContext.CheckConstraints().Status == BusinessStatus.Abnormal)
+            if (methodContext.CheckConstraints().Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -1161,7 +1161,7 @@ namespace TORMETO.Acc.BusinessComponent
                     BusinessEntityResult<BEAreaUser> createResult =
                         this.CreateCore(beAreaUser, areaUser, null, false, true, false, buDic, kmkDic);
 
-                    if (createResult.Status == BusinessStatus.Abnormal)
+                    if (createResult.Status == BusinessStatus.Error)
                     {
                         methodContext.SetConstraintError(
                                 createResult.ErrorCode.Substring(8),
@@ -1364,7 +1364,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             result = methodContext.CheckConstraints();
-            if (result.Status == BusinessStatus.Abnormal)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -1387,7 +1387,7 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     BusinessEntityResult<BECommonAreaUser> commonResult =
                         BCCommonFactory.Instance.CreateBCCommonAreaUser().Create(beAreaUser);
-                    if (commonResult.Status == BusinessStatus.Abnormal)
+                    if (commonResult.Status == BusinessStatus.Error)
                     {
                         // A uniqueness failure from the common side is turned into this
                         // component's "010" message naming the user ID.
@@ -1562,7 +1562,7 @@ namespace TORMETO.Acc.BusinessComponent
             #endregion 制約チェック
 
             result = methodContext.CheckConstraints();
-            if (result.Status == BusinessStatus.Abnormal)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -1583,7 +1583,7 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     BusinessEntityResult<BECommonAreaUser> commonResult =
                         BCCommonFactory.Instance.CreateBCCommonAreaUser().Modify(beAreaUser);
-                    if (commonResult.Status == BusinessStatus.Abnormal)
+                    if (commonResult.Status == BusinessStatus.Error)
                     {
                         methodContext.SetConstraintError(commonResult.ErrorCode.Substring(8, 3), commonResult.ErrorMessage);
                         result.InnerResult = commonResult;
@@ -1966,19 +1966,19 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 予約伝票の削除
             AccBusinessResult reserveResult = BCFactory.Instance.CreateBCReserveInternal().EraseReserveUser_Internal(beMissingAreaUser.Id);
-            if (reserveResult.Status == BusinessStatus.Abnormal)
+            if (reserveResult.Status == BusinessStatus.Error)
             {
                 return reserveResult;
             }
             // 予約科目・補助情報の削除
             AccBusinessResult reserveKmkHojoResult = BCFactory.Instance.CreateBCReserveKmkHojoInternal().EraseUser_Internal(beMissingAreaUser.Id);
-            if (reserveKmkHojoResult.Status == BusinessStatus.Abnormal)
+            if (reserveKmkHojoResult.Status == BusinessStatus.Error)
             {
                 return reserveKmkHojoResult;
             }
             // 一覧条件一時テーブルの削除
             AccBusinessResult listResult = BCFactory.Instance.CreateBCListConditionInternal().EraseUser_Internal(beMissingAreaUser.Id);
-            if (listResult.Status == BusinessStatus.Abnormal)
+            if (listResult.Status == BusinessStatus.Error)
             {
                 return listResult;
             }
@@ -1988,7 +1988,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 仕訳で使用されているかチェック
             BusinessBoolResult result_1 = BCFactory.Instance.CreateBCJournalInternal().ContainsAreaUser_Internal(beMissingAreaUser.Id);
-            if (result_1.Status == BusinessStatus.Abnormal)
+            if (result_1.Status == BusinessStatus.Error)
             {
                 return result_1;
             }
@@ -2002,7 +2002,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // マスター履歴で使用されているかチェック
             BusinessBoolResult result_2 = BCFactory.Instance.CreateBCMasterLogInternal().ContainsAreaUser_Internal(beMissingAreaUser.Id);
-            if (result_2.Status == BusinessStatus.Abnormal)
+            if (result_2.Status == BusinessStatus.Error)
             {
                 return result_2;
             }
@@ -2041,7 +2041,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 context.ChangeDatabase(beCondition.SourceDataArea);
                 var result = analysiser.SetInformation(true);
-                if (result.Status == BusinessStatus.Abnormal)
+                if (result.Status == BusinessStatus.Error)
                 {
                     return result;
                 }
@@ -2054,7 +2054,7 @@ namespace TORMETO.Acc.BusinessComponent
             // コピー先の情報を取得
             {
                 var result = analysiser.SetInformation(false);
-                if (result.Status == BusinessStatus.Abnormal)
+                if (result.Status == BusinessStatus.Error)
                 {
                     return result;
                 }
@@ -2075,14 +2075,14 @@ namespace TORMETO.Acc.BusinessComponent
             users.AddRange(beCondition.ModifyCopyUsers);
             users.AddRange(beCondition.CreateCopyUsers);
             var resultBusinessResult = analysiser.CopyListCondition(users, resultAreaUsers);
-            if (resultBusinessResult.Status == BusinessStatus.Abnormal)
+            if (resultBusinessResult.Status == BusinessStatus.Error)
             {
                 return resultBusinessResult;
             }
 
             // 予約科目・補助作成
             var reserveResult = analysiser.CopyReserveKmkHojo(users);
-            if (reserveResult.Status == BusinessStatus.Abnormal)
+            if (reserveResult.Status == BusinessStatus.Error)
             {
                 return reserveResult;
             }
@@ -2142,7 +2142,7 @@ namespace TORMETO.Acc.BusinessComponent
                 var result = info.LoadMasters(m_Condition.WithinCompany);
                 // Anything other than Normal stops loading, so a warning status aborts the copy as
                 // well.
-                if (result.Status != BusinessStatus.Normal)
+                if (result.Status != BusinessStatus.Completed)
                 {
                     return result;
                 }
@@ -2154,7 +2154,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                     // ユーザーIDをキーとした会計系領域ユーザーの辞書を作成
                     var collationResult = info.GetCollation();
-                    if (collationResult.Status == BusinessStatus.Abnormal)
+                    if (collationResult.Status == BusinessStatus.Error)
                     {
                         return collationResult;
                     }
@@ -2550,7 +2550,7 @@ namespace TORMETO.Acc.BusinessComponent
                     foreach (var entity in eraseListConditionList)
                     {
                         var deleteResult = BCFactory.Instance.CreateBCListCondition().Erase(entity);
-                        if (deleteResult.Status == BusinessStatus.Abnormal)
+                        if (deleteResult.Status == BusinessStatus.Error)
                         {
                             return deleteResult;
                         }
@@ -2559,7 +2559,7 @@ namespace TORMETO.Acc.BusinessComponent
                     // 一覧条件出力、一覧条件出力パターンの登録
                     var createResult = BCFactory.Instance.CreateBCListConditionInternal().BatchCreate_Internal(
                         createListConditionList, areaUserInfoList);
-                    if (createResult.Status == BusinessStatus.Abnormal)
+                    if (createResult.Status == BusinessStatus.Error)
                     {
                         return createResult;
                     }
@@ -2670,7 +2670,7 @@ namespace TORMETO.Acc.BusinessComponent
                 foreach (var userId in targetUsers.Select(target => target.Id).ToList())
                 {
                     var listResult = BCFactory.Instance.CreateBCReserveKmkHojoInternal().EraseUser_Internal(userId);
-                    if (listResult.Status == BusinessStatus.Abnormal)
+                    if (listResult.Status == BusinessStatus.Error)
                     {
                         return listResult;
                     }
@@ -2684,7 +2684,7 @@ namespace TORMETO.Acc.BusinessComponent
                 foreach(ReserveKmkHojoType kind in types)
                 {
                     BusinessResult result = this.CopyReserveKmkHojoCore(targetUsers, kind);
-                    if(result.Status == BusinessStatus.Abnormal)
+                    if(result.Status == BusinessStatus.Error)
                     {
                         return result;
                     }
@@ -2764,7 +2764,7 @@ namespace TORMETO.Acc.BusinessComponent
                 foreach (var entities in reserveKmkHojoList.ToLookup(target => target.AreaUserId))
                 {
                     var updateResult = BCFactory.Instance.CreateBCReserveKmkHojo().BatchModify(type, entities.ToList());
-                    if (updateResult.Status == BusinessStatus.Abnormal)
+                    if (updateResult.Status == BusinessStatus.Error)
                     {
                         return updateResult;
                     }
@@ -2905,25 +2905,25 @@ namespace TORMETO.Acc.BusinessComponent
                 // Accounts are loaded with the fiscal pattern from Comp, and sub-account keys need
                 // the account dictionary. So Comp, Bu, Kmk and Hojo must load in this order.
                 var compResult = this.LoadComp();
-                if (compResult.Status == BusinessStatus.Abnormal)
+                if (compResult.Status == BusinessStatus.Error)
                 {
                     return compResult;
                 }
 
                 var buResult = this.LoadBu();
-                if (buResult.Status == BusinessStatus.Abnormal)
+                if (buResult.Status == BusinessStatus.Error)
                 {
                     return buResult;
                 }
 
                 var kmkResult = this.LoadKmk(this.Comp);
-                if (kmkResult.Status == BusinessStatus.Abnormal)
+                if (kmkResult.Status == BusinessStatus.Error)
                 {
                     return kmkResult;
                 }
 
                 var hojoResult = this.LoadHojo();
-                if (hojoResult.Status == BusinessStatus.Abnormal)
+                if (hojoResult.Status == BusinessStatus.Error)
                 {
                     return hojoResult;
                 }
@@ -2938,19 +2938,19 @@ namespace TORMETO.Acc.BusinessComponent
                 if (withinCompany)
                 {
                     var buGroupResult = this.LoadBuGroup();
-                    if (buGroupResult.Status == BusinessStatus.Abnormal)
+                    if (buGroupResult.Status == BusinessStatus.Error)
                     {
                         return buGroupResult;
                     }
 
                     var listResult = this.LoadListCondition();
-                    if (listResult.Status == BusinessStatus.Abnormal)
+                    if (listResult.Status == BusinessStatus.Error)
                     {
                         return listResult;
                     }
 
                     var kmkHojoResult = this.LoadReserveKmkHojo();
-                    if (kmkHojoResult.Status == BusinessStatus.Abnormal)
+                    if (kmkHojoResult.Status == BusinessStatus.Error)
                     {
                         return kmkHojoResult;
                     }
@@ -2968,7 +2968,7 @@ namespace TORMETO.Acc.BusinessComponent
             private BusinessResult LoadComp()
             {
                 var result = BCFactory.Instance.CreateBCComp().Get(false);
-                if (result.Status == BusinessStatus.Normal)
+                if (result.Status == BusinessStatus.Completed)
                 {
                     this.Comp = result.Target;
                 }
@@ -2985,7 +2985,7 @@ namespace TORMETO.Acc.BusinessComponent
             private BusinessResult LoadBu()
             {
                 var result = BCFactory.Instance.CreateBCBu().Find(null);
-                if (result.Status == BusinessStatus.Normal)
+                if (result.Status == BusinessStatus.Completed)
                 {
                     // 共通部門はDBに移行した時点で存在する
                     this.CommonBu = result.Target.Find(bu => bu.Deletable == false);
@@ -3010,7 +3010,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // Only accounts of the default attribute pattern are loaded. Codes from other
                 // patterns are treated as missing.
                 var result = BCFactory.Instance.CreateBCKmk().Find(new BEKmkCondition() { Pattern = comp.DefaultKmkAttributePattern });
-                if (result.Status == BusinessStatus.Normal)
+                if (result.Status == BusinessStatus.Completed)
                 {
                     this.KmkDictByCode = result.Target.ToDictionary(kmk => kmk.Code, kmk => kmk.Id);
                     this.KmkDictById = result.Target.ToDictionary(kmk => kmk.Id, kmk => kmk.Code);
@@ -3028,7 +3028,7 @@ namespace TORMETO.Acc.BusinessComponent
             private BusinessResult LoadHojo()
             {
                 var result = BCFactory.Instance.CreateBCHojo().Find(null);
-                if (result.Status == BusinessStatus.Normal)
+                if (result.Status == BusinessStatus.Completed)
                 {
                     this.HojoDictById = result.Target.ToDictionary(hojo => hojo.Id);
                     // A union ID can cover several sub-accounts, so a lookup is used and the first
@@ -3073,7 +3073,7 @@ namespace TORMETO.Acc.BusinessComponent
             private BusinessResult LoadBuGroup()
             {
                 var result = BCFactory.Instance.CreateBCBuGroup().Find(null);
-                if (result.Status == BusinessStatus.Normal)
+                if (result.Status == BusinessStatus.Completed)
                 {
                     this.BuGroupDictByCode = result.Target.ToDictionary(buGroup => buGroup.Code, buGroup => buGroup.Id);
                     this.BuGroupDictById = result.Target.ToDictionary(buGroup => buGroup.Id, buGroup => buGroup.Code);
@@ -3091,7 +3091,7 @@ namespace TORMETO.Acc.BusinessComponent
             private BusinessResult LoadListCondition()
             {
                 var result = BCFactory.Instance.CreateBCListCondition().Find(null);
-                if (result.Status == BusinessStatus.Normal)
+                if (result.Status == BusinessStatus.Completed)
                 {
                     // 作成者毎の一覧条件
                     m_ListConditionLookup = result.Target.ToLookup(listCondition => listCondition.AreaUserId);
@@ -3113,7 +3113,7 @@ namespace TORMETO.Acc.BusinessComponent
                     // Unexpected enum values throw, so adding a ReserveKmkHojoType requires a new
                     // lookup here and in GetReserveKmkHojoList.
                     var result = BCFactory.Instance.CreateBCReserveKmkHojo().Find(type, null);
-                    if (result.Status == BusinessStatus.Abnormal)
+                    if (result.Status == BusinessStatus.Error)
                     {
                         return result;
                     }

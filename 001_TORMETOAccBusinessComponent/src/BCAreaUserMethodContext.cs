@@ -52,7 +52,7 @@ namespace TORMETO.Acc.BusinessComponent
                     UserId = id,
                     AccountUseRequired = true
                 });
-            if (commonAreaUserResult.Status == BusinessStatus.Normal)
+            if (commonAreaUserResult.Status == BusinessStatus.Completed)
             {
                 if (commonAreaUserResult.Target.Count > 0)
                 {
@@ -86,7 +86,7 @@ namespace TORMETO.Acc.BusinessComponent
                     Id = id,
                     AccountUseRequired = true
                 });
-            if (targetCommonAreaUser.Status == BusinessStatus.Normal)
+            if (targetCommonAreaUser.Status == BusinessStatus.Completed)
             {
                 if (targetCommonAreaUser.Target.Count > 0)
                 {

@@ -216,7 +216,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.Constraints.Add(new ExceptionConstraintSpec());
             // Null and spec checks run first. The lock-dependent checks are added only after we
             // know Bank is present.
-            if (BusinessStatus.ExceptionError == methodContext.CheckConstraints().Status)
+            if (BusinessStatus.Error == methodContext.CheckConstraints().Status)
             {
                 return result;
             }
@@ -232,7 +232,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // NotNull and Spec checks as well.
                 methodContext.Constraints.Add(new ConstraintExist(true, "003", ErrorMessageConstraint.GetNotExistMessage1(Info)));
                 methodContext.Constraints.Add(new ConstraintUpdate("004", ErrorMessageConstraint.GetUpdateMessage1(Info)));
-                if (BusinessStatus.ExceptionError == methodContext.CheckConstraints().Status)
+                if (BusinessStatus.Error == methodContext.CheckConstraints().Status)
                 {
                     return result;
                 }
@@ -325,7 +325,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             methodContext.Constraints.Add(new ExceptionConstraintNotNull());
             methodContext.Constraints.Add(new ExceptionConstraintSpec());
-            if (BusinessStatus.ExceptionError == methodContext.CheckConstraints().Status)
+            if (BusinessStatus.Error == methodContext.CheckConstraints().Status)
             {
                 return result;
             }
@@ -338,7 +338,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 methodContext.Constraints.Add(new ConstraintExist(true, "003", ErrorMessageConstraint.GetNotExistMessage1(Info)));
                 methodContext.Constraints.Add(new ConstraintUpdate("004", ErrorMessageConstraint.GetUpdateMessage1(Info)));
-                if (BusinessStatus.ExceptionError == methodContext.CheckConstraints().Status)
+                if (BusinessStatus.Error == methodContext.CheckConstraints().Status)
                 {
                     return result;
                 }
@@ -440,7 +440,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.Constraints.Add(new ConstraintBeginAllLocks());
 
             // On failure, the result already carries the error from the constraints.
-            if (BusinessStatus.ExceptionError == methodContext.CheckConstraints().Status)
+            if (BusinessStatus.Error == methodContext.CheckConstraints().Status)
             {
                 return result;
             }
@@ -451,7 +451,7 @@ namespace TORMETO.Acc.BusinessComponent
             // A null condition is passed to load every bank, so that existing codes can be
             // matched. A failure is copied into the batch result and nothing is written.
             var findResult = FindBank(null);
-            if (findResult.Status == BusinessStatus.ExceptionError)
+            if (findResult.Status == BusinessStatus.Error)
             {
                 result.SetErrorInfo(findResult.ErrorCode, findResult.ErrorMessage);
                 return result;
@@ -638,7 +638,7 @@ namespace TORMETO.Acc.BusinessComponent
             // "{0}を変更することはできません".
             methodContext.Constraints.Add(new ExceptionConstraintCodeBankAndBranch());
 
-            if (BusinessStatus.ExceptionError == methodContext.CheckConstraints().Status)
+            if (BusinessStatus.Error == methodContext.CheckConstraints().Status)
             {
                 return result;
             }
@@ -683,7 +683,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.Constraints.Add(new ConstraintExist(true, "003", ErrorMessageConstraint.GetNotExistMessage1(Info)));
             methodContext.Constraints.Add(new ConstraintUpdate("004", ErrorMessageConstraint.GetUpdateMessage1(Info)));
 
-            if (BusinessStatus.ExceptionError == methodContext.CheckConstraints().Status)
+            if (BusinessStatus.Error == methodContext.CheckConstraints().Status)
             {
                 return result;
             }
@@ -744,7 +744,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.MethodCode = MethodCode_Find;
 
             methodContext.Constraints.Add(new ExceptionConstraintConditionSpec());
-            if (BusinessStatus.ExceptionError == methodContext.CheckConstraints().Status)
+            if (BusinessStatus.Error == methodContext.CheckConstraints().Status)
             {
                 return result;
             }
@@ -786,7 +786,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
             // Passes false as the first argument, unlike the write paths, which pass true.
             methodContext.Constraints.Add(new ConstraintExist(false, "003", ErrorMessageConstraint.GetNotExistMessage1(Info)));
-            if (BusinessStatus.ExceptionError == methodContext.CheckConstraints().Status)
+            if (BusinessStatus.Error == methodContext.CheckConstraints().Status)
             {
                 return result;
             }
@@ -816,7 +816,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.MethodCode = MethodCode_GetCount;
 
             methodContext.Constraints.Add(new ExceptionConstraintConditionSpec());
-            if (BusinessStatus.ExceptionError == methodContext.CheckConstraints().Status)
+            if (BusinessStatus.Error == methodContext.CheckConstraints().Status)
             {
                 return result;
             }
@@ -842,7 +842,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.MethodCode = MethodCode_Find;
 
             methodContext.Constraints.Add(new ExceptionConstraintConditionSpec());
-            if (BusinessStatus.ExceptionError == methodContext.CheckConstraints().Status)
+            if (BusinessStatus.Error == methodContext.CheckConstraints().Status)
             {
                 return result;
             }
@@ -869,7 +869,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.MethodCode = MethodCode_Get;
 
             methodContext.Constraints.Add(new ConstraintExist(false, "003", ErrorMessageConstraint.GetNotExistMessage1("銀行支店")));
-            if (BusinessStatus.ExceptionError == methodContext.CheckConstraints().Status)
+            if (BusinessStatus.Error == methodContext.CheckConstraints().Status)
             {
                 return result;
             }
@@ -896,7 +896,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.MethodCode = MethodCode_GetCount;
 
             methodContext.Constraints.Add(new ExceptionConstraintConditionSpec());
-            if (BusinessStatus.ExceptionError == methodContext.CheckConstraints().Status)
+            if (BusinessStatus.Error == methodContext.CheckConstraints().Status)
             {
                 return result;
             }
@@ -941,7 +941,7 @@ namespace TORMETO.Acc.BusinessComponent
             // Rejects fee ranges whose amounts do not strictly increase. See
             // ExceptionConstraintFeeRange in BankErrorMessage.
             methodContext.Constraints.Add(new ExceptionConstraintFeeRange());
-            if (BusinessStatus.ExceptionError == methodContext.CheckConstraints().Status)
+            if (BusinessStatus.Error == methodContext.CheckConstraints().Status)
             {
                 return result;
             }
@@ -950,7 +950,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 // The bank and branch are created first, so the account can store their ids.
                 BusinessEntityResult<BEBankInformation> createInfoResult = CreateAccountInformationBank(methodContext);
-                if (createInfoResult.Status == BusinessStatus.ExceptionError)
+                if (createInfoResult.Status == BusinessStatus.Error)
                 {
                     // An error from the nested create is copied into this result. Nothing further
                     // is written.
@@ -1046,7 +1046,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.Constraints.Add(new ExceptionConstraintSpec());
             methodContext.Constraints.Add(new ExceptionConstraintBankCodeAndBranchNameAndBranchCodeSpec());
             methodContext.Constraints.Add(new ExceptionConstraintFeeRange());
-            if (BusinessStatus.ExceptionError == methodContext.CheckConstraints().Status)
+            if (BusinessStatus.Error == methodContext.CheckConstraints().Status)
             {
                 return result;
             }
@@ -1056,7 +1056,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // Uses the non-logging variant, so that no bank operation-log entry is written
                 // either.
                 BusinessEntityResult<BEBankInformation> createInfoResult = CreateAccountInformationBankWithoutOpLog(methodContext);
-                if (createInfoResult.Status == BusinessStatus.ExceptionError)
+                if (createInfoResult.Status == BusinessStatus.Error)
                 {
                     result.SetErrorInfo(createInfoResult.ErrorCode, createInfoResult.ErrorMessage);
                     return result;
@@ -1240,7 +1240,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.Constraints.Add(new ConstraintUpdate("004", ErrorMessageConstraint.GetUpdateMessage3(BEBankAccount.MasterName, beBankAccount)));
             // Rejects a change of Code during a modify.
             methodContext.Constraints.Add(new ExceptionConstraintCode());
-            if (BusinessStatus.ExceptionError == methodContext.CheckConstraints().Status)
+            if (BusinessStatus.Error == methodContext.CheckConstraints().Status)
             {
                 return result;
             }
@@ -1321,7 +1321,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.Constraints.Add(new ConstraintExist(true, "003", ErrorMessageConstraint.GetNotExistMessage3(BEBankAccount.MasterName, beBankAccount)));
             methodContext.Constraints.Add(new ConstraintUpdate("004", ErrorMessageConstraint.GetUpdateMessage3(BEBankAccount.MasterName, beBankAccount)));
             methodContext.Constraints.Add(new ExceptionConstraintCode());
-            if (BusinessStatus.ExceptionError == methodContext.CheckConstraints().Status)
+            if (BusinessStatus.Error == methodContext.CheckConstraints().Status)
             {
                 return result;
             }
@@ -1387,7 +1387,7 @@ namespace TORMETO.Acc.BusinessComponent
             // A sync-process lock on "BankAccount" is taken before the constraint check.
             BCCommonFactory.Instance.CreateBCSyncProcess().Lock("BankAccount");
 
-            if (BusinessStatus.ExceptionError == methodContext.CheckConstraints().Status)
+            if (BusinessStatus.Error == methodContext.CheckConstraints().Status)
             {
                 // When a lock cannot be obtained, the id of the user holding it is returned so
                 // that the caller can report it.
@@ -1426,7 +1426,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.Constraints.Add(new ConstraintExist(true, "003", ErrorMessageConstraint.GetNotExistMessage3(BEBankAccount.MasterName, beBankAccount)));
             methodContext.Constraints.Add(new ConstraintUpdate("004", ErrorMessageConstraint.GetUpdateMessage3(BEBankAccount.MasterName, beBankAccount)));
 
-            if (BusinessStatus.ExceptionError == methodContext.CheckConstraints().Status)
+            if (BusinessStatus.Error == methodContext.CheckConstraints().Status)
             {
                 return result;
             }
@@ -1490,7 +1490,7 @@ namespace TORMETO.Acc.BusinessComponent
             // assumes it is the same generic result type. A different type throws
             // InvalidCastException.
             result = (BusinessEntityResult<BEBankAccount>)methodContext.CheckConstraints();
-            if (BusinessStatus.ExceptionError == result.Status)
+            if (BusinessStatus.Error == result.Status)
             {
                 return result;
             }
@@ -1545,7 +1545,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.MethodCode = MethodCode_Find;
 
             methodContext.Constraints.Add(new ExceptionConstraintConditionSpec());
-            if (BusinessStatus.ExceptionError == methodContext.CheckConstraints().Status)
+            if (BusinessStatus.Error == methodContext.CheckConstraints().Status)
             {
                 return result;
             }
@@ -1583,7 +1583,7 @@ namespace TORMETO.Acc.BusinessComponent
                 methodContext.Constraints.Add(new ConstraintBeginLock());
             }
             methodContext.Constraints.Add(new ConstraintExist(false, "003", ErrorMessageConstraint.GetNotExistMessage1(BEBankAccount.MasterName)));
-            if (BusinessStatus.ExceptionError == methodContext.CheckConstraints().Status)
+            if (BusinessStatus.Error == methodContext.CheckConstraints().Status)
             {
                 return result;
             }
@@ -1612,7 +1612,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.MethodCode = MethodCode_GetCount;
 
             methodContext.Constraints.Add(new ExceptionConstraintConditionSpec());
-            if (BusinessStatus.ExceptionError == methodContext.CheckConstraints().Status)
+            if (BusinessStatus.Error == methodContext.CheckConstraints().Status)
             {
                 return result;
             }
@@ -1640,7 +1640,7 @@ namespace TORMETO.Acc.BusinessComponent
             // Only the condition is checked, through CheckConstraint, and the result is replaced
             // by its cast return value, as in ChangeAccountCode.
             result = (BusinessEntityResult<List<BEBankAccount>>)methodContext.CheckConstraint(new ExceptionConstraintConditionSpec());
-            if (BusinessStatus.ExceptionError == result.Status)
+            if (BusinessStatus.Error == result.Status)
             {
                 return result;
             }
@@ -1667,7 +1667,7 @@ namespace TORMETO.Acc.BusinessComponent
             BusinessResult result = new BusinessResult();
 
             result = SyncCacheBank();
-            if (result.Status == BusinessStatus.ExceptionError) { return result; }
+            if (result.Status == BusinessStatus.Error) { return result; }
 
             // The fee-group component's result replaces the bank result, so success here reflects
             // the last step.

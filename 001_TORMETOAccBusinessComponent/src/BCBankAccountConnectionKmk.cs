@@ -107,7 +107,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 制約を実行します。
             result = (BusinessEntityResult<BEBankAccountConnectionKmk>)methodContext.CheckConstraints();
-            if (result.Status == BusinessStatus.ProcError)
+            if (result.Status == BusinessStatus.Error)
             {
                 // メソッドコンテキストにより、制約条件を違反している場合はエラーの
                 // 戻り値をクライアント層へ返します。
@@ -226,7 +226,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 制約を実行します。
             result = (BusinessEntityResult<BEBankAccountConnectionKmk>)methodContext.CheckConstraints();
-            if (result.Status == BusinessStatus.ProcError)
+            if (result.Status == BusinessStatus.Error)
             {
                 // メソッドコンテキストにより、制約条件を違反している場合はエラーの
                 // 戻り値をクライアント層へ返します。
@@ -316,7 +316,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 制約を実行します。
             result = methodContext.CheckConstraints();
-            if (result.Status == BusinessStatus.ProcError)
+            if (result.Status == BusinessStatus.Error)
             {
                 // メソッドコンテキストにより、制約条件を違反している場合はエラーの
                 // 戻り値をクライアント層へ返します。
@@ -378,7 +378,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 制約を実行します。
             result = (BusinessEntityResult<List<BEBankAccountConnectionKmk>>)methodContext.CheckConstraints();
-            if (result.Status == BusinessStatus.ProcError)
+            if (result.Status == BusinessStatus.Error)
             {
                 // メソッドコンテキストにより、制約条件を違反している場合はエラーの
                 // 戻り値をクライアント層へ返します。
@@ -424,7 +424,7 @@ namespace TORMETO.Acc.BusinessComponent
             result = (BusinessEntityResult<List<BEBankAccountConnectionKmk>>)methodContext.CheckConstraints();
             // Checking the collection first makes sure the list and its items can be iterated
             // before any per-item check uses Target.
-            if (result.Status == BusinessStatus.ProcError)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -442,7 +442,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 methodContext.Target = target;
                 BusinessResult checkResult = methodContext.CheckConstraints();
-                if (checkResult.Status == BusinessStatus.ProcError)
+                if (checkResult.Status == BusinessStatus.Error)
                 {
                     // Each item in the batch runs the same MethodContext, so the first item that
                     // breaks a rule is recorded on the shared result. The Substring(8) keeps only

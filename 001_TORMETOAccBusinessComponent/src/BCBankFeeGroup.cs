@@ -79,7 +79,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // If any constraint fails, the method returns before anything is deleted or inserted,
             // so the stored fee groups stay as they were.
-            if (methodContext.CheckConstraints().Status == BusinessStatus.Invalid)
+            if (methodContext.CheckConstraints().Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -113,7 +113,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             methodContext.Constraints.Add(new ExceptionConstraintConditionSpec());
 
-            if (methodContext.CheckConstraints().Status == BusinessStatus.Invalid)
+            if (methodContext.CheckConstraints().Status == BusinessStatus.Error)
             {
                 return result;
             }

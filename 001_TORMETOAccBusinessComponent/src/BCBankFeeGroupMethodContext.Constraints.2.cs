@@ -62,7 +62,7 @@ namespace TORMETO.Acc.BusinessComponent
             BusinessBoolResult ret = BCCommonFactory.Instance.CreateBCExclusiveRecord().IsCallerLocking(recordData, true);
             // A failed lock query is treated the same as not holding the lock, so both refuse the
             // save.
-            if (ret.Status == BusinessStatus.Invalid || !ret.BusinessValue)
+            if (ret.Status == BusinessStatus.Error || !ret.BusinessValue)
             {
                 throw new TormetoBCException(this.m_ErrorMessage);
             }

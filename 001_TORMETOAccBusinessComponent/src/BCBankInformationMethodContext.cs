@@ -165,7 +165,7 @@ namespace TORMETO.Acc.BusinessComponent
             record.TargetId = targetId;
             // 対象レコードのロック状態を確認する
             BusinessBoolResult result = BCCommonFactory.Instance.CreateBCExclusiveRecord().IsCallerLocking(record, true);
-            if (result.Status == BusinessStatus.OK)
+            if (result.Status == BusinessStatus.Completed)
             {
                 // ロックされているかのフラグ
                 isLocking = result.BusinessValue;

@@ -52,7 +52,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.Constraints.Add(new ExceptionConstraintRefId());
             methodContext.Constraints.Add(new ExceptionConstraintBeginningBalanceLocked());
             methodContext.Constraints.Add(new ConstraintInputLockEntity(ConstraintCheckType.Register));
-            if ((result = (BusinessEntityResult<BEBeginningBalance>)methodContext.CheckConstraints()).Status == BusinessStatus.Invalid)
+            if ((result = (BusinessEntityResult<BEBeginningBalance>)methodContext.CheckConstraints()).Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -67,7 +67,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             /*--- 業務処理 ---*/
-            if ((result = ModifyCore(beBeginningBalance, methodContext.Kmk, methodContext.Hojo, methodContext.Bu, methodContext.ForeignCurrency)).Status == BusinessStatus.Invalid)
+            if ((result = ModifyCore(beBeginningBalance, methodContext.Kmk, methodContext.Hojo, methodContext.Bu, methodContext.ForeignCurrency)).Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -179,7 +179,7 @@ namespace TORMETO.Acc.BusinessComponent
             // gives false here.
             methodContext.Constraints.Add(new ConstraintBeginningBalanceRefTo(beBeginningBalance != null && beBeginningBalance.BuId != 0));
             methodContext.Constraints.Add(new ConstraintRefKmkHojo());
-            if ((result = (BusinessEntityResult<BEBeginningBalance>)methodContext.CheckConstraints()).Status == BusinessStatus.Invalid)
+            if ((result = (BusinessEntityResult<BEBeginningBalance>)methodContext.CheckConstraints()).Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -214,7 +214,7 @@ namespace TORMETO.Acc.BusinessComponent
                     innerResult = BCFactory.Instance.CreateBCDateZanInternal().Create_Internal(new List<BEDateZan> { MargeToDateZan(new BEDateZan() { Id = 0 }, beBeginningBalance) });
                 }
             }
-            if (innerResult.Status == BusinessStatus.Invalid)
+            if (innerResult.Status == BusinessStatus.Error)
             {
                 // Keeps only the part of the inner error code from index 8 onward. The first eight
                 // characters are the component-and-method prefix, e.g. ErrCode "BCBBA" plus "020"
@@ -238,7 +238,7 @@ namespace TORMETO.Acc.BusinessComponent
                 if (beBeginningBalance.Money == 0)
                 {
                     BusinessEntityResult<BEBeginningBalance> p = methodContext.EraseRelationFCZan(beBeginningBalance);
-                    if (p.Status == BusinessStatus.Invalid)
+                    if (p.Status == BusinessStatus.Error)
                     {
                         // The failing inner result is returned as-is, so its error code reaches
                         // the caller unchanged.
@@ -258,7 +258,7 @@ namespace TORMETO.Acc.BusinessComponent
                     if (methodContext.Comp.CombinationMode == CombinationMode.Pure)
                     {
                         var p = methodContext.AdjustConvertedFCZan(beBeginningBalance);
-                        if (p.Status == BusinessStatus.Invalid)
+                        if (p.Status == BusinessStatus.Error)
                         {
                             return p; //処理を抜けて返却
                         }
@@ -510,7 +510,7 @@ namespace TORMETO.Acc.BusinessComponent
                     result = bcBeginningBalance.ModifyCoreWrapper(beBeginningBalance, methodContext.Kmk, methodContext.Hojo, methodContext.Bu, methodContext.ForeignCurrency);
 
                     /*-- 結果判定 --*/
-                    if (result.Status == BusinessStatus.Invalid)
+                    if (result.Status == BusinessStatus.Error)
                     {
                         result.SetErrorInfo(result.ErrorCode, result.ErrorMessage);
                         result.InnerResult = result;
@@ -585,7 +585,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.Constraints.Add(new ConstraintBeginningBalanceRefTo(true));
             methodContext.Constraints.Add(new ConstraintGetBalancePL());
             methodContext.Constraints.Add(new ConstraintNotFCManageKmkHojo("取得"));
-            if ((result = (BIBeginningBalanceWithOtherLockResult)methodContext.CheckConstraints()).Status == BusinessStatus.Invalid)
+            if ((result = (BIBeginningBalanceWithOtherLockResult)methodContext.CheckConstraints()).Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -607,7 +607,7 @@ namespace TORMETO.Acc.BusinessComponent
                 beBeginningBalance.BeginningBalanceType != BeginningBalanceType.HojoPseudoStyle3FC)
             {
                 BusinessEntityResult<List<BEDateZan>> resultDateZan = BCFactory.Instance.CreateBCDateZan().Find(CreateDateZanConditionGet(beCondition));
-                if (resultDateZan.Status == BusinessStatus.Invalid)
+                if (resultDateZan.Status == BusinessStatus.Error)
                 {
                     methodContext.SetConstraintError(resultDateZan.ErrorCode.Substring(8), resultDateZan.ErrorMessage);
                     result.InnerResult = resultDateZan;
@@ -636,7 +636,7 @@ namespace TORMETO.Acc.BusinessComponent
             else
             {
                 BusinessEntityResult<List<BEDateZanFCInfo>> resultDateZan = BCFactory.Instance.CreateBCDateZanFCInfo().Find(CreateDateZanFCInfoConditionGet(beCondition));
-                if (resultDateZan.Status == BusinessStatus.Invalid)
+                if (resultDateZan.Status == BusinessStatus.Error)
                 {
                     methodContext.SetConstraintError(resultDateZan.ErrorCode.Substring(8), resultDateZan.ErrorMessage);
                     result.InnerResult = resultDateZan;
@@ -741,7 +741,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 引数チェック、単項目チェック
             result = CheckConstraintsGetBalanceList(methodContext, forUpdate);
-            if (result.Status == BusinessStatus.Invalid)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -782,7 +782,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 // 期首残高(外貨)取得
                 BusinessEntityResult<List<BEDateZanFCInfo>> businessResultBEDateZanFCInfoList = BCFactory.Instance.CreateBCDateZanFCInfo().Find(CreateDateZanFCInfoConditionGetBalanceList(beCondition));
-                if (businessResultBEDateZanFCInfoList.Status == BusinessStatus.Invalid)
+                if (businessResultBEDateZanFCInfoList.Status == BusinessStatus.Error)
                 {
                     methodContext.SetConstraintError(businessResultBEDateZanFCInfoList.ErrorCode.Substring(8), businessResultBEDateZanFCInfoList.ErrorMessage);
                     result.InnerResult = businessResultBEDateZanFCInfoList;
@@ -806,7 +806,7 @@ namespace TORMETO.Acc.BusinessComponent
                         emptyBuLockType,                          // 未登録の部門のロック情報
                         beCondition.IsOmit0Yen);                  // 0円を対象外とするかどうか
 
-                if (resultFindBeginningBalance.Status == BusinessStatus.Invalid)
+                if (resultFindBeginningBalance.Status == BusinessStatus.Error)
                 {
                     methodContext.SetConstraintError(resultFindBeginningBalance.ErrorCode.Substring(8), resultFindBeginningBalance.ErrorMessage);
                     result.InnerResult = resultFindBeginningBalance;
@@ -817,7 +817,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 // 日次残高取得
                 BusinessEntityResult<List<BEDateZan>> businessResultBEDateZanList = BCFactory.Instance.CreateBCDateZan().Find(CreateDateZanConditionGetBalanceList(beCondition));
-                if (businessResultBEDateZanList.Status == BusinessStatus.Invalid)
+                if (businessResultBEDateZanList.Status == BusinessStatus.Error)
                 {
                     methodContext.SetConstraintError(businessResultBEDateZanList.ErrorCode.Substring(8), businessResultBEDateZanList.ErrorMessage);
                     result.InnerResult = businessResultBEDateZanList;
@@ -826,7 +826,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                 // 期首残高集計
                 resultFindBeginningBalance = CalcBeginningBalance(businessResultBEDateZanList.Target, beCondition.BeginningBalanceType, methodContext.Kmk, methodContext.Bu, emptyBuLockType, beCondition.IsOmit0Yen);
-                if (resultFindBeginningBalance.Status == BusinessStatus.Invalid)
+                if (resultFindBeginningBalance.Status == BusinessStatus.Error)
                 {
                     methodContext.SetConstraintError(resultFindBeginningBalance.ErrorCode.Substring(8), resultFindBeginningBalance.ErrorMessage);
                     result.InnerResult = resultFindBeginningBalance;
@@ -857,7 +857,7 @@ namespace TORMETO.Acc.BusinessComponent
             constraints.Add(new ExceptionConstraintConditionNotNull());                     // 引数チェック
             constraints.Add(new ExceptionConstraintConditionSpec());                        // 単項目チェック
             constraints.Add(new ExceptionConstraintGetBalanceListCondition());              // 引数のクラスに設定された値チェック
-            if ((result = methodContext.CheckConstraints<BusinessEntityWithLockResult<List<BEBeginningBalanceReport>>>(constraints)).Status == BusinessStatus.Invalid)
+            if ((result = methodContext.CheckConstraints<BusinessEntityWithLockResult<List<BEBeginningBalanceReport>>>(constraints)).Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -942,7 +942,7 @@ namespace TORMETO.Acc.BusinessComponent
                     break;
             }
 
-            if (result.Status == BusinessStatus.Invalid)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -975,7 +975,7 @@ namespace TORMETO.Acc.BusinessComponent
             BusinessEntityResult<List<BEBeginningBalanceReport>> result = new BusinessEntityResult<List<BEBeginningBalanceReport>>();
 
             BusinessEntityResult<BEComp> bizResultBEComp = BCFactory.Instance.CreateBCComp().Get(false);
-            if (bizResultBEComp.Status == BusinessStatus.Invalid)
+            if (bizResultBEComp.Status == BusinessStatus.Error)
             {
                 result.SetErrorInfo(bizResultBEComp.ErrorCode, bizResultBEComp.ErrorMessage);
                 return result;
@@ -988,7 +988,7 @@ namespace TORMETO.Acc.BusinessComponent
                     Pattern = bizResultBEComp.Target.DefaultKmkAttributePattern,
                     UseMode = true
                 });
-            if (bizResultBEKmkList.Status == BusinessStatus.Invalid)
+            if (bizResultBEKmkList.Status == BusinessStatus.Error)
             {
                 result.SetErrorInfo(bizResultBEKmkList.ErrorCode, bizResultBEKmkList.ErrorMessage);
                 return result;
@@ -1000,7 +1000,7 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     Pattern = bizResultBEComp.Target.DefaultKmkAttributePattern
                 });
-            if (bizResultBEKmkAttributeGroupList.Status == BusinessStatus.Invalid)
+            if (bizResultBEKmkAttributeGroupList.Status == BusinessStatus.Error)
             {
                 result.SetErrorInfo(bizResultBEKmkAttributeGroupList.ErrorCode, bizResultBEKmkAttributeGroupList.ErrorMessage);
                 return result;
@@ -1012,7 +1012,7 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     DataPattern = bizResultBEComp.Target.DefaultKmkAttributePattern
                 });
-            if (bizResultBETrialBalanceHeaderList.Status == BusinessStatus.Invalid)
+            if (bizResultBETrialBalanceHeaderList.Status == BusinessStatus.Error)
             {
                 result.SetErrorInfo(bizResultBETrialBalanceHeaderList.ErrorCode, bizResultBETrialBalanceHeaderList.ErrorMessage);
                 return result;
@@ -1025,7 +1025,7 @@ namespace TORMETO.Acc.BusinessComponent
                     TrialBalanceHeaderId = bizResultBETrialBalanceHeaderList.Target[0].Id,
                     PaperType = PaperType.Width8
                 });
-            if (bizResultBETrialBalanceLayoutList.Status == BusinessStatus.Invalid)
+            if (bizResultBETrialBalanceLayoutList.Status == BusinessStatus.Error)
             {
                 result.SetErrorInfo(bizResultBETrialBalanceLayoutList.ErrorCode, bizResultBETrialBalanceLayoutList.ErrorMessage);
                 return result;
@@ -1043,7 +1043,7 @@ namespace TORMETO.Acc.BusinessComponent
             };
 
             BusinessEntityResult<List<BETrialBalanceAxis>> bizResultBETrialBalanceAxis = BCFactory.Instance.CreateBCTrialBalanceInternal().GetAxis_Internal(bizResultBETrialBalanceAxisCondition);
-            if (bizResultBETrialBalanceAxis.Status == BusinessStatus.Invalid)
+            if (bizResultBETrialBalanceAxis.Status == BusinessStatus.Error)
             {
                 result.SetErrorInfo(bizResultBETrialBalanceAxis.ErrorCode, bizResultBETrialBalanceAxis.ErrorMessage);
                 return result;
@@ -1166,7 +1166,7 @@ namespace TORMETO.Acc.BusinessComponent
                     KmkId = beKmk.Id,
                     OrderBy = BEHojoCondition.OrderByType.Code
                 });
-            if (bizResultBEHojoSimpleList.Status == BusinessStatus.Invalid)
+            if (bizResultBEHojoSimpleList.Status == BusinessStatus.Error)
             {
                 result.SetErrorInfo(bizResultBEHojoSimpleList.ErrorCode, bizResultBEHojoSimpleList.ErrorMessage);
                 return result;
@@ -1318,7 +1318,7 @@ namespace TORMETO.Acc.BusinessComponent
                     throw AccExceptionFactory.CreateArgumentException("type");
             }
 
-            if (result.Status == BusinessStatus.Invalid)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -1342,7 +1342,7 @@ namespace TORMETO.Acc.BusinessComponent
                     UseMode = true,
                     OrderBy = BEKmkCondition.OrderByType.Code
                 });
-            if (bizResultBEKmkList.Status == BusinessStatus.Invalid)
+            if (bizResultBEKmkList.Status == BusinessStatus.Error)
             {
                 result.SetErrorInfo(bizResultBEKmkList.ErrorCode, bizResultBEKmkList.ErrorMessage);
                 result.InnerResult = bizResultBEKmkList;
@@ -1438,7 +1438,7 @@ namespace TORMETO.Acc.BusinessComponent
                     KmkId = beKmk.Id,
                     OrderBy = BEHojoCondition.OrderByType.Code
                 });
-            if (bizResultBEHojoSimpleList.Status == BusinessStatus.Invalid)
+            if (bizResultBEHojoSimpleList.Status == BusinessStatus.Error)
             {
                 result.SetErrorInfo(bizResultBEHojoSimpleList.ErrorCode, bizResultBEHojoSimpleList.ErrorMessage);
                 result.InnerResult = bizResultBEHojoSimpleList;
@@ -1599,7 +1599,7 @@ namespace TORMETO.Acc.BusinessComponent
                                                                                                     ExistHojo = true,
                                                                                                     ExistHojoOperator = WhereQueryOperator.Equal
                                                                                                 });
-            if (resultKmk.Status == BusinessStatus.Invalid)
+            if (resultKmk.Status == BusinessStatus.Error)
             {
                 methodContext.SetConstraintError(resultKmk.ErrorCode.Substring(8), resultKmk.ErrorMessage);
                 result.InnerResult = resultKmk;
@@ -1612,7 +1612,7 @@ namespace TORMETO.Acc.BusinessComponent
             if (buId > 0)
             {
                 methodContext.RetrieveBu(buId);
-                if (result.Status == BusinessStatus.Invalid)
+                if (result.Status == BusinessStatus.Error)
                 {
                     return result;
                 }
@@ -1628,7 +1628,7 @@ namespace TORMETO.Acc.BusinessComponent
                                                                                                                                      ForeignCurrencyId = foreignCurrencyId,
                                                                                                                                      Date = IntDate.Empty
                                                                                                                                  });
-                if (resultDateZanFCInfoList.Status == BusinessStatus.Invalid)
+                if (resultDateZanFCInfoList.Status == BusinessStatus.Error)
                 {
                     methodContext.SetConstraintError(resultDateZanFCInfoList.ErrorCode.Substring(8), resultDateZanFCInfoList.ErrorMessage);
                     result.InnerResult = resultDateZanFCInfoList;
@@ -1651,7 +1651,7 @@ namespace TORMETO.Acc.BusinessComponent
                                                                                                                         BuId = buId,
                                                                                                                         Date = IntDate.Empty
                                                                                                                     });
-                if (resultDateZanList.Status == BusinessStatus.Invalid)
+                if (resultDateZanList.Status == BusinessStatus.Error)
                 {
                     methodContext.SetConstraintError(resultDateZanList.ErrorCode.Substring(8), resultDateZanList.ErrorMessage);
                     result.InnerResult = resultDateZanList;
@@ -1839,7 +1839,7 @@ namespace TORMETO.Acc.BusinessComponent
             BCCommonFactory.Instance.CreateBCSyncProcess().Lock("DateZan");
 
             /*--- 制約チェック ---*/
-            if ((result = (AccBusinessResult)methodContext.CheckConstraints()).Status == BusinessStatus.Invalid)
+            if ((result = (AccBusinessResult)methodContext.CheckConstraints()).Status == BusinessStatus.Error)
             {
                 result.ExclusiveLockUser = methodContext.ExclusiveLockUser;
                 return result;
@@ -1848,7 +1848,7 @@ namespace TORMETO.Acc.BusinessComponent
             /*--- 一括消去 ---*/
             BEDateZanCondition condition = CreateBatchEraseCondition(type, buId);
             BusinessResult innerResult = BCFactory.Instance.CreateBCDateZanInternal().BatchErase_Internal(condition, false);
-            if (innerResult.Status == BusinessStatus.Invalid)
+            if (innerResult.Status == BusinessStatus.Error)
             {
                 // Here exactly three characters after the eight-character prefix are kept, e.g.
                 // "XXXXX701301..." gives "301". Any trailing characters are dropped, unlike the
@@ -1903,7 +1903,7 @@ namespace TORMETO.Acc.BusinessComponent
                             dateZanFCinfoCondition.ForeignCurrencyIdOperator = WhereQueryOperator.NotEqual;
                             BusinessResult innerResultFC = BCFactory.Instance.CreateBCDateZanFCInfoInternal().BatchErase_Internal(dateZanFCinfoCondition, false);
 
-                            if (innerResultFC.Status == BusinessStatus.Invalid)
+                            if (innerResultFC.Status == BusinessStatus.Error)
                             {
                                 methodContext.SetConstraintError(innerResultFC.ErrorCode.Substring(8), innerResultFC.ErrorMessage);
                                 result.InnerResult = innerResultFC;
@@ -2017,7 +2017,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.Constraints.Add(new ConstraintCollectionDrCrMode());
             methodContext.Constraints.Add(new ConstraintCollectionKmkAttributePL());
             methodContext.Constraints.Add(new ConstraintCollectionBeginningBalanceRefKmkHojo());
-            if (methodContext.CheckConstraints().Status == BusinessStatus.Invalid)
+            if (methodContext.CheckConstraints().Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -2025,7 +2025,7 @@ namespace TORMETO.Acc.BusinessComponent
             /*--- 一括作成 ---*/
             List<BEDateZan> beDateZanList = beBeginningBalanceList.ConvertAll<BEDateZan>(delegate(BEBeginningBalance target) { return MargeToDateZan(new BEDateZan(), target); });
             BusinessEntityResult<List<BEDateZan>> resultDateZan = BCFactory.Instance.CreateBCDateZanInternal().Create_Internal(beDateZanList);
-            if (resultDateZan.Status == BusinessStatus.Invalid)
+            if (resultDateZan.Status == BusinessStatus.Error)
             {
                 methodContext.SetConstraintError(resultDateZan.ErrorCode.Substring(8), resultDateZan.ErrorMessage);
                 return result;
@@ -2093,7 +2093,7 @@ namespace TORMETO.Acc.BusinessComponent
             beCondition.OrderByDirection = true;
 
             BusinessEntityResult<List<BEDateZan>> businessResult = BCFactory.Instance.CreateBCDateZan().Find(beCondition);
-            if (businessResult.Status == BusinessStatus.Invalid)
+            if (businessResult.Status == BusinessStatus.Error)
             {
                 methodContext.SetConstraintError(businessResult.ErrorCode.Substring(8), businessResult.ErrorMessage);
                 result.InnerResult = businessResult;
@@ -2172,7 +2172,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.Constraints.Add(new ConstraintBuPatternConsistency());
             methodContext.Constraints.Add(new ConstraintSameTransferSourceAndDestination());
             methodContext.Constraints.Add(new ConstraintRefToTransfer());
-            if (methodContext.CheckConstraints().Status == BusinessStatus.Invalid)
+            if (methodContext.CheckConstraints().Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -2181,7 +2181,7 @@ namespace TORMETO.Acc.BusinessComponent
             result = methodContext.CalcTransferSimulation();
 
             /*--- 終了 ---*/
-            if (result.Status == BusinessStatus.Valid)
+            if (result.Status == BusinessStatus.Completed)
             {
                 result.ExclusiveRecord = methodContext.ExclusiveRecord;
             }
@@ -2210,7 +2210,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.Constraints.Add(new ConstraintBuPatternConsistency());
             methodContext.Constraints.Add(new ConstraintSameTransferSourceAndDestination());
             methodContext.Constraints.Add(new ConstraintRefToTransfer());
-            if (methodContext.CheckConstraints().Status == BusinessStatus.Invalid)
+            if (methodContext.CheckConstraints().Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -2349,7 +2349,7 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     bcContext.Target = target;
 
-                    return bcContext.CheckConstraint(constraint).Status == BusinessStatus.Invalid;
+                    return bcContext.CheckConstraint(constraint).Status == BusinessStatus.Error;
                 });
 
                 // Target is reset so later constraints do not see the last list item as the single
@@ -2401,7 +2401,7 @@ namespace TORMETO.Acc.BusinessComponent
                     // account instead of reusing the previous one.
                     bcContext.Kmk = null;
 
-                    return bcContext.CheckConstraint(constraint).Status == BusinessStatus.Invalid;
+                    return bcContext.CheckConstraint(constraint).Status == BusinessStatus.Error;
                 });
 
                 bcContext.Target = null;
@@ -2454,7 +2454,7 @@ namespace TORMETO.Acc.BusinessComponent
                     // Same reset for the P/L check.
                     bcContext.Kmk = null;
 
-                    return bcContext.CheckConstraint(constraint).Status == BusinessStatus.Invalid;
+                    return bcContext.CheckConstraint(constraint).Status == BusinessStatus.Error;
                 });
 
                 bcContext.Target = null;
@@ -2855,7 +2855,7 @@ namespace TORMETO.Acc.BusinessComponent
             private void ConstraintRefToHojo()
             {
                 BusinessEntityResult<List<BEHojoSimple>> resultHojo = BCFactory.Instance.CreateBCHojo().GetCommonHojoSimpleList(m_Condition.SourceId, 0);
-                if (resultHojo.Status == BusinessStatus.Invalid)
+                if (resultHojo.Status == BusinessStatus.Error)
                 {
                     m_BcContext.SetConstraintError(resultHojo.ErrorCode.Substring(8), resultHojo.ErrorMessage);
                     return;
@@ -2871,7 +2871,7 @@ namespace TORMETO.Acc.BusinessComponent
                 m_BcContext.SourceHojoList = resultHojo.Target;
 
                 resultHojo = BCFactory.Instance.CreateBCHojo().GetCommonHojoSimpleList(m_Condition.DestinationId, 0);
-                if (resultHojo.Status == BusinessStatus.Invalid)
+                if (resultHojo.Status == BusinessStatus.Error)
                 {
                     m_BcContext.SetConstraintError(resultHojo.ErrorCode.Substring(8), resultHojo.ErrorMessage);
                     return;

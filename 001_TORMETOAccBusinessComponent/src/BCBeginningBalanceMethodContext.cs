@@ -168,7 +168,7 @@ namespace TORMETO.Acc.BusinessComponent
             var beDateZanResults = BCFactory.Instance.CreateBCDateZan().Find(dateZanCondition);
             // A constraint status and an empty result both come back as false, so callers cannot
             // tell them apart. ModifyTargetSource then keeps whatever value it held before.
-            if (beDateZanResults.Status == BusinessStatus.Constraint
+            if (beDateZanResults.Status == BusinessStatus.Error
                 || beDateZanResults.Target.Count == 0)
             {
                 return false;
@@ -211,7 +211,7 @@ namespace TORMETO.Acc.BusinessComponent
             dateZanFCInfoCondition.DateOperator = WhereQueryOperator.Equal;
 
             var beDateZanFCInfoResults = BCFactory.Instance.CreateBCDateZanFCInfo().Find(dateZanFCInfoCondition);
-            if (beDateZanFCInfoResults.Status == BusinessStatus.Constraint
+            if (beDateZanFCInfoResults.Status == BusinessStatus.Error
                 || beDateZanFCInfoResults.Target.Count == 0)
             {
                 return false;
@@ -312,7 +312,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                 // Anything other than exactly one hit, whether zero or duplicates, counts as not
                 // found.
-                if (beResult.Status == BusinessStatus.Constraint || beResult.Target.Count != 1)
+                if (beResult.Status == BusinessStatus.Error || beResult.Target.Count != 1)
                 {
                     kmk = null;
                 }
@@ -378,7 +378,7 @@ namespace TORMETO.Acc.BusinessComponent
             BusinessEntityResult<List<BEKmk>> beResult = BCFactory.Instance.CreateBCKmk().Find(beKmkCondition);
 
             // 取得に失敗したらエラー
-            if (beResult.Status == BusinessStatus.Constraint)
+            if (beResult.Status == BusinessStatus.Error)
             {
                 // Characters 8 to 10 of the inner error code are reused as this context's error
                 // code. A code shorter than 11 characters would throw here.
@@ -430,7 +430,7 @@ namespace TORMETO.Acc.BusinessComponent
             BusinessEntityResult<List<BEKmk>> beResult = BCFactory.Instance.CreateBCKmk().Find(condition);
 
             // 取得に失敗したらエラー
-            if (beResult.Status == BusinessStatus.Constraint)
+            if (beResult.Status == BusinessStatus.Error)
             {
                 this.SetConstraintError(beResult.ErrorCode.Substring(8, 3), beResult.ErrorMessage);
                 this.BusinessResult.InnerResult = beResult;
@@ -483,7 +483,7 @@ namespace TORMETO.Acc.BusinessComponent
                 BusinessEntityResult<List<BEHojoSimple>> beResult = BCFactory.Instance.CreateBCHojo().FindSimple(new BEHojoCondition { Id = hojoId });
                 // A missing sub-account and an ambiguous result with several hits are both
                 // reported as nonexistent.
-                if (beResult.Status == BusinessStatus.Constraint || beResult.Target.Count != 1)
+                if (beResult.Status == BusinessStatus.Error || beResult.Target.Count != 1)
                 {
                     hojo = null;
                 }
@@ -531,7 +531,7 @@ namespace TORMETO.Acc.BusinessComponent
             BusinessEntityResult<List<BEHojoSimple>> beResult = BCFactory.Instance.CreateBCHojo().FindSimple(null);
 
             // 取得に失敗したらエラー
-            if (beResult.Status == BusinessStatus.Constraint)
+            if (beResult.Status == BusinessStatus.Error)
             {
                 this.SetConstraintError(beResult.ErrorCode.Substring(8, 3), beResult.ErrorMessage);
                 this.BusinessResult.InnerResult = beResult;
@@ -570,7 +570,7 @@ namespace TORMETO.Acc.BusinessComponent
             BusinessEntityResult<List<BEHojoSimple>> beResult = BCFactory.Instance.CreateBCHojo().FindSimple(condition);
 
             // 取得に失敗したらエラー
-            if (beResult.Status == BusinessStatus.Constraint)
+            if (beResult.Status == BusinessStatus.Error)
             {
                 this.SetConstraintError(beResult.ErrorCode.Substring(8, 3), beResult.ErrorMessage);
                 this.BusinessResult.InnerResult = beResult;
@@ -624,7 +624,7 @@ namespace TORMETO.Acc.BusinessComponent
             beResult = BCFactory.Instance.CreateBCBu().Find(new BEBuCondition { Id = buId });
 
             // 1件も取得できない場合はエラーとする
-            if (beResult.Status == BusinessStatus.Constraint || beResult.Target.Count != 1)
+            if (beResult.Status == BusinessStatus.Error || beResult.Target.Count != 1)
             {
                 // 存在しない参照先マスタです。
                 string message = ErrorMessageConstraint.GetNotExistRefMasterMessage1("期首残高", "部門");
@@ -664,7 +664,7 @@ namespace TORMETO.Acc.BusinessComponent
                 BCFactory.Instance.CreateBCBu().Find(new BEBuCondition { IdCollection = idList, IdOperator = WhereQueryOperator.In });
 
             // 取得に失敗したらエラー
-            if (beResult.Status == BusinessStatus.Constraint)
+            if (beResult.Status == BusinessStatus.Error)
             {
                 this.SetConstraintError(beResult.ErrorCode.Substring(8, 3), beResult.ErrorMessage);
                 this.BusinessResult.InnerResult = beResult;
@@ -721,7 +721,7 @@ namespace TORMETO.Acc.BusinessComponent
             beResult = BCFactory.Instance.CreateBCForeignCurrency().Find(foreigncondition);
 
             // 1件も取得できない場合はエラーとする
-            if (beResult.Status == BusinessStatus.Constraint || beResult.Target.Count != 1)
+            if (beResult.Status == BusinessStatus.Error || beResult.Target.Count != 1)
             {
                 // 存在しない参照先マスタです。
                 string message = ErrorMessageConstraint.GetNotExistRefMasterMessage1("期首残高", "外貨");
@@ -757,7 +757,7 @@ namespace TORMETO.Acc.BusinessComponent
                 BCFactory.Instance.CreateBCForeignCurrency().Find(new BEForeignCurrencyCondition { IdCollection = idList, IdOperator = WhereQueryOperator.In });
 
             // 取得に失敗したらエラー
-            if (beResult.Status == BusinessStatus.Constraint)
+            if (beResult.Status == BusinessStatus.Error)
             {
                 this.SetConstraintError(beResult.ErrorCode.Substring(8, 3), beResult.ErrorMessage);
                 this.BusinessResult.InnerResult = beResult;
@@ -783,7 +783,7 @@ namespace TORMETO.Acc.BusinessComponent
         {
             // グローバルキャッシュを更新
             var syncCacheResult = BCFactory.Instance.CreateBCComp().SyncCache();
-            if (syncCacheResult.Status == BusinessStatus.Constraint)
+            if (syncCacheResult.Status == BusinessStatus.Error)
             {
                 this.SetConstraintError(syncCacheResult.ErrorCode.Substring(8, 3), syncCacheResult.ErrorMessage);
                 this.BusinessResult.InnerResult = syncCacheResult;
@@ -793,7 +793,7 @@ namespace TORMETO.Acc.BusinessComponent
             // 結果取得
             var isFCManageResult = BCFactory.Instance.CreateBCComp().GetFCManageState();
             // FCManageState is left unchanged when either step fails.
-            if (isFCManageResult.Status == BusinessStatus.Constraint)
+            if (isFCManageResult.Status == BusinessStatus.Error)
             {
                 this.SetConstraintError(isFCManageResult.ErrorCode.Substring(8, 3), isFCManageResult.ErrorMessage);
                 this.BusinessResult.InnerResult = isFCManageResult;
@@ -947,7 +947,7 @@ namespace TORMETO.Acc.BusinessComponent
             // 外貨管理の勘定科目・補助科目情報を取得する
             BusinessEntityResult<List<BEFCManageKmkHojo>> beResult = 
                 BCFactory.Instance.CreateBCFCManageKmkHojo().Find(null);
-            if (beResult.Status == BusinessStatus.Constraint)
+            if (beResult.Status == BusinessStatus.Error)
             {
                 this.SetConstraintError(beResult.ErrorCode.Substring(8, 3), beResult.ErrorMessage);
                 this.BusinessResult.InnerResult = beResult;
@@ -986,7 +986,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             BusinessResult result = BCFactory.Instance.CreateBCDateZanFCInfoInternal().BatchErase_Internal(condition, false);
             // エラーの場合は返却する
-            if (result.Status == BusinessStatus.Constraint)
+            if (result.Status == BusinessStatus.Error)
             {
                 this.SetAccConstraintError(result);
                 // The context's own result is returned in both branches. It must be a
@@ -1047,7 +1047,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 更新対象を取得
             BusinessEntityResult<List<BEDateZanFCInfo>> result = FindRelationFCZan(beginningBalance);
-            if (result.Status == BusinessStatus.Constraint)
+            if (result.Status == BusinessStatus.Error)
             {
                 this.SetAccConstraintError(result);
                 return (BusinessEntityResult<BEBeginningBalance>)this.BusinessResult;
@@ -1066,7 +1066,7 @@ namespace TORMETO.Acc.BusinessComponent
                 BCFactory.Instance.CreateBCDateZanFCInfoInternal().Modify_Internal(convertedFCZan);
             // Update errors are copied into the context's result, which is then returned either
             // way.
-            if (updateResult.Status == BusinessStatus.Constraint)
+            if (updateResult.Status == BusinessStatus.Error)
             {
                 this.SetAccConstraintError(updateResult);
                 return (BusinessEntityResult<BEBeginningBalance>)this.BusinessResult;

@@ -817,7 +817,7 @@ namespace TORMETO.Acc.BusinessComponent
                 result.ErrorLevel = buBeResult.ErrorLevel;
                 result.ErrorCode = buBeResult.ErrorCode;
 
-                if (buBeResult.Status == BusinessStatus.Normal)
+                if (buBeResult.Status == BusinessStatus.Completed)
                 {
                     CreateHojoIdList();
                 }

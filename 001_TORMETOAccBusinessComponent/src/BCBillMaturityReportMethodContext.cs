@@ -110,7 +110,7 @@ namespace TORMETO.Acc.BusinessComponent
                                     UserId = TORMETO.BaseFramework.CallContextAccessor.GetBPContext().LogOnUserId
                                 });
             //処理が失敗した場合
-            if (areaUserResult.Status == BusinessStatus.Failure)
+            if (areaUserResult.Status == BusinessStatus.Error)
             {
                 this.SetAccConstraintError(areaUserResult);
                 return false;
@@ -198,7 +198,7 @@ namespace TORMETO.Acc.BusinessComponent
             // Comp must already be loaded, for example by RetrievePreviousDataArea, because its
             // PreviousAreaName is read directly here.
             var previousAreaUserResult = BCFactory.Instance.CreateBCAreaUser().IsAreaUser(this.Comp.PreviousAreaName);
-            if (previousAreaUserResult.Status == BusinessStatus.Failure)
+            if (previousAreaUserResult.Status == BusinessStatus.Error)
             {
                 this.SetAccConstraintError(previousAreaUserResult);
                 return false;
@@ -239,7 +239,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // Only the overall status is reported here. The individual errors are recorded on the
             // context by the constraints.
-            if (this.CheckConstraints(constraintList).Status == BusinessStatus.Failure)
+            if (this.CheckConstraints(constraintList).Status == BusinessStatus.Error)
             {
                 return false;
             }

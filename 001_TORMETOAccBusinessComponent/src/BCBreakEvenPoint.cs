@@ -145,7 +145,7 @@ namespace TORMETO.Acc.BusinessComponent
             entityResult = methodContext.CheckConstraints();
 
             // チェックNG
-            if (entityResult.Status == BusinessStatus.ExceptionError)
+            if (entityResult.Status == BusinessStatus.Error)
             {
                 return entityResult;
             }
@@ -163,7 +163,7 @@ namespace TORMETO.Acc.BusinessComponent
                 TORMETO.Acc.BusinessEntity.BEPastCompTermCondition condition = new BEPastCompTermCondition();
                 condition.YearBefore = YearBefore.OneYearAgo;
                 var pastCompTermResultEntity = BCFactory.Instance.CreateBCPastCompTerm().Find(condition);
-                if (pastCompTermResultEntity.Status == BusinessStatus.ExceptionError)
+                if (pastCompTermResultEntity.Status == BusinessStatus.Error)
                 {
                     entityResult.SetErrorInfo(pastCompTermResultEntity.ErrorCode.Substring(8), pastCompTermResultEntity.ErrorMessage);
                     entityResult.InnerResult = pastCompTermResultEntity;
@@ -280,7 +280,7 @@ namespace TORMETO.Acc.BusinessComponent
             entityResult = methodContext.CheckConstraints();
 
             // チェックNG
-            if (entityResult.Status == BusinessStatus.ExceptionError)
+            if (entityResult.Status == BusinessStatus.Error)
             {
                 return entityResult;
             }
@@ -309,7 +309,7 @@ namespace TORMETO.Acc.BusinessComponent
                 TORMETO.Acc.BusinessEntity.BEPastCompTermCondition pastCompTermCondition = new BEPastCompTermCondition();
                 pastCompTermCondition.YearBefore = YearBefore.OneYearAgo;
                 var pastCompTermResultEntity = BCFactory.Instance.CreateBCPastCompTerm().Find(pastCompTermCondition);
-                if (pastCompTermResultEntity.Status == BusinessStatus.ExceptionError)
+                if (pastCompTermResultEntity.Status == BusinessStatus.Error)
                 {
                     entityResult.SetErrorInfo(pastCompTermResultEntity.ErrorCode.Substring(8), pastCompTermResultEntity.ErrorMessage);
                     entityResult.InnerResult = pastCompTermResultEntity;
@@ -1522,7 +1522,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             var result = BCFactory.Instance.CreateBCZanCalcInternal().IsExist_Internal(beZanCondition, beXComp.Comp);
-            if (result.Status == BusinessStatus.ExceptionError || !result.BusinessValue)
+            if (result.Status == BusinessStatus.Error || !result.BusinessValue)
             {
                 return false;
             }
@@ -1569,7 +1569,7 @@ namespace TORMETO.Acc.BusinessComponent
                     beBudgetCondition.BuIdCollection.AddRange(buIdList.GetRange(rangePos, rangeCount));
                     beBudgetCondition.BuIdOperator = WhereQueryOperator.In;
                     var result = BCFactory.Instance.CreateBCBudget().GetCount(beBudgetCondition);
-                    if (result.Status == BusinessStatus.ExceptionError)
+                    if (result.Status == BusinessStatus.Error)
                     {
                         return false;
                     }
@@ -1584,7 +1584,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 beBudgetCondition.BuIdOperator = WhereQueryOperator.None;
                 var result = BCFactory.Instance.CreateBCBudget().GetCount(beBudgetCondition);
-                if (result.Status == BusinessStatus.ExceptionError)
+                if (result.Status == BusinessStatus.Error)
                 {
                     return false;
                 }

@@ -2460,7 +2460,7 @@ namespace TORMETO.Acc.BusinessComponent
                 BIExclusiveRecordResult bIExclusiveRecordResult = BCCommonFactory.Instance.CreateBCExclusiveRecord().BatchLock(searchName, lockKeyList.ToList());
                 // Anything other than a normal status with IsLocked is reported as a lock held by
                 // the user of the first conflicting record.
-                if (bIExclusiveRecordResult.Status == BusinessStatus.Normal && bIExclusiveRecordResult.IsLocked == true)
+                if (bIExclusiveRecordResult.Status == BusinessStatus.Completed && bIExclusiveRecordResult.IsLocked == true)
                 {
                     bcMethodContext.ExcusiveRecordList = bIExclusiveRecordResult.LockedRecords;
                     return;

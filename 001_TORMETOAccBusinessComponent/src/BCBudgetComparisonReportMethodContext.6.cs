@@ -25,7 +25,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             #region 予算比較表計算結果取得
             BIBudgetComparisonReportResult budgetComparisonResult = CalcBudgetComparisonReport(sheetTypeFlags, XComp);
-            if (budgetComparisonResult.Status == BusinessStatus.Internal)
+            if (budgetComparisonResult.Status == BusinessStatus.Error)
             {
                 return new BudgetAnalysisReportCreator(budgetComparisonResult);
             }
@@ -78,7 +78,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             #region 集計残高
             BusinessEntityResult<List<BEZanCalc>> totalZanCalcListBudgetAnalysis = GetKmkTotalZanCalcListBudgetAnalysis(tmpCondition, XComp);
-            if (totalZanCalcListBudgetAnalysis.Status == BusinessStatus.Internal)
+            if (totalZanCalcListBudgetAnalysis.Status == BusinessStatus.Error)
             {
                 return new BudgetAnalysisReportCreator(totalZanCalcListBudgetAnalysis);
             }
@@ -90,7 +90,7 @@ namespace TORMETO.Acc.BusinessComponent
                 XComp,
                 pastCompTerm
             );
-            if (totalPrevZanCalcListBudgetAnalysis.Status == BusinessStatus.Internal)
+            if (totalPrevZanCalcListBudgetAnalysis.Status == BusinessStatus.Error)
             {
                 return new BudgetAnalysisReportCreator(totalPrevZanCalcListBudgetAnalysis);
             }
@@ -112,7 +112,7 @@ namespace TORMETO.Acc.BusinessComponent
                     XComp,
                     pastCompTerm
                 );
-                if (budgetAnalysisPredictionPrevKmkTotalZanCalcList.Status == BusinessStatus.Internal)
+                if (budgetAnalysisPredictionPrevKmkTotalZanCalcList.Status == BusinessStatus.Error)
                 {
                     return new BudgetAnalysisReportCreator(budgetAnalysisPredictionPrevKmkTotalZanCalcList);
                 }
@@ -171,7 +171,7 @@ namespace TORMETO.Acc.BusinessComponent
                                                                                                                 originalCondition.BudgetAnalysisType == BudgetAnalysisType.Scope,
                                                                                                                 true,
                                                                                                                 true);
-            if (budgetComparisonReportResult.Status == BusinessStatus.Internal)
+            if (budgetComparisonReportResult.Status == BusinessStatus.Error)
             {
                 // Only a three-character slice of the inner error code is copied into this
                 // context's result, and the full inner result is kept as InnerResult.
@@ -447,7 +447,7 @@ namespace TORMETO.Acc.BusinessComponent
         public BusinessEntityResult<List<BEOutputCandidate>> FindOutputCandidateBudgetAnalysisReport(BuOutputCondition buOutputCondition)
         {
             BusinessResult syncResult = SyncCacheMasterBudgetAnalysisReport();
-            if (syncResult.Status == BusinessStatus.Internal)
+            if (syncResult.Status == BusinessStatus.Error)
             {
                 this.SetAccConstraintError(syncResult);
                 // The error is copied into this context's BusinessResult, which is then returned
@@ -458,20 +458,20 @@ namespace TORMETO.Acc.BusinessComponent
 
             // The constraints check that the condition and the output condition are present and
             // that the budget analysis condition is valid. Nothing is queried when they fail.
-            if (ValidateConstraintsFindOutputCandidateBudgetAnalysisReport(buOutputCondition).Status == BusinessStatus.Internal)
+            if (ValidateConstraintsFindOutputCandidateBudgetAnalysisReport(buOutputCondition).Status == BusinessStatus.Error)
             {
                 return (BusinessEntityResult<List<BEOutputCandidate>>)(object)BusinessResult;
             }
 
             var masterContainer = GetBudgetAnalysisFindOutputCandidateRelationMasterContainer(buOutputCondition);
-            if (masterContainer.BusinessResult.Status == BusinessStatus.Internal)
+            if (masterContainer.BusinessResult.Status == BusinessStatus.Error)
             {
                 this.SetAccConstraintError(masterContainer.BusinessResult);
                 return (BusinessEntityResult<List<BEOutputCandidate>>)(object)BusinessResult;
             }
 
             var businessEntityResult = GetBudgetAnalysisOutputCandidateList(masterContainer, buOutputCondition);
-            if (businessEntityResult.Status == BusinessStatus.Internal)
+            if (businessEntityResult.Status == BusinessStatus.Error)
             {
                 this.SetAccConstraintError(businessEntityResult);
             }
@@ -555,7 +555,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // The original SelectType is passed on because ExistsBudget relies on it to drop
                 // the department filter.
                 var requiresOutputsResult = RequiresOutputs(masterContainer, item, buOutputCondition.SelectType);
-                if (requiresOutputsResult.Status == BusinessStatus.Internal)
+                if (requiresOutputsResult.Status == BusinessStatus.Error)
                 {
                     // The first failing department stops the whole search. Candidates found before
                     // it are still in Target, but the status is an error.
@@ -646,7 +646,7 @@ namespace TORMETO.Acc.BusinessComponent
 
         private bool RequiresStopComfirm(BusinessBoolResult result)
         {
-            if (result.Status == BusinessStatus.Internal)
+            if (result.Status == BusinessStatus.Error)
             {
                 return true;
             }
@@ -668,7 +668,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 #region 予算伝票取得
                 BusinessIntResult tmpObject = BCFactory.Instance.CreateBCBudget().GetCount(CreateBudgetCondition(condition, selectType, buIds));
-                if (tmpObject.Status == BusinessStatus.Internal)
+                if (tmpObject.Status == BusinessStatus.Error)
                 {
                     businessBoolResult.SetErrorInfo(tmpObject.ErrorCode, tmpObject.ErrorMessage);
                     return businessBoolResult;

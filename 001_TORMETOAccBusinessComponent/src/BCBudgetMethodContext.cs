@@ -160,7 +160,7 @@ namespace TORMETO.Acc.BusinessComponent
                 this.LockResultList.Add(lockResult);
 
                 // 排他制御エラー時に処理中断する
-                if (lockResult.Status == BusinessStatus.Valid && lockResult.IsLocked)
+                if (lockResult.Status == BusinessStatus.Completed && lockResult.IsLocked)
                 {
                     return false;
                 }
@@ -176,7 +176,7 @@ namespace TORMETO.Acc.BusinessComponent
         {
             this.LockResultList.ForEach(delegate(BIExclusiveRecordResult lockResult)
             {
-                if (lockResult == null || lockResult.Status == BusinessStatus.Invalid)
+                if (lockResult == null || lockResult.Status == BusinessStatus.Error)
                 {
                     return;
                 }
@@ -374,7 +374,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             BusinessEntityResult<BEXComp> result = BCFactory.Instance.CreateBPXComp().GetCache();
-            if (result.Status == BusinessStatus.Invalid)
+            if (result.Status == BusinessStatus.Error)
             {
                 // Characters 8 to 10 of the inner error code are taken as this context's
                 // constraint code. A code shorter than 11 characters would make Substring throw.
@@ -410,7 +410,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             var businessEntityResult = BCFactory.Instance.CreateBCBu().GetCommonBu();
-            if (businessEntityResult.Status == BusinessStatus.Invalid
+            if (businessEntityResult.Status == BusinessStatus.Error
                 || businessEntityResult.Target == null)
             {
                 this.SetConstraintError(businessEntityResult.ErrorCode.Substring(8, 3), businessEntityResult.ErrorMessage);
@@ -446,7 +446,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             BusinessEntityResult<List<BEBu>> result = BCFactory.Instance.CreateBCBu().Find(null);
             // An empty department list is treated as a failure, the same as an invalid status.
-            if (result.Status == BusinessStatus.Invalid
+            if (result.Status == BusinessStatus.Error
                 || result.Target.Count == 0)
             {
                 this.SetConstraintError(result.ErrorCode.Substring(8, 3), result.ErrorMessage);
@@ -530,7 +530,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // Exactly one department must match; zero or several matches are both reported as not
             // existing.
-            if (businessEntityResult.Status == BusinessStatus.Invalid
+            if (businessEntityResult.Status == BusinessStatus.Error
                 || businessEntityResult.Target.Count != 1)
             {
                 // 部門参照（buId）で存在しません。
@@ -609,7 +609,7 @@ namespace TORMETO.Acc.BusinessComponent
                 condition.Pattern = Comp.DefaultKmkAttributePattern;
                 BusinessEntityResult<List<BEKmk>> kmkResult
                     = BCFactory.Instance.CreateBCKmk().Find(condition);
-                if (kmkResult.Status == BusinessStatus.Invalid
+                if (kmkResult.Status == BusinessStatus.Error
                     || kmkResult.Target.Count != 1)
                 {
                     kmkEntity = null;
@@ -662,7 +662,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             BusinessEntityResult<List<BEKmk>> kmkResult
                 = BCFactory.Instance.CreateBCKmk().Find(condition);
-            if (kmkResult.Status == BusinessStatus.Invalid)
+            if (kmkResult.Status == BusinessStatus.Error)
             {
                 this.SetConstraintError(kmkResult.ErrorCode.Substring(8, 3), kmkResult.ErrorMessage);
                 this.BusinessResult.InnerResult = kmkResult;
@@ -708,7 +708,7 @@ namespace TORMETO.Acc.BusinessComponent
                 condition.Pattern = Comp.DefaultKmkAttributePattern;
                 BusinessEntityResult<List<BEKmk>> kmkResult
                     = BCFactory.Instance.CreateBCKmk().Find(condition);
-                if (kmkResult.Status == BusinessStatus.Invalid)
+                if (kmkResult.Status == BusinessStatus.Error)
                 {
                     this.SetConstraintError(kmkResult.ErrorCode.Substring(8, 3), kmkResult.ErrorMessage);
                     this.BusinessResult.InnerResult = kmkResult;
@@ -758,7 +758,7 @@ namespace TORMETO.Acc.BusinessComponent
                 condition.Id = buId;
                 BusinessEntityResult<List<BEBu>> result
                     = BCFactory.Instance.CreateBCBu().Find(condition);
-                if (result.Status == BusinessStatus.Invalid)
+                if (result.Status == BusinessStatus.Error)
                 {
                     this.SetConstraintError(result.ErrorCode.Substring(8, 3), result.ErrorMessage);
                     this.BusinessResult.InnerResult = result;
@@ -803,7 +803,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             BusinessEntityResult<List<BEBudgetClass>> result = BCFactory.Instance.CreateBCBudgetClass().Find(new BEBudgetClassCondition() { BudgetType = budgetType });
-            if (result.Status == BusinessStatus.Invalid)
+            if (result.Status == BusinessStatus.Error)
             {
                 this.SetConstraintError(result.ErrorCode.Substring(8, 3), result.ErrorMessage);
                 this.BusinessResult.InnerResult = result;

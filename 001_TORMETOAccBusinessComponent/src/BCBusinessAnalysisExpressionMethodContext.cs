@@ -246,7 +246,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // Only SystemError counts as failure; any other status stores bRes.Target as the
             // account list, even when it is empty.
-            if (bRes.Status == BusinessStatus.SystemError)
+            if (bRes.Status == BusinessStatus.Error)
             {
                 base.SetConstraintError(bRes.ErrorCode, bRes.ErrorMessage);
                 return false;
@@ -283,7 +283,7 @@ namespace TORMETO.Acc.BusinessComponent
             BusinessEntityResult<List<BETrialBalanceHeader>> headerBResult
                             = BCFactory.Instance.CreateBCTrialBalancePattern().Find(condition);
 
-            if (headerBResult.Status == BusinessStatus.SystemError)
+            if (headerBResult.Status == BusinessStatus.Error)
             {
                 // Only three characters from offset 8 of the inner error code are kept, so that
                 // code must be at least 11 characters long.
@@ -304,7 +304,7 @@ namespace TORMETO.Acc.BusinessComponent
             BusinessEntityResult<List<BETrialBalanceLayout>> bRes
                             = BCFactory.Instance.CreateBCTrialBalancePattern().FindLayout(layoutCondition);
 
-            if (bRes.Status == BusinessStatus.SystemError)
+            if (bRes.Status == BusinessStatus.Error)
             {
                 base.SetConstraintError(bRes.ErrorCode.Substring(8, 3), bRes.ErrorMessage);
                 base.BusinessResult.InnerResult = bRes;

@@ -204,7 +204,7 @@ namespace TORMETO.Acc.BusinessComponent
             //科目を抽出
             BusinessEntityResult<List<BEKmk>> kmkResult = BCFactory.Instance.CreateBCKmk().Find(beKmkCondition);
             //科目を区分属性グループ順、コード順に並び変える
-            if (kmkResult.Status == BusinessStatus.Success)
+            if (kmkResult.Status == BusinessStatus.Completed)
             {
                 // Sorting by group first keeps accounts of the same group next to each other.
                 // CalcOutput relies on this order to place its subtotal rows.
@@ -575,7 +575,7 @@ namespace TORMETO.Acc.BusinessComponent
                 BusinessBoolResult hasOutputKmkResult = (BCFactory.Instance.CreateBCZanCalcInternal()).IsExist_Internal(zanCondition, comp);
                 // A failed existence check is treated the same as "no data": that department is
                 // left out and no error is reported.
-                if (hasOutputKmkResult.Status == BusinessStatus.Success && hasOutputKmkResult.BusinessValue)
+                if (hasOutputKmkResult.Status == BusinessStatus.Completed && hasOutputKmkResult.BusinessValue)
                 {
                     outputCanditates.Add(new BEOutputCandidate { Bu = buCondition });
                 }

@@ -927,7 +927,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // Starting from false means any non-success status from the lock query is treated
                 // as "not locked", so the edit is refused rather than allowed through.
                 bool result = false; // 例外時モグリを防ぐため、falseを初期値とする
-                if (businessResult.Status == BusinessStatus.Success)
+                if (businessResult.Status == BusinessStatus.Completed)
                 {
                     result = businessResult.BusinessValue;
                 }

@@ -89,7 +89,7 @@ namespace TORMETO.Acc.BusinessComponent
             BusinessEntityResult<List<BECashFlowHeader>> res = new BCCashFlowPattern().Find(null);
             // On failure the error is copied onto this context's result and the list stays null,
             // so a later call retries the fetch.
-            if (res.Status == BusinessStatus.FALT)
+            if (res.Status == BusinessStatus.Error)
             {
                 base.SetConstraintError(res.ErrorCode, res.ErrorMessage);
                 return false;
@@ -110,7 +110,7 @@ namespace TORMETO.Acc.BusinessComponent
                 return true;
             }
             BusinessEntityResult<List<BECashFlowLayout>> res = new BCCashFlowPattern().FindLayout(null);
-            if (res.Status == BusinessStatus.FALT)
+            if (res.Status == BusinessStatus.Error)
             {
                 base.SetConstraintError(res.ErrorCode, res.ErrorMessage);
                 return false;
@@ -130,7 +130,7 @@ namespace TORMETO.Acc.BusinessComponent
             BusinessEntityResult<List<BECashFlowEdit>> res =
                 BCFactory.Instance.CreateBCCashFlowPatternInternal()
                 .FindEdit_Internal(null);
-            if (res.Status == BusinessStatus.FALT)
+            if (res.Status == BusinessStatus.Error)
             {
                 base.SetConstraintError(res.ErrorCode, res.ErrorMessage);
                 return false;

@@ -204,7 +204,7 @@ namespace TORMETO.Acc.BusinessComponent
                             .CompleteCreation(context.UpdateDataArea.Name);
                         // The created area is returned only while the result still holds Success;
                         // an error set earlier is kept instead.
-                        if (result.Status == BusinessStatus.Success)
+                        if (result.Status == BusinessStatus.Completed)
                         {
                             result.Target = result1.Target;
                         }

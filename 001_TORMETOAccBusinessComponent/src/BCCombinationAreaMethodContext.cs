@@ -1539,7 +1539,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 			LockResult = results;
 			// Succeeds only when the call returned Ok and the record is actually locked.
-			if (results.Status == BusinessStatus.Ok && results.IsLocked == true)
+			if (results.Status == BusinessStatus.Completed && results.IsLocked == true)
 			{
 				return true;
 			}
@@ -1946,7 +1946,7 @@ namespace TORMETO.Acc.BusinessComponent
 				BusinessEntityResult<BEDateZan> modifyResult =
 					BCFactory.Instance.CreateBCDateZanInternal().Modify_Internal(dateZan);
 
-				if (modifyResult.Status == BusinessStatus.Ok)
+				if (modifyResult.Status == BusinessStatus.Completed)
 				{
 					// An item with the same Id must be in dateZanList; otherwise FindIndex gives
 					// -1 and the assignment throws.
@@ -2584,7 +2584,7 @@ namespace TORMETO.Acc.BusinessComponent
 			BusinessEntityResult<BEDateZanFCInfo> modifyResult =
 				BCFactory.Instance.CreateBCDateZanFCInfoInternal().Modify_Internal(dateZan);
 
-			if (modifyResult.Status == BusinessStatus.Ok)
+			if (modifyResult.Status == BusinessStatus.Completed)
 			{
 				if (dateZanList != null)
 				{

@@ -109,7 +109,7 @@ namespace TORMETO.Acc.BusinessComponent
             // Loads every existing pattern, with no filter, to learn which departments are already
             // taken. A business constraint error yields an empty result instead of a partial one.
             BusinessEntityResult<List<BECombinationKmkPattern>> findResult = new BCCombinationKmkPattern().Find(null);
-            if (findResult.Status == BusinessStatus.ErrorBusinessConstraint)
+            if (findResult.Status == BusinessStatus.Error)
             {
                 return updateList;
             }

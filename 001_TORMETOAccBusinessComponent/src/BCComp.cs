@@ -85,7 +85,7 @@ namespace TORMETO.Acc.BusinessComponent
 			// Source (Id 1), and the later date and code-length constraints compare Target against
 			// that Source.
 			result = (BusinessEntityResult<BEComp>)methodContext.CheckConstraints();
-			if (result.Status == BusinessStatus.ProcError)
+			if (result.Status == BusinessStatus.Error)
 			{
 				return result;
 			}
@@ -110,7 +110,7 @@ namespace TORMETO.Acc.BusinessComponent
 				// company record is written. Because of the Requires transaction, a failure here
 				// returns before the company update.
 				AccBusinessResult result2 = BCFactory.Instance.CreateBCBuInternal().ChangeCodeLength_Internal(source.BuCodeLength, beComp.BuCodeLength);
-				if (result2.Status == BusinessStatus.ProcError)
+				if (result2.Status == BusinessStatus.Error)
 				{
 					// When the error is not a department lock error, the child's own
 					// three-character error suffix and message are passed through.
@@ -137,7 +137,7 @@ namespace TORMETO.Acc.BusinessComponent
 			if (beComp.ProductionCostKmkMode != source.ProductionCostKmkMode)
 			{
 				AccBusinessEntityResult<List<BEKmk>> result2 = BCFactory.Instance.CreateBCKmkInternal().UpdateUseMode_Internal(beComp.ProductionCostKmkMode);
-				if (result2.Status == BusinessStatus.ProcError)
+				if (result2.Status == BusinessStatus.Error)
 				{
 					if (result2.ErrorCode == ErrorCode.GetErrorCodeString(FunctionType.Kmk, ErrorType.LockErrorExists, "BCKMK"))
 					{
@@ -195,7 +195,7 @@ namespace TORMETO.Acc.BusinessComponent
 					beCommonDataArea.CompanyTermStart = (int)beComp.StartDate;
 					beCommonDataArea.CompanyTermEnd = (int)beComp.EndDate;
 					BusinessEntityResult<BECommonDataArea> result2 = bcCommonDataArea.Modify(beCommonDataArea);
-					if (result2.Status == BusinessStatus.ProcError)
+					if (result2.Status == BusinessStatus.Error)
 					{
 						// The shared data area error is passed up with its own suffix, and the
 						// company record is left unwritten.
@@ -249,7 +249,7 @@ namespace TORMETO.Acc.BusinessComponent
 			methodContext.Constraints.Add(new ExceptionConstraintExistComp());
 
 			result = (BusinessEntityWithLockResult<BEComp>)methodContext.CheckConstraints();
-			if (result.Status == BusinessStatus.ProcError)
+			if (result.Status == BusinessStatus.Error)
 			{
 				return result;
 			}
@@ -365,7 +365,7 @@ namespace TORMETO.Acc.BusinessComponent
 			methodContext.Constraints.Add(new ExceptionConstraintCodeLengthSmaller());
 
 			result = (AccBusinessResult)methodContext.CheckConstraints();
-			if (result.Status == BusinessStatus.ProcError)
+			if (result.Status == BusinessStatus.Error)
 			{
 				// The lock holder is handed back so callers such as Modify_Internal can name that
 				// user in their lock message.
@@ -430,7 +430,7 @@ namespace TORMETO.Acc.BusinessComponent
 			methodContext.Constraints.Add(new ExceptionConstraintExistComp());
 
 			result = (BusinessEntityResult<BEComp>)methodContext.CheckConstraints();
-			if (result.Status == BusinessStatus.ProcError)
+			if (result.Status == BusinessStatus.Error)
 			{
 				return result;
 			}
@@ -1027,7 +1027,7 @@ namespace TORMETO.Acc.BusinessComponent
 			methodContext.Constraints.Add(new ExceptionConstraintSpec());
 
 			result = (BusinessEntityResult<BEComp>)methodContext.CheckConstraints();
-			if (result.Status == BusinessStatus.ProcError)
+			if (result.Status == BusinessStatus.Error)
 			{
 				return result;
 			}
@@ -1044,7 +1044,7 @@ namespace TORMETO.Acc.BusinessComponent
 			journalNumber.BuId = 0;
 
 			var innerResult = BCFactory.Instance.CreateBCJournalNumberInternal().Create_Internal(journalNumber);
-			if (innerResult.Status == BusinessStatus.ProcError)
+			if (innerResult.Status == BusinessStatus.Error)
 			{
 				// On failure, Target is cleared so callers do not see a company record that the
 				// Requires transaction will not keep.
@@ -1092,7 +1092,7 @@ namespace TORMETO.Acc.BusinessComponent
 			methodContext.Constraints.Add(new ExceptionConstraintCanNotChangeExchangeRateCodeLength());
 
 			result = (BusinessEntityResult<BEComp>)methodContext.CheckConstraints();
-			if (result.Status == BusinessStatus.ProcError)
+			if (result.Status == BusinessStatus.Error)
 			{
 				return result;
 			}

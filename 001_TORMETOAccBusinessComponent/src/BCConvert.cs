@@ -675,7 +675,7 @@ namespace TORMETO.Acc.BusinessComponent
 				// before UpdateDataVersion_Internal.
 				string currentDataVersion = beXComp.Comp.DataVersion;
 				result = BCFactory.Instance.CreateBCCompInternal().Modify_Internal(beXComp.Comp, false);
-				if (result.Status == BusinessStatus.ERROR)
+				if (result.Status == BusinessStatus.Error)
 					return;
 
 				BCCommonDataArea commonBc = new BCCommonDataArea();
@@ -689,7 +689,7 @@ namespace TORMETO.Acc.BusinessComponent
 				// An error from the data-area update sets an error on result, whose Target is
 				// still the modified company.
 				var updateResult = commonBc.Modify(currentData);
-				if (updateResult.Status == BusinessStatus.ERROR)
+				if (updateResult.Status == BusinessStatus.Error)
 				{
 					// Only three characters, starting at index 8, are taken from the inner error
 					// code and carried over. For a code shaped like "BCCNV050900", Substring(8, 3)
@@ -706,13 +706,13 @@ namespace TORMETO.Acc.BusinessComponent
 				// result is replaced again here. Any error from this call is returned as is, with
 				// no code taken from the inner result.
 				result = BCFactory.Instance.CreateBCCompInternal().UpdateDataVersion_Internal(result.Target);
-				if (result.Status == BusinessStatus.ERROR)
+				if (result.Status == BusinessStatus.Error)
 					return;
 
 				// Month ranges are updated last, using the start and end dates of the company that
 				// was passed in, not the modified target.
 				var monthRangesResult = BCFactory.Instance.CreateBCMonthRangeInternal().Modify_Internal(beXComp.MonthRanges, beXComp.Comp.StartDate, beXComp.Comp.EndDate);
-				if (monthRangesResult.Status == BusinessStatus.ERROR)
+				if (monthRangesResult.Status == BusinessStatus.Error)
 				{
 					// This takes the same three characters from index 8 as the data-area step
 					// above, and the inner result is kept on InnerResult.
@@ -1169,14 +1169,14 @@ namespace TORMETO.Acc.BusinessComponent
 
 			result = methodContext.ValidateForConvertDataArea();
 			// Validation comes first, so an input that fails it never takes the lock.
-			if (result.Status == BusinessStatus.ERROR) return result;
+			if (result.Status == BusinessStatus.Error) return result;
 			
 			result = methodContext.LockTargetDataArea();
-            if (result.Status == BusinessStatus.ERROR) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 			
 			// Conversion runs only while the target area is locked by the step before it.
 			result = methodContext.Convert(); 
-            if (result.Status == BusinessStatus.ERROR) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
 			// On success, the method returns the unlock result rather than the conversion result.
 			return methodContext.UnlockTargetDataArea();
@@ -1204,7 +1204,7 @@ namespace TORMETO.Acc.BusinessComponent
 			// Validation runs outside the session. The cast assumes ValidateForUpdateData returns
 			// the same generic result type that was passed into the context.
 			result = (BusinessEntityResult<List<string>>)methodContext.ValidateForUpdateData();
-			if (result.Status == BusinessStatus.ERROR)
+			if (result.Status == BusinessStatus.Error)
 				return result;
 
 			// These steps run in a single session on the target database. A step that returns
@@ -1233,7 +1233,7 @@ namespace TORMETO.Acc.BusinessComponent
 			});
 
 			// エラーがなければログリストを戻り値にセットする
-			if (methodContext.BusinessResult.Status == BusinessStatus.NORMAL)
+			if (methodContext.BusinessResult.Status == BusinessStatus.Completed)
 				result.Target = methodContext.GetConvertLogList();
 
 			return result;

@@ -121,7 +121,7 @@ namespace TORMETO.Acc.BusinessComponent
             };
 
             BusinessResult businessResult = this.CheckConstraints(constraintList);
-            if (businessResult.Status == BusinessStatus.ErrorInfo)
+            if (businessResult.Status == BusinessStatus.Error)
             {
                 return businessResult;
             }
@@ -131,7 +131,7 @@ namespace TORMETO.Acc.BusinessComponent
             businessResult = BCCommonFactory.Instance.CreateBCCommonDataArea().ValidateRecoveryTarget(ConvertTaget.DataVersion, ConvertTaget.CompanyChainId);
 
             //標準メッセージに依存しないようにここでメッセージ成形
-            if (businessResult.Status == BusinessStatus.ErrorInfo)
+            if (businessResult.Status == BusinessStatus.Error)
             {
                 // Known error codes are rewritten into text that names the target area's code and
                 // name. Any other code keeps the message it was given.
@@ -288,7 +288,7 @@ namespace TORMETO.Acc.BusinessComponent
                     // The first failure stops the loop, copies the error into this context's
                     // BusinessResult, and returns false. Tables already updated stay updated.
                     businessResult = BCCommonFactory.Instance.CreateBCDatabaseManager().ReplaceColumnValue_Internal(tableName, columnName, searchPattern, replaceValue);
-                    if (businessResult.Status == BusinessStatus.ErrorInfo)
+                    if (businessResult.Status == BusinessStatus.Error)
                     {
                         base.BusinessResult.SetErrorInfo(businessResult.ErrorCode, businessResult.ErrorMessage);
                         base.BusinessResult.InnerResult = businessResult;
@@ -324,7 +324,7 @@ namespace TORMETO.Acc.BusinessComponent
             // A null condition reads every bank account.
             BusinessEntityResult<List<BEBankAccount>> businessResult = BCFactory.Instance.CreateBCBankInternal().FindAccountOriginal_Internal(null);
 
-            if (businessResult.Status == BusinessStatus.ErrorInfo)
+            if (businessResult.Status == BusinessStatus.Error)
             {
                 base.BusinessResult.SetErrorInfo(businessResult.ErrorCode, businessResult.ErrorMessage);
                 base.BusinessResult.InnerResult = businessResult;
@@ -383,7 +383,7 @@ namespace TORMETO.Acc.BusinessComponent
             condJournalHeader.ApprovalAreaUserId4Operator = WhereQueryOperator.GreaterThan;
             BusinessEntityResult<List<BEJournalHeader>> businessResult = BCFactory.Instance.CreateBCJournalInternal().FindHeaderOriginal_Internal(condJournalHeader);
 
-            if (businessResult.Status == BusinessStatus.ErrorInfo)
+            if (businessResult.Status == BusinessStatus.Error)
             {
                 base.BusinessResult.SetErrorInfo(businessResult.ErrorCode, businessResult.ErrorMessage);
                 base.BusinessResult.InnerResult = businessResult;

@@ -84,14 +84,14 @@ namespace TORMETO.Acc.BusinessComponent
             // CheckConstraints replaces beResult. Later error paths write into the result it
             // returned.
             beResult = context.CheckConstraints();
-            if (beResult.Status == BusinessStatus.ApplicationError)
+            if (beResult.Status == BusinessStatus.Error)
             {
                 return beResult;
             }
 
             BusinessEntityResult<List<BEKmk>> kmkResult = BCFactory.Instance.CreateBCKmk().Find(
                new BEKmkCondition {Pattern = context.Comp.DefaultKmkAttributePattern,UseMode = true,ByCache = true});
-            if (kmkResult.Status == BusinessStatus.ApplicationError)
+            if (kmkResult.Status == BusinessStatus.Error)
             {
                 beResult.SetErrorInfo(kmkResult.ErrorCode.Substring(8),kmkResult.ErrorMessage);
                 beResult.InnerResult = kmkResult;
@@ -101,7 +101,7 @@ namespace TORMETO.Acc.BusinessComponent
             hojoIdList = context.CommonHojoList.ConvertAll(hojo => hojo.Id);
             BEZanCalcCondition calcCondition = CreateZanCalcCondition(beCondition, context.Comp.BuManageMode, hojoIdList, true);
             BusinessEntityResult<List<BEZanCalc>> zanInfo = BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(calcCondition, context.Comp);
-            if (zanInfo.Status == BusinessStatus.ApplicationError)
+            if (zanInfo.Status == BusinessStatus.Error)
             {
                 beResult.SetErrorInfo(zanInfo.ErrorCode.Substring(8), zanInfo.ErrorMessage);
                 beResult.InnerResult = zanInfo;
@@ -160,7 +160,7 @@ namespace TORMETO.Acc.BusinessComponent
             context.Constraints.Add(new ExceptionConstraintEntitySpec(hojoOutputCondition, "条件指示"));
 
             beResult = context.CheckConstraints();
-            if (beResult.Status == BusinessStatus.ApplicationError)
+            if (beResult.Status == BusinessStatus.Error)
             {
                 return beResult;
             }
@@ -177,7 +177,7 @@ namespace TORMETO.Acc.BusinessComponent
             // 補助
             BusinessEntityResult<List<BEHojoSimple>> hojoResult
                 = BCFactory.Instance.CreateBCHojo().FindSimple(new BEHojoCondition { ByCache = true });
-            if (hojoResult.Status == BusinessStatus.ApplicationError)
+            if (hojoResult.Status == BusinessStatus.Error)
             {
                 beResult.SetErrorInfo(hojoResult.ErrorCode.Substring(8), hojoResult.ErrorMessage);
                 beResult.InnerResult = hojoResult;
@@ -186,7 +186,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 部門
             BusinessEntityResult<List<BEBu>> buResult = BCFactory.Instance.CreateBCBu().Find(new BEBuCondition { ByCache = true });
-            if (buResult.Status == BusinessStatus.ApplicationError)
+            if (buResult.Status == BusinessStatus.Error)
             {
                 beResult.SetErrorInfo(buResult.ErrorCode.Substring(8), buResult.ErrorMessage);
                 beResult.InnerResult = buResult;
@@ -196,7 +196,7 @@ namespace TORMETO.Acc.BusinessComponent
             // 部門グループ
             BusinessEntityResult<List<BEBuGroup>> buGroupResult =
                 BCFactory.Instance.CreateBCBuGroup().Find(new BEBuGroupCondition { ByCache = true });
-            if (buGroupResult.Status == BusinessStatus.ApplicationError)
+            if (buGroupResult.Status == BusinessStatus.Error)
             {
                 beResult.SetErrorInfo(buGroupResult.ErrorCode.Substring(8), buGroupResult.ErrorMessage);
                 beResult.InnerResult = buGroupResult;
@@ -498,7 +498,7 @@ namespace TORMETO.Acc.BusinessComponent
                 var existResult = BCFactory.Instance.CreateBCZanCalcInternal().ExistsHojoZan_Internal(zanCondition, beComp);
                 // An error from the existence check is not reported; that department just
                 // contributes no candidates.
-                if (existResult.Status == BusinessStatus.ApplicationError || existResult.Target.Count <= 0)
+                if (existResult.Status == BusinessStatus.Error || existResult.Target.Count <= 0)
                 {
                     return;
                 }

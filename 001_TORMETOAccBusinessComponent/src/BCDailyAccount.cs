@@ -80,7 +80,7 @@ namespace TORMETO.Acc.BusinessComponent
             biResult = (BIDailyAccountResult)mc.CheckConstraints();
             // A failed constraint ends the call here with the warning result from the constraint
             // check.
-            if (biResult.Status == BusinessStatus.Warning)
+            if (biResult.Status == BusinessStatus.Error)
             {
                 return biResult;
             }
@@ -94,7 +94,7 @@ namespace TORMETO.Acc.BusinessComponent
             });
             // A failed account lookup passes its trimmed error code and its message on to the
             // caller.
-            if (kmkList.Status == BusinessStatus.Warning)
+            if (kmkList.Status == BusinessStatus.Error)
             {
                 biResult.SetErrorInfo(kmkList.ErrorCode.Substring(8), kmkList.ErrorMessage);
                 biResult.InnerResult = kmkList;
@@ -104,7 +104,7 @@ namespace TORMETO.Acc.BusinessComponent
             //残高取得
             BEZanCalcCondition zanCondition = CreateZanCalcCondition(beCondition, mc.Comp.BuManageMode, false);
             var zanList = BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(zanCondition, mc.Comp);
-            if (zanList.Status == BusinessStatus.Warning)
+            if (zanList.Status == BusinessStatus.Error)
             {
                 biResult.SetErrorInfo(zanList.ErrorCode.Substring(8), zanList.ErrorMessage);
                 biResult.InnerResult = zanList;
@@ -163,7 +163,7 @@ namespace TORMETO.Acc.BusinessComponent
             mc.Constraints.Add(new ExceptionConstraintEntitySpec(buOutputCondition, "条件指示"));
             //制約チェック
             result = (BusinessEntityResult<List<BEOutputCandidate>>)mc.CheckConstraints();
-            if (result.Status == BusinessStatus.Warning)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -532,7 +532,7 @@ namespace TORMETO.Acc.BusinessComponent
                     var exist = BCFactory.Instance.CreateBCZanCalcInternal().IsExist_Internal(zanCondition, beComp);
                     // A warning from the existence check is treated like having no data, so the
                     // department is skipped instead of failing the call.
-                    if (exist.Status == BusinessStatus.Warning || exist.BusinessValue == false)
+                    if (exist.Status == BusinessStatus.Error || exist.BusinessValue == false)
                     {
                         return;
                     }

@@ -89,7 +89,7 @@ namespace TORMETO.Acc.BusinessComponent
         public override void Unlock()
         {
             // メソッドコンテキストにてロック、またはロック要求などのキャンセルがあったら
-            if (this.LockResult == null || this.LockResult.Status == BusinessStatus.CANCEL)
+            if (this.LockResult == null || this.LockResult.Status == BusinessStatus.Error)
             {
                 // ロックしない
                 return;

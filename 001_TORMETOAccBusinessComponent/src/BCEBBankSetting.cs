@@ -82,7 +82,7 @@ namespace TORMETO.Acc.BusinessComponent
             // Constraints run in the order added: null check first, so later checks can assume a
             // non-null entity.
             methodResult = (BusinessEntityResult<BEEBBankSetting>)methodContext.CheckConstraints();
-            if (methodResult.Status == BusinessStatus.FALT)
+            if (methodResult.Status == BusinessStatus.Error)
             {
                 // 制約のチェックで多重処理が検出されたらリターンします
                 return methodResult;
@@ -171,7 +171,7 @@ namespace TORMETO.Acc.BusinessComponent
             BCCommonFactory.Instance.CreateBCSyncProcess().Lock("BankAccount");
 
             methodResult = (BusinessEntityResult<BEEBBankSetting>)methodContext.CheckConstraints();
-			if (methodResult.Status == BusinessStatus.FALT)
+			if (methodResult.Status == BusinessStatus.Error)
 			{
 				// 制約のチェックで多重処理が検出されたらリターンします
 				return methodResult;
@@ -257,7 +257,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // Unlike Create and Modify, no BankAccount lock is taken before deletion.
             methodResult = methodContext.CheckConstraints();
-			if (methodResult.Status == BusinessStatus.FALT)
+			if (methodResult.Status == BusinessStatus.Error)
 			{
 				// 制約のチェックで多重処理が検出されたらリターンします
 				return methodResult;
@@ -304,7 +304,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // Only the condition spec is checked; no lock is taken for reads.
             result = (BusinessEntityResult<List<BEEBBankSetting>>)methodContext.CheckConstraints();
-            if (result.Status == BusinessStatus.FALT)
+            if (result.Status == BusinessStatus.Error)
             {
                 // 制約のチェックで多重処理が検出されたらリターンします
                 return result;
@@ -346,7 +346,7 @@ namespace TORMETO.Acc.BusinessComponent
 				false, "003", ErrorMessageConstraint.GetNotExistMessage1(Info)));
 
             methodResult = (BusinessEntityWithLockResult<BEEBBankSetting>)methodContext.CheckConstraints();
-            if (methodResult.Status == BusinessStatus.FALT)
+            if (methodResult.Status == BusinessStatus.Error)
             {
                 // 制約のチェックで多重処理が検出されたらリターンします
                 return methodResult;
@@ -386,7 +386,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.Constraints.Add(new ExceptionConstraintConditionSpec());
 
             result = (BusinessIntResult)methodContext.CheckConstraints();
-            if (result.Status == BusinessStatus.FALT)
+            if (result.Status == BusinessStatus.Error)
             {
                 // 制約のチェックで多重処理が検出されたらリターンします
                 return result;
@@ -422,7 +422,7 @@ namespace TORMETO.Acc.BusinessComponent
             // is held elsewhere the holder is reported and nothing is deleted.
             methodContext.Constraints.Add(new ConstraintBeginAllLocks());
 
-            if (methodContext.CheckConstraints().Status == BusinessStatus.FALT)
+            if (methodContext.CheckConstraints().Status == BusinessStatus.Error)
             {
                 methodResult.ExclusiveLockUser = methodContext.ExclusiveLockUser;
                 return methodResult;

@@ -75,7 +75,7 @@ namespace TORMETO.Acc.BusinessComponent
             };
 
             var result = BCFactory.Instance.CreateBCHojo().FindSimple(beCondition);
-            if (result.Status == BusinessStatus.Abnormal)
+            if (result.Status == BusinessStatus.Error)
             {
                 // Passes on the three characters starting at index 8 of the callee's error code;
                 // with the code format used in this file, "BCEDL010900" would give "900".
@@ -253,7 +253,7 @@ namespace TORMETO.Acc.BusinessComponent
             context.Constraints.Add(new ExceptionConstraintSpec());
             // Stops before any insert when the input is null or fails the spec check.
             result = (BusinessEntityResult<BEEDocLink>)context.CheckConstraints();
-            if (result.Status == BusinessStatus.Abnormal)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -279,7 +279,7 @@ namespace TORMETO.Acc.BusinessComponent
                 var journalFindResult = BCFactory.Instance.CreateBCJournal().FindHeader(new BEInputSlipCondition() { JournalHeaderId = beEDocLink.LinkId, JournalHeaderIdOperator = WhereQueryOperator.Equal, });
                 // When the slip header cannot be read or is not found, the link stays inserted and
                 // no history is written.
-                if (journalFindResult.Status == BusinessStatus.Normal && journalFindResult.Target.Count > 0)
+                if (journalFindResult.Status == BusinessStatus.Completed && journalFindResult.Target.Count > 0)
                 {
                     var journalHeader = journalFindResult.Target[0];
 
@@ -335,7 +335,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 制約チェック
             result = context.CheckConstraints();
-            if (result.Status == BusinessStatus.Abnormal)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -362,7 +362,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 // 仕訳情報の取得
                 var journalFindResult = BCFactory.Instance.CreateBCJournal().FindHeader(new BEInputSlipCondition() { JournalHeaderId = beResult.LinkId, JournalHeaderIdOperator = WhereQueryOperator.Equal, });
-                if (journalFindResult.Status == BusinessStatus.Normal && journalFindResult.Target.Count > 0)
+                if (journalFindResult.Status == BusinessStatus.Completed && journalFindResult.Target.Count > 0)
                 {
                     var journalHeader = journalFindResult.Target[0];
 
@@ -410,7 +410,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 制約チェック
             result = (BusinessEntityResult<List<BEEDocLink>>)context.CheckConstraints();
-            if (result.Status == BusinessStatus.Abnormal)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -445,7 +445,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 制約チェック
             result = (BusinessEntityWithLockResult<BEEDocLink>)context.CheckConstraints();
-            if (result.Status == BusinessStatus.Abnormal)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -481,7 +481,7 @@ namespace TORMETO.Acc.BusinessComponent
             context.Constraints.Add(new ConstraintBeginAllLocks());
 
             // 制約チェック
-            if (context.CheckConstraints().Status == BusinessStatus.Abnormal)
+            if (context.CheckConstraints().Status == BusinessStatus.Error)
             {
                 // On a lock conflict the result carries the user holding the lock, so the caller
                 // can report who blocks the batch.
@@ -528,7 +528,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 入力チェック
             inputResult = (BusinessEntityResult<List<BEEDocLink>>)context.ValidateBatchCreateConstraints();
-            if (inputResult.Status == BusinessStatus.Abnormal)
+            if (inputResult.Status == BusinessStatus.Error)
             {
                 return inputResult;
             }

@@ -117,7 +117,7 @@ namespace TORMETO.Acc.BusinessComponent
       /// ２．事前チェック
       /// 外部参照先チェック
       result = (BusinessEntityResult<BEEBJournalSetting>)methodContext.CheckConstraints();
-      if (result.Status == BusinessStatus.Invalid)
+      if (result.Status == BusinessStatus.Error)
       {
         return result;
       }
@@ -322,7 +322,7 @@ namespace TORMETO.Acc.BusinessComponent
       /// ２．事前チェック
       /// 外部参照先チェック
       result = (BusinessEntityResult<BEEBJournalSetting>)methodContext.CheckConstraints();
-      if (result.Status == BusinessStatus.Invalid)
+      if (result.Status == BusinessStatus.Error)
       {
         return result;
       }
@@ -421,7 +421,7 @@ namespace TORMETO.Acc.BusinessComponent
 
       /// 事前チェック
       result = methodContext.CheckConstraints();
-      if (result.Status == BusinessStatus.Invalid)
+      if (result.Status == BusinessStatus.Error)
       {
         return result;
       }
@@ -477,7 +477,7 @@ namespace TORMETO.Acc.BusinessComponent
 
       /// 事前チェック
       gresult = (BusinessEntityResult<List<BEEBJournalSetting>>)methodContext.CheckConstraints();
-      if (gresult.Status == BusinessStatus.Invalid)
+      if (gresult.Status == BusinessStatus.Error)
       {
         return gresult;
       }
@@ -540,7 +540,7 @@ namespace TORMETO.Acc.BusinessComponent
 
       /// 事前チェック
       result = (BusinessEntityWithLockResult<BEEBJournalSetting>)methodContext.CheckConstraints();
-      if (result.Status == BusinessStatus.Invalid)
+      if (result.Status == BusinessStatus.Error)
       {
         return result;
       }
@@ -597,7 +597,7 @@ namespace TORMETO.Acc.BusinessComponent
 
       /// 事前チェック
       result = (BusinessIntResult)methodContext.CheckConstraints();
-      if (result.Status == BusinessStatus.Invalid)
+      if (result.Status == BusinessStatus.Error)
       {
           return result;
       }
@@ -693,7 +693,7 @@ namespace TORMETO.Acc.BusinessComponent
 
       /// 事前チェック
       result = (BusinessIntResult)methodContext.CheckConstraints();
-      if (result.Status == BusinessStatus.Invalid)
+      if (result.Status == BusinessStatus.Error)
       {
         return result;
       }

@@ -63,7 +63,7 @@ namespace TORMETO.Acc.BusinessComponent
 			beExternalMasterRelationalSetting);
 
 			BusinessEntityResult<BEExternalMasterRelationalSetting> result = methodContext.ValidateConstraints();
-			if (result.Status == BusinessStatus.Constraint)
+			if (result.Status == BusinessStatus.Error)
 			{
 				return result;
 			}
@@ -86,7 +86,7 @@ namespace TORMETO.Acc.BusinessComponent
 			beExternalMasterRelationalSetting);
 
 			BusinessEntityResult<BEExternalMasterRelationalSetting> result = methodContext.ValidateConstraints();
-			if (result.Status == BusinessStatus.Constraint)
+			if (result.Status == BusinessStatus.Error)
 			{
 				return result;
 			}
@@ -109,7 +109,7 @@ namespace TORMETO.Acc.BusinessComponent
 			beExternalMasterRelationalSetting);
 
 			BusinessResult result = methodContext.ValidateConstraints();
-			if (result.Status == BusinessStatus.Constraint)
+			if (result.Status == BusinessStatus.Error)
 			{
 				return result;
 			}
@@ -132,7 +132,7 @@ namespace TORMETO.Acc.BusinessComponent
 			beCondition);
 
 			BusinessEntityResult<List<BEExternalMasterRelationalSetting>> result = methodContext.ValidateConstraints();
-			if (result.Status == BusinessStatus.Constraint)
+			if (result.Status == BusinessStatus.Error)
 			{
 				return result;
 			}
@@ -155,7 +155,7 @@ namespace TORMETO.Acc.BusinessComponent
 			id);
 
 			BusinessEntityWithLockResult<BEExternalMasterRelationalSetting> result = methodContext.ValidateConstraints();
-			if (result.Status == BusinessStatus.Constraint)
+			if (result.Status == BusinessStatus.Error)
 			{
 				return result;
 			}
@@ -178,7 +178,7 @@ namespace TORMETO.Acc.BusinessComponent
 			beCondition);
 
 			BusinessIntResult result = methodContext.ValidateConstraints();
-			if (result.Status == BusinessStatus.Constraint)
+			if (result.Status == BusinessStatus.Error)
 			{
 				return result;
 			}
@@ -201,7 +201,7 @@ namespace TORMETO.Acc.BusinessComponent
 			beExternalMasterRelationalSettingList);
 
 			BusinessEntityResult<List<BEExternalMasterRelationalSetting>> result = methodContext.ValidateConstraints();
-			if (result.Status == BusinessStatus.Constraint)
+			if (result.Status == BusinessStatus.Error)
 			{
 				return result;
 			}
@@ -224,7 +224,7 @@ namespace TORMETO.Acc.BusinessComponent
 			beExternalMasterRelationalSettingList);
 
 			BusinessEntityResult<List<BEExternalMasterRelationalSetting>> result = methodContext.ValidateConstraints();
-			if (result.Status == BusinessStatus.Constraint)
+			if (result.Status == BusinessStatus.Error)
 			{
 				return result;
 			}
@@ -247,7 +247,7 @@ namespace TORMETO.Acc.BusinessComponent
 			beExternalMasterRelationalSettingList);
 
 			BusinessResult result = methodContext.ValidateConstraints();
-			if (result.Status == BusinessStatus.Constraint)
+			if (result.Status == BusinessStatus.Error)
 			{
 				return result;
 			}

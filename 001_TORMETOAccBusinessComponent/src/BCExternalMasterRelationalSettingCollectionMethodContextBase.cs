@@ -221,7 +221,7 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     // Stops at the first element found changed since it was read, so at most one
                     // such error is recorded.
-                    if (bcContext.CheckConstraint(constraint, targetSourcePair).Status == BusinessStatus.ErrorConstraint) {
+                    if (bcContext.CheckConstraint(constraint, targetSourcePair).Status == BusinessStatus.Error) {
                         return;
                     }
                 }

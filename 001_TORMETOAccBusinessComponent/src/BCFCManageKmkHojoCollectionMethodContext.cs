@@ -72,7 +72,7 @@ namespace TORMETO.Acc.BusinessComponent
                 throw AccExceptionFactory.CreateArgumentException("type");
 
             BusinessEntityResult<List<BEMasterLock>> masterLockResult = BCFactory.Instance.CreateBCAreaUserInternal().GetMasterLock_Internal( type );
-            if( masterLockResult.Status == BusinessStatus.Failure )
+            if( masterLockResult.Status == BusinessStatus.Error )
             {
                 // Only three characters starting at offset 8 of the returned error code are passed
                 // on as the constraint code.
@@ -157,7 +157,7 @@ namespace TORMETO.Acc.BusinessComponent
                 Pattern = comp.DefaultKmkAttributePattern
             };
             var kmkResult = BCFactory.Instance.CreateBCKmk().Find(beKmkCondition);
-            if( kmkResult.Status == BusinessStatus.Failure )
+            if( kmkResult.Status == BusinessStatus.Error )
             {
                 SetConstraintError( kmkResult.ErrorCode, kmkResult.ErrorMessage );
                 BusinessResult.InnerResult = kmkResult;

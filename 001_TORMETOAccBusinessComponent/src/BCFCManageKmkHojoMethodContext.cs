@@ -149,7 +149,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             var kmkListResult = FindKmk(kmkIdCollection);
-            if (kmkListResult.Status == BusinessStatus.Failure)
+            if (kmkListResult.Status == BusinessStatus.Error)
             {
                 // The error from the lookup is copied into this context and its result is kept as
                 // InnerResult; callers must stop when false is returned.
@@ -197,7 +197,7 @@ namespace TORMETO.Acc.BusinessComponent
                 condition.IdCollection = ids.ToList();
                 var result = BCFactory.Instance.CreateBCKmk().Find(condition);
 
-                if (result.Status == BusinessStatus.Failure)
+                if (result.Status == BusinessStatus.Error)
                 {
                     // On the first failing block the partial result is dropped and the failing
                     // result is returned as is, so the caller never sees rows from earlier blocks.
@@ -223,7 +223,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             var hojoListResult = FindHojoSimple(hojoIdCollection);
-            if (hojoListResult.Status == BusinessStatus.Failure)
+            if (hojoListResult.Status == BusinessStatus.Error)
             {
                 this.SetConstraintError(hojoListResult.ErrorCode, hojoListResult.ErrorMessage);
                 this.BusinessResult.InnerResult = hojoListResult;
@@ -260,7 +260,7 @@ namespace TORMETO.Acc.BusinessComponent
                 condition.IdCollection = ids.ToList();
                 var result = BCFactory.Instance.CreateBCHojo().FindSimple(condition);
 
-                if (result.Status == BusinessStatus.Failure)
+                if (result.Status == BusinessStatus.Error)
                 {
                     return result;
                 }
@@ -299,7 +299,7 @@ namespace TORMETO.Acc.BusinessComponent
                 Pattern = this.Comp.DefaultKmkAttributePattern,
                 UseMode = true,
             });
-            if (kmkListResult.Status == BusinessStatus.Failure)
+            if (kmkListResult.Status == BusinessStatus.Error)
             {
                 this.SetConstraintError(kmkListResult.ErrorCode, kmkListResult.ErrorMessage);
                 this.BusinessResult.InnerResult = kmkListResult;
@@ -309,7 +309,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             //会社コードを指定して補助情報を取得
             BusinessEntityResult<List<BEHojoSimple>> hojoListResult = BCFactory.Instance.CreateBCHojo().FindSimple(null);
-            if (hojoListResult.Status == BusinessStatus.Failure)
+            if (hojoListResult.Status == BusinessStatus.Error)
             {
                 this.SetConstraintError(hojoListResult.ErrorCode, hojoListResult.ErrorMessage);
                 this.BusinessResult.InnerResult = hojoListResult;

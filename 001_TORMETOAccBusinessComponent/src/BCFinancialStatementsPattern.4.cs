@@ -51,7 +51,7 @@ namespace TORMETO.Acc.BusinessComponent
       // CheckConstraints returns a fresh result object, so the instance created above is replaced
       // here and any error comes back to the caller unchanged.
       result = (BusinessEntityWithLockResult<BEFinancialStatementsPattern>)context.CheckConstraints();
-      if (result.Status == BusinessStatus.ERROR) return result;
+      if (result.Status == BusinessStatus.Error) return result;
 
       BEFinancialStatementsHeader header = (BEFinancialStatementsHeader)context.Source;
 
@@ -171,7 +171,7 @@ namespace TORMETO.Acc.BusinessComponent
       context.Constraints.Add(new ConstraintExist(false, "003", ErrorMessageConstraint.GetNotExistMessage1(Info)));
 
       result = (BusinessEntityWithLockResult<BEFinancialStatementsHeader>)context.CheckConstraints();
-      if (result.Status == BusinessStatus.ERROR) return result;
+      if (result.Status == BusinessStatus.Error) return result;
 
       result.Target = (BEFinancialStatementsHeader)context.Source;
 
@@ -201,7 +201,7 @@ namespace TORMETO.Acc.BusinessComponent
       context.Constraints.Add(new ExceptionConstraintConditionSpec(true));
 
       result = (BusinessIntResult)context.CheckConstraints();
-      if (result.Status == BusinessStatus.ERROR) return result;
+      if (result.Status == BusinessStatus.Error) return result;
 
       result.BusinessValue = DAFactory.Instance.CreateDAFinancialStatementsPattern().SelectCount(beCondition);
 
@@ -239,7 +239,7 @@ namespace TORMETO.Acc.BusinessComponent
       context.Constraints.Add(new ExceptionConstraintLocked());
 
       result = (BusinessEntityResult<BEFinancialStatementsHeader>)context.CheckConstraints();
-      if (result.Status == BusinessStatus.ERROR) return result;
+      if (result.Status == BusinessStatus.Error) return result;
 
       BEFinancialStatementsHeader header = (BEFinancialStatementsHeader)context.Source;
 
@@ -286,7 +286,7 @@ namespace TORMETO.Acc.BusinessComponent
       context.Constraints.Add(new ConstraintBeginAllLocks());
 
       result = (AccBusinessResult)context.CheckConstraints();
-      if (result.Status == BusinessStatus.ERROR)
+      if (result.Status == BusinessStatus.Error)
       {
         result.ExclusiveLockUser = context.ExclusiveLockUser;
         return result;
@@ -327,7 +327,7 @@ namespace TORMETO.Acc.BusinessComponent
       context.Constraints.Add(new ExceptionConstraintConditionSpec());
 
       result = (BusinessEntityResult<List<BEFinancialStatementsLayout>>)context.CheckConstraints();
-      if (result.Status == BusinessStatus.ERROR) return result;
+      if (result.Status == BusinessStatus.Error) return result;
 
       result.Target = DAFactory.Instance.CreateDAFinancialStatementsPattern().SelectLayout(beCondition);
 
@@ -404,7 +404,7 @@ namespace TORMETO.Acc.BusinessComponent
       BCCommonFactory.Instance.CreateBCSyncProcess().Lock(context.LockName);
 
       result = (AccBusinessEntityResult<BEFinancialStatementsHeader>)context.CheckConstraints();
-      if (result.Status == BusinessStatus.ERROR)
+      if (result.Status == BusinessStatus.Error)
       {
         result.ExclusiveLockUser = context.ExclusiveLockUser;
         return result;
@@ -425,7 +425,7 @@ namespace TORMETO.Acc.BusinessComponent
         var subResult = ExecuteReInitScript(context, beFinancialStatementsHeader.Id);
         // When the script fails, its result is nested in InnerResult. The constraint error that
         // ExecuteReInitScript set has already released the context lock.
-        if (subResult.Status == BusinessStatus.ERROR)
+        if (subResult.Status == BusinessStatus.Error)
         {
           result.InnerResult = subResult;
           return result;

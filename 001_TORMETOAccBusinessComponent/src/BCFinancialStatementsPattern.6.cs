@@ -552,7 +552,7 @@ namespace TORMETO.Acc.BusinessComponent
                 BusinessBoolResult result = BCCommonFactory.Instance.CreateBCExclusiveRecord().IsCallerLocking(beEx, true);
                 // 失敗した場合はエラー
                 bool isLock = false;
-                if (result.Status == BusinessStatus.Success)
+                if (result.Status == BusinessStatus.Completed)
                 {
                     isLock = result.BusinessValue;
                 }

@@ -108,7 +108,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // When a constraint fails, the result is returned before anything is written, and
             // beFSHeaderCreate is left unchanged.
-            if (result.Status == BusinessStatus.Abend)
+            if (result.Status == BusinessStatus.Error)
             {
                 // チェック制約エラー
                 return result;
@@ -128,7 +128,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                     // 最新のタイトルセットＩＤを取得
                     titleSetResult = BCFactory.Instance.CreateBCTitleSet().Find(new BETitleSetCondition() { BookType = BookType.QEDRawData, BookTypeOperator = WhereQueryOperator.Equal, OrderBy = BETitleSetCondition.OrderByType.TitleSetIdDesc });
-                    if (titleSetResult.Status == BusinessStatus.Abend)
+                    if (titleSetResult.Status == BusinessStatus.Error)
                     {
                         // 検索失敗
                         result.InnerResult = titleSetResult;
@@ -202,7 +202,7 @@ namespace TORMETO.Acc.BusinessComponent
                         // so earlier scripts may already have run; the surrounding transaction is
                         // what undoes them.
                         BusinessIntResult editScriptResult = BCCommonFactory.Instance.CreateBCDatabaseManager().ExecuteScriptFile_Internal(mc.DataFilePathEdit, beDatabaseScriptCondition);
-                        if (editScriptResult.Status == BusinessStatus.Abend)
+                        if (editScriptResult.Status == BusinessStatus.Error)
                         {
                             // スクリプトファイル実行失敗
                             mc.SetConstraintError("302", "スクリプトファイルの実行に失敗しました。");
@@ -214,7 +214,7 @@ namespace TORMETO.Acc.BusinessComponent
                         //   スクリプトファイルの作成
                         beDatabaseScriptCondition.TargetTable = "FinancialStatementsNotes";
                         BusinessIntResult NoteScriptResult = BCCommonFactory.Instance.CreateBCDatabaseManager().ExecuteScriptFile_Internal(mc.DataFilePathNotes, beDatabaseScriptCondition);
-                        if (NoteScriptResult.Status == BusinessStatus.Abend)
+                        if (NoteScriptResult.Status == BusinessStatus.Error)
                         {
                             // スクリプトファイル実行失敗
                             mc.SetConstraintError("302", "スクリプトファイルの実行に失敗しました。");
@@ -226,7 +226,7 @@ namespace TORMETO.Acc.BusinessComponent
                         //   スクリプトファイルの作成
                         beDatabaseScriptCondition.TargetTable = "FinancialStatementsLayout";
                         BusinessIntResult layoutScriptResult = BCCommonFactory.Instance.CreateBCDatabaseManager().ExecuteScriptFile_Internal(mc.DataFilePathLayout, beDatabaseScriptCondition);
-                        if (layoutScriptResult.Status == BusinessStatus.Abend)
+                        if (layoutScriptResult.Status == BusinessStatus.Error)
                         {
                             // スクリプトファイル実行失敗
                             mc.SetConstraintError("302", "スクリプトファイルの実行に失敗しました。");
@@ -264,7 +264,7 @@ namespace TORMETO.Acc.BusinessComponent
                         // Notes are fetched first, so a failed lookup stops the process before any
                         // layouts or edits are copied. The header has already been inserted at
                         // this point, however.
-                        if (noteResult.Status == BusinessStatus.Abend)
+                        if (noteResult.Status == BusinessStatus.Error)
                         {
                             mc.SetConstraintError("302", noteResult.ErrorMessage);
                             result.InnerResult = noteResult;
@@ -279,7 +279,7 @@ namespace TORMETO.Acc.BusinessComponent
                             OrderBy = BEFinancialStatementsLayoutAndEditCondition.OrderByType.OldLayoutIdAsc
                         };
                         BusinessEntityResult<List<BEFinancialStatementsLayout>> masterLayoutResult = this.FindLayout(beCondition);
-                        if (masterLayoutResult.Status == BusinessStatus.Abend)
+                        if (masterLayoutResult.Status == BusinessStatus.Error)
                         {
                             mc.SetConstraintError("302", masterLayoutResult.ErrorMessage);
                             result.InnerResult = masterLayoutResult;
@@ -289,7 +289,7 @@ namespace TORMETO.Acc.BusinessComponent
                         // The same condition, on the master header, is used for the edits, so only
                         // edits belonging to the source statement are copied.
                         BusinessEntityResult<List<BEFinancialStatementsEdit>> masterEditResult = BCFactory.Instance.CreateBCFinancialStatementsPatternInternal().FindEdit_Internal(beCondition);
-                        if (masterEditResult.Status == BusinessStatus.Abend)
+                        if (masterEditResult.Status == BusinessStatus.Error)
                         {
                             mc.SetConstraintError("302", masterEditResult.ErrorMessage);
                             result.InnerResult = masterEditResult;

@@ -84,7 +84,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // When the serial number exceeds the limit, BusinessValue is left unset and the result
             // carries the constraint error instead.
-            if (this.ValidateConstraints(patternName, defaultDataPatternName).Status == BusinessStatus.Normal)
+            if (this.ValidateConstraints(patternName, defaultDataPatternName).Status == BusinessStatus.Completed)
             {
                 this.BusinessResult.BusinessValue = patternName;
             }
@@ -119,7 +119,7 @@ namespace TORMETO.Acc.BusinessComponent
         private bool ValidateFinancialStatementsPatternFindResult(BusinessEntityResult<List<BEFinancialStatementsHeader>> findResult)
         {
             //取得結果が正常時に0件だったら、原因を調査するためフローを通す。
-            if (findResult.Status == BusinessStatus.Normal && findResult.Target.Count == 0)
+            if (findResult.Status == BusinessStatus.Completed && findResult.Target.Count == 0)
             {
                 return false;
             }

@@ -602,7 +602,7 @@ namespace TORMETO.Acc.BusinessComponent
 				result = BCCommonFactory.Instance.CreateBCExclusiveRecord().IsCallerLocking(beExclusiveRecord, true);
 
 				bool returnValue = false;
-				if (result.Status == BusinessStatus.Success)
+				if (result.Status == BusinessStatus.Completed)
 				{
 					returnValue = result.BusinessValue;
 				}

@@ -78,7 +78,7 @@ namespace TORMETO.Acc.BusinessComponent {
 			BusinessEntityResult<List<BEFinancingHeader>> result = (new BCFinancingPattern()).Find(null);
 			// SetConstraintError records the code and message on the context so the caller can
 			// report why the lookup failed.
-			if (result.Status == BusinessStatus.Warning) {
+			if (result.Status == BusinessStatus.Error) {
 				this.SetConstraintError(result.ErrorCode, result.ErrorMessage);
 				return false;
 			}
@@ -105,7 +105,7 @@ namespace TORMETO.Acc.BusinessComponent {
 			}
 
 			BusinessEntityResult<List<BEFinancingLayout>> result = (new BCFinancingPattern()).FindLayout(null);
-			if (result.Status == BusinessStatus.Warning) {
+			if (result.Status == BusinessStatus.Error) {
 				this.SetConstraintError(result.ErrorCode, result.ErrorMessage);
 				return false;
 			}
@@ -132,7 +132,7 @@ namespace TORMETO.Acc.BusinessComponent {
 			// The edit list is fetched through the factory's internal component rather than a new
 			// BCFinancingPattern as the other two lists are.
 			BusinessEntityResult<List<BEFinancingEdit>> result = BCFactory.Instance.CreateBCFinancingPatternInternal().FindEdit_Internal(null);
-			if (result.Status == BusinessStatus.Warning) {
+			if (result.Status == BusinessStatus.Error) {
 				this.SetConstraintError(result.ErrorCode, result.ErrorMessage);
 				return false;
 			}

@@ -155,7 +155,7 @@ namespace TORMETO.Acc.BusinessComponent
                 (new ConstraintBuGroupEntryNotExists());
             ret = methodContext.CheckConstraints();
             // 制約違反がある場合は、処理終了
-            if (ret.Status == BusinessStatus.ApplicationError) return ret;
+            if (ret.Status == BusinessStatus.Error) return ret;
             // On failure the method context is expected to have recorded the error on ret, so ret
             // is returned as it is.
             if (!methodContext.RetrieveKmkList(methodContext.Comp.DefaultKmkAttributePattern, true)) return ret;
@@ -650,7 +650,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.Constraints.Add(new ExceptionConstraintEntitySpec(foreignCurrencyOutputCondition, "条件指示"));
             // 制約違反がある場合は、処理終了
             result = methodContext.CheckConstraints();
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             // 会社パラメータ読み込み |排他制御は非対応
             if (!methodContext.RetrieveXComp())
@@ -676,7 +676,7 @@ namespace TORMETO.Acc.BusinessComponent
                 var masterManager =FindMasters(methodContext.Comp.DefaultKmkAttributePattern, buOutputCondition.SelectType, errorAction);
                 // FindMasters returns null after errorAction has recorded the failure, so this
                 // check must come before the sort.
-                if (result.Status == BusinessStatus.ApplicationError) return result;
+                if (result.Status == BusinessStatus.Error) return result;
                 SortOutputCandidateList(masterManager, outputCandidateList);
             }
             result.Target = outputCandidateList;
@@ -744,12 +744,12 @@ namespace TORMETO.Acc.BusinessComponent
                         var zanResult = BCFactory.Instance.CreateBCZanCalcInternal().IsExist_Internal(kmkZanCalcCondition, beComp);
                         // A failed existence check drops this department instead of failing the
                         // whole call.
-                        if (zanResult.Status == BusinessStatus.ApplicationError)
+                        if (zanResult.Status == BusinessStatus.Error)
                         {
                             return;
                         }
                         var fcZanResult = BCFactory.Instance.CreateBCZanCalcInternal().IsExist_Internal(kmkFCZanCalcCondition, beComp);
-                        if (fcZanResult.Status == BusinessStatus.ApplicationError)
+                        if (fcZanResult.Status == BusinessStatus.Error)
                         {
                             return;
                         }
@@ -816,12 +816,12 @@ namespace TORMETO.Acc.BusinessComponent
                     kmkZanCalcCondition.KmkIdList = currentKmkIdList;
                     kmkFCZanCalcCondition.KmkIdList = currentKmkIdList;
                     var zanResult = existsKmkZanFunc(kmkZanCalcCondition);
-                    if (zanResult.Status == BusinessStatus.ApplicationError)
+                    if (zanResult.Status == BusinessStatus.Error)
                     {
                         return;
                     }
                     var fcZanResult = existsKmkZanFunc(kmkFCZanCalcCondition);
-                    if (fcZanResult.Status == BusinessStatus.ApplicationError)
+                    if (fcZanResult.Status == BusinessStatus.Error)
                     {
                         return;
                     }
@@ -846,7 +846,7 @@ namespace TORMETO.Acc.BusinessComponent
                 UseMode = true,
                 ByCache = true
             });
-            if (kmkResult.Status == BusinessStatus.ApplicationError)
+            if (kmkResult.Status == BusinessStatus.Error)
             {
                 errorAction(kmkResult);
                 return null;
@@ -864,7 +864,7 @@ namespace TORMETO.Acc.BusinessComponent
                     {
                         ByCache = true,
                     });
-                if (buResult.Status == BusinessStatus.ApplicationError)
+                if (buResult.Status == BusinessStatus.Error)
                 {
                     errorAction(buResult);
                     return null;
@@ -878,7 +878,7 @@ namespace TORMETO.Acc.BusinessComponent
                     {
                         ByCache = true,
                     });
-                if (buGroupResult.Status == BusinessStatus.ApplicationError)
+                if (buGroupResult.Status == BusinessStatus.Error)
                 {
                     errorAction(buGroupResult);
                     return null;

@@ -51,7 +51,7 @@ namespace TORMETO.Acc.BusinessComponent
             // The lock is taken before the constraint checks, so the check and the writes below
             // run under the same "Hojo" lock in this transaction.
             BCCommonFactory.Instance.CreateBCSyncProcess().Lock("Hojo");
-            if (methodContext.CheckConstraints().Status == BusinessStatus.ERROR)
+            if (methodContext.CheckConstraints().Status == BusinessStatus.Error)
             {
                 return retResult;
             }
@@ -178,7 +178,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                 //外部組織IDを現在の補助科目IDに更新する
                 BusinessEntityResult<List<BEHojo>> updateOrgResult = BCFactory.Instance.CreateBCHojoInternal().UpdateOrgID_Internal(eraceHojoList);
-                if (updateOrgResult.Status == BusinessStatus.ERROR)
+                if (updateOrgResult.Status == BusinessStatus.Error)
                 {
                     // Substring(8) assumes the inner error code is longer than eight characters,
                     // as with the "BCHJO951900" format, and keeps only its trailing part.
@@ -306,7 +306,7 @@ namespace TORMETO.Acc.BusinessComponent
             // originOutHojoList is empty unless reUpdate is set, so in copy mode no existing rows
             // are passed in or returned.
             BusinessEntityResult<List<BEHojo>> returnResult = BatchCreateCore(beComp, targetCollection, beKmkList, originOutHojoList);
-            if (returnResult.Status == BusinessStatus.ERROR)
+            if (returnResult.Status == BusinessStatus.Error)
             {
                 methodContext.SetConstraintError(returnResult.ErrorCode.Substring(8), returnResult.ErrorMessage);
                 retResult.InnerResult = returnResult;
@@ -346,7 +346,7 @@ namespace TORMETO.Acc.BusinessComponent
                 if (masterLogList.Count > 0)
                 {
                     BusinessResult br = BCFactory.Instance.CreateBCMasterLogInternal().Create_Internal(masterLogList, true);
-                    if (br.Status == BusinessStatus.ERROR)
+                    if (br.Status == BusinessStatus.Error)
                     {
                         methodContext.SetConstraintError(br.ErrorCode.Substring(8), br.ErrorMessage);
                         retResult.InnerResult = br;
@@ -402,7 +402,7 @@ namespace TORMETO.Acc.BusinessComponent
             BCCommonFactory.Instance.CreateBCSyncProcess().Lock("Hojo");
 
             businessResult = (AccBusinessResult)methodContext.CheckConstraints();
-            if (businessResult.Status == BusinessStatus.ERROR)
+            if (businessResult.Status == BusinessStatus.Error)
             {
                 businessResult.ExclusiveLockUser = methodContext.ExclusiveLockUser;
                 return businessResult;
@@ -437,7 +437,7 @@ namespace TORMETO.Acc.BusinessComponent
             // from the caller's.
             BusinessEntityResult<BEHojo> retResult = CreateCore(beHojo, null, null, beKmk, collationType, false, true, false);
 
-            if (retResult.Status == BusinessStatus.ERROR)
+            if (retResult.Status == BusinessStatus.Error)
             {
                 return retResult;
             }
@@ -457,7 +457,7 @@ namespace TORMETO.Acc.BusinessComponent
                 OldParentCode = string.Empty,
             };
             BusinessResult result = BCFactory.Instance.CreateBCMasterLogInternal().Create_Internal(new List<BEMasterLog>() { beMasterLog }, true);
-            if (result.Status == BusinessStatus.ERROR)
+            if (result.Status == BusinessStatus.Error)
             {
                 // The sub-account is already created when the log write fails; the error is only
                 // attached to the result.

@@ -42,7 +42,7 @@ namespace TORMETO.Acc.BusinessComponent
                 methodContext.Constraints.Add(new ExceptionConstraintNotNull());
                 methodContext.Constraints.Add(new ExceptionConstraintSpec());
                 result = methodContext.CheckConstraints();
-                if (result.Status == BusinessStatus.ConstraintError)
+                if (result.Status == BusinessStatus.Error)
                 {
                     return result;
                 }
@@ -85,7 +85,7 @@ namespace TORMETO.Acc.BusinessComponent
                 methodContext.Constraints.Add(new ConstraintBeginLock());
             }
             result = methodContext.CheckConstraints();
-            if (result.Status == BusinessStatus.ConstraintError)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -167,7 +167,7 @@ namespace TORMETO.Acc.BusinessComponent
             // on failure the result names the user holding the lock.
             methodContext.Constraints.Add(new ConstraintBeginAllLocks());
             result = (AccBusinessResult) methodContext.CheckConstraints();
-            if (result.Status == BusinessStatus.ConstraintError)
+            if (result.Status == BusinessStatus.Error)
             {
                 result.ExclusiveLockUser = methodContext.ExclusiveLockUser;
                 return result;
@@ -216,7 +216,7 @@ namespace TORMETO.Acc.BusinessComponent
                 methodContext.Constraints.Add(new ConstraintSetReferenceMasterLock(methodContext.Targets));
             }
             result = (BILockHojoResult) methodContext.CheckConstraints();
-            if (result.Status == BusinessStatus.ConstraintError)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -245,7 +245,7 @@ namespace TORMETO.Acc.BusinessComponent
                 methodContext.Constraints.Clear();
                 methodContext.Constraints.Add(new ConstraintSetReferenceMasterLock(list2));
                 result = (BILockHojoResult) methodContext.CheckConstraints();
-                if (result.Status == BusinessStatus.ConstraintError)
+                if (result.Status == BusinessStatus.Error)
                 {
                     return result;
                 }
@@ -255,7 +255,7 @@ namespace TORMETO.Acc.BusinessComponent
             // the reference-master lock, which therefore runs again together with the batch lock.
             methodContext.Constraints.Add(new ConstraintBeginBatchLock());
             result = (BILockHojoResult) methodContext.CheckConstraints();
-            if (result.Status == BusinessStatus.ConstraintError)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -275,7 +275,7 @@ namespace TORMETO.Acc.BusinessComponent
             // Every check must pass before Execute runs. A constraint error stops the call before
             // anything is changed.
             result = methodContext.ValidateConstraints();
-            if (result.Status == BusinessStatus.ConstraintError)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }

@@ -158,7 +158,7 @@ namespace TORMETO.Acc.BusinessComponent
                 var lockResult = bcExclusiveRecord.BatchLock(target, multipleKeyList.Distinct().ToList());
                 // Both a Success status and IsLocked are required. A successful call that still
                 // could not lock goes to the error branch.
-                if (lockResult.Status == BusinessStatus.Success && lockResult.IsLocked)
+                if (lockResult.Status == BusinessStatus.Completed && lockResult.IsLocked)
                 {
                     // 排他ロックレコード一覧を更新する。
                     context.ExcusiveRecordList = lockResult.LockedRecords;

@@ -375,19 +375,19 @@ namespace TORMETO.Acc.BusinessComponent {
             // null制約判定
             businessEntityResult = methodContext.CheckConstraint<BusinessEntityResult<BEJournal>>(new ExceptionConstraintNotNull());
             // The null check comes before master loading, because the later steps read beJournal.
-            if (businessEntityResult.Status == BusinessStatus.ApplicationError) return businessEntityResult;
+            if (businessEntityResult.Status == BusinessStatus.Error) return businessEntityResult;
 
             // マスタロード
             if (!methodContext.RetrieveMaster()) return businessEntityResult;
 
             // 自動プロパティの調整
-            if (methodContext.AdjustAutoSettingProperty(beJournal, journalCreateCondition.IsNewRecord).Status == BusinessStatus.ApplicationError) return businessEntityResult;
+            if (methodContext.AdjustAutoSettingProperty(beJournal, journalCreateCondition.IsNewRecord).Status == BusinessStatus.Error) return businessEntityResult;
 
             // 制約判定
             businessEntityResult = methodContext.SatisfiesConstraints<BusinessEntityResult<BEJournal>>();
             // SatisfiesConstraints replaces the result object. Later steps must use the returned
             // instance.
-            if (businessEntityResult.Status == BusinessStatus.ApplicationError) return businessEntityResult;
+            if (businessEntityResult.Status == BusinessStatus.Error) return businessEntityResult;
 
             // 仕訳承認設定の調整
             methodContext.AdjustApprovalSetting(beJournal, journalCreateCondition.ApprovalRank);
@@ -410,7 +410,7 @@ namespace TORMETO.Acc.BusinessComponent {
             //一時日付の登録
             if (methodContext.NeedsRegistDateZan(beJournal)) {
                 businessEntityResult = methodContext.RegistDateZan<BusinessEntityResult<BEJournal>>(beJournal);
-                if (businessEntityResult.Status == BusinessStatus.ApplicationError) return businessEntityResult;
+                if (businessEntityResult.Status == BusinessStatus.Error) return businessEntityResult;
             }
 
             // ログ出力
@@ -447,7 +447,7 @@ namespace TORMETO.Acc.BusinessComponent {
 
             //制約判定
             result = methodContext.SatisfiesConstraints<BusinessEntityResult<BEJournal>>();
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             //DBから取得した情報をキャスト
             var journalSouce = methodContext.Source as BEJournal;
@@ -457,21 +457,21 @@ namespace TORMETO.Acc.BusinessComponent {
 
             //パーツの削除を行う
             BusinessResult beResult = BCFactory.Instance.CreateBCJournalInternal().Erase_Internal(journalSouce, false, methodContext.MasterContainer, beforeLocked);
-            if (beResult.Status == BusinessStatus.ApplicationError) {
+            if (beResult.Status == BusinessStatus.Error) {
                 result.SetErrorInfo(beResult.ErrorCode, beResult.ErrorMessage);
                 return result;
             }
 
             // パーツの生成
             BusinessEntityResult<BEJournal> journalResult = BCFactory.Instance.CreateBCJournalInternal().CreateInSupportTransaction_Internal(beJournal, false, methodContext.MasterContainer, null, false, false);
-            if (journalResult.Status == BusinessStatus.ApplicationError) {
+            if (journalResult.Status == BusinessStatus.Error) {
                 result.SetErrorInfo(journalResult.ErrorCode, journalResult.ErrorMessage);
                 return result;
             }
 
             // 添付ファイルの更新処理
             var edocResult = methodContext.CreateEDocLink(journalSouce.JournalHeader.Id, journalResult.Target.Id);
-            if (edocResult.Status == BusinessStatus.ApplicationError) {
+            if (edocResult.Status == BusinessStatus.Error) {
                 // The inner code carries an eight-character method code prefix. Substring(8, 3)
                 // keeps only the three-digit reason, e.g. "BCJNL010007" gives "007".
                 result = (BusinessEntityResult<BEJournal>)methodContext.SetConstraintError(edocResult.ErrorCode.Substring(8, 3), edocResult.ErrorMessage);
@@ -486,7 +486,7 @@ namespace TORMETO.Acc.BusinessComponent {
             result = methodContext.OutputModifyLog(journalResult.Target, journalLogInfo);
             // The created journal is attached only on success, so a log failure does not return a
             // half-reported journal.
-            if (result.Status == BusinessStatus.Success) {
+            if (result.Status == BusinessStatus.Completed) {
                 result.Target = journalResult.Target;
             }
 
@@ -515,7 +515,7 @@ namespace TORMETO.Acc.BusinessComponent {
 
             // 制約判定
             result = methodContext.SatisfiesConstraints<BusinessResult>();
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             // マスタロード
             if (!methodContext.RetrieveMaster()) return result;
@@ -540,7 +540,7 @@ namespace TORMETO.Acc.BusinessComponent {
             // 一時日付の登録
             if (methodContext.NeedsRegistDateZan(journal)) {
                 result = methodContext.RegistDateZan<BusinessResult>(journal);
-                if (result.Status == BusinessStatus.ApplicationError) return result;
+                if (result.Status == BusinessStatus.Error) return result;
             }
 
             //排他処理の解除を行う
@@ -608,7 +608,7 @@ namespace TORMETO.Acc.BusinessComponent {
 
             // 制約判定
             result = methodContext.SatisfiesConstraints<BusinessEntityResult<List<BEJournal>>>();
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             // 仕訳ヘッダIDリストの取得
             List<int> journalHeaderIdCollection = null;
@@ -653,7 +653,7 @@ namespace TORMETO.Acc.BusinessComponent {
 
             // 制約判定
             result = methodContext.SatisfiesConstraints<BusinessEntityResult<List<BEJournal>>>();
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             // 仕訳ヘッダIDリストを検索する
             var journalHeaderIdCollection = DAFactory.Instance.CreateDAJournal().Select(beInputSlipCondition);
@@ -702,7 +702,7 @@ namespace TORMETO.Acc.BusinessComponent {
 
             // 制約判定
             result = methodContext.SatisfiesConstraints<BusinessEntityWithLockResult<BEJournal>>();
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             // マスタロード
             if (!methodContext.RetrieveMaster()) return result;
@@ -742,7 +742,7 @@ namespace TORMETO.Acc.BusinessComponent {
                 MethodCode = MethodCode_GetCount
             }.CheckConstraint<BusinessIntResult>(new ExceptionConstraintConditionSpec());
             // Only the shape of the condition is checked here; no master data is loaded.
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             result.BusinessValue = DAFactory.Instance.CreateDAJournal().SelectCountFCInfo(beCondition);
             return result;
@@ -853,7 +853,7 @@ namespace TORMETO.Acc.BusinessComponent {
 
             //制約判定
             result = methodContext.SatisfiesConstraints<BusinessEntityResult<BEJournalApprove>>();
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             //DBから取得した情報をキャスト
             BEJournal beJournalAfter = (BEJournal)methodContext.Source;
@@ -881,7 +881,7 @@ namespace TORMETO.Acc.BusinessComponent {
             //一時日付の登録
             if (methodContext.NeedsRegistDateZan(updatedBEJournal)) {
                 result = methodContext.RegistDateZan<BusinessEntityResult<BEJournalApprove>>(updatedBEJournal);
-                if (result.Status == BusinessStatus.ApplicationError) return result;
+                if (result.Status == BusinessStatus.Error) return result;
             }
 
             //排他処理の解除を行う
@@ -919,7 +919,7 @@ namespace TORMETO.Acc.BusinessComponent {
 
             //制約判定
             result = methodContext.SatisfiesConstraints();
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             //DBから取得した情報をキャスト
             var journal = methodContext.Source as BEJournal;
@@ -973,7 +973,7 @@ namespace TORMETO.Acc.BusinessComponent {
 
             //制約判定
             result = methodContext.SatisfiesConstraints();
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             //DBから取得した情報をキャスト
             var journal = methodContext.Source as BEJournal;
@@ -1031,7 +1031,7 @@ namespace TORMETO.Acc.BusinessComponent {
 
             //制約判定
             businessEntityResult = methodContext.SatisfiesConstraints<BusinessEntityResult<List<BEJournalApprove>>>();
-            if (businessEntityResult.Status == BusinessStatus.ApplicationError) return businessEntityResult;
+            if (businessEntityResult.Status == BusinessStatus.Error) return businessEntityResult;
 
             //更新処理
             try {
@@ -1045,7 +1045,7 @@ namespace TORMETO.Acc.BusinessComponent {
             // 日付一時テーブルの登録処理
             if (methodContext.NeedsRegistDateZan()) {
                 businessEntityResult = methodContext.BatchRegistDateZan();
-                if (businessEntityResult.Status == BusinessStatus.ApplicationError) return businessEntityResult;
+                if (businessEntityResult.Status == BusinessStatus.Error) return businessEntityResult;
             }
 
             return businessEntityResult;
@@ -1111,7 +1111,7 @@ namespace TORMETO.Acc.BusinessComponent {
             // 制約判定
             if ((previousAreaJournalDataIdList != null) && (previousAreaJournalDataIdList.Count > 0)) {
                 result = methodContext.SatisfiesConstraints<BusinessResult>();
-                if (result.Status == BusinessStatus.ApplicationError) return result;
+                if (result.Status == BusinessStatus.Error) return result;
             }
 
             try {
@@ -1202,7 +1202,7 @@ namespace TORMETO.Acc.BusinessComponent {
             methodContext.MethodCode = MethodCode_UpdateDrCrMatchNumber;
 
             result = methodContext.SatisfiesConstraints();
-            if (result.Status == BusinessStatus.ApplicationError) {
+            if (result.Status == BusinessStatus.Error) {
                 // On a lock conflict, the user who holds the lock is returned so the caller can
                 // show it.
                 result.ExclusiveLockUser = methodContext.ExclusiveLockUser;
@@ -1235,7 +1235,7 @@ namespace TORMETO.Acc.BusinessComponent {
             var methodContext = new BCJournalMethodContextGetPreviousInputModuleName(result);
             methodContext.MethodCode = MethodCode_GetPreviousInputModuleName;
             result = methodContext.SatisfiesConstraints<BusinessEntityResult<List<string>>>();
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
             result.Target = methodContext.GetPreviousInputModuleName();
             return result;
         }
@@ -1250,7 +1250,7 @@ namespace TORMETO.Acc.BusinessComponent {
             var methodContext = new BCJournalMethodContextGetPreviousInputUserList(result);
             methodContext.MethodCode = MethodCode_GetPreviousInputUserList;
             result = methodContext.SatisfiesConstraints<BusinessResult<List<int>>>();
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
             result.BusinessValue = methodContext.GetPreviousInputUserList();
             return result;
         }
@@ -1265,7 +1265,7 @@ namespace TORMETO.Acc.BusinessComponent {
             var methodContext = new BCJournalMethodContextGetPreviousApprovalUserList(result);
             methodContext.MethodCode = MethodCode_GetPreviousApprovalUserList;
             result = methodContext.SatisfiesConstraints<BusinessResult<List<int>>>();
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
             result.BusinessValue = methodContext.GetPreviousApprovalUserList();
             return result;
         }
@@ -1297,11 +1297,11 @@ namespace TORMETO.Acc.BusinessComponent {
 
             // 制約判定
             result = methodContext.SatisfiesConstraints<BusinessEntityResult<BEInputSlip>>();
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             //予約情報更新
             BusinessEntityResult<BEReserve> reserveResult = methodContext.UpdateReserveState(beInputSlip);
-            if (reserveResult.Status == BusinessStatus.ApplicationError) {
+            if (reserveResult.Status == BusinessStatus.Error) {
                 result.SetErrorInfo(reserveResult.ErrorCode, reserveResult.ErrorMessage);
                 result.InnerResult = reserveResult;
                 return result;
@@ -1320,7 +1320,7 @@ namespace TORMETO.Acc.BusinessComponent {
             // once.
             BusinessEntityResult<BEJournal> journalResult = BCFactory.Instance.CreateBCJournalInternal().CreateInSupportTransaction_Internal(
                 journal, true, methodContext.MasterContainer, new JournalLogInfo() { Reserve = reserveResult.Target }, true, false);
-            if (journalResult.Status == BusinessStatus.ApplicationError) {
+            if (journalResult.Status == BusinessStatus.Error) {
                 result.SetErrorInfo(journalResult.ErrorCode, journalResult.ErrorMessage);
                 return result;
             }
@@ -1364,11 +1364,11 @@ namespace TORMETO.Acc.BusinessComponent {
 
             // 制約判定
             result = methodContext.SatisfiesConstraints<BusinessEntityResult<BEInputSlip>>();
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             // 予約情報更新
             BusinessEntityResult<BEReserve> reserveResult = methodContext.UpdateReserveState(beInputSlip);
-            if (reserveResult.Status == BusinessStatus.ApplicationError) {
+            if (reserveResult.Status == BusinessStatus.Error) {
                 // The reservation code is reduced to its three-digit reason. The original result
                 // goes into InnerResult.
                 methodContext.SetConstraintError(reserveResult.ErrorCode.Substring(8, 3), reserveResult.ErrorMessage);
@@ -1385,7 +1385,7 @@ namespace TORMETO.Acc.BusinessComponent {
 
             // 仕訳の修正処理
             var journalResult = BCFactory.Instance.CreateBCJournalInternal().ModifyTransactionSupported_Internal(journal, methodContext.MasterContainer, new JournalLogInfo() { Reserve = reserveResult.Target }, beforeLocked);
-            if (journalResult.Status == BusinessStatus.ApplicationError) {
+            if (journalResult.Status == BusinessStatus.Error) {
                 result.SetErrorInfo(journalResult.ErrorCode, journalResult.ErrorMessage);
                 return result;
             }
@@ -1423,7 +1423,7 @@ namespace TORMETO.Acc.BusinessComponent {
 
             // 制約判定
             result = methodContext.SatisfiesConstraints<BusinessResult>();
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             // マスタコンテナの取得
             if (!methodContext.RetrieveMaster()) return result;
@@ -1433,7 +1433,7 @@ namespace TORMETO.Acc.BusinessComponent {
 
             // 仕訳の削除処理
             var journalResult = BCFactory.Instance.CreateBCJournalInternal().Erase_Internal(journal, true, methodContext.MasterContainer, false);
-            if (journalResult.Status == BusinessStatus.ApplicationError) {
+            if (journalResult.Status == BusinessStatus.Error) {
                 result.SetErrorInfo(journalResult.ErrorCode, journalResult.ErrorMessage);
                 return result;
             }
@@ -1461,14 +1461,14 @@ namespace TORMETO.Acc.BusinessComponent {
 
             // 制約判定
             result = methodContext.SatisfiesConstraints<BusinessEntityResult<List<BEInputSlip>>>();
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             // マスタコンテナの取得
             if (!methodContext.RetrieveMaster()) return result;
 
             // 検索を行う。
             var findResult = BCFactory.Instance.CreateBCJournalInternal().Find_Internal(beInputSlipCondition, true, methodContext.MasterContainer);
-            if (findResult.Status == BusinessStatus.ApplicationError) {
+            if (findResult.Status == BusinessStatus.Error) {
                 result.SetErrorInfo(findResult.ErrorCode, findResult.ErrorMessage);
                 return result;
             }
@@ -1506,7 +1506,7 @@ namespace TORMETO.Acc.BusinessComponent {
 
             // 制約判定
             result = methodContext.SatisfiesConstraints<BusinessEntityResult<List<BESlipRow>>>();
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             // 検索を行う。
             var findResult = DAFactory.Instance.CreateDAJournal().SelectJournalRow(beSlipRowCondition);
@@ -1516,7 +1516,7 @@ namespace TORMETO.Acc.BusinessComponent {
             if (!methodContext.RetrieveMasters(findResultSlipRow)) return result;
 
             result = methodContext.SatisfiesMasterLockConstraint(findResult);
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             // 会社情報を取得し、税抜金額、消費税金額未確定を考慮した伝票行の税込金額を算出する。
             if (beSlipRowCondition != null && beSlipRowCondition.IsCalculateTaxMoney) {
@@ -1552,7 +1552,7 @@ namespace TORMETO.Acc.BusinessComponent {
 
             // 制約判定
             result = methodContext.SatisfiesConstraints<BusinessEntityResult<List<BESlipRow>>>();
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             // 検索を行う。
             beSlipRowCondition.IsConsiderUnspecifiedHojo = false;
@@ -1565,7 +1565,7 @@ namespace TORMETO.Acc.BusinessComponent {
             if (!methodContext.RetrieveMasters(findResultSlipRow)) return result;
 
             result = methodContext.SatisfiesMasterLockConstraint(findResult);
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             // 会社情報を取得し、税抜金額、消費税金額未確定を考慮した伝票行の税込金額を算出する。
             if (beSlipRowCondition != null && beSlipRowCondition.IsCalculateTaxMoney) {
@@ -1622,7 +1622,7 @@ namespace TORMETO.Acc.BusinessComponent {
 
             // 制約判定
             result = methodContext.SatisfiesConstraints<BusinessEntityResult<List<BEInputSlip>>>();
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             // 手入力による値の調整を行う
             if (beInputSlipCondition != null) {
@@ -1644,7 +1644,7 @@ namespace TORMETO.Acc.BusinessComponent {
                 // 検索を行う。
                 var findResult = BCFactory.Instance.CreateBCJournalInternal().Find_Internal(beInputSlipCondition, true, methodContext.MasterContainer);
 
-                if (findResult.Status == BusinessStatus.ApplicationError) {
+                if (findResult.Status == BusinessStatus.Error) {
                     result.SetErrorInfo(findResult.ErrorCode, findResult.ErrorMessage);
                     return result;
                 }
@@ -1683,7 +1683,7 @@ namespace TORMETO.Acc.BusinessComponent {
 
             // 制約判定
             result = methodContext.SatisfiesConstraints<BusinessEntityResult<BEInputSlip>>();
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             // 手入力による値の調整を行う
             beCondition.AdjastFromTo();
@@ -1707,7 +1707,7 @@ namespace TORMETO.Acc.BusinessComponent {
             // 検索を行う。
             var findResult = BCFactory.Instance.CreateBCJournalInternal().Find_Internal(findCondition, false, methodContext.MasterContainer);
             
-            if (findResult.Status == BusinessStatus.ApplicationError) {
+            if (findResult.Status == BusinessStatus.Error) {
                 methodContext.SetConstraintError(findResult.ErrorCode.Substring(8, 3), findResult.ErrorMessage);
                 return result;
             }
@@ -1745,7 +1745,7 @@ namespace TORMETO.Acc.BusinessComponent {
             methodContext.MethodCode = MethodCode_Find;
 
             result = methodContext.SatisfiesConstraints<BusinessEntityResult<List<BEInputSlipHeader>>>();
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             // 手入力による値の調整を行う
             if (beCondition != null) {
@@ -1805,7 +1805,7 @@ namespace TORMETO.Acc.BusinessComponent {
 
             // 制約判定
             result = methodContext.SatisfiesConstraints<BusinessEntityResult<List<BEJournalSearchResult>>>();
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             // 検索を行う。
             List<BEJournalSearchResult> searchResultList = DAFactory.Instance.CreateDAJournal().SelectTrade(condition);
@@ -1839,7 +1839,7 @@ namespace TORMETO.Acc.BusinessComponent {
 
             // 制約判定
             result = methodContext.SatisfiesConstraints<BusinessEntityResult<List<BEJournalSearchResult>>>();
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             // 検索を行う。
             List<BEJournalSearchResult> searchResultList = DAFactory.Instance.CreateDAJournal().SelectAllocation(condition);
@@ -1869,7 +1869,7 @@ namespace TORMETO.Acc.BusinessComponent {
 
             // 制約判定
             result = methodContext.CheckConstraint<BusinessEntityResult<BIJournalIdListResult>>(new ExceptionConstraintConditionSpec());
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             // 手入力による値の調整を行う
             if (beCondition != null) {
@@ -1884,7 +1884,7 @@ namespace TORMETO.Acc.BusinessComponent {
 
             // 残高の計算
             var zanCalcResult = BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(methodContext.CreateZanCalcCondition(beCondition), methodContext.XComp.Comp);
-            if (zanCalcResult.Status == BusinessStatus.ApplicationError) {
+            if (zanCalcResult.Status == BusinessStatus.Error) {
                 result.SetErrorInfo(zanCalcResult.ErrorCode, zanCalcResult.ErrorMessage);
                 return result;
             }
@@ -1931,7 +1931,7 @@ namespace TORMETO.Acc.BusinessComponent {
 
             // 検索を行う。
             var findResult = BCFactory.Instance.CreateBCJournalInternal().FindTyobo_Internal(condition, false, methodContext.MasterContainer);
-            if (findResult.Status == BusinessStatus.ApplicationError) {
+            if (findResult.Status == BusinessStatus.Error) {
                 result.SetErrorInfo(findResult.ErrorCode, findResult.ErrorMessage);
                 return result;
             }
@@ -1964,7 +1964,7 @@ namespace TORMETO.Acc.BusinessComponent {
 
             // 制約判定
             result = methodContext.SatisfiesConstraints<BusinessEntityResult<BEInputSlip>>();
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             // 手入力による値の調整を行う
             beCondition.AdjastFromTo();
@@ -1992,7 +1992,7 @@ namespace TORMETO.Acc.BusinessComponent {
 
                 // 検索を行う。
                 var findResult = BCFactory.Instance.CreateBCJournalInternal().Find_Internal(findCondition, false, methodContext.MasterContainer);
-                if (findResult.Status == BusinessStatus.ApplicationError) {
+                if (findResult.Status == BusinessStatus.Error) {
                     result = (BusinessEntityResult<BEInputSlip>)methodContext.SetConstraintError(findResult.ErrorCode.Substring(8, 3), findResult.ErrorMessage);
                     result.InnerResult = findResult;
                     return result;
@@ -2032,7 +2032,7 @@ namespace TORMETO.Acc.BusinessComponent {
 
             // 仕訳の取得
             var journalResult = BCFactory.Instance.CreateBCJournalInternal().Get_Internal(id, forUpdate, methodContext.MasterContainer);
-            if (journalResult.Status == BusinessStatus.ApplicationError) {
+            if (journalResult.Status == BusinessStatus.Error) {
                 result.SetErrorInfo(journalResult.ErrorCode, journalResult.ErrorMessage);
                 return result;
             }
@@ -2066,7 +2066,7 @@ namespace TORMETO.Acc.BusinessComponent {
 
             // 制約判定
             result = methodContext.SatisfiesConstraints<BusinessEntityResult<BEInputSlip>>();
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             var context = CallContextAccessor.GetBPContext();
             context.OpenSession();
@@ -2079,7 +2079,7 @@ namespace TORMETO.Acc.BusinessComponent {
 
                 // 仕訳の取得
                 var journalResult = BCFactory.Instance.CreateBCJournalInternal().Get_Internal(id, false, methodContext.MasterContainer);
-                if (journalResult.Status == BusinessStatus.ApplicationError) {
+                if (journalResult.Status == BusinessStatus.Error) {
                     result.InnerResult = journalResult;
                     result.SetErrorInfo(journalResult.ErrorCode, journalResult.ErrorMessage);
                     return result;
@@ -2118,7 +2118,7 @@ namespace TORMETO.Acc.BusinessComponent {
 
             // 制約判定
             result = methodContext.SatisfiesConstraints();
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             // 検索を行う。
             result.Target = methodContext.ExecuteFind();
@@ -2188,7 +2188,7 @@ namespace TORMETO.Acc.BusinessComponent {
             BusinessEntityResult<List<BEInputSlipForBooks>> result = new BusinessEntityResult<List<BEInputSlipForBooks>>();
 
             BusinessEntityResult<List<BEInputSlip>> inputSlips = Find_Tyobo(idList, kmkId, hojoId, buId);
-            if (inputSlips.Status == BusinessStatus.Success) {
+            if (inputSlips.Status == BusinessStatus.Completed) {
                 // 成功時の処理
                 result.Target = inputSlips.Target.ConvertAll<BEInputSlipForBooks>(
                     inputSlip => {
@@ -2232,14 +2232,14 @@ namespace TORMETO.Acc.BusinessComponent {
 
             // The books variants check only for null. The other checks run in the wrapped slip
             // method.
-            if (methodContext.CheckConstraint<BusinessEntityResult<BEInputSlipForBooks>>(new ExceptionConstraintNotNull()).Status == BusinessStatus.ApplicationError) return result;
+            if (methodContext.CheckConstraint<BusinessEntityResult<BEInputSlipForBooks>>(new ExceptionConstraintNotNull()).Status == BusinessStatus.Error) return result;
 
             // 出納帳が伝票を継承し、そのまま伝票入力画面に情報を引き継いで起票を行う。
             BEInputSlip paramSlip = inputSlip.ConvertToInputSlip();
 
             // BC:仕訳新規作成処理の呼出し
             BusinessEntityResult<BEInputSlip> createResult = this.Create(paramSlip);
-            if (createResult.Status == BusinessStatus.Success) {
+            if (createResult.Status == BusinessStatus.Completed) {
                 // 成功時の処理
                 result.Target = new BEInputSlipForBooks(createResult.Target);
             } else {
@@ -2267,14 +2267,14 @@ namespace TORMETO.Acc.BusinessComponent {
             // The erase and modify variants also report under the create method code.
             methodContext.MethodCode = MethodCode_Create;
 
-            if (methodContext.CheckConstraint<BusinessEntityResult<BEInputSlipForBooks>>(new ExceptionConstraintNotNull()).Status == BusinessStatus.ApplicationError) return result;
+            if (methodContext.CheckConstraint<BusinessEntityResult<BEInputSlipForBooks>>(new ExceptionConstraintNotNull()).Status == BusinessStatus.Error) return result;
 
             // 出納帳が伝票を継承し、そのまま伝票入力画面に情報を引き継いで起票を行う。
             BEInputSlip paramSlip = inputSlip.ConvertToInputSlip();
 
             // BC:仕訳修正処理の呼出し
             BusinessEntityResult<BEInputSlip> modifyResult = this.Modify(paramSlip, beforeLocked);
-            if (modifyResult.Status == BusinessStatus.Success) {
+            if (modifyResult.Status == BusinessStatus.Completed) {
                 // 成功時の処理
                 result.Target = new BEInputSlipForBooks(modifyResult.Target);
             } else {
@@ -2300,14 +2300,14 @@ namespace TORMETO.Acc.BusinessComponent {
             methodContext.Target = inputSlip;
             methodContext.MethodCode = MethodCode_Create;
 
-            if (methodContext.CheckConstraint(new ExceptionConstraintNotNull()).Status == BusinessStatus.ApplicationError) return result;
+            if (methodContext.CheckConstraint(new ExceptionConstraintNotNull()).Status == BusinessStatus.Error) return result;
 
             // 出納帳が伝票を継承し、そのまま伝票入力画面に情報を引き継いで起票を行う。
             BEInputSlip paramSlip = inputSlip.ConvertToInputSlip();
 
             // BC:仕訳削除処理の呼出し
             BusinessResult deleteResult = this.Erase(paramSlip);
-            if (deleteResult.Status == BusinessStatus.ApplicationError) {
+            if (deleteResult.Status == BusinessStatus.Error) {
                 // エラー時の処理
                 result.SetErrorInfo(deleteResult.ErrorCode, deleteResult.ErrorMessage);
                 result.InnerResult = deleteResult;
@@ -2335,7 +2335,7 @@ namespace TORMETO.Acc.BusinessComponent {
 
             BusinessEntityWithLockResult<BEInputSlipForBooks> bebooklResult = new BusinessEntityWithLockResult<BEInputSlipForBooks>();
             BusinessEntityWithLockResult<BEInputSlip> businessEntityResult = this.Get(id, forUpdate);
-            if (businessEntityResult.Status == BusinessStatus.Success) {
+            if (businessEntityResult.Status == BusinessStatus.Completed) {
                 // 成功時の処理
                 businessEntityResult.Target.MainDrCrMode = mainDrCrMode;
                 bebooklResult.Target = new BEInputSlipForBooks(businessEntityResult.Target);
@@ -2369,7 +2369,7 @@ namespace TORMETO.Acc.BusinessComponent {
             methodContext.Targets = beInputSlipList;
 
             //**【制約判定】**//
-            if (methodContext.SatisfiesCollectionConstraints().Status == BusinessStatus.ApplicationError) return resultList;
+            if (methodContext.SatisfiesCollectionConstraints().Status == BusinessStatus.Error) return resultList;
 
             //**【マスタロード】**//
             if (!methodContext.LoadMasters()) return resultList;
@@ -2389,7 +2389,7 @@ namespace TORMETO.Acc.BusinessComponent {
                 // resultList is replaced by each check. Its status and message reflect the latest
                 // slip, while Target keeps growing.
                 resultList = methodContext.SatisfiesConstraints<BEInputSlipResultList>();
-                if (resultList.Status == BusinessStatus.ApplicationError) {
+                if (resultList.Status == BusinessStatus.Error) {
                     // The message has {0} for the slip date and {1} for the number. The date is
                     // Gregorian or Japanese-era depending on the company's calendar mode.
                     string title = methodContext.XComp.Comp.KoyomiMode == KoyomiMode.SeirekiNashi ? beInputSlip.InputSlipHeader.Date.ToSeirekiString("{0:yyyy}年{0,2:%M}月{0,2:%d}日") : beInputSlip.InputSlipHeader.Date.ToWarekiString("{0:%g}{0,2:%y}年{0,2:%M}月{0,2:%d}日");
@@ -2409,7 +2409,7 @@ namespace TORMETO.Acc.BusinessComponent {
 
                 //*仕訳作成処理呼び出し*//
                 var journalResult = new BCJournal().CreateHsJournalCore(journal, methodContext.MasterContainer, beInputSlip.PermanentId);
-                if (journalResult.Status == BusinessStatus.ApplicationError) {
+                if (journalResult.Status == BusinessStatus.Error) {
                     result.SetErrorInfo(journalResult.ErrorCode, journalResult.ErrorMessage);
                     // On failure the input slip is returned, so the caller can identify which one
                     // failed.
@@ -2481,18 +2481,18 @@ namespace TORMETO.Acc.BusinessComponent {
             //**【制約判定】**//
             methodContext.Target = adjustedValueJournal;
             result = methodContext.SatisfiesConstraints<BusinessEntityResult<BEJournal>>();
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             // ここまで来れば仕訳作成可能
 
             // 新規作成
             result = methodContext.Execute(adjustedValueJournal);
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             //一時日付の登録
             if (methodContext.NeedsRegistDateZan(result.Target)) {
                 result = methodContext.RegistDateZan<BusinessEntityResult<BEJournal>>(result.Target);
-                if (result.Status == BusinessStatus.ApplicationError) return result;
+                if (result.Status == BusinessStatus.Error) return result;
             }
 
             // The link to the partner journal is written last, only after the insert and the date
@@ -2521,7 +2521,7 @@ namespace TORMETO.Acc.BusinessComponent {
             //**【制約判定】**//
             methodContext.Target = adjustedValueJournal;
             result = methodContext.SatisfiesConstraints<BusinessEntityResult<BEJournal>>();
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             // ここまで来れば仕訳作成可能
 
@@ -2549,7 +2549,7 @@ namespace TORMETO.Acc.BusinessComponent {
             // Modify and erase need the stored journal first. A missing source ends the call
             // before any adjustment.
             result = methodContext.RetrieveSource();
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             // 本社会社を基準として、値を調整
             BEJournal adjustedValueJournal = methodContext.CreateAdjustedValueJournal(journal);
@@ -2557,16 +2557,16 @@ namespace TORMETO.Acc.BusinessComponent {
             //**【制約判定】**//
             methodContext.Target = adjustedValueJournal;
             result = methodContext.SatisfiesConstraints<BusinessEntityResult<BEJournal>>();
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             // 相手の逆仕訳作成
             result = methodContext.Execute(adjustedValueJournal);
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             // 相手の仕訳の逆仕訳日付(逆仕訳を作らない伝票日付)を更新する。
             if (methodContext.NeedsRegistReverseDateZan(result.Target)) {
                 result = methodContext.RegistDateZan<BusinessEntityResult<BEJournal>>(result.Target);
-                if (result.Status == BusinessStatus.ApplicationError) return result;
+                if (result.Status == BusinessStatus.Error) return result;
             }
 
             // 相手の仕訳の同時修正日付を更新する。
@@ -2592,7 +2592,7 @@ namespace TORMETO.Acc.BusinessComponent {
             methodContext.Target = journal;
 
             result = methodContext.RetrieveSource();
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             // 本社会社を基準として、値を調整
             BEJournal adjustedValueJournal = methodContext.CreateAdjustedValueJournal(journal);
@@ -2600,16 +2600,16 @@ namespace TORMETO.Acc.BusinessComponent {
             //**【制約判定】**//
             methodContext.Target = adjustedValueJournal;
             result = methodContext.SatisfiesConstraints<BusinessEntityResult<BEJournal>>();
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             // 相手の逆仕訳作成
             result = methodContext.Execute(adjustedValueJournal);
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             // 相手の仕訳の逆仕訳日付(逆仕訳を作らない伝票日付)を更新する。
             if (methodContext.NeedsRegistReverseDateZan()) {
                 result = methodContext.RegistDateZan<BusinessEntityResult<BEJournal>>(result.Target);
-                if (result.Status == BusinessStatus.ApplicationError) return result;
+                if (result.Status == BusinessStatus.Error) return result;
             }
 
             return result;
@@ -2635,7 +2635,7 @@ namespace TORMETO.Acc.BusinessComponent {
             // 制約なし
             result = methodContext.SatisfiesConstraints();
 
-            if (result.Status == BusinessStatus.ApplicationError) {
+            if (result.Status == BusinessStatus.Error) {
                 result.ExclusiveLockUser = methodContext.ExclusiveLockUser;
                 return result;
             }
@@ -2672,7 +2672,7 @@ namespace TORMETO.Acc.BusinessComponent {
 
             //**【検証】**//
             result = methodContext.SatisfiesConstraints();
-            if (result.Status == BusinessStatus.ApplicationError) return result;
+            if (result.Status == BusinessStatus.Error) return result;
 
             result.Target = methodContext.ExecuteFind();
             return result;

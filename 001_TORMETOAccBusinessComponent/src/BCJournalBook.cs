@@ -185,7 +185,7 @@ namespace TORMETO.Acc.BusinessComponent
             resultBE = (BusinessEntityResult<List<BEJournalBookId>>)method.CheckConstraints();
             // CheckConstraints returns the result object that is used from here on, so resultBE is
             // replaced rather than updated. Any error info must be read from the returned object.
-            if (resultBE.Status == BusinessStatus.ApplicationError)
+            if (resultBE.Status == BusinessStatus.Error)
             {
                 return resultBE;
             }
@@ -277,7 +277,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             //制約チェック
             resultBE = (BusinessEntityResult<List<BEJournalBookId>>)methodContext.CheckConstraints();
-            if (resultBE.Status == BusinessStatus.ApplicationError)
+            if (resultBE.Status == BusinessStatus.Error)
             {
                 return resultBE;
             }
@@ -298,7 +298,7 @@ namespace TORMETO.Acc.BusinessComponent
                 //制約チェック
                 resultBE = (BusinessEntityResult<List<BEJournalBookId>>)methodContext.CheckConstraints();
                 // 処理結果（スーパー）の結果が異常終了、エラーだった場合、
-                if (resultBE.Status == BusinessStatus.ApplicationError)
+                if (resultBE.Status == BusinessStatus.Error)
                 {
                     // 制約チェック処理を抜けて、以下の処理を抜ける。
                     break;
@@ -309,7 +309,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // The loop stops at the first failing detail condition. This check makes that error
             // the method's return value, and later conditions are never checked.
-            if (resultBE.Status == BusinessStatus.ApplicationError)
+            if (resultBE.Status == BusinessStatus.Error)
             {
                 return resultBE;
             }
@@ -379,7 +379,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 制約チェック
             resultBI = (BIJournalBookResult)method.CheckConstraints();
-            if (resultBI.Status == BusinessStatus.ApplicationError)
+            if (resultBI.Status == BusinessStatus.Error)
             {
                 return resultBI;
             }
@@ -410,7 +410,7 @@ namespace TORMETO.Acc.BusinessComponent
             // Both masters are read with ByCache so they match the local masters synced at the
             // start. A failure is reported as a constraint error, and the already read header and
             // detail lists are not returned as valid.
-            if (kmkResult.Status == BusinessStatus.ApplicationError)
+            if (kmkResult.Status == BusinessStatus.Error)
             {
                 method.SetConstraintError(kmkResult.ErrorCode.Substring(8), kmkResult.ErrorMessage);
                 resultBI.InnerResult = kmkResult;
@@ -419,7 +419,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 部門マスター取得
             BusinessEntityResult<List<BEBu>> buResult = BCFactory.Instance.CreateBCBu().Find(new BEBuCondition() { ByCache = true });
-            if (buResult.Status == BusinessStatus.ApplicationError)
+            if (buResult.Status == BusinessStatus.Error)
             {
                 method.SetConstraintError(buResult.ErrorCode.Substring(8), buResult.ErrorMessage);
                 resultBI.InnerResult = buResult;
@@ -579,7 +579,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 制約チェック
             resultBE = (BusinessEntityResult<List<BEOutputCandidate>>)method.CheckConstraints();
-            if (resultBE.Status == BusinessStatus.ApplicationError)
+            if (resultBE.Status == BusinessStatus.Error)
             {
                 return resultBE;
             }
@@ -622,13 +622,13 @@ namespace TORMETO.Acc.BusinessComponent
             result = methodContext.SyncCacheBuGroup();
 
             // 2.同期結果判定
-            if (result.Status == BusinessStatus.ApplicationError) { return result; }
+            if (result.Status == BusinessStatus.Error) { return result; }
 
             // 3.制約チェック（例外的なチェック）
             result = methodContext.ExecuteExceptionFindOutputCandidateTaxAccount(beCondition, taxClassOutputCondition, buOutputCondition, kmkOutputCondition);
 
             // 4.制約チェック結果判定
-            if (result.Status == BusinessStatus.ApplicationError) { return result; }
+            if (result.Status == BusinessStatus.Error) { return result; }
 
             // 5.データ取得
             result = methodContext.FindOutputCandidateList(beCondition, taxClassOutputCondition, buOutputCondition, kmkOutputCondition);

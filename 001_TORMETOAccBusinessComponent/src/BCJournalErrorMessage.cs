@@ -81,7 +81,7 @@ namespace TORMETO.Acc.BusinessComponent
             // Passing false runs the full constraint checks inside CreateCore. The operation log
             // summary is filled only when the create succeeds.
             var result = this.CreateCore(beJournalErrorMessage, false);
-            if (result.Status == BusinessStatus.Failed)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -132,7 +132,7 @@ namespace TORMETO.Acc.BusinessComponent
             // 制約検査
             result = (BusinessEntityResult<BEJournalErrorMessage>)bcMethodContext.CheckConstraints();
 
-            if (result.Status != BusinessStatus.Failed)
+            if (result.Status != BusinessStatus.Error)
             {
                 int lineNumber = 0;
                 beJournalErrorMessage.JournalErrorMessageEntryList.ForEach(target =>
@@ -229,7 +229,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 制約検査
             result = bcMethodContext.CheckConstraints();
-            if (result.Status == BusinessStatus.Failed)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -274,7 +274,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 制約検査
             result = (BusinessEntityResult<List<BEJournalErrorMessage>>)bcMethodContext.CheckConstraints();
-            if (result.Status == BusinessStatus.Failed)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -320,7 +320,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 制約検査
             result = (BusinessEntityWithLockResult<BEJournalErrorMessage>)bcMethodContext.CheckConstraints();
-            if (result.Status == BusinessStatus.Failed)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -355,7 +355,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 制約検査
             result = (BusinessIntResult)bcMethodContext.CheckConstraints();
-            if (result.Status == BusinessStatus.Failed)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -399,7 +399,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 制約検査
             result = (BusinessEntityResult<BEJournalErrorMessage>)bcMethodContext.CheckConstraints();
-            if (result.Status == BusinessStatus.Failed)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -533,7 +533,7 @@ namespace TORMETO.Acc.BusinessComponent
             // master.
             bcMethodContext.Constraints.Add(new ConstraintBeginAllLocks());
             result = bcMethodContext.CheckConstraints();
-            if (result.Status == BusinessStatus.Failed)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -576,7 +576,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                 // 制約検査
                 result = (BusinessEntityResult<BEJournalErrorMessage>)bcMethodContext.CheckConstraints();
-                if (result.Status == BusinessStatus.Failed)
+                if (result.Status == BusinessStatus.Error)
                 {
                     return result;
                 }
@@ -776,7 +776,7 @@ namespace TORMETO.Acc.BusinessComponent
             bcMethodContext.Constraints.Add(new ExceptionConstraintCollectionJournalErrorMessageEntry());
 
             // 制約検査
-            if (bcMethodContext.CheckConstraints().Status == BusinessStatus.Failed)
+            if (bcMethodContext.CheckConstraints().Status == BusinessStatus.Error)
             {
                 // A failed check returns without touching the database. No renumbering or insert
                 // takes place.
@@ -884,7 +884,7 @@ namespace TORMETO.Acc.BusinessComponent
                     bcResult = bcEntity.CreateCore(beJournalErrorMessage, true);
 
                     // 返却データ
-                    if (bcResult.Status == BusinessStatus.Failed)
+                    if (bcResult.Status == BusinessStatus.Error)
                     {
                         bcResult.SetErrorInfo(bcResult.ErrorCode, bcResult.ErrorMessage);
                         bcResult.Target = beJournalErrorMessage;
@@ -956,7 +956,7 @@ namespace TORMETO.Acc.BusinessComponent
             bcMethodContext.Constraints.Add(new ExceptionConstraintCollectionNotNull<BEJournalErrorMessage>());
 
             // 制約検査
-            if (bcMethodContext.CheckConstraints().Status == BusinessStatus.Failed)
+            if (bcMethodContext.CheckConstraints().Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -1028,7 +1028,7 @@ namespace TORMETO.Acc.BusinessComponent
             //一括作成(トランザクション要求なし)を呼び出す
             BusinessEntityResult<List<BEJournalErrorMessage>> batchCreateResult = BatchCreate(BEJournalErrorMessages);
 
-            if (batchCreateResult.Status == BusinessStatus.Failed)
+            if (batchCreateResult.Status == BusinessStatus.Error)
             {
                 //バッチ処理の戻り値結果の返却値をこのまま返却するのではなく、
                 //BusinessResultのSetConstraintErrorを使って返却

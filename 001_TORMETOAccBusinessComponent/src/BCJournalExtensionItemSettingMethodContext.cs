@@ -248,7 +248,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // already hold it, and an error from the lock query counts as not locked.
                 BEExclusiveRecord record = new BEExclusiveRecord("JournalExtensionItemSetting", 0);
                 BusinessBoolResult lockResult = BCCommonFactory.Instance.CreateBCExclusiveRecord().IsCallerLocking(record, true);
-                if (lockResult.Status == BusinessStatus.ErrorInfo || lockResult.BusinessValue == false)
+                if (lockResult.Status == BusinessStatus.Error || lockResult.BusinessValue == false)
                 {
                     throw new TormetoBCException(ErrorMessageException.GetNotLocked);
                 }

@@ -78,7 +78,7 @@ namespace TORMETO.Acc.BusinessComponent
             bcContext.Constraints.Add(new ConstraintExistHojoCombinationJournalPay());
 
             bResult = (BusinessEntityResult<List<BEJournalPay>>)bcContext.CheckConstraints();
-            if (bResult.Status == BusinessStatus.ApplicationError)
+            if (bResult.Status == BusinessStatus.Error)
                 return bResult;
 
             try
@@ -152,7 +152,7 @@ namespace TORMETO.Acc.BusinessComponent
                 bcContext.Constraints.Add(new ConstraintBeginAllLocks());
 
             bResult = (BusinessEntityWithLockResult<List<BEJournalPay>>)bcContext.CheckConstraints();
-            if (bResult.Status == BusinessStatus.ApplicationError)
+            if (bResult.Status == BusinessStatus.Error)
                 return bResult;
 
             bResult.Target = TORMETO.Acc.DataAccess.DAFactory.Instance.CreateDAJournalPay().Select(forUpdate);
@@ -287,7 +287,7 @@ namespace TORMETO.Acc.BusinessComponent
             bcContext.Constraints.Add(new ConstraintBeginAllLocks());
 
             bcResult = (AccBusinessResult)bcContext.CheckConstraints();
-            if (bcResult.Status == BusinessStatus.ApplicationError)
+            if (bcResult.Status == BusinessStatus.Error)
             {
                 bcResult.ExclusiveLockUser = bcContext.ExclusiveLockUser;
                 return bcResult;
@@ -492,7 +492,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // 給与仕訳のロック取得を確認
                 var exclusiveRecord = new BEExclusiveRecord("JournalPay", 0);
                 var bResult = BCCommonFactory.Instance.CreateBCExclusiveRecord().IsCallerLocking(exclusiveRecord, true);
-                if (bResult.Status == BusinessStatus.Success && bResult.BusinessValue)
+                if (bResult.Status == BusinessStatus.Completed && bResult.BusinessValue)
                     return;
 
                 throw new TormetoBCException(ErrorMessageException.GetNotLocked, System.Diagnostics.EventLogEntryType.Warning);

@@ -100,7 +100,7 @@ namespace TORMETO.Acc.BusinessComponent
 			condition.IdCollection.AddRange(kmkIdList);
 			condition.IdOperator = WhereQueryOperator.IN;
 			BusinessEntityResult<List<BEKmk>> result = BCFactory.Instance.CreateBCKmk().Find(condition);
-			if (result.Status == BusinessStatus.ERROR)
+			if (result.Status == BusinessStatus.Error)
 			{
 				SetConstraintError(result.ErrorCode, result.ErrorMessage);
 				return false;
@@ -140,7 +140,7 @@ namespace TORMETO.Acc.BusinessComponent
 			condition.IdCollection.AddRange(hojoIdList);
 			condition.IdOperator = WhereQueryOperator.IN;
 			BusinessEntityResult<List<BEHojo>> result = BCFactory.Instance.CreateBCHojo().Find(condition);
-			if (result.Status == BusinessStatus.ERROR)
+			if (result.Status == BusinessStatus.Error)
 			{
 				SetConstraintError(result.ErrorCode, result.ErrorMessage);
 				return false;

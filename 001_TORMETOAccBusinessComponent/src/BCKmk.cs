@@ -77,7 +77,7 @@ namespace TORMETO.Acc.BusinessComponent
 			methodContext.MethodCode = "BCKMK010";
 			methodContext.Constraints.Add((IBusinessConstraint) new ExceptionConstraintNotNull(ErrorMessageException.GetNotNullMessage(Info)));
 			BusinessEntityResult<BEKmk> result2 = result = (BusinessEntityResult<BEKmk>) methodContext.CheckConstraints();
-			if (result.Status == BusinessStatus.Failure)
+			if (result.Status == BusinessStatus.Error)
 			{
 				return result;
 			}
@@ -93,7 +93,7 @@ namespace TORMETO.Acc.BusinessComponent
 				return result2;
 			}
 			BusinessEntityResult<BEKmk> result3 = CreateCore(beKmk, methodContext.Comp, null, true, false);
-			if (result3.Status == BusinessStatus.Failure)
+			if (result3.Status == BusinessStatus.Error)
 			{
 				return result3;
 			}
@@ -114,7 +114,7 @@ namespace TORMETO.Acc.BusinessComponent
 			{
 				item
 			}, true);
-			if (logResult.Status == BusinessStatus.Failure)
+			if (logResult.Status == BusinessStatus.Error)
 			{
 				// Substring(8) drops the eight-character method code prefix of the inner error
 				// code, keeping only the trailing detail code; for example "BCKMK010007" becomes
@@ -174,7 +174,7 @@ namespace TORMETO.Acc.BusinessComponent
 			// checks see a state that no concurrent modify can change before the write.
 			BCCommonFactory.Instance.CreateBCSyncProcess().Lock("Kmk");
 			BusinessEntityResult<BEKmk> result2 = result = (BusinessEntityResult<BEKmk>) methodContext.CheckConstraints();
-			if (result.Status == BusinessStatus.Failure)
+			if (result.Status == BusinessStatus.Error)
 			{
 				// Error 011 comes from a constraint whose message is worded for deletion; on
 				// modify the word "削除" is replaced with "登録" so the text fits the operation.
@@ -210,7 +210,7 @@ namespace TORMETO.Acc.BusinessComponent
 			beKmkAttributeCondition.Pattern = methodContext.Comp.DefaultKmkAttributePattern;
 			beKmkAttributeCondition.ByCache = true;
 			BusinessEntityResult<List<BEKmkAttribute>> attResult = BCFactory.Instance.CreateBCKmkAttribute().Find(beKmkAttributeCondition);
-			if (attResult.Status == BusinessStatus.Failure)
+			if (attResult.Status == BusinessStatus.Error)
 			{
 				methodContext.SetConstraintError(attResult.ErrorCode.Substring(8), attResult.ErrorMessage);
 				result.InnerResult = attResult;
@@ -286,7 +286,7 @@ namespace TORMETO.Acc.BusinessComponent
 				{
 					item
 				}, true);
-				if (businessResult.Status == BusinessStatus.Failure)
+				if (businessResult.Status == BusinessStatus.Error)
 				{
 					methodContext.SetConstraintError(businessResult.ErrorCode.Substring(8), businessResult.ErrorMessage);
 					result.InnerResult = businessResult;

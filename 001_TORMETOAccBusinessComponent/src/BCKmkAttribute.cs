@@ -86,7 +86,7 @@ namespace TORMETO.Acc.BusinessComponent
             context.Constraints.Add(new ExceptionConstraintConditionSpec());
 
             result = (BusinessEntityResult<List<BEKmkAttribute>>)context.CheckConstraints();
-            if (result.Status == BusinessStatus.ConstraintError)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -143,7 +143,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 // 会社基本情報取得
                 BusinessEntityResult<BEComp> comp = BCFactory.Instance.CreateBCComp().GetCache();
-                if (comp.Status == BusinessStatus.ConstraintError)
+                if (comp.Status == BusinessStatus.Error)
                 {
                     // The first 8 characters of the inner error code are the class and method
                     // prefix; the rest is the error suffix.
@@ -233,7 +233,7 @@ namespace TORMETO.Acc.BusinessComponent
             try
             {
                 result = (AccBusinessResult)context.CheckConstraints();
-                if (result.Status == BusinessStatus.ConstraintError)
+                if (result.Status == BusinessStatus.Error)
                 {
                     // The lock holder is copied so the caller can show who is blocking the update.
                     result.ExclusiveLockUser = context.ExclusiveLockUser;

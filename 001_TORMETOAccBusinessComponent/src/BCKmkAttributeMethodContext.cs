@@ -79,7 +79,7 @@ namespace TORMETO.Acc.BusinessComponent
             // Company data is read here with Get(false) rather than the cache, unlike
             // RetrieveComp.
             BusinessEntityResult<BEComp> comp = BCFactory.Instance.CreateBCComp().Get(false);
-            if (comp.Status == BusinessStatus.ConstraintError)
+            if (comp.Status == BusinessStatus.Error)
             {
                 // Substring(8) drops the 8-character class and method prefix from the error code.
                 SetConstraintError(comp.ErrorCode.Substring(8), comp.ErrorMessage);
@@ -119,7 +119,7 @@ namespace TORMETO.Acc.BusinessComponent
                 return true;
             }
             BusinessEntityResult<BEComp> res = BCFactory.Instance.CreateBCComp().GetCache();
-            if (res.Status == BusinessStatus.ConstraintError)
+            if (res.Status == BusinessStatus.Error)
             {
                 // Three characters from position 8 are taken, e.g. "BCXXX050311" gives "311".
                 SetConstraintError(res.ErrorCode.Substring(8, 3), res.ErrorMessage);
@@ -151,7 +151,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 Name = bpContext.DatabaseName
             });
-            if (areaRes.Status == BusinessStatus.ConstraintError)
+            if (areaRes.Status == BusinessStatus.Error)
             {
                 return false;
             }

@@ -711,7 +711,7 @@ namespace TORMETO.Acc.BusinessComponent
                 BCCommonFactory.Instance.CreateBCExclusiveRecord().BatchLock(
                     new BEExclusiveRecord() { Name = this.LockName }, keyCollection.ToList());
 
-            if (beResult.Status == BusinessStatus.Done && beResult.IsLocked)
+            if (beResult.Status == BusinessStatus.Completed && beResult.IsLocked)
             {
                 this.ExclusiveRecordList = beResult.LockedRecords;
 

@@ -81,7 +81,7 @@ namespace TORMETO.Acc.BusinessComponent
             // in one CheckConstraints call and any failure returns before writing.
             methodContext.Constraints.Add(constraintUpdate);
             result = (BusinessEntityResult<BELabel>)methodContext.CheckConstraints();
-            if (result.Status == BusinessStatus.Failed)
+            if (result.Status == BusinessStatus.Error)
                 return result;
             #endregion
 
@@ -121,7 +121,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             #region 以下、FWが実装
             result = (BusinessEntityResult<List<BELabel>>)methodContext.CheckConstraints();
-            if (result.Status == BusinessStatus.Failed)
+            if (result.Status == BusinessStatus.Error)
                 return result;
             #endregion
 
@@ -172,7 +172,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             #region 以下、FWが実装
             result = (BusinessEntityWithLockResult<BELabel>)methodContext.CheckConstraints();
-            if (result.Status == BusinessStatus.Failed)
+            if (result.Status == BusinessStatus.Error)
                 return result;
             #endregion
 
@@ -202,7 +202,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // A null list fails here and returns an empty result before any insert.
             BusinessResult check = methodContext.CheckConstraints();
-            if (check.Status == BusinessStatus.Failed)
+            if (check.Status == BusinessStatus.Error)
                 return result;
             
             List<BELabel> lstCreated = new List<BELabel>();
@@ -213,7 +213,7 @@ namespace TORMETO.Acc.BusinessComponent
                 (target) =>
                 {
                     var res = this.CreateCore(target);
-                    if (res.Status == BusinessStatus.Failed)
+                    if (res.Status == BusinessStatus.Error)
                     {
                         // Error codes start with the 8-character method code, e.g. "BCLBL010900"
                         // becomes "900", so only the trailing code is reported for the batch.
@@ -256,7 +256,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             #region 以下、FWが実装
             result = (BusinessEntityResult<BELabel>)methodContext.CheckConstraints();
-            if (result.Status == BusinessStatus.Failed)
+            if (result.Status == BusinessStatus.Error)
                 return result;
             #endregion
 

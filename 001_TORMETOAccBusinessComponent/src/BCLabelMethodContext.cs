@@ -65,7 +65,7 @@ namespace TORMETO.Acc.BusinessComponent
                     return false;
 
                 var res = BCFactory.Instance.CreateBCAreaUser().IsAreaUser(Comp.PreviousAreaName);
-                if (res.Status == BusinessStatus.Failed)
+                if (res.Status == BusinessStatus.Error)
                 {
                     //制約エラーを登録する
                     this.SetConstraintError(res.ErrorCode.Substring(8, 3), res.ErrorMessage);
@@ -128,7 +128,7 @@ namespace TORMETO.Acc.BusinessComponent
                 if (this.Comp == null)
                 {
                     BusinessEntityResult<BEComp> resComp = BCFactory.Instance.CreateBCComp().GetCache();
-                    if (resComp.Status == BusinessStatus.Failed)
+                    if (resComp.Status == BusinessStatus.Error)
                     {
                         // As with the area user, only the 3-digit code after the 8-character
                         // method code is recorded, and the full result is kept as the inner

@@ -69,7 +69,7 @@ namespace TORMETO.Acc.BusinessComponent
             //一括削除
             BusinessResult result = BatchErase(Targets);
             // A failed delete returns before Unlock and writes no log.
-            if (result.Status == BusinessStatus.ERROR) { return result; }
+            if (result.Status == BusinessStatus.Error) { return result; }
 
             // Locks are released after the delete and before the log is written, so a logging
             // failure does not keep the records locked.
@@ -77,7 +77,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 操作ログ登録
             result = RegisterOperationLog(Targets);
-            if (result.Status == BusinessStatus.ERROR) { return result; }
+            if (result.Status == BusinessStatus.Error) { return result; }
 
             return BusinessResult;
         }
@@ -92,7 +92,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 一括削除
             BusinessResult batchEraseResult = BCFactory.Instance.CreateBCExternalMasterRelationalSettingInternal().BatchErase_Internal(beExternalMasterRelationalSettingList);
-            if (batchEraseResult.Status == BusinessStatus.ERROR)
+            if (batchEraseResult.Status == BusinessStatus.Error)
             {
                 // 制約エラー設定と処理結果返却
                 this.SetAccConstraintError(batchEraseResult);
@@ -109,7 +109,7 @@ namespace TORMETO.Acc.BusinessComponent
         private BusinessResult RegisterOperationLog(List<BEMLBankSetting> targetList)
         {
             BusinessEntityResult<List<BEOperationLog>> opLogResult = BCCommonFactory.Instance.CreateBCOperationLog().BatchEntry(CreateOperationLog(targetList));
-            if (opLogResult.Status == BusinessStatus.ERROR)
+            if (opLogResult.Status == BusinessStatus.Error)
             {
                 // 制約エラー設定と処理結果返却
                 this.SetAccConstraintError(opLogResult);

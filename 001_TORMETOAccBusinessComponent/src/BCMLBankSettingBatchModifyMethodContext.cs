@@ -85,7 +85,7 @@ namespace TORMETO.Acc.BusinessComponent
             BusinessEntityResult<List<BEMLBankSetting>> result = BatchModify(Targets);
             // On failure the method returns before Unlock and before logging, so no operation log
             // is written for a failed update.
-            if (result.Status == BusinessStatus.ERROR) { return result; }
+            if (result.Status == BusinessStatus.Error) { return result; }
 
             // Locks are released before the operation log is written, so a failure in logging does
             // not leave the records locked.
@@ -93,7 +93,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 操作ログ登録
             result = RegisterOperationLog(Sources,Targets);
-            if (result.Status == BusinessStatus.ERROR) { return result; }
+            if (result.Status == BusinessStatus.Error) { return result; }
 
             return BusinessResult;
         }
@@ -110,7 +110,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 一括更新
             BusinessEntityResult<List<BEExternalMasterRelationalSetting>> batchModifyResult = BCFactory.Instance.CreateBCExternalMasterRelationalSettingInternal().BatchModify_Internal(beExternalMasterRelationalSettingList);
-            if (batchModifyResult.Status == BusinessStatus.ERROR)
+            if (batchModifyResult.Status == BusinessStatus.Error)
             {
                 // 制約エラー設定と処理結果返却
                 this.SetAccConstraintError(batchModifyResult);
@@ -133,7 +133,7 @@ namespace TORMETO.Acc.BusinessComponent
         private BusinessEntityResult<List<BEMLBankSetting>> RegisterOperationLog(IEnumerable<BEMLBankSetting> sourceList, IEnumerable<BEMLBankSetting> targetList)
         {
             BusinessEntityResult<List<BEOperationLog>> opLogResult = BCCommonFactory.Instance.CreateBCOperationLog().BatchEntry(CreateOperationLog(sourceList, targetList));
-            if (opLogResult.Status == BusinessStatus.ERROR)
+            if (opLogResult.Status == BusinessStatus.Error)
             {
                 // 制約エラー設定と処理結果返却
                 this.SetAccConstraintError(opLogResult);
@@ -305,7 +305,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // データベースに登録されているエンティティを取得
                 var findResult = context.LoadMLBankSetting(context.Targets.Select(entity => entity.MLAccountId.SystemId));
 
-                if (findResult.Status == BusinessStatus.ERROR)
+                if (findResult.Status == BusinessStatus.Error)
                 {
                     context.SetAccConstraintError(findResult);
                     return;

@@ -91,7 +91,7 @@ namespace TORMETO.Acc.BusinessComponent
                 BCFactory.Instance.CreateBCExternalMasterRelationalSettingInternal().BatchCreate_Internal(
                 updateTargetLIst.ConvertAll(beMLBankSetting => beMLBankSetting.ConvertToExternalMasterRelationalSetting()));
 
-            if (entryResult.Status == BusinessStatus.ERROR)
+            if (entryResult.Status == BusinessStatus.Error)
             {
                 // 制約エラー設定と処理結果返却
                 this.SetAccConstraintError(entryResult);

@@ -184,7 +184,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                 // A lock-check call that ends in error is treated the same as not holding the
                 // lock.
-                if (result.Status == BusinessStatus.Normal && result.BusinessValue) return;
+                if (result.Status == BusinessStatus.Completed && result.BusinessValue) return;
 
                 throw new TormetoBCException(ErrorMessageException.GetNotLocked);
             }

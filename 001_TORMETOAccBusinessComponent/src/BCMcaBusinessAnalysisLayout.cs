@@ -176,7 +176,7 @@ namespace TORMETO.Acc.BusinessComponent
                     new BEExclusiveRecord("McaBusinessAnalysisLayout", 0), true);
                 // A failed lock query counts the same as not holding the lock and ends in the
                 // exception.
-                if (lockResult.Status == BusinessStatus.Normal && lockResult.BusinessValue)
+                if (lockResult.Status == BusinessStatus.Completed && lockResult.BusinessValue)
                 {
                     return;
                 }

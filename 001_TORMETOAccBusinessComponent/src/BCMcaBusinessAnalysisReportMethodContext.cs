@@ -135,7 +135,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             var result = BCFactory.Instance.CreateBCMcaBusinessAnalysisLayout().Get(false);
 
-            if (result.Status == BusinessStatus.UserError)
+            if (result.Status == BusinessStatus.Error)
             {
                 SetConstraintError(result.ErrorCodeInfo.ConstraintCode, result.ErrorMessage);
                 return false;
@@ -159,7 +159,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             var result = BCFactory.Instance.CreateBCMcaBusinessAnalysisCalculationItem().Find();
 
-            if (result.Status == BusinessStatus.UserError)
+            if (result.Status == BusinessStatus.Error)
             {
                 SetConstraintError(result.ErrorCodeInfo.ConstraintCode, result.ErrorMessage);
                 return false;
@@ -183,7 +183,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             var result = BCFactory.Instance.CreateBCMcaBusinessAnalysisTotalItem().GetAxis();
 
-            if (result.Status == BusinessStatus.UserError)
+            if (result.Status == BusinessStatus.Error)
             {
                 SetConstraintError(result.ErrorCodeInfo.ConstraintCode, result.ErrorMessage);
                 return false;
@@ -207,7 +207,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             var result = BCFactory.Instance.CreateBCMcaBusinessAnalysisInputItem().Get(false);
 
-            if (result.Status == BusinessStatus.UserError)
+            if (result.Status == BusinessStatus.Error)
             {
                 SetConstraintError(result.ErrorCodeInfo.ConstraintCode, result.ErrorMessage);
                 return false;
@@ -256,7 +256,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             var zanCalcResult = BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(zanCalcCondition, comp);
 
-            if (zanCalcResult.Status == BusinessStatus.UserError)
+            if (zanCalcResult.Status == BusinessStatus.Error)
             {
                 SetConstraintError(zanCalcResult.ErrorCodeInfo.ConstraintCode, zanCalcResult.ErrorMessage);
                 return false;

@@ -106,7 +106,7 @@ namespace TORMETO.Acc.BusinessComponent
                     new BEExclusiveRecord("McaFinancialDeliverablesSetting", 0), true);
 
                 // A failed lock query is treated the same as not holding the lock.
-                if (result.Status == BusinessStatus.Ok && result.BusinessValue)
+                if (result.Status == BusinessStatus.Completed && result.BusinessValue)
                     return;
                 throw new TormetoBCException(ErrorMessageException.GetNotLocked);   //ロック競合してます
             }

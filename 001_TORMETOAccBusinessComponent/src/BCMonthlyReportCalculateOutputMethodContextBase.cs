@@ -209,7 +209,7 @@ namespace TORMETO.Acc.BusinessComponent {
                 zanCalcCondition, masterContainer.XComp, masterContainer.PastCompTermCollection.ToList());
 
             // 残高計算結果に科目名称等を紐付けます。
-            if (result.Status == BusinessStatus.Succeed) {
+            if (result.Status == BusinessStatus.Completed) {
                 // Account master data is joined only on success, so a failed result goes back to
                 // the caller with its Target untouched.
                 result.Target = this.JoinMaster(

@@ -55,7 +55,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             var result = BCFactory.Instance.CreateBCZanCalcInternal().IsExistMonthly_Internal(beZanCalcCondition, masterContainer.XComp, masterContainer.PastCompTermCollection.ToList());
             // A failed lookup is treated as "no balance" rather than reported as an error.
-            if (result.Status == BusinessStatus.Succeeded && result.BusinessValue)
+            if (result.Status == BusinessStatus.Completed && result.BusinessValue)
             {
                 return true;
             }

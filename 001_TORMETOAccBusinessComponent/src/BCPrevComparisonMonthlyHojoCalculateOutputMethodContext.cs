@@ -119,7 +119,7 @@ namespace TORMETO.Acc.BusinessComponent
             BusinessEntityResult<List<BEHojoSimple>> result;
             result = BCFactory.Instance.CreateBCHojo().FindSimple(condition);
 
-            if (result.Status == TORMETO.BaseFramework.BusinessStatus.ERROR)
+            if (result.Status == TORMETO.BaseFramework.BusinessStatus.Error)
             {
                 SetConstraintError(result.ErrorCode, result.ErrorMessage);
                 return false;
@@ -144,13 +144,13 @@ namespace TORMETO.Acc.BusinessComponent
             // error stops the calculation. Each step fills its dictionaries only after both terms
             // have succeeded.
             result = CalculateKmkZanCalc(masterContainer);
-            if (result.Status == TORMETO.BaseFramework.BusinessStatus.ERROR)
+            if (result.Status == TORMETO.BaseFramework.BusinessStatus.Error)
             {
                 return result;
             }
 
             result = CalculateKmkHojoZanCalc(masterContainer);
-            if (result.Status == TORMETO.BaseFramework.BusinessStatus.ERROR)
+            if (result.Status == TORMETO.BaseFramework.BusinessStatus.Error)
             {
                 return result;
             }
@@ -165,7 +165,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 今期の残高計算
             currentKmkZanCalcResult = this.CalculateCurrentKmkHojoZanCalcDictionary(masterContainer, false);
-            if (currentKmkZanCalcResult.Status == TORMETO.BaseFramework.BusinessStatus.ERROR)
+            if (currentKmkZanCalcResult.Status == TORMETO.BaseFramework.BusinessStatus.Error)
             {
                 SetConstraintError(currentKmkZanCalcResult.ErrorCode, currentKmkZanCalcResult.ErrorMessage);
                 BusinessResult.InnerResult = currentKmkZanCalcResult;
@@ -174,7 +174,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 前期の残高計算
             prevKmkZanCalcResult = this.CalculatePrevKmkHojoZanCalcDictionary(masterContainer, false);
-            if (prevKmkZanCalcResult.Status == TORMETO.BaseFramework.BusinessStatus.ERROR)
+            if (prevKmkZanCalcResult.Status == TORMETO.BaseFramework.BusinessStatus.Error)
             {
                 SetConstraintError(prevKmkZanCalcResult.ErrorCode, prevKmkZanCalcResult.ErrorMessage);
                 BusinessResult.InnerResult = prevKmkZanCalcResult;
@@ -196,7 +196,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 今期の残高計算
             currentKmkHojoZanCalcResult = this.CalculateCurrentKmkHojoZanCalcDictionary(masterContainer, true);
-            if (currentKmkHojoZanCalcResult.Status == TORMETO.BaseFramework.BusinessStatus.ERROR)
+            if (currentKmkHojoZanCalcResult.Status == TORMETO.BaseFramework.BusinessStatus.Error)
             {
                 SetConstraintError(currentKmkHojoZanCalcResult.ErrorCode, currentKmkHojoZanCalcResult.ErrorMessage);
                 BusinessResult.InnerResult = currentKmkHojoZanCalcResult;
@@ -205,7 +205,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 前期の残高計算
             prevKmkHojoZanCalcResult = this.CalculatePrevKmkHojoZanCalcDictionary(masterContainer, true);
-            if (prevKmkHojoZanCalcResult.Status == TORMETO.BaseFramework.BusinessStatus.ERROR)
+            if (prevKmkHojoZanCalcResult.Status == TORMETO.BaseFramework.BusinessStatus.Error)
             {
                 SetConstraintError(prevKmkHojoZanCalcResult.ErrorCode, prevKmkHojoZanCalcResult.ErrorMessage);
                 BusinessResult.InnerResult = prevKmkHojoZanCalcResult;

@@ -241,14 +241,14 @@ namespace TORMETO.Acc.BusinessComponent {
             var result = this.ExistsPrevMonthlyZan(masterContainer, condition);
             // A failed or empty result adds nothing; it does not abort the search. The other year
             // can still supply accounts.
-            if (result.Status == BusinessStatus.Succeed && result.Target != null && result.Target.Count > 0) {
+            if (result.Status == BusinessStatus.Completed && result.Target != null && result.Target.Count > 0) {
                 result.Target.ForEach((kmkId) => {
                     kmkHashSet.Add(kmkId);
                 });
             }
 
             var result2 = this.ExistsCurrentMonthlyZan(masterContainer, condition);
-            if (result2.Status == BusinessStatus.Succeed && result2.Target != null && result2.Target.Count > 0) {
+            if (result2.Status == BusinessStatus.Completed && result2.Target != null && result2.Target.Count > 0) {
                 result2.Target.ForEach((kmkId) => {
                     kmkHashSet.Add(kmkId);
                 });

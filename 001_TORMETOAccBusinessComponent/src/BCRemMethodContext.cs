@@ -46,7 +46,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
             // Passing null to Find retrieves the full chart of accounts.
             var findRes = BCFactory.Instance.CreateBCKmk().Find(null);
-            if (findRes.Status == BusinessStatus.BusinessError)
+            if (findRes.Status == BusinessStatus.Error)
             {
                 // The first eight characters of the inner error code are dropped before the code
                 // is recorded as a constraint error.
@@ -103,7 +103,7 @@ namespace TORMETO.Acc.BusinessComponent
             var lockResult = ebizBC.BatchLock(new BEExclusiveRecord() { Name = this.LockName }, keys.ToList());
             // The locks count as taken only when the call succeeds and reports them held; any
             // other outcome is treated as a conflict.
-            if (lockResult.Status == BusinessStatus.Success && lockResult.IsLocked)
+            if (lockResult.Status == BusinessStatus.Completed && lockResult.IsLocked)
             {
                 ExclusiveRecordList = lockResult.LockedRecords;
                 return true;

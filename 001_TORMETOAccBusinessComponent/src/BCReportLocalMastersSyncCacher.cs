@@ -83,7 +83,7 @@ namespace TORMETO.Acc.BusinessComponent
             m_SyncCachers.ForEach((LocalMasterSyncCacher syncCacher) =>
             {
                 result = syncCacher.SyncCache();
-                if (result.Status == BusinessStatus.ERROR)
+                if (result.Status == BusinessStatus.Error)
                 {
                     // Each failure overwrites the error fields, so with several failures only the
                     // last one's code, message and inner result are kept in Result. Setting the

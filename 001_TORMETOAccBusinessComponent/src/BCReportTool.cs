@@ -52,7 +52,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                     BusinessEntityResult<List<BEBuGroup>> buGroupResult = BCFactory.Instance.CreateBCBuGroup().Find(buGroupCondition);
                     // A failed or empty chunk is skipped silently and the loop moves on.
-                    if (buGroupResult.Status == BusinessStatus.Ok && buGroupResult.Target.Count > 0)
+                    if (buGroupResult.Status == BusinessStatus.Completed && buGroupResult.Target.Count > 0)
                     {
                         groupBeList.AddRange(buGroupResult.Target);
                     }

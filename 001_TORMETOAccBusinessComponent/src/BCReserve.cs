@@ -1842,7 +1842,7 @@ namespace TORMETO.Acc.BusinessComponent {
 				var result = BCCommonFactory.Instance.CreateBCExclusiveRecord().IsCallerLocking(beExclusiveRecord, true);
 
 				var isCallerLocking = false;
-				if (result.Status == BusinessStatus.Normal) {
+				if (result.Status == BusinessStatus.Completed) {
 					isCallerLocking = result.BusinessValue;
 				}
 				return isCallerLocking;

@@ -40,7 +40,7 @@ namespace TORMETO.Acc.BusinessComponent
                 return result;
             }
             result = context.ValidateConstraints_FindIdList();
-            if (result.Status == BusinessStatus.ConstraintError)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -69,7 +69,7 @@ namespace TORMETO.Acc.BusinessComponent
             };
 
             result = context.ValidateConstraints_ReadOutput();
-            if (result.Status == BusinessStatus.ConstraintError)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -304,7 +304,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             result = methodContext.ValidateConstraints(modifyInfo);
-            if (result.Status == BusinessStatus.ConstraintError)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -1062,7 +1062,7 @@ namespace TORMETO.Acc.BusinessComponent
         {
             var batchModifyResult = BCFactory.Instance.CreateBPJournalProcess().BatchModifyWithLogDetailTransactionIndividual(modifyInputSlipWithOpLogList, progressManageInfo);
 
-            if (batchModifyResult.Status == BusinessStatus.Normal)
+            if (batchModifyResult.Status == BusinessStatus.Completed)
             {
                 return GetBatchModifyResultDictionary(batchModifyResult.Target, modifyInputSlipWithOpLogList, beforeModifyInputSlipDict);
             }
@@ -1088,7 +1088,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // Pairs results with slips by position, so this relies on the batch process
                 // returning exactly one result per submitted slip, in the same order.
                 var headerId = inputSlipWithOpLogList[cnt++].InputSlip.InputSlipHeader.Id;
-                if (result.Status == BusinessStatus.ConstraintError)
+                if (result.Status == BusinessStatus.Error)
                 {
                     // A rejected slip reports its unmodified contents, so the caller sees the
                     // entry as it still stands in the books.
@@ -1150,7 +1150,7 @@ namespace TORMETO.Acc.BusinessComponent
                     return;
                 }
                 var result = new BusinessEntityResult<BEJournalBookDetail>();
-                if (batchModifyResult.Status == BusinessStatus.ConstraintError)
+                if (batchModifyResult.Status == BusinessStatus.Error)
                 {
                     // The error code of a constraint result is assumed to be at least 11
                     // characters; characters 9 to 11 (the verb part after the 8-character method

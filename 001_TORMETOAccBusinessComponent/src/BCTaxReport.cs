@@ -205,7 +205,7 @@ namespace TORMETO.Acc.BusinessComponent
                 context.Constraints.Add(new ConstraintBuGroupEntryNotExists());
             }
             result = (BITaxReportResult)context.CheckConstraints();
-            if (result.Status == BusinessStatus.ERROR)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -219,7 +219,7 @@ namespace TORMETO.Acc.BusinessComponent
                     UseMode = true,
                     ByCache = true
                 });
-            if (kmkResult.Status == BusinessStatus.ERROR)
+            if (kmkResult.Status == BusinessStatus.Error)
             {
                 result.SetErrorInfo(
                     kmkResult.ErrorCode.Substring(8),
@@ -231,7 +231,7 @@ namespace TORMETO.Acc.BusinessComponent
             // 部門リストの取得
             var buResult =
                 BCFactory.Instance.CreateBCBu().Find(new BEBuCondition() { ByCache = true });
-            if (buResult.Status == BusinessStatus.ERROR)
+            if (buResult.Status == BusinessStatus.Error)
             {
                 result.SetErrorInfo(
                     buResult.ErrorCode.Substring(8),
@@ -243,7 +243,7 @@ namespace TORMETO.Acc.BusinessComponent
             // 消費税区分情報の取得
             var taxClassResult =
                 BCFactory.Instance.CreateBCTaxClass().Find(new BETaxClassCondition() { ByCache = true });
-            if (taxClassResult.Status == BusinessStatus.ERROR)
+            if (taxClassResult.Status == BusinessStatus.Error)
             {
                 result.SetErrorInfo(
                     taxClassResult.ErrorCode.Substring(8),
@@ -268,7 +268,7 @@ namespace TORMETO.Acc.BusinessComponent
                         ItemName = "業種指定方法",
                     };
                     var taxInfoResult = BCFactory.Instance.CreateBCTaxInfo().Find(beTaxInfoCondition);
-                    if (taxInfoResult.Status == BusinessStatus.ERROR)
+                    if (taxInfoResult.Status == BusinessStatus.Error)
                     {
                         result.SetErrorInfo(taxInfoResult.ErrorCode.Substring(8), taxInfoResult.ErrorMessage);
                         result.InnerResult = taxInfoResult;
@@ -1920,7 +1920,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // 集計対象が存在するかチェックを行う
                 BusinessBoolResult isExistsResult =
                     BCFactory.Instance.CreateBCZanCalcInternal().IsExist_Internal(zanCondition, beComp);
-                if (isExistsResult.Status == BusinessStatus.ERROR)
+                if (isExistsResult.Status == BusinessStatus.Error)
                 {
                     // A failed existence check skips only that department, so errors are never
                     // passed up.
@@ -2057,7 +2057,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             context.Constraints.Add(new ConstraintBuGroupEntryNotExists());
             result = (BusinessEntityResult<List<BETaxReport>>)context.CheckConstraints();
-            if (result.Status == BusinessStatus.ERROR)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -2065,7 +2065,7 @@ namespace TORMETO.Acc.BusinessComponent
             // 消費税区分情報の取得
             var taxClassResult =
                 BCFactory.Instance.CreateBCTaxClass().Find(new BETaxClassCondition() { ByCache = true });
-            if (taxClassResult.Status == BusinessStatus.ERROR)
+            if (taxClassResult.Status == BusinessStatus.Error)
             {
                 result.SetErrorInfo(
                     taxClassResult.ErrorCode.Substring(8),
@@ -2083,7 +2083,7 @@ namespace TORMETO.Acc.BusinessComponent
                     UseMode = true,
                     ByCache = true
                 });
-            if (kmkResult.Status == BusinessStatus.ERROR)
+            if (kmkResult.Status == BusinessStatus.Error)
             {
                 result.SetErrorInfo(
                     kmkResult.ErrorCode.Substring(8),
@@ -2095,7 +2095,7 @@ namespace TORMETO.Acc.BusinessComponent
             // 部門リストの取得
             var buResult =
                 BCFactory.Instance.CreateBCBu().Find(new BEBuCondition() { ByCache = true });
-            if (buResult.Status == BusinessStatus.ERROR)
+            if (buResult.Status == BusinessStatus.Error)
             {
                 result.SetErrorInfo(
                     buResult.ErrorCode.Substring(8),
@@ -2212,7 +2212,7 @@ namespace TORMETO.Acc.BusinessComponent
                 new ExceptionConstraintEntitySpec(buOutputCondition, "条件指示"));
 
             result = (BusinessEntityResult<List<BEOutputCandidate>>)context.CheckConstraints();
-            if (result.Status == BusinessStatus.ERROR)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -2232,7 +2232,7 @@ namespace TORMETO.Acc.BusinessComponent
                         ItemName = "業種指定方法",
                     };
                     var taxInfoResult = BCFactory.Instance.CreateBCTaxInfo().Find(beTaxInfoCondition);
-                    if (taxInfoResult.Status == BusinessStatus.ERROR)
+                    if (taxInfoResult.Status == BusinessStatus.Error)
                     {
                         result.SetErrorInfo(taxInfoResult.ErrorCode.Substring(8), taxInfoResult.ErrorMessage);
                         result.InnerResult = taxInfoResult;
@@ -2320,7 +2320,7 @@ namespace TORMETO.Acc.BusinessComponent
                 new ExceptionConstraintEntitySpec(kmkOutputCondition, "条件指示"));
 
             result = (BusinessEntityResult<List<BEOutputCandidate>>)context.CheckConstraints();
-            if (result.Status == BusinessStatus.ERROR)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -2774,7 +2774,7 @@ namespace TORMETO.Acc.BusinessComponent
                     // TaxClassコード TaxClassの消費税区分行になる可能性があるのは、残高額がZEROでない科目
                     var existSpecifiedKmkResult =
                         BCFactory.Instance.CreateBCZanCalcInternal().ExistsKmkZan_Internal(zanCondition, beComp);
-                    if (existSpecifiedKmkResult.Status == BusinessStatus.ERROR)
+                    if (existSpecifiedKmkResult.Status == BusinessStatus.Error)
                     {
                         return;
                     }
@@ -2795,7 +2795,7 @@ namespace TORMETO.Acc.BusinessComponent
                     // KmkTaxClass　科目が指定されていない場合、消費税区分行を出力する可能性のある残高がある場合
                     var existNoSpecifiedKmkResult =
                         BCFactory.Instance.CreateBCZanCalcInternal().IsExist_Internal(zanCondition, beComp);
-                    if (existNoSpecifiedKmkResult.Status == BusinessStatus.ERROR)
+                    if (existNoSpecifiedKmkResult.Status == BusinessStatus.Error)
                     {
                         return;
                     }

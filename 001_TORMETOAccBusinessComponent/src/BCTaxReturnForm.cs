@@ -103,7 +103,7 @@ namespace TORMETO.Acc.BusinessComponent
             BusinessResult resultCheckConstraints = context.CheckConstraints();
             // Only Exception status stops the call; any other status from the constraints carries
             // on into the calculation.
-            if (resultCheckConstraints.Status == BusinessStatus.Exception)
+            if (resultCheckConstraints.Status == BusinessStatus.Error)
             {
                 result.SetErrorInfo(resultCheckConstraints.ErrorCode, resultCheckConstraints.ErrorMessage);
                 return result;
@@ -114,7 +114,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 消費税情報取得
             BusinessEntityResult<List<BETaxInfo>> taxInfos = BCFactory.Instance.CreateBCTaxInfo().Find(null);
-            if (taxInfos.Status == BusinessStatus.Exception)
+            if (taxInfos.Status == BusinessStatus.Error)
             {
                 result.InnerResult = taxInfos;
                 return result;
@@ -122,7 +122,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 集計
             BITaxReportResult taxReportResult = this.GetTaxReportResult(beCondition, context.Comp.TaxMode == TaxMode.Simplified);
-            if (taxReportResult.Status == BusinessStatus.Exception)
+            if (taxReportResult.Status == BusinessStatus.Error)
             {
                 result.InnerResult = taxReportResult;
                 return result;
@@ -150,7 +150,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 消費税区分情報取得
             BusinessEntityResult<List<BETaxClass>> taxClasses = BCFactory.Instance.CreateBCTaxClass().Find(new BETaxClassCondition { ByCache = true });
-            if (taxClasses.Status == BusinessStatus.Exception)
+            if (taxClasses.Status == BusinessStatus.Error)
             {
                 result.InnerResult = taxClasses;
                 return result;

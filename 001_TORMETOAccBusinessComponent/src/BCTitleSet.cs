@@ -109,7 +109,7 @@ namespace TORMETO.Acc.BusinessComponent
                 "004", ErrorMessageConstraint.GetUpdateMessage2(methodContext.MasterName, beTitleSet)));
 
             b_Result = methodContext.CheckConstraints() as BusinessEntityResult<BETitleSet>;
-            if (b_Result.Status == BusinessStatus.Invalid)
+            if (b_Result.Status == BusinessStatus.Error)
             {
                 return b_Result;
             }
@@ -185,7 +185,7 @@ namespace TORMETO.Acc.BusinessComponent
                 "004", ErrorMessageConstraint.GetUpdateMessage2(methodContext.MasterName, beTitleSet)));
 
             result = methodContext.CheckConstraints();
-            if (result.Status == BusinessStatus.Invalid)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -252,7 +252,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.Constraints.Add(new ExceptionConstraintConditionSpec());
 
             result = methodContext.CheckConstraints() as BusinessEntityResult<List<BETitleSet>>;
-            if (result.Status == BusinessStatus.Invalid)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -294,7 +294,7 @@ namespace TORMETO.Acc.BusinessComponent
                 "003", ErrorMessageConstraint.GetNotExistMessage1(BCTitleSet.Info)));
 
             result = methodContext.CheckConstraints() as BusinessEntityWithLockResult<BETitleSet>;
-            if (result.Status == BusinessStatus.Invalid)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -345,7 +345,7 @@ namespace TORMETO.Acc.BusinessComponent
                 }
                 BusinessEntityResult<BETitleSet> result =
                    this.CreateCore(titleSet, !reUpdate);
-                if (result.Status == BusinessStatus.Invalid)
+                if (result.Status == BusinessStatus.Error)
                 {
                     // Substring(8) drops the leading eight characters of the inner result's code,
                     // for example "BCTIS010" from "BCTIS010009", leaving the constraint number to
@@ -387,7 +387,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.Constraints.Add(new ExceptionConstraintNoTitleName());
 
             b_Result = methodContext.CheckConstraints() as BusinessEntityResult<BETitleSet>;
-            if (b_Result.Status == BusinessStatus.Invalid)
+            if (b_Result.Status == BusinessStatus.Error)
             {
                 return b_Result;
             }

@@ -134,7 +134,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // ビジネスチェックを行う。
             businessResult = (BITotalLedgerResult)methodContext.CheckConstraints();
-            if (businessResult.Status == BusinessStatus.ERROR)
+            if (businessResult.Status == BusinessStatus.Error)
             {
                 return businessResult;
             }
@@ -150,7 +150,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // ==================
                 var zanConditionZen = CreateZanCalcCondition(beCondition, methodContext.Comp, true);
                 var beResultZanZen = BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(zanConditionZen, methodContext.Comp);
-                if (beResultZanZen.Status == BusinessStatus.ERROR)
+                if (beResultZanZen.Status == BusinessStatus.Error)
                 {
                     // A fixed-length slice after the component prefix is taken as this method's
                     // constraint error code.
@@ -189,7 +189,7 @@ namespace TORMETO.Acc.BusinessComponent
             // are applied later when rows are built.
             zanCondition.IsInTax = false; //合計元帳は画面からtax区分を取れないので、false決めうち
             var beResultZan = BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(zanCondition, methodContext.Comp);
-            if (beResultZan.Status == BusinessStatus.ERROR)
+            if (beResultZan.Status == BusinessStatus.Error)
             {
                 methodContext.SetConstraintError(beResultZan.ErrorCode.Substring(BusinessConstants.B_COMPONENT_ERROR_CODE_LENGTH, BusinessConstants.C_ERRORCODE_LENGTH), beResultZan.ErrorMessage);
                 businessResult.InnerResult = beResultZan;
@@ -218,7 +218,7 @@ namespace TORMETO.Acc.BusinessComponent
             zanConditionZan.CalcWay = CalcWayForZanCalc.AllZanKari_AllZanKashi;
 
             var result = BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(zanConditionZan, methodContext.Comp);
-            if (result.Status == BusinessStatus.ERROR)
+            if (result.Status == BusinessStatus.Error)
             {
                 methodContext.SetConstraintError(result.ErrorCode.Substring(BusinessConstants.B_COMPONENT_ERROR_CODE_LENGTH, BusinessConstants.C_ERRORCODE_LENGTH), result.ErrorMessage);
                 businessResult.InnerResult = result;
@@ -283,7 +283,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // ビジネスチェックを行う。
             businessResult = (BusinessEntityResult<List<BEOutputCandidate>>)methodContext.CheckConstraints();
-            if (businessResult.Status == BusinessStatus.ERROR)
+            if (businessResult.Status == BusinessStatus.Error)
             {
                 return businessResult;
             }
@@ -552,7 +552,7 @@ namespace TORMETO.Acc.BusinessComponent
                 if (beCondition.OtherCondition.IsZan)
                 {
                     var beResultZan = BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(zanCondition, beXComp.Comp);
-                    if (beResultZan.Status == BusinessStatus.ERROR || beResultZan.Target.Count == 0)
+                    if (beResultZan.Status == BusinessStatus.Error || beResultZan.Target.Count == 0)
                     {
                         return;
                     }
@@ -637,7 +637,7 @@ namespace TORMETO.Acc.BusinessComponent
                 var beResultZen = BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(zenZanCondition, beXComp.Comp);
                 // If the carried-forward calculation fails, the candidates found so far are still
                 // output instead of dropping the department.
-                if (beResultZen.Status == BusinessStatus.ERROR)
+                if (beResultZen.Status == BusinessStatus.Error)
                 {
                     outputCandidateList.AddRange(buCandidateList);
                     return;
@@ -817,7 +817,7 @@ namespace TORMETO.Acc.BusinessComponent
             businessResult = (BusinessIntResult)methodContext.CheckConstraints();
 
             // ビジネスチェックで1件以上エラーが出た場合は処理を終了する
-            if (businessResult.Status == BusinessStatus.ERROR)
+            if (businessResult.Status == BusinessStatus.Error)
             {
                 return businessResult;
             }
@@ -828,7 +828,7 @@ namespace TORMETO.Acc.BusinessComponent
             bool existLockBu = false;
             {
                 var beResult = BCFactory.Instance.CreateBCBu().Find(new BEBuCondition() { ByCache = true });
-                if (beResult.Status == BusinessStatus.ERROR)
+                if (beResult.Status == BusinessStatus.Error)
                 {
                     methodContext.SetConstraintError(beResult.ErrorCode.Substring(BusinessConstants.B_COMPONENT_ERROR_CODE_LENGTH, BusinessConstants.C_ERRORCODE_LENGTH), beResult.ErrorMessage);
                     businessResult.InnerResult = beResult;
@@ -852,7 +852,7 @@ namespace TORMETO.Acc.BusinessComponent
                     UseMode = true,
                     ByCache = true,
                 });
-                if (beResult.Status == BusinessStatus.ERROR)
+                if (beResult.Status == BusinessStatus.Error)
                 {
                     methodContext.SetConstraintError(beResult.ErrorCode.Substring(BusinessConstants.B_COMPONENT_ERROR_CODE_LENGTH, BusinessConstants.C_ERRORCODE_LENGTH), beResult.ErrorMessage);
                     businessResult.InnerResult = beResult;
@@ -924,7 +924,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                 // 残
                 var beResultZan = BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(zanConditionZan, methodContext.Comp);
-                if (beResultZan.Status == BusinessStatus.ERROR)
+                if (beResultZan.Status == BusinessStatus.Error)
                 {
                     methodContext.SetConstraintError(beResultZan.ErrorCode.Substring(BusinessConstants.B_COMPONENT_ERROR_CODE_LENGTH, BusinessConstants.C_ERRORCODE_LENGTH), beResultZan.ErrorMessage);
                     businessResult.InnerResult = beResultZan;
@@ -967,7 +967,7 @@ namespace TORMETO.Acc.BusinessComponent
                 beZanCalcCondition.HojoIdList.Clear();
 
                 var beResultZenZan = BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(beZanCalcCondition, methodContext.Comp);
-                if (beResultZenZan.Status == BusinessStatus.ERROR)
+                if (beResultZenZan.Status == BusinessStatus.Error)
                 {
                     methodContext.SetConstraintError(beResultZenZan.ErrorCode.Substring(BusinessConstants.B_COMPONENT_ERROR_CODE_LENGTH, BusinessConstants.C_ERRORCODE_LENGTH), beResultZenZan.ErrorMessage);
                     businessResult.InnerResult = beResultZenZan;

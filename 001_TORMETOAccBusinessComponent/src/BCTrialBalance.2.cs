@@ -125,7 +125,7 @@ namespace TORMETO.Acc.BusinessComponent
             // reported on that object.
             result = userContext.ValidateConstraints_CalculateOutput(type, sheetTypeFlags);
 
-            if (result.Status == BusinessStatus.ValidateError)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -181,7 +181,7 @@ namespace TORMETO.Acc.BusinessComponent
             var layoutEditCondition = new BETrialBalanceLayoutAndEditCondition { TrialBalanceHeaderId = userContext.TrialBalanceHeader.Id, PaperTypeCollection = paperTypeList, PaperTypeOperator = WhereQueryOperator.In };
             var layoutResult = BCFactory.Instance.CreateBCTrialBalancePattern().FindLayout(layoutEditCondition);
 
-            if (layoutResult.Status == BusinessStatus.ValidateError)
+            if (layoutResult.Status == BusinessStatus.Error)
             {
                 userContext.SetAccConstraintError(layoutResult);
                 return result;
@@ -189,7 +189,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             var editResult = BCFactory.Instance.CreateBCTrialBalancePatternInternal().FindEdit_Internal(layoutEditCondition);
 
-            if (editResult.Status == BusinessStatus.ValidateError)
+            if (editResult.Status == BusinessStatus.Error)
             {
                 userContext.SetAccConstraintError(editResult);
                 return result;
@@ -199,7 +199,7 @@ namespace TORMETO.Acc.BusinessComponent
             // would fail at the index below.
             var valuationOutResult = BCFactory.Instance.CreateBCValuationOut().Find(new BEValuationOutCondition { BookType = BookType.Normal });
 
-            if (valuationOutResult.Status == BusinessStatus.ValidateError)
+            if (valuationOutResult.Status == BusinessStatus.Error)
             {
                 userContext.SetAccConstraintError(valuationOutResult);
                 return result;
@@ -213,7 +213,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 var kmkResult = BCFactory.Instance.CreateBCKmk().Find(new BEKmkCondition { Pattern = userContext.TrialBalanceHeader.Pattern, UseMode = true, ByCache = true });
 
-                if (kmkResult.Status == BusinessStatus.ValidateError)
+                if (kmkResult.Status == BusinessStatus.Error)
                 {
                     userContext.SetAccConstraintError(kmkResult);
                     return result;
@@ -224,7 +224,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             var kmkAttGroupResult = BCFactory.Instance.CreateBCKmkAttributeGroup().Find(new BEKmkAttributeGroupCondition { Pattern = userContext.TrialBalanceHeader.Pattern, ByCache = true, });
 
-            if (kmkAttGroupResult.Status == BusinessStatus.ValidateError)
+            if (kmkAttGroupResult.Status == BusinessStatus.Error)
             {
                 userContext.SetAccConstraintError(kmkAttGroupResult);
                 return result;

@@ -82,7 +82,7 @@ namespace TORMETO.Acc.BusinessComponent
 			constraints.Add(new ExceptionConstraintEntityNotNull(ExceptionConstraintEntityNotNull.CheckEntityType.Condition, m_BuOutputCondition));
 			constraints.Add(new ExceptionConstraintCondition(() => { return this.Condition.Validate_TrialBalance(false, TrialBalanceType.Bu); }));
 			constraints.Add(new ExceptionConstraintEntitySpec(m_BuOutputCondition, "条件指示"));
-			if (this.CheckConstraints(constraints).Status == BusinessStatus.Exception)
+			if (this.CheckConstraints(constraints).Status == BusinessStatus.Error)
 			{
 				return false;
 			}
@@ -213,7 +213,7 @@ namespace TORMETO.Acc.BusinessComponent
 			BusinessBoolResult result = BCFactory.Instance.CreateBCZanCalcInternal().IsExist_Internal(beZanCalcCondition, beComp);
 			// A failed lookup counts as "no balance", so errors here drop the candidate silently
 			// instead of failing the call.
-			if ((result.Status == BusinessStatus.Exception) || (result.BusinessValue == false))
+			if ((result.Status == BusinessStatus.Error) || (result.BusinessValue == false))
 			{
 				return false;
 			}

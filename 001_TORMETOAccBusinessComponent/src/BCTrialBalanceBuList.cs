@@ -255,7 +255,7 @@ namespace TORMETO.Acc.BusinessComponent
                 beCommonBuCondition.IdOperator = WhereQueryOperator.In;
                 beCommonBuCondition.ByCache = true;
                 var buResult = BCFactory.Instance.CreateBCBu().Find(beCommonBuCondition);
-                if (buResult.Status == BusinessStatus.Ok)
+                if (buResult.Status == BusinessStatus.Completed)
                 {
                     //ロックされた部門は抽出・集計の対象にしない
                     buList = buResult.Target.FindAll(
@@ -270,7 +270,7 @@ namespace TORMETO.Acc.BusinessComponent
                 beCommonBuGroupCondition.IdOperator = WhereQueryOperator.In;
                 beCommonBuGroupCondition.ByCache = true;
                 var buGroupResult = BCFactory.Instance.CreateBCBuGroup().Find(beCommonBuGroupCondition);
-                if (buGroupResult.Status == BusinessStatus.Ok)
+                if (buGroupResult.Status == BusinessStatus.Completed)
                 {
                     //ロックされた部門は抽出・集計の対象にしない
                     buGroupList = buGroupResult.Target.FindAll(

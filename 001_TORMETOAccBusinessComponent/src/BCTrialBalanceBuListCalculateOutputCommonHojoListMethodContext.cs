@@ -81,7 +81,7 @@ namespace TORMETO.Acc.BusinessComponent
             constraints.Add(new TORMETO.Acc.BusinessComponent.Constraints.ConstraintBuGroupEntryNotExists());
 
             // Only a Failed status rejects the request; warnings still pass.
-            return this.CheckConstraints(constraints).Status != BusinessStatus.Failed;
+            return this.CheckConstraints(constraints).Status != BusinessStatus.Error;
         }
 
         /// <summary>
@@ -132,7 +132,7 @@ namespace TORMETO.Acc.BusinessComponent
                     ByCache = true
                 });
 
-            if (result.Status == BusinessStatus.Failed)
+            if (result.Status == BusinessStatus.Error)
             {
                 this.SetAccConstraintError(result);
                 return false;
@@ -168,7 +168,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 科目リストを取得する
             var result = FindKmk(kmkIdCollection, this.Comp.DefaultKmkAttributePattern);
-            if (result.Status == BusinessStatus.Failed)
+            if (result.Status == BusinessStatus.Error)
             {
                 this.SetAccConstraintError(result);
                 return false;
@@ -199,7 +199,7 @@ namespace TORMETO.Acc.BusinessComponent
                 condition.IdCollection = splitIdCollection.ToList();
 
                 var result = bcKmk.Find(condition);
-                if (result.Status == BusinessStatus.Failed)
+                if (result.Status == BusinessStatus.Error)
                 {
                     return result;
                 }
@@ -307,7 +307,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                     BEZanCalcCondition cond = CreateZanCalcCondition(beComp.BuManageMode, commonHojoList.ConvertAll<int>((beHojo) => beHojo.Id));
                     var result = BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(cond, beComp);
-                    if (result.Status == BusinessStatus.Failed)
+                    if (result.Status == BusinessStatus.Error)
                     {
                         // A failed balance calculation is recorded as this context's error and
                         // this column is dropped.

@@ -91,7 +91,7 @@ namespace TORMETO.Acc.BusinessComponent
             constraints.Add(new ExceptionConstraintEntityNotNull(ExceptionConstraintEntityNotNull.CheckEntityType.Condition, m_BuOutputCondition));
             constraints.Add(new ExceptionConstraintCondition(() => { return this.Condition.Validate_TrialBalanceBuList(false); }));
             constraints.Add(new ExceptionConstraintEntitySpec(m_BuOutputCondition, "条件指示"));
-            return this.CheckConstraints(constraints).Status != BusinessStatus.Exception;
+            return this.CheckConstraints(constraints).Status != BusinessStatus.Error;
         }
 
         /// <summary>
@@ -160,7 +160,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                 calcCnd.BuCondition = buCondition;
                 BusinessBoolResult exist = BCFactory.Instance.CreateBCZanCalcInternal().IsExist_Internal(calcCnd, beComp);
-                if (exist.Status == BusinessStatus.Exception || exist.BusinessValue == false)
+                if (exist.Status == BusinessStatus.Error || exist.BusinessValue == false)
                 {
                     return;
                 }

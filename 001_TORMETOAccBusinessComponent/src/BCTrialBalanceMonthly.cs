@@ -151,7 +151,7 @@ namespace TORMETO.Acc.BusinessComponent
             // CheckConstraints returns the result object the context was built with, so the cast
             // back to the monthly result type holds.
             result = (BITrialBalanceMonthlyResult)methodContext.CheckConstraints();
-            if (result.Status == BusinessStatus.FatalError)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -176,7 +176,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             BCTrialBalancePattern bcTrialBalancePattern = new BCTrialBalancePattern();
             BusinessEntityResult<List<BETrialBalanceLayout>> layoutResult = bcTrialBalancePattern.FindLayout(beTrialBalancePatternCondition);
-            if (layoutResult.Status == BusinessStatus.FatalError)
+            if (layoutResult.Status == BusinessStatus.Error)
             {
                 result.SetErrorInfo(layoutResult.ErrorCode.Substring(8), layoutResult.ErrorMessage);
                 result.InnerResult = layoutResult;
@@ -185,7 +185,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             IBCTrialBalancePatternInternal bcTrialBalancePatternInternal = BCFactory.Instance.CreateBCTrialBalancePatternInternal();
             BusinessEntityResult<List<BETrialBalanceEdit>> editResult = bcTrialBalancePatternInternal.FindEdit_Internal(beTrialBalancePatternCondition);
-            if (editResult.Status == BusinessStatus.FatalError)
+            if (editResult.Status == BusinessStatus.Error)
             {
                 result.SetErrorInfo(editResult.ErrorCode.Substring(8), editResult.ErrorMessage);
                 result.InnerResult = editResult;
@@ -194,7 +194,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             BCValuationOut bcValuationOut = new BCValuationOut();
             BusinessEntityResult<List<BEValuationOut>> valuationOutResult = bcValuationOut.Find(new BEValuationOutCondition() { BookType = BookType.Honpyo });
-            if (valuationOutResult.Status == BusinessStatus.FatalError)
+            if (valuationOutResult.Status == BusinessStatus.Error)
             {
                 result.SetErrorInfo(valuationOutResult.ErrorCode.Substring(8), valuationOutResult.ErrorMessage);
                 result.InnerResult = valuationOutResult;
@@ -203,7 +203,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             BCKmk bcKmk = new BCKmk();
             BusinessEntityResult<List<BEKmk>> kmkResult = bcKmk.Find(new BEKmkCondition() { Pattern = methodContext.TrialBalanceHeader.Pattern, UseMode = true, ByCache = true });
-            if (kmkResult.Status == BusinessStatus.FatalError)
+            if (kmkResult.Status == BusinessStatus.Error)
             {
                 result.SetErrorInfo(kmkResult.ErrorCode.Substring(8), kmkResult.ErrorMessage);
                 result.InnerResult = kmkResult;
@@ -212,7 +212,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             BCKmkAttributeGroup bcKmkAttributeGroup = new BCKmkAttributeGroup();
             BusinessEntityResult<List<BEKmkAttributeGroup>> kmkAttributeGroupResult = bcKmkAttributeGroup.Find(new BEKmkAttributeGroupCondition() { Pattern = methodContext.TrialBalanceHeader.Pattern, ByCache = true });
-            if (kmkAttributeGroupResult.Status == BusinessStatus.FatalError)
+            if (kmkAttributeGroupResult.Status == BusinessStatus.Error)
             {
                 result.SetErrorInfo(kmkAttributeGroupResult.ErrorCode.Substring(8), kmkAttributeGroupResult.ErrorMessage);
                 result.InnerResult = kmkAttributeGroupResult;
@@ -240,7 +240,7 @@ namespace TORMETO.Acc.BusinessComponent
                                                                                      methodContext.XComp,
                                                                                      methodContext.PastCompTermList,
                                                                                      kmkResult.Target);
-            if (zanDictContainer.BusinessResult.Status == BusinessStatus.FatalError)
+            if (zanDictContainer.BusinessResult.Status == BusinessStatus.Error)
             {
                 // Unlike the other error paths, only the three characters after the first eight
                 // are taken from this error code. The code must therefore be at least 11
@@ -362,7 +362,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.Constraints.Add(new ExceptionConstraintEntitySpec(buOutputCondition, "条件指示"));
 
             result = (BusinessEntityResult<List<BEOutputCandidate>>)methodContext.CheckConstraints();
-            if (result.Status == BusinessStatus.FatalError)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -707,7 +707,7 @@ namespace TORMETO.Acc.BusinessComponent
         {
             //月別残高を算出する
             var result = this.CalcMonthly(beCondition, intervalList, beXComp, pastCompTermList);
-            if (result.Status == BusinessStatus.FatalError)
+            if (result.Status == BusinessStatus.Error)
             {
                 return new ZanDictionaryContainer(result);
             }
@@ -731,7 +731,7 @@ namespace TORMETO.Acc.BusinessComponent
         {
             //月別残高を算出する
             var result = this.CalcMonthly(beCondition, intervalList, beXComp, pastCompTermList);
-            if (result.Status == BusinessStatus.FatalError)
+            if (result.Status == BusinessStatus.Error)
             {
                 return new ZanDictionaryContainer(result);
             }
@@ -763,7 +763,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             //月別残高を算出する
             var result = this.CalcMonthly(calcCondition, intervalList, beXComp, pastCompTermList);
-            if (result.Status == BusinessStatus.FatalError)
+            if (result.Status == BusinessStatus.Error)
             {
                 return new ZanDictionaryContainer(result);
             }
@@ -1718,7 +1718,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // A failed existence check counts as no data, so the department is silently left out
             // rather than reported as an error.
-            if (exists.Status == BusinessStatus.FatalError || !exists.BusinessValue)
+            if (exists.Status == BusinessStatus.Error || !exists.BusinessValue)
             {
                 return false;
             }
@@ -1768,7 +1768,7 @@ namespace TORMETO.Acc.BusinessComponent
                 BITrialBalanceMonthlyResult output = new BITrialBalanceMonthlyResult();
 
                 BusinessResult syncCacheResult = this.SyncCache();
-                if (syncCacheResult.Status == BusinessStatus.FatalError)
+                if (syncCacheResult.Status == BusinessStatus.Error)
                 {
                     // UseErrorCodeLength is the prefix length that is stripped, the same eight
                     // characters that are cut as a literal in the top-level method.
@@ -1787,7 +1787,7 @@ namespace TORMETO.Acc.BusinessComponent
                 }
 
                 var checkResult = this.CheckConformToConstraint(methodContext);
-                if (checkResult.Status == BusinessStatus.FatalError)
+                if (checkResult.Status == BusinessStatus.Error)
                 {
                     return (BITrialBalanceMonthlyResult)checkResult;
                 }
@@ -2011,7 +2011,7 @@ namespace TORMETO.Acc.BusinessComponent
                 methodContext.Constraints.AddRange(this.CreateExceptionConstraintList(() => methodContext.Condition.Validate_TrialBalanceMonthly(false, false)));
 
                 BusinessResult checkResult = methodContext.CheckConstraints();
-                if (checkResult.Status == BusinessStatus.FatalError)
+                if (checkResult.Status == BusinessStatus.Error)
                 {
                     return checkResult;
                 }
@@ -2180,7 +2180,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // A failed balance calculation ends the run with that result, before any row is
                 // built.
                 BusinessResult zanCalcResult = this.SetZanCalcMonthly(methodContext);
-                if (zanCalcResult.Status == BusinessStatus.FatalError)
+                if (zanCalcResult.Status == BusinessStatus.Error)
                 {
                     return (BITrialBalanceMonthlyResult)zanCalcResult;
                 }
@@ -2230,7 +2230,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // The container is built once and stored on success. When the build fails,
                 // nothing is stored and its result is returned.
                 ZanDictionaryContainer zanDictContainer = this.GetZanDictionaryContainer(methodContext);
-                if (zanDictContainer.BusinessResult.Status == BusinessStatus.Successful)
+                if (zanDictContainer.BusinessResult.Status == BusinessStatus.Completed)
                 {
                     methodContext.SetKmkZanDictionaryContainer(zanDictContainer);
                 }
@@ -2274,7 +2274,7 @@ namespace TORMETO.Acc.BusinessComponent
                 kmkAccCondition.CalcType = CalcType.Occur;
                 var zanResult = methodContext.CalcMonthlyZan(this.CreateZanClacCondition(kmkAccCondition, methodContext));
 
-                return zanResult.Status == BusinessStatus.FatalError ?
+                return zanResult.Status == BusinessStatus.Error ?
                     new ZanDictionaryContainer(zanResult) :
                     new ZanDictionaryContainer(methodContext.Condition.CalcType, zanResult.Target, null, methodContext.IntervalListForZanCalc, methodContext.KmkList);
             }
@@ -2289,7 +2289,7 @@ namespace TORMETO.Acc.BusinessComponent
                 kmkAccCondition.CalcType = CalcType.Total;
                 var zanResult = methodContext.CalcMonthlyZan(this.CreateZanClacCondition(kmkAccCondition, methodContext));
 
-                return zanResult.Status == BusinessStatus.FatalError ?
+                return zanResult.Status == BusinessStatus.Error ?
                     new ZanDictionaryContainer(zanResult) :
                     new ZanDictionaryContainer(methodContext.Condition.CalcType, null, zanResult.Target, methodContext.IntervalListForZanCalc, methodContext.KmkList);
             }
@@ -2306,7 +2306,7 @@ namespace TORMETO.Acc.BusinessComponent
                 kmkAccCondition.JournalClassTo = JournalClass.IkatsuJogeKaisha;
                 var zanResult = methodContext.CalcMonthlyZan(this.CreateZanClacCondition(kmkAccCondition, methodContext));
 
-                return zanResult.Status == BusinessStatus.FatalError ?
+                return zanResult.Status == BusinessStatus.Error ?
                     new ZanDictionaryContainer(zanResult) :
                     new ZanDictionaryContainer(methodContext.Condition.CalcType, zanResult.Target, zanResult.Target, methodContext.IntervalListForZanCalc, methodContext.KmkList);
             }
@@ -3315,7 +3315,7 @@ namespace TORMETO.Acc.BusinessComponent
             protected override BusinessResult SetZanCalcMonthly(BCTrialBalanceMonthlyMethodContext methodContext)
             {
                 BusinessResult zanCalcResult = base.SetZanCalcMonthly(methodContext);
-                if (zanCalcResult.Status == BusinessStatus.FatalError)
+                if (zanCalcResult.Status == BusinessStatus.Error)
                 {
                     return zanCalcResult;
                 }
@@ -3323,7 +3323,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // The per-department balances are fetched the same way, storing the container
                 // once the build succeeds.
                 ZanDictionaryContainer buZanDictContainer = this.GetZanDictionaryContainer(methodContext);
-                if (buZanDictContainer.BusinessResult.Status == BusinessStatus.Successful)
+                if (buZanDictContainer.BusinessResult.Status == BusinessStatus.Completed)
                 {
                     methodContext.SetKmkBuZanDictionaryContainer(buZanDictContainer);
                 }
@@ -3368,7 +3368,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                 var zanResult = methodContext.CalcMonthlyZan(this.CreateZanClacCondition(kmkAccCondition, methodContext, CalcWayForZanCalc.Bu));
 
-                if (zanResult.Status == BusinessStatus.FatalError)
+                if (zanResult.Status == BusinessStatus.Error)
                 {
                     return new ZanDictionaryContainer(zanResult);
                 }
@@ -3396,7 +3396,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                 var zanResult = methodContext.CalcMonthlyZan(this.CreateZanClacCondition(kmkAccCondition, methodContext, CalcWayForZanCalc.Bu));
 
-                if (zanResult.Status == BusinessStatus.FatalError)
+                if (zanResult.Status == BusinessStatus.Error)
                 {
                     return new ZanDictionaryContainer(zanResult);
                 }
@@ -3423,7 +3423,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                 var zanResult = methodContext.CalcMonthlyZan(this.CreateZanClacCondition(kmkAccCondition, methodContext, CalcWayForZanCalc.Bu));
 
-                if (zanResult.Status == BusinessStatus.FatalError)
+                if (zanResult.Status == BusinessStatus.Error)
                 {
                     return new ZanDictionaryContainer(zanResult);
                 }

@@ -97,7 +97,7 @@ namespace TORMETO.Acc.BusinessComponent
 			result = context.CheckConstraints() as BITrialBalancePastComparisonResult;
 			// CheckConstraints hands back the result to use from here on; any problem ends the
 			// call before layouts are loaded.
-			if (result.Status == BusinessStatus.ProblemsExists)
+			if (result.Status == BusinessStatus.Error)
 			{
 				return result;
 			}
@@ -119,7 +119,7 @@ namespace TORMETO.Acc.BusinessComponent
 			BusinessEntityResult<List<BETrialBalanceLayout>> findLayoutResult = new BCTrialBalancePattern().FindLayout(beTrialBalancelayoutAndEditCondition);
 
 			// CHECK:とれない場合は強制終了
-			if (findLayoutResult.Status == BusinessStatus.ProblemsExists)
+			if (findLayoutResult.Status == BusinessStatus.Error)
 			{
 				result.SetErrorInfo(findLayoutResult.ErrorCode.Substring(ErrCodePrefixLength), findLayoutResult.ErrorMessage);
 				result.InnerResult = findLayoutResult;
@@ -129,7 +129,7 @@ namespace TORMETO.Acc.BusinessComponent
 			// CHECK:試算表明細編集テーブル一括取得
 			BusinessEntityResult<List<BETrialBalanceEdit>> findEditResult = BCFactory.Instance.CreateBCTrialBalancePatternInternal().FindEdit_Internal(beTrialBalancelayoutAndEditCondition);
 			// CHECK:とれない場合は強制終了
-			if (findEditResult.Status == BusinessStatus.ProblemsExists)
+			if (findEditResult.Status == BusinessStatus.Error)
 			{
 				result.SetErrorInfo(findEditResult.ErrorCode.Substring(ErrCodePrefixLength), findEditResult.ErrorMessage);
 				result.InnerResult = findEditResult;
@@ -141,7 +141,7 @@ namespace TORMETO.Acc.BusinessComponent
 			BusinessEntityResult<List<BEValuationOut>> findValuationOutResult = new BCValuationOut().Find(new BEValuationOutCondition() { BookType = BookType.Fix });
 
 			// CHECK:とれない場合は強制終了
-			if (findValuationOutResult.Status == BusinessStatus.ProblemsExists)
+			if (findValuationOutResult.Status == BusinessStatus.Error)
 			{
 				result.SetErrorInfo(findValuationOutResult.ErrorCode.Substring(ErrCodePrefixLength), findValuationOutResult.ErrorMessage);
 				result.InnerResult = findValuationOutResult;
@@ -157,7 +157,7 @@ namespace TORMETO.Acc.BusinessComponent
 			});
 
 			// CHECK:とれない場合は強制終了
-			if (findKmkResult.Status == BusinessStatus.ProblemsExists)
+			if (findKmkResult.Status == BusinessStatus.Error)
 			{
 				result.SetErrorInfo(findKmkResult.ErrorCode.Substring(ErrCodePrefixLength), findKmkResult.ErrorMessage);
 				result.InnerResult = findKmkResult;
@@ -172,7 +172,7 @@ namespace TORMETO.Acc.BusinessComponent
 			});
 
 			// CHECK:とれない場合は強制終了
-			if (beKmkAttributeGroup.Status == BusinessStatus.ProblemsExists)
+			if (beKmkAttributeGroup.Status == BusinessStatus.Error)
 			{
 				result.SetErrorInfo(beKmkAttributeGroup.ErrorCode.Substring(ErrCodePrefixLength), beKmkAttributeGroup.ErrorMessage);
 				result.InnerResult = beKmkAttributeGroup;
@@ -182,7 +182,7 @@ namespace TORMETO.Acc.BusinessComponent
 			//CHECK:決算期の直前決算期情報（標準のみ）をマスタから得る
 			BusinessEntityResult<List<BEPastCompTerm>> findPastCompResult = FindPastCompTerm(beCondition.OtherCondition.Is5Periods);
 			// CHECK:とれない場合は強制終了
-			if (findPastCompResult.Status == BusinessStatus.ProblemsExists)
+			if (findPastCompResult.Status == BusinessStatus.Error)
 			{
 				result.SetErrorInfo(findPastCompResult.ErrorCode.Substring(ErrCodePrefixLength), findPastCompResult.ErrorMessage);
 				result.InnerResult = findPastCompResult;
@@ -335,7 +335,7 @@ namespace TORMETO.Acc.BusinessComponent
 			//Exceptionが返却されるので、
 			//エラーが存在している場合は
 			//処理を抜ける
-			if (result.Status == BusinessStatus.ProblemsExists)
+			if (result.Status == BusinessStatus.Error)
 			{
 				return result;
 			}

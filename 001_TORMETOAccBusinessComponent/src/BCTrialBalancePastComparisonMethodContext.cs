@@ -94,7 +94,7 @@ namespace TORMETO.Acc.BusinessComponent
             var result = new BCPastCompTerm().Find(beCondition);
             // A halted status records a constraint error and returns false. In that case the list
             // keeps its earlier value.
-            if (result.Status == BusinessStatus.OperationHalted)
+            if (result.Status == BusinessStatus.Error)
             {
                 SetConstraintError(result.ErrorCode, result.ErrorMessage);
                 return false;

@@ -54,7 +54,7 @@ namespace TORMETO.Acc.BusinessComponent
             string patterName = UniqueTextCreator.ExecuteAppendSerialNumber(this.GetNameCollection(findResult), defaultDataPatternName, result2.BusinessValue);
             // BusinessValue is set only when the serial limit passes. Otherwise it stays unset and
             // the constraint error is carried by the result.
-            if (this.ValidateConstraints(patterName, defaultDataPatternName).Status == BusinessStatus.Ok)
+            if (this.ValidateConstraints(patterName, defaultDataPatternName).Status == BusinessStatus.Completed)
             {
                 this.BusinessResult.BusinessValue = patterName;
             }
@@ -80,7 +80,7 @@ namespace TORMETO.Acc.BusinessComponent
             (BusinessStringResult) base.BusinessResult;
 
         private bool ValidateTrialBalancePatternFindResult(BusinessEntityResult<List<BETrialBalanceHeader>> findResult) => 
-            findResult.Status != BusinessStatus.Ok || (findResult.Target.Count != 0);
+            findResult.Status != BusinessStatus.Completed || (findResult.Target.Count != 0);
 
         private BusinessStringResult ValidateConstraints(string patterName, string defaultDataPatternName)
         {

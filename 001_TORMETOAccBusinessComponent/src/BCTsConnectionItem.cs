@@ -68,7 +68,7 @@ namespace TORMETO.Acc.BusinessComponent
             };
 
             result = methodContext.CheckConstraints() as BusinessEntityResult<List<BETsConnectionItem>>;
-            if (result.Status == BusinessStatus.ApplicationError)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -140,7 +140,7 @@ namespace TORMETO.Acc.BusinessComponent
             };
 
             result = methodContext.CheckConstraints() as BusinessEntityResult<List<BETsConnectionItem>>;
-            if (result.Status == BusinessStatus.ApplicationError)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -199,7 +199,7 @@ namespace TORMETO.Acc.BusinessComponent
             };
 
             result = methodContext.CheckConstraints() as BusinessEntityResult<List<BETsConnectionItem>>;
-            if (result.Status == BusinessStatus.ApplicationError)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -252,7 +252,7 @@ namespace TORMETO.Acc.BusinessComponent
                     new ConstraintBeginAllLocks(),
                     new ConstraintInputLockTsConnectionItem()
                 });
-            if (result.Status == BusinessStatus.ApplicationError)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -313,7 +313,7 @@ namespace TORMETO.Acc.BusinessComponent
             // Rollover checks only that the list is non-null and meets its spec. No locks are
             // taken and no input-lock or update-conflict check is run.
             result = methodContext.CheckConstraints() as BusinessEntityResult<List<BETsConnectionItem>>;
-            if (result.Status == BusinessStatus.ApplicationError)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }
@@ -429,7 +429,7 @@ namespace TORMETO.Acc.BusinessComponent
                     };
                     BusinessResult result = bcContext.CheckConstraint(new ConstraintUpdate("004", ErrorMessageConstraint.GetUpdateMessage2(bcMethodContext.MasterName, target.Name)));
 
-                    if (result.Status == BusinessStatus.ApplicationError)
+                    if (result.Status == BusinessStatus.Error)
                     {
                         // The first conflict is copied to the outer context, and returning true
                         // stops Exists, so only one error is reported per call.

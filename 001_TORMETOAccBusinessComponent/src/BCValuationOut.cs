@@ -37,7 +37,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.MethodCode = "BCVAO050";
             methodContext.Constraints.Add(new ExceptionConstraintConditionSpec());
             businessResult = (BusinessEntityResult<List<BEValuationOut>>) methodContext.CheckConstraints();
-            if (businessResult.Status == BusinessStatus.ERROR)
+            if (businessResult.Status == BusinessStatus.Error)
             {
                 return businessResult;
             }
@@ -62,7 +62,7 @@ namespace TORMETO.Acc.BusinessComponent
             // context's Retrieve and the lock.
             methodContext.Constraints.Add(new ExceptionConstraintId(ErrorMessageException.GetExistMasterIdMessage("評価勘定の出力方法", id.ToString())));
             businessResult = (BusinessEntityWithLockResult<BEValuationOut>) methodContext.CheckConstraints();
-            if (businessResult.Status == BusinessStatus.ERROR)
+            if (businessResult.Status == BusinessStatus.Error)
             {
                 return businessResult;
             }
@@ -81,7 +81,7 @@ namespace TORMETO.Acc.BusinessComponent
             };
             // A null list is rejected before any entry is processed.
             methodContext.Constraints.Add(new ExceptionConstraintCollectionNotNull<BEValuationOut>());
-            if (methodContext.CheckConstraints().Status == BusinessStatus.ERROR)
+            if (methodContext.CheckConstraints().Status == BusinessStatus.Error)
             {
                 return businessResult;
             }
@@ -105,7 +105,7 @@ namespace TORMETO.Acc.BusinessComponent
                     // allCheck is false, so no lock is taken and no ConstraintUpdate check is made
                     // for each entry.
                     BusinessEntityResult<BEValuationOut> result = this.ModifyCore(beValuationOut, beSource, false);
-                    if (result.Status == BusinessStatus.ERROR)
+                    if (result.Status == BusinessStatus.Error)
                     {
                         // Substring(8) drops the eight-character method code, e.g. "BCVAO020004"
                         // gives "004", so the inner error is re-reported under this method's code.
@@ -123,7 +123,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 flag = beValuationOutList.Exists(delegate (BEValuationOut beValuationOut) {
                     BusinessEntityResult<BEValuationOut> result = this.CreateCore(beValuationOut);
-                    if (result.Status == BusinessStatus.ERROR)
+                    if (result.Status == BusinessStatus.Error)
                     {
                         methodContext.SetConstraintError(result.ErrorCode.Substring(8), result.ErrorMessage);
                         return true;
@@ -154,7 +154,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.Constraints.Add(new ExceptionConstraintSpec());
             methodContext.Constraints.Add(new ExceptionConstraintGensonSetting());
             businessResult = (BusinessEntityResult<BEValuationOut>) methodContext.CheckConstraints();
-            if (businessResult.Status == BusinessStatus.ERROR)
+            if (businessResult.Status == BusinessStatus.Error)
             {
                 return businessResult;
             }
@@ -203,7 +203,7 @@ namespace TORMETO.Acc.BusinessComponent
                 methodContext.Constraints.Add(new ConstraintUpdate("004", ErrorMessageConstraint.GetUpdateMessage2("評価勘定の出力方法", (beTarget != null) ? beTarget.BookType.ToStringEx() : string.Empty)));
             }
             businessResult = (BusinessEntityResult<BEValuationOut>) methodContext.CheckConstraints();
-            if (businessResult.Status == BusinessStatus.ERROR)
+            if (businessResult.Status == BusinessStatus.Error)
             {
                 return businessResult;
             }

@@ -126,7 +126,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 			// 制約チェック
 			beResult = (BusinessEntityResult<List<BEZanCalc>>)methodContext.CheckConstraints();
-			if (beResult.Status == BusinessStatus.InvalidInput) return beResult;
+			if (beResult.Status == BusinessStatus.Error) return beResult;
 
 			BusinessEntityResult<List<BEZanCalc>> beZanCalcResult = null;
 
@@ -635,7 +635,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 			// 制約チェック
 			beResult = (BusinessEntityResult<List<BEZanCalcMonthlyOccur>>)methodContext.CheckConstraints();
-			if (beResult.Status == BusinessStatus.InvalidInput) return beResult;
+			if (beResult.Status == BusinessStatus.Error) return beResult;
 
 			// 検索条件エンティティの取得
 			BEZanCalcCondition beZanCalcCondition = ConvertCondition(beZanCalcSimpleCondition, methodContext.XComp);
@@ -675,7 +675,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 			// 制約チェック
 			beResult = (BusinessEntityResult<List<BEZanCalcMonthlyOccur>>)methodContext.CheckConstraints();
-			if (beResult.Status == BusinessStatus.InvalidInput) return beResult;
+			if (beResult.Status == BusinessStatus.Error) return beResult;
 
 			Dictionary<IntDate, List<BEZanCalc>> zanCalcDictionary 
 				= DAFactory.Instance.CreateDAZanCalc().ZanCalcMonthly(beZanCalcCondition.Clone(), methodContext.XComp, new List<BEPastCompTerm>());
@@ -687,7 +687,7 @@ namespace TORMETO.Acc.BusinessComponent
 					Pattern = methodContext.Comp.DefaultKmkAttributePattern,
 				});
 			// 失敗したら返却する。
-			if (kmkResult.Status == BusinessStatus.InvalidInput)
+			if (kmkResult.Status == BusinessStatus.Error)
 			{
 				// 内部の状態を設定する(外部のビジネスコンポーネント呼び出しの場合は連鎖させる必要がある)
 				beResult.SetErrorInfo(kmkResult.ErrorCode.Substring(8), kmkResult.ErrorMessage);

@@ -271,7 +271,7 @@ namespace TORMETO.Acc.BusinessComponent
                 var record = mc.ExecuteCreate(journalCreateCondition);
                 result.Target.Add(record);
                 // 途中でエラーが発生し、処理結果がエラーだったら。
-                if (result.Status == BusinessStatus.Ok && record.Status == BusinessStatus.Error)
+                if (result.Status == BusinessStatus.Completed && record.Status == BusinessStatus.Error)
                 {
                     result.SetErrorInfo(record.ErrorCode, record.ErrorMessage);
                 }
@@ -313,7 +313,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                 // Any failing entry aborts at once with no partial Target; because the method runs
                 // under TransactionMode.Requires, earlier creates share the caller's transaction.
-                if (createResult.Status == BusinessStatus.Ok)
+                if (createResult.Status == BusinessStatus.Completed)
                 {
                     updatedList.Add(createResult.Target);
                     continue;
@@ -442,7 +442,7 @@ namespace TORMETO.Acc.BusinessComponent
                 result.Target.Add(record);
                 // The first per-entry error becomes the list-level error; the loop keeps running,
                 // so later entries are still attempted.
-                if (result.Status == BusinessStatus.Ok && record.Status == BusinessStatus.Error)
+                if (result.Status == BusinessStatus.Completed && record.Status == BusinessStatus.Error)
                 {
                     result.SetErrorInfo(record.ErrorCode, record.ErrorMessage);
                 }
@@ -557,7 +557,7 @@ namespace TORMETO.Acc.BusinessComponent
                 resultList.Target.Add(eraseResult);
                 // The list status records the first failed erase only; later failures appear
                 // solely in their own entries.
-                if (resultList.Status == BusinessStatus.Ok && eraseResult.Status == BusinessStatus.Error)
+                if (resultList.Status == BusinessStatus.Completed && eraseResult.Status == BusinessStatus.Error)
                 {
                     resultList.SetErrorInfo(eraseResult.ErrorCode, eraseResult.ErrorMessage);
                 }

@@ -57,7 +57,7 @@ namespace TORMETO.Acc.BusinessComponent
                 var addModifyResult = BCFactory.Instance.CreateBCMLBankSetting().BatchModify(addModifyList);
                 // On error the locks taken by the constraints stay held and nothing is removed
                 // from Targets.
-                if (addModifyResult.Status == BusinessStatus.ERROR)
+                if (addModifyResult.Status == BusinessStatus.Error)
                 {
                     this.SetAccConstraintError(addModifyResult);
                     return BusinessResult;
@@ -82,7 +82,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 //MoneyLook銀行設定の一括削除
                 var eraseResult = BCFactory.Instance.CreateBCMLBankSetting().BatchErase(eraseList);
-                if (eraseResult.Status == BusinessStatus.ERROR)
+                if (eraseResult.Status == BusinessStatus.Error)
                 {
                     this.SetAccConstraintError(eraseResult);
                     return BusinessResult;

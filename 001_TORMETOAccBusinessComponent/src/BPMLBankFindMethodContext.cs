@@ -52,7 +52,7 @@ namespace TORMETO.Acc.BusinessComponent
         {
             // データベースの文字コードを取得
             var result = GetDatabaseCollationType();
-            if (result.Status == BusinessStatus.ERROR)
+            if (result.Status == BusinessStatus.Error)
             {
                 this.SetAccConstraintError(result);
                 return BusinessResult;
@@ -60,14 +60,14 @@ namespace TORMETO.Acc.BusinessComponent
 
             // MoneyLook金融機関一覧の取得
             var sourceResult = BCFactory.Instance.CreateBCMLSource().FindBank(m_Accessor);
-            if (sourceResult.Status == BusinessStatus.ERROR)
+            if (sourceResult.Status == BusinessStatus.Error)
             {
                 this.SetAccConstraintError(sourceResult);
                 return BusinessResult;
             }
             // MoneyLook銀行設定一覧の取得
             var settingResult = BCFactory.Instance.CreateBCMLBankSetting().Find(Condition);
-            if (settingResult.Status == BusinessStatus.ERROR)
+            if (settingResult.Status == BusinessStatus.Error)
             {
                 this.SetAccConstraintError(settingResult);
                 return BusinessResult;
@@ -86,7 +86,7 @@ namespace TORMETO.Acc.BusinessComponent
             // The result returned is BusinessResult, not this lookup's result, so a lookup failure
             // is never reported as ERROR and Execute carries on with the default collation.
             var result = BCCommonFactory.Instance.CreateBCDatabaseManager().GetDatabaseCollation(string.Empty);
-            if (result.Status == BusinessStatus.NORMAL)
+            if (result.Status == BusinessStatus.Completed)
             {
                 m_DatabaseCollationType = result.BusinessValue;
             }

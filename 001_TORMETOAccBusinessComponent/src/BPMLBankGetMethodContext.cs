@@ -61,7 +61,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 //銀行IDと、システムIDでMoneyLook銀行設定を取得する。
                 var result = BCFactory.Instance.CreateBCMLBankSetting().Get(Target.Id, Target.MLAccountId.SystemId, m_ForUpdate);
-                if (result.Status == BusinessStatus.ERROR)
+                if (result.Status == BusinessStatus.Error)
                 {
                     this.SetAccConstraintError(result);
                     return BusinessResult;
@@ -77,7 +77,7 @@ namespace TORMETO.Acc.BusinessComponent
                 };
                 // This search takes no lock, so m_ForUpdate has no effect on this path.
                 var result = BCFactory.Instance.CreateBCMLBankSetting().Find(condition);
-                if (result.Status == BusinessStatus.ERROR)
+                if (result.Status == BusinessStatus.Error)
                 {
                     this.SetAccConstraintError(result);
                     return BusinessResult;

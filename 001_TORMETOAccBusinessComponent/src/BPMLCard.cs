@@ -49,7 +49,7 @@ namespace TORMETO.Acc.BusinessComponent
             var validateResult = modifyContext.ValidateConstraints();
             // Failed constraints return before Execute, so nothing is written and no lock taken by
             // a failed check is released here.
-            if (validateResult.Status == BusinessStatus.ERROR)
+            if (validateResult.Status == BusinessStatus.Error)
             {
                 return validateResult;
             }
@@ -70,7 +70,7 @@ namespace TORMETO.Acc.BusinessComponent
             var findContext = new BPMLCardFindMethodContext(MethodCode_Find, accessor, beCondition);
             // Constraintの実行
             var validateResult = findContext.ValidateConstraints();
-            if (validateResult.Status == BusinessStatus.ERROR)
+            if (validateResult.Status == BusinessStatus.Error)
             {
                 return validateResult;
             }
@@ -93,7 +93,7 @@ namespace TORMETO.Acc.BusinessComponent
             var getByCodeContext = new BPMLCardGetMethodContext(MethodCode_Get, beMLCard, forUpdate);
             // Constraintの実行
             var validateResult = getByCodeContext.ValidateConstraints();
-            if (validateResult.Status == BusinessStatus.ERROR)
+            if (validateResult.Status == BusinessStatus.Error)
             {
                 return validateResult;
             }
@@ -114,7 +114,7 @@ namespace TORMETO.Acc.BusinessComponent
             var bpContext = new BPMLCardBatchAdjustMethodContext(MethodCode_BatchAdjust, beMLCardList);
             // Constraintの実行
             var validateResult = bpContext.ValidateConstraints();
-            if (validateResult.Status == BusinessStatus.ERROR)
+            if (validateResult.Status == BusinessStatus.Error)
             {
                 return validateResult;
             }

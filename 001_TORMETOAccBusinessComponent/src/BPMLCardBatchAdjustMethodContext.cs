@@ -73,7 +73,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 // カード設定情報の一括更新
                 BusinessEntityResult<List<BEMLCardSetting>> batchModifyBusinessResult = BCFactory.Instance.CreateBCMLCardSetting().BatchModify(updateCardSettingList);
-                if (batchModifyBusinessResult.Status == BusinessStatus.Failure)
+                if (batchModifyBusinessResult.Status == BusinessStatus.Error)
                 {
                     this.SetAccConstraintError(batchModifyBusinessResult);
                     return this.BusinessResult;
@@ -103,7 +103,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 // カード設定情報を一括削除する
                 BusinessResult eraseBusinessResult = BCFactory.Instance.CreateBCMLCardSetting().BatchErase(eraseList);
-                if (eraseBusinessResult.Status == BusinessStatus.Failure)
+                if (eraseBusinessResult.Status == BusinessStatus.Error)
                 {
                     this.SetAccConstraintError(eraseBusinessResult);
                     return this.BusinessResult;

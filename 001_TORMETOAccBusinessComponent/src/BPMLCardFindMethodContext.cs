@@ -95,7 +95,7 @@ namespace TORMETO.Acc.BusinessComponent
             BusinessResult getBusinessResult = this.GetDatabaseCollationType();
             // Each stage returns at its first failure, so later stages never run. Collation has to
             // be read before the cards are built, because every card is created with it.
-            if (getBusinessResult.Status == BusinessStatus.Failure)
+            if (getBusinessResult.Status == BusinessStatus.Error)
             {
                 this.SetAccConstraintError(getBusinessResult);
                 return this.BusinessResult;
@@ -105,7 +105,7 @@ namespace TORMETO.Acc.BusinessComponent
             BusinessEntityResult<List<BEMLCardSource>> cardSourceResult = BCFactory.Instance.CreateBCMLSource().FindCard(this.m_Accessor);
             // The card list comes from the external service through the accessor. A failure is
             // turned into a constraint error and not an exception.
-            if (cardSourceResult.Status == BusinessStatus.Failure)
+            if (cardSourceResult.Status == BusinessStatus.Error)
             {
                 this.SetAccConstraintError(cardSourceResult);
                 return this.BusinessResult;
@@ -115,7 +115,7 @@ namespace TORMETO.Acc.BusinessComponent
             BusinessEntityResult<List<BEMLCardSetting>> cardSettingResult = BCFactory.Instance.CreateBCMLCardSetting().Find(this.Condition);
             // Stored settings are found with the condition given to the constructor, so its filter
             // limits which saved settings can be paired with cards.
-            if (cardSettingResult.Status == BusinessStatus.Failure)
+            if (cardSettingResult.Status == BusinessStatus.Error)
             {
                 this.SetAccConstraintError(cardSettingResult);
                 return this.BusinessResult;
@@ -136,7 +136,7 @@ namespace TORMETO.Acc.BusinessComponent
         private BusinessResult GetDatabaseCollationType()
         {
             var getCollation = TORMETO.BaseFramework.BusinessComponent.BCCommonFactory.Instance.CreateBCDatabaseManager().GetDatabaseCollation(String.Empty);
-            if (getCollation.Status == BusinessStatus.Success)
+            if (getCollation.Status == BusinessStatus.Completed)
             {
                 // The collation type is stored only when the lookup succeeds. Otherwise the field
                 // keeps its default value, and that default is what CreateMLCard passes on.

@@ -88,7 +88,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // passed through.
                 BusinessEntityWithLockResult<BEMLCardSetting> getBeMLCardSetting = BCFactory.Instance.CreateBCMLCardSetting()
                     .Get(this.Target.Id, this.Target.MLAccountId.SystemId, this.m_ForUpdate);
-                if (getBeMLCardSetting.Status == BusinessStatus.Failure)
+                if (getBeMLCardSetting.Status == BusinessStatus.Error)
                 {
                     this.SetAccConstraintError(getBeMLCardSetting);
                     return this.BusinessResult;
@@ -102,7 +102,7 @@ namespace TORMETO.Acc.BusinessComponent
                 BEMLCardSettingCondition beCondition = new BEMLCardSettingCondition() { SystemId = this.Target.MLAccountId.SystemId };
                 // An unregistered card is matched to stored settings by SystemId alone.
                 BusinessEntityResult<List<BEMLCardSetting>> findBusinessResult = BCFactory.Instance.CreateBCMLCardSetting().Find(beCondition);
-                if (findBusinessResult.Status == BusinessStatus.Failure)
+                if (findBusinessResult.Status == BusinessStatus.Error)
                 {
                     this.SetAccConstraintError(findBusinessResult);
                     return this.BusinessResult;

@@ -54,7 +54,7 @@ namespace TORMETO.Acc.BusinessComponent
             var result = BCFactory.Instance.CreateBCMLCardSetting().Modify(Target.RegistTargetCardSetting);
             // On error the lock is left held and Target is not refreshed; only the success path
             // below releases it.
-            if (result.Status == BusinessStatus.ERROR)
+            if (result.Status == BusinessStatus.Error)
             {
                 this.SetAccConstraintError(result);
                 return BusinessResult;

@@ -68,7 +68,7 @@ namespace TORMETO.Acc.BusinessComponent
             localMastersSyncCacher.SyncCachers.Add(new BuGroupSyncCacher());
             localMastersSyncCacher.SyncCacheLocalMasters();
 
-            if (localMastersSyncCacher.Result.Status == BusinessStatus.Errors)
+            if (localMastersSyncCacher.Result.Status == BusinessStatus.Error)
             {
                 SetConstraintError(
                     localMastersSyncCacher.Result.ErrorCode.Substring(8, 3),
@@ -175,7 +175,7 @@ namespace TORMETO.Acc.BusinessComponent
             var calcInfo = RetrieveRelationalData_CalclateOutput(condition);
             // The error code is cut to three characters starting at index 8. This assumes a code
             // of at least 11 characters; a shorter code throws.
-            if (calcInfo.BusinessResult.Status == BusinessStatus.Errors)
+            if (calcInfo.BusinessResult.Status == BusinessStatus.Error)
             {
                 trialBalanceResult.SetErrorInfo(
                     calcInfo.BusinessResult.ErrorCode.Substring(8, 3),
@@ -385,7 +385,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             var zanCalcResult = CalculateKmkAndKmkHojoZanCalc(condition);
-            if (zanCalcResult.Status == BusinessStatus.Errors)
+            if (zanCalcResult.Status == BusinessStatus.Error)
             {
                 calcInfo.SetResult(zanCalcResult);
                 return calcInfo;
@@ -397,7 +397,7 @@ namespace TORMETO.Acc.BusinessComponent
                 || zanCalcResult.Target.Exists(zanCalc => zanCalc.HojoId > 0))
             {
                 var hojoListResult = RetrieveHojoList();
-                if (hojoListResult.Status == BusinessStatus.Errors)
+                if (hojoListResult.Status == BusinessStatus.Error)
                 {
                     calcInfo.SetResult(hojoListResult);
                     return calcInfo;

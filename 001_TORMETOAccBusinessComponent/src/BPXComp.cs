@@ -73,7 +73,7 @@ namespace TORMETO.Acc.BusinessComponent
             businessEntityResult = (BusinessEntityResult<BEXComp>)context.CheckConstraints();
 
             // 制約条件検査の結果、エラーが発生している場合は処理中断
-            if (businessEntityResult.Status != BusinessStatus.Ok)
+            if (businessEntityResult.Status != BusinessStatus.Completed)
             {
                 // Any status other than Ok stops here, including non-error outcomes; Get and
                 // GetPrevious stop only on Error.
@@ -90,7 +90,7 @@ namespace TORMETO.Acc.BusinessComponent
             beCompResult = Acc.BusinessComponent.BCFactory.Instance.CreateBCCompInternal().Modify_Internal(beXComp.Comp, true);
 
             // 会社情報が無ければ、その先の処理は行わない。
-            if (beCompResult.Status != BusinessStatus.Ok)
+            if (beCompResult.Status != BusinessStatus.Completed)
             {
                 // The company update's error is copied to the outer result and the inner result
                 // kept, so callers see why the month ranges were never touched.
@@ -106,7 +106,7 @@ namespace TORMETO.Acc.BusinessComponent
             beMonthRangeResult = Acc.BusinessComponent.BCFactory.Instance.CreateBCMonthRangeInternal().Modify_Internal(beXComp.MonthRanges, beXComp.Comp.StartDate, beXComp.Comp.EndDate);
 
             // 月期間情報が更新できなければ、エラーを返す（会社情報の更新も取り消す）。
-            if (beMonthRangeResult.Status != BusinessStatus.Ok)
+            if (beMonthRangeResult.Status != BusinessStatus.Completed)
             {
                 businessEntityResult.SetErrorInfo(beMonthRangeResult.ErrorCode, beMonthRangeResult.ErrorMessage);
                 businessEntityResult.InnerResult = beMonthRangeResult;

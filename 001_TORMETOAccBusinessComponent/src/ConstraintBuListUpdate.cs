@@ -45,7 +45,7 @@ namespace TORMETO.Acc.BusinessComponent
                     {
                         return source.Id == target.Id;
                     });
-                if (methodContext.CheckConstraint(cu).Status == BusinessStatus.Notice)
+                if (methodContext.CheckConstraint(cu).Status == BusinessStatus.Error)
                 {
                     methodContext.SetConstraintError("004", ErrorMessageConstraint.GetNotExistMessage3("部門", target));
                     break;

@@ -883,7 +883,7 @@ namespace TORMETO.Acc.BusinessComponent
             BusinessBoolResult result = BCCommonFactory.Instance.CreateBCExclusiveRecord().IsCallerLocking(condition, true);
             bool isLock = false;
             // A failed lookup leaves isLock false, so the check fails closed.
-            if (result.Status == BusinessStatus.Normal)
+            if (result.Status == BusinessStatus.Completed)
             {
                 isLock = result.BusinessValue;
             }

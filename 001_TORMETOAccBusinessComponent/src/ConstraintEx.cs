@@ -55,7 +55,7 @@ namespace TORMETO.Acc.BusinessComponent
                 methodContext.Source = sourceList.Find(source => source.Id == beKmk.Id);
 
                 //整合性エラー以外の場合は次へ
-                if (methodContext.CheckConstraint(constraint).Status != BusinessStatus.ConstraintError) continue;
+                if (methodContext.CheckConstraint(constraint).Status != BusinessStatus.Error) continue;
 
                 //エラー情報を追加
                 bcContext.SetConstraintError("003", ErrorMessageConstraint.GetUpdateMessage3("勘定科目", beKmk));
@@ -512,7 +512,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // Only the Comp parts are compared, through a temporary context. The error is then set
             // on the caller's context with this code and message.
-            if(new BCMethodContext(){Target = targetEntity.Comp, Source = sourceEntity.Comp}.CheckConstraint(constraint).Status == BusinessStatus.ConstraintError){
+            if(new BCMethodContext(){Target = targetEntity.Comp, Source = sourceEntity.Comp}.CheckConstraint(constraint).Status == BusinessStatus.Error){
                 string message = ErrorMessageConstraint.GetUpdateMessage3(BEXComp.MasterName, targetEntity.Comp);
                 methodContext.SetConstraintError(ErrorCode, message);
             }
@@ -544,7 +544,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // Only the BankAccount parts are compared, through a temporary context. The result is
             // copied onto the caller's context as a 004 error.
-            if(new BCMethodContext(){Target = targetEntity.BankAccount, Source = sourceEntity.BankAccount}.CheckConstraint(constraint).Status == BusinessStatus.ConstraintError){
+            if(new BCMethodContext(){Target = targetEntity.BankAccount, Source = sourceEntity.BankAccount}.CheckConstraint(constraint).Status == BusinessStatus.Error){
                 string message = ErrorMessageConstraint.GetUpdateMessage1(BEXBankAccount.MasterName);
                 methodContext.SetConstraintError(ErrorCode, message);
             }

@@ -47,7 +47,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // 配列チェックを行い、失敗していたら自身にエラーを設定
                 bRes = newUpdateBCKMC.CheckConstraints();
 
-                if (bRes.Status == BusinessStatus.SystemError)
+                if (bRes.Status == BusinessStatus.Error)
                 {
                     context.SetConstraintError(bRes.ErrorCode, ErrorMessageConstraint.GetUpdateMessage3("経営分析計算項目", (BEBusinessAnalysisItem)newUpdateBCKMC.Target));
                     return;
@@ -93,7 +93,7 @@ namespace TORMETO.Acc.BusinessComponent
                             // 配列チェックを行い、失敗していたら自身にエラーを設定
                             bRes = newUpdateBCKMC.CheckConstraints();
 
-                            if (bRes.Status == BusinessStatus.SystemError)
+                            if (bRes.Status == BusinessStatus.Error)
                             {
                                 context.SetConstraintError(bRes.ErrorCode, ErrorMessageConstraint.GetUpdateMessage3("経営分析計算式", target));
                                 // Stops at the first stale record, so only one update error is

@@ -34,7 +34,7 @@ namespace TORMETO.Acc.BusinessComponent
                     BusinessBoolResult result = BCCommonFactory.Instance.CreateBCExclusiveRecord().IsCallerLocking(record, false);
 
                     // ロックされていれば処理続行
-                    if (result.Status == BusinessStatus.Successful && result.BusinessValue)
+                    if (result.Status == BusinessStatus.Completed && result.BusinessValue)
                         return;
 
                     // An unsuccessful call and a missing lock both throw the same not-locked

@@ -19,7 +19,7 @@ namespace TORMETO.Acc.BusinessComponent
                 TargetId = context.TargetId
             };
             BusinessBoolResult result = BCCommonFactory.Instance.CreateBCExclusiveRecord().IsCallerLocking(record, false);
-            if ((result.Status == BusinessStatus.Ok) && result.BusinessValue)
+            if ((result.Status == BusinessStatus.Completed) && result.BusinessValue)
             {
                 return;
             }

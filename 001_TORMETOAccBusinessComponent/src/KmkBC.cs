@@ -295,7 +295,7 @@ namespace TORMETO.Acc.BusinessComponent
 			methodContext.Constraints.Add(new ConstraintConnectionKmkSetting());
 
 			result = methodContext.CheckConstraints() as BusinessEntityResult<BEKmk>;
-			if (result.Status == BusinessStatus.ApplicationError)
+			if (result.Status == BusinessStatus.Error)
 			{
 				return result;
 			}
@@ -498,7 +498,7 @@ namespace TORMETO.Acc.BusinessComponent
                     beKmk.OrgId = 0;
 
                     result = kmk.CreateCoreWrapper(beKmk, methodContext.Comp);
-                    if (result.Status == BusinessStatus.ApplicationError)
+                    if (result.Status == BusinessStatus.Error)
                     {
                         result.SetErrorInfo(result.ErrorCode, result.ErrorMessage);
                         result.InnerResult = result;
@@ -555,7 +555,7 @@ namespace TORMETO.Acc.BusinessComponent
 			// ConstraintConnectionKmkSetting is checked here. The attribute is loaded inside
 			// CreateCore from the dictionary.
 			BusinessEntityResult<BEKmk> result = CreateCore(beKmk, beComp, null, false, true);
-			if (result.Status == BusinessStatus.ApplicationError)
+			if (result.Status == BusinessStatus.Error)
 			{
 				return result;
 			}
@@ -575,7 +575,7 @@ namespace TORMETO.Acc.BusinessComponent
 			// on the result, but the inserted account is not rolled back in this method.
 			BusinessResult bResult = BCFactory.Instance.CreateBCMasterLogInternal().Create_Internal(new List<BEMasterLog>() { masterLog }, true);
 
-			if (bResult.Status == BusinessStatus.ApplicationError)
+			if (bResult.Status == BusinessStatus.Error)
 			{
 				// The first 8 characters of the master-log error code are dropped before it is
 				// stored on this result. This assumes the code is longer than 8 characters,
@@ -605,7 +605,7 @@ namespace TORMETO.Acc.BusinessComponent
 			methodContext.Constraints.Add(new ConstraintBeginAllLocks());
 
 			retVal = methodContext.CheckConstraints() as AccBusinessResult;
-			if (retVal.Status == BusinessStatus.ApplicationError)
+			if (retVal.Status == BusinessStatus.Error)
 			{
 				//排他ロックのチェックに失敗したのでロックユーザ名を返す
 				retVal.ExclusiveLockUser = methodContext.ExclusiveLockUser;
@@ -660,7 +660,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 			// 基本検証
 			result = methodContext.ValidateConstraints();
-			if (result.Status == BusinessStatus.ApplicationError)
+			if (result.Status == BusinessStatus.Error)
 			{
 				return result;
 			}
@@ -724,7 +724,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.Constraints.Add(new ConstraintBeginBatchLock());
 
             result = methodContext.CheckConstraints() as BILockKmkResult;
-            if (result.Status == BusinessStatus.ApplicationError)
+            if (result.Status == BusinessStatus.Error)
             {
                 //排他出来ないでロックを実施できなかったレコード情報を返す
                 return result;

@@ -21,23 +21,23 @@ namespace TORMETO.Acc.BusinessComponent
             result = methodContext.SyncCacheMaster();
             // Each step replaces result, and a Severe status stops the chain at the first failing
             // step.
-            if (result.Status == BusinessStatus.Severe)
+            if (result.Status == BusinessStatus.Error)
                 return result;
 
             // パラメータの取得
             result = methodContext.RetrieveXCompReturnResult();
-            if (result.Status == BusinessStatus.Severe)
+            if (result.Status == BusinessStatus.Error)
                 return result;
 
             // パラメータの妥当性検査
             result = methodContext.ValidateConstraints();
-            if (result.Status == BusinessStatus.Severe)
+            if (result.Status == BusinessStatus.Error)
                 return result;
 
             // マスタ情報取得
             var mstContainer = methodContext.GetMasterContainer();
             {
-                if (mstContainer.BusinessResult.Status == BusinessStatus.Severe)
+                if (mstContainer.BusinessResult.Status == BusinessStatus.Error)
                 {
                     // Only the three characters from position 8 of the master error code are kept,
                     // so that code must be at least 11 characters long or Substring throws.
@@ -56,7 +56,7 @@ namespace TORMETO.Acc.BusinessComponent
             result = methodContext.CalculateZanCalc(mstContainer);
             // Later list steps run only after a non-severe balance calculation; their own outcomes
             // are not checked.
-            if (result.Status == BusinessStatus.Severe)
+            if (result.Status == BusinessStatus.Error)
                 return result;
 
             // 最終導出金額列の取得

@@ -24,12 +24,12 @@ namespace TORMETO.Acc.BusinessComponent
             result = (BusinessEntityResult<List<BEOutputCandidate>>)methodContext.SyncCacheMaster();
             // Unlike the calculation template, no parameter retrieval step runs before validation
             // here.
-            if (result.Status == BusinessStatus.Severe)
+            if (result.Status == BusinessStatus.Error)
                 return result;
 
             // パラメータの妥当性検査
             result = (BusinessEntityResult<List<BEOutputCandidate>>)methodContext.ValidateConstraints();
-            if (result.Status == BusinessStatus.Severe)
+            if (result.Status == BusinessStatus.Error)
                 return result;
 
             // 出力候補マスタを取得する

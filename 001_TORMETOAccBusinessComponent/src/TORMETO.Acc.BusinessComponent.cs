@@ -165,7 +165,7 @@ namespace TORMETO.Acc.BusinessComponent
       var result = kmkEntity.Find(condition);
 
       // Only a Fatal status counts as failure. Any other status goes on to use result.Target.
-      if (result.Status == BusinessStatus.Fatal)
+      if (result.Status == BusinessStatus.Error)
       {
         SetConstraintError(result.ErrorCode, result.ErrorMessage);
         return false;
@@ -214,7 +214,7 @@ namespace TORMETO.Acc.BusinessComponent
                       };
 
       var result = kmkEntity.FindSimple(condition);
-      if (result.Status == BusinessStatus.Fatal)
+      if (result.Status == BusinessStatus.Error)
       {
         SetConstraintError(result.ErrorCode, result.ErrorMessage);
         return false;

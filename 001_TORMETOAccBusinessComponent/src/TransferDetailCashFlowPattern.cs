@@ -58,7 +58,7 @@ namespace TORMETO.Acc.BusinessComponent
             var beXEntity = new BEXCashFlow();
             
             var headerRes = BCFactory.Instance.CreateBCCashFlowPattern().Find(null);
-            if (headerRes.Status == BusinessStatus.ERROR)
+            if (headerRes.Status == BusinessStatus.Error)
             {
                 rtn.SetErrorInfo(headerRes.ErrorCode, headerRes.ErrorMessage);
                 return rtn;
@@ -67,7 +67,7 @@ namespace TORMETO.Acc.BusinessComponent
             beXEntity.HeaderList = headerRes.Target;
 
             var layoutRes = BCFactory.Instance.CreateBCCashFlowPattern().FindLayout(null);
-            if (layoutRes.Status == BusinessStatus.ERROR)
+            if (layoutRes.Status == BusinessStatus.Error)
             {
                 rtn.SetErrorInfo(layoutRes.ErrorCode, layoutRes.ErrorMessage);
                 return rtn;
@@ -76,7 +76,7 @@ namespace TORMETO.Acc.BusinessComponent
             beXEntity.LayoutList = layoutRes.Target;
 
             var editRes = BCFactory.Instance.CreateBCCashFlowPatternInternal().FindEdit_Internal(null);
-            if (editRes.Status == BusinessStatus.ERROR)
+            if (editRes.Status == BusinessStatus.Error)
             {
                 rtn.SetErrorInfo(editRes.ErrorCode, editRes.ErrorMessage);
                 return rtn;

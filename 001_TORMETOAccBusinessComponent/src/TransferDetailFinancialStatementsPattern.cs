@@ -63,7 +63,7 @@ namespace TORMETO.Acc.BusinessComponent
             var fsPatternHeaderResult = BCFactory.Instance.CreateBCFinancialStatementsPattern().Find(null);
             // Only SystemError stops the read; any other status, including one meaning nothing was
             // found, falls through and Target is stored as the header list.
-            if (fsPatternHeaderResult.Status == BusinessStatus.SystemError)
+            if (fsPatternHeaderResult.Status == BusinessStatus.Error)
             {
                 repEntityList.SetErrorInfo(fsPatternHeaderResult.ErrorCode, fsPatternHeaderResult.ErrorMessage);
                 businessResult = repEntityList;
@@ -76,7 +76,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             //決算書パターン(書式)を取得
             var FsPatternLayoutResult = BCFactory.Instance.CreateBCFinancialStatementsPattern().FindLayout(null);
-            if (FsPatternLayoutResult.Status == BusinessStatus.SystemError)
+            if (FsPatternLayoutResult.Status == BusinessStatus.Error)
             {
                 repEntityList.SetErrorInfo(FsPatternLayoutResult.ErrorCode, FsPatternLayoutResult.ErrorMessage);
                 businessResult = repEntityList;
@@ -87,7 +87,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             //決算書パターン(編集行)を取得
             var fsPatternEditResult = BCFactory.Instance.CreateBCFinancialStatementsPatternInternal().FindEdit_Internal(null);
-            if (fsPatternEditResult.Status == BusinessStatus.SystemError)
+            if (fsPatternEditResult.Status == BusinessStatus.Error)
             {
                 repEntityList.SetErrorInfo(fsPatternEditResult.ErrorCode, fsPatternEditResult.ErrorMessage);
                 businessResult = repEntityList;
@@ -98,7 +98,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             //決算書パターン(注記)を取得
             var fsPatternNotesResult = BCFactory.Instance.CreateBCFinancialStatementsPatternInternal().FindNote_Internal(null);
-            if (fsPatternNotesResult.Status == BusinessStatus.SystemError)
+            if (fsPatternNotesResult.Status == BusinessStatus.Error)
             {
                 repEntityList.SetErrorInfo(fsPatternNotesResult.ErrorCode, fsPatternNotesResult.ErrorMessage);
                 businessResult = repEntityList;

@@ -905,7 +905,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // Null is passed as the second argument of Find for every type.
                 var findResult = BCFactory.Instance.CreateBCReserveKmkHojo().Find(curType, null);
 
-                if (findResult.Status == BusinessStatus.BusinessError)
+                if (findResult.Status == BusinessStatus.Error)
                 {
                     result.SetErrorInfo(findResult.ErrorCode, findResult.ErrorMessage);
                     return result;
@@ -1049,7 +1049,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // One batch call per type. A business error returns at once, so types earlier in
                 // the enum order have already been created and later ones are never attempted.
                 var batchCreateResult = BCFactory.Instance.CreateBCReserveKmkHojoInternal().BatchCreate_Internal(curType, beReserveKmkHojoDic.Values.ToList(), methodContext.AreaUserInfo);
-                if (batchCreateResult.Status == BusinessStatus.BusinessError)
+                if (batchCreateResult.Status == BusinessStatus.Error)
                 {
                     return batchCreateResult;
                 }

@@ -42,7 +42,7 @@ namespace TORMETO.Acc.BusinessComponent.Constraints
 					// The inner constraint reads a single account from the condition, so each ID
 					// is placed there in turn.
 					beCondition.Kmk = kmkId;
-					bool result = (context.CheckConstraint(constraint).Status == BusinessStatus.Success);
+					bool result = (context.CheckConstraint(constraint).Status == BusinessStatus.Completed);
 					// Reset the condition account and the cached context account so the next
 					// iteration retrieves fresh data.
 					beCondition.Kmk = 0;

@@ -81,7 +81,7 @@ namespace TORMETO.Acc.BusinessComponent.Constraints
             context.RetrieveBu(condition.BuCondition);
             // If RetrieveBu does not leave a succeeded status, the department is reported as
             // missing; otherwise Bu or BuGroup is tested below.
-            if (context.BusinessResult.Status != BusinessStatus.Succeeded)
+            if (context.BusinessResult.Status != BusinessStatus.Completed)
             {
                 m_ErrorName = condition.BuCondition.IsGroup ? "部門グループ" : "部門";
                 return false;

@@ -34,7 +34,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
             BIExclusiveRecordResult lockResults = lockCtx.LockAll();
             // A failed status is reported as "002" like a lock held by another user. It indexes
             // ExclusiveRecords[0] to name that user, so the record list must be non-empty.
-            if ((lockResults.Status != BusinessStatus.Normal) || (!lockResults.IsLocked))
+            if ((lockResults.Status != BusinessStatus.Completed) || (!lockResults.IsLocked))
             {
                 // 他ユーザーがロック中
                 methodContext.SetConstraintError("002",

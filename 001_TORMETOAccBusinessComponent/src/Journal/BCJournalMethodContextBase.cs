@@ -207,7 +207,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
             BusinessEntityResult<BEBu> result = BCFactory.Instance.CreateBCBu().GetCommonBu();
 
             // コンストラクトエラー
-            if (result.Status == BusinessStatus.ConstraintError)
+            if (result.Status == BusinessStatus.Error)
             {
                 // Three characters starting at index 8 of ErrorCode are passed as the code, so
                 // ErrorCode must be at least 11 characters long or Substring throws. Every
@@ -278,7 +278,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
             result = BCFactory.Instance.CreateBCKmk().Find(condition);
 
             // コンストラクトエラー
-            if (result.Status == BusinessStatus.ConstraintError)
+            if (result.Status == BusinessStatus.Error)
             {
                 this.SetConstraintError(result.ErrorCode.Substring(8, 3), result.ErrorMessage);
                 return false;
@@ -307,7 +307,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
                 BCFactory.Instance.CreateBCHojo().FindSimple(condition);
 
             // コンストラクトエラー
-            if (result.Status == BusinessStatus.ConstraintError)
+            if (result.Status == BusinessStatus.Error)
             {
                 this.SetConstraintError(result.ErrorCode.Substring(8, 3), result.ErrorMessage);
                 return false;
@@ -372,7 +372,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
             result = BCFactory.Instance.CreateBCTaxClass().Find(condition);
 
             // コンストラクトエラー
-            if (result.Status == BusinessStatus.ConstraintError)
+            if (result.Status == BusinessStatus.Error)
             {
                 this.SetConstraintError(result.ErrorCode.Substring(8, 3), result.ErrorMessage);
                 return false;
@@ -468,7 +468,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
                 condition.ByCache = byCache;
                 BusinessEntityResult<List<BEAreaUser>> result =
                     BCFactory.Instance.CreateBCAreaUser().Find(condition);
-                if (result.Status == BusinessStatus.ConstraintError)
+                if (result.Status == BusinessStatus.Error)
                 {
                     this.SetConstraintError(result.ErrorCode.Substring(8, 3), result.ErrorMessage);
                     return false;
@@ -518,7 +518,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
             BEAreaUserCondition condition = new BEAreaUserCondition();
             BusinessEntityResult<List<BEAreaUser>> result =
                 BCFactory.Instance.CreateBCAreaUser().Find(condition);
-            if (result.Status == BusinessStatus.ConstraintError)
+            if (result.Status == BusinessStatus.Error)
             {
                 this.SetConstraintError(result.ErrorCode.Substring(8, 3), result.ErrorMessage);
                 return false;
@@ -538,7 +538,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
                 BCFactory.Instance.CreateBCCashFlowItemInternal().GetFundTradeKmk_Internal(false);
 
             // コンストラクトエラー
-            if (result.Status == BusinessStatus.ConstraintError)
+            if (result.Status == BusinessStatus.Error)
             {
                 this.SetConstraintError(result.ErrorCode.Substring(8, 3), result.ErrorMessage);
                 return false;
@@ -559,7 +559,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
                 BCFactory.Instance.CreateBCFinancingItemInternal().GetFundTradeKmk_Internal();
 
             // コンストラクトエラー
-            if (result.Status == BusinessStatus.ConstraintError)
+            if (result.Status == BusinessStatus.Error)
             {
                 this.SetConstraintError(result.ErrorCode.Substring(8, 3), result.ErrorMessage);
                 return false;
@@ -653,7 +653,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
                 BCFactory.Instance.CreateBCKmk().Find(kmkCondition);
 
             // コンストラクトエラー
-            if (result.Status == BusinessStatus.ConstraintError)
+            if (result.Status == BusinessStatus.Error)
             {
                 this.SetConstraintError(result.ErrorCode.Substring(8, 3), result.ErrorMessage);
                 return false;
@@ -724,7 +724,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
             BusinessResult result = JournalMasterLockChecker.RetrieveMasterLock(this.MasterContainer);
 
             // コンストラクトエラー
-            if (result.Status == BusinessStatus.ConstraintError)
+            if (result.Status == BusinessStatus.Error)
             {
                 this.SetConstraintError(result.ErrorCode.Substring(8, 3), result.ErrorMessage);
                 // After the error code is copied, the checker's whole result is kept as

@@ -156,7 +156,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
         {
             var searchCondition = new BEEDocLinkCondition { LinkId = sourceLinkId };
             var eDocLinkList = BCFactory.Instance.CreateBCEDocLink().Find(searchCondition);
-            if (eDocLinkList.Status == BusinessStatus.Normal)
+            if (eDocLinkList.Status == BusinessStatus.Completed)
             {
                 // LinkId is rewritten only on a Normal status, so the found links are re-pointed
                 // to the new voucher before they are created in a batch; the source links

@@ -111,7 +111,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
                 // Entries are summarized before the insert, so several lines hitting the same key
                 // become one row.
                 var result = BCFactory.Instance.CreateBCDateZanInternal().Create_Internal(dateZanList.SummarizeDateZan().ToList());
-                if (result.Status == BusinessStatus.ApplicationError)
+                if (result.Status == BusinessStatus.Error)
                 {
                     // The error code must be at least 11 characters, because characters 8 to 10
                     // are taken as the constraint code; a shorter code throws
@@ -129,7 +129,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
             if (dateZanFCInfoList.Count > 0)
             {
                 var fcinfoResult = BCFactory.Instance.CreateBCDateZanFCInfoInternal().Create_Internal(dateZanFCInfoList.SummarizeDateZanFcInfo().ToList());
-                if (fcinfoResult.Status == BusinessStatus.ApplicationError)
+                if (fcinfoResult.Status == BusinessStatus.Error)
                 {
                     this.SetConstraintError(fcinfoResult.ErrorCode.Substring(8, 3), fcinfoResult.ErrorMessage);
                     this.BusinessResult.InnerResult = fcinfoResult;

@@ -133,7 +133,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
             //現在の個人情報の取得
             BusinessEntityResult<BEAreaUser> areaUserResult = BCFactory.Instance.CreateBCAreaUser().IsAreaUser(this.PreviousDataAreaName);
             //個人情報の参照で失敗したら、エラー・
-            if (areaUserResult.Status == BusinessStatus.ApplicationError)
+            if (areaUserResult.Status == BusinessStatus.Error)
             {
                 // The error code must be at least 11 characters, since characters 8 to 10 become
                 // the constraint code.

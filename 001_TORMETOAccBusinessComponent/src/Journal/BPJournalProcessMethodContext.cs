@@ -323,7 +323,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
             BusinessResult<DatabaseCollationType> databaseCollationResult = BCCommonFactory.Instance
                 .CreateBCDatabaseManager().GetDatabaseCollation(this.BPContext.DatabaseName);
 
-            if (databaseCollationResult.Status == BusinessStatus.Normal)
+            if (databaseCollationResult.Status == BusinessStatus.Completed)
             {
                 collationType = databaseCollationResult.BusinessValue;
             }

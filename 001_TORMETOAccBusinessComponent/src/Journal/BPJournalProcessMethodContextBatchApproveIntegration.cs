@@ -217,7 +217,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
 
             var result = BCCommonFactory.Instance.CreateBCExclusiveRecord().BatchUnlock(exclusiveRecordList);
 
-            if (result.Status == BusinessStatus.Normal)
+            if (result.Status == BusinessStatus.Completed)
             {
                 // Cleared only on a normal result, so a failed unlock can be tried again with the
                 // same records.

@@ -215,7 +215,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal {
             // 取得している排他情報があれば解除
             if (JournalNumberExclusiveRecord != null) {
                 var unlockResult = BCCommonFactory.Instance.CreateBCExclusiveRecord().Unlock(JournalNumberExclusiveRecord);
-                if (unlockResult.Status == BusinessStatus.Normal) {
+                if (unlockResult.Status == BusinessStatus.Completed) {
                     JournalNumberExclusiveRecord = null;
                 }
             }
@@ -362,7 +362,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal {
             var retDatabaseCollation = BCCommonFactory.Instance.CreateBCDatabaseManager().GetDatabaseCollation(BPContext.DatabaseName);
             // If the collation lookup fails, the enum default is used without reporting an error,
             // and the tax-class constraint runs with that default.
-            if (retDatabaseCollation.Status == BusinessStatus.Normal) {
+            if (retDatabaseCollation.Status == BusinessStatus.Completed) {
                 collationType = retDatabaseCollation.BusinessValue;
             }
 

@@ -302,13 +302,13 @@ namespace TORMETO.Acc.BusinessComponent.Journal {
         public BusinessResult UnlockAll() {
             // Only locks this context newly took are released; a repeated lock is skipped so a
             // lock held by an outer caller stays in place.
-            var records = m_LockResults.Where(target => target.Status == BusinessStatus.Ok && target.IsLocked && !target.IsRepeatedLock)
+            var records = m_LockResults.Where(target => target.Status == BusinessStatus.Completed && target.IsLocked && !target.IsRepeatedLock)
                                        .Select(target => target.LockedRecord).ToList();
             if (records.Count == 0) {
                 return new BusinessResult();
             }
             var unLockResult = BCCommonFactory.Instance.CreateBCExclusiveRecord().BatchUnlock(records);
-            if (unLockResult.Status == BusinessStatus.Ok) {
+            if (unLockResult.Status == BusinessStatus.Completed) {
                 // The list is kept if unlocking fails, so a later call can retry with the same
                 // records.
                 m_LockResults.Clear();

@@ -190,7 +190,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal {
             var lockResult = new BCExclusiveRecord().BatchLock(beLock, beRecords.ToList());
 
             // ロックできた場合のみ、ロックレコード更新をする
-            if (lockResult.Status == BusinessStatus.Ok && lockResult.IsLocked) {
+            if (lockResult.Status == BusinessStatus.Completed && lockResult.IsLocked) {
                 // Records are kept only on a full success, so after a failed batch lock UnlockAll
                 // finds nothing and releases nothing.
                 m_LockRecords.AddRange(lockResult.LockedRecords);
@@ -215,7 +215,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal {
                 return BusinessResult;
             }
             var results = new BCExclusiveRecord().BatchUnlock(lockRecords);
-            if (results.Status == BusinessStatus.Ok) {
+            if (results.Status == BusinessStatus.Completed) {
                 m_LockRecords.Clear();
             }
             return results;

@@ -209,7 +209,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
             // If the collation lookup fails, Undefined is passed to the tax class constraint
             // rather than aborting the check.
             var retrieve = BCCommonFactory.Instance.CreateBCDatabaseManager().GetDatabaseCollation(this.BPContext.DatabaseName);
-            if (retrieve.Status == BusinessStatus.Normal)
+            if (retrieve.Status == BusinessStatus.Completed)
             {
                 databaseCollation = retrieve.BusinessValue;
             }

@@ -203,7 +203,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
             DatabaseCollationType collation = default(DatabaseCollationType);
             BusinessResult<DatabaseCollationType> businessResult =
                 BCCommonFactory.Instance.CreateBCDatabaseManager().GetDatabaseCollation(BPContext.DatabaseName);
-            if (businessResult.Status == BusinessStatus.Ok) {
+            if (businessResult.Status == BusinessStatus.Completed) {
                 collation = businessResult.BusinessValue;
             }
 
@@ -302,7 +302,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
             // attempts are left alone so an existing holder's lock is not removed.
             var lockedResults = (from target in this.m_LockResults
                                 where
-                                    (target.Status == BusinessStatus.Ok) &&
+                                    (target.Status == BusinessStatus.Completed) &&
                                     (target.IsLocked) &&
                                     (!(target.IsRepeatedLock))
                                 select target.LockedRecord).ToList();
@@ -318,7 +318,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
 
             // The recorded results are kept when the unlock fails, so UnlockAll can be retried
             // with the same records.
-            if (unlockResult.Status == BusinessStatus.Ok)
+            if (unlockResult.Status == BusinessStatus.Completed)
             {
                 this.m_LockResults.Clear();
             }

@@ -69,7 +69,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
 
             // On a server error the list stays null, so the lock checks below throw until a later
             // call loads it successfully.
-            if (result.Status == BusinessStatus.ServerError)
+            if (result.Status == BusinessStatus.Error)
             {
                 return result;
             }

@@ -88,7 +88,7 @@ namespace TORMETO.Acc.BusinessComponent.McaAnnexedDetailedStatement
             constraintList.Add(new ConstraintRefMasterLock(ConstraintRefMasterLock.CheckEntityType.Kmk, ConstraintRefMasterLock.MessageType.Calc));
             constraintList.Add(new ConstraintRefMasterLock(ConstraintRefMasterLock.CheckEntityType.Bu, ConstraintRefMasterLock.MessageType.Calc));
 
-            return this.CheckConstraints(constraintList).Status != BusinessStatus.Fail;
+            return this.CheckConstraints(constraintList).Status != BusinessStatus.Error;
         }
         #endregion
 
@@ -147,7 +147,7 @@ namespace TORMETO.Acc.BusinessComponent.McaAnnexedDetailedStatement
                 var getResult = this.GetKmkZanCalc(comp, kmkList);
                 // On failure the result returns with its default Fail status and empty lists; the
                 // error is already recorded on the context.
-                if (getResult.Status == BusinessStatus.Fail) { return result; }
+                if (getResult.Status == BusinessStatus.Error) { return result; }
                 kmkZanCalcList = getResult.Target;
             }
 
@@ -156,13 +156,13 @@ namespace TORMETO.Acc.BusinessComponent.McaAnnexedDetailedStatement
             {
                 // 部門別科目別増減残の取得
                 var getResult = this.GetKmkBuZanCalc(comp, kmkList, buList);
-                if (getResult.Status == BusinessStatus.Fail) { return result; }
+                if (getResult.Status == BusinessStatus.Error) { return result; }
                 kmkBuZanCalcList = getResult.Target;
             }
 
             // Success is set only after every required fetch has succeeded, and lists that were
             // not needed stay empty.
-            result.Status = BusinessStatus.Success;
+            result.Status = BusinessStatus.Completed;
             result.KmkZanCalcList = kmkZanCalcList;
             result.KmkBuZanCalcList = kmkBuZanCalcList;
 
@@ -220,7 +220,7 @@ namespace TORMETO.Acc.BusinessComponent.McaAnnexedDetailedStatement
         {
             BEZanCalcCondition condition = this.CreateKmkZanCalcCondition(comp);
             var getResult = BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(condition, comp);
-            if (getResult.Status == BusinessStatus.Fail)
+            if (getResult.Status == BusinessStatus.Error)
             {
                 this.SetAccConstraintError(getResult);
                 return getResult;
@@ -275,7 +275,7 @@ namespace TORMETO.Acc.BusinessComponent.McaAnnexedDetailedStatement
 
             // 戻り値
             var getResult = BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(condition, comp);
-            if (getResult.Status == BusinessStatus.Fail)
+            if (getResult.Status == BusinessStatus.Error)
             {
                 this.SetAccConstraintError(getResult);
                 return getResult;
@@ -320,7 +320,7 @@ namespace TORMETO.Acc.BusinessComponent.McaAnnexedDetailedStatement
             /// <summary>
             /// 取得結果ステータス
             /// </summary>
-            public BusinessStatus Status { get; set; } = BusinessStatus.Fail;
+            public BusinessStatus Status { get; set; } = BusinessStatus.Error;
         }
         #endregion
 

@@ -103,7 +103,7 @@ namespace TORMETO.Acc.BusinessComponent.McaAnnexedDetailedStatement {
 
             // Only SystemError fails validation. Warnings and other non-success statuses still
             // return true.
-            if (this.CheckConstraints(constraints).Status == BusinessStatus.SystemError) {
+            if (this.CheckConstraints(constraints).Status == BusinessStatus.Error) {
                 return false;
             }
 
@@ -149,7 +149,7 @@ namespace TORMETO.Acc.BusinessComponent.McaAnnexedDetailedStatement {
 
             var c = CreateZanCalcCondition(beCondition, comp);
             var result = BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(c, comp);
-            if (result.Status == BusinessStatus.SystemError) {
+            if (result.Status == BusinessStatus.Error) {
                 this.SetAccConstraintError(result);
                 // The result is returned even on SystemError, with the error also recorded in the
                 // context. Callers must check Status before using Target.

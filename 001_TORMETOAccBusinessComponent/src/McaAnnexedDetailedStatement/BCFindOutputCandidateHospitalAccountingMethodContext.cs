@@ -71,7 +71,7 @@ namespace TORMETO.Acc.BusinessComponent.McaAnnexedDetailedStatement
 
             // Only a Fail status stops the caller; warnings raised by the constraints still let
             // processing continue.
-            return this.CheckConstraints(constraintList).Status != BusinessStatus.Fail;
+            return this.CheckConstraints(constraintList).Status != BusinessStatus.Error;
         }
         #endregion
 
@@ -195,7 +195,7 @@ namespace TORMETO.Acc.BusinessComponent.McaAnnexedDetailedStatement
             BusinessBoolResult result = BCFactory.Instance.CreateBCZanCalcInternal().IsExist_Internal(condition, this.Comp);
             // Both a successful status and a true value are required; any failure reads as no
             // data.
-            return result.Status == BusinessStatus.Success && result.BusinessValue;
+            return result.Status == BusinessStatus.Completed && result.BusinessValue;
         }
         /// <summary>
         /// 増減残出力用条件の作成

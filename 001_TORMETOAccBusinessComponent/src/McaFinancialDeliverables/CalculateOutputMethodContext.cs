@@ -212,7 +212,7 @@ namespace TORMETO.Acc.BusinessComponent.McaFinancialDeliverables {
                 new ConstraintRefMasterLock(ConstraintRefMasterLock.CheckEntityType.Bu, ConstraintRefMasterLock.MessageType.Calc),
             };
             // Any status other than NoError counts as failure, including warnings.
-            return this.CheckConstraints(constraints).Status == BusinessStatus.NoError;
+            return this.CheckConstraints(constraints).Status == BusinessStatus.Completed;
         }
 
         /// <summary>
@@ -278,7 +278,7 @@ namespace TORMETO.Acc.BusinessComponent.McaFinancialDeliverables {
             };
             var result = BCFactory.Instance.CreateBCMcaFinancialDeliverablesPatternInternal().FindLayout_Internal(condition);
             // Only SystemError aborts. Other non-success statuses still store result.Target.
-            if (result.Status == BusinessStatus.SystemError) {
+            if (result.Status == BusinessStatus.Error) {
                 this.SetAccConstraintError(result);
                 return false;
             }
@@ -306,7 +306,7 @@ namespace TORMETO.Acc.BusinessComponent.McaFinancialDeliverables {
 
             var axisCondition = CreateAxisCondition();
             var result = BCFactory.Instance.CreateBCMcaFinancialDeliverablesInternal().GetAxis_Internal(axisCondition);
-            if (result.Status == BusinessStatus.SystemError) {
+            if (result.Status == BusinessStatus.Error) {
                 this.SetAccConstraintError(result);
                 return false;
             }
@@ -394,7 +394,7 @@ namespace TORMETO.Acc.BusinessComponent.McaFinancialDeliverables {
 
             var c = CreateZanCalcCondition(CalcWayForZanCalc.科目別);
             var result = BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(c, beComp);
-            if (result.Status == BusinessStatus.SystemError) {
+            if (result.Status == BusinessStatus.Error) {
                 this.SetAccConstraintError(result);
                 return false;
             }
@@ -424,7 +424,7 @@ namespace TORMETO.Acc.BusinessComponent.McaFinancialDeliverables {
             // Account-by-department balances are restricted to profit-and-loss attribute accounts.
             c.KmkAttributeType = KmkAttributeType.PL;
             var result = BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(c, beComp);
-            if (result.Status == BusinessStatus.SystemError) {
+            if (result.Status == BusinessStatus.Error) {
                 this.SetAccConstraintError(result);
                 return false;
             }
@@ -451,7 +451,7 @@ namespace TORMETO.Acc.BusinessComponent.McaFinancialDeliverables {
             // the funds flow statement needs. It shares the per-account calc way with
             // CalculateKmkZan.
             var result = BCFactory.Instance.CreateBCZanCalcInternal().CalcSE_Internal(c, kmkList);
-            if (result.Status == BusinessStatus.SystemError) {
+            if (result.Status == BusinessStatus.Error) {
                 this.SetAccConstraintError(result);
                 return false;
             }

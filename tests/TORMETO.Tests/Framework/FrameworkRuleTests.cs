@@ -72,7 +72,7 @@ namespace TORMETO.Tests.Framework
             Assert.Equal(new[] { "ok", "003" }, calls);
             Assert.Equal("BCTST050003", result.ErrorCode);
             Assert.Equal("003", result.ErrorCodeInfo.ConstraintCode);
-            Assert.Equal(BusinessStatus.ERROR, result.Status);
+            Assert.Equal(BusinessStatus.Error, result.Status);
             Assert.Throws<TormetoBCException>(() => { context.CheckConstraint(new ExceptionConstraintNotNull()); });
         }
 
@@ -133,7 +133,7 @@ namespace TORMETO.Tests.Framework
             Assert.Equal(BusinessStatus.Error, areas.Lock(name).Status);
 
             FrameworkDatabase.Execute("UPDATE public.\"Common_App_DataArea\" SET \"Status\" = @p1 WHERE \"Name\" = @p0", name, (int)DataAreaStatus.Valid);
-            Assert.Equal(BusinessStatus.Ok, areas.Lock(name).Status);
+            Assert.Equal(BusinessStatus.Completed, areas.Lock(name).Status);
             Assert.Null(areas.GetByName_Internal(name, DataAreaStatus.Normal, false));
             Assert.Equal(DataAreaStatus.Invalid, areas.GetByName_Internal(name, DataAreaStatus.Invalid, false).Status);
             areas.Unlock(name);

@@ -59,18 +59,18 @@ namespace TORMETO.Tests.Jobs.BanksAndForeignCurrency
         {
             IBCBank bc = BCFactory.Instance.CreateBCBank();
             BusinessEntityResult<BEBankInformation> info = bc.CreateBankInformation(NewBankInformation());
-            Assert.Equal(BusinessStatus.Normal, info.Status);
+            Assert.Equal(BusinessStatus.Completed, info.Status);
 
             BusinessEntityResult<BEBankAccountInformation> account = bc.CreateAccount(NewAccount("1", 1234567), "0001", "本店", "100");
-            Assert.Equal(BusinessStatus.Normal, account.Status);
+            Assert.Equal(BusinessStatus.Completed, account.Status);
             Assert.Equal(info.Target.BankBranch.Id, account.Target.BankAccount.BankBranchId);
 
             List<BEBankAccount> found = bc.FindAccount(new BEBankAccountCondition { Id = account.Target.BankAccount.Id }).Target;
             Assert.Equal("普通預金", found.Single().Name);
 
-            Assert.Equal(BusinessStatus.Normal, bc.EraseAccount(found[0]).Status);
+            Assert.Equal(BusinessStatus.Completed, bc.EraseAccount(found[0]).Status);
             Assert.Empty(bc.FindAccount(new BEBankAccountCondition()).Target);
-            Assert.Equal(BusinessStatus.Normal, bc.EraseBankInformation(info.Target).Status);
+            Assert.Equal(BusinessStatus.Completed, bc.EraseBankInformation(info.Target).Status);
             Assert.Empty(bc.FindBank(new BEBankCondition()).Target);
         }
 
@@ -85,7 +85,7 @@ namespace TORMETO.Tests.Jobs.BanksAndForeignCurrency
 
             BusinessEntityResult<BEBankInformation> result = bc.ModifyBankInformation(modified);
 
-            Assert.True(BusinessStatus.Normal == result.Status, result.ErrorMessage);
+            Assert.True(BusinessStatus.Completed == result.Status, result.ErrorMessage);
             Assert.Equal("本店営業部", bc.GetBankBranch(info.BankBranch.Id).Target.Name);
         }
 
@@ -94,7 +94,7 @@ namespace TORMETO.Tests.Jobs.BanksAndForeignCurrency
         {
             IBCBank bc = BCFactory.Instance.CreateBCBank();
             BEBankInformation info = bc.CreateBankInformation(NewBankInformation()).Target;
-            Assert.Equal(BusinessStatus.Normal, bc.CreateAccount(NewAccount("1", 1234567), "0001", "本店", "100").Status);
+            Assert.Equal(BusinessStatus.Completed, bc.CreateAccount(NewAccount("1", 1234567), "0001", "本店", "100").Status);
 
             BusinessEntityResult<BEBankAccountInformation> duplicate = bc.CreateAccount(NewAccount("2", 1234567), "0001", "本店", "100");
 
@@ -137,7 +137,7 @@ namespace TORMETO.Tests.Jobs.BanksAndForeignCurrency
             };
 
             BusinessEntityResult<BEExchangeRate> created = bcRate.Create(rate);
-            Assert.True(BusinessStatus.Normal == created.Status, created.ErrorMessage);
+            Assert.True(BusinessStatus.Completed == created.Status, created.ErrorMessage);
 
             BEExchangeRateEntry stored = bcRate.Find(new BEExchangeRateCondition()).Target.Single().ExchangeRateEntryList.Single();
             Assert.Equal(150.25m, stored.Rate);
@@ -170,14 +170,14 @@ namespace TORMETO.Tests.Jobs.BanksAndForeignCurrency
                     new BEExchangeRateEntry { ForeignCurrencyId = usd.Id, Month = 4, Rate = 150.25m },
                 },
             });
-            Assert.True(BusinessStatus.Normal == created.Status, created.ErrorMessage);
+            Assert.True(BusinessStatus.Completed == created.Status, created.ErrorMessage);
 
             // 前期のレートを消して修正する
             BEExchangeRate rate = bcRate.Find(new BEExchangeRateCondition()).Target.Single();
             rate.ExchangeRateEntryList.RemoveAll(entry => entry.PreviousPeriodRate);
             BusinessEntityResult<BEExchangeRate> modified = bcRate.Modify(rate);
 
-            Assert.True(BusinessStatus.Normal == modified.Status, modified.ErrorMessage);
+            Assert.True(BusinessStatus.Completed == modified.Status, modified.ErrorMessage);
             Assert.Equal(150.25m, bcRate.Find(new BEExchangeRateCondition()).Target.Single().ExchangeRateEntryList.Single().Rate);
         }
 
@@ -209,7 +209,7 @@ namespace TORMETO.Tests.Jobs.BanksAndForeignCurrency
             };
 
             BusinessEntityResult<BEMLBankSetting> created = bc.Modify(setting);
-            Assert.True(BusinessStatus.Normal == created.Status, created.ErrorMessage);
+            Assert.True(BusinessStatus.Completed == created.Status, created.ErrorMessage);
 
             BEMLBankSetting found = bc.Find(new BEMLBankSettingCondition { SystemId = 501 }).Target.Single();
             Assert.Equal(created.Target.Id, found.Id);
@@ -232,9 +232,9 @@ namespace TORMETO.Tests.Jobs.BanksAndForeignCurrency
 
             BusinessEntityWithLockResult<BEMLCardSetting> got = bc.Get(created.Id, 801, false);
 
-            Assert.True(BusinessStatus.Normal == got.Status, got.ErrorMessage);
+            Assert.True(BusinessStatus.Completed == got.Status, got.ErrorMessage);
             Assert.Equal("テストカード", got.Target.Name);
-            Assert.Equal(BusinessStatus.Normal, bc.Erase(got.Target).Status);
+            Assert.Equal(BusinessStatus.Completed, bc.Erase(got.Target).Status);
             Assert.Empty(bc.Find(null).Target);
         }
 
@@ -256,7 +256,7 @@ namespace TORMETO.Tests.Jobs.BanksAndForeignCurrency
 
             Assert.Equal(BusinessStatus.Error, refused.Status);
             Assert.Contains("減損損失累計額", refused.ErrorMessage);
-            Assert.True(BusinessStatus.Normal == modified.Status, modified.ErrorMessage);
+            Assert.True(BusinessStatus.Completed == modified.Status, modified.ErrorMessage);
             BEValuationOut found = bc.Find(new BEValuationOutCondition()).Target.Single();
             Assert.Equal(ValuationDisplayType.KIJUN_GAKU, found.Genka);
             Assert.Equal(ValuationDisplayType.Minus, found.Genson);

@@ -55,7 +55,7 @@ namespace TORMETO.Tests.Jobs.BanksAndForeignCurrency
         {
             BEForeignCurrency usd = BCFactory.Instance.CreateBCForeignCurrency().Create(new BEForeignCurrency { Code = "USD", Name = "米ドル", ISOCurrencyCode = "USD", DecimalPlaces = 2 }).Target;
             IBCExchangeRate bcRate = BCFactory.Instance.CreateBCExchangeRate();
-            Assert.Equal(BusinessStatus.Normal, bcRate.Create(new BEExchangeRate
+            Assert.Equal(BusinessStatus.Completed, bcRate.Create(new BEExchangeRate
             {
                 Code = "001",
                 Name = "期末レート",
@@ -70,7 +70,7 @@ namespace TORMETO.Tests.Jobs.BanksAndForeignCurrency
                 CrKmkId = 21,
                 ExchangePatternEntryList = new List<BEExchangePatternEntry> { new BEExchangePatternEntry { KmkId = 2 } },
             });
-            Assert.True(BusinessStatus.Normal == pattern.Status, pattern.ErrorMessage);
+            Assert.True(BusinessStatus.Completed == pattern.Status, pattern.ErrorMessage);
             // 普通預金に 333.33 ドル（計上時 48,000 円）の残高
             BPContext context = CallContextAccessor.GetBPContext();
             context.OpenSession();
@@ -91,7 +91,7 @@ namespace TORMETO.Tests.Jobs.BanksAndForeignCurrency
                 ForeignCurrencyRateCondition = new BEForeignCurrencyRateCondition { Id = usd.Id, Rate = rate },
             });
 
-            Assert.True(BusinessStatus.Normal == result.Status, result.ErrorMessage);
+            Assert.True(BusinessStatus.Completed == result.Status, result.ErrorMessage);
             BEExchangeDataReport row = result.ReportList.Single(report => report.Type == DataType.Normal);
             Assert.Equal(48000m, row.BeforeExchangeMoney);
             Assert.Equal(50083m, row.AfterExchangeMoney); // 333.33 × 150.25 = 50,082.8325 を四捨五入
@@ -125,7 +125,7 @@ namespace TORMETO.Tests.Jobs.BanksAndForeignCurrency
                 KmkList = new List<int> { 2 },
             });
 
-            Assert.True(BusinessStatus.Normal == result.Status, result.ErrorMessage);
+            Assert.True(BusinessStatus.Completed == result.Status, result.ErrorMessage);
             Assert.Equal(new[] { DataType.kmkRow, DataType.fcRow, DataType.diffRow }, result.Target.Select(row => row.Type).ToArray());
             Assert.Equal(58000m, result.Target[0].Zan);
             Assert.Equal(usd.Id, result.Target[1].ForeignCurrencyId);
@@ -200,19 +200,19 @@ namespace TORMETO.Tests.Jobs.BanksAndForeignCurrency
             daJournal.InsertWrapper(NewJournal(20260505, 3, 7, 0, 4, 30, 50000m), false);                                     // 期間外
             context.CloseSession();
             BusinessEntityResult<BEBankTransfer> created = BCFactory.Instance.CreateBCBankTransfer().Create(new BEBankTransfer { HojoUnionId = 30, HojoCode = "001", Name = "東西商事", Kana = "ﾄｳｻﾞｲｼﾖｳｼﾞ" });
-            Assert.True(BusinessStatus.Normal == created.Status, created.ErrorMessage);
+            Assert.True(BusinessStatus.Completed == created.Status, created.ErrorMessage);
             BEBankTransfer transfer = created.Target;
             IBCBankTransferRequestForm bc = BCFactory.Instance.CreateBCBankTransferRequestForm();
             BEAccCondition condition = new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430) };
             BEAccOutputCondition outputCondition = new BEAccOutputCondition();
 
             BusinessResult<List<int>> ids = bc.FindBankTransferIdList(condition, outputCondition);
-            Assert.True(BusinessStatus.Normal == ids.Status, ids.ErrorMessage);
+            Assert.True(BusinessStatus.Completed == ids.Status, ids.ErrorMessage);
             Assert.Equal(new List<int> { transfer.Id }, ids.BusinessValue);
             BIBankTransferRequestFormResult result = bc.ReadOutputBankTransfer(ids.BusinessValue, condition, outputCondition, AreaType.ThisArea,
                 BCFactory.Instance.CreateBCHojo().Find(new BEHojoCondition()).Target, BCFactory.Instance.CreateBCBankTransfer().Find(new BEBankTransferCondition()).Target, new List<BEHojo>());
 
-            Assert.True(BusinessStatus.Normal == result.Status, result.ErrorMessage);
+            Assert.True(BusinessStatus.Completed == result.Status, result.ErrorMessage);
             BEBankTransferRequestForm form = result.BankTransferRequestFormList.Single();
             Assert.Equal("東西商事", form.BankTransfer.Name);
             Assert.Equal(100000m, form.UnadjustedMoney);

@@ -181,7 +181,7 @@ namespace TORMETO.Tests.Jobs.BudgetComparisonAndAnalysis
         /// </summary>
         internal static T Check<T>(T result) where T : BusinessResult
         {
-            if (result.Status != BusinessStatus.Normal)
+            if (result.Status != BusinessStatus.Completed)
             {
                 string message = result.Status + " " + result.ErrorCode + " " + result.ErrorMessage;
                 for (BusinessResult inner = result.InnerResult; inner != null; inner = inner.InnerResult)

@@ -336,7 +336,7 @@ namespace TORMETO.Tests.Jobs.LedgersAndTrialBalance
 
             // 写したレイアウトの構成比の参照先も写した行を指す
             Assert.Equal(balanceSheet(1).Select(row => row.ItemName + row.Zan + "/" + row.Ratio), balanceSheet(copy.Id).Select(row => row.ItemName + row.Zan + "/" + row.Ratio));
-            Assert.Equal(BusinessStatus.Normal, patterns.Erase(copy).Status);
+            Assert.Equal(BusinessStatus.Completed, patterns.Erase(copy).Status);
             Assert.Single(Check(patterns.Find(new BETrialBalancePatternCondition())).Target);
         }
 
@@ -359,7 +359,7 @@ namespace TORMETO.Tests.Jobs.LedgersAndTrialBalance
             }
             finally
             {
-                Assert.Equal(BusinessStatus.Normal, patterns.Erase(Check(patterns.GetHeader(copy.Id, true)).Target).Status);
+                Assert.Equal(BusinessStatus.Completed, patterns.Erase(Check(patterns.GetHeader(copy.Id, true)).Target).Status);
             }
         }
 

@@ -88,7 +88,7 @@ namespace TORMETO.Tests.Jobs.LedgersAndTrialBalance
             Assert.Equal(new[] { 200000m, 500000m }, Money(total.DrMoney, total.CrMoney));
             // 共通補助科目を指定しない算出は条件の誤り
             BusinessResult missing = BCFactory.Instance.CreateBCCustomerIncomeAndExpenditureAccounts().CalculateOutput(Condition(0));
-            Assert.Equal(BusinessStatus.ApplicationError, missing.Status);
+            Assert.Equal(BusinessStatus.Error, missing.Status);
             Assert.Contains("条件指示の内容に誤り", missing.ErrorMessage);
         }
 

@@ -110,7 +110,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessComponen
         public override void Unlock() {
             // 登録処理は次の条件を満たさないとロック解除できない。
             // ・LockResultがnullでないこと
-            if (LockResult == null || LockResult.Status == BusinessStatus.FatalError) {
+            if (LockResult == null || LockResult.Status == BusinessStatus.Error) {
                 return;
             }
 
@@ -146,7 +146,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessComponen
             }
 
             var masterLockResult = BCFactory.Instance.CreateBCAreaUserInternal().GetMasterLock_Internal(lockItemType);
-            if (masterLockResult.Status == BusinessStatus.FatalError) {
+            if (masterLockResult.Status == BusinessStatus.Error) {
                 // Thrown rather than returned as a constraint error, so a failed lock lookup
                 // aborts the whole save.
                 throw new TormetoBCException("マスターロックの取得に失敗しました。");
@@ -207,7 +207,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessComponen
             };
 
             var result = BCFactory.Instance.CreateBCKmk().GetCount(condition);
-            if (result.Status == BusinessStatus.FatalError) {
+            if (result.Status == BusinessStatus.Error) {
                 throw new TormetoBCException("勘定科目の件数取得に失敗しました。");
             }
 
@@ -247,7 +247,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessComponen
             };
 
             var result = BCFactory.Instance.CreateBCHojo().FindSimple(condition);
-            if (result.Status == BusinessStatus.FatalError) {
+            if (result.Status == BusinessStatus.Error) {
                 throw new TormetoBCException("補助科目の取得に失敗しました。");
             }
 
@@ -283,7 +283,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessComponen
             };
 
             var result = BCFactory.Instance.CreateBCBu().GetCount(condition);
-            if (result.Status == BusinessStatus.FatalError) {
+            if (result.Status == BusinessStatus.Error) {
                 throw new TormetoBCException("部門の件数取得に失敗しました。");
             }
 
@@ -313,7 +313,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessComponen
             };
 
             var result = BCFactory.Instance.CreateBCTaxClass().Find(condition);
-            if (result.Status == BusinessStatus.FatalError) {
+            if (result.Status == BusinessStatus.Error) {
                 throw new TormetoBCException("税区分の取得に失敗しました。");
             }
 
@@ -346,7 +346,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessComponen
             };
 
             var result = BCFactory.Instance.CreateBCFeeClass().Find(condition);
-            if (result.Status == BusinessStatus.FatalError) {
+            if (result.Status == BusinessStatus.Error) {
                 throw new TormetoBCException("手数料区分の取得に失敗しました。");
             }
 

@@ -449,7 +449,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessProcessJ
                 IdOperator = WhereQueryOperator.In,
             });
             // Only a Fatal status aborts. Any other status returns whatever Target holds.
-            if (findResult.Status == BusinessStatus.Fatal)
+            if (findResult.Status == BusinessStatus.Error)
             {
                 throw new TormetoBCException("部門の取得に失敗しました。");
             }
@@ -530,7 +530,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessProcessJ
                 IdCollection = idList,
                 IdOperator = WhereQueryOperator.In,
             });
-            if (findResult.Status == BusinessStatus.Fatal)
+            if (findResult.Status == BusinessStatus.Error)
             {
                 throw new TormetoBCException("勘定科目の取得に失敗しました。");
             }
@@ -597,7 +597,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessProcessJ
                 IdCollection = idList,
                 IdOperator = WhereQueryOperator.In,
             });
-            if (findResult.Status == BusinessStatus.Fatal)
+            if (findResult.Status == BusinessStatus.Error)
             {
                 throw new TormetoBCException("補助科目の取得に失敗しました。");
             }
@@ -664,7 +664,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessProcessJ
                 IdCollection = idList,
                 IdOperator = WhereQueryOperator.In,
             });
-            if (findResult.Status == BusinessStatus.Fatal)
+            if (findResult.Status == BusinessStatus.Error)
             {
                 throw new TormetoBCException("税区分の取得に失敗しました。");
             }
@@ -749,7 +749,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessProcessJ
                 IdCollection = idList,
                 IdOperator = WhereQueryOperator.In,
             });
-            if (findResult.Status == BusinessStatus.Fatal)
+            if (findResult.Status == BusinessStatus.Error)
             {
                 throw new TormetoBCException("手数料区分の取得に失敗しました。");
             }

@@ -137,7 +137,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessProcessT
             var assignKeyIdResult = BCFactory.Instance.CreateBCTransactionDetailKeyInternal()
                                              .AssignKeyId_Internal(receivedJournals.Select(target => target.Key));
 
-            if (assignKeyIdResult.Status == BusinessStatus.ERROR)
+            if (assignKeyIdResult.Status == BusinessStatus.Error)
             {
                 this.SetAccConstraintError(assignKeyIdResult);
                 return BusinessResult;
@@ -146,7 +146,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessProcessT
             var logResult = BCFactory.Instance.CreateBCReceivedJournalLog()
                                      .Entry_Internal(receivedJournals.ConvertAll(target => ConvertToReceivedJournalLog(target, assignKeyIdResult.Target)));
 
-            if (logResult.Status == BusinessStatus.ERROR)
+            if (logResult.Status == BusinessStatus.Error)
             {
                 this.SetAccConstraintError(logResult);
                 return BusinessResult;
@@ -157,7 +157,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessProcessT
             var updateStatusResult = BCFactory.Instance.CreateBCTransactionDetailInternal()
                                               .BatchModifyStatus_Internal(Targets.ConvertAll(ConvertToReceivedJournalStatus));
 
-            if (updateStatusResult.Status == BusinessStatus.ERROR)
+            if (updateStatusResult.Status == BusinessStatus.Error)
             {
                 this.SetAccConstraintError(updateStatusResult);
                 return BusinessResult;
@@ -206,7 +206,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessProcessT
                                        .ToList();
             var result = BCFactory.Instance.CreateBPJournalProcess().BatchCreateWithLogDetail(
                             inputSlipList.ConvertAll(inputSlip => new BIInputSlipWithOpLog() { InputSlip = inputSlip }));
-            if (result.Status == BusinessStatus.ERROR)
+            if (result.Status == BusinessStatus.Error)
             {
                 this.SetAccConstraintError(result);
                 return false;
@@ -261,7 +261,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessProcessT
                 IdOperator = WhereQueryOperator.Or,
             };
             var result = BCFactory.Instance.CreateBCKmk().Find(condition);
-            if (result.Status == BusinessStatus.ERROR)
+            if (result.Status == BusinessStatus.Error)
             {
                 // A failed lookup throws instead of returning false, so it cannot be mistaken for
                 // a missing reference.
@@ -309,7 +309,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessProcessT
                 IdOperator = WhereQueryOperator.Or,
             };
             var result = BCFactory.Instance.CreateBCHojo().FindSimple(condition);
-            if (result.Status == BusinessStatus.ERROR)
+            if (result.Status == BusinessStatus.Error)
             {
                 throw new TormetoBCException("補助科目の取得に失敗しました。");
             }
@@ -348,7 +348,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessProcessT
             // A null condition is passed here, and this is the only master loaded without limiting
             // it to ids used by the targets.
             var result = BCFactory.Instance.CreateBCTaxClass().Find(null);
-            if (result.Status == BusinessStatus.ERROR)
+            if (result.Status == BusinessStatus.Error)
             {
                 throw new TormetoBCException("税区分の取得に失敗しました。");
             }
@@ -380,7 +380,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessProcessT
                 IdOperator = WhereQueryOperator.Or,
             };
             var result = BCFactory.Instance.CreateBCFeeClass().Find(condition);
-            if (result.Status == BusinessStatus.ERROR)
+            if (result.Status == BusinessStatus.Error)
             {
                 throw new TormetoBCException("手数料区分の取得に失敗しました。");
             }
@@ -407,7 +407,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessProcessT
         private BEBu LoadCommonBu()
         {
             var result = BCFactory.Instance.CreateBCBu().GetCommonBu();
-            if (result.Status == BusinessStatus.ERROR)
+            if (result.Status == BusinessStatus.Error)
             {
                 throw new TormetoBCException("共通部門の取得に失敗しました。");
             }

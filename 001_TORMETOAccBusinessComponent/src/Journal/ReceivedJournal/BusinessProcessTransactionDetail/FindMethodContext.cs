@@ -85,7 +85,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessProcessT
                 .FindLatestDetailId_Internal(new BEReceivedJournalLogCondition(condition.MLAccountInfos));
             // Only InternalError stops here; any other status lets the found ID flow into the
             // detail lookup below.
-            if (idResult.Status == BusinessStatus.InternalError)
+            if (idResult.Status == BusinessStatus.Error)
             {
                 // Lookup failures are reported as constraint errors on this method, and
                 // BusinessResult is returned with no Target set.
@@ -96,7 +96,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessProcessT
             // 明細取得
             var detailResult = BCFactory.Instance.CreateBCTransactionDetailInternal()
                 .Find_Internal(accessor, new BETransactionDetailCondition(idResult.Target));
-            if (detailResult.Status == BusinessStatus.InternalError)
+            if (detailResult.Status == BusinessStatus.Error)
             {
                 this.SetAccConstraintError(detailResult);
                 return BusinessResult;
@@ -117,7 +117,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessProcessT
                 .Find_Internal(accessor, new BETransactionDetailCondition(condition.MLAccountInfos, condition.PeriodDate));
             // The log lookup below depends on these detail IDs, so it must run after this check
             // succeeds.
-            if (detailResult.Status == BusinessStatus.InternalError)
+            if (detailResult.Status == BusinessStatus.Error)
             {
                 this.SetAccConstraintError(detailResult);
                 return BusinessResult;
@@ -127,7 +127,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessProcessT
             var logResult = BCFactory.Instance.CreateBCReceivedJournalLog()
                 .Find_Internal(new BEReceivedJournalLogCondition(
                     detailResult.Target.Select(detail => detail.Id)));
-            if (logResult.Status == BusinessStatus.InternalError)
+            if (logResult.Status == BusinessStatus.Error)
             {
                 this.SetAccConstraintError(logResult);
                 return BusinessResult;
