@@ -53,7 +53,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCondition">ABC分析用の入力パラメータ(検索条件のみ使用)</param>
         /// <returns>ABC分析用の出力パラメータ</returns>
         [MethodExceptionAttribute(ExceptionVerbType.Calculate, ErrCode = MethodCode_CalculateOutput + ExpErrCode),
-        TransactionSupport(TransactionMode.NotSpecified)]
+        TransactionSupport(TransactionMode.Supported)]
         public BIABCAnalysisResult CalculateOutput(BEAccCondition beCondition)
         {
             var result = new BIABCAnalysisResult();
@@ -160,7 +160,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="kmkOutputCondition">ABC分析用の出力指示</param>
         /// <returns>出力対象情報リスト</returns>
         [MethodExceptionAttribute(ExceptionVerbType.Select, ErrCode = MethodCode_FindOutputCandidate + ExpErrCode),
-        TransactionSupport(TransactionMode.NotSpecified)]
+        TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<BEOutputCandidate>> FindOutputCandidate(BEAccCondition beCondition, BuOutputCondition buOutputCondition, KmkOutputCondition kmkOutputCondition)
         {
             var result = new BusinessEntityResult<List<BEOutputCandidate>>();

@@ -53,7 +53,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="kmkCodeUnderDigits">科目コードの用途別下1桁指定</param>
         /// <returns>結果</returns>
         [MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_Modify + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Transaction)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessResult Modify(string dataArea, BEXComp beXComp, Int32 kmkCodeUnderDigits)
         {
             BusinessEntityResult<BECommonDataArea> ret = new BusinessEntityResult<BECommonDataArea>();
@@ -208,7 +208,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="kana">会社名カナ</param>
         /// <returns>結果</returns>
         [MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_Modify + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Transaction)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessResult Modify(string dataArea, string name, string kana)
         {
             BusinessEntityResult<BECommonDataArea> ret = new BusinessEntityResult<BECommonDataArea>();
@@ -269,7 +269,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <returns>統合用旧データベース情報一覧</returns>
         [MethodException(ExceptionVerbType.Process, ErrCode = MethodCode_GetLegacyDatabases + ExpErrCode)]
-        [TransactionSupport(TransactionMode.NoTransactionMaster)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BILegacyDatabasesResult GetLegacyDatabases()
         {
             BILegacyDatabasesResult ret = new BILegacyDatabasesResult();
@@ -391,7 +391,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <returns>結果</returns>
         [MethodException(ExceptionVerbType.Check, ErrCode = MethodCode_IsAllCachesSynchronized + ExpErrCode)]
-        [TransactionSupport(TransactionMode.NoTransaction)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessBoolResult IsAllCachesSynchronized()
         {
             BusinessBoolResult ret = new BusinessBoolResult();
@@ -457,7 +457,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <returns>結果</returns>
         [MethodException(ExceptionVerbType.Process, ErrCode = MethodCode_SynchronizeAllCaches + ExpErrCode)]
-        [TransactionSupport(TransactionMode.NoTransaction)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessResult SynchronizeAllCaches()
         {
             BusinessResult retResult = new BusinessResult();
@@ -581,7 +581,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <returns>キャッシュの運用</returns>
         [MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_GetCacheBehavior + ExpErrCode)]
-        [TransactionSupport(TransactionMode.NoTransaction)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessResult<LocalCacheBehavior> GetCacheBehavior()
         {
             BusinessResult<LocalCacheBehavior> retResult = new BusinessResult<LocalCacheBehavior>();
@@ -613,7 +613,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 前期会社情報をクリアを行う
         /// </summary>
         [MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_ClearPreviousAreaSetting + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Transaction)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessBoolResult ClearPreviousAreaSetting(string dataAreaName)
         {
             // The session is switched to the named data area before the company record is read.
@@ -689,7 +689,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <returns>テーブル数</returns>
         [MethodException(ExceptionVerbType.Count, ErrCode = MethodCode_GetTableCount + ExpErrCode)]
-        [TransactionSupport(TransactionMode.NoTransactionMaster)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessIntResult GetTableCount(string databaseName)
         {
             BusinessIntResult ret = new BusinessIntResult();

@@ -76,7 +76,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beExclusiveRecords">プログラム詳細を設定する排他制御レコード</param>
         [MethodException(ExceptionVerbType.Retrieve, ErrCode = MethodCode_Retrieve + BCAccExclusiveRecord.ExpErrCode)]
-        [TransactionSupport(TransactionMode.Custom)]
+        [TransactionSupport(TransactionMode.Required)]
         public void OnRetrieveExclusiveRecords(List<BEExclusiveRecord> beExclusiveRecords)
         {
             // Each record in the list is updated in place and nothing is returned, so callers read

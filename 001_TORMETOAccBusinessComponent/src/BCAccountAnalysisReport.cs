@@ -38,7 +38,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCondition">条件</param>
         /// <returns>勘定分析表情報Beクラスのリスト</returns>
         [MethodExceptionAttribute(ExceptionVerbType.AppMessageE, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Ignore)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEAccountAnalysisReport>> CalculateOutput(BEAccCondition beCondition)
         {
             var result = new BusinessEntityResult<List<BEAccountAnalysisReport>>();
@@ -162,7 +162,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="kmkOutputCondition">科目出力条件</param>
         /// <returns>勘定分析表科目出力対象候補Beクラスのリスト</returns>
         [MethodExceptionAttribute(ExceptionVerbType.Find, ErrCode = MethodCode_FindOutputCandidate + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Ignore)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEOutputCandidate>> FindOutputCandidate(BEAccCondition beCondition,
                                                                                  BuOutputCondition buOutputCondition,
                                                                                  KmkOutputCondition kmkOutputCondition)

@@ -62,7 +62,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <summary>配賦基準を作成する。</summary>
 		/// <returns>作成結果</returns>
 		[MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + MethodCode_Create + ExpErrCode)]
-		[TransactionSupport(TransactionMode.Requires)]
+		[TransactionSupport(TransactionMode.Required)]
 		[OperationLogEntry(OperationLogType.Register, "部門配賦基準[@Code @Name]を作成")]
 		public BusinessEntityResult<BEAllocationBasis> Create(BEAllocationBasis beAllocationBasis)
 		{
@@ -128,7 +128,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <summary>配賦基準を修正する。</summary>
 		/// <returns>修正結果</returns>
 		[MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_Modify + ExpErrCode)]
-		[TransactionSupport(TransactionMode.Requires)]
+		[TransactionSupport(TransactionMode.Required)]
 		[OperationLogEntry(OperationLogType.Modify, "部門配賦基準[@Code @Name]を修正")]
 		public BusinessEntityResult<BEAllocationBasis> Modify(BEAllocationBasis beAllocationBasis)
 		{
@@ -197,7 +197,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <summary>配賦基準を削除する。</summary>
 		/// <returns>削除結果</returns>
 		[MethodException(ExceptionVerbType.Erase, ErrCode = ErrCode + MethodCode_Erase + ExpErrCode)]
-		[TransactionSupport(TransactionMode.Requires)]
+		[TransactionSupport(TransactionMode.Required)]
 		[OperationLogEntry(OperationLogType.Erase, "部門配賦基準[@Code @Name]を削除")]
 		public BusinessResult Erase(BEAllocationBasis beAllocationBasis)
 		{
@@ -267,7 +267,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>コード変更結果</returns>
 		[TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.ChangeCode, ErrCode = Acc.BusinessComponent.BCAllocationBasis.ErrCode + Acc.BusinessComponent.BCAllocationBasis.MethodCode_ChangeCode + Acc.BusinessComponent.BCAllocationBasis.ExpErrCode)]
 		[TORMETO.BaseFramework.OperationLogEntry(TORMETO.BaseFramework.OperationLogType.ChangeCode, "部門配賦基準[@OldCode @OldName]を[@Code]にコード変更")]
-		[TORMETO.BaseFramework.TransactionSupport(TORMETO.BaseFramework.TransactionMode.Requires)]
+		[TORMETO.BaseFramework.TransactionSupport(TORMETO.BaseFramework.TransactionMode.Required)]
 		public TORMETO.BaseFramework.BusinessEntityResult<BEAllocationBasis> ChangeCode(BEAllocationBasis beAllocationBasis)
 		{
 			BusinessEntityResult<BEAllocationBasis> result = new BusinessEntityResult<BEAllocationBasis>();
@@ -353,7 +353,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <summary>配賦基準を取得する。</summary>
 		/// <returns>取得結果</returns>
 		[TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.Get, ErrCode = Acc.BusinessComponent.BCAllocationBasis.ErrCode + Acc.BusinessComponent.BCAllocationBasis.MethodCode_Get + Acc.BusinessComponent.BCAllocationBasis.ExpErrCode)]
-		[TORMETO.BaseFramework.TransactionSupport(TORMETO.BaseFramework.TransactionMode.Requires)]
+		[TORMETO.BaseFramework.TransactionSupport(TORMETO.BaseFramework.TransactionMode.Required)]
 		public TORMETO.BaseFramework.BusinessEntityWithLockResult<BEAllocationBasis> Get(int id, bool forUpdate)
 		{
 			var result = new BusinessEntityWithLockResult<BEAllocationBasis>();
@@ -399,7 +399,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="idList">IDリスト</param>
 		/// <param name="denial">表示可否</param>
 		[MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_ModifyEntry + ExpErrCode)]
-		[TransactionSupport(TransactionMode.Requires)]
+		[TransactionSupport(TransactionMode.Required)]
 		BusinessResult IBCAllocationBasisInternal.ModifyEntry_Internal(List<int> idList, bool denial)
 		{
 			var result = new BusinessResult();
@@ -420,7 +420,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="entryItemType">内容項目区分</param>
 		/// <param name="idList">配賦基準ID</param>
 		[MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_ModifyAllocationBasisToManual + ExpErrCode)]
-		[TransactionSupport(TransactionMode.Requires)]
+		[TransactionSupport(TransactionMode.Required)]
 		BusinessResult IBCAllocationBasisInternal.ModifyAllocationBasisToManual_Internal(EntryItemType entryItemType, List<int> idList)
 		{
 			var result = new BusinessResult();
@@ -455,7 +455,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="beAllocationBasisList">配賦基準リスト</param>
 		/// <returns>配賦基準リスト</returns>
 		[MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + MethodCode_BatchCreate + ExpErrCode)]
-		[TransactionSupport(TransactionMode.Requires)]
+		[TransactionSupport(TransactionMode.Required)]
 		BusinessEntityResult<List<BEAllocationBasis>> IBCAllocationBasisInternal.BatchCreate_Internal(List<BEAllocationBasis> beAllocationBasisList)
 		{
 			var result = new BusinessEntityResult<List<BEAllocationBasis>>();
@@ -553,7 +553,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="beBuList">更新時作成部門リスト</param>
 		/// <returns>作成・更新された配賦基準のリスト</returns>
 		[MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_UpdateAnnual + ExpErrCode)]
-		[TransactionSupport(TransactionMode.Requires)]
+		[TransactionSupport(TransactionMode.Required)]
 		BusinessEntityResult<List<BEAllocationBasis>> IBCAllocationBasisInternal.UpdateAnnual_Internal(List<BEAllocationBasis> beAllocationBasisList, bool reUpdate, List<BEKmk> beKmkList, List<BEAllocationCalculatedItem> beAllocationCalculatedItemList, List<BEBu> beBuList)
 		{
 			var result = new BusinessEntityResult<List<BEAllocationBasis>>();
@@ -661,7 +661,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="beAllocationBasisList">配賦基準リスト</param>
 		/// <returns>配賦基準リスト</returns>
 		[MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_UpdateOrgID + ExpErrCode)]
-		[TransactionSupport(TransactionMode.Requires)]
+		[TransactionSupport(TransactionMode.Required)]
 		BusinessEntityResult<List<BEAllocationBasis>> IBCAllocationBasisInternal.UpdateOrgID_Internal(List<BEAllocationBasis> beAllocationBasisList)
 		{
 			// Target starts as an empty list, so callers merging the result never see null, even

@@ -63,7 +63,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>実績計算項目を返します。</returns>
         [MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + MethodCode_Create + ExpErrCode)]
         [OperationLogEntry(OperationLogType.新規作成, "実績計算項目[@Code @Name]を作成", ForceTarget = true)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEAllocationCalculatedItem> Create(BEAllocationCalculatedItem beAllocationCalculatedItem)
         {
             var result = new BusinessEntityResult<BEAllocationCalculatedItem>();
@@ -144,7 +144,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>実績計算項目を返します。</returns>
         [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_Modify + ExpErrCode)]
         [OperationLogEntry(OperationLogType.修正, "実績計算項目[@Code @Name]を修正")]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEAllocationCalculatedItem> Modify(BEAllocationCalculatedItem beAllocationCalculatedItem)
         {
             var result = new BusinessEntityResult<BEAllocationCalculatedItem>();
@@ -224,7 +224,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>成功/失敗</returns>
         [MethodException(ExceptionVerbType.Erase, ErrCode = ErrCode + MethodCode_Erase + ExpErrCode)]
         [OperationLogEntry(OperationLogType.削除, "実績計算項目[@Code @Name]を削除")]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessResult Erase(BEAllocationCalculatedItem beAllocationCalculatedItem)
         {
             var result = new BusinessResult();
@@ -299,7 +299,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>実績計算項目を返します。</returns>
         [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_ChangeCode + ExpErrCode)]
         [OperationLogEntry(OperationLogType.コード変更, "実績計算項目[@OldCode @OldName]を[@Code]にコード変更")]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEAllocationCalculatedItem> ChangeCode(BEAllocationCalculatedItem beAllocationCalculatedItem)
         {
             var result = new BusinessEntityResult<BEAllocationCalculatedItem>();
@@ -393,7 +393,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="forUpdate">ロックフラグ</param>
         /// <returns>実績計算項目を返します。</returns>
         [MethodException(ExceptionVerbType.Get, ErrCode = ErrCode + MethodCode_Get + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityWithLockResult<BEAllocationCalculatedItem> Get(int id, bool forUpdate)
         {
             var result = new BusinessEntityWithLockResult<BEAllocationCalculatedItem>();
@@ -482,7 +482,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="kmkIdList">勘定科目IDリスト</param>
         /// <returns>処理結果</returns>
         [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_ModifyEntry + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         AccBusinessResult IBCAllocationCalculatedItemInternal.ModifyEntry_Internal(List<int> kmkIdList)
         {
             var result = new AccBusinessResult();
@@ -507,7 +507,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beAllocationCalculatedItemList">実績計算項目リスト</param>
         /// <returns>処理結果</returns>
         [MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + MethodCode_BatchCreate + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEAllocationCalculatedItem>> IBCAllocationCalculatedItemInternal.BatchCreate_Internal(List<BEAllocationCalculatedItem> beAllocationCalculatedItemList)
         {
             var result = new BusinessEntityResult<List<BEAllocationCalculatedItem>>();
@@ -595,7 +595,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beKmkList">作成済みではない勘定科目リスト（再決算時に必ず必要）</param>
         /// <returns>処理結果</returns>
         [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_UpdateAnnual + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEAllocationCalculatedItem>> IBCAllocationCalculatedItemInternal.UpdateAnnual_Internal(
             List<BEAllocationCalculatedItem> beAllocationCalculatedItemList, bool reUpdate, List<BEKmk> beKmkList)
         {
@@ -699,7 +699,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beAllocationCalculatedItemList">実績計算項目リスト</param>
         /// <returns>実績計算項目リスト</returns>
         [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_UpdateOrgID + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEAllocationCalculatedItem>> IBCAllocationCalculatedItemInternal.UpdateOrgID_Internal(List<BEAllocationCalculatedItem> beAllocationCalculatedItemList)
         {
             var result = new BusinessEntityResult<List<BEAllocationCalculatedItem>> { Target = new List<BEAllocationCalculatedItem>() };

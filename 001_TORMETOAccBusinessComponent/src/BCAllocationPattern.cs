@@ -49,7 +49,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beAllocationPattern">登録する配賦パターンのBEを指定します。</param>
         /// <returns>配賦パターンの処理結果を返します。</returns>
         [MethodException(ExceptionVerbType.Insert, ErrCode = MethodCode_Create + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requierd)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEAllocationPattern> Create(BEAllocationPattern beAllocationPattern)
         {
             //Parameterが不正な場合、ExceptionをCatchしResultの "002" でReturnする
@@ -73,7 +73,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beAllocationPatternList">登録する配賦パターンのBEを指定します。</param>
         /// <returns>配賦パターンの処理結果を返します。</returns>
         [MethodException(ExceptionVerbType.Insert, ErrCode = MethodCode_BatchCreate + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requierd)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEAllocationPattern>> IBCAllocationPatternInternal.BatchCreate_Internal(List<BEAllocationPattern> beAllocationPatternList)
         {
             // Parameterの検証
@@ -106,7 +106,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beAllocationPattern">登録する配賦パターンのBEを指定します。</param>
         /// <returns>配賦パターンの処理結果を返します。</returns>
         [MethodException(ExceptionVerbType.Insert, ErrCode = MethodCode_Create + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requierd)]
+        [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(OperationLogType.Insert, Info + "[@Code @Name]を作成", ForceTarget = true)]
         private BusinessEntityResult<BEAllocationPattern> CreateCore(BEAllocationPattern beAllocationPattern, bool batchCreate)
         {
@@ -270,7 +270,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beAllocationPatternList">登録する配賦パターンのBEを指定します。</param>
         /// <returns>配賦パターンの処理結果を返します。</returns>
         [MethodException(ExceptionVerbType.Insert, ErrCode = MethodCode_BatchCreate + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requierd)]
+        [TransactionSupport(TransactionMode.Required)]
         private BusinessEntityResult<List<BEAllocationPattern>> BatchCreateCore(List<BEAllocationPattern> beAllocationPatternList)
         {
             #region 引数事前処理
@@ -413,7 +413,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beAllocationPattern">修正する配賦パターンのBEを指定します。</param>
         /// <returns>配賦パターンの処理結果を返します。</returns>
         [MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_Modify + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requierd)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEAllocationPattern> Modify(BEAllocationPattern beAllocationPattern)
         {
             //Parameterが不正な場合、ExceptionをCatchしResultの "002" でReturnする
@@ -437,7 +437,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="denial">部門指定禁止F</param>
         /// <returns>処理結果</returns>
         [MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_ModifyEntry + ExpErrCode)]
-        [TransactionSupport(TransactionMode.None)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         AccBusinessResult IBCAllocationPatternInternal.ModifyEntry_Internal(EntryItemType entryItemType, List<int> idList, bool denial)
         {
             AccBusinessResult result = new AccBusinessResult();
@@ -493,7 +493,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="idList">修正対象の勘定科目IDリスト</param>
         /// <returns>処理結果</returns>
         [MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_ModifyEntry + ExpErrCode)]
-        [TransactionSupport(TransactionMode.None)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         private AccBusinessResult ModifyEntryRefKmk(List<int> idList)
         {
             AccBusinessResult result = new AccBusinessResult();
@@ -582,7 +582,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="idList">修正対象の補助科目IDリスト</param>
         /// <returns>処理結果</returns>
         [MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_ModifyEntry + ExpErrCode)]
-        [TransactionSupport(TransactionMode.None)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         private AccBusinessResult ModifyEntryRefHojo(List<int> idList)
         {
             // 結果格納
@@ -601,7 +601,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="id">修正対象の部門ID</param>
         /// <returns>処理結果</returns>
         [MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_ModifyEntry + ExpErrCode)]
-        [TransactionSupport(TransactionMode.None)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         private AccBusinessResult ModifyEntryRefBu(int id, bool denial)
         {
             // 結果格納
@@ -667,7 +667,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="idList">修正対象のIDリスト</param>
         /// <returns>処理結果</returns>
         [MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_ModifyEntry + ExpErrCode)]
-        [TransactionSupport(TransactionMode.None)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         private AccBusinessResult ModifyEntryRefAllocationCalculatedItem(List<int> idList)
         {
             // 結果格納
@@ -699,7 +699,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="idList">修正対象のIDリスト</param>
         /// <returns>処理結果</returns>
         [MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_ModifyEntry + ExpErrCode)]
-        [TransactionSupport(TransactionMode.None)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         private AccBusinessResult ModifyEntryRefAllocationBasis(List<int> idList)
         {
             // 結果格納
@@ -719,7 +719,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beAllocationPattern">修正する配賦パターンのBEを指定します。</param>
         /// <returns>配賦パターンの処理結果を返します。</returns>
         [MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_Modify + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requierd)]
+        [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(OperationLogType.Update, Info + "[@Code @Name]を修正", ForceTarget = true)]
         private BusinessEntityResult<BEAllocationPattern> ModifyCore(BEAllocationPattern beAllocationPattern, bool checkConstraints)
         {
@@ -887,7 +887,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beAllocationPattern">削除する配賦パターンのBEを指定します。</param>
         /// <returns>配賦パターンの処理結果を返します。</returns>
         [MethodException(ExceptionVerbType.Delete, ErrCode = MethodCode_Erase + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requierd)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessResult Erase(BEAllocationPattern beAllocationPattern)
         {
             //削除する。
@@ -900,7 +900,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beAllocationPattern">削除する配賦パターンのBEを指定します。</param>
         /// <returns>配賦パターンの処理結果を返します。</returns>
         [MethodException(ExceptionVerbType.Delete, ErrCode = MethodCode_Erase + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requierd)]
+        [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(OperationLogType.Delete, Info + "[@Code @Name]を削除", ForceTarget = true)]
         private BusinessResult EraseCore(BEAllocationPattern beAllocationPattern, bool checkConstraints)
         {
@@ -979,7 +979,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>配賦パターン一覧を返します。</returns>
         /// <exception cref="TormetoBCException">"053" 指定された検索条件がNull（Nothing）です。<br />"054" 指定された検索条件は正しくありません。</exception>
         [MethodException(ExceptionVerbType.Retrieve, ErrCode = MethodCode_Find + ExpErrCode)]
-        [TransactionSupport(TransactionMode.None)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEAllocationPattern>> Find(BEAllocationPatternCondition beCondition)
         {
             #region 制約チェック
@@ -1022,7 +1022,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>配賦パターン一覧を返します。</returns>
         /// <exception cref="TormetoBCException">"053" 指定された検索条件がNull（Nothing）です。<br />"054" 指定された検索条件は正しくありません。</exception>
         [MethodException(ExceptionVerbType.Retrieve, ErrCode = MethodCode_FindHeader + ExpErrCode)]
-        [TransactionSupport(TransactionMode.None)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEAllocationPattern>> FindHeader(BEAllocationPatternCondition beCondition)
         {
             #region 制約チェック
@@ -1078,7 +1078,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="forUpdate">更新するための配賦パターンか</param>
         /// <returns>該当する配賦パターンを返します。</returns>
         [MethodException(ExceptionVerbType.Get, ErrCode = MethodCode_Get + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requierd)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityWithLockResult<BEAllocationPattern> Get(int id, bool forUpdate)
         {
             BusinessEntityWithLockResult<BEAllocationPattern> result = new BusinessEntityWithLockResult<BEAllocationPattern>();
@@ -1125,7 +1125,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCondition">検索条件。</param>
         /// <returns>該当する配賦パターンの件数を返します。</returns>
         [MethodException(ExceptionVerbType.Retrieve, ErrCode = MethodCode_GetCount + ExpErrCode)]
-        [TransactionSupport(TransactionMode.None)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessIntResult GetCount(BEAllocationPatternCondition beCondition)
         {
             //Parameterが不正な場合、ExceptionをCatchしResultの "002" でReturnする
@@ -1152,7 +1152,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>変更した配賦パターンのBEです。</returns>
         [MethodException(ExceptionVerbType.ChangeCode, ErrCode = MethodCode_ChangeCode + ExpErrCode)]
         [OperationLogEntry(OperationLogType.ChangeCode, Info + "[@OldCode @Name]を[@Code]にコード変更")]
-        [TransactionSupport(TransactionMode.Requierd)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEAllocationPattern> ChangeCode(BEAllocationPattern beAllocationPattern)
         {
             //Parameterが不正な場合、ExceptionをCatchしResultの "002" でReturnする
@@ -1210,7 +1210,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="isOnlySource">配賦データは数え上げない場合にTrueを指定します。</param>
         /// <returns>参照対象のマスタが存在する場合にTrueを返す。</returns>
         [MethodException(ExceptionVerbType.Retrieve, ErrCode = MethodCode_ContainsMaster + ExpErrCode)]
-        [TransactionSupport(TransactionMode.None)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessBoolResult ContainsMaster(EntryItemType entryItemType, int masterId, bool isOnlySource)
         {
             BusinessBoolResult result = new BusinessBoolResult();
@@ -1223,7 +1223,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <returns>貸借取引で管理している勘定科目を使用する配賦パターンが存在する場合にTrueを返す。</returns>
         [MethodException(ExceptionVerbType.Retrieve, ErrCode = MethodCode_ContainsCRKmk + ExpErrCode)]
-        [TransactionSupport(TransactionMode.None)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         BusinessBoolResult IBCAllocationPatternInternal.ContainsCRKmk_Internal()
         {
             BusinessBoolResult result = new BusinessBoolResult();
@@ -1243,7 +1243,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beAllocationBasisList">年次更新時の配賦基準リスト</param>
         /// <returns>配賦パターンの処理結果を返します。</returns>
         [MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_UpdateAnnual + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requierd)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEAllocationPattern>> IBCAllocationPatternInternal.UpdateAnnual_Internal(List<BEAllocationPattern> beAllocationPatternList, bool reUpdate, List<BEKmk> beKmkList, List<BEHojo> beHojoList, List<BEBu> beBuList, List<BEAllocationCalculatedItem> beAllocationCalculatedItemList, List<BEAllocationBasis> beAllocationBasisList)
         {
             BusinessEntityResult<List<BEAllocationPattern>> result = new BusinessEntityResult<List<BEAllocationPattern>>();

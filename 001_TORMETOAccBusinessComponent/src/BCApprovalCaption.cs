@@ -44,7 +44,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </remarks>
         /// <param name="beApprovalCaption">更新対象のClueBusinessEntityインスタンス。</param>
         /// <returns>更新後のClueBusinessEntityインスタンスを含むBusinessResultの結果。</returns>
-        [TORMETO.BaseFramework.TransactionSupportAttribute(TransactionMode.New)]
+        [TORMETO.BaseFramework.TransactionSupportAttribute(TransactionMode.Required)]
         [TORMETO.BaseFramework.MethodExceptionAttribute(
              ExceptionVerbType.Replace,
              ErrCode = ErrCode + MethodCode_Modify + ExpErrCode
@@ -105,7 +105,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="forUpdate">更新権付き取得の有無</param>
         /// <returns>取得結果、該当の承認見出しを含むBusinessEntityResultの結果。</returns>
-        [TORMETO.BaseFramework.TransactionSupportAttribute(TransactionMode.New)]
+        [TORMETO.BaseFramework.TransactionSupportAttribute(TransactionMode.Required)]
         [TORMETO.BaseFramework.MethodExceptionAttribute(
              ExceptionVerbType.Read,
              ErrCode = ErrCode + MethodCode_Get + ExpErrCode
@@ -196,7 +196,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </remarks>
         /// <param name="beApprovalCaption">追加対象のClueBusinessEntityインスタンス。</param>
         /// <returns>追加後のClueBusinessEntityインスタンスを含むBusinessResultの結果。</returns>
-        [TORMETO.BaseFramework.TransactionSupportAttribute(TransactionMode.New)]
+        [TORMETO.BaseFramework.TransactionSupportAttribute(TransactionMode.Required)]
         [TORMETO.BaseFramework.MethodExceptionAttribute(
              ExceptionVerbType.Write,
              ErrCode = ErrCode + MethodCode_Create + ExpErrCode

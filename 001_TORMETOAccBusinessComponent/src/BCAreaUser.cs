@@ -56,7 +56,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beAreaUser"></param>
         /// <returns></returns>
         [MethodException(ExceptionVerbType.UI, ErrCode = MethodCode_Create + ExpErrCode)]
-        [TransactionSupport(TransactionMode.ReadUncommittedScope)]
+        [TransactionSupport(TransactionMode.Supported)]
         [OperationLogEntry(OperationLogType.BCInfo, "領域ユーザー[@Id @Name]を作成")]
         public BusinessEntityResult<BEAreaUser> Create(BEAreaUser beAreaUser)
         {
@@ -84,7 +84,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 無条件で領域ユーザーを作成する
         /// </summary>
         [MethodException(ExceptionVerbType.UI, ErrCode = MethodCode_UnSafeCreate + ExpErrCode)]
-        [TransactionSupport(TransactionMode.ReadUncommittedScope)]
+        [TransactionSupport(TransactionMode.Supported)]
         BusinessEntityResult<List<BEAreaUser>> IBCAreaUserInternal.UnSafeCreate_Internal(List<BEAreaUser> beAreaUserList)
         {
             BusinessEntityResult<List<BEAreaUser>> result = new BusinessEntityResult<List<BEAreaUser>>();
@@ -194,7 +194,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 領域ユーザーを修正する。
         /// </summary>
         [MethodException(ExceptionVerbType.UM, ErrCode = MethodCode_Modify + ExpErrCode)]
-        [TransactionSupport(TransactionMode.ReadUncommittedScope)]
+        [TransactionSupport(TransactionMode.Supported)]
         [OperationLogEntry(OperationLogType.BCUpdate, "領域ユーザー[@Id @Name]を修正")]
         public BusinessEntityResult<BEAreaUser> Modify(BEAreaUser beAreaUser)
         {
@@ -210,7 +210,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 領域ユーザーを削除する。
         /// </summary>
         [MethodException(ExceptionVerbType.UD, ErrCode = MethodCode_Erase + ExpErrCode)]
-        [TransactionSupport(TransactionMode.ReadUncommittedScope)]
+        [TransactionSupport(TransactionMode.Supported)]
         [OperationLogEntry(OperationLogType.BCDelete, "領域ユーザー[@Id @Name]を削除")]
         public BusinessResult Erase(BEAreaUser beAreaUser)
         {
@@ -343,7 +343,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 条件に合致する領域ユーザーリストを取得する。
         /// </summary>
         [MethodException(ExceptionVerbType.UF, ErrCode = MethodCode_Find + ExpErrCode)]
-        [TransactionSupport(TransactionMode.ReadOnlyStatement)]
+        [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<BEAreaUser>> Find(BEAreaUserCondition beCondition)
         {
             AccLog.Lap("BCAreaUser.Find() 開始");
@@ -438,7 +438,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 条件に合致する領域ユーザーリストを取得する。
         /// </summary>
         [MethodException(ExceptionVerbType.UF, ErrCode = MethodCode_FindPrevious + ExpErrCode)]
-        [TransactionSupport(TransactionMode.ReadOnlyStatement)]
+        [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<BEAreaUser>> FindPrevious(BEAreaUserCondition beCondition)
         {
             BusinessEntityResult<List<BEAreaUser>> result = new BusinessEntityResult<List<BEAreaUser>>();
@@ -537,7 +537,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 領域ユーザーを取得する。
         /// </summary>
         [MethodException(ExceptionVerbType.UG, ErrCode = MethodCode_Get + ExpErrCode)]
-        [TransactionSupport(TransactionMode.ReadUncommittedScope)]
+        [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityWithLockResult<BEAreaUser> Get(int uniqueId, bool forUpdate)
         {
             BusinessEntityWithLockResult<BEAreaUser> result = new BusinessEntityWithLockResult<BEAreaUser>();
@@ -570,7 +570,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 条件に合致する領域ユーザーの件数を取得する。
         /// </summary>
         [MethodException(ExceptionVerbType.UF, ErrCode = MethodCode_GetCount + ExpErrCode)]
-        [TransactionSupport(TransactionMode.ReadOnlyStatement)]
+        [TransactionSupport(TransactionMode.Supported)]
         public BusinessIntResult GetCount(BEAreaUserCondition beCondition)
         {
             BusinessIntResult result = new BusinessIntResult();
@@ -628,7 +628,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// マスターロックの登録は、管理者のみ可能
         /// </summary>
         [MethodException(ExceptionVerbType.UG, ErrCode = MethodCode_GetMasterLock + ExpErrCode)]
-        [TransactionSupport(TransactionMode.ReadOnlyStatement)]
+        [TransactionSupport(TransactionMode.Supported)]
         BusinessEntityResult<List<BEMasterLock>> IBCAreaUserInternal.GetMasterLock_Internal(MasterLockItemType type)
         {
             BusinessEntityResult<List<BEMasterLock>> result = new BusinessEntityResult<List<BEMasterLock>>();
@@ -647,7 +647,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// DESよりDESが持つマスターロック情報を削除する。
         /// </summary>
         [MethodException(ExceptionVerbType.UD, ErrCode = MethodCode_ReleaseMaster + ExpErrCode)]
-        [TransactionSupport(TransactionMode.ReadUncommittedScope)]
+        [TransactionSupport(TransactionMode.Supported)]
         BusinessResult IBCAreaUserInternal.ReleaseMaster_Internal(int lockKmkId, int lockBuId)
         {
             // At most one ID may be non-zero. (0, 7) releases locks on account 7, (4, 0) releases
@@ -686,7 +686,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 領域ユーザーの予約自動登録のお知らせの表示を修正する。
         /// </summary>
         [MethodException(ExceptionVerbType.UY, ErrCode = MethodCode_ModyfyReserveAnnounce + ExpErrCode)]
-        [TransactionSupport(TransactionMode.ReadUncommittedScope)]
+        [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<BEAreaUser> ModyfyReserveAnnounce(BEAreaUser beAreaUser)
         {
             BusinessEntityResult<BEAreaUser> result = new BusinessEntityResult<BEAreaUser>();
@@ -751,7 +751,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// ログオンユーザーが指定したデータ領域の有効な領域ユーザーかチェックする
         /// </summary>
         [MethodException(ExceptionVerbType.UG, ErrCode = MethodCode_IsAreaUser + ExpErrCode)]
-        [TransactionSupport(TransactionMode.ReadOnlyStatement)]
+        [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<BEAreaUser> IsAreaUser(string areaName)
         {
             // 戻り値
@@ -798,7 +798,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// アプリケーション(業務領域ユーザー)の最新データ情報(キャッシュ情報）に同期させます。
         /// </summary>
         [MethodException(ExceptionVerbType.USC, ErrCode = MethodCode_SyncCache + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Nothing)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessIntResult SyncCache()
         {
             BusinessIntResult result = new BusinessIntResult();
@@ -826,7 +826,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 定期作業資料(管理会計)のインポート 領域ユーザー一括登録・更新
         /// </summary>
         [MethodException(ExceptionVerbType.UI, ErrCode = MethodCode_UpdateAnnual + ExpErrCode)]
-        [TransactionSupport(TransactionMode.ReadUncommittedScope)]
+        [TransactionSupport(TransactionMode.Supported)]
         BusinessEntityResult<List<BEAreaUser>> IBCAreaUserInternal.UpdateAnnual_Internal(List<BEAreaUser> beAreaUserList, bool reUpdate, List<BEBu> beBuList, List<BEKmk> beKmkList)
         {
             BusinessEntityResult<List<BEAreaUser>> result = new BusinessEntityResult<List<BEAreaUser>>();
@@ -1099,7 +1099,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 突合せ資料(管理会計)のインポート 領域ユーザー一括登録
         /// </summary>
         [MethodException(ExceptionVerbType.UI, ErrCode = MethodCode_CreateCombinationArea + ExpErrCode)]
-        [TransactionSupport(TransactionMode.ReadUncommittedScope)]
+        [TransactionSupport(TransactionMode.Supported)]
         BusinessEntityResult<List<BEAreaUser>> IBCAreaUserInternal.CreateCombinationArea_Internal(List<BEAreaUser> beAreaUserList, BEBu beBu, List<BEKmk> beKmkList)
         {
             BusinessEntityResult<List<BEAreaUser>> result = new BusinessEntityResult<List<BEAreaUser>>();
@@ -1314,7 +1314,7 @@ namespace TORMETO.Acc.BusinessComponent
         #region 内部用メソッド と プロパティ
 
         [MethodException(ExceptionVerbType.UI, ErrCode = MethodCode_Create + ExpErrCode)]
-        [TransactionSupport(TransactionMode.ReadUncommittedScope)]
+        [TransactionSupport(TransactionMode.Supported)]
         private BusinessEntityResult<BEAreaUser> CreateCore(
             BEAreaUser beAreaUser,
             BEAreaUser beSource,
@@ -1515,7 +1515,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 領域ユーザーを修正する。
         /// </summary>
         [MethodException(ExceptionVerbType.UM, ErrCode = MethodCode_Modify + ExpErrCode)]
-        [TransactionSupport(TransactionMode.ReadUncommittedScope)]
+        [TransactionSupport(TransactionMode.Supported)]
         [OperationLogEntry(OperationLogType.BCUpdate, "領域ユーザー[@Id @Name]を修正")]
         private BusinessEntityResult<BEAreaUser> ModifyCore(BEAreaUser beAreaUser, bool allCheck, bool checkCommonConstraint, BEAreaUser beSource, BECommonSystemUser beSysUser)
         {
@@ -1770,7 +1770,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 領域ユーザーを基本システムから登録したとき、領域ユーザーを会計システムから登録を行う。
         /// </summary>
         [MethodException(ExceptionVerbType.UI)]
-        [TransactionSupport(TransactionMode.ReadUncommittedScope)]
+        [TransactionSupport(TransactionMode.Supported)]
         void IBCAppAreaUserPlugin.OnBECommonAreaUserCreated(BECommonAreaUser beAreaUser)
         {
             // A full BEAreaUser means the create came from this component, and CreateCore writes
@@ -1820,7 +1820,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 領域ユーザーを基本システムから登録したとき、領域ユーザーを会計システムから登録を行う。
         /// </summary>
         [MethodException(ExceptionVerbType.UI)]
-        [TransactionSupport(TransactionMode.ReadUncommittedScope)]
+        [TransactionSupport(TransactionMode.Supported)]
         void IBCAppAreaUserPlugin.OnBECommonAreaUsersCreated(List<BECommonAreaUser> beAreaUsers)
         {
             DAAccAreaUser accUser = GetDAAccAreaUser();
@@ -1867,7 +1867,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 領域ユーザーを基本システムから修正したとき、領域ユーザーを会計システムから修正を行う。
         /// </summary>
         [MethodException(ExceptionVerbType.UM)]
-        [TransactionSupport(TransactionMode.ReadOnlyStatement)]
+        [TransactionSupport(TransactionMode.Supported)]
         void IBCAppAreaUserPlugin.OnBECommonAreaUserModified(BECommonAreaUser beAreaUser)
         {
             // Only level-0 users are rewritten. Their accounting rights are forced to the values
@@ -1948,7 +1948,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 領域ユーザーの切断を行っている時 の処理を行う最後のプラグイン ジョブ
         /// </summary>
         [MethodException(ExceptionVerbType.UD, ErrCode = MethodCode_OnMissingAreaUserErasing + ExpErrCode)]
-        [TransactionSupport(TransactionMode.ReadOnlyStatement)]
+        [TransactionSupport(TransactionMode.Supported)]
         BusinessResult IBCAppAreaUserMissingPlugin.OnMissingAreaUserErasing(BECommonAreaUser beMissingAreaUser)
         {
             // A null user is a caller error and throws rather than returning an error result.
@@ -2025,7 +2025,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 領域ユーザーのコピーを行っている時 の処理を行う最後のプラグイン ジョブ
         /// </summary>
         [MethodException(ExceptionVerbType.UC, ErrCode = MethodCode_OnAreaUsersCopying + ExpErrCode)]
-        [TransactionSupport(TransactionMode.ReadUncommittedScope)]
+        [TransactionSupport(TransactionMode.Supported)]
         BusinessResult IBCAppAreaUserCopyPlugin.OnAreaUsersCopying(BEAppAreaUserCopyCondition beCondition)
         {
             // Copies accounting settings between data areas. Source masters are read in a session

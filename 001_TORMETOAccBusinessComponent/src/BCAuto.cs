@@ -89,7 +89,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>[自動仕訳] ビジネスエンティティ</returns>
 		[TORMETO.BaseFramework.MethodExceptionAttribute(TORMETO.BaseFramework.ExceptionVerbType.Create,
 			ErrCode = ErrCode + "010" + ExpErrCode)]
-        [TORMETO.BaseFramework.TransactionSupportAttribute(TORMETO.BaseFramework.TransactionMode.Requires)]
+        [TORMETO.BaseFramework.TransactionSupportAttribute(TORMETO.BaseFramework.TransactionMode.Required)]
         public BusinessEntityResult<BEAuto> Create(BEAuto beAuto)
         {
             //戻り値の作成
@@ -118,7 +118,7 @@ namespace TORMETO.Acc.BusinessComponent
 		[TORMETO.BaseFramework.MethodExceptionAttribute(TORMETO.BaseFramework.ExceptionVerbType.Create,
 			ErrCode = ErrCode + "601" + ExpErrCode)]
 		[TORMETO.BaseFramework.TransactionSupportAttribute(
-			TORMETO.BaseFramework.TransactionMode.Requires)]
+			TORMETO.BaseFramework.TransactionMode.Required)]
 		public BusinessEntityResult<List<BEAuto>> BatchCreate(List<BEAuto> beAutoList)
 		{
 			//戻り値の作成
@@ -331,7 +331,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>[自動仕訳] ビジネスエンティティ</returns>
 		[TORMETO.BaseFramework.MethodExceptionAttribute(TORMETO.BaseFramework.ExceptionVerbType.Create,
             ErrCode = ErrCode + "010" + ExpErrCode)]
-        [TORMETO.BaseFramework.TransactionSupportAttribute(TORMETO.BaseFramework.TransactionMode.Requires)]
+        [TORMETO.BaseFramework.TransactionSupportAttribute(TORMETO.BaseFramework.TransactionMode.Required)]
         [TORMETO.BaseFramework.OperationLogEntry(
             OperationLogType.Create, "自動仕訳[@Code @Name]を作成", ForceTarget=true)]
         private BusinessEntityResult<BEAuto> CreateCore(BEAuto beAuto,
@@ -483,7 +483,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>[自動仕訳] ビジネスエンティティ</returns>
 		[TORMETO.BaseFramework.MethodExceptionAttribute(TORMETO.BaseFramework.ExceptionVerbType.Modify,
 			ErrCode = ErrCode + "020" + ExpErrCode)]
-        [TORMETO.BaseFramework.TransactionSupportAttribute(TORMETO.BaseFramework.TransactionMode.Requires)]
+        [TORMETO.BaseFramework.TransactionSupportAttribute(TORMETO.BaseFramework.TransactionMode.Required)]
         public BusinessEntityResult<BEAuto> Modify(BEAuto beAuto)
         {
             //戻り値の作成
@@ -559,7 +559,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>実行結果</returns>
         [TORMETO.BaseFramework.MethodExceptionAttribute(TORMETO.BaseFramework.ExceptionVerbType.Modify,
             ErrCode = ErrCode + "020" + ExpErrCode)]
-        [TORMETO.BaseFramework.TransactionSupportAttribute(TORMETO.BaseFramework.TransactionMode.Requires)]
+        [TORMETO.BaseFramework.TransactionSupportAttribute(TORMETO.BaseFramework.TransactionMode.Required)]
         [TORMETO.BaseFramework.OperationLogEntry(
             OperationLogType.Modify, "自動仕訳[@Code @Name]を修正", ForceTarget=true)]
         private BusinessEntityResult<BEAuto> ModifyCore(BEAuto beAuto, bool checkConstraints)
@@ -707,7 +707,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>Anyエンティティ</returns>
 		[TORMETO.BaseFramework.MethodExceptionAttribute(TORMETO.BaseFramework.ExceptionVerbType.Erase,
 			ErrCode = ErrCode + "030" + ExpErrCode)]
-        [TORMETO.BaseFramework.TransactionSupportAttribute(TORMETO.BaseFramework.TransactionMode.Requires)]
+        [TORMETO.BaseFramework.TransactionSupportAttribute(TORMETO.BaseFramework.TransactionMode.Required)]
 		public BusinessResult Erase(BEAuto beAuto)
 		{
             BusinessResult result;
@@ -722,7 +722,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>Anyエンティティ</returns>
 		[TORMETO.BaseFramework.MethodExceptionAttribute(TORMETO.BaseFramework.ExceptionVerbType.Erase,
 			ErrCode = ErrCode + "030" + ExpErrCode)]
-        [TORMETO.BaseFramework.TransactionSupportAttribute(TORMETO.BaseFramework.TransactionMode.Requires)]
+        [TORMETO.BaseFramework.TransactionSupportAttribute(TORMETO.BaseFramework.TransactionMode.Required)]
         [TORMETO.BaseFramework.OperationLogEntry(
             OperationLogType.Erase, "自動仕訳[@Code @Name]を削除", ForceTarget=true)]
 		private BusinessResult EraseCore(BEAuto beAuto, bool checkConstraints)
@@ -840,7 +840,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>該当行の [自動仕訳] ビジネスエンティティ</returns>
 		[TORMETO.BaseFramework.MethodExceptionAttribute(TORMETO.BaseFramework.ExceptionVerbType.Get,
 			ErrCode = ErrCode + "060" + ExpErrCode)]
-		[TORMETO.BaseFramework.TransactionSupportAttribute(TORMETO.BaseFramework.TransactionMode.Requires)]
+		[TORMETO.BaseFramework.TransactionSupportAttribute(TORMETO.BaseFramework.TransactionMode.Required)]
 		public BusinessEntityWithLockResult<BEAuto> Get(int id, bool forUpdate)
 		{
 			//戻り値の作成
@@ -947,7 +947,7 @@ namespace TORMETO.Acc.BusinessComponent
         [TORMETO.BaseFramework.OperationLogEntry(
             OperationLogType.CodeChange, "自動仕訳[@OldCode @Name]を[@Code]にコード変更")]
         [TORMETO.BaseFramework.TransactionSupportAttribute(
-            TORMETO.BaseFramework.TransactionMode.Requires)]
+            TORMETO.BaseFramework.TransactionMode.Required)]
         public BusinessEntityResult<BEAuto> ChangeCode(BEAuto beAuto)
 		{
 			//戻り値の作成
@@ -1060,7 +1060,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>登録結果</returns>
         [TORMETO.BaseFramework.MethodExceptionAttribute(TORMETO.BaseFramework.ExceptionVerbType.Modify,
 			ErrCode = ErrCode + "951" + ExpErrCode)]
-            [TORMETO.BaseFramework.TransactionSupportAttribute(TORMETO.BaseFramework.TransactionMode.Requires)]
+            [TORMETO.BaseFramework.TransactionSupportAttribute(TORMETO.BaseFramework.TransactionMode.Required)]
 		BusinessEntityResult<List<BEAuto>> IBCAutoInternal.UpdateAnnual_Internal(
 			List<BEAuto> beAutoList, bool reUpdate, List<BEKmk> beKmkList, List<BEHojo> beHojoList, List<BEBu> beBuList, UpdateTaxClass updateTaxClass, Dictionary<int, BETaxClass> taxClassDict)
         {
@@ -1284,7 +1284,7 @@ namespace TORMETO.Acc.BusinessComponent
 		[TORMETO.BaseFramework.MethodExceptionAttribute(TORMETO.BaseFramework.ExceptionVerbType.Modify,
 			ErrCode = ErrCode + "659" + ExpErrCode)]
 		[TORMETO.BaseFramework.TransactionSupportAttribute(
-			TORMETO.BaseFramework.TransactionMode.Requires)]
+			TORMETO.BaseFramework.TransactionMode.Required)]
 		AccBusinessResult IBCAutoInternal.Update5PercentTaxClass_Internal()
 		{
 			var result = new AccBusinessResult();
@@ -1325,7 +1325,7 @@ namespace TORMETO.Acc.BusinessComponent
         [TORMETO.BaseFramework.MethodExceptionAttribute(TORMETO.BaseFramework.ExceptionVerbType.Modify,
 				ErrCode = ErrCode + "676" + ExpErrCode)]
 		[TORMETO.BaseFramework.TransactionSupportAttribute(
-				TORMETO.BaseFramework.TransactionMode.Requires)]
+				TORMETO.BaseFramework.TransactionMode.Required)]
 		AccBusinessResult IBCAutoInternal.Update8PercentTaxClass_Internal()
 		{
             // The 8% conversion is handled by a separate method context, which manages its own
@@ -1342,7 +1342,7 @@ namespace TORMETO.Acc.BusinessComponent
         [TORMETO.BaseFramework.MethodExceptionAttribute(TORMETO.BaseFramework.ExceptionVerbType.Create,
 			ErrCode = ErrCode + "703" + ExpErrCode)]
 		[TORMETO.BaseFramework.TransactionSupportAttribute(
-			TORMETO.BaseFramework.TransactionMode.Requires)]
+			TORMETO.BaseFramework.TransactionMode.Required)]
 		BusinessResult IBCAutoInternal.InitializeData_Internal(int dataPattern)
 		{
 			var result = new BusinessResult();

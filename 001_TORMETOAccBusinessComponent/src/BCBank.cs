@@ -1659,7 +1659,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// キャッシュを最新の情報に更新する。
         /// </summary>
         [MethodExceptionAttribute(ExceptionVerbType.Custom, ErrCode = MethodCode_SyncCache + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Suppress)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessResult SyncCache()
         {
             // Runs with the transaction suppressed. The bank cache is refreshed first, and the

@@ -77,7 +77,7 @@ namespace TORMETO.Acc.BusinessComponent
         ///     会社口座関連科目テーブルに追加した１件分のデータを保持しているクラス。
         /// </returns>
         [MethodExceptionAttribute(ExceptionVerbType.Create, ErrCode = ErrCode + "010" + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<BEBankAccountConnectionKmk> IBCBankAccountConnectionKmkInternal.Create_Internal(BEBankAccountConnectionKmk beBankAccountConnectionKmk)
         {
             // 戻り値を生成します。
@@ -199,7 +199,7 @@ namespace TORMETO.Acc.BusinessComponent
         ///     会社口座関連科目テーブルを更新した１件分のデータを保持しているクラス。
         /// </returns>
         [MethodExceptionAttribute(ExceptionVerbType.Modify, ErrCode = BCBankAccountConnectionKmk.ErrCode + "020" + BCBankAccountConnectionKmk.ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<BEBankAccountConnectionKmk> IBCBankAccountConnectionKmkInternal.Modify_Internal(BEBankAccountConnectionKmk beBankAccountConnectionKmk)
         {
             // 戻り値を生成します。
@@ -291,7 +291,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 会社口座関連科目テーブルから、指定したデータを削除します。
         /// </summary>
         [MethodExceptionAttribute(ExceptionVerbType.Delete, ErrCode = BCBankAccountConnectionKmk.ErrCode + "030" + BCBankAccountConnectionKmk.ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessResult IBCBankAccountConnectionKmkInternal.Erase_Internal(BEBankAccountConnectionKmk beBankAccountConnectionKmk)
         {
             // 戻り値を生成します。
@@ -402,7 +402,7 @@ namespace TORMETO.Acc.BusinessComponent
         ///     会社口座関連科目テーブルに追加したデータを保持しているクラスリスト。
         /// </returns>
         [MethodExceptionAttribute(ExceptionVerbType.Create, ErrCode = ErrCode + "601" + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEBankAccountConnectionKmk>> IBCBankAccountConnectionKmkInternal.BatchCreate_Internal(List<BEBankAccountConnectionKmk> beBankAccountConnectionKmkList)
         {
             // 戻り値を生成します。
@@ -534,7 +534,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 科目・補助科目の変更に合わせて、会社口座関連科目の参照先を更新します。
         /// </summary>
         [MethodExceptionAttribute(ExceptionVerbType.Modify, ErrCode = BCBankAccountConnectionKmk.ErrCode + "521" + BCBankAccountConnectionKmk.ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessResult<List<Int32>> IBCBankAccountConnectionKmkInternal.ModifyConnectionItem_Internal(EntryItemType entryItemType, List<Int32> idList)
         {
             BusinessResult<List<Int32>> result = new BusinessResult<List<Int32>>();

@@ -58,7 +58,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 更新
         /// </summary>
         [MethodException(ExceptionVerbType.TormetoNotification, ErrCode = MethodCode_Modify + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requird)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEBankFeeGroup>> Modify(List<BEBankFeeGroup> beBankFeeGroupList)
         {
             // Each call builds its own result and context, so nothing is shared between requests.
@@ -131,7 +131,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 同期
         /// </summary>
         [MethodException(ExceptionVerbType.Warning, ErrCode = MethodCode_SyncCache + ExpErrCode)]
-        [TransactionSupport(TransactionMode.None)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         BusinessResult IBCBankFeeGroupInternal.SyncCache_Internal()
         {
             // The error code is built with the "BCBAN" prefix and not this class's ErrCode.

@@ -333,7 +333,7 @@ namespace TORMETO.Acc.BusinessComponent
     #region SyncCache
 
     [MethodException(ExceptionVerbType.ExecutionError, ErrCode = "BCBAT120900")]
-    [TransactionSupport(TransactionMode.Disable)]
+    [TransactionSupport(TransactionMode.NotSupported)]
     public BusinessIntResult SyncCache()
     {
       BusinessIntResult result = new BusinessIntResult();

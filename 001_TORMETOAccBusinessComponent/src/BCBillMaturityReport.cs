@@ -33,7 +33,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="sheetTypeFlags">[In] 帳票種別</param>
         /// <returna>作成結果</returna>
         [MethodException(ExceptionVerbType.Pack, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BIBillMaturityReportResult CalculateOutput(BEAccCondition beCondition, OutputSheetTypeFlags sheetTypeFlags)
         {
             return CalculateOutputCore(beCondition, sheetTypeFlags, ReportType.Bill);
@@ -46,7 +46,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="sheetTypeFlags">[In] 帳票種別</param>
         /// <returna>作成結果</returna>
         [MethodException(ExceptionVerbType.Pack, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BIBillMaturityReportResult CalculateOutput_ElectronicRecords(BEAccCondition beCondition, OutputSheetTypeFlags sheetTypeFlags)
         {
             return CalculateOutputCore(beCondition, sheetTypeFlags, ReportType.ElectronicRecords);

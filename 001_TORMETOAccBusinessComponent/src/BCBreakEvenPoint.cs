@@ -66,7 +66,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCondition">共通条件</param>
         /// <param name="isOmitKmk">科目を省略するかどうかを表す値(True:省略する、False:省略しない)</param>
         /// <returns>計算の結果と実行の結果</returns>
-        [TransactionSupport(TransactionMode.On)]
+        [TransactionSupport(TransactionMode.Required)]
         [MethodException(ExceptionVerbType.SetErrorInfo, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
         public BusinessEntityResult<List<BEBreakEvenPoint>> CalculateOutput(BEAccCondition beCondition, bool isOmitKmk)
         {
@@ -236,7 +236,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCondition">共通条件</param>
         /// <param name="buOutputCondition">出力指示</param>
         /// <returns>計算の結果と実行の結果</returns>
-        [TransactionSupport(TransactionMode.On)]
+        [TransactionSupport(TransactionMode.Required)]
         [MethodException(ExceptionVerbType.ThrowDataAccessException, ErrCode = MethodCode_FindOutputCandidate + ExpErrCode)]
         public BusinessEntityResult<List<BEOutputCandidate>> FindOutputCandidate(BEAccCondition beCondition, BuOutputCondition buOutputCondition)
         {

@@ -114,7 +114,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// データ登録権限が無い部門を指定した場合。
         /// </exception>
         [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_Create + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(OperationLogType.Create, "部門[@Code @Name]を作成")]
         public BusinessEntityResult<BEBu> Create(BEBu beBu)
         {
@@ -213,7 +213,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </exception>
         [MethodException(ExceptionVerbType.Modify,
             ErrCode = MethodCode_Modify + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(OperationLogType.Modify, "部門[@Code @Name]を修正")]
         public BusinessEntityResult<BEBu> Modify(BEBu beBu)
         {
@@ -338,7 +338,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </exception>
         [MethodException(ExceptionVerbType.Erase,
             ErrCode = MethodCode_Erase + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(OperationLogType.Erase, "部門[@Code @Name]を削除")]
         public BusinessResult Erase(BEBu beBu)
         {
@@ -730,7 +730,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 条件情報に指定されている項目が定義されたルールの範囲内に収まっていない場合。
         /// </exception>
         [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_Find + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Default)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEBu>> Find(BEBuCondition beCondition)
         {
             BusinessEntityResult<List<BEBu>> result = new BusinessEntityResult<List<BEBu>>();
@@ -802,7 +802,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </exception>
         [MethodException(ExceptionVerbType.Retrieve,
             ErrCode = MethodCode_Get + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityWithLockResult<BEBu> Get(int Id, bool forUpdate)
         {
             BusinessEntityWithLockResult<BEBu> result = new BusinessEntityWithLockResult<BEBu>();
@@ -859,7 +859,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 条件情報に指定されている項目が定義されたルールの範囲内に収まっていない場合。
         /// </exception>
         [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_GetCount + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Default)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessIntResult GetCount(BEBuCondition beCondition)
         {
             BusinessIntResult result = new BusinessIntResult();
@@ -915,7 +915,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </exception>
         [MethodException(ExceptionVerbType.ChangeCode, ErrCode = MethodCode_ChangeCode + ExpErrCode)]
         [OperationLogEntry(OperationLogType.ChangeCode, "部門[@OldCode @OldName]を[@Code]にコード変更")]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEBu> ChangeCode(BEBu beBu)
         {
             BusinessEntityResult<BEBu> result = new BusinessEntityResult<BEBu>();
@@ -1050,7 +1050,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </exception>
         [MethodException(ExceptionVerbType.ChangeCode, ErrCode = MethodCode_ChangeExtendedCode + ExpErrCode)]
         [OperationLogEntry(OperationLogType.ChangeCode, "部門[@OldCode @OldName]を[@Code]に拡張コード変更")]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEBu> ChangeExtendedCode(BEBu beBu)
         {
             BusinessEntityResult<BEBu> result = new BusinessEntityResult<BEBu>();
@@ -1101,7 +1101,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <returns>設定されている部門</returns>
         [MethodException(ExceptionVerbType.Retrieve, ErrCode = MethodCode_GetCommonBu + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Default)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEBu> GetCommonBu()
         {
             return BCFactory.Instance.CreateBCBuInternal().GetCommonBu_Internal(true);
@@ -1115,7 +1115,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="byCache">キャッシュを利用するかどうかを示すboolean値</param>
         /// <returns>設定されている部門</returns>
         [MethodException(ExceptionVerbType.Retrieve, ErrCode = MethodCode_GetCommonBu + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Default)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<BEBu> IBCBuInternal.GetCommonBu_Internal(bool byCache)
         {
             BusinessEntityResult<BEBu> result = new BusinessEntityResult<BEBu>();
@@ -1135,7 +1135,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="byCache">キャッシュを利用するかどうかを示すboolean値</param>
         /// <returns>設定されている部門のID</returns>
         [MethodException(ExceptionVerbType.Retrieve, ErrCode = MethodCode_GetCommonBuId + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Default)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessIntResult IBCBuInternal.GetCommonBuId_Internal(bool byCache)
         {
             BusinessIntResult result = new BusinessIntResult();
@@ -1157,7 +1157,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <returns>処理件数</returns>
         [MethodException(ExceptionVerbType.Synchronize, ErrCode = MethodCode_SyncCache + ExpErrCode)]
-        [TransactionSupport(TransactionMode.NotSupport)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessIntResult SyncCache()
         {
             BusinessIntResult Result = new BusinessIntResult();
@@ -1175,7 +1175,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beBuList">更新する部門</param>
         /// <returns>更新した部門リストを含む更新結果</returns>
         [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_ModifyTaxCategory + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEBu>> ModifyTaxCategory(List<BEBu> beBuList)
         {
             BusinessEntityResult<List<BEBu>> result = new BusinessEntityResult<List<BEBu>>();
@@ -1228,7 +1228,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="newCodeLength">変更後コード桁数</param>
         /// <returns>処理結果</returns>
         [MethodException(ExceptionVerbType.ChangeCode, ErrCode = MethodCode_ChangeCodeLength + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         AccBusinessResult IBCBuInternal.ChangeCodeLength_Internal(int oldCodeLength, int newCodeLength)
         {
             AccBusinessResult result = new AccBusinessResult();
@@ -1366,7 +1366,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="continueInError">エラー発生時に処理を続行するかどうか</param>
         /// <returns>各部門の作成結果</returns>
         [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_BatchCreate + ExpErrCode)]
-        [TransactionSupport(TransactionMode.NotSupport)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         [OperationLogEntry(OperationLogType.Create, "部門[@Code @Name]を作成")]
         public BEBuResultList BatchCreate(List<BEBu> beBuList, bool continueInError)
         {
@@ -1441,7 +1441,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beBuList">作成対象</param>
         /// <returns>ID等を含む登録済データ</returns>
         [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_BatchCreate + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEBu>> IBCBuInternal.BatchCreate_Internal(BEComp beComp, List<BEBu> beBuList)
         {
             BusinessEntityResult<List<BEBu>> result = new BusinessEntityResult<List<BEBu>>();
@@ -1569,7 +1569,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beBuList">修正する部門リスト</param>
         /// <returns>部門の修正結果</returns>
         [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_UpdateOrgID + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEBu>> IBCBuInternal.UpdateOrgID_Internal(List<BEBu> beBuList)
         {
             BusinessEntityResult<List<BEBu>> result = new BusinessEntityResult<List<BEBu>>() { Target = new List<BEBu>() };
@@ -1597,7 +1597,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beHsList">本社支社</param>
         /// <returns>作成した部門のリスト</returns>
         [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_UpdateAnnual + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEBu>> IBCBuInternal.UpdateAnnual_Internal(List<BEBu> beBuList, bool reUpdate, BEComp beComp, List<BEHs> beHsList)
         {
             BusinessEntityResult<List<BEBu>> result = new BusinessEntityResult<List<BEBu>>();
@@ -1877,7 +1877,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// データ登録権限が無い部門を指定した場合。
         /// </exception>	
         [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_Create + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         private BusinessEntityResult<BEBu> CreateCore(BEBu beBu, BEComp beComp, bool checkDeletable, bool isWrapper)
         {
             BusinessEntityResult<BEBu> result = new BusinessEntityResult<BEBu>();
@@ -2025,7 +2025,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="hsID">本社支社ID</param>
         /// <returns>処理結果</returns>
         [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_ClearHsID + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         AccBusinessResult IBCBuInternal.ClearHsID_Internal(int hsID)
         {
             AccBusinessResult result = new AccBusinessResult();
@@ -2071,7 +2071,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// ロック対象のリストが空の場合。
         /// </exception>	
         [MethodException(ExceptionVerbType.Other, ErrCode = MethodCode_BatchLock + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         public BILockBuResult BatchLockIntegration(List<BEBu> beBuList, bool isExistCheck)
         {
             if (beBuList == null
@@ -2124,7 +2124,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beBuList">設定対象のlist</param>
         /// <returns>結果</returns>
         [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_ModifyOperation + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEBu>> ModifyOperation(List<BEBu> beBuList)
         {
             // バリデーション

@@ -1047,7 +1047,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <returns>処理結果</returns>
         [MethodException(ExceptionVerbType.同期, ErrCode = MethodCode_SyncCache + ExpErrCode)]
-        [TransactionSupport(TransactionMode.None)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessIntResult SyncCache()
         {
             // 戻り値を返す

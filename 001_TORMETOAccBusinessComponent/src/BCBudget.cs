@@ -102,7 +102,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beBudget">予算</param>
         /// <returns>更新結果</returns>
         [MethodException(ExceptionVerbType.Register, ErrCode = MethodCode_Modify + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEBudget> Modify(BEBudget beBudget)
         {
             // Passes updateCheck and allContaintsCheck as true, so a direct call gets the full
@@ -310,7 +310,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="forUpdate">true の場合、取得結果を後続の処理で更新することを意味します。ロックを取るかどうかの判定に使用します。</param>
         /// <returns>予算一覧</returns>
         [MethodException(ExceptionVerbType.Get, ErrCode = MethodCode_GetBudgetList + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityWithLockResult<List<BEBudgetReport>> GetBudgetList(BEAccCondition beCondition, bool isOmit, bool forUpdate)
         {
             BusinessEntityWithLockResult<List<BEBudgetReport>> result = new BusinessEntityWithLockResult<List<BEBudgetReport>>();
@@ -691,7 +691,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beBudgetRemItem">摘要行</param>
         /// <returns>登録済みの摘要行一覧</returns>
         [MethodException(ExceptionVerbType.Register, ErrCode = MethodCode_AddRem + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEBudgetRemItem>> AddRem(BEBudgetRemItem beBudgetRemItem)
         {
             // 排他ユーザー登録用のロック
@@ -717,7 +717,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="buIdList">反映先部門IDリスト</param>
         /// <returns>反映結果</returns>
         [MethodException(ExceptionVerbType.Register, ErrCode = MethodCode_ReflectRem + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessResult ReflectRem(BEBudgetRemItem beBudgetRemItem, List<int> buIdList)
         {
             BusinessResult result = new BusinessResult();
@@ -882,7 +882,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beBudgetRemItem">摘要行</param>
         /// <returns>変更後の摘要行</returns>
         [MethodException(ExceptionVerbType.Register, ErrCode = MethodCode_ChangeRem + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEBudgetRemItem> ChangeRem(BEBudgetRemItem beBudgetRemItem)
         {
             BusinessEntityResult<BEBudgetRemItem> result = new BusinessEntityResult<BEBudgetRemItem>();
@@ -1130,7 +1130,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beBudgetRemItem2">摘要行2</param>
         /// <returns>並び替え後の摘要行一覧</returns>
         [MethodException(ExceptionVerbType.Register, ErrCode = MethodCode_ExchangeOrder + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEBudgetRemItem>> ExchangeOrder(BEBudgetRemItem beBudgetRemItem1, BEBudgetRemItem beBudgetRemItem2)
         {
             BusinessEntityResult<List<BEBudgetRemItem>> result = new BusinessEntityResult<List<BEBudgetRemItem>>();
@@ -1249,7 +1249,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="budgetTypes">対象の予算区分</param>
         /// <returns>AccBusinessResultクラスのインスタンス</returns>
         [MethodException(ExceptionVerbType.Erase, ErrCode = MethodCode_Initialize_Internal + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         AccBusinessResult IBCBudgetInternal.Initialize_Internal(int buId, bool remDelete, List<BudgetType> budgetTypes)
         {
             AccBusinessResult result = new AccBusinessResult();
@@ -1327,7 +1327,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beBudgetRemItem">摘要行条件</param>
         /// <returns>摘要行削除結果</returns>
         [MethodException(ExceptionVerbType.Register, ErrCode = MethodCode_EraseRem + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEBudgetRemItem>> EraseRem(BEBudgetRemItem beBudgetRemItem)
         {
             BusinessEntityResult<List<BEBudgetRemItem>> result = new BusinessEntityResult<List<BEBudgetRemItem>>();
@@ -1545,7 +1545,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beBudgetList">登録予定予算一覧</param>
         /// <returns>BusinessResultクラスのインスタンス</returns>
         [MethodException(ExceptionVerbType.Register, ErrCode = MethodCode_BatchCreate + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessResult BatchCreate(BEComp beComp, List<BEBudgetRemItem> beBudgetRemItemList, List<BEBudget> beBudgetList)
         {
             BusinessResult result = new BusinessResult();
@@ -1974,7 +1974,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="hsID">クリア対象本支社ID</param>
         /// <returns>AccBusinessResultクラスのインスタンス</returns>
         [MethodException(ExceptionVerbType.Register, ErrCode = MethodCode_ClearHsID + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         AccBusinessResult IBCBudgetInternal.ClearHsID_Internal(int hsID)
         {
             AccBusinessResult result = new AccBusinessResult();
@@ -2013,7 +2013,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="distributionMode">科目加工方法</param>
         /// <returns>BusinessResultクラスのインスタンス</returns>
         [MethodException(ExceptionVerbType.Register, ErrCode = MethodCode_UpdateDistribution + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessResult UpdateDistribution(BEAccCondition beCondition, DistributionMode distributionMode)
         {
             BusinessResult result = new BusinessResult();
@@ -2797,7 +2797,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="kmkId">科目ID</param>
         /// <returns>更新された予算情報</returns>
         [MethodException(ExceptionVerbType.Register, ErrCode = MethodCode_ReflectKmkMoney + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEBudget> ReflectKmkMoney(BudgetType budgetType, int buId, int kmkId)
         {
             BusinessEntityResult<BEBudget> result = new BusinessEntityResult<BEBudget>();
@@ -2887,7 +2887,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="budgetType">予算区分</param>
         /// <param name="buIdList">部門IDリスト</param>
         [MethodException(ExceptionVerbType.Register, ErrCode = MethodCode_BatchReflectAllKmkMoney + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessResult BatchReflectAllKmkMoney(BudgetType budgetType, List<int> buIdList)
         {
             BusinessResult result = new BusinessResult();
@@ -3255,7 +3255,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="allContaintsCheck">全ての制約をチェックする場合は true</param>
         /// <returns>登録済みの摘要行一覧</returns>
         [MethodException(ExceptionVerbType.Register, ErrCode = MethodCode_AddRem + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         private BusinessEntityResult<List<BEBudgetRemItem>> AddRemCore(BEBudgetRemItem beBudgetRemItem, List<BEBudgetRemItem> registeredBERemItemList,
             BEKmk beKmk, BEComp beComp, DatabaseCollationType collationType, bool updateCheck, bool autoAddAllBuRecord, bool allContaintsCheck)
         {
@@ -3495,7 +3495,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="allContaintsCheck">全ての制約をチェックする場合は true</param>
         /// <returns>更新結果</returns>
         [MethodException(ExceptionVerbType.Register, ErrCode = MethodCode_Modify + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         private BusinessEntityResult<BEBudget> ModifyCore(BEBudget beBudget, int targetRemOrder, BEXComp beXComp, BEBu beBu, BEKmk beKmk, bool updateCheck, bool allContaintsCheck)
         {
             BusinessEntityResult<BEBudget> result = new BusinessEntityResult<BEBudget>();
@@ -3736,7 +3736,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="destination">複製先予算区分</param>
         /// <returns>複製処理結果。</returns>
         [MethodException(ExceptionVerbType.Copy, ErrCode = MethodCode_Copy_Internal + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessResult IBCBudgetInternal.Copy_Internal(BudgetType source, BudgetType destination)
         {
             BusinessResult result = new BusinessResult();

@@ -44,7 +44,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beBudgetClass">予算区分</param>
         /// <returns>修正結果</returns>
         [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(OperationLogType.Modify, "予算区分[@Name]を修正")]
         public BusinessEntityResult<BEBudgetClass> Modify(BEBudgetClass beBudgetClass)
         {
@@ -122,7 +122,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">検索条件</param>
         [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_Find + ExpErrCode)]
-        [TransactionSupport(TransactionMode.SupportsTransaction)]
+        [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<BEBudgetClass>> Find(BEBudgetClassCondition beCondition)
         {
             var result = new BusinessEntityResult<List<BEBudgetClass>>();
@@ -150,7 +150,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="forUpdate">更新目的で取得するかどうか</param>
         /// <returns>該当するBusiness</returns>
         [MethodException(ExceptionVerbType.Get, ErrCode = MethodCode_Get + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityWithLockResult<BEBudgetClass> Get(int id, bool forUpdate)
         {
             var result = new BusinessEntityWithLockResult<BEBudgetClass>();
@@ -190,7 +190,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="hsID">初期化する巡回IDを保持する値でです。</param>
         [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_ClearHsID + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         AccBusinessResult IBCBudgetClassInternal.ClearHsID_Internal(int hsID)
         {
             var result = new AccBusinessResult();
@@ -224,7 +224,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">複写条件</param>
         [MethodException(ExceptionVerbType.Copy, ErrCode = MethodCode_Copy + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(OperationLogType.Copy, "予算区分[@SourceName]から予算区分[@DestinationName]に複写")]
         public BusinessResult Copy(BEBudgetClassCopyCondition beCondition)
         {

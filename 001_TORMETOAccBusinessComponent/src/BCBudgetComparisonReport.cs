@@ -35,7 +35,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="isOmit">省略の有無</param>
         /// <returns>予算実績比較表計算処理の結果Entity</returns>
         [MethodExceptionAttribute(ExceptionVerbType.Calculate, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
-        [TransactionSupport(TransactionMode.None)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BIBudgetComparisonReportResult CalculateOutput(BEAccCondition beCondition, OutputSheetTypeFlags sheetTypeFlags, Boolean isPastZan, Boolean isOmit)
         {
             return BCFactory.Instance.CreateBCBudgetComparisonReportInternal().CalculateOutput_Internal(beCondition, sheetTypeFlags, isPastZan, isOmit, false);
@@ -53,7 +53,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="calculatesLockedMoney">ロックされた金額を計算するかどうか</param>
         /// <returns>予算実績比較表計算処理の結果Entity</returns>
         [MethodExceptionAttribute(ExceptionVerbType.Calculate, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
-        [TransactionSupport(TransactionMode.None)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         BIBudgetComparisonReportResult IBCBudgetComparisonReportInternal.CalculateOutput_Internal(BEAccCondition beCondition, OutputSheetTypeFlags sheetTypeFlags, Boolean isPastZan, Boolean isOmit, Boolean calculatesLockedMoney)
         {
             // Only these three sheet selections are accepted. The PL and CR outputs are later
@@ -543,7 +543,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="sheetTypeFlags">対象帳票</param>
         /// <returns>予算実績比較表計算処理の結果Entity</returns>
         [MethodExceptionAttribute(ExceptionVerbType.Calculate, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
-        [TransactionSupport(TransactionMode.None)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BIBudgetComparisonReportResult CalculateOutput_Bu(BEAccCondition beCondition, OutputSheetTypeFlags sheetTypeFlags)
         {
             if (sheetTypeFlags != OutputSheetTypeFlags.SOKUHO_AND_KANI
@@ -903,7 +903,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="sheetTypeFlags">対象帳票</param>
         /// <returns>予算実績比較表計算処理の結果Entity</returns>
         [MethodExceptionAttribute(ExceptionVerbType.Calculate, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
-        [TransactionSupport(TransactionMode.None)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BIBudgetAnalysisReportResult CalculateOutput_Analysis(BEAccCondition beCondition, OutputSheetTypeFlags sheetTypeFlags)
         {
             BCBudgetComparisonReportMethodContext methodContext =
@@ -926,7 +926,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="isPastZan">前年残の有無</param>
         /// <returns>BusinessEntityResultを継承した出力候補クラスのインスタンス</returns>
         [MethodExceptionAttribute(ExceptionVerbType.Find, ErrCode = MethodCode_FindOutputCandidate + ExpErrCode)]
-        [TransactionSupport(TransactionMode.None)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEOutputCandidate>> FindOutputCandidate(BEAccCondition beCondition, BuOutputCondition buOutputCondition, Boolean isPastZan)
         {
             BusinessEntityResult<List<BEOutputCandidate>> result = new BusinessEntityResult<List<BEOutputCandidate>>();
@@ -1124,7 +1124,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="buOutputCondition">集計単位出力指示を表すEntity</param>
         /// <returns>BusinessEntityResultを継承した出力候補クラスのインスタンス</returns>
         [MethodExceptionAttribute(ExceptionVerbType.Find, ErrCode = MethodCode_FindOutputCandidate + ExpErrCode)]
-        [TransactionSupport(TransactionMode.None)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEOutputCandidate>> FindOutputCandidate_Analysis(BEAccCondition beCondition, BuOutputCondition buOutputCondition)
         {
             BCBudgetComparisonReportMethodContext methodContext =
@@ -1149,7 +1149,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="is0YenBu">0円部門ライン作成を行うか？</param>
         /// <returns>予算比較表処理結果Entity</returns>
         [MethodExceptionAttribute(ExceptionVerbType.Get, ErrCode = MethodCode_GetBudgetList + ExpErrCode)]
-        [TransactionSupport(TransactionMode.None)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         BusinessEntityResult<List<BEBudgetReport>> IBCBudgetComparisonReportInternal.GetBudgetList_Internal(
             BEBudgetReportCondition beCondition, BEXComp beXComp,
             BEPastCompTerm previousCompTerm, BETrialBalanceHeader trialBalanceHeader, Boolean is0YenBu)

@@ -66,7 +66,7 @@ namespace TORMETO.Acc.BusinessComponent
 
         #region Public Method
 
-        [TransactionSupport(TransactionMode.Auto)]
+        [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(OperationLogType.Modify, "経営分析計算項目[@Code @Name]を修正")]
         [MethodException(ExceptionVerbType.Active, ErrCode = ErrCode + MethodCode_Modify + ExpErrCode)]
         public BusinessEntityResult<BEBusinessAnalysisItem> Modify(BEBusinessAnalysisItem beBusinessAnalysisItem)
@@ -147,7 +147,7 @@ namespace TORMETO.Acc.BusinessComponent
             return result;
         }
 
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [MethodException(ExceptionVerbType.Passive, ErrCode = ErrCode + MethodCode_Find + ExpErrCode)]
         public BusinessEntityResult<List<BEBusinessAnalysisItem>> Find()
         {
@@ -159,7 +159,7 @@ namespace TORMETO.Acc.BusinessComponent
             return result;
         }
 
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [MethodException(ExceptionVerbType.Passive, ErrCode = ErrCode + MethodCode_Find + ExpErrCode)]
         public BusinessEntityResult<List<BEBusinessAnalysisExpression>> Find_Expression()
         {
@@ -171,7 +171,7 @@ namespace TORMETO.Acc.BusinessComponent
             return result;
         }
 
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [MethodException(ExceptionVerbType.Passive, ErrCode = ErrCode + MethodCode_Find + ExpErrCode)]
         public BusinessEntityResult<List<BEBusinessAnalysisTotalItem>> Find_Total()
         {
@@ -262,7 +262,7 @@ namespace TORMETO.Acc.BusinessComponent
             return result;
         }
 
-        [TransactionSupport(TransactionMode.Auto)]
+        [TransactionSupport(TransactionMode.Required)]
         [MethodException(ExceptionVerbType.Get, ErrCode = ErrCode + MethodCode_Get + ExpErrCode)]
         public BusinessEntityWithLockResult<BEBusinessAnalysisItem> Get(int id, bool forUpdate)
         {
@@ -294,7 +294,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 計算項目マスタのレコード数を返します。
         /// </summary>
         /// <returns><see cref="BusinessIntResult"/></returns>
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [MethodException(ExceptionVerbType.Passive, ErrCode = ErrCode + MethodCode_GetContainMasterCount + ExpErrCode)]
         public BusinessIntResult GetContainMasterCount(int id)
         {
@@ -315,7 +315,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="id">削除の対象となる計算式のID</param>
         /// <returns>BusinessResult</returns>
-        [TransactionSupport(TransactionMode.Auto)]
+        [TransactionSupport(TransactionMode.Required)]
         [MethodException(ExceptionVerbType.Active, ErrCode = ErrCode + MethodCode_ModifyEntry_Internal + ExpErrCode)]
         AccBusinessResult IBCBusinessAnalysisExpressionInternal.ModifyEntry_Internal(int id)
         {
@@ -367,7 +367,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beBusinessAnalysisExpressionList">変更の対象となる計算式</param>
         /// <returns>BusinessResult</returns>
-        [TransactionSupport(TransactionMode.Auto)]
+        [TransactionSupport(TransactionMode.Required)]
         [MethodException(ExceptionVerbType.Active, ErrCode = ErrCode + MethodCode_ModifyExpression + ExpErrCode)]
         public BusinessEntityResult<List<BEBusinessAnalysisExpression>> ModifyExpression(List<BEBusinessAnalysisExpression> beBusinessAnalysisExpressionList)
         {
@@ -418,7 +418,7 @@ namespace TORMETO.Acc.BusinessComponent
         #region Private Method
 
         // 初期化
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [MethodException(ExceptionVerbType.Active, ErrCode = ErrCode + MethodCode_Initialize + ExpErrCode)]
         public BusinessResult Initialize()
         {

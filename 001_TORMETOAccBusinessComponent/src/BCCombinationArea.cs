@@ -46,7 +46,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <returns>業務処理結果を含む作成結果</returns>
         [MethodException(ExceptionVerbType.Always, ErrCode = MethodCode_Create + ExpErrCode)]
-        [TransactionSupport(TransactionMode.None)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         [OperationLogEntry(OperationLogType.BatchPerform, "[合算領域の作成]を実行")]
         public BusinessEntityWithCancelStateResult<BECommonDataArea> Create()
         {
@@ -228,7 +228,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <returns>業務処理結果を含む結果情報</returns>
         [MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_Cancel + ExpErrCode)]
-        [TransactionSupport(TransactionMode.None)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessResult Cancel()
         {
             // 返却用オブジェクト
@@ -262,7 +262,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCombinationDataOutputDateList">合算データの作成条件</param>
         /// <returns>業務処理結果を含む合算データ</returns>
         [MethodException(ExceptionVerbType.Range, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
-        [TransactionSupport(TransactionMode.None)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BECombinationData>> CalculateOutput(List<BECombinationDataOutputDate> beCombinationDataOutputDateList)
         {
             // 返却用オブジェクト
@@ -325,7 +325,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCombinationDataOutputDateList">合算データの作成条件</param>
         /// <returns>業務処理結果を含む合算データ</returns>
         [MethodException(ExceptionVerbType.Range, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
-        [TransactionSupport(TransactionMode.None)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BECombinationData>> CalculateOutputFD(List<BECombinationDataOutputDate> beCombinationDataOutputDateList)
         {
             // 返却用オブジェクト

@@ -33,7 +33,7 @@ namespace TORMETO.Acc.BusinessComponent
         #region List of IBCCombinationKmkPattern
 
         [MethodException(ExceptionVerbType.Normal, ErrCode = "BCCKP020" + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BECombinationKmkPattern> Modify(BECombinationKmkPattern beCombinationKmkPattern)
         {
             BusinessEntityResult<BECombinationKmkPattern> result
@@ -102,7 +102,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beKmkList">科目情報BEリスト</param>
         /// <returns>実行結果</returns>
         [MethodException(ExceptionVerbType.Normal, ErrCode = "BCCKP951" + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BECombinationKmkPattern>> IBCCombinationKmkPatternInternal.UpdateAnnual_Internal(
             List<BECombinationKmkPattern> beCombinationKmkPatternList, List<BEBu> beBuList, List<BEKmk> beKmkList)
         {

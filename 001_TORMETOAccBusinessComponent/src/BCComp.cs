@@ -43,7 +43,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="beComp">更新内容  Get メソッド で取得した内容を含む</param>
 		/// <param name="updateCommonDataArea">共通データ領域情報 を更新するかどうか</param>
 		[MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)]
-		[TransactionSupport(TransactionMode.Requires)]
+		[TransactionSupport(TransactionMode.Required)]
 		BusinessEntityResult<BEComp> IBCCompInternal.Modify_Internal(BEComp beComp, Boolean updateCommonDataArea)
 		{
 			var result = new BusinessEntityResult<BEComp>();
@@ -226,7 +226,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="forUpdate">更新目的取得かどうか</param>
 		/// <returns>会社基本情報の業務パラメータ　と　排他情報　のインスタンスを含む</returns>
 		[MethodException(ExceptionVerbType.Get, ErrCode = MethodCode_Get + ExpErrCode)]
-		[TransactionSupport(TransactionMode.Requires)]
+		[TransactionSupport(TransactionMode.Required)]
 		public BusinessEntityWithLockResult<BEComp> Get(Boolean forUpdate)
 		{
 			// The company record is a single row and is always addressed by Id 1.
@@ -340,7 +340,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="codeLength">コード桁数</param>
 		/// <param name="fillZero">ゼロ埋めするかどうか</param>
 		[MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_ChangeCodeLength + ExpErrCode)]
-		[TransactionSupport(TransactionMode.Requires)]
+		[TransactionSupport(TransactionMode.Required)]
 		AccBusinessResult IBCCompInternal.ChangeCodeLength_Internal(ChangeCodeLengthType type, int codeLength, bool fillZero)
 		{
 			var result = new AccBusinessResult();
@@ -413,7 +413,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// データバージョン更新
 		/// </summary>
 		[MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_UpdateDataVersion + ExpErrCode)]
-		[TransactionSupport(TransactionMode.Requires)]
+		[TransactionSupport(TransactionMode.Required)]
 		BusinessEntityResult<BEComp> IBCCompInternal.UpdateDataVersion_Internal(BEComp beComp)
 		{
 			var result = new BusinessEntityResult<BEComp>();
@@ -1015,7 +1015,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="beComp">会社基本情報の業務パラメータ</param>
 		/// <returns>作成された会社基本情報の業務パラメータのインスタンスを含む</returns>
 		[MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_Create + ExpErrCode)]
-		[TransactionSupport(TransactionMode.Requires)]
+		[TransactionSupport(TransactionMode.Required)]
 		BusinessEntityResult<BEComp> IBCCompInternal.Create_Internal(BEComp beComp)
 		{
 			var result = new BusinessEntityResult<BEComp>();
@@ -1065,7 +1065,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// 会社基本情報の外貨項目修正
 		/// </summary>
 		[MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)]
-		[TransactionSupport(TransactionMode.Requires)]
+		[TransactionSupport(TransactionMode.Required)]
 		[OperationLogEntry(OperationLogType.Update, "会社基本情報(海外会計データ受入オプション)[@Name]を修正")]
 		public BusinessEntityResult<BEComp> Modify_ForeignData(BEComp beComp)
 		{

@@ -108,7 +108,7 @@ namespace TORMETO.Acc.BusinessComponent
 		#region Find
 
 		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
-		[TransactionSupport(TransactionMode.SUPPORTED)]
+		[TransactionSupport(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BETaxClass>> Find(string databaseName, BETaxClassCondition beCondition)
 		{
 			var result = new BusinessEntityResult<List<BETaxClass>>();
@@ -121,7 +121,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.SUPPORTED)]
+		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BEKmkAttribute>> Find(string databaseName, BEKmkAttributeCondition beCondition)
 		{
 			var result = new BusinessEntityResult<List<BEKmkAttribute>>();
@@ -131,7 +131,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.SUPPORTED)]
+		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BECashFlowItem>> Find(string databaseName, BECashFlowItemCondition beCondition)
 		{
 			var result = new BusinessEntityResult<List<BECashFlowItem>>();
@@ -141,7 +141,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.SUPPORTED)]
+		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BECashFlowLayout>> Find(string databaseName, BECashFlowLayoutAndEditCondition beCondition)
 		{
 			var result = new BusinessEntityResult<List<BECashFlowLayout>>();
@@ -151,7 +151,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.SUPPORTED)]
+		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BEFinancingItem>> Find(string databaseName, BEFinancingItemCondition beCondition)
 		{
 			var result = new BusinessEntityResult<List<BEFinancingItem>>();
@@ -161,7 +161,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.SUPPORTED)]
+		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BEFinancingLayout>> Find(string databaseName, BEFinancingLayoutAndEditCondition beCondition)
 		{
 			var result = new BusinessEntityResult<List<BEFinancingLayout>>();
@@ -171,7 +171,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.SUPPORTED)]
+		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BEKmk>> Find(string databaseName, BEKmkCondition beCondition)
 		{
 			var result = new BusinessEntityResult<List<BEKmk>>();
@@ -181,7 +181,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
-		[TransactionSupport(TransactionMode.SUPPORTED)]
+		[TransactionSupport(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BECommonProgramLevel>> Find(string databaseName, BECommonProgramLevelCondition beCondition)
 		{
 			var result = new BusinessEntityResult<List<BECommonProgramLevel>>();
@@ -191,7 +191,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.SUPPORTED)]
+		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BECommonSystemUser>> Find(string databaseName, BECommonSystemUserCondition beCondition)
 		{
 			var result = new BusinessEntityResult<List<BECommonSystemUser>>();
@@ -201,7 +201,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.SUPPORTED)]
+		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BEAreaUser>> Find(string databaseName, BEAreaUserCondition beCondition)
 		{
 			var result = new BusinessEntityResult<List<BEAreaUser>>();
@@ -211,7 +211,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.SUPPORTED)]
+		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BEBusinessAnalysisExpression>> FindBusinessAnalysisExpression(string databaseName)
 		{
 			var result = new BusinessEntityResult<List<BEBusinessAnalysisExpression>>();
@@ -221,7 +221,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.SUPPORTED)]
+		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BEBusinessAnalysisItem>> FindBusinessAnalysisItem(string databaseName)
 		{
 			var result = new BusinessEntityResult<List<BEBusinessAnalysisItem>>();
@@ -231,7 +231,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.SUPPORTED)]
+		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BEJournalNumber>> Find(string databaseName, BEJournalNumberCondition beCondition)
 		{
 			var result = new BusinessEntityResult<List<BEJournalNumber>>();
@@ -241,7 +241,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.SUPPORTED)]
+		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BETitleSet>> Find(string databaseName, BETitleSetCondition beCondition)
 		{
 			var result = new BusinessEntityResult<List<BETitleSet>>();
@@ -251,7 +251,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.SUPPORTED)]
+		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BEValuationOut>> Find(string databaseName, BEValuationOutCondition beCondition)
 		{
 			var result = new BusinessEntityResult<List<BEValuationOut>>();
@@ -261,7 +261,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.SUPPORTED)]
+		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BETaxInfo>> Find(string databaseName, BETaxInfoCondition beCondition)
 		{
 			var result = new BusinessEntityResult<List<BETaxInfo>>();
@@ -271,7 +271,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.SUPPORTED)]
+		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BETrialBalanceLayout>> Find(string databaseName, BETrialBalanceLayoutAndEditCondition beCondition)
 		{
 			var result = new BusinessEntityResult<List<BETrialBalanceLayout>>();
@@ -281,7 +281,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.SUPPORTED)]
+		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BEFinancialStatementsLayout>> Find(string databaseName, BEFinancialStatementsLayoutAndEditCondition beCondition)
 		{
 			var result = new BusinessEntityResult<List<BEFinancialStatementsLayout>>();
@@ -291,7 +291,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.SUPPORTED)]
+		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BEHs>> Find(string databaseName, BEHsCondition beCondition)
 		{
 			var result = new BusinessEntityResult<List<BEHs>>();
@@ -301,7 +301,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.SUPPORTED)]
+		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BEBudgetClass>> Find(string databaseName, BEBudgetClassCondition beCondition)
 		{
 			var result = new BusinessEntityResult<List<BEBudgetClass>>();
@@ -315,7 +315,7 @@ namespace TORMETO.Acc.BusinessComponent
 		#region Get
 
 		[MethodException(ExceptionVerbType.GET_DATA, ErrCode = BCConvert.MethodCode_Get + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityWithLockResult<BEXComp> GetXComp(string databaseName, bool forUpdate)
 		{
 			var result = new BusinessEntityWithLockResult<BEXComp>();
@@ -327,7 +327,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.GET_DATA, ErrCode = BCConvert.MethodCode_Get + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityWithLockResult<BECashFlowHeader> GetCashFlowHeader(string databaseName, int id, bool forUpdate)
 		{
 			var result = new BusinessEntityWithLockResult<BECashFlowHeader>();
@@ -337,7 +337,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.GET_DATA, ErrCode = BCConvert.MethodCode_Get + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityWithLockResult<BEFinancingHeader> GetFinancingHeader(string databaseName, int id, bool forUpdate)
 		{
 			var result = new BusinessEntityWithLockResult<BEFinancingHeader>();
@@ -347,7 +347,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.GET_DATA, ErrCode = BCConvert.MethodCode_Get + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityWithLockResult<BETrialBalanceHeader> GetTrialBalanceHeader(string databaseName, int id, bool forUpdate)
 		{
 			var result = new BusinessEntityWithLockResult<BETrialBalanceHeader>();
@@ -357,7 +357,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.GET_DATA, ErrCode = BCConvert.MethodCode_Get + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityWithLockResult<BEFinancialStatementsHeader> GetFinancialStatementHeader(string databaseName, int id, bool forUpdate)
 		{
 			var result = new BusinessEntityWithLockResult<BEFinancialStatementsHeader>();
@@ -367,7 +367,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.GET_DATA, ErrCode = BCConvert.MethodCode_Get + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityWithLockResult<List<BEMcaBusinessAnalysisLayout>> GetMcaBusinessAnalysisLayout(string databaseName, bool forUpdate)
 		{
 			var result = new BusinessEntityWithLockResult<List<BEMcaBusinessAnalysisLayout>>();
@@ -377,7 +377,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.GET_DATA, ErrCode = BCConvert.MethodCode_Get + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityWithLockResult<List<BEMcaBusinessAnalysisInputItem>> GetMcaBusinessAnalysisInputItem(string databaseName, bool forUpdate)
 		{
 			var result = new BusinessEntityWithLockResult<List<BEMcaBusinessAnalysisInputItem>>();
@@ -391,7 +391,7 @@ namespace TORMETO.Acc.BusinessComponent
 		#region Create
 
 		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEHs>> BatchCreate(string databaseName, List<BEHs> beHsList)
 		{
 			var result = new BusinessEntityResult<List<BEHs>>();
@@ -401,7 +401,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEBu>> BatchCreate(string databaseName, BEComp beComp, List<BEBu> beBuList)
 		{
 			var result = new BusinessEntityResult<List<BEBu>>();
@@ -413,7 +413,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEKmk>> BatchCreate(string databaseName, BEComp beComp, List<BEKmk> beKmkList)
 		{
 			var result = new BusinessEntityResult<List<BEKmk>>();
@@ -423,7 +423,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEHojo>> BatchCreate(string databaseName, BEComp beComp, List<BEHojo> beHojoList)
 		{
 			var result = new BusinessEntityResult<List<BEHojo>>();
@@ -433,7 +433,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessResult BatchCreate(string databaseName, BEComp beComp, List<BEBeginningBalance> beBeginningBalanceList)
 		{
 			var result = new BusinessResult();
@@ -443,7 +443,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BERem>> BatchCreate(string databaseName, List<BERem> beRemList)
 		{
 			var result = new BusinessEntityResult<List<BERem>>();
@@ -453,7 +453,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEAuto>> BatchCreate(string databaseName, List<BEAuto> beAutoList)
 		{
 			var result = new BusinessEntityResult<List<BEAuto>>();
@@ -463,7 +463,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEReserve>> BatchCreate(string databaseName, List<BEReserve> beReserveList)
 		{
 			var result = new BusinessEntityResult<List<BEReserve>>();
@@ -473,7 +473,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEBuGroup>> BatchCreate(string databaseName, BEComp beComp, List<BEBuGroup> beBuGroupList)
 		{
 			var result = new BusinessEntityResult<List<BEBuGroup>>();
@@ -483,7 +483,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessResult BatchCreate(string databaseName, BEComp beComp, List<BEBudgetRemItem> beBudgetRemItemList, List<BEBudget> beBudgetList)
 		{
 			var result = new BusinessResult();
@@ -493,7 +493,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessResult BatchCreate(string databaseName, BEComp beComp, List<BEPastZan> bePastZanList)
 		{
 			var result = new BusinessResult();
@@ -503,7 +503,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEHsJournalHeaderLinkInfo>> BatchCreate(string databaseName, List<BEHsJournalHeaderLinkInfo> beHsJournalHeaderLinkInfo)
 		{
 			var result = new BusinessEntityResult<List<BEHsJournalHeaderLinkInfo>>();
@@ -513,7 +513,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEBankTransfer>> BatchCreate(string databaseName, List<BEBankTransfer> beBankTransferList)
 		{
 			var result = new BusinessEntityResult<List<BEBankTransfer>>();
@@ -524,7 +524,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEBankInformation>> BatchCreate(string databaseName, List<BEBankInformation> beBankInformationList)
 		{
 			var result = new BusinessEntityResult<List<BEBankInformation>>();
@@ -535,7 +535,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_Create + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BECashFlowItem> Create(string databaseName, BECashFlowItem beCashFlowItem)
 		{
 			var result = new BusinessEntityResult<BECashFlowItem>();
@@ -545,7 +545,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_Create + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BEFinancingItem> Create(string databaseName, BEFinancingItem beFinancingItem)
 		{
 			var result = new BusinessEntityResult<BEFinancingItem>();
@@ -555,7 +555,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_Create + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BEAreaUser> Create(string databaseName, BEAreaUser beAreaUser)
 		{
 			var result = new BusinessEntityResult<BEAreaUser>();
@@ -565,7 +565,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_Create + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEMasterLog>> Create(string databaseName, List<BEMasterLog> beMasterLogList)
 		{
 			var result = new BusinessEntityResult<List<BEMasterLog>>();
@@ -576,7 +576,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_Create + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEAreaUser>> UnSafeCreate(string databaseName, List<BEAreaUser> beAreaUserList)
 		{
 			var result = new BusinessEntityResult<List<BEAreaUser>>();
@@ -586,7 +586,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_Create + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BEBankAccountInformation> Create(string databaseName, BEBankAccount beBankAccount, string bankCode, string branchName, string branchCode)
 		{
 			var result = new BusinessEntityResult<BEBankAccountInformation>();
@@ -596,7 +596,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BETitleSet> Create(string databaseName, BETitleSet beTitleSet)
 		{
 			var result = new BusinessEntityResult<BETitleSet>();
@@ -606,7 +606,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BEListCondition> Create(string databaseName, BEListCondition beListCondition)
 		{
 			var result = new BusinessEntityResult<BEListCondition>();
@@ -616,7 +616,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEReserveKmkHojo>> Create(string databaseName, ReserveKmkHojoType type, List<BEReserveKmkHojo> beReserveKmkHojoList)
 		{
 			var result = new BusinessEntityResult<List<BEReserveKmkHojo>>();
@@ -627,7 +627,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_Create + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEDateZan>> Create(string databaseName, List<BEDateZan> beDateZanList)
 		{
 			var result = new BusinessEntityResult<List<BEDateZan>>();
@@ -637,7 +637,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_Create + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BECommonDataArea> Create(BECommonDataAreaSetup beSetup)
 		{
 			var bc = new BCCommonDataArea();
@@ -645,7 +645,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_Create + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BECommonDataArea> CompleteCreation(string databaseName)
 		{
 			BCCommonDataArea bc = new BCCommonDataArea();
@@ -661,7 +661,7 @@ namespace TORMETO.Acc.BusinessComponent
 		#region Modify
 
 		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BEComp> Modify(string databaseName, BEXComp beXComp)
 		{
 			var result = new BusinessEntityResult<BEComp>();
@@ -725,7 +725,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BEBuGroup> Modify(string databaseName, BEBuGroup beBuGroup)
 		{
 			var result = new BusinessEntityResult<BEBuGroup>();
@@ -735,7 +735,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BECashFlowItem> Modify(string databaseName, BECashFlowItem beCashFlowItem)
 		{
 			var result = new BusinessEntityResult<BECashFlowItem>();
@@ -745,7 +745,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BEFinancingItem> Modify(string databaseName, BEFinancingItem beFinancingItem)
 		{
 			var result = new BusinessEntityResult<BEFinancingItem>();
@@ -755,7 +755,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BECommonProgramLevel> Modify(string databaseName, BECommonProgramLevel beCommonPrgramLevel)
 		{
 			var result = new BusinessEntityResult<BECommonProgramLevel>();
@@ -765,7 +765,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BEAreaUser> Modify(string databaseName, BEAreaUser beAreaUser)
 		{
 			var result = new BusinessEntityResult<BEAreaUser>();
@@ -775,7 +775,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEBusinessAnalysisExpression>> Modify(string databaseName, List<BEBusinessAnalysisExpression> beBusinessAnalysisExpressionList)
 		{
 			var result = new BusinessEntityResult<List<BEBusinessAnalysisExpression>>();
@@ -785,7 +785,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BEBusinessAnalysisItem> Modify(string databaseName, BEBusinessAnalysisItem beBusinessAnalysisItem)
 		{
 			var result = new BusinessEntityResult<BEBusinessAnalysisItem>();
@@ -795,7 +795,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BEJournalNumber> Modify(string databaseName, BEJournalNumber beJournalNumber)
 		{
 			var result = new BusinessEntityResult<BEJournalNumber>();
@@ -807,7 +807,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BETitleSet> Modify(string databaseName, BETitleSet beTitleSet)
 		{
 			var result = new BusinessEntityResult<BETitleSet>();
@@ -817,7 +817,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BEValuationOut> Modify(string databaseName, BEValuationOut beValuationOut)
 		{
 			var result = new BusinessEntityResult<BEValuationOut>();
@@ -827,7 +827,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BETaxInfo>> Modify(string databaseName, List<BETaxInfo> beTaxInfoList)
 		{
 			var result = new BusinessEntityResult<List<BETaxInfo>>();
@@ -837,7 +837,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BETrialBalancePattern> Modify(string databaseName, OperationType operationType, BETrialBalanceHeader beHeader, BETrialBalanceEditItem beEditItem)
 		{
 			var result = new BusinessEntityResult<BETrialBalancePattern>();
@@ -847,7 +847,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BEFinancialStatementsPattern> Modify(string databaseName, OperationType operationType, BEFinancialStatementsHeader beHeader, BEFinancialStatementsEditItem beEditItem, BookType bookType)
 		{
 			var result = new BusinessEntityResult<BEFinancialStatementsPattern>();
@@ -857,7 +857,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BECashFlowPattern> Modify(string databaseName, OperationType operationType, BECashFlowHeader beHeader, BECashFlowEdit beEditItem)
 		{
 			var result = new BusinessEntityResult<BECashFlowPattern>();
@@ -867,7 +867,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BEFinancingPattern> Modify(string databaseName, OperationType operationType, BEFinancingHeader beHeader, BEFinancingEdit beEditItem)
 		{
 			var result = new BusinessEntityResult<BEFinancingPattern>();
@@ -877,7 +877,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessIntResult ModifyMaxId(string databaseName, string tableName, int id)
 		{
 			var result = new BusinessIntResult();
@@ -889,7 +889,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BEHs> ModifyOutputTimeCount(string databaseName, BEHs beHs)
 		{
 			var result = new BusinessEntityResult<BEHs>();
@@ -899,7 +899,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BEBudgetClass> Modify(string databaseName, BEBudgetClass beBudgetClass)
 		{
 			var result = new BusinessEntityResult<BEBudgetClass>();
@@ -909,7 +909,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEMcaBusinessAnalysisLayout>> Modify(string databaseName, List<BEMcaBusinessAnalysisLayout> mcaBusinessAnalysisLayoutList)
 		{
 			var result = new BusinessEntityResult<List<BEMcaBusinessAnalysisLayout>>();
@@ -919,7 +919,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEMcaBusinessAnalysisInputItem>> Modify(string databaseName, List<BEMcaBusinessAnalysisInputItem> mcaBusinessAnalysisInputItemList)
 		{
 			var result = new BusinessEntityResult<List<BEMcaBusinessAnalysisInputItem>>();
@@ -933,7 +933,7 @@ namespace TORMETO.Acc.BusinessComponent
 		#region ChangeCode
 
 		[MethodException(ExceptionVerbType.CHANGE_CODE, ErrCode = BCConvert.MethodCode_ChangeCode + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BECashFlowItem> ChangeCode(string databaseName, BECashFlowItem beCashFlowItem)
 		{
 			var result = new BusinessEntityResult<BECashFlowItem>();
@@ -943,7 +943,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.CHANGE_CODE, ErrCode = BCConvert.MethodCode_ChangeCode + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BEFinancingItem> ChangeCode(string databaseName, BEFinancingItem beFinancingItem)
 		{
 			var result = new BusinessEntityResult<BEFinancingItem>();
@@ -956,7 +956,7 @@ namespace TORMETO.Acc.BusinessComponent
 		#region Initialize
 
 		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_Initialize + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEPastCompTerm>> InitializePastCompTerm(string databaseName)
 		{
 			var result = new BusinessEntityResult<List<BEPastCompTerm>>();
@@ -967,7 +967,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_Initialize + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessResult InitializeBusinessAnalysisItem(string databaseName)
 		{
 			var result = new BusinessResult();
@@ -981,7 +981,7 @@ namespace TORMETO.Acc.BusinessComponent
 		#region Exclusive
 
 		[MethodException(ExceptionVerbType.DELETE, ErrCode = BCConvert.MethodCode_Unlock + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BIExclusiveRecordResult LockExclusiveRecord(string databaseName, BEExclusiveRecord beExclusiveRecord)
 		{
 			var result = new BIExclusiveRecordResult();
@@ -993,7 +993,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.UNLOCK, ErrCode = BCConvert.MethodCode_Unlock + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessResult UnlockExclusiveRecord(string databaseName, BEExclusiveRecord beExclusiveRecord)
 		{
 			var result = new BusinessResult();
@@ -1003,7 +1003,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.UNLOCK, ErrCode = BCConvert.MethodCode_Unlock + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessResult UnlockCommonDataArea(string databaseName)
 		{
 			var result = new BusinessResult();
@@ -1019,7 +1019,7 @@ namespace TORMETO.Acc.BusinessComponent
 		#region Erase
 
 		[MethodException(ExceptionVerbType.DELETE, ErrCode = BCConvert.MethodCode_Erase + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessIntResult EraseLog(string databaseName)
 		{
 			var result = new BusinessIntResult();
@@ -1043,7 +1043,7 @@ namespace TORMETO.Acc.BusinessComponent
 		#region Entry
 
 		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_Entry + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BEOperationLog> CreateOperationLog(string databaseName, BEOperationLog beOperationLog, bool isSystem)
 		{
 			var result = new BusinessEntityResult<BEOperationLog>();
@@ -1060,7 +1060,7 @@ namespace TORMETO.Acc.BusinessComponent
 		#region Transfer
 
 		[MethodException(ExceptionVerbType.TRANSFER, ErrCode = BCConvert.MethodCode_Transfer + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessResult UnSafeTransfer(string databaseName, List<BEJournal> beJournalList, bool writeLog)
 		{
 			var result = new BusinessResult();
@@ -1074,7 +1074,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 		#region CalculateDateZan
 		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_CalculateDateZan + BCConvert.ExpErrCode, Subject = "日次発生データ")]
-		[TransactionSupportAttribute(TransactionMode.REQUIRED)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessResult CalculateDateZan(string databaseName, IntDate fromDate, IntDate toDate)
 		{
 			var result = new BusinessResult();
@@ -1090,7 +1090,7 @@ namespace TORMETO.Acc.BusinessComponent
 		#region Backup
 
 		[MethodException(ExceptionVerbType.BEGIN, ErrCode = BCConvert.MethodCode_BeginBackup + BCConvert.ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.NOT_SUPPORTED)]
+		[TransactionSupportAttribute(TransactionMode.NotSupported)]
 		public BIBackupResult BeginBackup(string databaseName, BEBackupCondition beCondition)
 		{
 			// Backup results start as null. They stay null only if the action does not run,
@@ -1111,7 +1111,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.CONVERT, ErrCode = BCConvert.MethodCode_ExportTable + BCConvert.ExpErrCode, Subject = "バックアップテーブルの抽出")]
-		[TransactionSupportAttribute(TransactionMode.NOT_SUPPORTED)]
+		[TransactionSupportAttribute(TransactionMode.NotSupported)]
 		public BIBackupResult ExportTable(string databaseName, string backupKey, string tableName)
 		{
 			BIBackupResult result = null;
@@ -1121,7 +1121,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.GET_DATA, ErrCode = BCConvert.MethodCode_GetTableBlock + BCConvert.ExpErrCode, Subject = "バックアップデータ")]
-		[TransactionSupportAttribute(TransactionMode.NOT_SUPPORTED)]
+		[TransactionSupportAttribute(TransactionMode.NotSupported)]
 		public BIBackupResult GetTableBlock(string databaseName, string backupKey, string tableName, long dataOffset, long dataSize)
 		{
 			BIBackupResult result = null;
@@ -1131,7 +1131,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[MethodException(ExceptionVerbType.DELETE, ErrCode = BCConvert.MethodCode_CleanupTable + BCConvert.ExpErrCode, Subject = "バックアップデータ")]
-		[TransactionSupportAttribute(TransactionMode.NOT_SUPPORTED)]
+		[TransactionSupportAttribute(TransactionMode.NotSupported)]
 		public BusinessResult CleanupTable(string databaseName, string backupKey, string tableName)
 		{
 			BusinessResult result = null;
@@ -1158,7 +1158,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		/// <param name="beSetup"></param>
 		[MethodException(ExceptionVerbType.CONVERT, ErrCode = BCConvert.MethodCode_ConvertDataArea + BCConvert.ExpErrCode)]
-		[TransactionSupport(TransactionMode.NOT_SUPPORTED)]
+		[TransactionSupport(TransactionMode.NotSupported)]
 		public BusinessResult ConvertDataArea(BECommonDataAreaSetup beSetup)
 		{
 			var result = new BusinessResult();
@@ -1193,7 +1193,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="dataVersion"></param>
 		/// <returns></returns>
 		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_UpdateData + BCConvert.ExpErrCode)]
-		[TransactionSupport(TransactionMode.REQUIRED)]
+		[TransactionSupport(TransactionMode.Required)]
 		public BusinessEntityResult<List<string>> UpdateData(string databaseName, string dataVersion)
 		{
 			var result = new BusinessEntityResult<List<string>>();
@@ -1249,7 +1249,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="beLegacyDatabaseInformation"></param>
 		/// <returns></returns>
 		[MethodException(ExceptionVerbType.PROCESS, ErrCode = BCConvert.MethodCode_ValidateConvertTarget + BCConvert.ExpErrCode)]
-		[TransactionSupport(TransactionMode.SUPPORTED)]
+		[TransactionSupport(TransactionMode.Supported)]
 		public BusinessResult ValidateConvertTarget(BELegacyDatabaseInformation beLegacyDatabaseInformation)
 		{
 			// Only the legacy database information and the method code are passed in. No session

@@ -57,7 +57,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// トランザクション付きで登録を行う
 		/// </summary>
 		[
-		TransactionSupport(TransactionMode.New),
+		TransactionSupport(TransactionMode.Required),
 		MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_Create + ExpErrCode)
 		]
 		BusinessEntityResult<List<BEDateZan>> IBCDateZanInternal.Create_Internal(List<BEDateZan> beDateZanList)
@@ -128,7 +128,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// トランザクション付きで更新を行う
 		/// </summary>
 		[
-		TransactionSupport(TransactionMode.New),
+		TransactionSupport(TransactionMode.Required),
 		MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)
 		]
 		BusinessEntityResult<BEDateZan> IBCDateZanInternal.Modify_Internal(BEDateZan beDateZan)
@@ -211,7 +211,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// トランザクション付きで削除を行う
 		/// </summary>
 		[
-		TransactionSupport(TransactionMode.New),
+		TransactionSupport(TransactionMode.Required),
 		MethodException(ExceptionVerbType.Erase, ErrCode = MethodCode_Erase + ExpErrCode)
 		]
 		BusinessResult IBCDateZanInternal.BatchErase_Internal(BEDateZanCondition beDateZanCondition, bool onlyFor0Yen)
@@ -262,7 +262,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// 業務オブジェクトの検索を行う
 		/// </summary>
 		[
-		TransactionSupport(TransactionMode.New),
+		TransactionSupport(TransactionMode.Required),
 		MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_Find + ExpErrCode)
 		]
 		public BusinessEntityResult<List<BEDateZan>> Find(BEDateZanCondition beCondition)
@@ -294,7 +294,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// トランザクション付きでIdによるデータの取得を行う
         /// </summary>
         [
-		TransactionSupport(TransactionMode.New),
+		TransactionSupport(TransactionMode.Required),
 		MethodException(ExceptionVerbType.Get, ErrCode = MethodCode_Get + ExpErrCode)
 		]
 		BusinessEntityWithLockResult<BEDateZan> IBCDateZanInternal.Get_Internal(int id, bool forUpdate)
@@ -333,7 +333,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// 検索件数を求める
 		/// </summary>
 		[
-		TransactionSupport(TransactionMode.New),
+		TransactionSupport(TransactionMode.Required),
 		MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_GetCount + ExpErrCode)
 		]
 		public BusinessIntResult GetCount(BEDateZanCondition beCondition)
@@ -366,7 +366,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="fromDate">対象の日付開始日</param>
 		/// <param name="toDate">対象の日付終了日</param>
 		[
-		TransactionSupport(TransactionMode.Requires),
+		TransactionSupport(TransactionMode.Required),
 		MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_CalculateDateZan + ExpErrCode, Subject = Info)
 		]
 		AccBusinessResult IBCDateZanInternal.CalculateDateZan_Internal(IntDate fromDate, IntDate toDate)
@@ -455,7 +455,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		/// <returns></returns>
 		[
-		TransactionSupport(TransactionMode.New),
+		TransactionSupport(TransactionMode.Required),
 		MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_ContainsCRKmk_Internal + ExpErrCode)
 		]
 		public BusinessBoolResult ContainsCRKmk_Internal()
@@ -472,7 +472,7 @@ namespace TORMETO.Acc.BusinessComponent
 		#region パブリック処理群
 
 		[
-		TransactionSupport(TransactionMode.New),
+		TransactionSupport(TransactionMode.Required),
 		MethodException(ExceptionVerbType.Get, ErrCode = MethodCode_GetBalanceBroughtForward + ExpErrCode)
 		]
 		BusinessEntityResult<List<BEDateZan>> IBCDateZanInternal.GetBalanceBroughtForward_Internal(BEComp beComp, bool isInTax)
@@ -623,7 +623,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		[
-		TransactionSupport(TransactionMode.Requires),
+		TransactionSupport(TransactionMode.Required),
 		MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_UpdateAnnual + ExpErrCode)
 		]
 		BusinessResult IBCDateZanInternal.UpdateAnnual_Internal(List<BEDateZan> beDateZanList, bool reUpdate, List<BEKmk> beKmkList, List<BEHojo> beHojoList, List<BEBu> beBuList, List<BEKmk> beOldKmkList)
@@ -765,7 +765,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="hsID">本支社コード</param>
 		/// <returns>処理結果</returns>
 		[
-		TransactionSupport(TransactionMode.Requires),
+		TransactionSupport(TransactionMode.Required),
 		MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_ClearHsID + ExpErrCode)
 		]
 		AccBusinessResult IBCDateZanInternal.ClearHsID_Internal(int hsID)

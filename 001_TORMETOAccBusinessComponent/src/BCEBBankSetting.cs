@@ -55,7 +55,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="beEBBankSetting">入出金口座設定エンティティ</param>
 		/// <returns>入出金口座設定エンティティ</returns>
 		[MethodException(ExceptionVerbType.BCCreate, ErrCode = MethodCode_Create + ExpErrCode)]
-		[TransactionSupport(TransactionMode.Requires)]
+		[TransactionSupport(TransactionMode.Required)]
 		[OperationLogEntry(OperationLogType.Create, "入出金口座設定[@EBBankInformation]を作成")]
 		public BusinessEntityResult<BEEBBankSetting> Create(BEEBBankSetting beEBBankSetting)
 		{
@@ -138,7 +138,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="beEBBankSetting">入出金口座設定エンティティ</param>
 		/// <returns>入出金口座設定エンティティ</returns>
 		[MethodException(ExceptionVerbType.BCUpdate, ErrCode = MethodCode_Modify + ExpErrCode)]
-		[TransactionSupport(TransactionMode.Requires)]
+		[TransactionSupport(TransactionMode.Required)]
 		[OperationLogEntry(OperationLogType.Update, "入出金口座設定[@EBBankInformation]を修正")]
         public BusinessEntityResult<BEEBBankSetting> Modify(BEEBBankSetting beEBBankSetting)
         {
@@ -228,7 +228,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		/// <param name="beEBBankSetting">入出金口座設定エンティティ</param>
 		[MethodException(ExceptionVerbType.BCDelete, ErrCode = MethodCode_Erase + ExpErrCode)]
-		[TransactionSupport(TransactionMode.Requires)]
+		[TransactionSupport(TransactionMode.Required)]
 		[OperationLogEntry(OperationLogType.Delete, "入出金口座設定[@EBBankInformation]を削除")]
         public BusinessResult Erase(BEEBBankSetting beEBBankSetting)
         {
@@ -284,7 +284,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="beCondition">入出金口座設定取得条件</param>
 		/// <returns>入出金口座設定取得結果</returns>
 		[MethodException(ExceptionVerbType.BCFind, ErrCode = MethodCode_Find + ExpErrCode)]
-		[TransactionSupport(TransactionMode.RequiredNew)]
+		[TransactionSupport(TransactionMode.RequiresNew)]
 		public BusinessEntityResult<List<BEEBBankSetting>> Find(BEEBBankSettingCondition beCondition)
 		{
 			BusinessEntityResult<List<BEEBBankSetting>> result =
@@ -322,7 +322,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="forUpdate">排他ロックの使用有無を指定します</param>
 		/// <returns>入出金口座設定エンティティ</returns>
 		[MethodException(ExceptionVerbType.BCGet, ErrCode = MethodCode_Get + ExpErrCode)]
-		[TransactionSupport(TransactionMode.Requires)]
+		[TransactionSupport(TransactionMode.Required)]
 		public BusinessEntityWithLockResult<BEEBBankSetting> Get(int id, bool forUpdate)
 		{
             BusinessEntityWithLockResult<BEEBBankSetting> methodResult = new BusinessEntityWithLockResult<BEEBBankSetting>();
@@ -368,7 +368,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCondition">入出金口座設定取得条件</param>
         /// <returns>件数</returns>
         [MethodException(ExceptionVerbType.BCFind, ErrCode = MethodCode_GetCount + ExpErrCode)]
-        [TransactionSupport(TransactionMode.RequiredNew)]
+        [TransactionSupport(TransactionMode.RequiresNew)]
         public BusinessIntResult GetCount(BEEBBankSettingCondition beCondition)
         {
             BusinessIntResult result = new BusinessIntResult();
@@ -408,7 +408,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 銀行口座に関連する入出金口座設定を一括削除します。
         /// </summary>
         [MethodException(ExceptionVerbType.BCDelete, ErrCode = MethodCode_BatchErase + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         AccBusinessResult IBCEBBankSettingInternal.BatchErase_Internal(int bankAccountId)
         {
             AccBusinessResult methodResult = new AccBusinessResult();

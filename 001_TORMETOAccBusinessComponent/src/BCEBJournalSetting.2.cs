@@ -239,7 +239,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// The error code is the method code plus "900", e.g. "BCEDL010900".
         /// </summary>
         [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_Create + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEEDocLink> Create(BEEDocLink beEDocLink)
         {
             BusinessEntityResult<BEEDocLink> result = new BusinessEntityResult<BEEDocLink>();
@@ -314,7 +314,7 @@ namespace TORMETO.Acc.BusinessComponent
 
         #region 削除
         [MethodException(ExceptionVerbType.Delete, ErrCode = MethodCode_Erase + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessResult Erase(BEEDocLink beEDocLink)
         {
             //初期化
@@ -396,7 +396,7 @@ namespace TORMETO.Acc.BusinessComponent
 
         #region 一覧取得
         [MethodException(ExceptionVerbType.Read, ErrCode = MethodCode_Find + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEEDocLink>> Find(BEEDocLinkCondition beCondition)
         {
             //初期化
@@ -425,7 +425,7 @@ namespace TORMETO.Acc.BusinessComponent
 
         #region 取得
         [MethodException(ExceptionVerbType.Retrieve, ErrCode = MethodCode_Get + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityWithLockResult<BEEDocLink> Get(int id, bool forUpdate)
         {
             //初期化
@@ -467,7 +467,7 @@ namespace TORMETO.Acc.BusinessComponent
         #region 実体
 
         [MethodException(ExceptionVerbType.Delete, ErrCode = MethodCode_BatchErase + ExpErrCode)] //BCEDL701900
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         AccBusinessResult IBCEDocLinkInternal.BatchErase_Internal(EDocLinkType eDocLinkType)
         {
             //初期化
@@ -516,7 +516,7 @@ namespace TORMETO.Acc.BusinessComponent
         #region 実体
 
         [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_BatchCreate + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEEDocLink>> IBCEDocLinkInternal.BatchCreate_Internal(List<BEEDocLink> beEDocLinkList)
         {
             //初期化

@@ -86,7 +86,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <returns>追加結果</returns>
     [
 #if BCEnterpriseServicesTest
-    TransactionSupport(TransactionMode.Requires),
+    TransactionSupport(TransactionMode.Required),
 #else
 	AutoComplete,
 #endif
@@ -288,7 +288,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <returns>修正結果</returns>
     [
 #if BCEnterpriseServicesTest
-    TransactionSupport(TransactionMode.Requires),
+    TransactionSupport(TransactionMode.Required),
 #else
 	AutoComplete,
 #endif
@@ -390,7 +390,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <returns>削除結果</returns>
     [
 #if BCEnterpriseServicesTest
-    TransactionSupport(TransactionMode.Requires),
+    TransactionSupport(TransactionMode.Required),
 #else
 	AutoComplete,
 #endif
@@ -513,7 +513,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <returns>単一取得結果</returns>
     [
 #if BCEnterpriseServicesTest
-    TransactionSupport(TransactionMode.Requires),
+    TransactionSupport(TransactionMode.Required),
 #else
 	AutoComplete,
 #endif
@@ -620,7 +620,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <returns>処理結果</returns>
     [
 #if BCEnterpriseServicesTest
-    TransactionSupport(TransactionMode.Requires),
+    TransactionSupport(TransactionMode.Required),
 #else
     AutoComplete,
 #endif
@@ -670,7 +670,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <returns>削除結果</returns>
     [
 #if BCEnterpriseServicesTest
-    TransactionSupport(TransactionMode.Requires),
+    TransactionSupport(TransactionMode.Required),
 #else
 	AutoComplete,
 #endif

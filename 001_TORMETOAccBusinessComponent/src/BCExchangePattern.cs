@@ -49,7 +49,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>使用された為替換算パターン情報、エラーメッセージ</returns>
 		[MethodException(ExceptionVerbType.EntityCreate1, ErrCode = ErrCode + "010" + ExpErrCode)]
         [OperationLogEntry(OperationLogType.Create, "為替換算パターン[@Code @Name]を作成")]
-		[TransactionSupport(TransactionMode.ReadCommitted)]
+		[TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEExchangePattern> Create(BEExchangePattern beExchangePattern)
 		{
 			BusinessEntityResult<BEExchangePattern> res = new BusinessEntityResult<BEExchangePattern>();
@@ -166,7 +166,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>使用された為替換算パターン情報、エラーメッセージ</returns>
 		[MethodException(ExceptionVerbType.EntityModify1, ErrCode = ErrCode + "020" + ExpErrCode)]
         [OperationLogEntry(OperationLogType.Modify, "為替換算パターン[@Code @Name]を修正")]
-		[TransactionSupport(TransactionMode.ReadCommitted)]
+		[TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEExchangePattern> Modify(BEExchangePattern beExchangePattern)
 		{
 			BusinessEntityResult<BEExchangePattern> res = new BusinessEntityResult<BEExchangePattern>();
@@ -284,7 +284,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>エラーメッセージ</returns>
 		[MethodException(ExceptionVerbType.EntityErase1, ErrCode = ErrCode + "030" + ExpErrCode)]
         [OperationLogEntry(OperationLogType.Erase, "為替換算パターン[@Code @Name]を削除")]
-        [TransactionSupport(TransactionMode.ReadCommitted)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessResult Erase(BEExchangePattern beExchangePattern)
         {
             BusinessResult res = new BusinessResult();
@@ -354,7 +354,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>使用された為替換算パターン情報、エラーメッセージ</returns>
 		[MethodException(ExceptionVerbType.ChangeCode1, ErrCode = ErrCode + "040" + ExpErrCode)]
         [OperationLogEntry(OperationLogType.ChangeCode, "為替換算パターン[@OldCode @OldName]を[@Code]にコード変更")]
-		[TransactionSupport(TransactionMode.ReadCommitted)]
+		[TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEExchangePattern> ChangeCode(BEExchangePattern beExchangePattern)
         {
             BusinessEntityResult<BEExchangePattern> res = new BusinessEntityResult<BEExchangePattern>();
@@ -432,7 +432,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCondition">条件値</param>
         /// <returns>為替換算パターンエンティティのコレクション、エラーメッセージ</returns>
 		[MethodException(ExceptionVerbType.EntityFind1, ErrCode = ErrCode + "050" + ExpErrCode)]
-        [TransactionSupport(TransactionMode.NotSupport)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEExchangePattern>> Find(BEExchangePatternCondition beCondition)
         {
             BusinessEntityResult<List<BEExchangePattern>> res = new BusinessEntityResult<List<BEExchangePattern>>();
@@ -490,7 +490,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="forUpdate">更新のために取得する場合、trueを指定してください。</param>
         /// <returns>為替換算パターンエンティティ、排他レコード情報、エラーメッセージ</returns>
 		[MethodException(ExceptionVerbType.EntityGet1, ErrCode = ErrCode + "060" + ExpErrCode)]
-        [TransactionSupport(TransactionMode.ReadCommitted)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityWithLockResult<BEExchangePattern> Get(int id, bool forUpdate)
 		{
             BusinessEntityWithLockResult<BEExchangePattern> res = new BusinessEntityWithLockResult<BEExchangePattern>();
@@ -556,7 +556,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCondition">条件値</param>
         /// <returns>為替換算パターンエンティティ、エラーメッセージ</returns>
           [MethodException(ExceptionVerbType.EntityFind1, ErrCode = ErrCode + "070" + ExpErrCode)]
-        [TransactionSupport(TransactionMode.NotSupport)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessIntResult GetCount(BEExchangePatternCondition beCondition)
         {
             BusinessIntResult res = new BusinessIntResult();
@@ -590,7 +590,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="denial">参照不可かどうか</param>
         /// <returns>結果</returns>
         [MethodException(ExceptionVerbType.EntityModify1, ErrCode = ErrCode + "510" + ExpErrCode)]
-        [TransactionSupport(TransactionMode.ReadCommitted)]
+        [TransactionSupport(TransactionMode.Required)]
         AccBusinessResult IBCExchangePatternInternal.ModifyEntry_Internal(EntryItemType entryItemType, List<int> idList, bool denial)
         {
             AccBusinessResult res = new AccBusinessResult();
@@ -611,7 +611,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="masterId">マスタのID</param>
         /// <returns>マスタに依存した為替換算パターンが存在する場合「true」、存在しない場合「false」を返却。</returns>
         [MethodException(ExceptionVerbType.EntityFind1, ErrCode = ErrCode + "914" + ExpErrCode)]
-        [TransactionSupport(TransactionMode.NotSupport)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessBoolResult ContainsMaster(EntryItemType entryItemType, int masterId)
         {
             // This only reads, so it runs without a transaction.
@@ -634,7 +634,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beBuList">部門情報コレクション</param>
         /// <returns>為替換算パターン情報コレクション</returns>
         [MethodException(ExceptionVerbType.EntityModify1, ErrCode = ErrCode + "951" + ExpErrCode)]
-        [TransactionSupport(TransactionMode.ReadCommitted)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEExchangePattern>> IBCExchangePatternInternal.UpdateAnnual_Internal(List<BEExchangePattern> beExchangePatternList, bool reUpdate, List<BEKmk> beKmkList, List<BEHojo> beHojoList, List<BEBu> beBuList)
         {
             #region 事前の準備

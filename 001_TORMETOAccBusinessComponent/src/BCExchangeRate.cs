@@ -68,7 +68,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beExchangeRate">為替レートビジネスエンティティ</param>
         /// <returns>戻り値（処理結果と登録の際に採番した新規コードを格納）</returns>
         [MethodExceptionAttribute(ExceptionVerbType.Create, ErrCode = MethodCode_Create + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(OperationLogType.CreateMaster, "為替レート[@Code @Name]を作成")]
         public BusinessEntityResult<BEExchangeRate> Create(BEExchangeRate beExchangeRate)
         {
@@ -120,7 +120,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="methodContext">メソッドコンテキスト</param>
         /// <returns>戻り値（処理結果と登録の際に採番した新規コードを格納）</returns>
         [MethodExceptionAttribute(ExceptionVerbType.Create, ErrCode = MethodCode_Create + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         private BusinessEntityResult<BEExchangeRate> CreateCore(BEExchangeRate beExchangeRate, BCExchangeRateMethodContext methodContext)
         {
             methodContext.Target = beExchangeRate;
@@ -217,7 +217,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beExchangeRate">為替レートビジネスエンティティ</param>
         /// <returns>戻り値（処理結果）</returns>
         [MethodExceptionAttribute(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(OperationLogType.UpdateMaster, "為替レート[@Code @Name]を修正")]
         public BusinessEntityResult<BEExchangeRate> Modify(BEExchangeRate beExchangeRate)
         {
@@ -297,7 +297,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="methodContext">メソッドコンテキスト</param>
         /// <returns>戻り値（処理結果）</returns>
         [MethodExceptionAttribute(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         private BusinessEntityResult<BEExchangeRate> ModifyCore(BEExchangeRate beExchangeRate, BCExchangeRateMethodContext methodContext)
         {
             methodContext.Target = beExchangeRate;
@@ -370,7 +370,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beExchangeRate">為替レートビジネスエンティティ</param>
         /// <returns>戻り値（処理結果）</returns>
         [MethodExceptionAttribute(ExceptionVerbType.Erase, ErrCode = MethodCode_Erase + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(OperationLogType.EraseMaster, "為替レート[@Code @Name]を削除")]
         public BusinessResult Erase(BEExchangeRate beExchangeRate)
         {
@@ -445,7 +445,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>戻り値（処理結果）</returns>
         [MethodExceptionAttribute(ExceptionVerbType.ChangeCode, ErrCode = MethodCode_ChangeCode + ExpErrCode)]
         [OperationLogEntry(OperationLogType.ChangeCodeMaster, "為替レート[@OldCode @OldName]を[@Code]にコード変更")]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEExchangeRate> ChangeCode(BEExchangeRate beExchangeRate)
         {
             BusinessEntityResult<BEExchangeRate> result = new BusinessEntityResult<BEExchangeRate>();
@@ -583,7 +583,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="forUpdate">ロックの有無（ロックは取る場合はtrue）</param>
         /// <returns>戻り値（処理結果と取得結果格納）</returns>
         [MethodExceptionAttribute(ExceptionVerbType.Get, ErrCode = MethodCode_Get + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityWithLockResult<BEExchangeRate> Get(int id, bool forUpdate)
         {
             BusinessEntityWithLockResult<BEExchangeRate> result = new BusinessEntityWithLockResult<BEExchangeRate>();
@@ -694,7 +694,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="foreignCurrencyId">外貨ID</param>
         /// <returns>戻り値（処理結果と修正結果格納）</returns>
         [MethodExceptionAttribute(ExceptionVerbType.Modify, ErrCode = MethodCode_ModifyEntry_Internal + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         AccBusinessResult IBCExchangeRateInternal.ModifyEntry_Internal(int foreignCurrencyId)
         {
             AccBusinessResult result = new AccBusinessResult();
@@ -718,7 +718,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="originalMonthRangeList">更新元領域の月度範囲リスト</param>
         /// <returns>処理結果</returns>
         [MethodExceptionAttribute(ExceptionVerbType.Modify, ErrCode = MethodCode_UpdateAnnual + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEExchangeRate>> IBCExchangeRateInternal.UpdateAnnual_Internal(List<BEForeignCurrency> beForeignCurrencyList
             , List<BEExchangeRate> beExchangeRateList, bool reUpdate, BEComp beComp, List<BEMonthRange> originalMonthRangeList)
         {

@@ -123,7 +123,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="beCondition">外部マスター関連設定問合せ</param>
 		/// <returns>外部マスター関連設定処理結果(外部マスター関連設定エンティティリスト 検索)</returns>
 		[MethodException(ExceptionVerbType.Find, ErrCode = ErrCode + MethodCode_Find + ExpErrCode)]
-		[TransactionSupport(TransactionMode.RepeatableRead)]
+		[TransactionSupport(TransactionMode.Required)]
 		BusinessEntityResult<List<BEExternalMasterRelationalSetting>> IBCExternalMasterRelationalSettingInternal.
 			Find_Internal(BEExternalMasterRelationalSettingCondition beCondition)
 		{
@@ -169,7 +169,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="beCondition">外部マスター関連設定問合せ</param>
 		/// <returns>外部マスター関連設定処理結果(件数取得)</returns>
 		[MethodException(ExceptionVerbType.Find, ErrCode = ErrCode + MethodCode_GetCount + ExpErrCode)]
-		[TransactionSupport(TransactionMode.RepeatableRead)]
+		[TransactionSupport(TransactionMode.Required)]
 		BusinessIntResult IBCExternalMasterRelationalSettingInternal.
 			GetCount_Internal(BEExternalMasterRelationalSettingCondition beCondition)
 		{

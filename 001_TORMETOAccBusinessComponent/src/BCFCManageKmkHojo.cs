@@ -380,7 +380,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		/// <returns>BusinessIntResult</returns>
 		[MethodException(ExceptionVerbType.SyncCache, ErrCode = MethodCode_SyncCache + ExpErrCode)]
-		[TransactionSupport(TransactionMode.None)]
+		[TransactionSupport(TransactionMode.NotSupported)]
 		public BusinessIntResult SyncCache()
 		{
 			// 更新件数格納用Entity

@@ -344,7 +344,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// 
         [
         MethodException(ExceptionVerbType.Find, ErrCode = BCFeeClass.ErrCode + "050" + BCFeeClass.ExpErrCode),
-        TransactionSupport(TransactionMode.NotSupport)
+        TransactionSupport(TransactionMode.NotSupported)
         ]
         public BusinessEntityResult<List<BEFeeClass>> Find(BEFeeClassCondition beCondition) {
             BusinessEntityResult<List<BEFeeClass>> result = new BusinessEntityResult<List<BEFeeClass>>();

@@ -56,7 +56,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <para>Createメソッドのオーバーロードメソッド１。</para>
 		/// </summary>
 		[MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + MethodCode_Create + ExpErrCode)]
-		[TransactionSupport(TransactionMode.Requierd)]
+		[TransactionSupport(TransactionMode.Required)]
 		[OperationLogEntry(OperationLogType.Create, info: Info + "[@Name]を作成")]
 		public BusinessEntityResult<BEFileReceivePattern> Create(BEFileReceivePattern beFileReceivePattern)
 		{
@@ -105,7 +105,7 @@ namespace TORMETO.Acc.BusinessComponent
 		///		</para>
 		/// </summary>
 		[MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_Modify + ExpErrCode)]
-		[TransactionSupport(TransactionMode.Requierd)]
+		[TransactionSupport(TransactionMode.Required)]
 		[OperationLogEntry(OperationLogType.Modify, info : Info + "[@Name]を修正")]
 		public BusinessEntityResult<BEFileReceivePattern> Modify(BEFileReceivePattern beFileReceivePattern)
 		{
@@ -170,7 +170,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <para>Eraseメソッドのオーバーロードメソッド１。</para>
 		/// </summary>
 		[MethodException(ExceptionVerbType.Erase, ErrCode = ErrCode + MethodCode_Erase + ExpErrCode)]
-		[TransactionSupport(TransactionMode.Requierd)]
+		[TransactionSupport(TransactionMode.Required)]
 		[OperationLogEntry(OperationLogType.Delete, info: "" + Info + "[@Name]を削除")]
 		public BusinessResult Erase(BEFileReceivePattern beFileReceivePattern)
 		{
@@ -245,7 +245,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </para>
 		/// </summary>
 		[MethodException(ExceptionVerbType.Get, ErrCode = ErrCode + MethodCode_Get + ExpErrCode)]
-		[TransactionSupport(TransactionMode.Requierd)]
+		[TransactionSupport(TransactionMode.Required)]
 		public BusinessEntityWithLockResult<BEFileReceivePattern> Get(int id, Boolean forUpdate)
 		{
 			BusinessEntityWithLockResult<BEFileReceivePattern> businessResult = new BusinessEntityWithLockResult<BEFileReceivePattern>();
@@ -305,7 +305,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <para>Createメソッドのオーバーロードメソッド１。</para>
 		/// </summary>
 		[MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + MethodCode_Create + ExpErrCode)]
-		[TransactionSupport(TransactionMode.Requierd)]
+		[TransactionSupport(TransactionMode.Required)]
 		private BusinessEntityResult<BEFileReceivePattern> CreateCore(BEFileReceivePattern beFileReceivePattern)
 		{
 			// CreateCore is also reached from Create after Id has been reset, so it never sees a

@@ -48,7 +48,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <para>コピーログ文字列</para>
 		/// </returns>
 		[MethodException(ExceptionVerbType.Other)]
-		[TransactionSupport(TransactionMode.NoTransaction)]
+		[TransactionSupport(TransactionMode.NotSupported)]
 		public BusinessStringResult OnPatternSettingsCopying(BEAppPatternSettingsCopyCondition beCondition)
 		{
 			// Managers are built before the database is switched. A type name that is not a

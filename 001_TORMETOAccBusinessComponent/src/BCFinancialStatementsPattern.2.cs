@@ -18,7 +18,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="bookType">帳票タイプ</param>
         /// <returns>結果</returns>
         [MethodException(ExceptionVerbType.OverrideErrorCode, ErrCode = "BCFSP020900")]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEFinancialStatementsPattern> Modify(OperationType operationType, BEFinancialStatementsHeader beFSHeader, BEFinancialStatementsEditItem beFSEditItem, BookType bookType)
         {
             // Returns the updated header together with the edit items whose rows were inserted,
@@ -230,7 +230,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beFinancialStatementsHeader">更新内容</param>
         /// <returns>結果</returns>
         [MethodException(ExceptionVerbType.OverrideErrorCode, ErrCode = "BCFSP021900")]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEFinancialStatementsHeader> ModifyHeader(BEFinancialStatementsHeader beFinancialStatementsHeader)
         {
             var result = new BusinessEntityResult<BEFinancialStatementsHeader>();

@@ -25,7 +25,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="targetBookTypeList">反映先帳票種類リスト</param>
         /// <returns>BE決算書パターン</returns>
         [MethodException(ExceptionVerbType.Throw, ErrCode = "BCFSP591900")]
-        [TransactionSupport(TransactionMode.RequiredNew)]
+        [TransactionSupport(TransactionMode.RequiresNew)]
         public BusinessEntityResult<BEFinancialStatementsPattern> ReflectPattren(BEFinancialStatementsHeader beTargetHeader, BookType baseBookType, List<BookType> targetBookTypeList)
         {
             BusinessEntityResult<BEFinancialStatementsPattern> result = new BusinessEntityResult<BEFinancialStatementsPattern>();
@@ -407,7 +407,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beFinancialStatementsHeader">BE決算書ヘッダー</param>
         /// <returns>処理結果</returns>
         [MethodException(ExceptionVerbType.Throw, ErrCode = "BCFSP030900")]
-        [TransactionSupport(TransactionMode.RequiredNew)]
+        [TransactionSupport(TransactionMode.RequiresNew)]
         public BusinessResult Erase(BEFinancialStatementsHeader beFinancialStatementsHeader)
         {
             BusinessResult result = new BusinessResult();
@@ -461,7 +461,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCondition">検索条件</param>
         /// <returns>BE決算書ヘッダーリスト</returns>
         [MethodException(ExceptionVerbType.Throw, ErrCode = "BCFSP050900")]
-        [TransactionSupport(TransactionMode.None)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEFinancialStatementsHeader>> Find(BEFinancialStatementsHeaderCondition beCondition)
         {
             BusinessEntityResult<List<BEFinancialStatementsHeader>> result = new BusinessEntityResult<List<BEFinancialStatementsHeader>>();

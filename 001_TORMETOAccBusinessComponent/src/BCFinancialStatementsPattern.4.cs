@@ -186,7 +186,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <param name="beCondition">[決算書条件]を指定します。</param>
     /// <returns>処理結果を保持した[決算書ヘッダー件数]を返却します。</returns>
     [MethodExceptionAttribute(ExceptionVerbType.Find, ErrCode = ErrCode + "070900")]
-    [TransactionSupport(TransactionMode.ReadOnly)]
+    [TransactionSupport(TransactionMode.Supported)]
     public BusinessIntResult GetCount(BEFinancialStatementsHeaderCondition beCondition)
     {
 
@@ -313,7 +313,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// </summary>
     /// <param name="beCondition">[決算書レイアウト条件]を指定します。</param>
     [MethodExceptionAttribute(ExceptionVerbType.Find, ErrCode = ErrCode + "904900")]
-    [TransactionSupport(TransactionMode.ReadOnly)]
+    [TransactionSupport(TransactionMode.Supported)]
     public BusinessEntityResult<List<BEFinancialStatementsLayout>> FindLayout(BEFinancialStatementsLayoutAndEditCondition beCondition)
     {
       BusinessEntityResult<List<BEFinancialStatementsLayout>> result = new BusinessEntityResult<List<BEFinancialStatementsLayout>>();
@@ -339,7 +339,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// </summary>
     /// <param name="beCondition">[決算書レイアウト条件]を指定します。</param>
     [MethodExceptionAttribute(ExceptionVerbType.Find, ErrCode = ErrCode + "905900")]
-    [TransactionSupport(TransactionMode.ReadOnly)]
+    [TransactionSupport(TransactionMode.Supported)]
     BusinessEntityResult<List<BEFinancialStatementsEdit>> IBCFinancialStatementsPatternInternal.FindEdit_Internal(BEFinancialStatementsLayoutAndEditCondition beCondition)
     {
       // No constraint checks run here; the condition goes straight to the data access layer, so
@@ -356,7 +356,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// </summary>
     /// <param name="beCondition">[決算書レイアウト条件]を指定します。</param>
     [MethodExceptionAttribute(ExceptionVerbType.Find, ErrCode = ErrCode + "906900")]
-    [TransactionSupport(TransactionMode.ReadOnly)]
+    [TransactionSupport(TransactionMode.Supported)]
     BusinessEntityResult<List<BEFinancialStatementsNotes>> IBCFinancialStatementsPatternInternal.FindNote_Internal(BEFinancialStatementsLayoutAndEditCondition beCondition)
     {
       BusinessEntityResult<List<BEFinancialStatementsNotes>> result = new BusinessEntityResult<List<BEFinancialStatementsNotes>>();

@@ -55,7 +55,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beRetroactionList">一括更新対象</param>
         /// <br>Note       : 決算書遡及のビジネスロジックを一括更新します。</br>
         /// <br>Date       : 2019/9/4</br>
-        [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_Modify + ExpErrCode), TransactionSupport(TransactionMode.Auto)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_Modify + ExpErrCode), TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEFinancialStatementsRetroaction>> Modify(List<BEFinancialStatementsRetroaction> beRetroactionList)
         {
             BusinessEntityResult<List<BEFinancialStatementsRetroaction>> result = new BusinessEntityResult<List<BEFinancialStatementsRetroaction>>();
@@ -120,7 +120,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="kmkId">勘定科目ID</param>
         /// <br>Note       : 決算書遡及のビジネスロジックを削除します。</br>
         /// <br>Date       : 2019/9/4</br>
-        [MethodException(ExceptionVerbType.Erase, ErrCode = ErrCode + MethodCode_Erase_Internal + ExpErrCode), TransactionSupport(TransactionMode.Auto)]
+        [MethodException(ExceptionVerbType.Erase, ErrCode = ErrCode + MethodCode_Erase_Internal + ExpErrCode), TransactionSupport(TransactionMode.Required)]
         BusinessResult IBCFinancialStatementsRetroactionInternal.Erase_Internal(int kmkId)
         {
 
@@ -164,7 +164,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>BusinessEntityResult</returns>
         /// <br>Note       : 決算書遡及の内部用抽出を行います。</br>
         /// <br>Date       : 2019/9/4</br>  
-        [MethodException(ExceptionVerbType.Find, ErrCode = ErrCode + MethodCode_Find_Internal + ExpErrCode), TransactionSupport(TransactionMode.Requires)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = ErrCode + MethodCode_Find_Internal + ExpErrCode), TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEFinancialStatementsRetroaction>> IBCFinancialStatementsRetroactionInternal.Find_Internal(BEFinancialStatementsRetroactionCondition beCondition)
         {
             BusinessEntityResult<List<BEFinancialStatementsRetroaction>> result = new BusinessEntityResult<List<BEFinancialStatementsRetroaction>>();
@@ -192,7 +192,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>BusinessEntityResult</returns>
         /// <br>Note       : 遡及影響額表を抽出します。</br>
         /// <br>Date       : 2019/9/10</br>
-        [MethodException(ExceptionVerbType.Get, ErrCode = ErrCode + MethodCode_GetRetroactionList + ExpErrCode), TransactionSupport(TransactionMode.Auto)]
+        [MethodException(ExceptionVerbType.Get, ErrCode = ErrCode + MethodCode_GetRetroactionList + ExpErrCode), TransactionSupport(TransactionMode.Required)]
         public BusinessEntityWithLockResult<List<BEFinancialStatementsRetroactionReport>> GetRetroactionList(bool forUpdate)
         {
             BusinessEntityWithLockResult<List<BEFinancialStatementsRetroactionReport>> result = new BusinessEntityWithLockResult<List<BEFinancialStatementsRetroactionReport>>();

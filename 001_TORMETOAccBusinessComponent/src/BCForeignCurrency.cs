@@ -364,7 +364,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>更新された外貨リストを含む結果</returns>
         [
         MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_UpdateAnnual + ExpErrCode),
-        TransactionSupport(TransactionMode.New)
+        TransactionSupport(TransactionMode.Required)
         ]
         BusinessEntityResult<List<BEForeignCurrency>> IBCForeignCurrencyInternal.UpdateAnnual_Internal(List<BEForeignCurrency> beForeignCurrencyList, bool reUpdate, BEComp beComp, List<BEHs> beHsList)
         {

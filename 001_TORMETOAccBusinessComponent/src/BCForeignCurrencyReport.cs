@@ -115,7 +115,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCondition">[in] 勘定の抽出条件</param>
         /// <returns>[out] 外貨集計表（出力対象データ全体）</returns>
         [MethodException(ExceptionVerbType.Calculate, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
-        [TransactionSupport(TransactionMode.None)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEForeignCurrencyReport>> CalculateOutput(BEAccCondition beCondition)
         {
             // Both public entry points first refresh the local master caches for accounts,
@@ -723,7 +723,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 科目・補助をそれぞれ設定して、CalculateOutput() の引数とします。
         /// </remarks>
         [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_FindOutputCandidate + ExpErrCode)]
-        [TransactionSupport(TransactionMode.None)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEOutputCandidate>> FindOutputCandidate(BEAccCondition beCondition,
             BuOutputCondition buOutputCondition, KmkOutputCondition kmkOutputCondition)
         {

@@ -75,7 +75,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>見出し項目作成処理</summary>
         /// <param name="beCondition">BEAccCondition 一覧表条件エンティティ</param>
         /// <returns>実行結果</returns>
-        [TransactionSupport(TransactionMode.None)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         [MethodException(ExceptionVerbType.Post, ErrCode = BCForeignCurrencyReportList.Code + BCForeignCurrencyReportList.MethodCode_CalculateOutput + BCForeignCurrencyReportList.ExpErrCode)]
         public BusinessEntityResult<List<BEForeignCurrencyReportList>> CalculateOutput
             (BEAccCondition beCondition)
@@ -608,7 +608,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// Lists the department and account pairs that would print, sorted by department code and
         /// then account code when more than one account is requested.
         /// </summary>
-        [TransactionSupport(TransactionMode.None)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         [MethodException(ExceptionVerbType.Quote, ErrCode = BCForeignCurrencyReportList.Code + BCForeignCurrencyReportList.MethodCode_FindOutputCandidate + BCForeignCurrencyReportList.ExpErrCode)]
         public BusinessEntityResult<List<BEOutputCandidate>> FindOutputCandidate
             (BEAccCondition beCondition, BuOutputCondition buOutputCondition,

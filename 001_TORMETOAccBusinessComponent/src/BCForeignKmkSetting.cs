@@ -60,7 +60,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="beForeignKmkSettingList">ビジネスエンティティ</param>
 		/// <returns>ビジネスエンティティと、ビジネスロジック上のエラー情報が格納されているビジネスロジック</returns>
 		[MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_Modify + ExpErrCode)]
-		[TransactionSupport(TransactionMode.Requires)]
+		[TransactionSupport(TransactionMode.Required)]
 		[OperationLogEntry(OperationLogType.Modify, "連携科目の設定を修正")]
 		public BusinessEntityResult<List<BEForeignKmkSetting>> Modify(List<BEForeignKmkSetting> beForeignKmkSettingList)
 		{
@@ -136,7 +136,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 		#region 内部ロジック
 		[MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_UpdateAnnual + ExpErrCode)]
-		[TransactionSupport(TransactionMode.Requires)]
+		[TransactionSupport(TransactionMode.Required)]
 		BusinessEntityResult<List<BEForeignKmkSetting>> IBCForeignKmkSettingInternal.UpdateAnnual_Internal(List<BEForeignKmkSetting> beForeignKmkSettingList, bool reUpdate, List<BEKmk> beKmkList)
 		{
 			BusinessEntityResult<List<BEForeignKmkSetting>> ret = new BusinessEntityResult<List<BEForeignKmkSetting>>();

@@ -67,7 +67,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCondition">総勘定の計算条件</param>
         /// <returns>ＩＤリスト取得結果</returns>
         [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.Fatal, ErrCode = MethodCode_FindIdList + ExpErrCode)]
-        [TORMETO.BaseFramework.TransactionSupport(TORMETO.BaseFramework.TransactionMode.Suppress)]
+        [TORMETO.BaseFramework.TransactionSupport(TORMETO.BaseFramework.TransactionMode.NotSupported)]
         public BIGeneralLedgerIdListResult FindIdList(GeneralLedgerFindIdType type, BEAccCondition beCondition)
         {
             AccLog.Start("総勘定集計", "BCGeneralLedger", "FindIdList", "開始");
@@ -218,7 +218,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="isFDReg">FD登録処理の乙仲算出制御フォーマット番号用であればtrue、それ以外ならfalse</param>
         /// <returns>出力結果</returns>
         [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.Error, ErrCode = MethodCode_ReadOutput + ExpErrCode)]
-        [TORMETO.BaseFramework.TransactionSupport(TORMETO.BaseFramework.TransactionMode.Suppress)]
+        [TORMETO.BaseFramework.TransactionSupport(TORMETO.BaseFramework.TransactionMode.NotSupported)]
         public BIGeneralLedgerResult ReadOutput(List<BEGeneralLedgerId> idList, BEGeneralLedgerCalculateCondition condition, bool isFDReg)
         {
             AccLog.Lap("BCGeneralLedger ReadOutput() 開始");
@@ -547,7 +547,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="fcOutputCondition">外貨出力条件</param>
         /// <returns>出力候補リスト</returns>
         [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.Fatal, ErrCode = MethodCode_FindOutputCandidate + ExpErrCode)]
-        [TORMETO.BaseFramework.TransactionSupport(TORMETO.BaseFramework.TransactionMode.Suppress)]
+        [TORMETO.BaseFramework.TransactionSupport(TORMETO.BaseFramework.TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEOutputCandidate>> FindOutputCandidate(GeneralLedgerFindIdType type, BEAccCondition beCondition,
             BuOutputCondition buOutputCondition, KmkOutputCondition kmkOutputCondition, HojoOutputCondition hojoOutputCondition, ForeignCurrencyOutputCondition fcOutputCondition)
         {
@@ -615,7 +615,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="reserveKmkHojoIdList">特殊キー対象の科目・補助科目ＩＤ</param>
         /// <returns>選択された科目・補助科目ＩＤ</returns>
         [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.Fatal, ErrCode = MethodCode_FindNeighbor + ExpErrCode)]
-        [TORMETO.BaseFramework.TransactionSupport(TORMETO.BaseFramework.TransactionMode.Suppress)]
+        [TORMETO.BaseFramework.TransactionSupport(TORMETO.BaseFramework.TransactionMode.NotSupported)]
         public BusinessIntResult FindNeighbor(GeneralLedgerFindIdType type, BEAccCondition condition, bool next, List<int> reserveKmkHojoIdList)
         {
             AccLog.Lap("次科目　BCGeneralLedger FindNeighbor() 開始");

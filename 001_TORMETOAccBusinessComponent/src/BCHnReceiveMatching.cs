@@ -68,7 +68,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="beBEHnReceiveMatchingModifyList">ほのぼのNEXT受入設定</param>
 		/// <returns>ほのぼのNEXT受入設定</returns>
 		[MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_Modify + ExpErrCode)]
-		[TransactionSupport(TransactionMode.Requires)]
+		[TransactionSupport(TransactionMode.Required)]
 		[OperationLogEntry(OperationLogType.Label_DBCreate, "ほのぼのNEXT受入設定を修正")]
 		public BusinessEntityResult<List<BEHnReceiveMatching>> Modify(
 			List<BEHnReceiveMatching> beHnReceiveMatchingCreateList
@@ -208,7 +208,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="forUpdate">ロック取得フラグ(true：更新用にロック取得、false:参照用にロック取得)</param>
 		/// <returns>ほのぼのNEXT受入設定</returns>
 		[MethodException(ExceptionVerbType.Get, ErrCode = ErrCode + MethodCode_Get + ExpErrCode)]
-		[TransactionSupport(TransactionMode.Requires)]
+		[TransactionSupport(TransactionMode.Required)]
 		public BusinessEntityWithLockResult<List<BEHnReceiveMatching>> Get(bool forUpdate)
 		{
 
@@ -276,7 +276,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="idList">項目IDのリスト</param>
 		/// <returns>処理結果</returns>
 		[MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_ModifyEntry + ExpErrCode)]
-		[TransactionSupport(TransactionMode.Requires)]
+		[TransactionSupport(TransactionMode.Required)]
 		AccBusinessResult IBCHnReceiveMatchingInternal.ModifyEntry_Internal(EntryItemType entryItemType, List<int> idList)
 		{
 
@@ -332,7 +332,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		/// <returns>処理結果</returns>
 		[MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_Update8PercentTaxClass + ExpErrCode)]
-		[TransactionSupport(TransactionMode.Requires)]
+		[TransactionSupport(TransactionMode.Required)]
 		AccBusinessResult IBCHnReceiveMatchingInternal.Update8PercentTaxClass_Internal()
 		{
 			// フィールドに抑止コメントを付ける関係上、

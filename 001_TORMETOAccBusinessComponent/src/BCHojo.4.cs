@@ -38,7 +38,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <exception cref="TORMETO.BaseFramework.BusinessComponentException">ConstraintReferenceBy</exception>
         [MethodException(ExceptionVerbType.Introducing, ErrCode = ErrCode + "042900")]
         [OperationLogEntry(OperationLogType.Change, "補助科目[@Code @Name]を[@Section]に変更")]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEHojo> ModifySection(BEHojo beHojo, BEHojoSimple beHojoOrg, bool commonSection)
         {
             BusinessEntityResult<BEHojo> result = new BusinessEntityResult<BEHojo>();
@@ -242,7 +242,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="hojoUnionId">補助科目共通エンティティのID。</param>
         /// <returns>補助科目エンティティのリストを格納したBusinessEntityResultクラスのインスタンス。</returns>
         [MethodException(ExceptionVerbType.Search, ErrCode = ErrCode + "311900")]
-        [TransactionSupport(TransactionMode.NotSupport)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEHojo>> GetCommonHojoList(int hojoUnionId)
         {
             BusinessEntityResult<List<BEHojo>> result = new BusinessEntityResult<List<BEHojo>>();
@@ -275,7 +275,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="hojoUnionId">補助科目共通エンティティのID。</param>
         /// <returns>補助科目エンティティのリストを格納したBusinessEntityResultクラスのインスタンス。</returns>
         [MethodException(ExceptionVerbType.Search, ErrCode = ErrCode + "316900")]
-        [TransactionSupport(TransactionMode.NotSupport)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEHojo>> GetCommonHojoListCahe(int hojoUnionId)
         {
             BusinessEntityResult<List<BEHojo>> result = new BusinessEntityResult<List<BEHojo>>();
@@ -307,7 +307,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="hojoCount">補助科目共通エンティティに該当する補助科目の数</param>
         /// <returns>補助科目エンティティのリストを格納したBusinessEntityResultクラスのインスタンス。</returns>
         [MethodException(ExceptionVerbType.Search, ErrCode = ErrCode + "312900")]
-        [TransactionSupport(TransactionMode.NotSupport)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEHojoSimple>> GetCommonHojoSimpleList(int hojoUnionId, int hojoCount)
         {
             BusinessEntityResult<List<BEHojoSimple>> result = new BusinessEntityResult<List<BEHojoSimple>>();
@@ -342,7 +342,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="hojoCount">補助科目共通エンティティに該当する補助科目の数</param>
         /// <returns>補助科目エンティティのリストを格納したBusinessEntityResultクラスのインスタンス。</returns>
         [MethodException(ExceptionVerbType.Search, ErrCode = ErrCode + "317900")]
-        [TransactionSupport(TransactionMode.NotSupport)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEHojoSimple>> GetCommonHojoSimpleListCache(int hojoUnionId, int hojoCount)
         {
             BusinessEntityResult<List<BEHojoSimple>> result = new BusinessEntityResult<List<BEHojoSimple>>();
@@ -375,7 +375,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="hojoUnionId">補助科目共通エンティティのID。</param>
         /// <returns>補助科目エンティティのリストを格納したBusinessEntityResultクラスのインスタンス。</returns>
         [MethodException(ExceptionVerbType.Search, ErrCode = ErrCode + "314900")]
-        [TransactionSupport(TransactionMode.NotSupport)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEHojo>> GetBankTransferList(int hojoUnionId)
         {
             BusinessEntityResult<List<BEHojo>> result = new BusinessEntityResult<List<BEHojo>>();
@@ -435,7 +435,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <returns>補助科目のテーブルレコード数を示すIntResultクラスのインスタンス</returns>
         [MethodException(ExceptionVerbType.Synchronize, ErrCode = ErrCode + "120900")]
-        [TransactionSupport(TransactionMode.None)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessIntResult SyncCache()
         {
             BusinessIntResult result = new BusinessIntResult();
@@ -449,7 +449,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <returns>共通補助件数を示すIntResultクラスのインスタンス</returns>
         [MethodException(ExceptionVerbType.Retrieve, ErrCode = ErrCode + "322900")]
-        [TransactionSupport(TransactionMode.NotSupport)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessIntResult GetCommonHojoCount()
         {
             return new BusinessIntResult()
@@ -468,7 +468,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="continueInError">エラー発生時の継続処理可否（true = エラー発生時も処理を継続する / false = エラー発生時は処理を継続しない）</param>
         /// <returns>処理対象として渡された補助科目エンティティのリストを格納したBEHojoResultListクラスのインスタンス</returns>
         [MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + "601900")]
-        [TransactionSupport(TransactionMode.None)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BEHojoResultList BatchCreate(List<BEHojo> beHojoList, bool continueInError)
         {
             // Each item is created through a new BCHojo instance, not through this one.

@@ -36,7 +36,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <para>出力対象のデータを抽出・加工して返します。</para>
 		/// </remarks>
 		[MethodException(ExceptionVerbType.Source, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
-		[TransactionSupport(TransactionMode.NonSupported)]
+		[TransactionSupport(TransactionMode.NotSupported)]
 		public BusinessEntityResult<List<BEHojoZanReport>> CalculateOutput(BEAccCondition beCondition)
 		{
 			var targetResult = new BusinessEntityResult<List<BEHojoZanReport>>();
@@ -143,7 +143,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="kmkOutputCondition"></param>
 		/// <returns></returns>
 		[MethodException(ExceptionVerbType.ConvertedProcessException, ErrCode = MethodCode_FindOutputCandidate + ExpErrCode)]
-		[TransactionSupport(TransactionMode.NonSupported)]
+		[TransactionSupport(TransactionMode.NotSupported)]
 		public BusinessEntityResult<List<BEOutputCandidate>> FindOutputCandidate(BEAccCondition beCondition, BuOutputCondition buOutputCondition, KmkOutputCondition kmkOutputCondition)
 		{
 			var targetResult = new BusinessEntityResult<List<BEOutputCandidate>>();

@@ -65,7 +65,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <exception cref="Exception"></exception>
 		[
 		MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_Create + ExpErrCode),
-		TransactionSupport(TransactionMode.Requires), 
+		TransactionSupport(TransactionMode.Required), 
 		OperationLogEntry(OperationLogType.CreateMaster, "本社・支社情報[@PartnerCode @Comment]を作成")
 		]
 		public BusinessEntityResult<BEHs> Create(BEHs beHs)
@@ -131,7 +131,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <exception cref="Exception"></exception>
 		[
 		MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode),
-		TransactionSupport(TransactionMode.Requires), 
+		TransactionSupport(TransactionMode.Required), 
 		OperationLogEntry(OperationLogType.ModifyMaster, "本社・支社情報[@PartnerCode @Comment]を修正")
 		]
 		public BusinessEntityResult<BEHs> Modify(BEHs beHs)
@@ -196,7 +196,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <exception cref="Exception"></exception>
 		[
 		MethodException(ExceptionVerbType.Erase, ErrCode = MethodCode_Erase + ExpErrCode),
-		TransactionSupport(TransactionMode.Requires), 
+		TransactionSupport(TransactionMode.Required), 
 		OperationLogEntry(OperationLogType.DeleteMaster, "本社・支社情報[@PartnerCode @Comment]を削除")
 		]
 		public BusinessResult Erase(BEHs beHs)
@@ -397,7 +397,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>エンティティ（check: Empty, BusinessStatus）</returns>
 		[
 		MethodException(ExceptionVerbType.Get, ErrCode = MethodCode_Get + ExpErrCode),
-		TransactionSupport(TransactionMode.Requires)
+		TransactionSupport(TransactionMode.Required)
 		]
 		public BusinessEntityWithLockResult<BEHs> Get(int id, bool forUpdate)
 		{
@@ -472,7 +472,7 @@ namespace TORMETO.Acc.BusinessComponent
 		[
 		MethodException(ExceptionVerbType.ChangeCode, ErrCode = MethodCode_ChangeCode + ExpErrCode),
 		OperationLogEntry(OperationLogType.ChangeCodeMaster, "本社・支社情報[@OldPartnerCode @OldComment]を[@PartnerCode]にコード変更"), 
-		TransactionSupport(TransactionMode.Requires)
+		TransactionSupport(TransactionMode.Required)
 		]
 		public BusinessEntityResult<BEHs> ChangeCode(BEHs beHs)
 		{
@@ -583,7 +583,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>エンティティ（check: BusinessStatus）</returns>
 		[
 		MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_ModifyOutputTimeCount + ExpErrCode),
-		TransactionSupport(TransactionMode.Requires)
+		TransactionSupport(TransactionMode.Required)
 		]
 		public BusinessEntityResult<BEHs> ModifyOutputTimeCount(BEHs beHs)
 		{
@@ -637,7 +637,7 @@ namespace TORMETO.Acc.BusinessComponent
 		[
 		MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_PrepareHsIntroduction + ExpErrCode),
 		OperationLogEntry(OperationLogType.Introduction, "[@PartnerCode @Commentの導入時確定]を実行"), 
-		TransactionSupport(TransactionMode.Requires)
+		TransactionSupport(TransactionMode.Required)
 		]
 		public BusinessEntityResult<BEHs> PrepareHsIntroduction(BEHs beHs)
 		{
@@ -725,7 +725,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>業務状態</returns>
 		[
 		MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_BatchCreate + ExpErrCode),
-		TransactionSupport(TransactionMode.Requires)
+		TransactionSupport(TransactionMode.Required)
 		]
 		public BusinessEntityResult<List<BEHs>> BatchCreate(List<BEHs> beHsList)
 		{
@@ -787,7 +787,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <exception cref="Exception"></exception>
         [
         MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_UpdateAnnual + ExpErrCode),
-        TransactionSupport(TransactionMode.Requires)
+        TransactionSupport(TransactionMode.Required)
         ]
         BusinessEntityResult<List<BEHs>> IBCHsInternal.UpdateAnnual_Internal(List<BEHs> beHsList)
         {

@@ -58,7 +58,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beHsJournalHeaderLinkInfo">作成する分散データ伝票リンク情報</param>
         /// <returns>作成された分散データ伝票リンク情報</returns>
         [MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + MethodCode_Create + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(OperationLogType.Create, "分散データ伝票リンク情報を作成")]
         public BusinessEntityResult<BEHsJournalHeaderLinkInfo> Create(BEHsJournalHeaderLinkInfo beHsJournalHeaderLinkInfo)
         {
@@ -162,7 +162,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCondition">分散データ伝票リンク情報抽出条件</param>
         /// <returns>分散データ伝票リンク情報。</returns>
         [MethodException(ExceptionVerbType.Find, ErrCode = ErrCode + MethodCode_Find + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Suppress)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEHsJournalHeaderLinkInfo>> Find(BEHsJournalHeaderLinkInfoCondition beCondition)
         {
             #region メソッドコンテクストの作成
@@ -215,7 +215,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="hsId">本社支社ID（SubBook側）</param>
         [MethodException(ExceptionVerbType.Copy, ErrCode = ErrCode + MethodCode_ModifyEntry_Internal + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Suppress)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         AccBusinessResult IBCHsJournalHeaderLinkInfoInternal.ModifyEntry_Internal(int hsId)
         {
             #region メソッドコンテクストの作成
@@ -281,7 +281,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="hsId">本社支社Id</param>
         /// <param name="rePrepare">伝票を読み直し</param>
         [MethodException(ExceptionVerbType.Copy, ErrCode = ErrCode + MethodCode_PrepareHsIntroduction_Internal + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Suppress)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         BusinessEntityResult<List<BEHsJournalHeaderLinkInfo>> IBCHsJournalHeaderLinkInfoInternal.PrepareHsIntroduction_Internal(int hsId, bool rePrepare)
         {
             #region メソッドコンテクストの作成
@@ -388,7 +388,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beHsJournalHeaderLinkInfoList">分散データ伝票リンク情報のリスト</param>
         /// <returns>作成された分散データ伝票リンク情報のリスト</returns>
         [MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + MethodCode_BatchCreate + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEHsJournalHeaderLinkInfo>> BatchCreate(List<BEHsJournalHeaderLinkInfo> beHsJournalHeaderLinkInfoList)
         {
             #region メソッドコンテクストの作成

@@ -41,7 +41,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// 仕訳を検索します。
         /// </summary>
         [MethodException(ErrorVerb.BCFind, ErrCode = MethodCode_Find + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<BEJournal>> Find(BEInputSlipCondition beInputSlipCondition, bool requiredSelectJournalHeaderId, JournalMasterContainer journalMasterContainer) {
             return ((IBCJournalInternal)this).Find_Internal(beInputSlipCondition, requiredSelectJournalHeaderId, journalMasterContainer);
         }
@@ -50,7 +50,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// 仕訳を検索します（帳簿用）。
         /// </summary>
         [MethodException(ErrorVerb.BCFind, ErrCode = MethodCode_Find + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<BEJournal>> FindTyobo(BEInputSlipCondition beInputSlipCondition, bool requiredSelectJournalHeaderId, JournalMasterContainer journalMasterContainer) {
             return ((IBCJournalInternal)this).FindTyobo_Internal(beInputSlipCondition, requiredSelectJournalHeaderId, journalMasterContainer);
         }

@@ -350,7 +350,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// <param name="beforeLocked">排他済みかどうか</param>
         /// <returns>作成処理の処理結果</returns>
         [MethodException(ErrorVerb.BCInternalCreate, ErrCode = MethodCode_Create + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         [OperationLogEntry(OperationLogType.BCInternalCreate, "伝票[@Date @Number]@Reserveを作成", ForceTarget = true)]
         BusinessEntityResult<BEJournal> IBCJournalInternal.CreateInSupportTransaction_Internal(BEJournal beJournal, bool outputLog, JournalMasterContainer journalMasterContainer, JournalLogInfo journalLogInfo, bool isNewRecord, bool beforeLocked) {
             // Bundles the loose flags into a JournalCreateCondition. Both overloads then share one
@@ -359,7 +359,7 @@ namespace TORMETO.Acc.BusinessComponent {
         }
 
         [MethodException(ErrorVerb.BCInternalCreate, ErrCode = MethodCode_Create + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         [OperationLogEntry(OperationLogType.BCInternalCreate, "伝票[@Date @Number]@Reserveを作成", ForceTarget = true)]
         BusinessEntityResult<BEJournal> IBCJournalInternal.CreateInSupportTransaction_Internal(BEJournal beJournal, JournalMasterContainer journalMasterContainer, JournalCreateCondition journalCreateCondition) {
 
@@ -427,7 +427,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// <param name="beforeLocked">排他済みかどうか</param>
         /// <returns>修正処理の処理結果</returns>
         [MethodException(ErrorVerb.BCInternalModify, ErrCode = MethodCode_Modify + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         BusinessEntityResult<BEJournal> IBCJournalInternal.ModifyTransactionSupported_Internal(BEJournal beJournal, JournalMasterContainer journalMasterContainer, JournalLogInfo journalLogInfo, bool beforeLocked) {
 
             // Modify is done as erase-then-create. The corrected journal is a new row with a new
@@ -502,7 +502,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// <param name="beforeLocked">排他済みかどうか</param>
         /// <returns>仕訳の削除処理の処理結果</returns>
         [MethodException(ErrorVerb.BCInternalErase, ErrCode = MethodCode_Erase + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         [OperationLogEntry(OperationLogType.BCInternalErase, "伝票[@Date @Number]を削除", ForceTarget = true)]
         BusinessResult IBCJournalInternal.Erase_Internal(BEJournal beJournal, bool outputLog, JournalMasterContainer journalMasterContainer, bool beforeLocked) {
 
@@ -564,7 +564,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// <param name="journalMasterContainer">マスタコンテナ</param>
         /// <returns>検索処理の処理結果</returns>
         [MethodException(ErrorVerb.BCInternalFind, ErrCode = MethodCode_Find + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         BusinessEntityResult<List<BEJournal>> IBCJournalInternal.Find_Internal(BEInputSlipCondition beInputSlipCondition, bool requiredSelectJournalHeaderId, JournalMasterContainer journalMasterContainer) {
             // true runs two stages: first search header IDs by the condition, then load full
             // journals. false loads directly from the IDs already in the condition.
@@ -583,7 +583,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// <param name="journalMasterContainer">マスタコンテナ</param>
         /// <returns>検索処理の処理結果</returns>
         [MethodException(ErrorVerb.BCInternalFind, ErrCode = MethodCode_Find + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         BusinessEntityResult<List<BEJournal>> IBCJournalInternal.FindTyobo_Internal(BEInputSlipCondition beInputSlipCondition, bool requiredSelectJournalHeaderId, JournalMasterContainer journalMasterContainer) {
             if (requiredSelectJournalHeaderId) {
                 return FindIndirectSelect(beInputSlipCondition, new BCJournalMethodContextJournalFindTyobo(new BusinessEntityResult<List<BEJournal>>(), journalMasterContainer));
@@ -732,7 +732,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// <param name="beCondition">外貨情報件数取得用条件</param>
         /// <returns>外貨情報件数</returns>
         [MethodException(ErrorVerb.BCInternalFind, ErrCode = MethodCode_GetCount + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         public TORMETO.BaseFramework.BusinessIntResult GetCountFCInfo(TORMETO.Acc.BusinessEntity.BEInputSlipFCInfoCondition beCondition) {
 
             BusinessIntResult result = new BusinessIntResult();
@@ -752,7 +752,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// </summary>
         /// <returns>取得したデータの件数</returns>
         [MethodException(ErrorVerb.BCInternalFind, ErrCode = MethodCode_GetHeaderCount + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<EntityDataCount> GetDataCount() {
             BusinessEntityResult<EntityDataCount> result = new BusinessEntityResult<EntityDataCount>();
             result.Target = DAFactory.Instance.CreateDAJournal().SelectDataCount();
@@ -764,7 +764,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// </summary>
         /// <returns>仕訳がなくケースの削除データの件数</returns>
         [MethodException(ErrorVerb.BCInternalFind, ErrCode = MethodCode_GetDeletedDataCount + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<EntityDataCount> GetDeletedDataCount() {
             BusinessEntityResult<EntityDataCount> result = new BusinessEntityResult<EntityDataCount>();
             result.Target = DAFactory.Instance.CreateDAJournal().SelectDeletedDataCount();
@@ -776,7 +776,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// </summary>
         /// <returns>最終起票日付</returns>
         [MethodException(ErrorVerb.BCInternalGet, ErrCode = MethodCode_GetLastJournalDate + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         public BusinessIntResult GetLastJournalDate() {
             BusinessIntResult result = new BusinessIntResult();
             result.BusinessValue = DAFactory.Instance.CreateDAJournal().GetLastJournalDate();
@@ -788,7 +788,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// </summary>
         /// <returns>起票プログラム情報</returns>
         [MethodException(ErrorVerb.BCInternalGet, ErrCode = MethodCode_GetInputModuleName + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<string>> GetInputModuleName() {
             BusinessEntityResult<List<string>> result = new BusinessEntityResult<List<string>>();
             result.Target = new List<string>();
@@ -801,7 +801,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// </summary>
         /// <returns>伝票で使用されている承認レベルの最大値</returns>
         [MethodException(ErrorVerb.BCInternalGet, ErrCode = MethodCode_GetHighestApprovalLevel + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<BEJournalApprovalLevel> GetHighestApprovalLevel() {
             BusinessEntityResult<BEJournalApprovalLevel> result = new BusinessEntityResult<BEJournalApprovalLevel>();
             result.Target = DAFactory.Instance.CreateDAJournal().GetHighestApprovalLevel();
@@ -1006,7 +1006,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// <param name="journalMasterContainer">マスタコンテナ</param>
         /// <param name="journalCreateCondition">仕訳データ作成条件</param>
         [MethodException(ErrorVerb.BCInternalCreate, ErrCode = MethodCode_BatchCreate + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionRequiredAlways)]
+        [TransactionSupport(TransactionMode.RequiresNew)]
         BusinessEntityResult<BEJournal> IBCJournalInternal.CreateInNewTransaction_Internal(BEJournal beJournal, JournalMasterContainer journalMasterContainer, JournalCreateCondition journalCreateCondition) {
             // Same steps as the supported-transaction create. TransactionRequiredAlways gives each
             // call its own transaction, so one failing item of a batch does not undo the others.
@@ -1058,7 +1058,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// <param name="journalMasterContainer">マスタコンテナ</param>
         /// <param name="journalLogInfo">ログ用追加情報</param>
         [MethodException(ErrorVerb.BCInternalCreate, ErrCode = MethodCode_BatchModify + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionRequiredAlways)]
+        [TransactionSupport(TransactionMode.RequiresNew)]
         BusinessEntityResult<BEJournal> IBCJournalInternal.ModifyTransactionNew_Internal(BEJournal beJournal, JournalMasterContainer journalMasterContainer, JournalLogInfo journalLogInfo) {
             // beforeLocked is always false here, because a new transaction cannot reuse a caller's
             // lock.
@@ -1072,7 +1072,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// <param name="outputLog">ログ出力フラグ</param>
         /// <param name="journalMasterContainer">マスタコンテナ</param>
         [MethodException(ErrorVerb.BCInternalCreate, ErrCode = MethodCode_BatchErase + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionRequiredAlways)]
+        [TransactionSupport(TransactionMode.RequiresNew)]
         BusinessResult IBCJournalInternal.EraseTransactionNew_Internal(BEJournal beJournal, bool outputLog, JournalMasterContainer journalMasterContainer) {
             return BCFactory.Instance.CreateBCJournalInternal().Erase_Internal(beJournal, outputLog, journalMasterContainer, false);
         }
@@ -1087,7 +1087,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// <param name="transferState">銀行振込転送区分</param>
         /// <returns>銀行振込転送状態更新処理の処理結果</returns>
         [MethodException(ErrorVerb.BCInternalModify, ErrCode = MethodCode_UpdateBankTransferState + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionRequiredAlways)]
+        [TransactionSupport(TransactionMode.RequiresNew)]
         public BusinessResult UpdateBankTransferState(List<int> journalHeaderIdList, List<int> journalDataIdList, List<int> previousAreaJournalHeaderIdList, List<int> previousAreaJournalDataIdList, BankTransferState transferState) {
 
             BusinessResult result = new BusinessResult();
@@ -1171,7 +1171,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// </summary>
         /// <returns>仕訳作成担当者IDリスト</returns>
         [MethodException(ErrorVerb.BCInternalGet, ErrCode = MethodCode_GetInputUserList + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         public BusinessResult<List<int>> GetInputUserList() {
             BusinessResult<List<int>> result = new BusinessResult<List<int>>();
             result.BusinessValue = new List<int>();
@@ -1183,7 +1183,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// </summary>
         /// <returns>伝票承認担当者IDリスト</returns>
         [MethodException(ErrorVerb.BCInternalGet, ErrCode = MethodCode_GetApprovalUserListList + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         public BusinessResult<List<int>> GetApprovalUserListList() {
             BusinessResult<List<int>> result = new BusinessResult<List<int>>();
             result.BusinessValue = new List<int>();
@@ -1229,7 +1229,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// </summary>
         /// <returns>前年度からの起票プログラム情報</returns>
         [MethodException(ErrorVerb.BCInternalGet, ErrCode = MethodCode_GetPreviousInputModuleName + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<string>> GetPreviousInputModuleName() {
             BusinessEntityResult<List<string>> result = new BusinessEntityResult<List<string>>();
             var methodContext = new BCJournalMethodContextGetPreviousInputModuleName(result);
@@ -1244,7 +1244,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// </summary>
         /// <returns>前年度からの仕訳作成担当者IDリスト</returns>
         [MethodException(ErrorVerb.BCInternalGet, ErrCode = MethodCode_GetPreviousInputUserList + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         public BusinessResult<List<int>> GetPreviousInputUserList() {
             BusinessResult<List<int>> result = new BusinessResult<List<int>>();
             var methodContext = new BCJournalMethodContextGetPreviousInputUserList(result);
@@ -1259,7 +1259,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// </summary>
         /// <returns>前年度からの伝票承認担当者IDリスト</returns>
         [MethodException(ErrorVerb.BCInternalGet, ErrCode = MethodCode_GetPreviousApprovalUserList + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         public BusinessResult<List<int>> GetPreviousApprovalUserList() {
             BusinessResult<List<int>> result = new BusinessResult<List<int>>();
             var methodContext = new BCJournalMethodContextGetPreviousApprovalUserList(result);
@@ -1447,7 +1447,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// <param name="beInputSlipCondition">仕訳検索用条件</param>
         /// <returns>正常終了時：インスタンスを設定したビジネスエンティティ コレクション</returns>
         [MethodException(ErrorVerb.BCFind, ErrCode = MethodCode_Find + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<BEInputSlip>> Find(BEInputSlipCondition beInputSlipCondition) {
 
             BusinessEntityResult<List<BEInputSlip>> result = new BusinessEntityResult<List<BEInputSlip>>();
@@ -1492,7 +1492,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// <param name="beSlipRowCondition">仕訳検索用条件</param>
         /// <returns>BC仕訳行</returns>
         [MethodException(ErrorVerb.BCFind, ErrCode = MethodCode_Find + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<BESlipRow>> FindSlipRowConsiderUnspecifiedHojo(BESlipRowCondition beSlipRowCondition) {
 
             BusinessEntityResult<List<BESlipRow>> result = new BusinessEntityResult<List<BESlipRow>>();
@@ -1535,7 +1535,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// <param name="beSlipRowCondition">仕訳検索用条件</param>
         /// <returns>BC仕訳列</returns>
         [MethodException(ErrorVerb.BCFind, ErrCode = MethodCode_Find + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<BESlipRow>> FindSlipRow(BESlipRowCondition beSlipRowCondition) {
 
             BusinessEntityResult<List<BESlipRow>> result = new BusinessEntityResult<List<BESlipRow>>();
@@ -1605,7 +1605,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// <param name="beInputSlipCondition">仕訳検索用条件</param>
         /// <returns>正常終了時：インスタンスを設定したビジネスエンティティ コレクション</returns>
         [MethodException(ErrorVerb.BCFind, ErrCode = MethodCode_FindPrevious + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<BEInputSlip>> FindPrevious(BEInputSlipCondition beInputSlipCondition) {
 
             BusinessEntityResult<List<BEInputSlip>> result = new BusinessEntityResult<List<BEInputSlip>>();
@@ -1669,7 +1669,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// <param name="beCondition">仕訳検索用条件</param>
         /// <returns>正常終了時：インスタンスを設定したビジネスエンティティ コレクション</returns>
         [MethodException(ErrorVerb.BCFind, ErrCode = MethodCode_FindNeighbor + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<BEInputSlip> FindNeighbor(BEInputSlipCondition beCondition) {
 
             BusinessEntityResult<BEInputSlip> result = new BusinessEntityResult<BEInputSlip>();
@@ -1735,7 +1735,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// <param name="beCondition">仕訳ヘッダ検索用条件</param>
         /// <returns>正常終了時：BC仕訳ヘッダのビジネスエンティティ コレクション<br />処理対象となったデータがない場合は、件数0で正常終了します。</returns>
         [MethodException(ErrorVerb.BCFind, ErrCode = MethodCode_FindHeader + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<BEInputSlipHeader>> FindHeader(BEInputSlipCondition beCondition) {
 
             BusinessEntityResult<List<BEInputSlipHeader>> result = new BusinessEntityResult<List<BEInputSlipHeader>>();
@@ -1791,7 +1791,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// <param name="beCondition">仕訳検索用条件</param>
         /// <returns>正常終了時：仕訳検索結果のビジネスエンティティ コレクション</returns>
         [MethodException(ErrorVerb.BCFind, ErrCode = MethodCode_FindHeader + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<BEJournalSearchResult>> Find_Trade(BEInputSlipCondition beCondition) {
 
             BusinessEntityResult<List<BEJournalSearchResult>> result = new BusinessEntityResult<List<BEJournalSearchResult>>();
@@ -1825,7 +1825,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// <param name="beCondition">仕訳検索用条件</param>
         /// <returns>正常終了時：仕訳検索結果のビジネスエンティティ コレクション</returns>
         [MethodException(ErrorVerb.BCFind, ErrCode = MethodCode_FindHeader + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<BEJournalSearchResult>> Find_Allocation(BEInputSlipCondition beCondition) {
 
             BusinessEntityResult<List<BEJournalSearchResult>> result = new BusinessEntityResult<List<BEJournalSearchResult>>();
@@ -1858,7 +1858,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// <param name="beCondition">仕訳検索用条件</param>
         /// <returns>正常終了時：仕訳IDリストと残高情報</returns>
         [MethodException(ErrorVerb.BCFind, ErrCode = MethodCode_FindIdList + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<BIJournalIdListResult> FindIdList(BEInputSlipCondition beCondition) {
 
             BusinessEntityResult<BIJournalIdListResult> result = new BusinessEntityResult<BIJournalIdListResult>();
@@ -1911,7 +1911,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// <param name="buId">部門ID</param>
         /// <returns>正常終了時：伝票のビジネスエンティティ コレクション</returns>
         [MethodException(ErrorVerb.BCFind, ErrCode = MethodCode_FindHeader + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<BEInputSlip>> Find_Tyobo(List<int> idList, int kmkId, int hojoId, int buId) {
 
             BusinessEntityResult<List<BEInputSlip>> result = new BusinessEntityResult<List<BEInputSlip>>();
@@ -1947,7 +1947,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// <param name="beCondition">仕訳検索用条件</param>
         /// <returns>正常終了時：インスタンスを設定したビジネスエンティティ</returns>
         [MethodException(ErrorVerb.BCFind, ErrCode = MethodCode_FindPreviousNeighbor + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<BEInputSlip> FindPreviousNeighbor(BEInputSlipCondition beCondition) {
 
             BusinessEntityResult<BEInputSlip> result = new BusinessEntityResult<BEInputSlip>();
@@ -2053,7 +2053,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// <param name="id">仕訳ヘッダID</param>
         /// <returns>正常終了時：インスタンスを設定したビジネスエンティティ</returns>
         [MethodException(ErrorVerb.BCGet, ErrCode = MethodCode_GetPrevious + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<BEInputSlip> GetPrevious(int id) {
 
             BusinessEntityResult<BEInputSlip> result = new BusinessEntityResult<BEInputSlip>();
@@ -2103,7 +2103,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// <param name="beCondition">仕訳ヘッダ検索用条件</param>
         /// <returns>正常終了時：BC仕訳ヘッダのビジネスエンティティ コレクション<br />処理対象となったデータがない場合は、件数0で正常終了します。</returns>
         [MethodException(ErrorVerb.BCInternalFind, ErrCode = MethodCode_FindHeaderOriginal + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         BusinessEntityResult<List<BEJournalHeader>> IBCJournalInternal.FindHeaderOriginal_Internal(BEJournalHeaderCondition beCondition) {
 
             BusinessEntityResult<List<BEJournalHeader>> result = new BusinessEntityResult<List<BEJournalHeader>>();
@@ -2132,7 +2132,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// </summary>
         /// <returns>正常終了時：使用されている科目IDのリスト</returns>
         [MethodException(ErrorVerb.BCInternalGet, ErrCode = MethodCode_GetUsedKmkList + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         BusinessEntityResult<List<int>> IBCJournalInternal.GetUsedKmkList_Internal() {
             //結果格納用
             BusinessEntityResult<List<int>> result = new BusinessEntityResult<List<int>>();
@@ -2150,7 +2150,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// </summary>
         /// <returns>含まれているか：true</returns>
         [MethodException(ErrorVerb.BCInternalFind, ErrCode = MethodCode_ContainsCRKmk + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         BusinessBoolResult IBCJournalInternal.ContainsCRKmk_Internal() {
             //結果格納用
             BusinessBoolResult result = new BusinessBoolResult();
@@ -2164,7 +2164,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// <param name="areaUserId">判別したいユーザーID</param>
         /// <returns>含まれているか：true</returns>
         [MethodException(ErrorVerb.BCInternalFind, ErrCode = MethodCode_ContainsAreaUser + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         BusinessBoolResult IBCJournalInternal.ContainsAreaUser_Internal(int areaUserId) {
             //結果格納用
             BusinessBoolResult result = new BusinessBoolResult();
@@ -2183,7 +2183,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// <param name="buId">部門ID</param>
         /// <returns>出納帳形式のリスト</returns>
         [MethodException(ErrorVerb.BCInternalFind, ErrCode = MethodCode_FindHeader + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<BEInputSlipForBooks>> FindForBooks(List<int> idList, int kmkId, int hojoId, int buId) {
             BusinessEntityResult<List<BEInputSlipForBooks>> result = new BusinessEntityResult<List<BEInputSlipForBooks>>();
 
@@ -2359,7 +2359,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// <param name="beInputSlipList">システム連動の場合はシステム連動文抜けで仕訳を作成するので呼び出し元で仕訳作成可能かどうかの制約判定をすませています。</param>
         /// <returns>処理結果</returns>
         [MethodException(ErrorVerb.BCInternalCreate, ErrCode = MethodCode_CreateHsJournal + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         public BEInputSlipResultList CreateHsJournal(List<BEInputSlip> beInputSlipList) {
 
             BEInputSlipResultList resultList = new BEInputSlipResultList();
@@ -2658,7 +2658,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// <param name="beCondition">仕訳ヘッダ検索用条件</param>
         /// <returns>試算表摘要一覧,処理結果</returns>
         [MethodException(ErrorVerb.BCInternalFind, ErrCode = MethodCode_Find + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionSupported)]
+        [TransactionSupport(TransactionMode.Supported)]
         BusinessEntityResult<List<BEJournalHeader>> IBCJournalInternal.FindHeader_Internal(BEJournalHeaderCondition beCondition) {
 
             // 結果格納用

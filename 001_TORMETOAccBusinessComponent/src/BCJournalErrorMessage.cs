@@ -74,7 +74,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 制約・前提条件エラー
         /// </exception>
         [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_Create + BCJournalErrorMessage.ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(OperationLogType.Create, "伝票エラーメッセージ[@Code @Name]を作成")]
         public BusinessEntityResult<BEJournalErrorMessage> Create(BEJournalErrorMessage beJournalErrorMessage)
         {
@@ -102,7 +102,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 制約・前提条件エラー
         /// </exception>
         [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(OperationLogType.Modify, "伝票エラーメッセージ[@Code @Name]を修正")]
         public BusinessEntityResult<BEJournalErrorMessage> Modify(BEJournalErrorMessage beJournalErrorMessage)
         {
@@ -210,7 +210,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 制約・前提条件エラー
         /// </exception>
         [MethodException(ExceptionVerbType.Erase, ErrCode = MethodCode_Erase + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(OperationLogType.Erase, "伝票エラーメッセージ[@Code @Name]を削除")]
         public BusinessResult Erase(BEJournalErrorMessage beJournalErrorMessage)
         {
@@ -300,7 +300,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 制約・前提条件エラー
         /// </exception>
         [MethodException(ExceptionVerbType.Get, ErrCode = MethodCode_Get + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityWithLockResult<BEJournalErrorMessage> Get(int id, bool forUpdate)
         {
             BusinessEntityWithLockResult<BEJournalErrorMessage> result = new BusinessEntityWithLockResult<BEJournalErrorMessage>();
@@ -381,7 +381,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </exception>
         [MethodException(ExceptionVerbType.ChangeCode, ErrCode = MethodCode_ChangeCode + ExpErrCode)]
         [OperationLogEntry(OperationLogType.ChangeCode, "伝票エラーメッセージ[@OldCode @OldName]を[@Code]にコード変更")]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEJournalErrorMessage> ChangeCode(BEJournalErrorMessage beJournalErrorMessage)
         {
             BusinessEntityResult<BEJournalErrorMessage> result = new BusinessEntityResult<BEJournalErrorMessage>();
@@ -523,7 +523,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 制約・前提条件エラー
         /// </exception>
         [MethodException(ExceptionVerbType.Erase, ErrCode = MethodCode_BatchErase_Internal + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessResult IBCJournalErrorMessageInternal.BatchErase_Internal()
         {
             BusinessResult result = new BusinessResult();
@@ -556,7 +556,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 制約・前提条件エラー
         /// </exception>
         [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_Create + BCJournalErrorMessage.ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         private BusinessEntityResult<BEJournalErrorMessage> CreateCore(BEJournalErrorMessage beJournalErrorMessage, bool isWrapper)
         {
             BusinessEntityResult<BEJournalErrorMessage> result = new BusinessEntityResult<BEJournalErrorMessage>();
@@ -760,7 +760,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </para>
         /// </exception>
         [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_BatchCreate + BCJournalErrorMessage.ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEJournalErrorMessage>> BatchCreate(List<BEJournalErrorMessage> beJournalErrorMessageList)
         {
             BusinessEntityResult<List<BEJournalErrorMessage>> result = new BusinessEntityResult<List<BEJournalErrorMessage>>();
@@ -943,7 +943,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 制約・前提条件エラー
         /// </exception>
         [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_UpdateAnnual + BCJournalErrorMessage.ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEJournalErrorMessage>> IBCJournalErrorMessageInternal.UpdateAnnual_Internal(List<BEKmk> beKmkList, List<BEJournalErrorMessage> beJournalErrorMessageList, bool reUpdate)
         {
             BusinessEntityResult<List<BEJournalErrorMessage>> result = new BusinessEntityResult<List<BEJournalErrorMessage>>();

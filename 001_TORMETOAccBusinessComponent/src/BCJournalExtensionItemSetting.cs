@@ -35,7 +35,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="journalExtensionItemSettingList"></param>
         /// <returns></returns>
         [MethodException(ExceptionVerbType.UpdateCollection, ErrCode = ErrCode + "020" + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(OperationLogType.W, "伝票拡張項目を修正")]
         public BusinessEntityResult<List<BEJournalExtensionItemSetting>> Modify(List<BEJournalExtensionItemSetting> journalExtensionItemSettingList)
         {
@@ -91,7 +91,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="forUpdate"></param>
         /// <returns></returns>
         [MethodException(ExceptionVerbType.RetrieveCollection, ErrCode = ErrCode + "060" + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityWithLockResult<List<BEJournalExtensionItemSetting>> Get(bool forUpdate)
         {
             var result = new BusinessEntityWithLockResult<List<BEJournalExtensionItemSetting>>();

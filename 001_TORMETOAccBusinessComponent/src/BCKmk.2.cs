@@ -23,7 +23,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <para>Status : 処理結果</para>
         /// <para>ErrorCode : 制約違反エラーコード</para>
         /// <para>ErrorMessage : 制約違反エラーメッセージ、またはエラーメッセージ</para></returns>
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(OperationLogType.Delete, "勘定科目[@Code @Name]を削除")]
         [MethodException(ExceptionVerbType.ReadWriteMethod, ErrCode = "BCKMK030900")]
         public BusinessResult Erase(BEKmk beKmk)

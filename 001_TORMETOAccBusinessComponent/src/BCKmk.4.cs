@@ -31,7 +31,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="fillZero">ゼロフィルするかどうかを指定します。</param>
         /// <param name="underDigits">内部補修桁数を指定します。</param>
         [MethodException(VerbType = ExceptionVerbType.Update, ErrCode = ErrCode + "611900")]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessResult InitializeCode(int codeLength, bool fillZero, int underDigits)
         {
             BusinessResult result = new BusinessResult();
@@ -121,7 +121,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="codeLength">科目コードの長さ。</param>
         [MethodException(VerbType = ExceptionVerbType.Update, ErrCode = ErrCode + "612900")]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessResult IBCKmkInternal.AdjustCodeLength_Internal(int codeLength)
         {
             BusinessResult result = new BusinessResult();
@@ -347,7 +347,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </remarks>
         /// <returns>一括作成結果ビジネスエンティティ。</returns>
         [MethodException(VerbType = ExceptionVerbType.Insert, ErrCode = ErrCode + "601900")]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEKmk>> IBCKmkInternal.BatchCreate_Internal(BEComp beComp, List<BEKmk> beKmkList)
         {
             BusinessEntityResult<List<BEKmk>> result = new BusinessEntityResult<List<BEKmk>>();
@@ -557,7 +557,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beKmkList">科目ビジネスエンティティリストを指定します。</param>
         [MethodException(VerbType = ExceptionVerbType.Update, ErrCode = ErrCode + "920900")]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEKmk>> IBCKmkInternal.UpdateOrgID_Internal(List<BEKmk> beKmkList)
         {
             // Target starts as an empty list so a null or empty input returns an empty result

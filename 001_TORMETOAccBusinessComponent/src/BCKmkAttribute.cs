@@ -194,7 +194,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// キャッシュテーブルが更新できない場合、スローされます。
         /// </exception>
         [MethodException(ExceptionVerbType.General, ErrCode = "BCKAT120" + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Suppress)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessIntResult SyncCache()
         {
             // This runs with transactions suppressed, so the rebuild does not join the caller's
@@ -215,7 +215,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 更新先領域がロックされている場合は<see cref="AccBusinessResult.ExclusiveLockUser"/>に<br />
         /// 最後にロックを行ったUserIDが設定されたAccBusinessResultが返ります。</returns>
         [MethodException(ExceptionVerbType.DataOperation, ErrCode = "BCKAT659" + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         AccBusinessResult IBCKmkAttributeInternal.Update5PercentTaxClass_Internal()
         {
             AccBusinessResult result = new AccBusinessResult();
@@ -270,7 +270,7 @@ namespace TORMETO.Acc.BusinessComponent
         #endregion
 
         [MethodException(ExceptionVerbType.DataOperation, ErrCode = "BCKAT676" + ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         AccBusinessResult IBCKmkAttributeInternal.Update8PercentTaxClass_Internal() =>
             new Update8PercentTaxClassInternalMethodContext(MethodCode_Update8PercentTaxClass).Execute();
 

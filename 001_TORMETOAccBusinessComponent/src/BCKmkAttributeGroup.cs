@@ -49,7 +49,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		/// <param name="beCondition">検索条件</param>
 		/// <returns>取得結果</returns>
-		[TORMETO.BaseFramework.TransactionSupport(BaseFramework.TransactionMode.Support)]
+		[TORMETO.BaseFramework.TransactionSupport(BaseFramework.TransactionMode.Supported)]
 		[MethodException(ExceptionVerbType.FrameworkAndSystemAndBusiness, ErrCode = MethodCode_Find + ExpErrCode)]
 		public BusinessEntityResult<List<BEKmkAttributeGroup>> Find(BEKmkAttributeGroupCondition beCondition)
 		{
@@ -85,7 +85,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// キャッシュに格納されている全ての勘定科目属性グループ情報を、最新のものに更新します。
 		/// </summary>
 		/// <returns>処理結果</returns>
-		[TORMETO.BaseFramework.TransactionSupport(BaseFramework.TransactionMode.NotSupport)]
+		[TORMETO.BaseFramework.TransactionSupport(BaseFramework.TransactionMode.NotSupported)]
 		[MethodException(ExceptionVerbType.All, ErrCode = MethodCode_SyncCache + ExpErrCode)]
 		public BusinessIntResult SyncCache()
 		{

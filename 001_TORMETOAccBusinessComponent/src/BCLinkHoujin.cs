@@ -54,7 +54,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		/// <returns>法人税連動ビジネスエンティティ結果</returns>
 		[MethodException(ExceptionVerb.Strict, ErrCode = MethodCode_Find + ExpErrCode)]
-		[TransactionSupport(TransactionMode.Requires)]
+		[TransactionSupport(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEOuterMonthly>> Find()
 		{
 			// Find takes no condition and registers no constraints, so the outer monthly rows are
@@ -81,7 +81,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// その場合にはmethodContext.IsServerTransaction is falseの条件分岐を行うことが必要である。</para>
 		/// </remarks>
 		[MethodException(ExceptionVerb.Original, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
-		[TransactionSupport(TransactionMode.Requires)]
+		[TransactionSupport(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEUchiwake>> CalculateOutput_Uchiwake(BEAccCondition beCondition)
 		{
 			var result = new BusinessEntityResult<List<BEUchiwake>>();
@@ -121,7 +121,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// その場合にはmethodContext.IsServerTransaction is falseの条件分岐を行うことが必要である。</para>
 		/// </remarks>
 		[MethodException(ExceptionVerb.Original, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
-		[TransactionSupport(TransactionMode.Requires)]
+		[TransactionSupport(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEGetsuji>> CalculateOutput_Getsuji(BEAccCondition beCondition)
 		{
 			var result = new BusinessEntityResult<List<BEGetsuji>>();
@@ -167,7 +167,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// その場合にはmethodContext.IsServerTransaction is falseの条件分岐を行うことが必要である。</para>
         /// </remarks>
         [MethodException(ExceptionVerb.Original, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEGaikyosyo>> CalculateOutput_Gaikyosyo(BEAccCondition beCondition)
         {
             var result = new BusinessEntityResult<List<BEGaikyosyo>>();

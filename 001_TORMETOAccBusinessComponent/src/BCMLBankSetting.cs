@@ -55,7 +55,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// コンポーネント外でのみ直接呼び出しを許可します。
         /// </remarks>
         [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requierd)]
+        [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(OperationLogType.Modify, BCMLBankSetting.Info + "[@Name @BranchName @Type @Number]を修正")]
         public BusinessEntityResult<BEMLBankSetting> Modify(BEMLBankSetting beMLBankSetting)
         {
@@ -81,7 +81,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beMLBankSetting">対象となる MoneyLook銀行口座設定情報。</param>
         [MethodException(ExceptionVerbType.Erase, ErrCode = MethodCode_Erase + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requierd)]
+        [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(OperationLogType.Erase, BCMLBankSetting.Info + "[@Name @BranchName @Type @Number]を削除")]
         public BusinessResult Erase(BEMLBankSetting beMLBankSetting)
         {
@@ -132,7 +132,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// コンポーネント外でのみ直接呼び出しを許可します。
         /// </remarks>
         [MethodException(ExceptionVerbType.Get, ErrCode = MethodCode_Get + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requierd)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityWithLockResult<BEMLBankSetting> Get(int id, int systemId, bool forUpdate)
         {
             var context = new BCMLBankSettingGetMethodContext(MethodCode_Get, id, systemId, forUpdate);
@@ -180,7 +180,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// コンポーネント外でのみ直接呼び出しを許可します。
         /// </remarks>
         [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_BatchModify + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requierd)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEMLBankSetting>> BatchModify(List<BEMLBankSetting> beMLBankSettingList)
         {
             var context = new BCMLBankSettingBatchModifyMethodContext(MethodCode_BatchModify, beMLBankSettingList);
@@ -204,7 +204,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// コンポーネント外でのみ直接呼び出しを許可します。
         /// </remarks>
         [MethodException(ExceptionVerbType.Erase, ErrCode = MethodCode_BatchErase + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requierd)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessResult BatchErase(List<BEMLBankSetting> beMLBankSettingList)
         {
             var context = new BCMLBankSettingBatchEraseMethodContext(MethodCode_BatchErase, beMLBankSettingList);
@@ -228,7 +228,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// コンポーネント外でのみ直接呼び出しを許可します。
         /// </remarks>
         [MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_UpdateAnnual + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requierd)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEMLBankSetting>> IBCMLBankSettingInternal.UpdateAnnual_Internal(List<BEMLBankSetting> beMLBankSettingList, List<BEKmk> kmkList, List<BEHojo> hojoList)
         {
             // The account and sub-account lists are passed to the context together with the

@@ -43,7 +43,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="beMLCardSetting">MoneyLookカード口座設定。登録の場合は識別子に 0（または、未設定）を指定。</param>
 		/// <returns>業務に関するエラー情報が格納された、MoneyLookカード口座設定の Result クラス。</returns>
 		[MethodExceptionAttribute(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.New)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		[OperationLogEntryAttribute(TORMETO.BaseFramework.OperationLogType.Modify, "MoneyLookカード口座設定[@Type @Name]を修正")]
 		public BusinessEntityResult<BEMLCardSetting> Modify(BEMLCardSetting beMLCardSetting)
 		{
@@ -64,7 +64,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="beMLCardSetting">MoneyLookカード口座設定。識別子と会社グループ識別子を設定してください。</param>
 		/// <returns>業務に関するエラー情報が格納された、TORMETO.BaseFramework.BusinessResult。</returns>
 		[MethodExceptionAttribute(ExceptionVerbType.Erase, ErrCode = MethodCode_Erase + ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.New)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		[OperationLogEntryAttribute(TORMETO.BaseFramework.OperationLogType.Erase, "MoneyLookカード口座設定[@Type @Name]を削除")]
 		public BusinessResult Erase(BEMLCardSetting beMLCardSetting)
 		{
@@ -103,7 +103,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="forUpdate">排他を行う場合 true。行わない場合 false。</param>
 		/// <returns>指定した識別子に該当する MoneyLookカード口座設定と結果を格納する Result クラス</returns>
 		[MethodExceptionAttribute(ExceptionVerbType.Get, ErrCode = MethodCode_Get + ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.New)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityWithLockResult<BEMLCardSetting> Get(int id, int systemId, bool forUpdate)
 		{
 			var context = new BCMLCardSettingGetMethodContext(MethodCode_Get, id, systemId, forUpdate);
@@ -139,7 +139,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="beMLCardSettingList">MoneyLookカード口座設定のリスト。登録の場合は識別子に 0（または、未設定）を指定。</param>
 		/// <returns>業務に関するエラー情報が格納された、MoneyLookカード口座設定の Result クラス。</returns>
 		[MethodExceptionAttribute(ExceptionVerbType.Modify, ErrCode = MethodCode_BatchModify + ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.New)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEMLCardSetting>> BatchModify(List<BEMLCardSetting> beMLCardSettingList)
 		{
 			var context = new BCMLCardSettingBatchModifyMethodContext(MethodCode_BatchModify, beMLCardSettingList);
@@ -157,7 +157,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="beMLCardSettingList">MoneyLookカード口座設定。識別子と会社グループ識別子を設定してください。</param>
 		/// <returns>業務に関するエラー情報が格納された、TORMETO.BaseFramework.BusinessResult。</returns>
 		[MethodExceptionAttribute(ExceptionVerbType.Erase, ErrCode = MethodCode_BatchErase + ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.New)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessResult BatchErase(List<BEMLCardSetting> beMLCardSettingList)
 		{
 			var context = new BCMLCardSettingBatchEraseMethodContext(MethodCode_BatchErase, beMLCardSettingList);
@@ -180,7 +180,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="hojoList">該当補助科目リスト</param>
 		/// <returns>業務に関するエラー情報が格納された、MoneyLookカード口座設定の Result クラス。</returns>
 		[MethodExceptionAttribute(ExceptionVerbType.Update, ErrCode = MethodCode_UpdateAnnual + ExpErrCode)]
-		[TransactionSupportAttribute(TransactionMode.New)]
+		[TransactionSupportAttribute(TransactionMode.Required)]
 		BusinessEntityResult<List<BEMLCardSetting>> IBCMLCardSettingInternal.UpdateAnnual_Internal(List<BEMLCardSetting> beMLCardSettingList, List<BEKmk> kmkList, List<BEHojo> hojoList)
 		{
 			// Year-end rollover receives the ledger-account and sub-account lists, so the mappings

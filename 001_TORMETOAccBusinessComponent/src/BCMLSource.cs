@@ -38,7 +38,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// ・メッセージマネージャに例外メッセージIDが登録されていない場合<br/>
         /// </remarks>
         [MethodException(ExceptionVerbType.RetrieveMasterInfo, ErrCode = (ErrCode + MethodCode_Find + ExpErrCode))]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEMLBankSource>> FindBank(IExternalApiAccessor accessor)
         {
             // The context builds its own result from the method code, so no result is passed in
@@ -70,7 +70,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// ・メッセージマネージャに例外メッセージIDが登録されていない場合<br/>
         /// </remarks>
         [MethodException(ExceptionVerbType.RetrieveMasterInfo, ErrCode = (ErrCode + MethodCode_Find + ExpErrCode))]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEMLCardSource>> FindCard(IExternalApiAccessor accessor)
         {
             // Uses the same method code as FindBank, so both operations share one error code.

@@ -242,7 +242,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_BatchEraseRem + ExpErrCode, Subject = "摘要文"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[摘要マスターの一括削除]を実行")
 		]
 		public BusinessResult BatchEraseRem()
@@ -272,7 +272,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_InitializeRem + ExpErrCode, Subject = "摘要文"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[摘要マスターの初期化]を実行")
 		]
 		public BusinessResult InitializeRem()
@@ -304,7 +304,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_ChangeCodeLengthKmk + ExpErrCode, Subject = "勘定科目"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[勘定科目コード桁数変換]を実行")
 		]
 		public BusinessResult ChangeCodeLengthKmk(int codeLength, bool fillZero)
@@ -421,7 +421,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_ChangeCodeLengthHojo + ExpErrCode, Subject = "補助科目"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[補助科目コード桁数変換]を実行")
 		]
 		public BusinessResult ChangeCodeLengthHojo(int codeLength, bool fillZero)
@@ -510,7 +510,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_ChangeCodeLengthBu + ExpErrCode, Subject = "部門"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[部門コード桁数変換]を実行")
 		]
 		public BusinessResult ChangeCodeLengthBu(int codeLength)
@@ -592,7 +592,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_ChangeCodeLengthBuGroup + ExpErrCode, Subject = "部門グループ"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[部門グループコード桁数変換]を実行")
 		]
 		public BusinessResult ChangeCodeLengthBuGroup(int codeLength)
@@ -677,7 +677,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_BatchEraseBuGroup + ExpErrCode, Subject = "部門グループ"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[部門グループマスターの一括削除]を実行")
 		]
 		public BusinessResult BatchEraseBuGroup()
@@ -710,7 +710,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_BatchEraseBeginningBalance + ExpErrCode, Subject = "期首残高"),
-        TransactionSupport(TransactionMode.Requires) // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required) // BC層にトランザクションが必要な場合
 		]
 		public BusinessResult BatchEraseBeginningBalance(BeginningBalanceType type, int buId)
 		{
@@ -777,7 +777,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns></returns>
         [
         MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_ModifyJournalNumber + ExpErrCode, Subject = "月別自動付番カウンタ"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
         OperationLogEntry(OperationLogType.Modify, "[伝票番号自動付番カウンタの編集]を実行")
         ]
         public BusinessResult ModifyJournalNumber(BEJournalNumber beJournalNumber)
@@ -848,7 +848,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		/// <returns>ビジネスリザルトオブジェクト</returns>
 		[MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_CalculateDateZan + ExpErrCode, Subject = "日次発生データ"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
         OperationLogEntry(OperationLogType.Modify, "[仕訳データの再集計]を実行")]
 		public BusinessResult CalculateDateZan(IntDate fromDate, IntDate toDate)
         {
@@ -900,7 +900,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_BatchApprove + ExpErrCode, Subject = "仕訳"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
         OperationLogEntry(OperationLogType.Modify, "[仕訳データの一括承認]を実行")
 		]
 		public BusinessResult BatchApprove(ApprovalRank approvalRank, BEMaintenanceJournalCondition beCondition)
@@ -1020,7 +1020,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_BatchLogicalDelete + ExpErrCode, Subject = "仕訳"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[仕訳データの削除(二重線付加)]を実行")
 		]
 		public BusinessResult BatchLogicalDelete(BEMaintenanceJournalCondition beCondition)
@@ -1107,7 +1107,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_BatchPhysicalDelete + ExpErrCode, Subject = "仕訳"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[仕訳データの削除(データ削除)]を実行")
 		]
 		public BusinessResult BatchPhysicalDelete(BEMaintenanceJournalCondition beCondition)
@@ -1213,7 +1213,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_BatchEraseLogicalDeletedData + ExpErrCode, Subject = "仕訳"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[二重線付データの削除]を実行")
 		]
 		public BusinessResult BatchEraseLogicalDeletedData(IntDate fromDate, IntDate toDate)
@@ -1297,7 +1297,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>ビジネスエンティティリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_InitializeFinancialStatements + ExpErrCode, Subject = "決算書パターン"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[決算書パターン(@Name)の初期化]を実行")
 		]
 		public BusinessEntityResult<BEFinancialStatementsHeader> InitializeFinancialStatements(BEFinancialStatementsHeader beFinancialStatementsHeader)
@@ -1343,7 +1343,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_InitializeMcaFinancialDeliverablesPattern + ExpErrCode, Subject = "決算届パターン"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[決算届パターンの初期化]を実行")
 		]
 		public BusinessResult InitializeMcaFinancialDeliverablesPattern()
@@ -1386,7 +1386,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns></returns>
 			[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_BatchEraseBudget + ExpErrCode, Subject = "予算"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		]
 		public BusinessResult BatchEraseBudget(int buId, bool remDelete, List<BudgetType> budgetTypes)
 		{
@@ -1466,7 +1466,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>ビジネスエンティティリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_InitializeTrialBalance + ExpErrCode, Subject = "試算表パターン"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[試算表パターン(@Name)の初期化]を実行")
 		]
 		public BusinessEntityResult<BETrialBalanceHeader> InitializeTrialBalance(BETrialBalanceHeader beTrialBalanceHeader)
@@ -1516,7 +1516,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns></returns>
 			[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_BatchErasePastZan + ExpErrCode, Subject = "過年度実績データ"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		]
 		public BusinessResult BatchErasePastZan(int buId, YearBefore yearBefore, List<ManageClass> manageClassList)
 		{
@@ -1592,7 +1592,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 			MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_UpdateCashFlowJournal + ExpErrCode, Subject = "仕訳"),
-			TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+			TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 			OperationLogEntry(OperationLogType.Modify, "[キャッシュ・フロー仕訳の更新]を実行")
 		]
         public BusinessResult UpdateCashFlowJournal()
@@ -1788,7 +1788,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 			MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_UpdateFinancingJournal + ExpErrCode, Subject = "仕訳"),
-			TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+			TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 			OperationLogEntry(OperationLogType.Modify, "[資金繰仕訳の更新]を実行")
 		]
         public BusinessResult UpdateFinancingJournal()
@@ -1911,7 +1911,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_BatchEraseKmk + ExpErrCode, Subject = "勘定科目"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[勘定科目マスターの一括削除]を実行")
 		]
 		public BusinessResult BatchEraseKmk()
@@ -2279,7 +2279,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_BatchEraseHojo + ExpErrCode, Subject = "補助科目"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[補助科目マスターの一括削除]を実行")
 		]
 		public BusinessResult BatchEraseHojo(int kmkId, bool allErase)
@@ -2709,7 +2709,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_BatchEraseAuto + ExpErrCode, Subject = "自動仕訳"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[自動仕訳マスターの一括削除]を実行")
 		]
 		public BusinessResult BatchEraseAuto()
@@ -2749,7 +2749,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_BatchEraseReserve + ExpErrCode, Subject = "予約伝票"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[予約伝票マスターの一括削除]を実行")
 		]
 		public BusinessResult BatchEraseReserve()
@@ -2789,7 +2789,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_InitializeTaxClass + ExpErrCode, Subject = "税区分"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[税区分テーブルの初期化]を実行")
 		]
 		public BusinessResult InitializeTaxClass()
@@ -2826,7 +2826,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_InitializeCashFlowItem + ExpErrCode, Subject = "キャッシュ・フロー項目"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[キャッシュ・フロー項目の初期化]を実行")
 		]
 		public BusinessResult InitializeCashFlowItem()
@@ -2864,7 +2864,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>ビジネスエンティティリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_InitializeCashFlow + ExpErrCode, Subject = "キャッシュ・フローパターン"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[キャッシュ・フロー計算テーブルの初期化]を実行")
 		]
 		public BusinessEntityResult<BECashFlowHeader> InitializeCashFlow(BECashFlowHeader beCashFlowHeader)
@@ -2902,7 +2902,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_InitializeFinancingItem + ExpErrCode, Subject = "資金繰計算項目"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[資金繰計算項目の初期化]を実行")
 		]
 		public BusinessResult InitializeFinancingItem()
@@ -2956,7 +2956,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_BatchEraseBu + ExpErrCode, Subject = "部門"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[部門マスターの一括削除]を実行")
 		]
 		public BusinessResult BatchEraseBu()
@@ -3276,7 +3276,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		/// <returns>ビジネスリザルトオブジェクト</returns>
 		[MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_UpdateDrCrMatchNumber + ExpErrCode, Subject = "仕訳"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
         OperationLogEntry(OperationLogType.Modify, "[仕訳データの更新(諸口の内訳)]を実行")]
 		public BusinessResult UpdateDrCrMatchNumber()
         {
@@ -3367,7 +3367,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_BatchEraseJournalErrorMessage + ExpErrCode, Subject = "伝票エラーメッセージ"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[伝票エラーメッセージマスターの一括削除]を実行")
 		]
 		public BusinessResult BatchEraseJournalErrorMessage()
@@ -3402,7 +3402,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_ClearMasterOrgId + ExpErrCode, Subject = "データの保守"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[マスターの前期領域との関連付け解除]を実行")
 		]
 		public BusinessResult ClearMasterOrgId()
@@ -3474,7 +3474,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_Update5Percent + ExpErrCode, Subject = "勘定科目属性"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[勘定科目属性の消費税率の一括更新]を実行")
 		]
 		public BusinessResult Update5PercentTaxClass_KmkAttribute()
@@ -3506,7 +3506,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_Update5Percent + ExpErrCode, Subject = "勘定科目"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[勘定科目の消費税率の一括更新]を実行")
 		]
 		public BusinessResult Update5PercentTaxClass_Kmk()
@@ -3538,7 +3538,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_Update5Percent + ExpErrCode, Subject = "補助科目"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[補助科目の消費税率の一括更新]を実行")
 		]
 		public BusinessResult Update5PercentTaxClass_Hojo()
@@ -3570,7 +3570,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_Update5Percent + ExpErrCode, Subject = "自動仕訳"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[自動仕訳の消費税率の一括更新]を実行")
 		]
 		public BusinessResult Update5PercentTaxClass_Auto()
@@ -3602,7 +3602,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_Update5Percent + ExpErrCode, Subject = "予約伝票"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[予約伝票の消費税率の一括更新]を実行")
 		]
 		public BusinessResult Update5PercentTaxClass_Reserve()
@@ -3634,7 +3634,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_Update5Percent + ExpErrCode, Subject = "給与仕訳"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[給与仕訳の消費税率の一括更新]を実行")
 		]
 		public BusinessResult Update5PercentTaxClass_JournalPay()
@@ -3665,7 +3665,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_BatchUpdate5Percent + ExpErrCode, Subject = "マスター"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		]
 		public BusinessResult BatchUpdate5PercentTaxClass(bool isKmkAttribute)
 		{
@@ -3750,7 +3750,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_Update8Percent + ExpErrCode, Subject = "勘定科目属性"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[勘定科目属性の消費税率の一括更新]を実行")
 		]
 		public BusinessResult Update8PercentTaxClass_KmkAttribute()
@@ -3775,7 +3775,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_Update8Percent + ExpErrCode, Subject = "勘定科目"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[勘定科目の消費税率の一括更新]を実行")
 		]
 		public BusinessResult Update8PercentTaxClass_Kmk()
@@ -3799,7 +3799,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_Update8Percent + ExpErrCode, Subject = "補助科目"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[補助科目の消費税率の一括更新]を実行")
 		]
 		public BusinessResult Update8PercentTaxClass_Hojo()
@@ -3823,7 +3823,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_Update8Percent + ExpErrCode, Subject = "自動仕訳"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[自動仕訳の消費税率の一括更新]を実行")
 		]
 		public BusinessResult Update8PercentTaxClass_Auto()
@@ -3847,7 +3847,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_Update8Percent + ExpErrCode, Subject = "予約伝票"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[予約伝票の消費税率の一括更新]を実行")
 		]
 		public BusinessResult Update8PercentTaxClass_Reserve()
@@ -3871,7 +3871,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_Update8Percent + ExpErrCode, Subject = "受入仕訳設定"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[取引明細の受入(仕訳設定)の消費税率の一括更新]を実行")
 		]
 		public BusinessResult Update8PercentTaxClass_ReceivedJournalPattern()
@@ -3895,7 +3895,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_Update8Percent + ExpErrCode, Subject = "ほのぼのNEXT受入設定"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[ほのぼのNEXT受入設定の消費税率の一括更新]を実行")
 		]
 		public BusinessResult Update8PercentTaxClass_ReceiveMatching()
@@ -3919,7 +3919,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_Update8Percent + ExpErrCode, Subject = "給与仕訳"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[給与仕訳の消費税率の一括更新]を実行")
 		]
 		public BusinessResult Update8PercentTaxClass_JournalPay()
@@ -3942,7 +3942,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_BatchUpdate8Percent + ExpErrCode, Subject = "マスター"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		]
 		public BusinessResult BatchUpdate8PercentTaxClass(bool isKmkAttribute)
 		{
@@ -4033,7 +4033,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>ビジネスリザルトオブジェクト</returns>
 		[
 		MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_BatchEraseLabel + ExpErrCode, Subject = "フセン"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
 		OperationLogEntry(OperationLogType.Modify, "[フセンの一括削除]を実行")
 		]
 		public BusinessResult BatchEraseLabel(BEMaintenanceJournalCondition beCondition)
@@ -4097,7 +4097,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>ビジネスリザルトオブジェクト</returns>
         [
         MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_BatchEraseStamp + ExpErrCode, Subject = "スタンプ"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
         OperationLogEntry(OperationLogType.Modify, "[スタンプの一括削除]を実行")
         ]
         public BusinessResult BatchEraseStamp(BEMaintenanceJournalCondition beCondition)
@@ -4159,7 +4159,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 帳票レイアウトバージョンの更新
         /// </summary>
         [MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_BatchUpdateLayoutVersion + ExpErrCode, Subject = "マスター"),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
         ]
         BusinessResult IBCMaintenanceInternal.BatchUpdateLayoutVersion_Internal(string oldDataVersion, string newDataVersion)
         {
@@ -4198,7 +4198,7 @@ namespace TORMETO.Acc.BusinessComponent
 
         [
             MethodException(ExceptionVerbType.Calculate, ErrCode = MethodCode_CalcTransferSimulation + ExpErrCode),
-            TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+            TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
         ]
         public BIBeginningBalanceTransferResult CalcTransferSimulation(
             BEBeginningBalanceTransferCondition beCondition, bool forUpdate)
@@ -4217,7 +4217,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>ビジネスリザルトオブジェクト</returns>
         [
             MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_ExecuteTransferBeginningBalance + ExpErrCode),
-            TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+            TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
         ]
         public BusinessResult ExecuteTransferBeginningBalance(BEBeginningBalanceTransferCondition beCondition)
         {
@@ -4236,7 +4236,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         [
         MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_BatchModifyTaxClass + ExpErrCode),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
         ]
         public BusinessResult BatchModifyTaxClass_Kmk(BEKmkBatchModifyTaxClassCondition condition)
         {
@@ -4264,7 +4264,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         [
         MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_BatchModifyTaxClass + ExpErrCode),
-        TransactionSupport(TransactionMode.Requires), // BC層にトランザクションが必要な場合
+        TransactionSupport(TransactionMode.Required), // BC層にトランザクションが必要な場合
         ]
         public BusinessResult BatchModifyTaxClass_Hojo(BEHojoBatchModifyTaxClassCondition condition)
         {

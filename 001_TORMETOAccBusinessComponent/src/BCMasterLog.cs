@@ -55,7 +55,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </remarks>
         [
         MethodException(ExceptionVerbType.Insert, ErrCode = MethodCode_Create + ExpErrCode),
-        TransactionSupport(TransactionMode.New)
+        TransactionSupport(TransactionMode.Required)
         ]
         BusinessEntityResult<List<BEMasterLog>> IBCMasterLogInternal.Create_Internal(List<BEMasterLog> beMasterLogList, bool isAutoSetting)
         {
@@ -193,7 +193,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </remarks>
         [
         MethodException(ExceptionVerbType.Insert, ErrCode = MethodCode_BatchCreate + ExpErrCode),
-        TransactionSupport(TransactionMode.New)
+        TransactionSupport(TransactionMode.Required)
         ]
         public BusinessEntityResult<List<BEMasterLog>> BatchCreate(string dataAreaName)
         {

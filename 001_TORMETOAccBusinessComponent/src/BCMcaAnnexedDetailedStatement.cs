@@ -66,7 +66,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// その場合にはmethodContext.IsServerTransaction is falseの条件分岐を行うことが必要である。</para>
         /// </remarks>
         [MethodException(ExceptionVerb.Original, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BIMcaAnnexedDetailedStatementHospitalAccounting CalculateOutput_HospitalAccounting(
             BEAccCondition beCondition,
             MASHaOutputSheetTypeFlags sheetTypeFlags)
@@ -159,7 +159,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// その場合にはmethodContext.IsServerTransaction is falseの条件分岐を行うことが必要である。</para>
         /// </remarks>
         [MethodException(ExceptionVerb.Original, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BIMcaAnnexedDetailedStatementFinancialDeliverables CalculateOutput_FinancialDeliverables(
             BEAccCondition beCondition,
             MASFdOutputSheetTypeFlags sheetTypeFlags)
@@ -259,7 +259,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// その場合にはmethodContext.IsServerTransaction is falseの条件分岐を行うことが必要である。</para>
         /// </remarks>
         [MethodException(ExceptionVerb.Strict, ErrCode = MethodCode_FindOutputCandidate + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEOutputCandidate>> FindOutputCandidate_HospitalAccounting(
             BEAccCondition beCondition,
             Acc.BusinessEntity.BuOutputCondition buOutputCondition)

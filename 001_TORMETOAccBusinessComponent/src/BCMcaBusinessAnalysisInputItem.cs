@@ -72,7 +72,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beInputItemList">経営分析表入力項目リスト</param>
         /// <returns>処理結果</returns>
         [MethodException((ExceptionVerbType)ExceptionVerb.Update, ErrCode = MethodCode_Modify + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEMcaBusinessAnalysisInputItem>> Modify(List<BEMcaBusinessAnalysisInputItem> beInputItemList)
         {
             // Declared outside the lambda because the ForEach callback below assigns it through
@@ -134,7 +134,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="forUpdate">更新の準備のためにデータを取得するかどうかのフラグ</param>
         /// <returns>処理結果</returns>
         [MethodException((ExceptionVerbType)ExceptionVerb.Get, ErrCode = MethodCode_Get + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityWithLockResult<List<BEMcaBusinessAnalysisInputItem>> Get(bool forUpdate)
         {
             var result = new BusinessEntityWithLockResult<List<BEMcaBusinessAnalysisInputItem>>();

@@ -44,7 +44,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// ・目標指数の文字数の場合<br/>
         /// </remarks>
         [MethodException(ExceptionVerbType.UpdateData, ErrCode = (ErrCode + MethodCode_Modify + ExpErrCode))]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEMcaBusinessAnalysisLayout>> Modify(List<BEMcaBusinessAnalysisLayout> beLayoutList)
         {
             // The context shares this result object, so constraint errors set during the checks
@@ -126,7 +126,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="forUpdate">更新アクセスによる排他処理の利用可否</param>
         /// <returns>取得結果BusinessEntityWithLockResult</returns>
         [MethodException(ExceptionVerbType.Select, ErrCode = (ErrCode + MethodCode_Get + ExpErrCode))]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityWithLockResult<List<BEMcaBusinessAnalysisLayout>> Get(bool forUpdate)
         {
             BusinessEntityWithLockResult<List<BEMcaBusinessAnalysisLayout>> result =

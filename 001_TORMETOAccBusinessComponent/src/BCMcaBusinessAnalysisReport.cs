@@ -56,7 +56,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// その場合にはmethodContext.IsServerTransaction is falseの条件分岐を行うことが必要である。</para>
         /// </remarks>
         [MethodException(ExceptionVerb.Original, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BIMcaBusinessAnalysisReportResult CalculateOutput(BEAccCondition beCondition)
         {
             // Result is created before the cache sync so that a sync failure can be reported

@@ -30,7 +30,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <returns>取得結果BusinessEntityResult</returns>
         [MethodException(ExceptionVerbType.Select, ErrCode = (ErrCode + MethodCode_GetAxis + ExpErrCode))]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEMcaBusinessAnalysisTotalAxis>> GetAxis()
         {
             // 検索

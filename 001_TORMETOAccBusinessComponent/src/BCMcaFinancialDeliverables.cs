@@ -19,7 +19,7 @@ namespace TORMETO.Acc.BusinessComponent
         internal const string MethodCode_GetAxis = Code + "912";
 
         [MethodException(ExceptionVerbType.OutputLog, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Unused)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<BEMcaFinancialDeliverableSheets> CalculateOutput(BEAccCondition beCondition, OutputSheetTypeFlags outputSheetTypeFlags)
         {
             var result = new BusinessEntityResult<BEMcaFinancialDeliverableSheets>();
@@ -39,7 +39,7 @@ namespace TORMETO.Acc.BusinessComponent
         }
 
         [MethodException(ExceptionVerbType.NotOutputLog, ErrCode = MethodCode_GetAxis + ExpErrCode)]
-        [TransactionSupport(TransactionMode.NotCreate)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         BIMcaFinancialDeliverablesAxis IBCMcaFinancialDeliverablesInternal.GetAxis_Internal(BEMcaFinancialDeliverablesAxisCondition beCondition)
         {
             // This builds the axis directly from the condition and does not run the

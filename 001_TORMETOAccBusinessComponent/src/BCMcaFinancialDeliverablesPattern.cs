@@ -90,7 +90,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </para>
         /// </remarks>
         [MethodExceptionAttribute(ExceptionVerbType.N_N_N_Y_Y, ErrCode = MethodCode_Find + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEMcaFinancialDeliverablesHeader>> Find(BEMcaFinancialDeliverablesHeaderCondition beCondition)
         {
             BusinessEntityResult<List<BEMcaFinancialDeliverablesHeader>> businessResult = new BusinessEntityResult<List<BEMcaFinancialDeliverablesHeader>>();
@@ -595,7 +595,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCondition">検索条件。指定がなければ全件抽出。</param>
         /// <returns>処理結果。</returns>
         [MethodExceptionAttribute(ExceptionVerbType.N_N_N_Y_Y, ErrCode = MethodCode_FindLayout + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEMcaFinancialDeliverablesLayout>> Acc.BusinessComponent.IBCMcaFinancialDeliverablesPatternInternal.FindLayout_Internal(BEMcaFinancialDeliverablesLayoutCondition beCondition)
         {
             BusinessEntityResult<List<BEMcaFinancialDeliverablesLayout>> businessResult = new BusinessEntityResult<List<BEMcaFinancialDeliverablesLayout>>();
@@ -623,7 +623,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCondition">検索条件。指定がなければ全件抽出。</param>
         /// <returns>処理結果。</returns>
         [MethodExceptionAttribute(ExceptionVerbType.N_N_N_Y_Y, ErrCode = MethodCode_FindNotes + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEMcaFinancialDeliverablesNotes>> IBCMcaFinancialDeliverablesPatternInternal.FindNotes_Internal(BEMcaFinancialDeliverablesNotesCondition beCondition)
         {
             BusinessEntityResult<List<BEMcaFinancialDeliverablesNotes>> businessResult = new BusinessEntityResult<List<BEMcaFinancialDeliverablesNotes>>();

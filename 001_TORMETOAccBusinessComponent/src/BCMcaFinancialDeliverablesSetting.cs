@@ -35,7 +35,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="biSetting"></param>
         /// <returns></returns>
         [MethodException(ExceptionVerbType.UpdateCollection, ErrCode = ErrCode + "020" + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BIMcaFinancialDeliverablesSetting> Modify(BIMcaFinancialDeliverablesSetting biSetting)
         {
             BusinessEntityResult<BIMcaFinancialDeliverablesSetting> result = new BusinessEntityResult<BIMcaFinancialDeliverablesSetting>();
@@ -193,7 +193,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="forUpdate"></param>
         /// <returns></returns>
         [MethodException(ExceptionVerbType.RetrieveCollection, ErrCode = ErrCode + "060" + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityWithLockResult<BIMcaFinancialDeliverablesSetting> Get(McaFinancialDeliverablesSettingFlags settingFlags, bool forUpdate)
         {
             var result = new BusinessEntityWithLockResult<BIMcaFinancialDeliverablesSetting>();
@@ -251,7 +251,7 @@ namespace TORMETO.Acc.BusinessComponent
         private const string MethodCode_UpdateAnnual = "BCMFS951";
 
         [MethodException(ExceptionVerbType.UpdateCollection, ErrCode = ErrCode + "951" + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEMcaFinancialDeliverablesSetting>> IBCMcaFinancialDeliverablesSettingInternal.UpdateAnnual_Internal(List<BEMcaFinancialDeliverablesSetting> beMcaFinancialDeliverablesSettingList)
         {
             var result = new BusinessEntityResult<List<BEMcaFinancialDeliverablesSetting>>();

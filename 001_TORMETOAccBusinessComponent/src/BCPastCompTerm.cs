@@ -45,7 +45,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>
         /// 過年度会計期間実体クラスのインスタンス
         /// </returns>
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [MethodException(ExceptionVerbType.Update, ErrCode = ErrCode + "020900")]
         public BusinessEntityResult<BEPastCompTerm> Modify(BEPastCompTerm bePastCompTerm)
         {
@@ -221,7 +221,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>
         /// 見つかった過年度会計期間実体クラスのインスタンスを格納したリスト
         /// </returns>
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [MethodException(ExceptionVerbType.Get, ErrCode = ErrCode + "060900")]
         public BusinessEntityWithLockResult<BEPastCompTerm> Get(int id, bool forUpdate)
         {
@@ -266,7 +266,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>
         /// 過年度会計期間実体クラスのインスタンスのリスト
         /// </returns>
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [MethodException(ExceptionVerbType.AddNew, ErrCode = ErrCode + "703900")]
         public BusinessEntityResult<List<BEPastCompTerm>> Initialize()
         {
@@ -349,7 +349,7 @@ namespace TORMETO.Acc.BusinessComponent
 
         #region UpdateAnnual_Internal
 
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [MethodException(ExceptionVerbType.Update, ErrCode = ErrCode + "951900")]
         BusinessEntityResult<List<BEPastCompTerm>> IBCPastCompTermInternal.UpdateAnnual_Internal(List<BEPastCompTerm> bePastCompTermList, BEXComp beComp)
         {

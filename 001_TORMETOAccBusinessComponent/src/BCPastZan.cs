@@ -434,7 +434,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="bePastZan">過年度実績データ情報。</param>
         /// <returns>過年度実績データ情報を格納したビジネスエンティティ。</returns>
         [MethodException(ExceptionVerbType.Update, ErrCode = ErrCode + MethodCode_Modify + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Always)]
+        [TransactionSupport(TransactionMode.Required)]
         public BIPastZanResult Modify(BEPastZan bePastZan)
         {
             // Public entry point: runs every check and books the matching tax-account row too,
@@ -456,7 +456,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCommonBu">共通部門情報。</param>
         /// <returns>過年度実績データ情報を格納したビジネスエンティティ。</returns>
         [MethodException(ExceptionVerbType.Update, ErrCode = ErrCode + MethodCode_Modify + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Always)]
+        [TransactionSupport(TransactionMode.Required)]
         private BIPastZanResult ModifyCore(BEPastZan bePastZan, bool allCheck, bool autoTaxZanInsert, BEComp beComp, BEPastCompTerm bePastCompTerm, BEKmk beKmk, BEHojo beHojo, BEBu beBu, BEBu beCommonBu)
         {
             // Constraints fill the context and results object; later steps read Comp, Kmk and
@@ -733,7 +733,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="hojoId">Id属性を指定するための補助科目ID</param>
         /// <returns>該当する過年度実績データ情報を格納したビジネスエンティティ。</returns>
         [MethodException(ExceptionVerbType.Find, ErrCode = ErrCode + MethodCode_Find + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Always)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEPastZan>> IBCPastZanInternal.Find_Internal(BEPastZanReportCondition beCondition, int kmkId, int hojoId)
         {
             BusinessEntityResult<List<BEPastZan>> results = new BusinessEntityResult<List<BEPastZan>>();
@@ -857,7 +857,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCondition">過年度実績データ情報の取得条件。</param>
         /// <returns>過年度実績データ情報の取得条件に該当する件数。</returns>
         [MethodException(ExceptionVerbType.Find, ErrCode = ErrCode + MethodCode_GetCount + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requested)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessIntResult GetCount(BEPastZanCondition beCondition)
         {
             BusinessIntResult results = new BusinessIntResult();
@@ -992,7 +992,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <returns>データ領域の過年度実績データ情報に該当する件数。</returns>
         [MethodException(ExceptionVerbType.Find, ErrCode = ErrCode + MethodCode_GetDataCount + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requested)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessIntResult GetDataCount()
         {
             return new BusinessIntResult() { BusinessValue = DAFactory.Instance.CreateDAPastZan().SelectDataCount() };
@@ -1009,7 +1009,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="forUpdate">ロックを行う場合はTrueが指定されます。</param>
         /// <returns>該当する過年度実績データ残高情報を格納したビジネスエンティティ。</returns>
         [MethodException(ExceptionVerbType.Find, ErrCode = ErrCode + MethodCode_GetBalanceList + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Always)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityWithLockResult<List<BEPastZanReport>> GetBalanceList(BEPastZanReportCondition beCondition, bool forUpdate)
         {
             var results = new BusinessEntityWithLockResult<List<BEPastZanReport>>();
@@ -1442,7 +1442,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="bePastZanList">過年度実績データ情報リスト。</param>
         /// <returns>処理実行結果情報を格納したビジネスエンティティ。</returns>
         [MethodException(ExceptionVerbType.BatchCreate, ErrCode = ErrCode + MethodCode_BatchCreate + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Always)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessResult BatchCreate(BEComp beComp, List<BEPastZan> bePastZanList)
         {
             BusinessResult result = new BusinessResult();
@@ -1586,7 +1586,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="manageClassList">管理区分情報リスト。</param>
         /// <returns>業務処理結果を表現したビジネスエンティティ。</returns>
         [MethodException(ExceptionVerbType.BatchErase, ErrCode = ErrCode + MethodCode_BatchErase + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requested)]
+        [TransactionSupport(TransactionMode.Required)]
         AccBusinessResult IBCPastZanInternal.BatchErase_Internal(int buId, int kmkId, int hojoId, BEPastCompTerm compTerm, List<ManageClass> manageClassList)
         {
             AccBusinessResult result = new AccBusinessResult();
@@ -1609,7 +1609,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="dataAreaName">データ領域名。</param>
         /// <param name="isInTax">税込の場合はTrue。税抜の場合はFalse。</param>
         [MethodException(ExceptionVerbType.Update, ErrCode = ErrCode + MethodCode_CalculateFromDataArea + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Always)]
+        [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(OperationLogType.Calculate, "[データ領域 @AreaNameから再集計]を実行")]
         public BusinessResult CalculateFromDataArea(YearBefore yearBefore
             , ManageClass manageClass
@@ -1700,7 +1700,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="bePastCompTerm">過年度会計期間情報。</param>
         /// <returns>処理実行結果情報。</returns>
         [MethodException(ExceptionVerbType.Update, ErrCode = ErrCode + MethodCode_CalculateFromDataArea + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Always)]
+        [TransactionSupport(TransactionMode.Required)]
         private BusinessResult CalculateFromDataAreaCore(bool allCheck, CalculateFromDataAreaInfo calculateInfo, BEXComp beXComp, List<BEKmk> beKmkList, List<BEHojo> beHojoList, List<BEBu> beBuList, BEXComp pastAreaXComp, BEPastCompTerm bePastCompTerm)
         {
             BusinessResult results = new BusinessResult();
@@ -1839,7 +1839,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <returns>業務処理結果。</returns>
         [MethodException(ExceptionVerbType.Find, ErrCode = ErrCode + MethodCode_ContainsCRKmk_Internal + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requested)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessBoolResult ContainsCRKmk_Internal()
         {
             return new BusinessBoolResult() { BusinessValue = DAFactory.Instance.CreateDAPastZan().ExistsCRKmkPastZan() };
@@ -1860,7 +1860,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beBuList">部門一覧。</param>
         /// <param name="pastAreaBEXComp">前年度会社情報ビジネスエンティティ。</param>
         [MethodException(ExceptionVerbType.Update, ErrCode = ErrCode + MethodCode_UpdateAnnual + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Always)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessResult IBCPastZanInternal.UpdateAnnual_Internal(List<BEPastZan> bePastZanList, bool isInTax, bool reUpdate, List<BEKmk> beKmkList, List<BEHojo> beHojoList, List<BEBu> beBuList, BEXComp pastAreaBEXComp)
         {
             BusinessResult results = new BusinessResult();
@@ -2163,7 +2163,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="kmkId">補助金額から反映を行う対象の勘定科目ID。</param>
         /// <returns>処理実行結果情報を格納したビジネスエンティティ。</returns>
         [MethodException(ExceptionVerbType.Update, ErrCode = ErrCode + MethodCode_ReflectKmkMoneyFromHojo + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Always)]
+        [TransactionSupport(TransactionMode.Required)]
         public BIPastZanReportResult ReflectKmkMoneyFromHojo(BEPastZanReportCondition beCondition, int kmkId)
         {
             BIPastZanReportResult results = new BIPastZanReportResult();
@@ -2781,7 +2781,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="kmkIdList">消去する勘定科目ID</param>
         /// <returns>業務実行結果(エラーは科目消去処理で実装)</returns>
         [MethodException(ExceptionVerbType.Update, ErrCode = ErrCode + MethodCode_AdjustTaxKmkPastZan + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Always)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessResult IBCPastZanInternal.AdjustTaxKmkPastZan_Internal(List<int> kmkIdList)
         {
             BusinessResult results = new BusinessResult();

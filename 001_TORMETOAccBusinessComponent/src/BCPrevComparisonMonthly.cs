@@ -61,7 +61,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 前年比月次推移表の計算結果を返却する。
         /// </remarks>
         [MethodException(ExceptionVerbType.FirstRow, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Unsupport)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BIPrevComparisonMonthlyResult CalculateOutput(BEAccCondition beCondition, OutputSheetTypeFlags sheetTypeFlags)
         {
             return CalculateOutput(beCondition, sheetTypeFlags, MonthlyReportCalcKind.Standard);
@@ -72,7 +72,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// the same method code.
         /// </summary>
         [MethodException(ExceptionVerbType.FirstRow, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Unsupport)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BIPrevComparisonMonthlyResult CalculateOutput_Bu(BEAccCondition beCondition, OutputSheetTypeFlags sheetTypeFlags)
         {
             // Same as the standard calculation except for the calculation kind passed down.
@@ -99,7 +99,7 @@ namespace TORMETO.Acc.BusinessComponent
         }
 
         [MethodException(ExceptionVerbType.FirstRow, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Unsupport)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BIPrevComparisonMonthlyHojoResult CalculateOutput_Hojo(BEAccCondition beCondition)
         {
             // The sub-account report takes no sheet type flags or calculation kind, unlike the
@@ -118,7 +118,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// candidate lookup failures are reported differently.
         /// </summary>
         [MethodException(ExceptionVerbType.OnlyMessage, ErrCode = MethodCode_FindOutputCandidate + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Unsupport)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEOutputCandidate>> FindOutputCandidate(BEAccCondition beCondition, BuOutputCondition buOutputCondition)
         {
             return MonthlyReportFindOutputCandidateTemplate.Execute(
@@ -134,7 +134,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// sub-accounts; it reuses the candidate lookup error code.
         /// </summary>
         [MethodException(ExceptionVerbType.OnlyMessage, ErrCode = MethodCode_FindOutputCandidate + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Unsupport)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEOutputCandidate>> FindOutputCandidate_Hojo(BEAccCondition beCondition, BuOutputCondition buOutputCondition, KmkOutputCondition kmkOutputCondition)
         {
             return MonthlyReportFindOutputCandidateTemplate.Execute(

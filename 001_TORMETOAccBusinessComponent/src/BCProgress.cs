@@ -80,7 +80,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beProgress">進捗状況のエンティティ</param>
         /// <returns>登録処理の実施結果</returns>
         [MethodException(ExceptionVerbType.Modify, ErrCode = BCProgress.MethodCode_Modify + BCProgress.ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<BEProgress> IBCProgressInternal.Modify_Internal(BEProgress beProgress)
         {
             BusinessEntityResult<BEProgress> ret = new BusinessEntityResult<BEProgress>();
@@ -144,7 +144,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beProgress">進捗状況のエンティティ</param>
         /// <returns>取消処理の実施結果</returns>
         [MethodException(ExceptionVerbType.Erase, ErrCode = BCProgress.MethodCode_Erase + BCProgress.ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessResult IBCProgressInternal.Erase_Internal(BEProgress beProgress)
         {
             BusinessResult ret = new BusinessResult();
@@ -188,7 +188,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="type">進捗状況の種別</param>
         /// <returns>取消処理の実施結果</returns>
         [MethodException(ExceptionVerbType.Erase, ErrCode = BCProgress.MethodCode_Cancel + BCProgress.ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessResult IBCProgressInternal.Cancel_Internal(ProgressType type)
         {
             //同期処理取得
@@ -208,7 +208,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="type">進捗状況の種別</param>
         [MethodException(ExceptionVerbType.Initialize, ErrCode = BCProgress.MethodCode_Initialize + BCProgress.ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         void IBCProgressInternal.Initialize_Internal(ProgressType type)
         {
             //同期処理取得
@@ -241,7 +241,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="progressType">進捗状況の種別</param>
         [MethodException(ExceptionVerbType.EntityGetList, ErrCode = BCProgress.MethodCode_Get + BCProgress.ExpErrCode)]
-        [TransactionSupport(TransactionMode.New)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEProgress> Get(ProgressType progressType)
         {
             //戻り値

@@ -103,7 +103,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns> 結果 BERem </returns>
         [
         MethodExceptionAttribute(ExceptionVerbType.C, ErrCode = ErrCode + MethodCode_Create + ExpErrCode),
-        TransactionSupport(TransactionMode.Requires),
+        TransactionSupport(TransactionMode.Required),
         OperationLogEntry(OperationLogType.Create, Info + "[@Code @Name]を作成")
         ]
         public BusinessEntityResult<BERem> Create(BERem beRem)
@@ -138,7 +138,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns> 結果 BERem </returns>
         [
         MethodExceptionAttribute(ExceptionVerbType.C, ErrCode = ErrCode + MethodCode_Create + ExpErrCode),
-        TransactionSupport(TransactionMode.Requires),
+        TransactionSupport(TransactionMode.Required),
         OperationLogEntry(OperationLogType.Create, Info + "[@Code @Name]を作成")
         ]
         public BusinessEntityResult<BERem> CreateHavePermission(BERem beRem)
@@ -175,7 +175,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns> 結果 BERem </returns>
         [
         MethodExceptionAttribute(ExceptionVerbType.U, ErrCode = ErrCode + MethodCode_Modify + ExpErrCode),
-        TransactionSupport(TransactionMode.Requires),
+        TransactionSupport(TransactionMode.Required),
         OperationLogEntry(OperationLogType.Modify, Info + "[@Code @Name]を修正")
         ]
         public BusinessEntityResult<BERem> Modify(BERem beRem)
@@ -209,7 +209,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns> 結果 BERem </returns>
         [
         MethodExceptionAttribute(ExceptionVerbType.U, ErrCode = ErrCode + MethodCode_Modify + ExpErrCode),
-        TransactionSupport(TransactionMode.Requires),
+        TransactionSupport(TransactionMode.Required),
         OperationLogEntry(OperationLogType.Modify, Info + "[@Code @Name]を修正")
         ]
         public BusinessEntityResult<BERem> ModifyHavePermission(BERem beRem)
@@ -246,7 +246,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns> 結果 BusinessResult </returns>
         [
         MethodExceptionAttribute(ExceptionVerbType.E, ErrCode = ErrCode + MethodCode_Erase + ExpErrCode),
-        TransactionSupport(TransactionMode.Requires),
+        TransactionSupport(TransactionMode.Required),
         OperationLogEntry(OperationLogType.Erase, Info + "[@Code @Name]を削除")
         ]
         public BusinessResult Erase(BERem beRem)
@@ -340,7 +340,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns> 結果 BERem </returns>
         [
         MethodExceptionAttribute(ExceptionVerbType.G, ErrCode = ErrCode + MethodCode_Get + ExpErrCode),
-        TransactionSupport(TransactionMode.Requires)
+        TransactionSupport(TransactionMode.Required)
         ]
     
         public BusinessEntityWithLockResult<BERem> Get(Int32 id, Boolean forUpdate)
@@ -417,7 +417,7 @@ namespace TORMETO.Acc.BusinessComponent
         [
         MethodExceptionAttribute(ExceptionVerbType.ChangeCode, ErrCode = ErrCode + MethodCode_ChangeCode + ExpErrCode),
         OperationLogEntry(OperationLogType.ChangeCode, Info + "[@OldCode @OldName]を[@Code]にコード変更"),
-        TransactionSupport(TransactionMode.Requires)
+        TransactionSupport(TransactionMode.Required)
         ]
         public BusinessEntityResult<BERem> ChangeCode(BERem beRem)
         {
@@ -504,7 +504,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns> キャッシュされている件数 </returns>
         [
         MethodExceptionAttribute(ExceptionVerbType.SyncCache, ErrCode = ErrCode + MethodCode_SyncCache + ExpErrCode),
-        TransactionSupport(TransactionMode.None)
+        TransactionSupport(TransactionMode.NotSupported)
         ]
         public BusinessIntResult SyncCache()
         {
@@ -542,7 +542,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </exception>
         [
         MethodException(ExceptionVerbType.C, ErrCode = ErrCode + MethodCode_BatchCreate + ExpErrCode),
-        TransactionSupport(TransactionMode.None),
+        TransactionSupport(TransactionMode.NotSupported),
         ]
         public BERemResultList BatchCreateForReceive(List<BERem> beRemList, Boolean continueInError)
         {
@@ -567,7 +567,7 @@ namespace TORMETO.Acc.BusinessComponent
                 beRemList.Exists(delegate(BERem beRem)
                 {
                     // Each item is inserted on its own through CreateCoreWrapper, and this method
-                    // runs with TransactionMode.None. Items created before a failure are not
+                    // runs with TransactionMode.NotSupported. Items created before a failure are not
                     // rolled back.
                     result = bcRem.CreateCoreWrapper(beRem);
 
@@ -649,7 +649,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>処理結果</returns>
         [
         MethodException(ExceptionVerbType.E, ErrCode = ErrCode + MethodCode_BatchErase_Internal + ExpErrCode),
-        TransactionSupport(TransactionMode.Requires)
+        TransactionSupport(TransactionMode.Required)
         ]
         BusinessResult IBCRemInternal.BatchErase_Internal()
         {
@@ -682,7 +682,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>処理結果</returns>
         [
         MethodException(ExceptionVerbType.U, ErrCode = ErrCode + MethodCode_Initialize_Internal + ExpErrCode),
-        TransactionSupport(TransactionMode.Requires)
+        TransactionSupport(TransactionMode.Required)
         ]
         BusinessResult IBCRemInternal.Initialize_Internal()
         {
@@ -775,7 +775,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </exception>
         [
         MethodException(ExceptionVerbType.C, ErrCode = ErrCode + MethodCode_BatchCreate + ExpErrCode),
-        TransactionSupport(TransactionMode.Requires),
+        TransactionSupport(TransactionMode.Required),
         ]
         public BusinessEntityResult<List<BERem>> BatchCreate(List<BERem> beRemList)
         {
@@ -891,7 +891,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </exception>
         [
         MethodException(ExceptionVerbType.L, ErrCode = ErrCode + MethodCode_BatchLockIntegration + ExpErrCode),
-        TransactionSupport(TransactionMode.Requires),
+        TransactionSupport(TransactionMode.Required),
         ]
         public BILockRemResult BatchLockIntegration(List<BERem> beRemList, bool isExistCheck)
         {
@@ -942,7 +942,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>摘要文マスタ一覧</returns>
         [
         MethodException(ExceptionVerbType.U, ErrCode = ErrCode + MethodCode_UpdateAnnual + ExpErrCode),
-        TransactionSupport(TransactionMode.Requires)
+        TransactionSupport(TransactionMode.Required)
         ]
         BusinessEntityResult<List<BERem>> IBCRemInternal.UpdateAnnual_Internal(List<BEKmk> beKmkList, 
             List<BERem> beRemList, bool reUpdate)
@@ -1068,7 +1068,7 @@ namespace TORMETO.Acc.BusinessComponent
         #region 摘要文の実際の登録処理（BCRem.Create から呼出される）
         [
         MethodException(ExceptionVerbType.C, ErrCode = ErrCode + MethodCode_Create + ExpErrCode),
-        TransactionSupport(TransactionMode.Requires)
+        TransactionSupport(TransactionMode.Required)
         ]
         private BusinessEntityResult<BERem> ExecuteCreate(BCRemMethodContext methodContext, BERem beRem)
         {
@@ -1133,7 +1133,7 @@ namespace TORMETO.Acc.BusinessComponent
         #region 摘要文の実際の更新処理（BCRem.Update から呼出される）
         [
         MethodException(ExceptionVerbType.U, ErrCode = ErrCode + MethodCode_Modify + ExpErrCode),
-        TransactionSupport(TransactionMode.Requires)
+        TransactionSupport(TransactionMode.Required)
         ]
         private BusinessEntityResult<BERem> ExecuteModify(BCRemMethodContext methodContext, BERem beRem)
         {

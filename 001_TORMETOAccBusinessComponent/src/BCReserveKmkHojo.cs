@@ -80,7 +80,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="type">予約科目・補助種類</param>
         /// <param name="beReserveKmkHojo">予約科目・補助情報</param>
         /// <returns>BusinessEntityResult＜BEReserveKmkHojo＞</returns>
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [MethodException(ExceptionVerbType.DoNotNotify, ErrCode = MethodCode_Create + ExpErrCode)]
         public BusinessEntityResult<BEReserveKmkHojo> Create(ReserveKmkHojoType type, BEReserveKmkHojo beReserveKmkHojo)
         {
@@ -93,7 +93,7 @@ namespace TORMETO.Acc.BusinessComponent
         ///  <param name="type">予約科目・補助種類</param>
         /// <param name="beReserveKmkHojo">予約科目・補助情報</param>
         /// <returns>BusinessEntityResult＜BEReserveKmkHojo＞</returns>
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [MethodException(ExceptionVerbType.NotifyAndReturn, ErrCode = MethodCode_Modify + ExpErrCode)]
         public BusinessEntityResult<BEReserveKmkHojo> Modify(ReserveKmkHojoType type, BEReserveKmkHojo beReserveKmkHojo)
         {
@@ -106,7 +106,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="type">予約科目・補助種類</param>
         /// <param name="beCondition">条件</param>
         /// <returns>BusinessEntityResult＜List＜BEReserveKmkHojo＞＞</returns>
-        [TransactionSupport(TransactionMode.NotSupport)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         [MethodException(ExceptionVerbType.Fetch, ErrCode = MethodCode_Find + ExpErrCode)]
         public BusinessEntityResult<List<BEReserveKmkHojo>> Find(ReserveKmkHojoType type, BEReserveKmkHojoCondition beCondition)
         {
@@ -144,7 +144,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="areaUserId">領域ユーザーID</param>
         /// <param name="forUpdate">データ更新チェック用として取得するかどうか</param>
         /// <returns>BusinessEntityWithLockResult＜List＜BEReserveKmkHojo＞＞</returns>
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [MethodException(ExceptionVerbType.Get, ErrCode = MethodCode_Get + ExpErrCode)]
         public BusinessEntityWithLockResult<List<BEReserveKmkHojo>> Get(ReserveKmkHojoType type, int areaUserId, bool forUpdate)
         {
@@ -204,7 +204,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="type">予約科目・補助種類</param>
         /// <param name="id">予約科目・補助ID</param>
         /// <returns>BusinessIntResult</returns>
-        [TransactionSupport(TransactionMode.NotSupport)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         [MethodException(ExceptionVerbType.Fetch, ErrCode = MethodCode_GetContainMasterCount + ExpErrCode)]
         public BusinessIntResult GetContainMasterCount(ReserveKmkHojoType type, int id)
         {
@@ -217,7 +217,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="type">入力項目種類</param>
         /// <param name="idList">ID</param>
         /// <returns>AccBusinessResult</returns>
-        [TransactionSupport(TransactionMode.NotSupport)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         [MethodException(ExceptionVerbType.NotifyAndReturn, ErrCode = MethodCode_ModifyEntry_Internal + ExpErrCode)]
         AccBusinessResult IBCReserveKmkHojoInternal.ModifyEntry_Internal(EntryItemType type, List<int> idList)
         {
@@ -251,7 +251,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="userUniqueId">領域ユーザーの一意キー</param>
         /// <returns>AccBusinessResult</returns>
-        [TransactionSupport(TransactionMode.NotSupport)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         [MethodException(ExceptionVerbType.CanNotify, ErrCode = MethodCode_EraseUser_Internal + ExpErrCode)]
         AccBusinessResult IBCReserveKmkHojoInternal.EraseUser_Internal(int userUniqueId)
         {
@@ -281,7 +281,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beReserveKmkHojoList">予約科目・補助情報リスト</param>
         /// <param name="areaUserInfo">前期から引き継がれた領域ユーザー情報</param>
         /// <returns>BusinessEntityResult＜List＜BEReserveKmkHojo＞＞</returns>
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [MethodException(ExceptionVerbType.DoNotNotify, ErrCode = MethodCode_BatchCreate + ExpErrCode)]
         BusinessEntityResult<List<BEReserveKmkHojo>> IBCReserveKmkHojoInternal.BatchCreate_Internal(ReserveKmkHojoType type, List<BEReserveKmkHojo> beReserveKmkHojoList, List<AreaUserInfo> areaUserInfo)
         {
@@ -560,7 +560,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beReserveKmkHojo">予約科目・補助情報</param>
         /// <param name="beAreaUser">領域ユーザー情報</param>
         /// <returns>BusinessEntityResult＜BEReserveKmkHojo＞</returns>
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [MethodException(ExceptionVerbType.DoNotNotify, ErrCode = MethodCode_Create + ExpErrCode)]
         private BusinessEntityResult<BEReserveKmkHojo> CreateCore(ReserveKmkHojoType type, BEReserveKmkHojo beReserveKmkHojo, BEAreaUser beAreaUser)
 
@@ -577,7 +577,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="type">予約科目・補助種類</param>
         /// <param name="beReserveKmkHojoList">予約科目・補助情報リスト</param>
         /// <returns>BusinessEntityResult＜List＜BEReserveKmkHojo＞＞</returns>
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [MethodException(ExceptionVerbType.NotifyAndReturn, ErrCode = MethodCode_BatchModify + ExpErrCode)]
         public BusinessEntityResult<List<BEReserveKmkHojo>> BatchModify(ReserveKmkHojoType type, List<BEReserveKmkHojo> beReserveKmkHojoList)
         {
@@ -677,7 +677,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="areaUserId">領域ユーザーID</param>
         /// <param name="typeList">予約科目・補助種類のリスト</param>
         /// <returns>BusinessResult</returns>
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [MethodException(ExceptionVerbType.NotifyAndAllReturn, ErrCode = MethodCode_Copy + ExpErrCode)]
         public BusinessResult Copy(int areaUserId,
                                    List<ReserveKmkHojoType> typeList)

@@ -50,7 +50,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beTaxClass">更新対象業務エンティティ</param>
         /// <returns>業務結果</returns>
         [MethodException(ExceptionVerbType.Standard, ErrCode = "BCTAX020" + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requiresnew)]
+        [TransactionSupport(TransactionMode.RequiresNew)]
         [OperationLogEntry(OperationLogType.Modify, "税区分[@Code @Caption]を修正")]
         public BusinessEntityResult<BETaxClass> Modify(BETaxClass beTaxClass)
         {
@@ -168,7 +168,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="forUpdate">更新時参照排他指定</param>
         /// <returns>業務結果</returns>
         [MethodException(ExceptionVerbType.Get, ErrCode = "BCTAX060" + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requiresnew)]
+        [TransactionSupport(TransactionMode.RequiresNew)]
         public BusinessEntityWithLockResult<BETaxClass> Get(int Id, bool forUpdate)
         {
             BusinessEntityWithLockResult<BETaxClass> result = new BusinessEntityWithLockResult<BETaxClass>();
@@ -203,7 +203,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beTaxClassList">作成対象の税区分リスト</param>
         /// <returns>業務結果</returns>
         [MethodException(ExceptionVerbType.Create, ErrCode = "BCTAX601" + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requiresnew)]
+        [TransactionSupport(TransactionMode.RequiresNew)]
         private BusinessEntityResult<List<BETaxClass>> BatchCreate_Internal(List<BETaxClass> beTaxClassList)
         {
             BusinessEntityResult<List<BETaxClass>> result = new BusinessEntityResult<List<BETaxClass>>();
@@ -266,7 +266,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beTaxClass">作成対象の税区分</param>
         /// <returns>業務結果</returns>
         [MethodException(ExceptionVerbType.Create, ErrCode = "BCTAX010" + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requiresnew)]
+        [TransactionSupport(TransactionMode.RequiresNew)]
         private BusinessEntityResult<BETaxClass> CreateCore(BETaxClass beTaxClass)
         {
             BusinessEntityResult<BETaxClass> result = new BusinessEntityResult<BETaxClass>();
@@ -376,7 +376,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <returns>業務結果</returns>
         [MethodException(ExceptionVerbType.Set, ErrCode = "BCTAX703" + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requiresnew)]
+        [TransactionSupport(TransactionMode.RequiresNew)]
         AccBusinessResult IBCTaxClassInternal.Initialize_Internal()  // 01.08.00 追加
         {
             AccBusinessResult result = new AccBusinessResult();
@@ -450,7 +450,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <returns>同期件数</returns>
         [MethodException(ExceptionVerbType.NoVerb, ErrCode = "BCTAX120" + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionNotSupported)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessIntResult SyncCache()
         {
             var result = new BusinessIntResult();

@@ -57,7 +57,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 消費税申告書設定項目更新処理
         /// </summary>
         [MethodExceptionAttribute(ExceptionVerbType.U, ErrCode = ErrCode + "020" + ExpErrCode)]
-        [TransactionSupportAttribute(TransactionMode.Requires)]
+        [TransactionSupportAttribute(TransactionMode.Required)]
         public BusinessEntityResult<List<BETaxInfo>> Modify(List<BETaxInfo> beTaxInfoList)
         {
             // Target starts as an empty list so AddRange after the batch update always has a list
@@ -571,7 +571,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 消費税申告書設定項目(年更新用）
         /// </summary>
         [MethodExceptionAttribute(ExceptionVerbType.C, ErrCode = ErrCode + "951" + ExpErrCode)]
-        [TransactionSupportAttribute(TransactionMode.Requires)]
+        [TransactionSupportAttribute(TransactionMode.Required)]
         AccBusinessEntityResult<List<BETaxInfo>> IBCTaxInfoInternal.UpdateAnnual_Internal(List<BETaxInfo> beTaxInfoList)
         {
             // Year-end roll: rows are rewritten in memory and then inserted, not updated, with no

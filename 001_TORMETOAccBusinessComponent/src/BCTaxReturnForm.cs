@@ -56,7 +56,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCondition">条件</param>
         /// <returns>消費税申告書を集計した結果</returns>
         [MethodExceptionAttribute(ExceptionVerbType.Server, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
-        [TransactionSupportAttribute(TransactionMode.Default)]
+        [TransactionSupportAttribute(TransactionMode.Required)]
         public BusinessEntityResult<BETaxReturnForm> CalculateOutput(BEAccCondition beCondition)
         {
             #region BE再生成

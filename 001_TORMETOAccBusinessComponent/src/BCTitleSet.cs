@@ -57,7 +57,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beTitleSet">BE帳票タイトル情報</param>
         /// <returns>作成した帳票タイトル情報</returns>
-        [TransactionSupport(TransactionMode.New), MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + MethodCode_Create + ExpErrCode)]
+        [TransactionSupport(TransactionMode.Required), MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + MethodCode_Create + ExpErrCode)]
         public BusinessEntityResult<BETitleSet> Create(BETitleSet beTitleSet)
         {
             // sameId is false, so a caller-supplied Id is always ignored on this public path.
@@ -83,7 +83,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beTitleSet">BE帳票タイトル情報</param>
         /// <returns>作成した帳票タイトル情報</returns>
-        [TransactionSupport(TransactionMode.New), MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_Modify + ExpErrCode)]
+        [TransactionSupport(TransactionMode.Required), MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_Modify + ExpErrCode)]
         public BusinessEntityResult<BETitleSet> Modify(BETitleSet beTitleSet)
         {
             BusinessEntityResult<BETitleSet> b_Result = new BusinessEntityResult<BETitleSet>();
@@ -164,7 +164,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beTitleSet">BE帳票タイトル情報</param>
         /// <returns>削除結果</returns>
-        [TransactionSupport(TransactionMode.New), MethodException(ExceptionVerbType.Erase, ErrCode = ErrCode + MethodCode_Erase + ExpErrCode)]
+        [TransactionSupport(TransactionMode.Required), MethodException(ExceptionVerbType.Erase, ErrCode = ErrCode + MethodCode_Erase + ExpErrCode)]
         public BusinessResult Erase(BETitleSet beTitleSet)
         {
             BusinessResult result = new BusinessResult();
@@ -273,7 +273,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="id">帳票情報ID</param>
         /// <param name="forUpdate">排他制御ON/OFF</param>
         /// <returns>BE帳票タイトル情報</returns>
-        [TransactionSupport(TransactionMode.New), MethodException(ExceptionVerbType.Get, ErrCode = ErrCode + MethodCode_Get + ExpErrCode)]
+        [TransactionSupport(TransactionMode.Required), MethodException(ExceptionVerbType.Get, ErrCode = ErrCode + MethodCode_Get + ExpErrCode)]
         public BusinessEntityWithLockResult<BETitleSet> Get(int id, bool forUpdate)
         {
             BusinessEntityWithLockResult<BETitleSet> result = new BusinessEntityWithLockResult<BETitleSet>();
@@ -316,7 +316,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beTitleSetList"></param>
         /// <param name="reUpdate"></param>
         /// <returns></returns>
-        [TransactionSupport(TransactionMode.New), MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_UpdateAnnual_Internal + ExpErrCode)]
+        [TransactionSupport(TransactionMode.Required), MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_UpdateAnnual_Internal + ExpErrCode)]
         public BusinessEntityResult<List<BETitleSet>> UpdateAnnual_Internal(List<BETitleSet> beTitleSetList, bool reUpdate)
         {
             BusinessEntityResult<List<BETitleSet>> b_Result = new BusinessEntityResult<List<BETitleSet>>();
@@ -373,7 +373,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beTitleSet">BE帳票タイトル情報</param>
         /// <param name="sameId">IDをそのまま使用するかどうか</param>
         /// <returns>作成した帳票タイトル情報</returns>
-        [TransactionSupport(TransactionMode.New), MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + MethodCode_Create + ExpErrCode)]
+        [TransactionSupport(TransactionMode.Required), MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + MethodCode_Create + ExpErrCode)]
         private BusinessEntityResult<BETitleSet> CreateCore(BETitleSet beTitleSet, bool sameId)
         {
             BusinessEntityResult<BETitleSet> b_Result = new BusinessEntityResult<BETitleSet>();

@@ -90,7 +90,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="buPageEntryList">部門ページのリスト</param>
         /// <returns>部門別一覧表の検索結果</returns>
         [MethodException(BCStandard.MethodCategory.Calculate, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
-        [TransactionSupport(TORMETO.BaseFramework.TransactionMode.Auto)]
+        [TransactionSupport(TORMETO.BaseFramework.TransactionMode.Required)]
         public BITrialBalanceBuListResult CalculateOutput(BEAccCondition beCondition, TORMETO.Acc.BusinessEntity.OutputSheetTypeFlags sheetTypeFlags,DateTime TrialBalanceHeaderUpdateTime, BEValuationOut beValuationOut, List<BuPageEntry> buPageEntryList)
         {
             var result = new BITrialBalanceBuListResult();
@@ -378,7 +378,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="remPageEntryList">付箋ページのリスト</param>
         /// <returns>部門別一覧表の検索結果</returns>
         [MethodException(BCStandard.MethodCategory.Calculate, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
-        [TransactionSupport(TORMETO.BaseFramework.TransactionMode.Auto)]
+        [TransactionSupport(TORMETO.BaseFramework.TransactionMode.Required)]
         public BITrialBalanceBuListResult CalculateOutput_RemList(BEAccCondition beCondition, 
                                                                 TORMETO.Acc.BusinessEntity.OutputSheetTypeFlags sheetTypeFlags, 
                                                                 DateTime TrialBalanceHeaderUpdateTime, 
@@ -588,7 +588,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="commonHojoPageEntryList">共通補助帳ページのリスト</param>
         /// <returns>部門別一覧表の検索結果</returns>
         [MethodException(BCStandard.MethodCategory.Calculate, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
-        [TransactionSupport(TORMETO.BaseFramework.TransactionMode.Auto)]
+        [TransactionSupport(TORMETO.BaseFramework.TransactionMode.Required)]
         public BITrialBalanceBuListResult CalculateOutput_CommonHojoList(BEAccCondition beCondition,
                                                                          List<CommonHojoPageEntry> commonHojoPageEntryList)
         {
@@ -623,7 +623,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="buOutputCondition">部門一覧出力条件クラス</param>
         /// <returns>部門一覧表データオブジェクトのリスト</returns>
         [MethodException(BCStandard.MethodCategory.Find, ErrCode = MethodCode_FindOutputCandidate + ExpErrCode)]
-        [TransactionSupport(TORMETO.BaseFramework.TransactionMode.Auto)]
+        [TransactionSupport(TORMETO.BaseFramework.TransactionMode.Required)]
         public BusinessEntityResult<List<BEOutputCandidate>> FindOutputCandidate_RemList(BEAccCondition beCondition, BuOutputCondition buOutputCondition)
         {
             // The public candidate searches differ only in the method context chosen by the type.
@@ -637,7 +637,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="buOutputCondition">部門一覧出力条件クラス</param>
         /// <returns>部門一覧表データオブジェクトのリスト</returns>
         [MethodException(BCStandard.MethodCategory.Find, ErrCode = MethodCode_FindOutputCandidate + ExpErrCode)]
-        [TransactionSupport(TORMETO.BaseFramework.TransactionMode.Auto)]
+        [TransactionSupport(TORMETO.BaseFramework.TransactionMode.Required)]
         public BusinessEntityResult<List<BEOutputCandidate>> FindOutputCandidate_CommonHojoList(BEAccCondition beCondition, BuOutputCondition buOutputCondition)
         {
             return this.FindOutputCandidate(beCondition, buOutputCondition, OutputCandidateType.CommonHojoList);

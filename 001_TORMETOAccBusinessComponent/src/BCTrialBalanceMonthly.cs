@@ -90,7 +90,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="sheetTypeFlags">取得したい試算表の種類</param>
         /// <returns>BCTrialBalanceMonthlyResult</returns>
         [MethodExceptionAttribute(ExceptionVerbType.HaveNotConstraintException, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionNotSupported)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BITrialBalanceMonthlyResult CalculateOutput(BEAccCondition beCondition, OutputSheetTypeFlags sheetTypeFlags)
         {
             BITrialBalanceMonthlyResult result = new BITrialBalanceMonthlyResult();
@@ -320,7 +320,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="sheetTypeFlags">取得したい試算表の種類</param>
         /// <returns>BCTrialBalanceMonthlyResult</returns>
         [MethodExceptionAttribute(ExceptionVerbType.HaveNotConstraintException, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionNotSupported)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BITrialBalanceMonthlyResult CalculateOutput_Bu(BEAccCondition beCondition, OutputSheetTypeFlags sheetTypeFlags)
         {
             TrialBalanceMonthlyBu trialBalanceMonthlyBu = new TrialBalanceMonthlyBu();
@@ -337,7 +337,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="isBuTrialBalanceMonthly">部門月次推移表かどうか</param>
         /// <returns>List(BEOutputCandidate)</returns>
         [MethodExceptionAttribute(ExceptionVerbType.Simple, ErrCode = MethodCode_FindOutputCandidate + ExpErrCode)]
-        [TransactionSupport(TransactionMode.TransactionNotSupported)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEOutputCandidate>> FindOutputCandidate(BEAccCondition beCondition, BuOutputCondition buOutputCondition, bool isBuTrialBalanceMonthly)
         {
             BusinessEntityResult<List<BEOutputCandidate>> result = new BusinessEntityResult<List<BEOutputCandidate>>();

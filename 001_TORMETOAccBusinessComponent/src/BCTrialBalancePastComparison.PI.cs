@@ -29,7 +29,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <seealso cref="BEAccCondition" />
 		/// <seealso cref="BETrialBalancePastComparisonResult" />
 		[MethodException(ExceptionVerbType.Calculate, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
-		[TransactionSupport(TransactionMode.None)]
+		[TransactionSupport(TransactionMode.NotSupported)]
 		public BITrialBalancePastComparisonResult CalculateOutput(BEAccCondition beCondition, OutputSheetTypeFlags sheetTypeFlags)
 		{
 			// The result starts empty and is returned as is on an early failure, then replaced by
@@ -243,7 +243,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <seealso cref="BEAccCondition" />
 		/// <seealso cref="BETrialBalancePastComparisonResult" />
 		[MethodException(ExceptionVerbType.Calculate, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
-		[TransactionSupport(TransactionMode.None)]
+		[TransactionSupport(TransactionMode.NotSupported)]
 		public BITrialBalancePastComparisonResult CalculateOutput_Bu(BEAccCondition beCondition, OutputSheetTypeFlags sheetTypeFlags)
 		{
 			// Department output is handed to a separate component, which runs its own checks and
@@ -301,7 +301,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <seealso cref="BuOutputCondition" />
 		/// <seealso cref="BEAccCondition" />
 		[MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_FindOutputCandidate + ExpErrCode)]
-		[TransactionSupport(TransactionMode.None)]
+		[TransactionSupport(TransactionMode.NotSupported)]
 		public BusinessEntityResult<List<BEOutputCandidate>> FindOutputCandidate(BEAccCondition beCondition, BuOutputCondition buOutputCondition, bool isBuTrialBalancePastComparison)
 		{
 			BusinessEntityResult<List<BEOutputCandidate>> result = new BusinessEntityResult<List<BEOutputCandidate>>();

@@ -91,7 +91,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="dataPattern">コピーするデータパターン</param>
         /// <param name="beTBHeaderCreate">登録する試算表情報</param>
         /// <returns>処理結果情報</returns>
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_Create + ExpErrCode)]
         public BusinessEntityResult<BETrialBalanceHeader> Create(Acc.BusinessEntity.DuplicationType duplicationType, int masterHeaderId, int dataPattern, BETrialBalanceHeader beTBHeaderCreate)
         {
@@ -345,7 +345,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="dataPattern">データパターン。</param>
         /// <returns>処理結果情報を返します。</returns>
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_Modify + ExpErrCode)]
         BusinessResult IBCTrialBalancePatternInternal.InitializeData_Internal(int dataPattern)
         {
@@ -368,7 +368,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beTbHeader">試算表ヘッダー情報</param>
         /// <param name="beTbEditItem">試算表編集情報</param>
         /// <returns>処理結果情報</returns>
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)]
         public BusinessEntityResult<BETrialBalancePattern> Modify(OperationType operationType, BETrialBalanceHeader beTbHeader, BETrialBalanceEditItem beTbEditItem)
         {
@@ -489,7 +489,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beTrialBalanceHeader">試算表ヘッダー情報</param>
         /// <returns>処理結果情報</returns>
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_ModifyHeader + ExpErrCode)]
         public BusinessEntityResult<BETrialBalanceHeader> ModifyHeader(BETrialBalanceHeader beTrialBalanceHeader)
         {
@@ -568,7 +568,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beTrialBalanceHeader">削除する試算表ヘッダー情報</param>
         /// <returns>処理結果情報</returns>
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [MethodException(ExceptionVerbType.Erase, ErrCode = MethodCode_Erase + ExpErrCode)]
         public BusinessResult Erase(BETrialBalanceHeader beTrialBalanceHeader)
         {
@@ -617,7 +617,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">検索条件</param>
         /// <returns>検索対象の一覧（該当データなしの場合は空のListを返す）</returns>
-        [TransactionSupport(TransactionMode.Supports)]
+        [TransactionSupport(TransactionMode.Supported)]
         [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_Find + ExpErrCode)]
         public BusinessEntityResult<List<BETrialBalanceHeader>> Find(BETrialBalancePatternCondition beCondition)
         {
@@ -646,7 +646,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="condition">取得条件</param>
         /// <param name="forUpdate">更新目的で取得する場合は true</param>
         /// <returns>処理結果情報</returns>
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [MethodException(ExceptionVerbType.Get, ErrCode = MethodCode_Get + ExpErrCode)]
         public BusinessEntityWithLockResult<BETrialBalancePattern> Get(BETrialBalancePatternGetCondition condition, bool forUpdate)
         {
@@ -832,7 +832,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="headerId">試算表ヘッダーID</param>
         /// <param name="forUpdate">更新目的で取得する場合は true</param>
         /// <returns>処理結果情報</returns>
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [MethodException(ExceptionVerbType.Get, ErrCode = MethodCode_GetHeader + ExpErrCode)]
         public BusinessEntityWithLockResult<BETrialBalanceHeader> GetHeader(int headerId, bool forUpdate)
         {
@@ -864,7 +864,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">検索条件</param>
         /// <returns>処理結果情報</returns>
-        [TransactionSupport(TransactionMode.Supports)]
+        [TransactionSupport(TransactionMode.Supported)]
         [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_GetCount + ExpErrCode)]
         public BusinessIntResult GetCount(BETrialBalancePatternCondition beCondition)
         {
@@ -896,7 +896,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beTrialBalancePatternHeader">試算表ヘッダー情報</param>
         /// <returns>処理結果情報を返します。</returns>
-        [TransactionSupport(TransactionMode.Supports)]
+        [TransactionSupport(TransactionMode.Supported)]
         [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Initialize_Internal + ExpErrCode)]
         BusinessEntityResult<BETrialBalanceHeader> IBCTrialBalancePatternInternal.Initialize_Internal(BETrialBalanceHeader beTrialBalancePatternHeader)
         {
@@ -941,7 +941,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </remarks>
         /// <param name="codeLength">科目コード桁数</param>
         /// <returns>処理結果情報を返します。</returns>
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_AdjustCodeLength_Internal + ExpErrCode)]
         AccBusinessResult IBCTrialBalancePatternInternal.AdjustCodeLength_Internal(int codeLength)
         {
@@ -981,7 +981,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="newVersion">新しいバージョン</param>
         /// <returns>処理結果情報を返します。</returns>
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_UpdateLayoutVersion + ExpErrCode)]
         AccBusinessResult IBCTrialBalancePatternInternal.UpdateLayoutVersion_Internal(string newVersion)
         {
@@ -1022,7 +1022,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="kmkId">集計科目ID</param>
         /// <returns>処理結果情報を返します。</returns>
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [MethodException(ExceptionVerbType.Erase, ErrCode = MethodCode_EraseCombine_Internal + ExpErrCode)]
         AccBusinessResult IBCTrialBalancePatternInternal.EraseCombine_Internal(int kmkId)
         {
@@ -1053,7 +1053,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="kmkId">拡張設定データに含まれる科目のID。</param>
         /// <returns>処理結果情報を返します。</returns>
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [MethodException(ExceptionVerbType.Erase, ErrCode = MethodCode_EraseExpandKmk_Internal + ExpErrCode)]
         BusinessResult IBCTrialBalancePatternInternal.EraseExpandKmk_Internal(int kmkId)
         {
@@ -1084,7 +1084,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">検索条件</param>
         /// <returns>検索対象の一覧（該当データなしの場合は空のListを返す）</returns>
-        [TransactionSupport(TransactionMode.Supports)]
+        [TransactionSupport(TransactionMode.Supported)]
         [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_FindLayout + ExpErrCode)]
         public BusinessEntityResult<List<BETrialBalanceLayout>> FindLayout(BETrialBalanceLayoutAndEditCondition beCondition)
         {
@@ -1391,7 +1391,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">検索条件</param>
         /// <returns>検索対象の一覧（該当データなしの場合は空のListを返す）</returns>
-        [TransactionSupport(TransactionMode.Supports)]
+        [TransactionSupport(TransactionMode.Supported)]
         [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_FindEdit_Internal + ExpErrCode)]
         BusinessEntityResult<List<BETrialBalanceEdit>> IBCTrialBalancePatternInternal.FindEdit_Internal(BETrialBalanceLayoutAndEditCondition beCondition)
         {
@@ -1409,7 +1409,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="dataPattern">試算表パターン</param>
         /// <returns>処理結果情報を返します。</returns>
-        [TransactionSupport(TransactionMode.Supports)]
+        [TransactionSupport(TransactionMode.Supported)]
         [MethodException(ExceptionVerbType.Get, ErrCode = MethodCode_GetUniquePatternName + ExpErrCode)]
         BusinessStringResult IBCTrialBalancePatternInternal.GetUniquePatternName_Internal(int dataPattern)
         {

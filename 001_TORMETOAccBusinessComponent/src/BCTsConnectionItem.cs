@@ -49,7 +49,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beTsConnectionItem">BE達人シリーズ連動項目</param>
         /// <returns>BE達人シリーズ連動項目</returns>
         [MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + MethodCode_Create + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(OperationLogType.Create, "達人シリーズ連動項目を作成")]
         public BusinessEntityResult<List<BETsConnectionItem>> Create(List<BETsConnectionItem> beTsConnectionItemList)
         {
@@ -120,7 +120,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beTsConnectionItem">BE達人シリーズ連動項目</param>
         /// <returns>BE達人シリーズ連動項目</returns>
         [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_Modify + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(OperationLogType.Modify, "達人シリーズ連動項目を修正")]
         public BusinessEntityResult<List<BETsConnectionItem>> Modify(List<BETsConnectionItem> beTsConnectionItemList)
         {
@@ -231,7 +231,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beTsConnectionItemList">BE達人シリーズ連動項目リスト</param>
         /// <returns>BE達人シリーズ連動項目リスト</returns>
         [MethodException(ExceptionVerbType.Batch, ErrCode = ErrCode + MethodCode_BatchModify + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(OperationLogType.Modify, "達人シリーズ連動項目を修正")]
         public BusinessEntityResult<List<BETsConnectionItem>> BatchModify(List<BETsConnectionItem> beTsConnectionItemList)
         {
@@ -294,7 +294,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>年度更新用達人シリーズ連動項目更新処理。</summary>
         /// <returns>達人シリーズ連動項目更新結果</returns>
         [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_UpdateAnnual_Internal + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BETsConnectionItem>> IBCTsConnectionItemInternal.UpdateAnnual_Internal(List<BEKmk> beKmkList, List<BETsConnectionItem> beTsConnectionItemList, bool reUpdate)
         {
             BusinessEntityResult<List<BETsConnectionItem>> result = new BusinessEntityResult<List<BETsConnectionItem>>();

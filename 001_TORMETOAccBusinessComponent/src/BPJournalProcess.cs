@@ -35,7 +35,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="continueInError">エラーが発生した場合続けるかどうか</param>
         /// <returns>結果リスト</returns>
         [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_BatchCreate + ExpErrCode)]
-        [TransactionSupport(TransactionMode.NoTransaction)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BEInputSlipResultList BatchCreateEachTransaction(List<BEInputSlip> beInputSlipList, bool continueInError)
         {
             BEInputSlipResultList result = new BEInputSlipResultList();
@@ -91,7 +91,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="continueInError">エラーが発生した場合続けるかどうか</param>
         /// <returns>結果リスト</returns>
         [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_BatchCreate + ExpErrCode)]
-        [TransactionSupport(TransactionMode.NoTransaction)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BEInputSlipResultList BatchCreateApprovedJournalEachTransaction(List<BEInputSlip> beInputSlipList, 
                                                                                ApprovalRank approvalRank, 
                                                                                bool continueInError)
@@ -132,7 +132,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="approvalRank">承認レベル</param>
         /// <returns>結果リスト</returns>
         [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_BatchCreate + ExpErrCode)]
-        [TransactionSupport(TransactionMode.NoTransaction)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BEInputSlipResultList BatchCreateTransactionWhole(List<BEInputSlip> beInputSlipList, 
                                                             ApprovalRank approvalRank)
         {
@@ -236,7 +236,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="approvalRank">承認レベル</param>
         /// <returns>結果リスト</returns>
         [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_BatchCreate + ExpErrCode)]
-        [TransactionSupport(TransactionMode.NoTransaction)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BEInputSlipResultList BatchCreateTransactionIndividual(List<BEInputSlip> beInputSlipList, ApprovalRank approvalRank)
         {
             if (beInputSlipList == null)
@@ -285,7 +285,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="biInputSlipWithOpLogList">仕訳とログが引数となっている複合情報</param>
         /// <returns>結果リスト</returns>
         [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_BatchCreate + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEInputSlip>> BatchCreateWithLogDetail(List<BIInputSlipWithOpLog> biInputSlipWithOpLogList)
         {
             var result = new BusinessEntityResult<List<BEInputSlip>>();
@@ -312,7 +312,7 @@ namespace TORMETO.Acc.BusinessComponent
                 var createResult = mc.ExecuteCreate();
 
                 // Any failing entry aborts at once with no partial Target; because the method runs
-                // under TransactionMode.Requires, earlier creates share the caller's transaction.
+                // under TransactionMode.Required, earlier creates share the caller's transaction.
                 if (createResult.Status == BusinessStatus.Completed)
                 {
                     updatedList.Add(createResult.Target);
@@ -345,7 +345,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beInputSlipList">仕訳のリスト</param>
         /// <returns>結果リスト</returns>
         [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_BatchModify + ExpErrCode)]
-        [TransactionSupport(TransactionMode.NoTransaction)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BEInputSlipResultList BatchModifyTransactionWhole(List<BEInputSlip> beInputSlipList)
         {
             BEInputSlipResultList resultList = new BEInputSlipResultList();
@@ -414,7 +414,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beInputSlipList">仕訳のリスト</param>
         /// <returns>結果リスト</returns>
         [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_BatchModify + ExpErrCode)]
-        [TransactionSupport(TransactionMode.NoTransaction)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BEInputSlipResultList BatchModifyTransactionIndividual(List<BEInputSlip> beInputSlipList)
         {
             if (beInputSlipList == null)
@@ -460,7 +460,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beInputSlipList">仕訳のリスト</param>
         /// <returns>削除結果リスト</returns>
         [MethodException(ExceptionVerbType.Erase, ErrCode = MethodCode_BatchErase + ExpErrCode)]
-        [TransactionSupport(TransactionMode.NoTransaction)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BEInputSlipResultListForIntegrationErase BatchEraseTransactionWhole(List<BEInputSlip> beInputSlipList)
         {
             BEInputSlipResultListForIntegrationErase resultList = new BEInputSlipResultListForIntegrationErase();
@@ -526,7 +526,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beInputSlipList">仕訳のリスト</param>
         /// <returns>削除結果リスト</returns>
         [MethodException(ExceptionVerbType.Erase, ErrCode = MethodCode_BatchErase + ExpErrCode)]
-        [TransactionSupport(TransactionMode.NoTransaction)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BEInputSlipResultListForIntegrationErase BatchEraseTransactionIndividual(List<BEInputSlip> beInputSlipList)
         {
             BEInputSlipResultListForIntegrationErase resultList = new BEInputSlipResultListForIntegrationErase();
@@ -574,7 +574,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="isExistCheck">リモートシステム伝票有無チェックをするフラグ</param>
         /// <returns>ロック結果リスト</returns>
         [MethodException(ExceptionVerbType.Save, ErrCode = MethodCode_BatchLock + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BILockInputSlipResult BatchLockIntegration(List<BEInputSlip> beInputSlipList, bool isExistCheck)
         {
             var result = new BILockInputSlipResult();
@@ -615,7 +615,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="applove">複数単位承認フラグ</param>
         /// <returns>承認結果リスト</returns>
         [MethodException(ExceptionVerbType.BatchProcess, ErrCode = MethodCode_BatchApprove + ExpErrCode)]
-        [TransactionSupport(TransactionMode.NoTransaction)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BEJournalApproveResultList BatchApproveIntegration(List<BEJournalApprove> beJournalApproveList, bool applove)
         {
             var result = new BEJournalApproveResultList();
@@ -673,7 +673,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="progressManageInfo">進捗情報</param>
         /// <returns>結果リスト</returns>
         [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_BatchModify + ExpErrCode)]
-        [TransactionSupport(TransactionMode.NoTransaction)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BEInputSlipResultList BatchModifyWithLogDetailTransactionIndividual(
                                                             List<BIInputSlipWithOpLog> biInputSlipWithOpLogList,ProgressManageInfo progressManageInfo)
         {

@@ -39,7 +39,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beMLCard"></param>
         /// <returns></returns>
         [MethodException(ExceptionVerbType.LEVEL_C, ErrCode = MethodCode_Modify + ExpErrCode)]
-        [TransactionSupport(TransactionMode.REQUIRED)]
+        [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(IgnoreRootTarget = true)]
         public BusinessEntityResult<BEMLCard> Modify(BEMLCard beMLCard)
         {
@@ -62,7 +62,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCondition"></param>
         /// <returns></returns>
         [MethodException(ExceptionVerbType.LEVEL_E, ErrCode = MethodCode_Find + ExpErrCode)]
-        [TransactionSupport(TransactionMode.SUPPORTED)]
+        [TransactionSupport(TransactionMode.Supported)]
         [OperationLogEntry(IgnoreRootTarget = true)]
         public BusinessEntityResult<List<BEMLCard>> Find(IExternalApiAccessor accessor, BEMLCardSettingCondition beCondition)
         {
@@ -85,7 +85,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="forUpdate">排他するかどうか。</param>
         /// <returns></returns>
         [MethodException(ExceptionVerbType.LEVEL_D, ErrCode = MethodCode_Get + ExpErrCode)]
-        [TransactionSupport(TransactionMode.REQUIRED)]
+        [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(IgnoreRootTarget = true)]
         public BusinessEntityWithLockResult<BEMLCard> Get(BEMLCard beMLCard, bool forUpdate)
         {
@@ -106,7 +106,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beMLCardList"></param>
         /// <returns></returns>
         [MethodException(ExceptionVerbType.LEVEL_A, ErrCode = MethodCode_BatchAdjust + ExpErrCode)]
-        [TransactionSupport(TransactionMode.REQUIRED)]
+        [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(IgnoreRootTarget = true)]
         public BusinessEntityResult<List<BEMLCard>> BatchAdjust(List<BEMLCard> beMLCardList)
         {

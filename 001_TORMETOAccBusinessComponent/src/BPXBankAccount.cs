@@ -69,7 +69,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>BusinessEntityResult (BEXBankAccountInformation) [会社口座情報]</returns>
         /// <exception cref="SPException">業務エラー</exception>
         [MethodException(ExceptionVerbType.AddNew, ErrCode = MethodCode_Create + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(IgnoreRootTarget = true)]
         public BusinessEntityResult<BEXBankAccountInformation> Create(BEXBankAccount beXBankAccount, string bankCode, string branchName, string branchCode)
         {
@@ -157,7 +157,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>BusinessEntityResult(BEXBankAccount)[会社口座情報]</returns>
         /// <exception cref="SPException">業務エラー</exception>
         [MethodException(ExceptionVerbType.SaveChanged, ErrCode = MethodCode_Modify + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(IgnoreRootTarget = true)]
         public BusinessEntityResult<BEXBankAccount> Modify(BEXBankAccount beXBankAccount)
         {
@@ -299,7 +299,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beXBankAccount">会社口座情報</param>
         [MethodException(ExceptionVerbType.Erase, ErrCode = MethodCode_Erase + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(IgnoreRootTarget = true)]
         public BusinessResult Erase(BEXBankAccount beXBankAccount)
         {
@@ -494,7 +494,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>BusinessEntityWithLockResult (BEXBankAccount) [会社口座]</returns>
         /// <exception cref="SPException">業務エラー</exception>
         [MethodException(ExceptionVerbType.Retrieve, ErrCode = MethodCode_Get + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityWithLockResult<BEXBankAccount> Get(int accountId, bool forUpdate)
         {
             BusinessEntityWithLockResult<BEXBankAccount> result = new BusinessEntityWithLockResult<BEXBankAccount>();
@@ -539,7 +539,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <returns>BusinessResult [ビジネスコンポーネントの実行結果]</returns>
         [MethodException(ExceptionVerbType.SyncCache, ErrCode = MethodCode_SyncCache + ExpErrCode)]
-        [TransactionSupport(TransactionMode.None)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessResult SyncCache()
         {
             BusinessResult result = new BusinessResult();
@@ -573,7 +573,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="idList">IDのリスト</param>
         /// <returns>BusinessResult [ビジネスコンポーネントの実行結果]</returns>
         [MethodException(ExceptionVerbType.SaveChanged, ErrCode = MethodCode_ModifyConnectionItem + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Requires)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessResult IBPXBankAccountInternal.ModifyConnectionItem_Internal(EntryItemType entryItemType, List<int> idList)
         {
             BusinessResult result = new BusinessResult();

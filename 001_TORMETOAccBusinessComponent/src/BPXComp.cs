@@ -46,7 +46,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>変更後のビジネスエンティティを含んだ結果情報</returns>
         /// <remarks>会社情報と月期間情報からの反映を併せて行います。</remarks>
         [MethodException(ExceptionVerbType.Modification, ErrCode = ErrCode + "020" + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Create), OperationLogEntry(ForceTarget = true)]
+        [TransactionSupport(TransactionMode.Required), OperationLogEntry(ForceTarget = true)]
         public BusinessEntityResult<BEXComp> Modify(BEXComp beXComp)
         {
             BusinessEntityResult<BEXComp> businessEntityResult = new BusinessEntityResult<BEXComp>();
@@ -210,7 +210,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>修正した内容のビジネスエンティティを含んだ会社基本情報、予算パターン情報の結果情報</returns>
         /// <remarks>会社情報と月期間情報からの反映を併せて行います。</remarks>
         [MethodException(ExceptionVerbType.Modification, ErrCode = ErrCode + "022" + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Create)]
+        [TransactionSupport(TransactionMode.Required)]
         public BIXCompWithPatternResult ModifyWithPattern(BEXComp beXComp)
         {
             // クロス整合性を保証するために、会社情報に関するロックを取得
@@ -226,7 +226,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="forUpdate">修正用として取得するかを示すブール値。</param>
         [MethodException(ExceptionVerbType.Reference, ErrCode = ErrCode + "060" + ExpErrCode)]
-        [TransactionSupport(TransactionMode.Create)]
+        [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityWithLockResult<BEXComp> Get(Boolean forUpdate)
         {
             // 返却用の戻り値
@@ -343,7 +343,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// キャッシュを削除する
         /// </summary>
         [MethodException(ExceptionVerbType.Unknown, ErrCode = ErrCode + "120" + ExpErrCode)]
-        [TransactionSupport(TransactionMode.NoTx)]
+        [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessIntResult SyncCache()
         {
             // The Lap calls mark timing points between the two cache syncs.

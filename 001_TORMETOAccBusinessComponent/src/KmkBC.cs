@@ -544,7 +544,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beKmk">引数Kmk</param>
         /// <param name="beComp">引数Comp</param>
         /// <returns>戻り値BusinessResult配列</returns>
-		[TransactionSupport(TransactionMode.PoolingRequired)]
+		[TransactionSupport(TransactionMode.Required)]
 		[MethodExceptionAttribute(ExceptionVerbType.Create, ErrCode = MethodCode_BatchCreate + "900")]
         private BusinessEntityResult<BEKmk> CreateCoreWrapper(BEKmk beKmk, BEComp beComp)
 		{

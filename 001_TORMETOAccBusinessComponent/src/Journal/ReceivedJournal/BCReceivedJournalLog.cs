@@ -33,7 +33,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal
         /// detail numbers, not whole log rows.
         /// </summary>
         [MethodException(ExceptionVerbType.Find, ErrCode = "BCRJL052900")]
-        [TransactionSupport(TransactionMode.TransactionInRequired)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<IEnumerable<MLAccountInfo>> IBCReceivedJournalLogInternal.FindLatestDetailId_Internal(BEReceivedJournalLogCondition condition)
         {
             var context = new BusinessComponentReceivedJournalLog.FindLatestDetailIdMethodContext(MethodCode_FindLatestDetailId, condition);
@@ -43,7 +43,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal
 
         #region メソッドC5: 取得メソッド
         [MethodException(ExceptionVerbType.Find, ErrCode = "BCRJL050900")]
-        [TransactionSupport(TransactionMode.TransactionInRequired)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEReceivedJournalLog>> IBCReceivedJournalLogInternal.Find_Internal(BEReceivedJournalLogCondition condition)
         {
             var context = new BusinessComponentReceivedJournalLog.FindMethodContext(MethodCode_Find, condition);
@@ -57,7 +57,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal
         /// find, so errors from the two cannot be told apart by code.
         /// </summary>
         [MethodException(ExceptionVerbType.Find, ErrCode = "BCRJL050900")]
-        [TransactionSupport(TransactionMode.TransactionInRequired)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEReceivedJournalLog>> IBCReceivedJournalLogInternal.FindLatestEachKey_Internal(IEnumerable<int> keyIds)
         {
             // Keys are passed as bare ids; one latest log per key is expected back, and an id with

@@ -68,7 +68,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal
 
         #region メソッドC5: 取得メソッド
         [MethodException(ExceptionVerbType.Find, ErrCode = "BCRJP050900")]
-        [TransactionSupport(TransactionMode.TransactionInRequired)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEReceivedJournalPattern>> IBCReceivedJournalPatternInternal.Find_Internal(BEReceivedJournalPatternCondition condition)
         {
             var context = new BusinessComponentReceivedJournalPattern.FindMethodContext(MethodCode_Find, condition);

@@ -20,7 +20,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal
     {
         #region メソッドC: 取得メソッド
         [MethodException(ExceptionVerbType.Find, ErrCode = "BCTDE050900")]
-        [TransactionSupport(TransactionMode.TransactionInRequired)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BETransactionDetail>> IBCTransactionDetailInternal.Find_Internal(IExternalApiAccessor accessor, BETransactionDetailCondition condition)
         {
             // The accessor is handed on with the condition, so this lookup can reach an external

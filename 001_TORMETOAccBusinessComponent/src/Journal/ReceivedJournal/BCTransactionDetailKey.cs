@@ -49,7 +49,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal
 
         #region メソッドC5: 取得メソッド
         [MethodException(ExceptionVerbType.Find, ErrCode = "BCTDK050900")]
-        [TransactionSupport(TransactionMode.TransactionInRequired)]
+        [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BETransactionDetailKey>> IBCTransactionDetailKeyInternal.Find_Internal(BETransactionDetailKeyCondition condition)
         {
             var context = new BusinessComponentTransactionDetailKey.FindMethodContext(MethodCode_Find, condition);

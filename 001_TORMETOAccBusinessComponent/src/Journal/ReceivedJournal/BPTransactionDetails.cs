@@ -22,7 +22,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal
         /// 条件に合致する全てのレコードを取得する
         /// </summary> 
        [MethodException(ExceptionVerbType.Find, ErrCode = "BPTDE050900")]
-       [TransactionSupport(TransactionMode.TransactionInRequired)]
+       [TransactionSupport(TransactionMode.Required)]
        public BusinessEntityResult<BETransactionDetails> Find(IExternalApiAccessor accessor, BETransactionDetailsCondition condition)
        {
            // The accessor is passed through so the lookup can reach an external service.
