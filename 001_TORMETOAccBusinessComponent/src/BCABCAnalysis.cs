@@ -12,7 +12,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// 補助科目別ABC(売上)分析クラス
     /// </summary>
-    [SessionContext(SessionMode.NotSpecified),
+    [SessionContext(SessionMode.None),
     LoggingContext,
     ExceptionContext(Name, Code, ServerLayerType.BusinessComponent)]
     public class BCABCAnalysis : ContextBoundObject, IBCABCAnalysis

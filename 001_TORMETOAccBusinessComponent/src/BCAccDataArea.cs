@@ -17,7 +17,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// </summary>
     [ExceptionContext("データ領域", "BCDAR", ServerLayerType.BusinessComponentLayer)]
     [LoggingContext]
-    [SessionContext(SessionMode.Auto)]
+    [SessionContext(SessionMode.Required)]
     public class BCAccDataArea : System.ContextBoundObject, IBCAppDataAreaPlugin, IBCAppConvertPlugin, IBCAppDataAreaEDocServerPlugin, IBCAccDataArea
     {
         #region 定義宣言

@@ -16,7 +16,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// 既存の排他制御機構では管理できないレコードを管理するために使用
     /// </summary>
     [ExceptionContext("排他制御レコード", BCAccExclusiveRecord.Code, ServerLayerType.BusinessComponent)]
-    [SessionContext(SessionMode.Session)]
+    [SessionContext(SessionMode.Required)]
     [LoggingContext]
     public class BCAccExclusiveRecord : ContextBoundObject, IBCAccExclusiveRecord, IBCAppExclusiveRecordPlugin
     {

@@ -14,7 +14,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// </summary>
     [LoggingContext]
     [ExceptionContext(Name, Code, ServerLayerType.BC)]
-    [SessionContext(SessionMode.Supported)]
+    [SessionContext(SessionMode.Required)]
     public class BCAccountAnalysisReport : ContextBoundObject, IBCAccountAnalysisReport
     {
         /// <summary>コンポーネント日本語名</summary>

@@ -14,7 +14,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// </summary>
     [ExceptionContext(BCAllocationPattern.Info, BCAllocationPattern.ErrCode, ServerLayerType.BC)]
     [LoggingContext]
-    [SessionContext(SessionMode.UnRequired)]
+    [SessionContext(SessionMode.None)]
     [OperationLogContext]
     [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling")]
     public class BCAllocationPattern : ContextBoundObject, IBCAllocationPatternInternal, IBCAllocationPattern

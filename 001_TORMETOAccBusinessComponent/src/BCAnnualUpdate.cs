@@ -10,7 +10,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// </summary>
     [ExceptionContext(BCAnnualUpdate.Info, BCAnnualUpdate.ErrCode, ServerLayerType.BusinessComponent)]
     [LoggingContext]
-    [SessionContext(SessionMode.Auto)]
+    [SessionContext(SessionMode.Required)]
     [OperationLogContext]
     public class BCAnnualUpdate : ContextBoundObject, IBCAnnualUpdate
     {

@@ -18,7 +18,7 @@ namespace TORMETO.Acc.BusinessComponent
         BCApprovalCaption.ErrCode,
         ServerLayerType.Bc
         )]
-    [SessionContextAttribute(SessionMode.Single)]
+    [SessionContextAttribute(SessionMode.Required)]
     [OperationLogContextAttribute]
     public class BCApprovalCaption : System.ContextBoundObject, IBCApprovalCaption
     {

@@ -16,7 +16,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// </summary>
     [ExceptionContext(Info, ErrCode, ServerLayerType.BC)]
     [LoggingContext]
-    [SessionContext(SessionMode.Auto)]
+    [SessionContext(SessionMode.Required)]
     [OperationLogContext]
     public sealed class BCAreaUser : ContextBoundObject, IBCAreaUser, IBCAreaUserInternal, IBCAppAreaUserPlugin, IBCAppAreaUserMissingPlugin, IBCAppAreaUserCopyPlugin
     {

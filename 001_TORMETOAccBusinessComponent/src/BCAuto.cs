@@ -20,7 +20,7 @@ namespace TORMETO.Acc.BusinessComponent
 	TORMETO.BaseFramework.ExceptionContextAttribute(
 		BCAuto.Info, BCAuto.ErrCode, TORMETO.BaseFramework.ServerLayerType.BC),
 	TORMETO.BaseFramework.LoggingContextAttribute,
-	TORMETO.BaseFramework.SessionContextAttribute(TORMETO.BaseFramework.SessionMode.SeipoOnly),
+	TORMETO.BaseFramework.SessionContextAttribute(TORMETO.BaseFramework.SessionMode.Required),
 	TORMETO.BaseFramework.OperationLogContextAttribute
 	]
 	public class BCAuto : ContextBoundObject, IBCAutoInternal, IBCAuto

@@ -13,7 +13,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// </summary>
     [ExceptionContext("会社口座関連科目", "BCBCK", ServerLayerType.BusinessComponent)]
     [LoggingContext]
-    [SessionContext(SessionMode.Disabled)]
+    [SessionContext(SessionMode.None)]
     [OperationLogContext]
     public class BCBankAccountConnectionKmk : ContextBoundObject, IBCBankAccountConnectionKmkInternal, IBCBankAccountConnectionKmk
     {

@@ -12,7 +12,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// </summary>
     [ExceptionContext(BCBankFeeGroup.Info, BCBankFeeGroup.ErrCode, ServerLayerType.Application)]
     [LoggingContext]
-    [SessionContext(SessionMode.TenantDB)]
+    [SessionContext(SessionMode.Required)]
     [OperationLogContext]
     public class BCBankFeeGroup : ContextBoundObject , IBCBankFeeGroupInternal, IBCBankFeeGroup
     {

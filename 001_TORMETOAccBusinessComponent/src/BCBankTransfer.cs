@@ -17,7 +17,7 @@ namespace TORMETO.Acc.BusinessComponent
   [LoggingContext]
 #endif
   [ExceptionContext("振込先", "BCBAT", ServerLayerType.BusinessComponent)]
-  [BaseFramework.SessionContext(TORMETO.BaseFramework.SessionMode.AutoCommit)]
+  [BaseFramework.SessionContext(TORMETO.BaseFramework.SessionMode.Required)]
   [OperationLogContext]
   public class BCBankTransfer : ContextBoundObject, IBCBankTransferInternal, IBCBankTransfer
   {

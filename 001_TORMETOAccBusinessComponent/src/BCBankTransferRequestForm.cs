@@ -10,7 +10,7 @@ namespace TORMETO.Acc.BusinessComponent
     using System.Diagnostics;
     using System.Linq;
 
-    [SessionContext(SessionMode.WebSession)]
+    [SessionContext(SessionMode.Required)]
     [LoggingContext]
     [ExceptionContext(BCBankTransferRequestForm.Name, BCBankTransferRequestForm.Code, ServerLayerType.BC)]
     /// <summary>

@@ -20,7 +20,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// </summary>
     [ExceptionContext("部門", ErrCode, ServerLayerType.BC)]
     [LoggingContext()]
-    [SessionContext(SessionMode.NoSharedContext)]
+    [SessionContext(SessionMode.CallerShared)]
     [OperationLogContext]
     public class BCBu : ContextBoundObject, IBCBu, IBCBuInternal
     {

@@ -15,7 +15,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// </summary>
     [ExceptionContext(Name, Code, ServerLayerType.BusinessComponent)]
     [LoggingContext]
-    [SessionContext(SessionMode.On)]
+    [SessionContext(SessionMode.Required)]
     public class BCBuZanReport : ContextBoundObject, IBCBuZanReport
     {
         internal const string Name = "部門別残高一覧表";

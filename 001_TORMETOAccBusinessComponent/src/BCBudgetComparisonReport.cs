@@ -16,7 +16,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// </summary>
     [LoggingContext]
     [ExceptionContext("予算実績比較表", "BCBCR", ServerLayerType.Business)]
-    [SessionContext(SessionMode.NoneWrite)]
+    [SessionContext(SessionMode.None)]
     public class BCBudgetComparisonReport : ContextBoundObject, IBCBudgetComparisonReportInternal, IBCBudgetComparisonReport
     {
         internal const String Name = "予算実績比較表";

@@ -16,7 +16,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// </summary>
     [LoggingContext]
     [ExceptionContext(BCBusinessAnalysisReport.Name, BCBusinessAnalysisReport.Code, ServerLayerType.BusinessLayer)]
-    [SessionContext(SessionMode.Dao)]
+    [SessionContext(SessionMode.Connection)]
     public class BCBusinessAnalysisReport : ContextBoundObject, IBCBusinessAnalysisReport
     {
         /// <summary>

@@ -15,7 +15,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// キャッシュ・フローパターンを操作する業務コンポーネントの実装クラスです。
     /// </summary>
     [ExceptionContextAttribute("キャッシュ・フローパターン", "BCCFP", ServerLayerType.BC)]
-    [SessionContextAttribute(SessionMode.TORMETO)]
+    [SessionContextAttribute(SessionMode.Required)]
     [LoggingContextAttribute()]
     public class BCCashFlowPattern : ContextBoundObject, IBCCashFlowPatternInternal, IBCCashFlowPattern
     {

@@ -12,7 +12,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>連結領域をサポートするBC</summary>
     [ExceptionContext(BCCombinationArea.Info, BCCombinationArea.ErrCode, ServerLayerType.BC)]
     [LoggingContext]
-    [SessionContext(SessionMode.Continue)]
+    [SessionContext(SessionMode.CallerShared)]
     [OperationLogContext]
     public class BCCombinationArea : ContextBoundObject, IBCCombinationAreaInternal, IBCCombinationArea
     {

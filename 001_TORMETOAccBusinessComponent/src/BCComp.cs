@@ -13,7 +13,7 @@ namespace TORMETO.Acc.BusinessComponent
 	#region BCComp（実装）
 	[ExceptionContext("会社基本情報", "BCCMP", ServerLayerType.BC)]
 	[LoggingContext]
-	[SessionContext(SessionMode.New)]
+	[SessionContext(SessionMode.Required)]
 	[OperationLogContext]
 	public class BCComp : ContextBoundObject, IBCComp, IBCCompInternal
 	{
@@ -1130,7 +1130,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>BusinessBoolResult</returns>
 		[MethodException(ExceptionVerbType.Get, ErrCode = MethodCode_GetFCManageState + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Supported)]
-		[MethodSession(SessionMode.RequiresNewIfRequestOLAP)]
+		[MethodSession(SessionMode.Required)]
 		public BusinessBoolResult GetFCManageState()
 		{
 			var result = new BusinessBoolResult();

@@ -11,7 +11,7 @@ using TORMETO.Services;
 namespace TORMETO.Acc.BusinessComponent
 {
 	[ExceptionContext("データ領域", "BCDAR", ServerLayerType.BUSINESS_COMPONENT)]
-	[SessionContext(SessionMode.USE_SELF_SESSION)]
+	[SessionContext(SessionMode.Required)]
 	[OperationLogContext]
 	public class BCConvert : ContextBoundObject
 	{

@@ -12,7 +12,7 @@ namespace TORMETO.Acc.BusinessComponent
 	[
 	ExceptionContext(Info, ErrCode, ServerLayerType.Business),
 	LoggingContext,
-	SessionContext(SessionMode.Able),
+	SessionContext(SessionMode.Required),
 	OperationLogContext
 	]
 	public class BCDateZan : ContextBoundObject, IBCDateZanInternal, IBCDateZan

@@ -12,7 +12,7 @@ namespace TORMETO.Acc.BusinessComponent
 	/// </summary>
 	[ExceptionContext("入出金口座設定", "BCEBB",ServerLayerType.ApplicationServer)]
 	[LoggingContext]
-	[SessionContext(SessionMode.ReadOnly)]
+	[SessionContext(SessionMode.Required)]
 	[OperationLogContext]
     public class BCEBBankSetting : ContextBoundObject,
         IBCEBBankSettingInternal, IBCEBBankSetting

@@ -210,7 +210,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// </summary>
 
     [LoggingContext]
-    [SessionContext(SessionMode.Manual)]
+    [SessionContext(SessionMode.None)]
     [ExceptionContext(Info, ErrCode, ServerLayerType.BusinessComponent)]
     public class BCEDocLink : ContextBoundObject, IBCEDocLink, IBCEDocLinkInternal
     {

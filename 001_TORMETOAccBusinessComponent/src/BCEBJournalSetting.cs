@@ -27,7 +27,7 @@ namespace TORMETO.Acc.BusinessComponent
   ObjectPooling(MinPoolSize = 0, MaxPoolSize = 20, CreationTimeout = 10000),
   Transaction(TransactionOption.Required),
 #endif
-  SessionContext(SessionMode.NotSet),
+  SessionContext(SessionMode.None),
   OperationLogContext
   ]
   public class BCEBJournalSetting : ContextBoundObject, IBCEBJournalSettingInternal, IBCEBJournalSetting

@@ -14,7 +14,7 @@ namespace TORMETO.Acc.BusinessComponent
     [ExceptionContext("為替換算伝票の登録", "BCEXD", ServerLayerType.Biz)]
     [OperationLogContext]
     [LoggingContext]
-    [SessionContext(SessionMode.Requires)]
+    [SessionContext(SessionMode.Required)]
     public class BCExchangeData : ContextBoundObject, IBCExchangeData
     {
         /// <summary>

@@ -14,7 +14,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// </summary>
     [TORMETO.BaseFramework.OperationLogContext()]
     [TORMETO.BaseFramework.LoggingContext()]
-    [TORMETO.BaseFramework.SessionContext(TORMETO.BaseFramework.SessionMode.Open)]
+    [TORMETO.BaseFramework.SessionContext(TORMETO.BaseFramework.SessionMode.Connection)]
     [TORMETO.BaseFramework.ExceptionContext("為替換算パターン", "BCEXP", TORMETO.BaseFramework.ServerLayerType.Acc)]
     public class BCExchangePattern : System.ContextBoundObject, IBCExchangePatternInternal, IBCExchangePattern
 	{

@@ -12,7 +12,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// 為替レートビジネスコンポーネント
     /// </summary>
-    [SessionContext(SessionMode.Default)]
+    [SessionContext(SessionMode.Required)]
     [OperationLogContext]
     [LoggingContext]
     [ExceptionContext("為替レート", "BCEXR", ServerLayerType.BC)]

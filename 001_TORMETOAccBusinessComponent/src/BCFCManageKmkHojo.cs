@@ -20,7 +20,7 @@ namespace TORMETO.Acc.BusinessComponent
 	/// </remarks>
 	[ExceptionContext("外貨管理科目・補助", "BCFKH", ServerLayerType.BusinessComponent)]
 	[LoggingContext]
-	[SessionContext(SessionMode.Normal)]
+	[SessionContext(SessionMode.Required)]
 	[OperationLogContext]
 	public class BCFCManageKmkHojo : ContextBoundObject, IBCFCManageKmkHojoInternal, IBCFCManageKmkHojo
 	{

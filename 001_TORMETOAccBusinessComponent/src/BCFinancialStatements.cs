@@ -13,7 +13,7 @@ namespace TORMETO.Acc.BusinessComponent
 	/// </summary>
 	[ExceptionContextAttribute("決算書", "BCFST", ServerLayerType.BC)]
 	[LoggingContextAttribute]
-	[SessionContextAttribute(SessionMode.Synchronization)]
+	[SessionContextAttribute(SessionMode.Required)]
 	public partial class BCFinancialStatements : ContextBoundObject, IBCFinancialStatementsInternal, IBCFinancialStatements
 	{
 		#region 業務共通

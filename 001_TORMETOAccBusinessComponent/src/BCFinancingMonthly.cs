@@ -11,7 +11,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// The attributes wrap each call with logging, an authenticated session and exception handling,
     /// and tag any failure with this report's name and the "BCFNM" class code.
     /// </summary>
-    [LoggingContext, SessionContext(SessionMode.Auth), ExceptionContext("資金繰実績推移表", "BCFNM", ServerLayerType.BusinessComponent)]
+    [LoggingContext, SessionContext(SessionMode.UserId), ExceptionContext("資金繰実績推移表", "BCFNM", ServerLayerType.BusinessComponent)]
     public class BCFinancingMonthly : ContextBoundObject, IBCFinancingMonthly
     {
         internal const string Code = "BCFNM";

@@ -14,7 +14,7 @@ namespace TORMETO.Acc.BusinessComponent
 	[
 		ExceptionContextAttribute(BCFinancingPattern.Info, BCFinancingPattern.ErrCode, ServerLayerType.BusinessComponent),
 		LoggingContextAttribute,
-		SessionContextAttribute(SessionMode.Server),
+		SessionContextAttribute(SessionMode.Required),
 		OperationLogContextAttribute
 	]
 	public class BCFinancingPattern : ContextBoundObject

@@ -14,7 +14,7 @@ namespace TORMETO.Acc.BusinessComponent
 	/// </summary>
 	[ExceptionContext("連携科目の設定", "BCFKS", ServerLayerType.AccBusinessLayer)]
 	[LoggingContext]
-	[SessionContext(SessionMode.Nothing)]
+	[SessionContext(SessionMode.None)]
 	[OperationLogContext]
 	public class BCForeignKmkSetting : ContextBoundObject, IBCForeignKmkSettingInternal, IBCForeignKmkSetting
 	{

@@ -16,7 +16,7 @@ namespace TORMETO.Acc.BusinessComponent
 	/// </summary>
 	[ExceptionContext(Info, ErrCode, ServerLayerType.BusinessComponent)]
 	[LoggingContext]
-	[SessionContext(SessionMode.EnableReferenceNoSession)]
+	[SessionContext(SessionMode.Required)]
 	[OperationLogContext]
 	public class BCHnReceiveMatching : ContextBoundObject, IBCHnReceiveMatchingInternal, IBCHnReceiveMatching
 	{

@@ -15,7 +15,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// </summary>
     [ExceptionContext("補助科目", ErrCode, ServerLayerType.SingleUnit)]
     [LoggingContext]
-    [SessionContext(SessionMode.NoUse)]
+    [SessionContext(SessionMode.None)]
     [OperationLogContext]
     public partial class BCHojo : ContextBoundObject, IBCHojo, IBCHojoInternal
     {

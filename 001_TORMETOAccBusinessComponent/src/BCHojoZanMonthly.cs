@@ -16,7 +16,7 @@ namespace TORMETO.Acc.BusinessComponent
 	/// </summary>
 	[ExceptionContextAttribute("補助科目残高月次推移表", "BCHZM", ServerLayerType.BusinessComponent)]
 	[LoggingContextAttribute]
-	[SessionContextAttribute(SessionMode.Bind)]
+	[SessionContextAttribute(SessionMode.CallerShared)]
 	public class BCHojoZanMonthly : ContextBoundObject, IBCHojoZanMonthly
 	{
 		#region 定数

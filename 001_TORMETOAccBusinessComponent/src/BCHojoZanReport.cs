@@ -17,7 +17,7 @@ namespace TORMETO.Acc.BusinessComponent
 	/// </summary>
 	[ExceptionContext(BCHojoZanReport.Name, BCHojoZanReport.Code, ServerLayerType.BusinessComponent)]
 	[LoggingContext]
-	[SessionContext(SessionMode.NonSession)]
+	[SessionContext(SessionMode.None)]
 	public class BCHojoZanReport : ContextBoundObject, IBCHojoZanReport
 	{
 		internal const string Name = "補助科目残高一覧表";

@@ -20,7 +20,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// </summary>
     [ExceptionContext("仕訳帳","BCJBK",ServerLayerType.BusinessComponent)]
     [LoggingContext]
-    [SessionContext(SessionMode.DenyAmbient)]
+    [SessionContext(SessionMode.Required)]
     public class BCJournalBook : ContextBoundObject, IBCJournalBook
     {
         #region 定数

@@ -16,7 +16,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// </summary>
     [ExceptionContext(Name, Code, ServerLayerType.BusinessComponent)]
     [LoggingContext()]
-    [SessionContext(SessionMode.EachMethod)]
+    [SessionContext(SessionMode.Required)]
     public class BCJournalCheckList : ContextBoundObject, IBCJournalCheckList
     {
         internal const string Name = "仕訳チェックリスト";

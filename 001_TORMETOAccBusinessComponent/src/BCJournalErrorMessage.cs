@@ -14,7 +14,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// 伝票エラーメッセージマスタを操作するビジネスコンポーネントです。
     /// </summary>
-    [SessionContext(SessionMode.Manual)]
+    [SessionContext(SessionMode.None)]
     [LoggingContext()]
     [ExceptionContext("伝票エラーメッセージ", "BCJEM", ServerLayerType.BusinessComponent)]
     [OperationLogContext()]

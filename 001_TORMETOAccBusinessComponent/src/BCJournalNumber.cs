@@ -15,7 +15,7 @@ namespace TORMETO.Acc.BusinessComponent
     [ExceptionContext(Info, ErrCode, ServerLayerType.BusinessLogic)]
     [LoggingContext()]
     [OperationLogContext()]
-    [SessionContext(SessionMode.NoSession)]
+    [SessionContext(SessionMode.None)]
     public class BCJournalNumber : ContextBoundObject, IBCJournalNumber, IBCJournalNumberInternal
     {
         #region 定数

@@ -13,7 +13,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// 伝票番号チェックリストビジネスコンポーネントクラス
     /// </summary>
-    [SessionContext(SessionMode.Independent)]
+    [SessionContext(SessionMode.Required)]
     [ExceptionContext(BCJournalNumberCheckList.Name, BCJournalNumberCheckList.Code, ServerLayerType.BusinessComponent)]
     [LoggingContext]
     public class BCJournalNumberCheckList : ContextBoundObject, IBCJournalNumberCheckList

@@ -13,7 +13,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// [BC]勘定科目
     /// </summary>
-    [SessionContext(SessionMode.Shared), LoggingContext, OperationLogContext]
+    [SessionContext(SessionMode.CallerShared), LoggingContext, OperationLogContext]
     [ExceptionContext(Info, ErrCode, ServerLayerType.BC)]
     public partial class BCKmk : ContextBoundObject, IBCKmkInternal, IBCKmk
     {

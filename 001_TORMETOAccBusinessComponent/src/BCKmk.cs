@@ -11,7 +11,7 @@ using System.Xml.Serialization;
 namespace TORMETO.Acc.BusinessComponent
 {
 	// BCKmk.5.cs が同じ属性を持つため、ここではつけない。
-	//[OperationLogContext,ExceptionContext("勘定科目", "BCKMK", ServerLayerType.BusinessComponent), SessionContext(SessionMode.Default), LoggingContext()]
+	//[OperationLogContext,ExceptionContext("勘定科目", "BCKMK", ServerLayerType.BusinessComponent), SessionContext(SessionMode.Required), LoggingContext()]
 	public partial class BCKmk : ContextBoundObject, IBCKmkInternal, IBCKmk
 	{
 		internal const string Info = "勘定科目";

@@ -14,7 +14,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// </summary>
     [ExceptionContext("勘定科目属性", "BCKAT", ServerLayerType.BusinessComponent)]
     [LoggingContext]
-    [SessionContext(SessionMode.Requiresnew)]
+    [SessionContext(SessionMode.Required)]
     [OperationLogContext]
     public class BCKmkAttribute : System.ContextBoundObject, IBCKmkAttributeInternal, IBCKmkAttribute
     {

@@ -11,7 +11,7 @@ namespace TORMETO.Acc.BusinessComponent
 	// マスタ：勘定科目属性グループ
 	// 
 
-	[TORMETO.BaseFramework.SessionContext(SessionMode.NonTransactional)]
+	[TORMETO.BaseFramework.SessionContext(SessionMode.Required)]
 	[TORMETO.BaseFramework.ExceptionContext("勘定科目属性グループ", "BCKAG", ServerLayerType.BusinessComponent)]
 	[TORMETO.BaseFramework.LoggingContext()]
 	[TORMETO.BaseFramework.OperationLogContext()]

@@ -13,7 +13,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// 科目内訳書ビジネスコンポーネントクラス
     /// </summary>
-    [SessionContext(SessionMode.Independent)]
+    [SessionContext(SessionMode.Required)]
     [ExceptionContext(BCKmkDetailedStatement.Name, BCKmkDetailedStatement.Code, ServerLayerType.BusinessComponent)]
     [LoggingContext]
     public class BCKmkDetailedStatement : ContextBoundObject, IBCKmkDetailedStatement

@@ -16,7 +16,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// </summary>
     [ExceptionContext(BCMLBankSetting.Info, BCMLBankSetting.ErrCode, ServerLayerType.BusinessComponent)]
     [LoggingContext]
-    [SessionContext(SessionMode.NotRequired)]
+    [SessionContext(SessionMode.None)]
     [OperationLogContext]
     public class BCMLBankSetting : ContextBoundObject, IBCMLBankSettingInternal, IBCMLBankSetting
     {

@@ -15,7 +15,7 @@ namespace TORMETO.Acc.BusinessComponent
 	/// </summary>
 	[ExceptionContext("データの保守", "BCMAT", ServerLayerType.BusinessComponent)]
 	[LoggingContext]
-	[SessionContext(SessionMode.Standalone)]
+	[SessionContext(SessionMode.Required)]
 	[OperationLogContext]
 	public class BCMaintenance : ContextBoundObject, IBCMaintenance, IBCMaintenanceInternal
 	{

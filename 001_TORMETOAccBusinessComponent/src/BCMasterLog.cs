@@ -14,7 +14,7 @@ namespace TORMETO.Acc.BusinessComponent
     [
     ExceptionContext("マスター履歴", "BCMLG", ServerLayerType.BC),
     LoggingContext(),
-    SessionContext(SessionMode.Optional),
+    SessionContext(SessionMode.Required),
     ]
     public class BCMasterLog : System.ContextBoundObject, IBCMasterLogInternal, IBCMasterLog
 	{

@@ -13,7 +13,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// </summary>
     [ExceptionContext(BCMcaBusinessAnalysisCalculationItem.Info, BCMcaBusinessAnalysisCalculationItem.ErrCode, TORMETO.BaseFramework.ServerLayerType.Client)]
     [LoggingContext()]
-    [SessionContext(SessionMode.Disable)]
+    [SessionContext(SessionMode.None)]
     [OperationLogContext()]
     public class BCMcaBusinessAnalysisCalculationItem : System.ContextBoundObject, IBCMcaBusinessAnalysisCalculationItem, IBCMcaBusinessAnalysisCalculationItemInternal
     {

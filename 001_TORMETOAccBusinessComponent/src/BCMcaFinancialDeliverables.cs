@@ -5,7 +5,7 @@ namespace TORMETO.Acc.BusinessComponent
 {
     [ExceptionContext(Name, Code, ServerLayerType.BusinessLogic)]
     [LoggingContext]
-    [SessionContext(SessionMode.Unused)]
+    [SessionContext(SessionMode.None)]
     public class BCMcaFinancialDeliverables : System.ContextBoundObject, IBCMcaFinancialDeliverables, IBCMcaFinancialDeliverablesInternal
     {
         internal const string Name = "決算届";

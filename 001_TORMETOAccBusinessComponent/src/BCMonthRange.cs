@@ -10,7 +10,7 @@ namespace TORMETO.Acc.BusinessComponent
 {
     [ExceptionContext(Info, ErrCode, ServerLayerType.BC)]
     [LoggingContext]
-    [SessionContext(SessionMode.Disable)]
+    [SessionContext(SessionMode.None)]
     [OperationLogContext]
     public class BCMonthRange : ContextBoundObject, IBCMonthRangeInternal, IBCMonthRange
     {

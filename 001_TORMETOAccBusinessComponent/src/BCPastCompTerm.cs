@@ -14,7 +14,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// </summary>
     [ExceptionContext("過年度会計期間", "BCPCT", ServerLayerType.Application)]
     [LoggingContext]
-    [SessionContext(SessionMode.Initiate)]
+    [SessionContext(SessionMode.Required)]
     [OperationLogContext]
     public class BCPastCompTerm : ContextBoundObject, IBCPastCompTermInternal, IBCPastCompTerm
     {

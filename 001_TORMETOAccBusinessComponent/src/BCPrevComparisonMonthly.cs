@@ -14,7 +14,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// </summary>
     [ExceptionContext("前年比月次推移表", "BCPCM", ServerLayerType.BizLayer)]
     [LoggingContext()]
-    [SessionContext(SessionMode.NoSession)]
+    [SessionContext(SessionMode.None)]
     public class BCPrevComparisonMonthly
         :
             ContextBoundObject,

@@ -25,7 +25,7 @@ namespace TORMETO.Acc.BusinessComponent
         ServerLayerType.BusinessComponent
     ),
     LoggingContext,
-    SessionContext(SessionMode.RequireNew),
+    SessionContext(SessionMode.Required),
     OperationLogContext
     ]
 	public class BCRem

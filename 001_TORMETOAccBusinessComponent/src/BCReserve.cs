@@ -14,7 +14,7 @@ namespace TORMETO.Acc.BusinessComponent {
 	/// </summary>
 	[ExceptionContext(Info, ErrCode, ServerLayerType.BC)]
 	[LoggingContext]
-	[SessionContext(SessionMode.NotRequired)]
+	[SessionContext(SessionMode.None)]
 	[OperationLogContext]
 	public class BCReserve : ContextBoundObject, IBCReserveInternal, IBCReserve {
 		#region Constants

@@ -13,7 +13,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// 予約科目・補助 ビジネスコンポーネント
     /// </summary>
     [ExceptionContext("予約科目・補助", "BCRKH", ServerLayerType.BC)]
-    [SessionContext(SessionMode.Auto)]
+    [SessionContext(SessionMode.Required)]
     [LoggingContext]
     public class BCReserveKmkHojo : ContextBoundObject, IBCReserveKmkHojoInternal, IBCReserveKmkHojo
     {

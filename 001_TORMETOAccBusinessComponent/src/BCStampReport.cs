@@ -14,7 +14,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// </summary>
     [ExceptionContextAttribute("スタンプ集計表", "BCSRE", ServerLayerType.BCL)]
     [LoggingContextAttribute()]
-    [SessionContextAttribute(SessionMode.NotRequired)]
+    [SessionContextAttribute(SessionMode.None)]
     public class BCStampReport : ContextBoundObject, IBCStampReport
     {
         internal const string Name = "スタンプ集計表";

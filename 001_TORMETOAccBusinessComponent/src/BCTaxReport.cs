@@ -16,7 +16,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// </summary>
     [ExceptionContext("消費税集計表", "BCTRE", ServerLayerType.COMPONENT)]
     [LoggingContext]
-    [SessionContext(SessionMode.TRUSTED)]
+    [SessionContext(SessionMode.UserId)]
     public class BCTaxReport : ContextBoundObject, IBCTaxReport
     {
         /// <summary>

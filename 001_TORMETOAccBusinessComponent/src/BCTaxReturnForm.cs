@@ -14,7 +14,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// 消費税申告書ビジネスコンポーネント
     /// </summary>
     [ExceptionContextAttribute(Name, Code, ServerLayerType.BusinessComponent)]
-	[SessionContextAttribute(SessionMode.Data)]
+	[SessionContextAttribute(SessionMode.Connection)]
 	[LoggingContextAttribute]
     public class BCTaxReturnForm : ContextBoundObject, IBCTaxReturnForm
     {

@@ -15,7 +15,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// BC帳票タイトル設定
     /// </summary>
-    [LoggingContext, SessionContext(SessionMode.WithoutSession),
+    [LoggingContext, SessionContext(SessionMode.None),
         ExceptionContext("帳票タイトルセット", BCTitleSet.ErrCode, ServerLayerType.BusinessComponent)]
     public class BCTitleSet : ContextBoundObject, IBCTitleSet
     {

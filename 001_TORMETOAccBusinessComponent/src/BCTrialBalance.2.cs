@@ -11,7 +11,7 @@ namespace TORMETO.Acc.BusinessComponent
 {
     [ExceptionContext("合計残高試算表", "BCTBL", ServerLayerType.BusinessComponent)]
     [LoggingContextAttribute]
-    [SessionContext(SessionMode.Client)]
+    [SessionContext(SessionMode.Required)]
     public class BCTrialBalance :ContextBoundObject, IBCTrialBalanceInternal, IBCTrialBalance
     {
         #region 定数

@@ -15,7 +15,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// </summary>
     [ExceptionContext("部門別一覧表", "BCTBB", ServerLayerType.ApplicationServer)]
     [LoggingContext]
-    [SessionContext(TORMETO.BaseFramework.SessionMode.Disable)]
+    [SessionContext(TORMETO.BaseFramework.SessionMode.None)]
     public class BCTrialBalanceBuList : ContextBoundObject, IBCTrialBalanceBuList
     {
         internal const String Name = "部門別一覧表";

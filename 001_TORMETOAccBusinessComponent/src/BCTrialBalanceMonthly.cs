@@ -14,7 +14,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// </summary>
     [ExceptionContext("月次推移表", "BCTBM", ServerLayerType.BC)]
     [LoggingContext()]
-    [SessionContext(SessionMode.NotNecessary)]
+    [SessionContext(SessionMode.None)]
     public class BCTrialBalanceMonthly : ContextBoundObject
     {
         #region 定数

@@ -23,7 +23,7 @@ namespace TORMETO.Acc.BusinessComponent
 	/// </remarks>
 	[ExceptionContext(BCTrialBalancePastComparison.Name, BCTrialBalancePastComparison.Code, ServerLayerType.BC)]
 	[LoggingContext]
-	[SessionContext(SessionMode.NoSession)]
+	[SessionContext(SessionMode.None)]
 	public partial class BCTrialBalancePastComparison : ContextBoundObject
 	{
 		// BC名称

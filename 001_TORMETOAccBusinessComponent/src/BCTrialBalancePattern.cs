@@ -12,7 +12,7 @@ namespace TORMETO.Acc.BusinessComponent
 {
     /// <summary>試算表パターン情報を操作するための機能を提供する Business Component クラスです。</summary>
     [ExceptionContext("試算表パターン", ErrCode, ServerLayerType.BusinessManager)]
-    [SessionContext(SessionMode.Force)]
+    [SessionContext(SessionMode.Required)]
     [LoggingContext]
     [OperationLogContext]
     public class BCTrialBalancePattern : ContextBoundObject, IBCTrialBalancePatternInternal, IBCTrialBalancePattern

@@ -11,7 +11,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>達人シリーズ連動項目を処理するビジネスコンポーネント</summary>
     [ExceptionContext(BCTsConnectionItem.Info, BCTsConnectionItem.ErrCode, ServerLayerType.BC)]
     [LoggingContext]
-    [SessionContext(SessionMode.Transaction)]
+    [SessionContext(SessionMode.Required)]
     [OperationLogContext]
     public class BCTsConnectionItem : ContextBoundObject, IBCTsConnectionItemInternal, IBCTsConnectionItem
     {

@@ -21,7 +21,7 @@ namespace TORMETO.Acc.BusinessComponent
 	/// </summary>
 	[ExceptionContextAttribute("残高集計", "BCZAN", ServerLayerType.BusinessComponent)]
 	[LoggingContextAttribute(),
-	SessionContextAttribute(SessionMode.NotRequired)]
+	SessionContextAttribute(SessionMode.None)]
 	public class BCZanCalc : ContextBoundObject, IBCZanCalc, IBCZanCalcInternal
 	{
 		#region メッセージ定義 *******************************************************

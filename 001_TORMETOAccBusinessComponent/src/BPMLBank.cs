@@ -10,7 +10,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// </summary>
     [ExceptionContext(BPMLBank.Info, BPMLBank.ErrCode, ServerLayerType.BusinessProcess)]
     [LoggingContext]
-    [SessionContext(SessionMode.InHeritance)]
+    [SessionContext(SessionMode.CallerShared)]
     [OperationLogContext]
     public class BPMLBank : System.ContextBoundObject, IBPMLBank
     {

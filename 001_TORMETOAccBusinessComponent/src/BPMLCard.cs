@@ -9,7 +9,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// </summary>
     [ExceptionContext(Info, ErrCode, ServerLayerType.DATA_ACCESS)]
     [LoggingContext]
-    [SessionContext(SessionMode.CLOSED)]
+    [SessionContext(SessionMode.None)]
     [OperationLogContext]
     public class BPMLCard : System.ContextBoundObject, IBPMLCard
     {

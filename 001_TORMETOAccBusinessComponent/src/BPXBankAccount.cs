@@ -13,7 +13,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// </summary>
     [ExceptionContext("会社口座", "BPXBA", ServerLayerType.BusinessComponent)]
     [LoggingContext]
-    [SessionContext(SessionMode.Inherit)]
+    [SessionContext(SessionMode.CallerShared)]
     [OperationLogContext]
     public class BPXBankAccount : ContextBoundObject, IBPXBankAccountInternal, IBPXBankAccount
     {
