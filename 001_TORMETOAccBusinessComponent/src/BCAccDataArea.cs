@@ -15,7 +15,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// 会計データ領域
     /// </summary>
-    [ExceptionContext("データ領域", "BCDAR", ServerLayerType.BusinessComponentLayer)]
+    [ExceptionContext("データ領域", "BCDAR", ServerLayerType.BusinessComponent)]
     [LoggingContext]
     [SessionContext(SessionMode.Required)]
     public class BCAccDataArea : System.ContextBoundObject, IBCAppDataAreaPlugin, IBCAppConvertPlugin, IBCAppDataAreaEDocServerPlugin, IBCAccDataArea

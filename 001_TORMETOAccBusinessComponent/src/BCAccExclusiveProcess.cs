@@ -9,7 +9,7 @@ namespace TORMETO.Acc.BusinessComponent
 	/// 会計排他制御処理 BusinessProcess
 	/// </summary>
 	[SessionContextAttribute(SessionMode.None)]
-	[ExceptionContextAttribute(BCAccExclusiveProcess.Name, BCAccExclusiveProcess.Code, ServerLayerType.Bc)]
+	[ExceptionContextAttribute(BCAccExclusiveProcess.Name, BCAccExclusiveProcess.Code, ServerLayerType.BusinessComponent)]
 	[LoggingContextAttribute]
 	public class BCAccExclusiveProcess :
 		  ContextBoundObject, IBCAccExclusiveProcess

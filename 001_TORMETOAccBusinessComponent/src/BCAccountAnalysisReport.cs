@@ -13,7 +13,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// 勘定分析表ビジネスコンポーネント
     /// </summary>
     [LoggingContext]
-    [ExceptionContext(Name, Code, ServerLayerType.BC)]
+    [ExceptionContext(Name, Code, ServerLayerType.BusinessComponent)]
     [SessionContext(SessionMode.Required)]
     public class BCAccountAnalysisReport : ContextBoundObject, IBCAccountAnalysisReport
     {

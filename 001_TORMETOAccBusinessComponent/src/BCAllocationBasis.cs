@@ -8,7 +8,7 @@ using System.Linq;
 
 namespace TORMETO.Acc.BusinessComponent
 {
-	[ExceptionContext("配賦基準", "BCALB", ServerLayerType.BussinessComponent)]
+	[ExceptionContext("配賦基準", "BCALB", ServerLayerType.BusinessComponent)]
 	[LoggingContext]
 	[SessionContext(SessionMode.Required)]
 	[OperationLogContext]

@@ -12,7 +12,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// 配賦パターンビジネスコンポーネントです。
     /// </summary>
-    [ExceptionContext(BCAllocationPattern.Info, BCAllocationPattern.ErrCode, ServerLayerType.BC)]
+    [ExceptionContext(BCAllocationPattern.Info, BCAllocationPattern.ErrCode, ServerLayerType.BusinessComponent)]
     [LoggingContext]
     [SessionContext(SessionMode.None)]
     [OperationLogContext]

@@ -16,7 +16,7 @@ namespace TORMETO.Acc.BusinessComponent
     [TORMETO.BaseFramework.ExceptionContextAttribute(
         "承認見出し",
         BCApprovalCaption.ErrCode,
-        ServerLayerType.Bc
+        ServerLayerType.BusinessComponent
         )]
     [SessionContextAttribute(SessionMode.Required)]
     [OperationLogContextAttribute]

@@ -14,7 +14,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// 領域ユーザーのビジネスコンポーネント
     /// </summary>
-    [ExceptionContext(Info, ErrCode, ServerLayerType.BC)]
+    [ExceptionContext(Info, ErrCode, ServerLayerType.BusinessComponent)]
     [LoggingContext]
     [SessionContext(SessionMode.Required)]
     [OperationLogContext]

@@ -18,7 +18,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// </summary>
 	[
 	TORMETO.BaseFramework.ExceptionContextAttribute(
-		BCAuto.Info, BCAuto.ErrCode, TORMETO.BaseFramework.ServerLayerType.BC),
+		BCAuto.Info, BCAuto.ErrCode, TORMETO.BaseFramework.ServerLayerType.BusinessComponent),
 	TORMETO.BaseFramework.LoggingContextAttribute,
 	TORMETO.BaseFramework.SessionContextAttribute(TORMETO.BaseFramework.SessionMode.Required),
 	TORMETO.BaseFramework.OperationLogContextAttribute

@@ -10,7 +10,7 @@ namespace TORMETO.Acc.BusinessComponent
     using System.Linq;
     using System.Runtime.CompilerServices;
 
-    [ExceptionContext("繰越残高検証処理", "BCBVE", ServerLayerType.Chain), LoggingContext, SessionContext(SessionMode.UserId)]
+    [ExceptionContext("繰越残高検証処理", "BCBVE", ServerLayerType.BusinessComponent), LoggingContext, SessionContext(SessionMode.UserId)]
     public class BCBalanceVerification : ContextBoundObject, IBCBalanceVerification
     {
         internal const string Code = "BCBVE";

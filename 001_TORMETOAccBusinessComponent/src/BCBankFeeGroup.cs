@@ -10,7 +10,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// 手数料グループの業務オブジェクトのクラスです。
     /// </summary>
-    [ExceptionContext(BCBankFeeGroup.Info, BCBankFeeGroup.ErrCode, ServerLayerType.Application)]
+    [ExceptionContext(BCBankFeeGroup.Info, BCBankFeeGroup.ErrCode, ServerLayerType.BusinessComponent)]
     [LoggingContext]
     [SessionContext(SessionMode.Required)]
     [OperationLogContext]

@@ -12,7 +12,7 @@ namespace TORMETO.Acc.BusinessComponent
 
     [SessionContext(SessionMode.Required)]
     [LoggingContext]
-    [ExceptionContext(BCBankTransferRequestForm.Name, BCBankTransferRequestForm.Code, ServerLayerType.BC)]
+    [ExceptionContext(BCBankTransferRequestForm.Name, BCBankTransferRequestForm.Code, ServerLayerType.BusinessComponent)]
     /// <summary>
     /// 銀行振込依頼書のビジネスコンポーネントです。
     /// </summary>

@@ -12,7 +12,7 @@ namespace TORMETO.Acc.BusinessComponent
 {
     [TORMETO.BaseFramework.SessionContext(TORMETO.BaseFramework.SessionMode.None)]
     [TORMETO.BaseFramework.LoggingContext()]
-    [TORMETO.BaseFramework.ExceptionContext(BCBeginningBalance.Info, BCBeginningBalance.ErrCode, ServerLayerType.BC)]
+    [TORMETO.BaseFramework.ExceptionContext(BCBeginningBalance.Info, BCBeginningBalance.ErrCode, ServerLayerType.BusinessComponent)]
     [TORMETO.BaseFramework.OperationLogContext()]
     public class BCBeginningBalance : System.ContextBoundObject, IBCBeginningBalanceInternal, IBCBeginningBalance
     {

@@ -12,7 +12,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// 損益分岐点計算書のビジネスコンポーネントです。
     /// </summary>
-    [ExceptionContext(BCBreakEvenPoint.Name, BCBreakEvenPoint.Code, ServerLayerType.BC)]
+    [ExceptionContext(BCBreakEvenPoint.Name, BCBreakEvenPoint.Code, ServerLayerType.BusinessComponent)]
     [SessionContext(SessionMode.None)]
     [LoggingContext]
     public class BCBreakEvenPoint : ContextBoundObject, IBCBreakEvenPoint

@@ -18,7 +18,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// 部門-Bu
     /// </summary>
-    [ExceptionContext("部門", ErrCode, ServerLayerType.BC)]
+    [ExceptionContext("部門", ErrCode, ServerLayerType.BusinessComponent)]
     [LoggingContext()]
     [SessionContext(SessionMode.CallerShared)]
     [OperationLogContext]

@@ -15,7 +15,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// 予算の BC です。
     /// </summary>
-    [ExceptionContext("予算データ", "BCBUD", ServerLayerType.BC)]
+    [ExceptionContext("予算データ", "BCBUD", ServerLayerType.BusinessComponent)]
     [LoggingContext]
     [SessionContext]
     [OperationLogContext]

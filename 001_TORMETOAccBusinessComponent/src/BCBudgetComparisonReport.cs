@@ -15,7 +15,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// 予算実績比較表業務コンポーネントクラスです。
     /// </summary>
     [LoggingContext]
-    [ExceptionContext("予算実績比較表", "BCBCR", ServerLayerType.Business)]
+    [ExceptionContext("予算実績比較表", "BCBCR", ServerLayerType.BusinessComponent)]
     [SessionContext(SessionMode.None)]
     public class BCBudgetComparisonReport : ContextBoundObject, IBCBudgetComparisonReportInternal, IBCBudgetComparisonReport
     {

@@ -15,7 +15,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// 経営分析用業務ロジックを表すクラスです。
     /// </summary>
     [LoggingContext]
-    [ExceptionContext(BCBusinessAnalysisReport.Name, BCBusinessAnalysisReport.Code, ServerLayerType.BusinessLayer)]
+    [ExceptionContext(BCBusinessAnalysisReport.Name, BCBusinessAnalysisReport.Code, ServerLayerType.BusinessComponent)]
     [SessionContext(SessionMode.Connection)]
     public class BCBusinessAnalysisReport : ContextBoundObject, IBCBusinessAnalysisReport
     {

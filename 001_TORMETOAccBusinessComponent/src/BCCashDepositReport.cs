@@ -12,7 +12,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// 現預金管理表ビジネスコンポーネント
     /// </summary>
-    [ExceptionContext(Name, Code, TORMETO.BaseFramework.ServerLayerType.BC)]
+    [ExceptionContext(Name, Code, TORMETO.BaseFramework.ServerLayerType.BusinessComponent)]
     [LoggingContext]
     [SessionContext(TORMETO.BaseFramework.SessionMode.None)]
     public class BCCashDepositReport : ContextBoundObject, IBCCashDepositReport

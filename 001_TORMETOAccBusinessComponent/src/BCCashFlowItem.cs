@@ -13,7 +13,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// キャッシュ・フロー項目ビジネスコンポーネントクラス
     /// </summary>
-    [ExceptionContext("キャッシュ・フロー項目", "BCCFI", ServerLayerType.BusinessC),
+    [ExceptionContext("キャッシュ・フロー項目", "BCCFI", ServerLayerType.BusinessComponent),
     LoggingContext,
     SessionContext(SessionMode.None),
     OperationLogContext]

@@ -15,7 +15,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// キャッシュ・フロー月次推移表
     /// </summary>
     [LoggingContext()]
-    [ExceptionContext("キャッシュ・フロー月次推移表", "BCCFM", ServerLayerType.RO)]
+    [ExceptionContext("キャッシュ・フロー月次推移表", "BCCFM", ServerLayerType.BusinessComponent)]
     [SessionContext]
     public class BCCashFlowMonthly : ContextBoundObject, IBCCashFlowMonthly
     {

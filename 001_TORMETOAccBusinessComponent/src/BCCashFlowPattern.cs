@@ -14,7 +14,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// キャッシュ・フローパターンを操作する業務コンポーネントの実装クラスです。
     /// </summary>
-    [ExceptionContextAttribute("キャッシュ・フローパターン", "BCCFP", ServerLayerType.BC)]
+    [ExceptionContextAttribute("キャッシュ・フローパターン", "BCCFP", ServerLayerType.BusinessComponent)]
     [SessionContextAttribute(SessionMode.Required)]
     [LoggingContextAttribute()]
     public class BCCashFlowPattern : ContextBoundObject, IBCCashFlowPatternInternal, IBCCashFlowPattern

@@ -15,7 +15,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// キャッシュ・フロー計算書
     /// </summary>
     [LoggingContext()]
-    [ExceptionContext("キャッシュ・フロー計算書", "BCCFS", ServerLayerType.RO)]
+    [ExceptionContext("キャッシュ・フロー計算書", "BCCFS", ServerLayerType.BusinessComponent)]
     [SessionContext]
     public class BCCashFlowStatement : ContextBoundObject, IBCCashFlowStatement
     {

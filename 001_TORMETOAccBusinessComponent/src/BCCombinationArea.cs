@@ -10,7 +10,7 @@ using TORMETO.BusinessEntity;
 namespace TORMETO.Acc.BusinessComponent
 {
     /// <summary>連結領域をサポートするBC</summary>
-    [ExceptionContext(BCCombinationArea.Info, BCCombinationArea.ErrCode, ServerLayerType.BC)]
+    [ExceptionContext(BCCombinationArea.Info, BCCombinationArea.ErrCode, ServerLayerType.BusinessComponent)]
     [LoggingContext]
     [SessionContext(SessionMode.CallerShared)]
     [OperationLogContext]

@@ -11,7 +11,7 @@ using TORMETO.Acc.DataAccess;
 namespace TORMETO.Acc.BusinessComponent
 {
 	#region BCComp（実装）
-	[ExceptionContext("会社基本情報", "BCCMP", ServerLayerType.BC)]
+	[ExceptionContext("会社基本情報", "BCCMP", ServerLayerType.BusinessComponent)]
 	[LoggingContext]
 	[SessionContext(SessionMode.Required)]
 	[OperationLogContext]

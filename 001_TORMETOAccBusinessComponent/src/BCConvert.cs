@@ -10,7 +10,7 @@ using TORMETO.Services;
 
 namespace TORMETO.Acc.BusinessComponent
 {
-	[ExceptionContext("データ領域", "BCDAR", ServerLayerType.BUSINESS_COMPONENT)]
+	[ExceptionContext("データ領域", "BCDAR", ServerLayerType.BusinessComponent)]
 	[SessionContext(SessionMode.Required)]
 	[OperationLogContext]
 	public class BCConvert : ContextBoundObject

@@ -10,7 +10,7 @@ using System.Linq;
 namespace TORMETO.Acc.BusinessComponent
 {
     /// <summary>日計表BC</summary>
-    [ExceptionContext(BCDailyAccount.Name, BCDailyAccount.Code, ServerLayerType.BC)]
+    [ExceptionContext(BCDailyAccount.Name, BCDailyAccount.Code, ServerLayerType.BusinessComponent)]
     [LoggingContext]
     [SessionContext]
     public class BCDailyAccount : ContextBoundObject, IBCDailyAccount

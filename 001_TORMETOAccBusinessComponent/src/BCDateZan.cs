@@ -10,7 +10,7 @@ using System.Text;
 namespace TORMETO.Acc.BusinessComponent
 {
 	[
-	ExceptionContext(Info, ErrCode, ServerLayerType.Business),
+	ExceptionContext(Info, ErrCode, ServerLayerType.BusinessComponent),
 	LoggingContext,
 	SessionContext(SessionMode.Required),
 	OperationLogContext

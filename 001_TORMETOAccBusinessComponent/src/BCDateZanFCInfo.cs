@@ -14,7 +14,7 @@ namespace TORMETO.Acc.BusinessComponent
 	/// 日次発生データ外貨情報ビジネスコンポーネントを表すクラス（内部用）
 	/// </summary>
     [SessionContext]
-	[ExceptionContext("日次発生データ外貨情報", "BCDFC", ServerLayerType.Cache)]
+	[ExceptionContext("日次発生データ外貨情報", "BCDFC", ServerLayerType.DataAccess)]
 	[LoggingContext]
 	public class BCDateZanFCInfo : ContextBoundObject, IBCDateZanFCInfoInternal, IBCDateZanFCInfo
 	{

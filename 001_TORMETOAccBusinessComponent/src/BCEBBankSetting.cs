@@ -10,7 +10,7 @@ namespace TORMETO.Acc.BusinessComponent
 	/// <summary>
 	/// 入出金口座設定マスタを操作します。
 	/// </summary>
-	[ExceptionContext("入出金口座設定", "BCEBB",ServerLayerType.ApplicationServer)]
+	[ExceptionContext("入出金口座設定", "BCEBB",ServerLayerType.BusinessComponent)]
 	[LoggingContext]
 	[SessionContext(SessionMode.Required)]
 	[OperationLogContext]

@@ -19,7 +19,7 @@ namespace TORMETO.Acc.BusinessComponent
   /// <summary>入出金仕訳設定ビジネスロジッククラス</summary>
   [
 #if !(BC組込み)
-  ExceptionContext(BCEBJournalSetting.Info, BCEBJournalSetting.ErrCode, ServerLayerType.BC),
+  ExceptionContext(BCEBJournalSetting.Info, BCEBJournalSetting.ErrCode, ServerLayerType.BusinessComponent),
 #endif
   LoggingContext,
 #if !BCEnterpriseServicesTest

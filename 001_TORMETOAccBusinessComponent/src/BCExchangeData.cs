@@ -11,7 +11,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// 為替換算伝票の登録
     /// </summary>
-    [ExceptionContext("為替換算伝票の登録", "BCEXD", ServerLayerType.Biz)]
+    [ExceptionContext("為替換算伝票の登録", "BCEXD", ServerLayerType.BusinessComponent)]
     [OperationLogContext]
     [LoggingContext]
     [SessionContext(SessionMode.Required)]

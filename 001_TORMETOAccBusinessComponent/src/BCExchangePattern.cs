@@ -15,7 +15,7 @@ namespace TORMETO.Acc.BusinessComponent
     [TORMETO.BaseFramework.OperationLogContext()]
     [TORMETO.BaseFramework.LoggingContext()]
     [TORMETO.BaseFramework.SessionContext(TORMETO.BaseFramework.SessionMode.Connection)]
-    [TORMETO.BaseFramework.ExceptionContext("為替換算パターン", "BCEXP", TORMETO.BaseFramework.ServerLayerType.Acc)]
+    [TORMETO.BaseFramework.ExceptionContext("為替換算パターン", "BCEXP", TORMETO.BaseFramework.ServerLayerType.BusinessComponent)]
     public class BCExchangePattern : System.ContextBoundObject, IBCExchangePatternInternal, IBCExchangePattern
 	{
 		#region 内部用定数

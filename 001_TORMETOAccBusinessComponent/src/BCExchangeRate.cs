@@ -15,7 +15,7 @@ namespace TORMETO.Acc.BusinessComponent
     [SessionContext(SessionMode.Required)]
     [OperationLogContext]
     [LoggingContext]
-    [ExceptionContext("為替レート", "BCEXR", ServerLayerType.BC)]
+    [ExceptionContext("為替レート", "BCEXR", ServerLayerType.BusinessComponent)]
     public class BCExchangeRate : ContextBoundObject, IBCExchangeRateInternal, IBCExchangeRate
     {
         #region 定数

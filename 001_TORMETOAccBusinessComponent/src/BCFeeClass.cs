@@ -15,7 +15,7 @@ namespace TORMETO.Acc.BusinessComponent {
     /// </remarks>
     ///
     [
-    ExceptionContext("手数料区分", BCFeeClass.ErrCode, ServerLayerType.BC),
+    ExceptionContext("手数料区分", BCFeeClass.ErrCode, ServerLayerType.BusinessComponent),
     LoggingContext,
     SessionContext(SessionMode.None),
     OperationLogContext

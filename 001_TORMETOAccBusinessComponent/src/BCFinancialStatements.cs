@@ -11,7 +11,7 @@ namespace TORMETO.Acc.BusinessComponent
 	/// <summary>
 	/// 決算書
 	/// </summary>
-	[ExceptionContextAttribute("決算書", "BCFST", ServerLayerType.BC)]
+	[ExceptionContextAttribute("決算書", "BCFST", ServerLayerType.BusinessComponent)]
 	[LoggingContextAttribute]
 	[SessionContextAttribute(SessionMode.Required)]
 	public partial class BCFinancialStatements : ContextBoundObject, IBCFinancialStatementsInternal, IBCFinancialStatements

@@ -16,7 +16,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// [解 説] 決算書パターンの生成・変更・繰越・削除を行う。
     /// [備 考]
     /// </summary>
-    [ExceptionContext("決算書パターン", "BCFSP", ServerLayerType.BC)]
+    [ExceptionContext("決算書パターン", "BCFSP", ServerLayerType.BusinessComponent)]
     [LoggingContext()]
     [SessionContext()]
     [OperationLogContext()]

@@ -11,7 +11,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// （会計BC）外貨
     /// </summary>
     [
-    ExceptionContext(BCForeignCurrency.Info, BCForeignCurrency.ErrCode, ServerLayerType.BC),
+    ExceptionContext(BCForeignCurrency.Info, BCForeignCurrency.ErrCode, ServerLayerType.BusinessComponent),
     LoggingContext,
     SessionContext(SessionMode.Required),
     OperationLogContext

@@ -12,7 +12,7 @@ namespace TORMETO.Acc.BusinessComponent
 	/// <summary>
 	/// 連携科目の設定を取り扱うビジネスコンポーネント
 	/// </summary>
-	[ExceptionContext("連携科目の設定", "BCFKS", ServerLayerType.AccBusinessLayer)]
+	[ExceptionContext("連携科目の設定", "BCFKS", ServerLayerType.BusinessComponent)]
 	[LoggingContext]
 	[SessionContext(SessionMode.None)]
 	[OperationLogContext]

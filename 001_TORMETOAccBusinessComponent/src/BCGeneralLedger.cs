@@ -14,7 +14,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// 総勘定元帳用ビジネスロジッククラスです。
     /// </summary>
-    [TORMETO.BaseFramework.ExceptionContext(Name, Code, TORMETO.BaseFramework.ServerLayerType.Top)]
+    [TORMETO.BaseFramework.ExceptionContext(Name, Code, TORMETO.BaseFramework.ServerLayerType.BusinessComponent)]
     [TORMETO.BaseFramework.LoggingContext]
     [TORMETO.BaseFramework.SessionContext]
     public class BCGeneralLedger : System.ContextBoundObject, IBCGeneralLedger

@@ -13,7 +13,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// [補助科目]に関するビジネスロジックを実装するクラスです。
     /// <para>PCAシリーズのフレームワークにより異常処理/ログが自動挿入されます。</para>
     /// </summary>
-    [ExceptionContext("補助科目", ErrCode, ServerLayerType.SingleUnit)]
+    [ExceptionContext("補助科目", ErrCode, ServerLayerType.BusinessComponent)]
     [LoggingContext]
     [SessionContext(SessionMode.None)]
     [OperationLogContext]

@@ -7,7 +7,7 @@ using TORMETO.BaseFramework.BusinessComponent;
 
 namespace TORMETO.Acc.BusinessComponent
 {
-    [ExceptionContext("伝票拡張項目設定", "BCJES", ServerLayerType.bc)]
+    [ExceptionContext("伝票拡張項目設定", "BCJES", ServerLayerType.BusinessComponent)]
     [LoggingContext]
     [SessionContext]
     [OperationLogContext]

@@ -12,7 +12,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// 月別自動付番カウンタのビジネスコンポーネントを提供します。
     /// </summary>
-    [ExceptionContext(Info, ErrCode, ServerLayerType.BusinessLogic)]
+    [ExceptionContext(Info, ErrCode, ServerLayerType.BusinessComponent)]
     [LoggingContext()]
     [OperationLogContext()]
     [SessionContext(SessionMode.None)]

@@ -14,7 +14,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// [BC]勘定科目
     /// </summary>
     [SessionContext(SessionMode.CallerShared), LoggingContext, OperationLogContext]
-    [ExceptionContext(Info, ErrCode, ServerLayerType.BC)]
+    [ExceptionContext(Info, ErrCode, ServerLayerType.BusinessComponent)]
     public partial class BCKmk : ContextBoundObject, IBCKmkInternal, IBCKmk
     {
         /// <summary>

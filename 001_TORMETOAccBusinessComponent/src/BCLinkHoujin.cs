@@ -12,7 +12,7 @@ namespace TORMETO.Acc.BusinessComponent
 	/// <summary>
 	/// 法人税等法人データ連動クラス.
 	/// </summary>
-	[ExceptionContext(Name, Code, ServerLayerType.Business),
+	[ExceptionContext(Name, Code, ServerLayerType.BusinessComponent),
 	 LoggingContext,
 	 SessionContext]
 	[SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling")]

@@ -11,7 +11,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// （会計BC）管理仕訳名称
     /// </summary>
     [
-    ExceptionContext(BCManageClassName.Info, BCManageClassName.ErrCode, ServerLayerType.BC),
+    ExceptionContext(BCManageClassName.Info, BCManageClassName.ErrCode, ServerLayerType.BusinessComponent),
     LoggingContext,
     SessionContext(SessionMode.Required),
     OperationLogContext

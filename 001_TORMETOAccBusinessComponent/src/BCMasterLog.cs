@@ -12,7 +12,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// BCMasterLogクラス
     /// </summary>
     [
-    ExceptionContext("マスター履歴", "BCMLG", ServerLayerType.BC),
+    ExceptionContext("マスター履歴", "BCMLG", ServerLayerType.BusinessComponent),
     LoggingContext(),
     SessionContext(SessionMode.Required),
     ]

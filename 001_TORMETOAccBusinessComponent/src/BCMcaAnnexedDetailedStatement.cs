@@ -11,7 +11,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// 附属明細表ビジネスコンポーネントクラス。
     /// </summary>
-    [ExceptionContext(Name, Code, ServerLayerType.Business)]
+    [ExceptionContext(Name, Code, ServerLayerType.BusinessComponent)]
     [LoggingContext]
     [SessionContext]
     public class BCMcaAnnexedDetailedStatement : ContextBoundObject, IBCMcaAnnexedDetailedStatement

@@ -9,7 +9,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// 経営分析表ビジネスコンポーネントクラス。
     /// </summary>
-    [ExceptionContext(Name, Code, ServerLayerType.Business)]
+    [ExceptionContext(Name, Code, ServerLayerType.BusinessComponent)]
     [LoggingContext]
     [SessionContext]
     public class BCMcaBusinessAnalysisReport : ContextBoundObject, IBCMcaBusinessAnalysisReport

@@ -3,7 +3,7 @@ using TORMETO.Acc.BusinessEntity;
 
 namespace TORMETO.Acc.BusinessComponent
 {
-    [ExceptionContext(Name, Code, ServerLayerType.BusinessLogic)]
+    [ExceptionContext(Name, Code, ServerLayerType.BusinessComponent)]
     [LoggingContext]
     [SessionContext(SessionMode.None)]
     public class BCMcaFinancialDeliverables : System.ContextBoundObject, IBCMcaFinancialDeliverables, IBCMcaFinancialDeliverablesInternal

@@ -12,7 +12,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// 決算届パターンBC
     /// </summary>
-    [OperationLogContext, SessionContext(SessionMode.Required), LoggingContext, ExceptionContext("決算届パターン", "BCMFP", ServerLayerType.BC)]
+    [OperationLogContext, SessionContext(SessionMode.Required), LoggingContext, ExceptionContext("決算届パターン", "BCMFP", ServerLayerType.BusinessComponent)]
     public class BCMcaFinancialDeliverablesPattern : ContextBoundObject, IBCMcaFinancialDeliverablesPattern, IBCMcaFinancialDeliverablesPatternInternal
     {
         #region 定数

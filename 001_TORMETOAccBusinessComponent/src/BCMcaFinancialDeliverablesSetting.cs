@@ -8,7 +8,7 @@ using TORMETO.BaseFramework.BusinessComponent;
 
 namespace TORMETO.Acc.BusinessComponent
 {
-    [ExceptionContext("決算届設定", "BCMFS", ServerLayerType.bc)]
+    [ExceptionContext("決算届設定", "BCMFS", ServerLayerType.BusinessComponent)]
     [LoggingContext]
     [SessionContext]
     [OperationLogContext]

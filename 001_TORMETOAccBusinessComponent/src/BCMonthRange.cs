@@ -8,7 +8,7 @@ using TORMETO.BaseFramework.BusinessComponent;
 
 namespace TORMETO.Acc.BusinessComponent
 {
-    [ExceptionContext(Info, ErrCode, ServerLayerType.BC)]
+    [ExceptionContext(Info, ErrCode, ServerLayerType.BusinessComponent)]
     [LoggingContext]
     [SessionContext(SessionMode.None)]
     [OperationLogContext]

@@ -12,7 +12,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// 過年度会計期間用ビジネス層です。
     /// </summary>
-    [ExceptionContext("過年度会計期間", "BCPCT", ServerLayerType.Application)]
+    [ExceptionContext("過年度会計期間", "BCPCT", ServerLayerType.BusinessComponent)]
     [LoggingContext]
     [SessionContext(SessionMode.Required)]
     [OperationLogContext]

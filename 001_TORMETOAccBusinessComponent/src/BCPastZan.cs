@@ -12,7 +12,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// 登録更新削除などの処理を行います。
     /// </summary>
-    [ExceptionContext("過年度実績データ", "BCPZA", ServerLayerType.BC)]
+    [ExceptionContext("過年度実績データ", "BCPZA", ServerLayerType.BusinessComponent)]
     [LoggingContext()]
     [SessionContext(SessionMode.None)]
     [OperationLogContext()]

@@ -12,7 +12,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// 前年比月次推移表を計算し表示データ取得するコンポーネント
     /// </summary>
-    [ExceptionContext("前年比月次推移表", "BCPCM", ServerLayerType.BizLayer)]
+    [ExceptionContext("前年比月次推移表", "BCPCM", ServerLayerType.BusinessComponent)]
     [LoggingContext()]
     [SessionContext(SessionMode.None)]
     public class BCPrevComparisonMonthly

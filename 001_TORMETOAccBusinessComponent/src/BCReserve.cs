@@ -12,7 +12,7 @@ namespace TORMETO.Acc.BusinessComponent {
 	/// <summary>
 	/// 予約伝票に対する業務処理を実装する BC クラスです。
 	/// </summary>
-	[ExceptionContext(Info, ErrCode, ServerLayerType.BC)]
+	[ExceptionContext(Info, ErrCode, ServerLayerType.BusinessComponent)]
 	[LoggingContext]
 	[SessionContext(SessionMode.None)]
 	[OperationLogContext]

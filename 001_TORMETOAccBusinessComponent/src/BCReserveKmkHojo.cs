@@ -12,7 +12,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// 予約科目・補助 ビジネスコンポーネント
     /// </summary>
-    [ExceptionContext("予約科目・補助", "BCRKH", ServerLayerType.BC)]
+    [ExceptionContext("予約科目・補助", "BCRKH", ServerLayerType.BusinessComponent)]
     [SessionContext(SessionMode.Required)]
     [LoggingContext]
     public class BCReserveKmkHojo : ContextBoundObject, IBCReserveKmkHojoInternal, IBCReserveKmkHojo

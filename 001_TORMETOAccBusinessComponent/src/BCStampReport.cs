@@ -12,7 +12,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// <br>Program Name: スタンプ集計表コンポーネント</br>
     /// </summary>
-    [ExceptionContextAttribute("スタンプ集計表", "BCSRE", ServerLayerType.BCL)]
+    [ExceptionContextAttribute("スタンプ集計表", "BCSRE", ServerLayerType.BusinessComponent)]
     [LoggingContextAttribute()]
     [SessionContextAttribute(SessionMode.None)]
     public class BCStampReport : ContextBoundObject, IBCStampReport

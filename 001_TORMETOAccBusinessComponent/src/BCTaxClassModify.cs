@@ -8,7 +8,7 @@ namespace TORMETO.Acc.BusinessComponent
     using System.Collections.Generic;
     using System.Linq;
 
-    [LoggingContext, ExceptionContext("税区分の一括変更", "BCTCM", ServerLayerType.BC), SessionContext(SessionMode.None)]
+    [LoggingContext, ExceptionContext("税区分の一括変更", "BCTCM", ServerLayerType.BusinessComponent), SessionContext(SessionMode.None)]
     public class BCTaxClassModify : ContextBoundObject, IBCTaxClassModify
     {
         internal const ProgressType TaxClassModifyProgressType = ProgressType.TaxClassModify;

@@ -13,7 +13,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// 消費税申告書設定項目
     /// </summary>
     [Serializable()]
-    [ExceptionContextAttribute("消費税申告書設定項目", "BCTIN", ServerLayerType.BC)]
+    [ExceptionContextAttribute("消費税申告書設定項目", "BCTIN", ServerLayerType.BusinessComponent)]
     [LoggingContextAttribute]
     [SessionContextAttribute()]
     [OperationLogContextAttribute]

@@ -14,7 +14,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// 消費税集計表に関する計算を行うクラス
     /// </summary>
-    [ExceptionContext("消費税集計表", "BCTRE", ServerLayerType.COMPONENT)]
+    [ExceptionContext("消費税集計表", "BCTRE", ServerLayerType.BusinessComponent)]
     [LoggingContext]
     [SessionContext(SessionMode.UserId)]
     public class BCTaxReport : ContextBoundObject, IBCTaxReport

@@ -20,7 +20,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// 合計元帳ビジネスコンポーネントクラスです。
     /// </summary>
     ///
-    [ExceptionContext(BCTotalLedger.Name, BCTotalLedger.Code, ServerLayerType.BusinessLogic)]
+    [ExceptionContext(BCTotalLedger.Name, BCTotalLedger.Code, ServerLayerType.BusinessComponent)]
     [LoggingContext()]
     [SessionContext(SessionMode.UserId | SessionMode.Connection)]
     public class BCTotalLedger : ContextBoundObject, IBCTotalLedger

@@ -13,7 +13,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// 部門別一覧表ビジネスロジック
     /// </summary>
-    [ExceptionContext("部門別一覧表", "BCTBB", ServerLayerType.ApplicationServer)]
+    [ExceptionContext("部門別一覧表", "BCTBB", ServerLayerType.BusinessComponent)]
     [LoggingContext]
     [SessionContext(TORMETO.BaseFramework.SessionMode.None)]
     public class BCTrialBalanceBuList : ContextBoundObject, IBCTrialBalanceBuList

@@ -12,7 +12,7 @@ namespace TORMETO.Acc.BusinessComponent
 {
     /// <summary>生成物月次推移表
     /// </summary>
-    [ExceptionContext("月次推移表", "BCTBM", ServerLayerType.BC)]
+    [ExceptionContext("月次推移表", "BCTBM", ServerLayerType.BusinessComponent)]
     [LoggingContext()]
     [SessionContext(SessionMode.None)]
     public class BCTrialBalanceMonthly : ContextBoundObject

@@ -21,7 +21,7 @@ namespace TORMETO.Acc.BusinessComponent
 	/// <br />
 	/// </para>
 	/// </remarks>
-	[ExceptionContext(BCTrialBalancePastComparison.Name, BCTrialBalancePastComparison.Code, ServerLayerType.BC)]
+	[ExceptionContext(BCTrialBalancePastComparison.Name, BCTrialBalancePastComparison.Code, ServerLayerType.BusinessComponent)]
 	[LoggingContext]
 	[SessionContext(SessionMode.None)]
 	public partial class BCTrialBalancePastComparison : ContextBoundObject

@@ -11,7 +11,7 @@ using TORMETO.Acc.DataAccess;
 namespace TORMETO.Acc.BusinessComponent
 {
     /// <summary>試算表パターン情報を操作するための機能を提供する Business Component クラスです。</summary>
-    [ExceptionContext("試算表パターン", ErrCode, ServerLayerType.BusinessManager)]
+    [ExceptionContext("試算表パターン", ErrCode, ServerLayerType.BusinessComponent)]
     [SessionContext(SessionMode.Required)]
     [LoggingContext]
     [OperationLogContext]

@@ -9,7 +9,7 @@ using TORMETO.BaseFramework.BusinessComponent;
 namespace TORMETO.Acc.BusinessComponent
 {
     /// <summary>達人シリーズ連動項目を処理するビジネスコンポーネント</summary>
-    [ExceptionContext(BCTsConnectionItem.Info, BCTsConnectionItem.ErrCode, ServerLayerType.BC)]
+    [ExceptionContext(BCTsConnectionItem.Info, BCTsConnectionItem.ErrCode, ServerLayerType.BusinessComponent)]
     [LoggingContext]
     [SessionContext(SessionMode.Required)]
     [OperationLogContext]

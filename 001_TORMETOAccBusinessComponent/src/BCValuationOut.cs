@@ -8,7 +8,7 @@ namespace TORMETO.Acc.BusinessComponent
     using System.Collections.Generic;
     using System.Diagnostics;
 
-    [ExceptionContext("評価勘定の出力方法", "BCVAO", ServerLayerType.BO), LoggingContext, SessionContext(SessionMode.Required)]
+    [ExceptionContext("評価勘定の出力方法", "BCVAO", ServerLayerType.BusinessComponent), LoggingContext, SessionContext(SessionMode.Required)]
     public class BCValuationOut : ContextBoundObject, IBCValuationOutInternal, IBCValuationOut
     {
         internal const string ErrCode = "BCVAO";

@@ -12,7 +12,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// 仕訳登録、修正、削除を行うビジネスロジック層のクラス
     /// </summary>
-    [SessionContext(SessionMode.Required), LoggingContext, OperationLogContext, ExceptionContext("仕訳", Acc.BusinessComponent.BPJournalProcess.ErrCode, ServerLayerType.BusinessLogic)] 
+    [SessionContext(SessionMode.Required), LoggingContext, OperationLogContext, ExceptionContext("仕訳", Acc.BusinessComponent.BPJournalProcess.ErrCode, ServerLayerType.BusinessComponent)] 
     public class BPJournalProcess : ContextBoundObject, IBPJournalProcess
     {
         #region 定数

@@ -8,7 +8,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// MLBank処理クラス
     /// </summary>
-    [ExceptionContext(BPMLBank.Info, BPMLBank.ErrCode, ServerLayerType.BusinessProcess)]
+    [ExceptionContext(BPMLBank.Info, BPMLBank.ErrCode, ServerLayerType.BusinessComponent)]
     [LoggingContext]
     [SessionContext(SessionMode.CallerShared)]
     [OperationLogContext]

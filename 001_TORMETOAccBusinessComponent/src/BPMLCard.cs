@@ -7,7 +7,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <summary>
     /// MoneyLookカード口座設定管理ビジネスロジッククラス。
     /// </summary>
-    [ExceptionContext(Info, ErrCode, ServerLayerType.DATA_ACCESS)]
+    [ExceptionContext(Info, ErrCode, ServerLayerType.DataAccess)]
     [LoggingContext]
     [SessionContext(SessionMode.None)]
     [OperationLogContext]

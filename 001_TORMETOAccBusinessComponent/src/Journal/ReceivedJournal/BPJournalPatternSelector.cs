@@ -10,7 +10,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal
     /// <summary>
     /// 仕訳設定選択
     /// </summary>
-    [ExceptionContext("仕訳設定選択", "BPJPS", ServerLayerType.BusinessProcess)]
+    [ExceptionContext("仕訳設定選択", "BPJPS", ServerLayerType.BusinessComponent)]
     [LoggingContext]
     [SessionContext(SessionMode.CallerShared)]
     [OperationLogContext]

@@ -11,7 +11,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal
     /// <summary>
     /// 取引明細
     /// </summary>
-    [ExceptionContext("取引明細", "BPTDE", ServerLayerType.BusinessProcess)]
+    [ExceptionContext("取引明細", "BPTDE", ServerLayerType.BusinessComponent)]
     [LoggingContext]
     [SessionContext(SessionMode.CallerShared)]
     [OperationLogContext]
