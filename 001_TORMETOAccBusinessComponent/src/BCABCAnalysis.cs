@@ -159,7 +159,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="buOutputCondition">ABC分析用の出力指示</param>
         /// <param name="kmkOutputCondition">ABC分析用の出力指示</param>
         /// <returns>出力対象情報リスト</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.Select, ErrCode = MethodCode_FindOutputCandidate + ExpErrCode),
+        [MethodExceptionAttribute(ExceptionVerbType.Find, ErrCode = MethodCode_FindOutputCandidate + ExpErrCode),
         TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<BEOutputCandidate>> FindOutputCandidate(BEAccCondition beCondition, BuOutputCondition buOutputCondition, KmkOutputCondition kmkOutputCondition)
         {

@@ -52,7 +52,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beXComp">対象会社情報</param>
         /// <param name="kmkCodeUnderDigits">科目コードの用途別下1桁指定</param>
         /// <returns>結果</returns>
-        [MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_Modify + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessResult Modify(string dataArea, BEXComp beXComp, Int32 kmkCodeUnderDigits)
         {
@@ -207,7 +207,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="name">会社名</param>
         /// <param name="kana">会社名カナ</param>
         /// <returns>結果</returns>
-        [MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_Modify + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessResult Modify(string dataArea, string name, string kana)
         {
@@ -268,7 +268,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 旧会計システムのデータベース情報を返す
         /// </summary>
         /// <returns>統合用旧データベース情報一覧</returns>
-        [MethodException(ExceptionVerbType.Process, ErrCode = MethodCode_GetLegacyDatabases + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_GetLegacyDatabases + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BILegacyDatabasesResult GetLegacyDatabases()
         {
@@ -390,7 +390,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 全マスターが同期済みかを判定する
         /// </summary>
         /// <returns>結果</returns>
-        [MethodException(ExceptionVerbType.Check, ErrCode = MethodCode_IsAllCachesSynchronized + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = MethodCode_IsAllCachesSynchronized + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessBoolResult IsAllCachesSynchronized()
         {
@@ -456,7 +456,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 全キャッシュを同期する
         /// </summary>
         /// <returns>結果</returns>
-        [MethodException(ExceptionVerbType.Process, ErrCode = MethodCode_SynchronizeAllCaches + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_SynchronizeAllCaches + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessResult SynchronizeAllCaches()
         {
@@ -612,7 +612,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 前期会社情報をクリアを行う
         /// </summary>
-        [MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_ClearPreviousAreaSetting + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_ClearPreviousAreaSetting + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessBoolResult ClearPreviousAreaSetting(string dataAreaName)
         {
@@ -688,7 +688,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// テーブル数を取得する
         /// </summary>
         /// <returns>テーブル数</returns>
-        [MethodException(ExceptionVerbType.Count, ErrCode = MethodCode_GetTableCount + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_GetTableCount + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessIntResult GetTableCount(string databaseName)
         {

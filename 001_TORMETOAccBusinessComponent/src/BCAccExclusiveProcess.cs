@@ -36,7 +36,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		/// <param name="programId">[引数]プログラムID</param>
 		/// <returns>[戻り値]結果</returns>
-		[MethodExceptionAttribute(ExceptionVerbType.Start, ErrCode = MethodCode_StartWithoutOpLog + ExpErrCode)]
+		[MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = MethodCode_StartWithoutOpLog + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Required)]
 		public BIExclusiveProcessResult StartWithoutOpLog(string programId)
 		{
@@ -68,7 +68,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		/// <param name="exclusiveProcessId">[引数]排他制御ID</param>
 		/// <returns>[戻り値]結果</returns>
-		[MethodExceptionAttribute(ExceptionVerbType.End, ErrCode = MethodCode_EndWithoutOpLog + ExpErrCode)]
+		[MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = MethodCode_EndWithoutOpLog + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Required)]
 		public BusinessResult EndWithoutOpLog(int exclusiveProcessId)
 		{

@@ -35,7 +35,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// ロック
         /// </summary>
-        [MethodException(ExceptionVerbType.Insert, ErrCode = MethodCode_Lock + BCAccExclusiveRecord.ExpErrCode)]
+        [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_Lock + BCAccExclusiveRecord.ExpErrCode)]
         public BIExclusiveRecordResult Lock(BEExclusiveRecord beExclusiveReocrd)
         {
             // A new common-layer component is created on every call, and the whole operation is
@@ -49,7 +49,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// ロック解除
         /// </summary>
-        [MethodException(ExceptionVerbType.Delete, ErrCode = MethodCode_Unlock + BCAccExclusiveRecord.ExpErrCode)]
+        [MethodException(ExceptionVerbType.Erase, ErrCode = MethodCode_Unlock + BCAccExclusiveRecord.ExpErrCode)]
         public BusinessResult Unlock(BEExclusiveRecord beExclusiveReocrd)
         {
             // Unlocking is delegated the same way as locking, using the same record shape.
@@ -61,7 +61,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// ロック検索
         /// </summary>
-        [MethodException(ExceptionVerbType.Select, ErrCode = MethodCode_IsLocking + BCAccExclusiveRecord.ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_IsLocking + BCAccExclusiveRecord.ExpErrCode)]
         public BusinessBoolResult IsLocking(BEExclusiveRecord beExclusiveReocrd)
         {
             // Checking a lock is delegated the same way, and the common component's result is
@@ -75,7 +75,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// ロック取得時処理
         /// </summary>
         /// <param name="beExclusiveRecords">プログラム詳細を設定する排他制御レコード</param>
-        [MethodException(ExceptionVerbType.Retrieve, ErrCode = MethodCode_Retrieve + BCAccExclusiveRecord.ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_Retrieve + BCAccExclusiveRecord.ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public void OnRetrieveExclusiveRecords(List<BEExclusiveRecord> beExclusiveRecords)
         {

@@ -37,7 +37,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>勘定分析表出力データ算出処理</summary>
         /// <param name="beCondition">条件</param>
         /// <returns>勘定分析表情報Beクラスのリスト</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.AppMessageE, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEAccountAnalysisReport>> CalculateOutput(BEAccCondition beCondition)
         {

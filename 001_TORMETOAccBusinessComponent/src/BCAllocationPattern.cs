@@ -48,7 +48,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beAllocationPattern">登録する配賦パターンのBEを指定します。</param>
         /// <returns>配賦パターンの処理結果を返します。</returns>
-        [MethodException(ExceptionVerbType.Insert, ErrCode = MethodCode_Create + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_Create + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEAllocationPattern> Create(BEAllocationPattern beAllocationPattern)
         {
@@ -72,7 +72,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beAllocationPatternList">登録する配賦パターンのBEを指定します。</param>
         /// <returns>配賦パターンの処理結果を返します。</returns>
-        [MethodException(ExceptionVerbType.Insert, ErrCode = MethodCode_BatchCreate + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_BatchCreate + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEAllocationPattern>> IBCAllocationPatternInternal.BatchCreate_Internal(List<BEAllocationPattern> beAllocationPatternList)
         {
@@ -105,7 +105,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beAllocationPattern">登録する配賦パターンのBEを指定します。</param>
         /// <returns>配賦パターンの処理結果を返します。</returns>
-        [MethodException(ExceptionVerbType.Insert, ErrCode = MethodCode_Create + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_Create + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(OperationLogType.Insert, Info + "[@Code @Name]を作成", ForceTarget = true)]
         private BusinessEntityResult<BEAllocationPattern> CreateCore(BEAllocationPattern beAllocationPattern, bool batchCreate)
@@ -269,7 +269,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beAllocationPatternList">登録する配賦パターンのBEを指定します。</param>
         /// <returns>配賦パターンの処理結果を返します。</returns>
-        [MethodException(ExceptionVerbType.Insert, ErrCode = MethodCode_BatchCreate + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_BatchCreate + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         private BusinessEntityResult<List<BEAllocationPattern>> BatchCreateCore(List<BEAllocationPattern> beAllocationPatternList)
         {
@@ -412,7 +412,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beAllocationPattern">修正する配賦パターンのBEを指定します。</param>
         /// <returns>配賦パターンの処理結果を返します。</returns>
-        [MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_Modify + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEAllocationPattern> Modify(BEAllocationPattern beAllocationPattern)
         {
@@ -436,7 +436,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="idList">修正対象のIDリストを指定します。</param>
         /// <param name="denial">部門指定禁止F</param>
         /// <returns>処理結果</returns>
-        [MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_ModifyEntry + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_ModifyEntry + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         AccBusinessResult IBCAllocationPatternInternal.ModifyEntry_Internal(EntryItemType entryItemType, List<int> idList, bool denial)
         {
@@ -492,7 +492,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="idList">修正対象の勘定科目IDリスト</param>
         /// <returns>処理結果</returns>
-        [MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_ModifyEntry + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_ModifyEntry + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         private AccBusinessResult ModifyEntryRefKmk(List<int> idList)
         {
@@ -581,7 +581,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="idList">修正対象の補助科目IDリスト</param>
         /// <returns>処理結果</returns>
-        [MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_ModifyEntry + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_ModifyEntry + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         private AccBusinessResult ModifyEntryRefHojo(List<int> idList)
         {
@@ -600,7 +600,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="id">修正対象の部門ID</param>
         /// <returns>処理結果</returns>
-        [MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_ModifyEntry + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_ModifyEntry + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         private AccBusinessResult ModifyEntryRefBu(int id, bool denial)
         {
@@ -666,7 +666,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="idList">修正対象のIDリスト</param>
         /// <returns>処理結果</returns>
-        [MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_ModifyEntry + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_ModifyEntry + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         private AccBusinessResult ModifyEntryRefAllocationCalculatedItem(List<int> idList)
         {
@@ -698,7 +698,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="idList">修正対象のIDリスト</param>
         /// <returns>処理結果</returns>
-        [MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_ModifyEntry + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_ModifyEntry + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         private AccBusinessResult ModifyEntryRefAllocationBasis(List<int> idList)
         {
@@ -718,7 +718,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beAllocationPattern">修正する配賦パターンのBEを指定します。</param>
         /// <returns>配賦パターンの処理結果を返します。</returns>
-        [MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_Modify + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(OperationLogType.Update, Info + "[@Code @Name]を修正", ForceTarget = true)]
         private BusinessEntityResult<BEAllocationPattern> ModifyCore(BEAllocationPattern beAllocationPattern, bool checkConstraints)
@@ -886,7 +886,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beAllocationPattern">削除する配賦パターンのBEを指定します。</param>
         /// <returns>配賦パターンの処理結果を返します。</returns>
-        [MethodException(ExceptionVerbType.Delete, ErrCode = MethodCode_Erase + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Erase, ErrCode = MethodCode_Erase + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessResult Erase(BEAllocationPattern beAllocationPattern)
         {
@@ -899,7 +899,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beAllocationPattern">削除する配賦パターンのBEを指定します。</param>
         /// <returns>配賦パターンの処理結果を返します。</returns>
-        [MethodException(ExceptionVerbType.Delete, ErrCode = MethodCode_Erase + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Erase, ErrCode = MethodCode_Erase + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(OperationLogType.Delete, Info + "[@Code @Name]を削除", ForceTarget = true)]
         private BusinessResult EraseCore(BEAllocationPattern beAllocationPattern, bool checkConstraints)
@@ -978,7 +978,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCondition">検索条件のBEを指定します。</param>
         /// <returns>配賦パターン一覧を返します。</returns>
         /// <exception cref="TormetoBCException">"053" 指定された検索条件がNull（Nothing）です。<br />"054" 指定された検索条件は正しくありません。</exception>
-        [MethodException(ExceptionVerbType.Retrieve, ErrCode = MethodCode_Find + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_Find + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEAllocationPattern>> Find(BEAllocationPatternCondition beCondition)
         {
@@ -1021,7 +1021,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCondition">検索条件のBEを指定します。</param>
         /// <returns>配賦パターン一覧を返します。</returns>
         /// <exception cref="TormetoBCException">"053" 指定された検索条件がNull（Nothing）です。<br />"054" 指定された検索条件は正しくありません。</exception>
-        [MethodException(ExceptionVerbType.Retrieve, ErrCode = MethodCode_FindHeader + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_FindHeader + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEAllocationPattern>> FindHeader(BEAllocationPatternCondition beCondition)
         {
@@ -1124,7 +1124,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">検索条件。</param>
         /// <returns>該当する配賦パターンの件数を返します。</returns>
-        [MethodException(ExceptionVerbType.Retrieve, ErrCode = MethodCode_GetCount + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_GetCount + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessIntResult GetCount(BEAllocationPatternCondition beCondition)
         {
@@ -1209,7 +1209,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="masterId">参照対象のマスタのIDを指定します。</param>
         /// <param name="isOnlySource">配賦データは数え上げない場合にTrueを指定します。</param>
         /// <returns>参照対象のマスタが存在する場合にTrueを返す。</returns>
-        [MethodException(ExceptionVerbType.Retrieve, ErrCode = MethodCode_ContainsMaster + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_ContainsMaster + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessBoolResult ContainsMaster(EntryItemType entryItemType, int masterId, bool isOnlySource)
         {
@@ -1222,7 +1222,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 貸借取引で管理している勘定科目を使用する配賦パターンが存在するかを取得する。
         /// </summary>
         /// <returns>貸借取引で管理している勘定科目を使用する配賦パターンが存在する場合にTrueを返す。</returns>
-        [MethodException(ExceptionVerbType.Retrieve, ErrCode = MethodCode_ContainsCRKmk + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_ContainsCRKmk + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         BusinessBoolResult IBCAllocationPatternInternal.ContainsCRKmk_Internal()
         {
@@ -1242,7 +1242,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beAllocationCalculatedItemList">年次更新時の実績計算項目マスタリスト</param>
         /// <param name="beAllocationBasisList">年次更新時の配賦基準リスト</param>
         /// <returns>配賦パターンの処理結果を返します。</returns>
-        [MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_UpdateAnnual + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_UpdateAnnual + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEAllocationPattern>> IBCAllocationPatternInternal.UpdateAnnual_Internal(List<BEAllocationPattern> beAllocationPatternList, bool reUpdate, List<BEKmk> beKmkList, List<BEHojo> beHojoList, List<BEBu> beBuList, List<BEAllocationCalculatedItem> beAllocationCalculatedItemList, List<BEAllocationBasis> beAllocationBasisList)
         {

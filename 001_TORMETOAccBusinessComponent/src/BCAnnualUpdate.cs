@@ -61,7 +61,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">期末更新実行条件</param>
         /// <returns>期末更新処理結果</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.TypeA, ErrCode = ErrCode + MethodCode_Transfer + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = ErrCode + MethodCode_Transfer + ExpErrCode)]
         [TransactionSupport(TransactionMode.RequiresNew)]
         public BusinessEntityWithCancelStateResult<BECommonDataArea> Transfer(BEAnnualUpdateCondition beCondition)
         {
@@ -293,7 +293,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">期末更新実行条件</param>
         /// <returns>期末更新再処理結果</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.TypeA, ErrCode = ErrCode + MethodCode_ReTransfer + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = ErrCode + MethodCode_ReTransfer + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityWithCancelStateResult<BECommonDataArea> ReTransfer(BEAnnualUpdateCondition beCondition)
         {
@@ -506,7 +506,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 処理の中断
         /// </summary>
         /// <returns>結果BE</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.TypeA, ErrCode = ErrCode + MethodCode_Cancel + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = ErrCode + MethodCode_Cancel + ExpErrCode)]
         [TransactionSupport(TransactionMode.RequiresNew)]
         public BusinessResult Cancel()
         {
@@ -544,7 +544,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="dataAreaName">期末更新対象データ領域名</param>
         /// <param name="taxAccountMode">税区分</param>
         /// <returns>期末更新処理結果</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.TypeC, ErrCode = ErrCode + MethodCode_IsCarryingOverMode + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = ErrCode + MethodCode_IsCarryingOverMode + ExpErrCode)]
         [TransactionSupport(TransactionMode.RequiresNew)]
         public BusinessBoolResult IsSameCarryingOverMode(string dataAreaName, TaxAccountMode taxAccountMode)
         {

@@ -46,7 +46,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>更新後のClueBusinessEntityインスタンスを含むBusinessResultの結果。</returns>
         [TORMETO.BaseFramework.TransactionSupportAttribute(TransactionMode.Required)]
         [TORMETO.BaseFramework.MethodExceptionAttribute(
-             ExceptionVerbType.Replace,
+             ExceptionVerbType.Modify,
              ErrCode = ErrCode + MethodCode_Modify + ExpErrCode
          )]
         public BusinessEntityResult<BEApprovalCaption> Modify(BEApprovalCaption beApprovalCaption)
@@ -107,7 +107,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>取得結果、該当の承認見出しを含むBusinessEntityResultの結果。</returns>
         [TORMETO.BaseFramework.TransactionSupportAttribute(TransactionMode.Required)]
         [TORMETO.BaseFramework.MethodExceptionAttribute(
-             ExceptionVerbType.Read,
+             ExceptionVerbType.Find,
              ErrCode = ErrCode + MethodCode_Get + ExpErrCode
          )]
         public BusinessEntityWithLockResult<BEApprovalCaption> Get(bool forUpdate)
@@ -144,7 +144,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>取得処理結果。取得した目標を含むBusinessEntityResultを返却する。</returns>
         [TORMETO.BaseFramework.TransactionSupportAttribute(TransactionMode.NotSupported)]
         [TORMETO.BaseFramework.MethodExceptionAttribute(
-             ExceptionVerbType.Read,
+             ExceptionVerbType.Find,
              ErrCode = ErrCode + MethodCode_GetPrevious + ExpErrCode
          )]
         public BusinessEntityResult<BEApprovalCaption> GetPrevious()
@@ -198,7 +198,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>追加後のClueBusinessEntityインスタンスを含むBusinessResultの結果。</returns>
         [TORMETO.BaseFramework.TransactionSupportAttribute(TransactionMode.Required)]
         [TORMETO.BaseFramework.MethodExceptionAttribute(
-             ExceptionVerbType.Write,
+             ExceptionVerbType.Modify,
              ErrCode = ErrCode + MethodCode_Create + ExpErrCode
          )]
         private BusinessEntityResult<BEApprovalCaption> Create_Internal(BEApprovalCaption beApprovalCaption)

@@ -55,7 +55,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beAreaUser"></param>
         /// <returns></returns>
-        [MethodException(ExceptionVerbType.UI, ErrCode = MethodCode_Create + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Create + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         [OperationLogEntry(OperationLogType.BCInfo, "領域ユーザー[@Id @Name]を作成")]
         public BusinessEntityResult<BEAreaUser> Create(BEAreaUser beAreaUser)
@@ -83,7 +83,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 無条件で領域ユーザーを作成する
         /// </summary>
-        [MethodException(ExceptionVerbType.UI, ErrCode = MethodCode_UnSafeCreate + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_UnSafeCreate + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         BusinessEntityResult<List<BEAreaUser>> IBCAreaUserInternal.UnSafeCreate_Internal(List<BEAreaUser> beAreaUserList)
         {
@@ -193,7 +193,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 領域ユーザーを修正する。
         /// </summary>
-        [MethodException(ExceptionVerbType.UM, ErrCode = MethodCode_Modify + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         [OperationLogEntry(OperationLogType.BCUpdate, "領域ユーザー[@Id @Name]を修正")]
         public BusinessEntityResult<BEAreaUser> Modify(BEAreaUser beAreaUser)
@@ -209,7 +209,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 領域ユーザーを削除する。
         /// </summary>
-        [MethodException(ExceptionVerbType.UD, ErrCode = MethodCode_Erase + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Erase, ErrCode = MethodCode_Erase + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         [OperationLogEntry(OperationLogType.BCDelete, "領域ユーザー[@Id @Name]を削除")]
         public BusinessResult Erase(BEAreaUser beAreaUser)
@@ -342,7 +342,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 条件に合致する領域ユーザーリストを取得する。
         /// </summary>
-        [MethodException(ExceptionVerbType.UF, ErrCode = MethodCode_Find + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Find + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<BEAreaUser>> Find(BEAreaUserCondition beCondition)
         {
@@ -437,7 +437,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 条件に合致する領域ユーザーリストを取得する。
         /// </summary>
-        [MethodException(ExceptionVerbType.UF, ErrCode = MethodCode_FindPrevious + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_FindPrevious + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<BEAreaUser>> FindPrevious(BEAreaUserCondition beCondition)
         {
@@ -536,7 +536,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 領域ユーザーを取得する。
         /// </summary>
-        [MethodException(ExceptionVerbType.UG, ErrCode = MethodCode_Get + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Get + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityWithLockResult<BEAreaUser> Get(int uniqueId, bool forUpdate)
         {
@@ -569,7 +569,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 条件に合致する領域ユーザーの件数を取得する。
         /// </summary>
-        [MethodException(ExceptionVerbType.UF, ErrCode = MethodCode_GetCount + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_GetCount + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         public BusinessIntResult GetCount(BEAreaUserCondition beCondition)
         {
@@ -627,7 +627,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// ログオンユーザーの領域ユーザーが持つマスターロック情報を取得する。
         /// マスターロックの登録は、管理者のみ可能
         /// </summary>
-        [MethodException(ExceptionVerbType.UG, ErrCode = MethodCode_GetMasterLock + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_GetMasterLock + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         BusinessEntityResult<List<BEMasterLock>> IBCAreaUserInternal.GetMasterLock_Internal(MasterLockItemType type)
         {
@@ -646,7 +646,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// DESよりDESが持つマスターロック情報を削除する。
         /// </summary>
-        [MethodException(ExceptionVerbType.UD, ErrCode = MethodCode_ReleaseMaster + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Erase, ErrCode = MethodCode_ReleaseMaster + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         BusinessResult IBCAreaUserInternal.ReleaseMaster_Internal(int lockKmkId, int lockBuId)
         {
@@ -685,7 +685,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 領域ユーザーの予約自動登録のお知らせの表示を修正する。
         /// </summary>
-        [MethodException(ExceptionVerbType.UY, ErrCode = MethodCode_ModyfyReserveAnnounce + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_ModyfyReserveAnnounce + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<BEAreaUser> ModyfyReserveAnnounce(BEAreaUser beAreaUser)
         {
@@ -750,7 +750,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// ログオンユーザーが指定したデータ領域の有効な領域ユーザーかチェックする
         /// </summary>
-        [MethodException(ExceptionVerbType.UG, ErrCode = MethodCode_IsAreaUser + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_IsAreaUser + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<BEAreaUser> IsAreaUser(string areaName)
         {
@@ -797,7 +797,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// アプリケーション(業務領域ユーザー)の最新データ情報(キャッシュ情報）に同期させます。
         /// </summary>
-        [MethodException(ExceptionVerbType.USC, ErrCode = MethodCode_SyncCache + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_SyncCache + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessIntResult SyncCache()
         {
@@ -825,7 +825,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 定期作業資料(管理会計)のインポート 領域ユーザー一括登録・更新
         /// </summary>
-        [MethodException(ExceptionVerbType.UI, ErrCode = MethodCode_UpdateAnnual + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_UpdateAnnual + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         BusinessEntityResult<List<BEAreaUser>> IBCAreaUserInternal.UpdateAnnual_Internal(List<BEAreaUser> beAreaUserList, bool reUpdate, List<BEBu> beBuList, List<BEKmk> beKmkList)
         {
@@ -1098,7 +1098,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 突合せ資料(管理会計)のインポート 領域ユーザー一括登録
         /// </summary>
-        [MethodException(ExceptionVerbType.UI, ErrCode = MethodCode_CreateCombinationArea + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_CreateCombinationArea + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         BusinessEntityResult<List<BEAreaUser>> IBCAreaUserInternal.CreateCombinationArea_Internal(List<BEAreaUser> beAreaUserList, BEBu beBu, List<BEKmk> beKmkList)
         {
@@ -1313,7 +1313,7 @@ namespace TORMETO.Acc.BusinessComponent
         #endregion
         #region 内部用メソッド と プロパティ
 
-        [MethodException(ExceptionVerbType.UI, ErrCode = MethodCode_Create + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Create + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         private BusinessEntityResult<BEAreaUser> CreateCore(
             BEAreaUser beAreaUser,
@@ -1514,7 +1514,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 領域ユーザーを修正する。
         /// </summary>
-        [MethodException(ExceptionVerbType.UM, ErrCode = MethodCode_Modify + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         [OperationLogEntry(OperationLogType.BCUpdate, "領域ユーザー[@Id @Name]を修正")]
         private BusinessEntityResult<BEAreaUser> ModifyCore(BEAreaUser beAreaUser, bool allCheck, bool checkCommonConstraint, BEAreaUser beSource, BECommonSystemUser beSysUser)
@@ -1769,7 +1769,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 領域ユーザーを基本システムから登録したとき、領域ユーザーを会計システムから登録を行う。
         /// </summary>
-        [MethodException(ExceptionVerbType.UI)]
+        [MethodException(ExceptionVerbType.Modify)]
         [TransactionSupport(TransactionMode.Supported)]
         void IBCAppAreaUserPlugin.OnBECommonAreaUserCreated(BECommonAreaUser beAreaUser)
         {
@@ -1819,7 +1819,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 領域ユーザーを基本システムから登録したとき、領域ユーザーを会計システムから登録を行う。
         /// </summary>
-        [MethodException(ExceptionVerbType.UI)]
+        [MethodException(ExceptionVerbType.Modify)]
         [TransactionSupport(TransactionMode.Supported)]
         void IBCAppAreaUserPlugin.OnBECommonAreaUsersCreated(List<BECommonAreaUser> beAreaUsers)
         {
@@ -1866,7 +1866,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 領域ユーザーを基本システムから修正したとき、領域ユーザーを会計システムから修正を行う。
         /// </summary>
-        [MethodException(ExceptionVerbType.UM)]
+        [MethodException(ExceptionVerbType.Modify)]
         [TransactionSupport(TransactionMode.Supported)]
         void IBCAppAreaUserPlugin.OnBECommonAreaUserModified(BECommonAreaUser beAreaUser)
         {
@@ -1928,7 +1928,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 領域ユーザーを基本システムから状態を変更したとき、領域ユーザーを会計システムから状態を変更を行う。
         /// </summary>
-        [MethodException(ExceptionVerbType.UD)]
+        [MethodException(ExceptionVerbType.Erase)]
         void IBCAppAreaUserPlugin.OnBECommonAreaUserDisabled(BECommonAreaUser beAreaUser)
         {
         }
@@ -1936,7 +1936,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 領域ユーザーを基本システムから削除したとき、領域ユーザーを会計システムから削除を行う。
         /// </summary>
-        [MethodException(ExceptionVerbType.UD)]
+        [MethodException(ExceptionVerbType.Erase)]
         void IBCAppAreaUserPlugin.OnBECommonAreaUserErased(BECommonAreaUser beAreaUser)
         {
         }
@@ -1947,7 +1947,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 領域ユーザーの切断を行っている時 の処理を行う最後のプラグイン ジョブ
         /// </summary>
-        [MethodException(ExceptionVerbType.UD, ErrCode = MethodCode_OnMissingAreaUserErasing + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Erase, ErrCode = MethodCode_OnMissingAreaUserErasing + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         BusinessResult IBCAppAreaUserMissingPlugin.OnMissingAreaUserErasing(BECommonAreaUser beMissingAreaUser)
         {
@@ -2024,7 +2024,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 領域ユーザーのコピーを行っている時 の処理を行う最後のプラグイン ジョブ
         /// </summary>
-        [MethodException(ExceptionVerbType.UC, ErrCode = MethodCode_OnAreaUsersCopying + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_OnAreaUsersCopying + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         BusinessResult IBCAppAreaUserCopyPlugin.OnAreaUsersCopying(BEAppAreaUserCopyCondition beCondition)
         {

@@ -1033,7 +1033,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// キャッシュ情報を更新のためSyncLogに同期ログを記録する
 		/// </summary>
 		/// <returns>影響を受けた行数</returns>
-		[TORMETO.BaseFramework.MethodExceptionAttribute(TORMETO.BaseFramework.ExceptionVerbType.SyncCache,
+		[TORMETO.BaseFramework.MethodExceptionAttribute(TORMETO.BaseFramework.ExceptionVerbType.Modify,
 			ErrCode = ErrCode + "120" + ExpErrCode)]
         [TORMETO.BaseFramework.TransactionSupportAttribute(TORMETO.BaseFramework.TransactionMode.NotSupported)]
 		public BusinessIntResult SyncCache()

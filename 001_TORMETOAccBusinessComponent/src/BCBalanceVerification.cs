@@ -62,7 +62,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// A failed constraint or lookup returns an error result instead, with the inner result
         /// attached.
         /// </summary>
-        [MethodException(ExceptionVerbType.BC, ErrCode="BCBVE080900"), TransactionSupport(TransactionMode.NotSupported)]
+        [MethodException(ExceptionVerbType.Execute, ErrCode="BCBVE080900"), TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEBalanceDifference>> CalculateOutput()
         {
             BusinessEntityResult<List<BEBalanceDifference>> result = new BusinessEntityResult<List<BEBalanceDifference>> {

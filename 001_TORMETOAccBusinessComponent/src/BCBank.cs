@@ -730,7 +730,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">検索条件</param>
         /// <returns>検索された金融機関</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.List, ErrCode = MethodCode_Find + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Find, ErrCode = MethodCode_Find + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<BEBank>> FindBank(BEBankCondition beCondition)
         {
@@ -758,7 +758,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="bankId">金融機関ID</param>
         /// <returns>金融機関</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.DetailWithLock, ErrCode = MethodCode_Get + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = MethodCode_Get + ExpErrCode)]
         [MethodSession(SessionMode.Redirect)]
         public BusinessEntityWithLockResult<BEBank> GetBank(Int32 bankId, bool forUpdate)
         {
@@ -804,7 +804,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">検索条件</param>
         /// <returns>件数</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.List, ErrCode = MethodCode_GetCount + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Find, ErrCode = MethodCode_GetCount + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         public BusinessIntResult GetBankCount(BEBankCondition beCondition)
         {
@@ -830,7 +830,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">検索条件</param>
         /// <returns>検索された銀行支店</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.List, ErrCode = MethodCode_Find + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Find, ErrCode = MethodCode_Find + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<BEBankBranch>> FindBankBranch(BEBankBranchCondition beCondition)
         {
@@ -856,7 +856,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="branchId">銀行支店ID</param>
         /// <returns>銀行支店</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.DetailWithLock, ErrCode = MethodCode_Get + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = MethodCode_Get + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityWithLockResult<BEBankBranch> GetBankBranch(Int32 branchId)
         {
@@ -884,7 +884,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">検索条件</param>
         /// <returns>件数</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.List, ErrCode = MethodCode_GetCount + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Find, ErrCode = MethodCode_GetCount + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         public BusinessIntResult GetBankBranchCount(BEBankBranchCondition beCondition)
         {
@@ -1533,7 +1533,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">検索条件</param>
         /// <returns>検索された会社口座</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.List, ErrCode = MethodCode_Find + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Find, ErrCode = MethodCode_Find + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<BEBankAccount>> FindAccount(BEBankAccountCondition beCondition)
         {
@@ -1559,7 +1559,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="accountId">会社口座ID</param>
         /// <returns>会社口座</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.DetailWithLock, ErrCode = MethodCode_Get + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = MethodCode_Get + ExpErrCode)]
         [MethodSession(SessionMode.Redirect)]
         public BusinessEntityWithLockResult<BEBankAccount> GetAccount(Int32 accountId, bool forUpdate)
         {
@@ -1600,7 +1600,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">検索条件</param>
         /// <returns>件数</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.List, ErrCode = MethodCode_GetCount + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Find, ErrCode = MethodCode_GetCount + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         public BusinessIntResult GetAccountCount(BEBankAccountCondition beCondition)
         {
@@ -1626,7 +1626,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">検索条件</param>
         /// <returns>検索された会社口座</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.List, ErrCode = MethodCode_FindOriginal + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Find, ErrCode = MethodCode_FindOriginal + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         BusinessEntityResult<List<BEBankAccount>> IBCBankInternal.FindAccountOriginal_Internal(BEBankAccountCondition beCondition)
         {
@@ -1658,7 +1658,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// キャッシュを最新の情報に更新する。
         /// </summary>
-        [MethodExceptionAttribute(ExceptionVerbType.Custom, ErrCode = MethodCode_SyncCache + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = MethodCode_SyncCache + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessResult SyncCache()
         {

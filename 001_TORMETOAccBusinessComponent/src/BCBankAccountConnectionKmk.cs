@@ -290,7 +290,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 会社口座関連科目テーブルから、指定したデータを削除します。
         /// </summary>
-        [MethodExceptionAttribute(ExceptionVerbType.Delete, ErrCode = BCBankAccountConnectionKmk.ErrCode + "030" + BCBankAccountConnectionKmk.ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Erase, ErrCode = BCBankAccountConnectionKmk.ErrCode + "030" + BCBankAccountConnectionKmk.ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         BusinessResult IBCBankAccountConnectionKmkInternal.Erase_Internal(BEBankAccountConnectionKmk beBankAccountConnectionKmk)
         {
@@ -333,7 +333,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 会社口座関連科目の同期キャッシュを更新します。
         /// </summary>
-        [MethodExceptionAttribute(ExceptionVerbType.ExecuteQuery, ErrCode = BCBankAccountConnectionKmk.ErrCode + "120" + BCBankAccountConnectionKmk.ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Find, ErrCode = BCBankAccountConnectionKmk.ErrCode + "120" + BCBankAccountConnectionKmk.ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         BusinessIntResult IBCBankAccountConnectionKmkInternal.SyncCache_Internal()
         {
@@ -358,7 +358,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>
         /// 処理結果を表す<see cref="BusinessEntityResult" />を戻します。
         /// </returns>
-        [MethodExceptionAttribute(ExceptionVerbType.Read, ErrCode = BCBankAccountConnectionKmk.ErrCode + "050" + BCBankAccountConnectionKmk.ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Find, ErrCode = BCBankAccountConnectionKmk.ErrCode + "050" + BCBankAccountConnectionKmk.ExpErrCode)]
         [TransactionSupport(TransactionMode.RequiresNew)]
         public BusinessEntityResult<List<BEBankAccountConnectionKmk>> Find(BEBankAccountConnectionKmkCondition beCondition)
         {
@@ -594,7 +594,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 指定した科目・補助科目が会社口座関連科目から参照されているかを取得します。
         /// </summary>
-        [MethodExceptionAttribute(ExceptionVerbType.Read, ErrCode = BCBankAccountConnectionKmk.ErrCode + "914" + BCBankAccountConnectionKmk.ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Find, ErrCode = BCBankAccountConnectionKmk.ErrCode + "914" + BCBankAccountConnectionKmk.ExpErrCode)]
         [TransactionSupport(TransactionMode.RequiresNew)]
         public BusinessBoolResult ContainsMaster(EntryItemType entryItemType, Int32 masterId)
         {

@@ -57,7 +57,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 更新
         /// </summary>
-        [MethodException(ExceptionVerbType.TormetoNotification, ErrCode = MethodCode_Modify + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = MethodCode_Modify + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEBankFeeGroup>> Modify(List<BEBankFeeGroup> beBankFeeGroupList)
         {
@@ -99,7 +99,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 検索
         /// </summary>
-        [MethodException(ExceptionVerbType.Notification, ErrCode = MethodCode_Find + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = MethodCode_Find + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<BEBankFeeGroup>> Find(BEBankFeeGroupCondition beBankFeeGroupCondition)
         {
@@ -130,7 +130,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 同期
         /// </summary>
-        [MethodException(ExceptionVerbType.Warning, ErrCode = MethodCode_SyncCache + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = MethodCode_SyncCache + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         BusinessResult IBCBankFeeGroupInternal.SyncCache_Internal()
         {

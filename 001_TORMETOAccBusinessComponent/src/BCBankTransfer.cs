@@ -35,7 +35,7 @@ namespace TORMETO.Acc.BusinessComponent
     private const string MethodCode_ClearHsID = "BCBAT922";
     private const string MethodCode_UnSafeBatchCreate = "BCBAT601";
 
-    [MethodException(ExceptionVerbType.CreateError, ErrCode = "BCBAT010900")]
+    [MethodException(ExceptionVerbType.Create, ErrCode = "BCBAT010900")]
     [TransactionSupport(TransactionMode.RequiresNew)]
     [OperationLogEntry(OperationLogType.New, "振込先[@Code @Name]を作成")]
     public BusinessEntityResult<BEBankTransfer> Create(BEBankTransfer beBankTransfer)
@@ -123,7 +123,7 @@ namespace TORMETO.Acc.BusinessComponent
       return result;
     }
 
-    [MethodException(ExceptionVerbType.UpdateError, ErrCode = "BCBAT020900")]
+    [MethodException(ExceptionVerbType.Modify, ErrCode = "BCBAT020900")]
     [TransactionSupport(TransactionMode.RequiresNew)]
     [OperationLogEntry(OperationLogType.Modify, "振込先[@Code @Name]を修正")]
     public BusinessEntityResult<BEBankTransfer> Modify(BEBankTransfer beBankTransfer)
@@ -199,7 +199,7 @@ namespace TORMETO.Acc.BusinessComponent
       return result;
     }
 
-    [MethodException(ExceptionVerbType.DeleteError, ErrCode = "BCBAT030900")]
+    [MethodException(ExceptionVerbType.Erase, ErrCode = "BCBAT030900")]
     [TransactionSupport(TransactionMode.RequiresNew)]
     [OperationLogEntry(OperationLogType.Delete, "振込先[@Code @Name]を削除")]
     public BusinessResult Erase(BEBankTransfer beBankTransfer)
@@ -242,7 +242,7 @@ namespace TORMETO.Acc.BusinessComponent
       return result;
     }
 
-    [MethodException(ExceptionVerbType.FindError, ErrCode = "BCBAT050900")]
+    [MethodException(ExceptionVerbType.Find, ErrCode = "BCBAT050900")]
     [TransactionSupport(TransactionMode.Required)]
     public BusinessEntityResult<List<BEBankTransfer>> Find(BEBankTransferCondition beCondition)
     {
@@ -272,7 +272,7 @@ namespace TORMETO.Acc.BusinessComponent
       return result;
     }
 
-    [MethodException(ExceptionVerbType.GetError, ErrCode = "BCBAT060900")]
+    [MethodException(ExceptionVerbType.Get, ErrCode = "BCBAT060900")]
     [TransactionSupport(TransactionMode.RequiresNew)]
     public BusinessEntityWithLockResult<BEBankTransfer> Get(int hojoUnionId, bool forUpdate)
     {
@@ -309,7 +309,7 @@ namespace TORMETO.Acc.BusinessComponent
     }
 
 
-    [MethodException(ExceptionVerbType.FindError, ErrCode = "BCBAT070900")]
+    [MethodException(ExceptionVerbType.Find, ErrCode = "BCBAT070900")]
     [TransactionSupport(TransactionMode.Required)]
     public BusinessIntResult GetCount(BEBankTransferCondition beCondition)
     {
@@ -332,7 +332,7 @@ namespace TORMETO.Acc.BusinessComponent
     }
     #region SyncCache
 
-    [MethodException(ExceptionVerbType.ExecutionError, ErrCode = "BCBAT120900")]
+    [MethodException(ExceptionVerbType.Execute, ErrCode = "BCBAT120900")]
     [TransactionSupport(TransactionMode.NotSupported)]
     public BusinessIntResult SyncCache()
     {
@@ -343,7 +343,7 @@ namespace TORMETO.Acc.BusinessComponent
 
     #endregion
 
-    [MethodException(ExceptionVerbType.UpdateError, ErrCode = "BCBAT020900")]
+    [MethodException(ExceptionVerbType.Modify, ErrCode = "BCBAT020900")]
     [TransactionSupport(TransactionMode.RequiresNew)]
     BusinessEntityResult<BEBankTransfer> IBCBankTransferInternal.Modify_Internal(int hojoUnionId, string formalName, string formalKana)
     {
@@ -358,7 +358,7 @@ namespace TORMETO.Acc.BusinessComponent
       return result;
     }
 
-    [MethodException(ExceptionVerbType.DeleteError, ErrCode = "BCBAT030900")]
+    [MethodException(ExceptionVerbType.Erase, ErrCode = "BCBAT030900")]
     [TransactionSupport(TransactionMode.RequiresNew)]
     BusinessResult IBCBankTransferInternal.Erase_Internal(int hojoUnionId)
     {
@@ -376,7 +376,7 @@ namespace TORMETO.Acc.BusinessComponent
       return result;
     }
 
-    [MethodException(ExceptionVerbType.UpdateError, ErrCode = "BCBAT922900")]
+    [MethodException(ExceptionVerbType.Modify, ErrCode = "BCBAT922900")]
     [TransactionSupport(TransactionMode.RequiresNew)]
     AccBusinessResult IBCBankTransferInternal.ClearHsID_Internal(int hsID)
     {
@@ -414,7 +414,7 @@ namespace TORMETO.Acc.BusinessComponent
       return result;
     }
 
-    [MethodException(ExceptionVerbType.CreateError, ErrCode = "BCBAT601900")]
+    [MethodException(ExceptionVerbType.Create, ErrCode = "BCBAT601900")]
     [TransactionSupport(TransactionMode.RequiresNew)]
     public BusinessEntityResult<List<BEBankTransfer>> UnSafeBatchCreate(List<BEBankTransfer> beBankTransferList)
     {

@@ -40,7 +40,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="hojoUnionId">補助科目合併コード</param>
         /// <param name="areaType">補助科目のエリア</param>
         /// <returns>伝票IDリスト</returns>
-        [MethodException(ExceptionVerbType.CustomFunction, ErrCode = "BCBTR052900"),
+        [MethodException(ExceptionVerbType.Other, ErrCode = "BCBTR052900"),
          TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEJournalBookId>> FindIdList(
             BEAccCondition beCondition,
@@ -135,7 +135,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="hojoUnionId">補助科目合併コード</param>
         /// <param name="areaType">補助科目のエリア</param>
         /// <returns>銀行振込依頼書の出力用データ</returns>
-        [MethodException(ExceptionVerbType.ReportOutput, ErrCode = "BCBTR081900"),
+        [MethodException(ExceptionVerbType.Execute, ErrCode = "BCBTR081900"),
          TransactionSupport(TransactionMode.Required)]
         public BIBankTransferRequestFormJournalResult ReadOutput(
             List<BEJournalBookId> journalBookIdList,
@@ -282,7 +282,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCondition">抽出条件</param>
         /// <param name="beOutputCondition">出力条件</param>
         /// <returns>口座IDリスト</returns>
-        [MethodException(ExceptionVerbType.CustomFunction, ErrCode = "BCBTR055900"),
+        [MethodException(ExceptionVerbType.Other, ErrCode = "BCBTR055900"),
          TransactionSupport(TransactionMode.Required)]
         public BusinessResult<List<int>> FindBankTransferIdList(
             BEAccCondition beCondition,
@@ -363,7 +363,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="transferList">振込先リスト</param>
         /// <param name="oldHojos">補助科目リスト(前年)</param>
         /// <returns>帳票データ</returns>
-        [MethodException(ExceptionVerbType.ReportRead, ErrCode = "BCBTR082900"),
+        [MethodException(ExceptionVerbType.Find, ErrCode = "BCBTR082900"),
          TransactionSupport(TransactionMode.Required)]
         public BIBankTransferRequestFormResult ReadOutputBankTransfer(
             List<int> bankTransferIdList,
@@ -742,7 +742,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="areaType">エリア</param>
         /// <param name="transferList">振込先リスト</param>
         /// <returns>結果</returns>
-        [MethodException(ExceptionVerbType.Update, ErrCode = "BCBTR655900"),
+        [MethodException(ExceptionVerbType.Modify, ErrCode = "BCBTR655900"),
          TransactionSupport(TransactionMode.Required)]
         public BIBankTransferRequestFormJournalResult UpdateBankTransferState(
             BEAccCondition beCondition,

@@ -38,7 +38,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beBeginningBalance">BEBeginningBalance:期首残高エンティティ</param>
         /// <returns>BusinessEntityResult:修正結果</returns>
         [TORMETO.BaseFramework.TransactionSupport(TORMETO.BaseFramework.TransactionMode.Required)]
-        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.D, ErrCode = ErrCode + "020" + ExpErrCode)]
+        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.Erase, ErrCode = ErrCode + "020" + ExpErrCode)]
         public BusinessEntityResult<BEBeginningBalance> Modify(BEBeginningBalance beBeginningBalance)
         {
             BusinessEntityResult<BEBeginningBalance> result = new BusinessEntityResult<BEBeginningBalance>();
@@ -159,7 +159,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beForeignCurrency">外貨エンティティ</param>
         /// <returns>修正結果</returns>
         [TORMETO.BaseFramework.TransactionSupport(TORMETO.BaseFramework.TransactionMode.Required)]
-        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.D, ErrCode = ErrCode + "020" + ExpErrCode)]
+        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.Erase, ErrCode = ErrCode + "020" + ExpErrCode)]
         private BusinessEntityResult<BEBeginningBalance> ModifyCore(BEBeginningBalance beBeginningBalance, BEKmk beKmk, BEHojoSimple beHojo, BEBu beBu, BEForeignCurrency beForeignCurrency)
         {
             BusinessEntityResult<BEBeginningBalance> result = new BusinessEntityResult<BEBeginningBalance>();
@@ -424,7 +424,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="continueInError">BEBeginningBalanceResultList:失敗時の処理継続の有無</param>
         /// <returns>BEBeginningBalanceResultList:一括修正結果</returns>
         [TORMETO.BaseFramework.TransactionSupport(TORMETO.BaseFramework.TransactionMode.NotSupported)]
-        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.D, ErrCode = ErrCode + "603" + ExpErrCode)]
+        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.Erase, ErrCode = ErrCode + "603" + ExpErrCode)]
         public BEBeginningBalanceResultList BatchModify(List<BEBeginningBalance> beBeginningBalanceList, bool continueInError)
         {
             // The per-item update goes through a separate instance, calling ModifyCoreWrapper,
@@ -546,7 +546,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beForeignCurrency"></param>
         /// <returns></returns>
         [TORMETO.BaseFramework.TransactionSupport(TORMETO.BaseFramework.TransactionMode.RequiresNew)]
-        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.D, ErrCode = ErrCode + "603" + ExpErrCode)]
+        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.Erase, ErrCode = ErrCode + "603" + ExpErrCode)]
         private BusinessEntityResult<BEBeginningBalance> ModifyCoreWrapper(BEBeginningBalance beBeginningBalance, BEKmk beKmk, BEHojoSimple beHojo, BEBu beBu, BEForeignCurrency beForeignCurrency)
         {
             /*--- 同期処理 ---*/
@@ -564,7 +564,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="forUpdate">bool:更新目的か否かのフラグ</param>
         /// <returns>BIBeginningBalanceWithOtherLockResult:取得結果</returns>
         [TORMETO.BaseFramework.TransactionSupport(TORMETO.BaseFramework.TransactionMode.Required)]
-        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.K, ErrCode = ErrCode + "060" + ExpErrCode)]
+        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.Find, ErrCode = ErrCode + "060" + ExpErrCode)]
         public BIBeginningBalanceWithOtherLockResult Get(BEBeginningBalanceCondition beCondition, bool forUpdate)
         {
             BIBeginningBalanceWithOtherLockResult result = new BIBeginningBalanceWithOtherLockResult();
@@ -731,7 +731,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="forUpdate">更新目的か否かのフラグ</param>
         /// <returns>処理結果</returns>
         [TORMETO.BaseFramework.TransactionSupport(TORMETO.BaseFramework.TransactionMode.Required)]
-        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.K, ErrCode = ErrCode + "305" + ExpErrCode)]
+        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.Find, ErrCode = ErrCode + "305" + ExpErrCode)]
         public BusinessEntityWithLockResult<List<BEBeginningBalanceReport>> GetBalanceList(BEBeginningBalanceCondition beCondition, bool forUpdate)
         {
             BusinessEntityWithLockResult<List<BEBeginningBalanceReport>> result = new BusinessEntityWithLockResult<List<BEBeginningBalanceReport>>();
@@ -1585,7 +1585,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="buId">int:部門ID</param>
         /// <returns>List：科目補助科目のリスト</returns>
         [TORMETO.BaseFramework.TransactionSupport(TORMETO.BaseFramework.TransactionMode.Supported)]
-        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.K, ErrCode = ErrCode + "304" + ExpErrCode)]
+        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.Find, ErrCode = ErrCode + "304" + ExpErrCode)]
         public BusinessEntityResult<List<BEBeginningBalanceKmkZan>> GetKmkHojoList(int buId, int foreignCurrencyId, bool fcManage)
         {
             /*--- 処理 ---*/
@@ -1821,7 +1821,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="buId">部門ID</param>
         /// <returns>処理結果</returns>
         [TORMETO.BaseFramework.TransactionSupport(TORMETO.BaseFramework.TransactionMode.Required)]
-        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.R, ErrCode = ErrCode + "701" + ExpErrCode)]
+        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.Find, ErrCode = ErrCode + "701" + ExpErrCode)]
         AccBusinessResult IBCBeginningBalanceInternal.BatchErase_Internal(BeginningBalanceType type, int buId)
         {
             AccBusinessResult result = new AccBusinessResult();
@@ -1991,7 +1991,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beBeginningBalanceList">List<BEBeginningBalance>:期首残高エンティティリスト</param>
         /// <returns>BusinessResult:一括作成結果</returns>
         [TORMETO.BaseFramework.TransactionSupport(TORMETO.BaseFramework.TransactionMode.Required)]
-        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.CP, ErrCode = ErrCode + "601" + ExpErrCode)]
+        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.Execute, ErrCode = ErrCode + "601" + ExpErrCode)]
         public BusinessResult BatchCreate(BEComp beComp, List<BEBeginningBalance> beBeginningBalanceList)
         {
             BusinessResult result = new BusinessResult();
@@ -2062,7 +2062,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="updateTime">DateTime:更新時刻（排他）</param>
         /// <returns>BusinessEntityResult:検索結果</returns>
         [TORMETO.BaseFramework.TransactionSupport(TORMETO.BaseFramework.TransactionMode.Supported)]
-        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.S, ErrCode = ErrCode + "056" + ExpErrCode)]
+        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.Find, ErrCode = ErrCode + "056" + ExpErrCode)]
         public BusinessEntityResult<List<BEBeginningBalance>> FindHs(int excludeHsId, DateTime updateTime)
         {
             BusinessEntityResult<List<BEBeginningBalance>> result = new BusinessEntityResult<List<BEBeginningBalance>>();
@@ -2152,7 +2152,7 @@ namespace TORMETO.Acc.BusinessComponent
         #endregion
 
         [TORMETO.BaseFramework.TransactionSupport(TORMETO.BaseFramework.TransactionMode.Required)]
-        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.SP, ErrCode = ErrCode + "359" + ExpErrCode)]
+        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.Execute, ErrCode = ErrCode + "359" + ExpErrCode)]
         BIBeginningBalanceTransferResult IBCBeginningBalanceInternal.CalcTransferSimulation_Internal(BEBeginningBalanceTransferCondition beCondition, bool forUpdate)
         {
             BIBeginningBalanceTransferResult result = new BIBeginningBalanceTransferResult();
@@ -2192,7 +2192,7 @@ namespace TORMETO.Acc.BusinessComponent
 
         [TORMETO.BaseFramework.TransactionSupport(TORMETO.BaseFramework.TransactionMode.Required)]
         [TORMETO.BaseFramework.OperationLogEntry(OperationLogType.Export, "[期首残高の一括振替]を実行", ForceTarget = true)]
-        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.RU, ErrCode = ErrCode + "665" + ExpErrCode)]
+        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.Modify, ErrCode = ErrCode + "665" + ExpErrCode)]
         BusinessResult IBCBeginningBalanceInternal.ExecuteTransfer_Internal(BEBeginningBalanceTransferCondition beCondition)
         {
             /*--- 共有変数 ---*/

@@ -32,7 +32,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCondition">[In] 会計条件</param>
         /// <param name="sheetTypeFlags">[In] 帳票種別</param>
         /// <returna>作成結果</returna>
-        [MethodException(ExceptionVerbType.Pack, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BIBillMaturityReportResult CalculateOutput(BEAccCondition beCondition, OutputSheetTypeFlags sheetTypeFlags)
         {
@@ -45,7 +45,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCondition">[In] 会計条件</param>
         /// <param name="sheetTypeFlags">[In] 帳票種別</param>
         /// <returna>作成結果</returna>
-        [MethodException(ExceptionVerbType.Pack, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BIBillMaturityReportResult CalculateOutput_ElectronicRecords(BEAccCondition beCondition, OutputSheetTypeFlags sheetTypeFlags)
         {

@@ -67,7 +67,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="isOmitKmk">科目を省略するかどうかを表す値(True:省略する、False:省略しない)</param>
         /// <returns>計算の結果と実行の結果</returns>
         [TransactionSupport(TransactionMode.Required)]
-        [MethodException(ExceptionVerbType.SetErrorInfo, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
         public BusinessEntityResult<List<BEBreakEvenPoint>> CalculateOutput(BEAccCondition beCondition, bool isOmitKmk)
         {
             BusinessEntityResult<List<BEBreakEvenPoint>> entityResult = new BusinessEntityResult<List<BEBreakEvenPoint>>();
@@ -237,7 +237,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="buOutputCondition">出力指示</param>
         /// <returns>計算の結果と実行の結果</returns>
         [TransactionSupport(TransactionMode.Required)]
-        [MethodException(ExceptionVerbType.ThrowDataAccessException, ErrCode = MethodCode_FindOutputCandidate + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = MethodCode_FindOutputCandidate + ExpErrCode)]
         public BusinessEntityResult<List<BEOutputCandidate>> FindOutputCandidate(BEAccCondition beCondition, BuOutputCondition buOutputCondition)
         {
             BusinessEntityResult<List<BEOutputCandidate>> entityResult = new BusinessEntityResult<List<BEOutputCandidate>>();

@@ -800,7 +800,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <exception cref="TormetoBCException">
         /// 削除されているデータの場合。
         /// </exception>
-        [MethodException(ExceptionVerbType.Retrieve,
+        [MethodException(ExceptionVerbType.Find,
             ErrCode = MethodCode_Get + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityWithLockResult<BEBu> Get(int Id, bool forUpdate)
@@ -1100,7 +1100,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 共通部門を取得します。
         /// </summary>
         /// <returns>設定されている部門</returns>
-        [MethodException(ExceptionVerbType.Retrieve, ErrCode = MethodCode_GetCommonBu + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_GetCommonBu + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEBu> GetCommonBu()
         {
@@ -1114,7 +1114,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="byCache">キャッシュを利用するかどうかを示すboolean値</param>
         /// <returns>設定されている部門</returns>
-        [MethodException(ExceptionVerbType.Retrieve, ErrCode = MethodCode_GetCommonBu + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_GetCommonBu + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<BEBu> IBCBuInternal.GetCommonBu_Internal(bool byCache)
         {
@@ -1134,7 +1134,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="byCache">キャッシュを利用するかどうかを示すboolean値</param>
         /// <returns>設定されている部門のID</returns>
-        [MethodException(ExceptionVerbType.Retrieve, ErrCode = MethodCode_GetCommonBuId + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_GetCommonBuId + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         BusinessIntResult IBCBuInternal.GetCommonBuId_Internal(bool byCache)
         {
@@ -1156,7 +1156,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// キャッシュを最新の状態に更新します。
         /// </summary>
         /// <returns>処理件数</returns>
-        [MethodException(ExceptionVerbType.Synchronize, ErrCode = MethodCode_SyncCache + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_SyncCache + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessIntResult SyncCache()
         {

@@ -494,7 +494,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beBuGroup">ビジネスエンティティ</param>
         /// <returns>処理結果</returns>
-        [MethodException(ExceptionVerbType.作成, ErrCode = MethodCode_Create + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_Create + ExpErrCode)]
         [TransactionSupport]
         [OperationLogEntry(OperationLogType.マスター登録, "部門グループ[@Code @Name]を作成")]
         public BusinessEntityResult<BEBuGroup> Create(BEBuGroup beBuGroup)
@@ -555,7 +555,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beBuGroup">ビジネスエンティティ</param>
         /// <returns>処理結果</returns>
-        [MethodException(ExceptionVerbType.更新, ErrCode = MethodCode_Modify + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)]
         [TransactionSupport]
         [OperationLogEntry(OperationLogType.マスター修正, "部門グループ[@Code @Name]を修正")]
         public BusinessEntityResult<BEBuGroup> Modify(BEBuGroup beBuGroup)
@@ -575,7 +575,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beBuGroup">ビジネスエンティティ</param>
         /// <returns>処理結果</returns>
-        [MethodException(ExceptionVerbType.削除, ErrCode = MethodCode_Erase + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Erase, ErrCode = MethodCode_Erase + ExpErrCode)]
         [TransactionSupport]
         [OperationLogEntry(OperationLogType.マスター削除, "部門グループ[@Code @Name]を削除")]
         public BusinessResult Erase(BEBuGroup beBuGroup)
@@ -695,7 +695,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">ビジネスエンティティ検索条件</param>
         /// <returns>処理結果</returns>
-        [MethodException(ExceptionVerbType.検索, ErrCode = MethodCode_Find + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_Find + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<BEBuGroup>> Find(BEBuGroupCondition beCondition)
         {
@@ -750,7 +750,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="id">ID</param>
         /// <param name="forUpdate">更新目的かどうか</param>
         /// <returns>処理結果</returns>
-        [MethodException(ExceptionVerbType.取得, ErrCode = MethodCode_Get + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Get, ErrCode = MethodCode_Get + ExpErrCode)]
         [TransactionSupport]
         public BusinessEntityWithLockResult<BEBuGroup> Get(int id, bool forUpdate)
         {
@@ -815,7 +815,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">ビジネスエンティティ検索条件</param>
         /// <returns>処理結果</returns>
-        [MethodException(ExceptionVerbType.検索, ErrCode = MethodCode_GetCount + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_GetCount + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         public BusinessIntResult GetCount(BEBuGroupCondition beCondition)
         {
@@ -855,7 +855,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beBuGroup">ビジネスエンティティ</param>
         /// <returns>処理結果</returns>
-        [MethodException(ExceptionVerbType.コード変更, ErrCode = MethodCode_ChangeCode + ExpErrCode)]
+        [MethodException(ExceptionVerbType.ChangeCode, ErrCode = MethodCode_ChangeCode + ExpErrCode)]
         [OperationLogEntry(OperationLogType.マスターコード変更, "部門グループ[@OldCode @OldName]を[@Code]にコード変更")]
         [TransactionSupport]
         public BusinessEntityResult<BEBuGroup> ChangeCode(BEBuGroup beBuGroup)
@@ -965,7 +965,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beBuGroup">ビジネスエンティティ</param>
         /// <returns>処理結果</returns>
-        [MethodException(ExceptionVerbType.コード変更, ErrCode = MethodCode_ChangeExtendedCode + ExpErrCode)]
+        [MethodException(ExceptionVerbType.ChangeCode, ErrCode = MethodCode_ChangeExtendedCode + ExpErrCode)]
         [OperationLogEntry(OperationLogType.マスターコード変更, "部門グループ[@OldCode @OldName]を[@Code]に拡張コード変更")]
         [TransactionSupport]
         public BusinessEntityResult<BEBuGroup> ChangeExtendedCode(BEBuGroup beBuGroup)
@@ -1046,7 +1046,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 部門グループキャッシュ同期
         /// </summary>
         /// <returns>処理結果</returns>
-        [MethodException(ExceptionVerbType.同期, ErrCode = MethodCode_SyncCache + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_SyncCache + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessIntResult SyncCache()
         {
@@ -1064,7 +1064,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beBuGroup">ビジネスエンティティ</param>
         /// <returns>処理結果</returns>
-        [MethodException(ExceptionVerbType.取得, ErrCode = MethodCode_Expand_Internal + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Get, ErrCode = MethodCode_Expand_Internal + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         BusinessEntityResult<List<int>> IBCBuGroupInternal.Expand_Internal(BEBuGroup beBuGroup)
         {
@@ -1080,7 +1080,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beBuGroup">ビジネスエンティティ</param>
         /// <returns>処理結果</returns>
-        [MethodException(ExceptionVerbType.取得, ErrCode = MethodCode_ExpandCache_Internal + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Get, ErrCode = MethodCode_ExpandCache_Internal + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         BusinessEntityResult<List<int>> IBCBuGroupInternal.ExpandCache_Internal(BEBuGroup beBuGroup)
         {
@@ -1097,7 +1097,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="entryItemType">項目種別</param>
         /// <param name="id">マスターID</param>
         /// <returns>処理結果</returns>
-        [MethodException(ExceptionVerbType.検索, ErrCode = MethodCode_GetContainMasterCount + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_GetContainMasterCount + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         public BusinessIntResult GetContainMasterCount(BuGroupEntryItemType entryItemType, int id)
         {
@@ -1115,7 +1115,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="id">部門/部門グループID</param>
         /// <param name="denial">拒否フラグ</param>
         /// <returns>業務処理結果</returns>
-        [MethodException(ExceptionVerbType.更新, ErrCode = MethodCode_ModifyEntry_Internal + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_ModifyEntry_Internal + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         AccBusinessEntityResult<List<BEBuGroup>> IBCBuGroupInternal.ModifyEntry_Internal(
             BuGroupEntryItemType entryItemType, int id, bool denial)
@@ -1154,7 +1154,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="codeLength">コード桁数</param>
         /// <returns>業務処理結果</returns>
-        [MethodException(ExceptionVerbType.更新, ErrCode = MethodCode_AdjustCodeLength + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_AdjustCodeLength + ExpErrCode)]
         [TransactionSupport]
         BusinessResult IBCBuGroupInternal.AdjustCodeLength_Internal(int codeLength)
         {
@@ -1223,7 +1223,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 部門グループ一括削除処理（内部処理）
         /// </summary>
         /// <returns>処理結果</returns>
-        [MethodException(ExceptionVerbType.更新, ErrCode = MethodCode_BatchErase_Internal + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_BatchErase_Internal + ExpErrCode)]
         [TransactionSupport]
         BusinessResult IBCBuGroupInternal.BatchErase_Internal()
         {
@@ -1300,7 +1300,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 部門グループ一括作成処理
         /// </summary>
         /// <returns>処理結果</returns>
-        [MethodException(ExceptionVerbType.作成, ErrCode = MethodCode_BatchCreate + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_BatchCreate + ExpErrCode)]
         [TransactionSupport]
         public BusinessEntityResult<List<BEBuGroup>> BatchCreate(BEComp beComp, List<BEBuGroup> beBuGroupList)
         {
@@ -1458,7 +1458,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 更新区分更新時部門更新処理（内部処理）
         /// </summary>
         /// <returns>処理結果</returns>
-        [MethodException(ExceptionVerbType.更新, ErrCode = MethodCode_UpdateOrgID + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_UpdateOrgID + ExpErrCode)]
         [TransactionSupport]
         BusinessEntityResult<List<BEBuGroup>> IBCBuGroupInternal.UpdateOrgID_Internal(
             List<BEBuGroup> beBuGroupList)
@@ -1486,7 +1486,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beBuGroupList">部門グループのビジネスエンティティ</param>
         /// <param name="reUpdate">再更新フラグ</param>
         /// <returns>処理結果</returns>
-        [MethodException(ExceptionVerbType.更新, ErrCode = MethodCode_UpdateAnnual + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_UpdateAnnual + ExpErrCode)]
         [TransactionSupport]
         BusinessEntityResult<List<BEBuGroup>> IBCBuGroupInternal.UpdateAnnual_Internal(List<BEBuGroup> beBuGroupList,
             bool reUpdate, BEComp beComp, List<BEBu> beBuList)
@@ -1882,7 +1882,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="methodCode">メソッドコード</param>
         /// <param name="checkMasterLock">入力ロックをチェックするかどうか</param>
         /// <returns>処理結果</returns>
-        [MethodException(ExceptionVerbType.更新, ErrCode = MethodCode_Modify + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)]
         [TransactionSupport]
         [OperationLogEntry(OperationLogType.マスター修正, "部門グループ[@Code @Name]を修正")]
         private AccBusinessEntityResult<BEBuGroup> ModifyCore(BEBuGroup beBuGroup, string methodCode, bool checkMasterLock)
@@ -2005,7 +2005,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 部門グループ作成処理
         /// </summary>
         /// <returns>処理結果</returns>
-        [MethodException(ExceptionVerbType.作成, ErrCode = MethodCode_Create + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_Create + ExpErrCode)]
         [TransactionSupport]
         private BusinessEntityResult<BEBuGroup> CreateCore(BEBuGroup beBuGroup, BEComp beComp, bool allCheck, bool notInsertEntry)
         {

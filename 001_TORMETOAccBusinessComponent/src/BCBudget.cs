@@ -101,7 +101,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beBudget">予算</param>
         /// <returns>更新結果</returns>
-        [MethodException(ExceptionVerbType.Register, ErrCode = MethodCode_Modify + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_Modify + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEBudget> Modify(BEBudget beBudget)
         {
@@ -121,7 +121,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">予算条件</param>
         /// <returns>予算一括取得結果</returns>
-        [MethodException(ExceptionVerbType.Search, ErrCode = MethodCode_Find + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_Find + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<BEBudget>> Find(BEBudgetCondition beCondition)
         {
@@ -262,7 +262,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">予算条件</param>
         /// <returns>予算のリストを格納した BusinessIntResult クラスのインスタンス</returns>
-        [MethodException(ExceptionVerbType.Search, ErrCode = MethodCode_GetCount + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_GetCount + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         public BusinessIntResult GetCount(BEBudgetCondition beCondition)
         {
@@ -288,7 +288,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 予算データの件数を取得します。
         /// </summary>
         /// <returns>データ件数</returns>
-        [MethodException(ExceptionVerbType.Search, ErrCode = MethodCode_GetDataCount + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_GetDataCount + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         public BusinessIntResult GetDataCount()
         {
@@ -690,7 +690,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beBudgetRemItem">摘要行</param>
         /// <returns>登録済みの摘要行一覧</returns>
-        [MethodException(ExceptionVerbType.Register, ErrCode = MethodCode_AddRem + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_AddRem + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEBudgetRemItem>> AddRem(BEBudgetRemItem beBudgetRemItem)
         {
@@ -716,7 +716,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beBudgetRemItem">摘要行</param>
         /// <param name="buIdList">反映先部門IDリスト</param>
         /// <returns>反映結果</returns>
-        [MethodException(ExceptionVerbType.Register, ErrCode = MethodCode_ReflectRem + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_ReflectRem + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessResult ReflectRem(BEBudgetRemItem beBudgetRemItem, List<int> buIdList)
         {
@@ -881,7 +881,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beBudgetRemItem">摘要行</param>
         /// <returns>変更後の摘要行</returns>
-        [MethodException(ExceptionVerbType.Register, ErrCode = MethodCode_ChangeRem + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_ChangeRem + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEBudgetRemItem> ChangeRem(BEBudgetRemItem beBudgetRemItem)
         {
@@ -1129,7 +1129,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beBudgetRemItem1">摘要行1(交換後の摘要行1)</param>
         /// <param name="beBudgetRemItem2">摘要行2</param>
         /// <returns>並び替え後の摘要行一覧</returns>
-        [MethodException(ExceptionVerbType.Register, ErrCode = MethodCode_ExchangeOrder + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_ExchangeOrder + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEBudgetRemItem>> ExchangeOrder(BEBudgetRemItem beBudgetRemItem1, BEBudgetRemItem beBudgetRemItem2)
         {
@@ -1326,7 +1326,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beBudgetRemItem">摘要行条件</param>
         /// <returns>摘要行削除結果</returns>
-        [MethodException(ExceptionVerbType.Register, ErrCode = MethodCode_EraseRem + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_EraseRem + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEBudgetRemItem>> EraseRem(BEBudgetRemItem beBudgetRemItem)
         {
@@ -1452,7 +1452,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 予算に貸方の科目が存在しているかどうかを判定します。
         /// </summary>
         /// <returns>判定結果</returns>
-        [MethodException(ExceptionVerbType.Search, ErrCode = MethodCode_ContainsCRKmk_Internal + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_ContainsCRKmk_Internal + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         public BusinessBoolResult ContainsCRKmk_Internal()
         {
@@ -1544,7 +1544,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beBudgetRemItemList">登録予定摘要行一覧</param>
         /// <param name="beBudgetList">登録予定予算一覧</param>
         /// <returns>BusinessResultクラスのインスタンス</returns>
-        [MethodException(ExceptionVerbType.Register, ErrCode = MethodCode_BatchCreate + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_BatchCreate + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessResult BatchCreate(BEComp beComp, List<BEBudgetRemItem> beBudgetRemItemList, List<BEBudget> beBudgetList)
         {
@@ -1973,7 +1973,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="hsID">クリア対象本支社ID</param>
         /// <returns>AccBusinessResultクラスのインスタンス</returns>
-        [MethodException(ExceptionVerbType.Register, ErrCode = MethodCode_ClearHsID + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_ClearHsID + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         AccBusinessResult IBCBudgetInternal.ClearHsID_Internal(int hsID)
         {
@@ -2012,7 +2012,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCondition">条件</param>
         /// <param name="distributionMode">科目加工方法</param>
         /// <returns>BusinessResultクラスのインスタンス</returns>
-        [MethodException(ExceptionVerbType.Register, ErrCode = MethodCode_UpdateDistribution + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_UpdateDistribution + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessResult UpdateDistribution(BEAccCondition beCondition, DistributionMode distributionMode)
         {
@@ -2796,7 +2796,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="buId">部門ID</param>
         /// <param name="kmkId">科目ID</param>
         /// <returns>更新された予算情報</returns>
-        [MethodException(ExceptionVerbType.Register, ErrCode = MethodCode_ReflectKmkMoney + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_ReflectKmkMoney + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEBudget> ReflectKmkMoney(BudgetType budgetType, int buId, int kmkId)
         {
@@ -2886,7 +2886,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="budgetType">予算区分</param>
         /// <param name="buIdList">部門IDリスト</param>
-        [MethodException(ExceptionVerbType.Register, ErrCode = MethodCode_BatchReflectAllKmkMoney + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_BatchReflectAllKmkMoney + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessResult BatchReflectAllKmkMoney(BudgetType budgetType, List<int> buIdList)
         {
@@ -3037,7 +3037,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beBudgetList">予算</param>
         /// <param name="continueInError">エラーが発生しても後続処理を続けて行う場合は、true を設定します。</param>
         /// <returns>更新結果</returns>
-        [MethodException(ExceptionVerbType.Register, ErrCode = MethodCode_BatchModify + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_BatchModify + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BEBudgetForReceiveResultList BatchModifyForReceive(List<BEBudgetForRecieve> beBudgetList, bool continueInError)
         {
@@ -3128,7 +3128,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beXComp">帳票拡張情報</param>
         /// <param name="collationType">データベースの照合順序</param>
         /// <returns>登録結果</returns>
-        [MethodException(ExceptionVerbType.Register, ErrCode = MethodCode_BatchModify + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_BatchModify + ExpErrCode)]
         [TransactionSupport(TransactionMode.RequiresNew)]
         private BusinessEntityResult<BEBudgetForRecieve> ModifyCoreWrapper(BEBudgetForRecieve beBudget, List<BEBudgetRemItem> registeredRemItemList,
             BEXComp beXComp, DatabaseCollationType? collationType)
@@ -3254,7 +3254,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="autoAddAllBuRecord">全部門の摘要行を自動追加する場合は true</param>
         /// <param name="allContaintsCheck">全ての制約をチェックする場合は true</param>
         /// <returns>登録済みの摘要行一覧</returns>
-        [MethodException(ExceptionVerbType.Register, ErrCode = MethodCode_AddRem + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_AddRem + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         private BusinessEntityResult<List<BEBudgetRemItem>> AddRemCore(BEBudgetRemItem beBudgetRemItem, List<BEBudgetRemItem> registeredBERemItemList,
             BEKmk beKmk, BEComp beComp, DatabaseCollationType collationType, bool updateCheck, bool autoAddAllBuRecord, bool allContaintsCheck)
@@ -3494,7 +3494,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="updateCheck">登録済みデータを確認する場合は true</param>
         /// <param name="allContaintsCheck">全ての制約をチェックする場合は true</param>
         /// <returns>更新結果</returns>
-        [MethodException(ExceptionVerbType.Register, ErrCode = MethodCode_Modify + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_Modify + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         private BusinessEntityResult<BEBudget> ModifyCore(BEBudget beBudget, int targetRemOrder, BEXComp beXComp, BEBu beBu, BEKmk beKmk, bool updateCheck, bool allContaintsCheck)
         {
@@ -3735,7 +3735,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="source">複製元予算区分</param>
         /// <param name="destination">複製先予算区分</param>
         /// <returns>複製処理結果。</returns>
-        [MethodException(ExceptionVerbType.Copy, ErrCode = MethodCode_Copy_Internal + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_Copy_Internal + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         BusinessResult IBCBudgetInternal.Copy_Internal(BudgetType source, BudgetType destination)
         {

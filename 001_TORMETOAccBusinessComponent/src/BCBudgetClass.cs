@@ -223,7 +223,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 複写
         /// </summary>
         /// <param name="beCondition">複写条件</param>
-        [MethodException(ExceptionVerbType.Copy, ErrCode = MethodCode_Copy + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_Copy + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(OperationLogType.Copy, "予算区分[@SourceName]から予算区分[@DestinationName]に複写")]
         public BusinessResult Copy(BEBudgetClassCopyCondition beCondition)

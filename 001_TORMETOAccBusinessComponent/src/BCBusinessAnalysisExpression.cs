@@ -68,7 +68,7 @@ namespace TORMETO.Acc.BusinessComponent
 
         [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(OperationLogType.Modify, "経営分析計算項目[@Code @Name]を修正")]
-        [MethodException(ExceptionVerbType.Active, ErrCode = ErrCode + MethodCode_Modify + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = ErrCode + MethodCode_Modify + ExpErrCode)]
         public BusinessEntityResult<BEBusinessAnalysisItem> Modify(BEBusinessAnalysisItem beBusinessAnalysisItem)
         {
             BusinessEntityResult<BEBusinessAnalysisItem> result = new BusinessEntityResult<BEBusinessAnalysisItem>();
@@ -148,7 +148,7 @@ namespace TORMETO.Acc.BusinessComponent
         }
 
         [TransactionSupport(TransactionMode.Required)]
-        [MethodException(ExceptionVerbType.Passive, ErrCode = ErrCode + MethodCode_Find + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = ErrCode + MethodCode_Find + ExpErrCode)]
         public BusinessEntityResult<List<BEBusinessAnalysisItem>> Find()
         {
             //データ取得
@@ -160,7 +160,7 @@ namespace TORMETO.Acc.BusinessComponent
         }
 
         [TransactionSupport(TransactionMode.Required)]
-        [MethodException(ExceptionVerbType.Passive, ErrCode = ErrCode + MethodCode_Find + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = ErrCode + MethodCode_Find + ExpErrCode)]
         public BusinessEntityResult<List<BEBusinessAnalysisExpression>> Find_Expression()
         {
             //データ取得
@@ -172,7 +172,7 @@ namespace TORMETO.Acc.BusinessComponent
         }
 
         [TransactionSupport(TransactionMode.Required)]
-        [MethodException(ExceptionVerbType.Passive, ErrCode = ErrCode + MethodCode_Find + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = ErrCode + MethodCode_Find + ExpErrCode)]
         public BusinessEntityResult<List<BEBusinessAnalysisTotalItem>> Find_Total()
         {
             BusinessEntityResult<List<BEBusinessAnalysisTotalItem>> result = new BusinessEntityResult<List<BEBusinessAnalysisTotalItem>>();
@@ -295,7 +295,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <returns><see cref="BusinessIntResult"/></returns>
         [TransactionSupport(TransactionMode.Required)]
-        [MethodException(ExceptionVerbType.Passive, ErrCode = ErrCode + MethodCode_GetContainMasterCount + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = ErrCode + MethodCode_GetContainMasterCount + ExpErrCode)]
         public BusinessIntResult GetContainMasterCount(int id)
         {
             //DAメソッドを呼ぶだけ。結果をそのまま返す。
@@ -316,7 +316,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="id">削除の対象となる計算式のID</param>
         /// <returns>BusinessResult</returns>
         [TransactionSupport(TransactionMode.Required)]
-        [MethodException(ExceptionVerbType.Active, ErrCode = ErrCode + MethodCode_ModifyEntry_Internal + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = ErrCode + MethodCode_ModifyEntry_Internal + ExpErrCode)]
         AccBusinessResult IBCBusinessAnalysisExpressionInternal.ModifyEntry_Internal(int id)
         {
             AccBusinessResult result = new AccBusinessResult();
@@ -368,7 +368,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beBusinessAnalysisExpressionList">変更の対象となる計算式</param>
         /// <returns>BusinessResult</returns>
         [TransactionSupport(TransactionMode.Required)]
-        [MethodException(ExceptionVerbType.Active, ErrCode = ErrCode + MethodCode_ModifyExpression + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = ErrCode + MethodCode_ModifyExpression + ExpErrCode)]
         public BusinessEntityResult<List<BEBusinessAnalysisExpression>> ModifyExpression(List<BEBusinessAnalysisExpression> beBusinessAnalysisExpressionList)
         {
             BusinessEntityResult<List<BEBusinessAnalysisExpression>> result = new BusinessEntityResult<List<BEBusinessAnalysisExpression>>() { Target = new List<BEBusinessAnalysisExpression>() };
@@ -419,7 +419,7 @@ namespace TORMETO.Acc.BusinessComponent
 
         // 初期化
         [TransactionSupport(TransactionMode.Required)]
-        [MethodException(ExceptionVerbType.Active, ErrCode = ErrCode + MethodCode_Initialize + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = ErrCode + MethodCode_Initialize + ExpErrCode)]
         public BusinessResult Initialize()
         {
             BusinessResult result = new BusinessResult();

@@ -34,7 +34,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCondition">条件クラスインスタンス</param>
         /// <param name="isOmitHojo">補助科目を出力しない場合 true</param>
         /// <returns>現預金管理表リストを返します</returns>
-        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.Large, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
+        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.Other, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
         public BusinessEntityResult<List<BECashDepositReport>> CalculateOutput(BEAccCondition beCondition, bool isOmitHojo)
         {
             BusinessEntityResult<List<BECashDepositReport>> result = new BusinessEntityResult<List<BECashDepositReport>>();
@@ -143,7 +143,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCondition">条件クラスインスタンス</param>
         /// <param name="buOutputCondition">出力指示情報</param>
         /// <returns>出力候補リストを返します</returns>
-        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.Middle, ErrCode = MethodCode_FindOutputCandidate + ExpErrCode)]
+        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.Other, ErrCode = MethodCode_FindOutputCandidate + ExpErrCode)]
         public BusinessEntityResult<List<BEOutputCandidate>> FindOutputCandidate(
             BEAccCondition beCondition,
             BuOutputCondition buOutputCondition)

@@ -60,7 +60,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// [職権業務]　資金取引勘定科目を取得します。
         /// </summary>
         /// <returns>ビジネス実行結果　対象項目 : 資金取引勘定科目リスト</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.Select, ErrCode = MethodCode_GetFundTradeKmk + ExpErrCode),
+        [MethodExceptionAttribute(ExceptionVerbType.Find, ErrCode = MethodCode_GetFundTradeKmk + ExpErrCode),
          TransactionSupport(TransactionMode.Supported)]
         TORMETO.BaseFramework.BusinessEntityResult<List<BEFundTradeKmk>> IBCCashFlowItemInternal.GetFundTradeKmk_Internal(bool allKmk)
         {
@@ -75,7 +75,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// [職権業務]　キャッシュ・フロー項目を初期化します。
         /// </summary>
         /// <returns>ビジネス実行結果　対象項目 : キャッシュ・フロー項目マスタ</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.Update, ErrCode = MethodCode_Initialize_Internal + ExpErrCode),
+        [MethodExceptionAttribute(ExceptionVerbType.Modify, ErrCode = MethodCode_Initialize_Internal + ExpErrCode),
          TransactionSupport(TransactionMode.Supported)]
         TORMETO.BaseFramework.BusinessResult IBCCashFlowItemInternal.Initialize_Internal()
         {
@@ -189,7 +189,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCashFlowItemList">キャッシュ・フロー項目ビジネスエンティティリスト</param>
         /// <returns>ビジネス実行結果　対象項目 : キャッシュ・フロー項目リスト</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.Insert, ErrCode = MethodCode_BatchCreate_Internal + ExpErrCode),
+        [MethodExceptionAttribute(ExceptionVerbType.Create, ErrCode = MethodCode_BatchCreate_Internal + ExpErrCode),
          TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BECashFlowItem>> IBCCashFlowItemInternal.BatchCreate_Internal(List<BECashFlowItem> beCashFlowItemList)
         {
@@ -241,7 +241,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beFinancingItemList">キャッシュ・フロー項目ビジネスエンティティリスト</param>
         /// <returns>ビジネス実行結果　対象項目 : 更新したキャッシュ・フロー項目リスト</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.Update, ErrCode = MethodCode_UpdateOrgID_Internal + ExpErrCode),
+        [MethodExceptionAttribute(ExceptionVerbType.Modify, ErrCode = MethodCode_UpdateOrgID_Internal + ExpErrCode),
          TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BECashFlowItem>> IBCCashFlowItemInternal.UpdateOrgID_Internal(List<BECashFlowItem> beFinancingItemList)
         {
@@ -266,7 +266,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beFinancingItemList">キャッシュ・フロー項目ビジネスエンティティリスト</param>
         /// <param name="reUpdate">再更新かどうか</param>
         /// <returns>ビジネス実行結果　対象項目 : キャッシュ・フロー項目リスト</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.Update, ErrCode = MethodCode_UpdateAnnual_Internal + ExpErrCode),
+        [MethodExceptionAttribute(ExceptionVerbType.Modify, ErrCode = MethodCode_UpdateAnnual_Internal + ExpErrCode),
          TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BECashFlowItem>> IBCCashFlowItemInternal.UpdateAnnual_Internal(List<BECashFlowItem> beFinancingItemList,bool reUpdate)
         {
@@ -460,7 +460,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCashFlowItem">キャッシュ・フロー項目ビジネスエンティティ</param>
         /// <returns>ビジネス実行結果　対象項目 : キャッシュ・フロー項目</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.Insert, ErrCode = MethodCode_Create + ExpErrCode),
+        [MethodExceptionAttribute(ExceptionVerbType.Create, ErrCode = MethodCode_Create + ExpErrCode),
          TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BECashFlowItem> Create(BECashFlowItem beCashFlowItem)
         {
@@ -489,7 +489,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCashFlowItem">キャッシュ・フロー項目ビジネスエンティティ</param>
         /// <returns>ビジネス実行結果　対象項目 : キャッシュ・フロー項目</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.Update, ErrCode = MethodCode_Modify + ExpErrCode),
+        [MethodExceptionAttribute(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode),
          TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BECashFlowItem> Modify(BECashFlowItem beCashFlowItem)
         {
@@ -543,7 +543,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCashFlowItem">キャッシュ・フロー項目ビジネスエンティティ</param>
         /// <returns>ビジネス実行結果　対象項目 : なし</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.Delete, ErrCode = MethodCode_Erase + ExpErrCode),
+        [MethodExceptionAttribute(ExceptionVerbType.Erase, ErrCode = MethodCode_Erase + ExpErrCode),
          TransactionSupport(TransactionMode.Required)]
         public BusinessResult Erase(BECashFlowItem beCashFlowItem)
         {
@@ -692,7 +692,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="id">ＩＤ</param>
         /// <param name="forUpdate">更新用かどうか</param>
         /// <returns>ビジネス実行結果　対象項目 : キャッシュ・フロー項目</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.Select, ErrCode = MethodCode_Get + ExpErrCode),
+        [MethodExceptionAttribute(ExceptionVerbType.Find, ErrCode = MethodCode_Get + ExpErrCode),
          TransactionSupport(TransactionMode.Required)]
         public BusinessEntityWithLockResult<BECashFlowItem> Get(int id, bool forUpdate)
         {
@@ -734,7 +734,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="checkDeletable">キャッシュ・フロー項目の削除可能フラグをチェックする</param>
         /// <param name="checkUniqueItemType">キャッシュ・フロー項目の固有項目判定フラグをチェックする</param>
         /// <returns>ビジネス実行結果　対象項目 : キャッシュ・フロー項目</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.Insert, ErrCode = MethodCode_Create + ExpErrCode),
+        [MethodExceptionAttribute(ExceptionVerbType.Create, ErrCode = MethodCode_Create + ExpErrCode),
          TransactionSupport(TransactionMode.Required)]
         private BusinessEntityResult<BECashFlowItem> CreateCore(BECashFlowItem beCashFlowItem, bool checkDeletable, bool checkUniqueItemType)
         {

@@ -167,7 +167,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="journalBookIdList">伝票ID一覧</param>
         /// <returns>キャッシュ・フロー仕訳チェックリスト帳票印刷データ</returns>
-        [MethodException(ExceptionVerbType.Read, ErrCode = MethodCode_ReadOutput + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_ReadOutput + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BICashFlowJournalCheckListJournalResult ReadOutput(List<BEJournalBookId> journalBookIdList)
         {

@@ -44,7 +44,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="accCondition">会計帳票条件</param>
         /// <returns>月次推移表</returns>
-        [MethodException(ErrCode = MethodCode_CalculateOutput + ExpErrCode, ExceptionVerb = ExceptionVerbType.CalculateOutput)]
+        [MethodException(ErrCode = MethodCode_CalculateOutput + ExpErrCode, ExceptionVerb = ExceptionVerbType.Calculate)]
         public BICashFlowMonthlyResult CalculateOutput(BEAccCondition accCondition)
         {
             #region インスタンスの生成

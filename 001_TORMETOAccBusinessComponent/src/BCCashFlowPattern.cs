@@ -40,7 +40,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 業務エンティティの内容でキャッシュ・フロー編集情報を登録、更新または削除します。
         /// </summary>
         /// <returns>編集結果を返します。</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.Bp, ErrCode = ErrCode + "020" + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Execute, ErrCode = ErrCode + "020" + ExpErrCode)]
         [TransactionSupportAttribute(TransactionMode.Required)]
         public BusinessEntityResult<BECashFlowPattern> Modify(OperationType operationType, BECashFlowHeader beCfHeader, BECashFlowEdit beCfEdit)
         {
@@ -310,7 +310,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 業務エンティティに保持する情報に不備がなければ、キャッシュ・フローパターンヘッダーを更新します。
         /// </summary>
         /// <returns>更新結果を返します。</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.Bp, ErrCode = ErrCode + "021" + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Execute, ErrCode = ErrCode + "021" + ExpErrCode)]
         [TransactionSupportAttribute(TransactionMode.Required)]
         public BusinessEntityResult<BECashFlowHeader> ModifyHeader(BECashFlowHeader beCashFlowHeader)
         {
@@ -387,7 +387,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 引数で指定された検索条件クラスの値を用いて検索します。
         /// </summary>
         /// <returns>キャッシュ・フローパターン種別リストを格納した返却クラスを返します。</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.Dao, ErrCode = ErrCode + "050" + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = ErrCode + "050" + ExpErrCode)]
         [TransactionSupportAttribute(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BECashFlowHeader>> Find(BECashFlowPatternCondition beCondition)
         {
@@ -510,7 +510,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 引数で指定された検索条件クラスの値を用いて件数を検索します。
         /// </summary>
         /// <returns>キャッシュ・フローパターン種別の件数を格納した返却クラスを返します。</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.Dao, ErrCode = ErrCode + "070" + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = ErrCode + "070" + ExpErrCode)]
         [TransactionSupportAttribute(TransactionMode.NotSupported)]
         public BusinessIntResult GetCount(BECashFlowPatternCondition beCondition)
         {
@@ -562,7 +562,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// キャッシュ・フローパターンヘッダー情報を業務エンティティの内容で変更します。
         /// </summary>
         /// <returns>編集結果を返します。</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.Bp, ErrCode = ErrCode + "703" + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Execute, ErrCode = ErrCode + "703" + ExpErrCode)]
         [TransactionSupportAttribute(TransactionMode.NotSupported)]
         BusinessEntityResult<BECashFlowHeader> IBCCashFlowPatternInternal.Initialize_Internal(BECashFlowHeader beCashFlowHeader)
         {
@@ -657,7 +657,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 引数で指定された検索条件クラスの値を用いて検索します。
         /// </summary>
         /// <returns>キャッシュ・フローパターンレイアウトリストを格納した返却クラスを返します。</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.Dao, ErrCode = ErrCode + "904" + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = ErrCode + "904" + ExpErrCode)]
         [TransactionSupportAttribute(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BECashFlowLayout>> FindLayout(BECashFlowLayoutAndEditCondition beCondition)
         {
@@ -683,7 +683,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// キャッシュ・フローパターン編集情報を検索し、業務エンティティを返します。
         /// </summary>
         /// <returns>キャッシュ・フローパターン編集情報を格納したリストを返します。</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.Dao, ErrCode = ErrCode + "905" + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = ErrCode + "905" + ExpErrCode)]
         [TransactionSupportAttribute(TransactionMode.NotSupported)]
         BusinessEntityResult<List<BECashFlowEdit>> IBCCashFlowPatternInternal.FindEdit_Internal(BECashFlowLayoutAndEditCondition beCondition)
         {
@@ -696,7 +696,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// キャッシュ・フローパターン情報引数から更新します。
         /// </summary>
         /// <returns>更新結果を返します。</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.Bp, ErrCode = ErrCode + "951" + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Execute, ErrCode = ErrCode + "951" + ExpErrCode)]
         [TransactionSupportAttribute(TransactionMode.Required)]
         BusinessResult IBCCashFlowPatternInternal.UpdateAnnual_Internal(
             List<BECashFlowHeader> beHeaderList,

@@ -43,7 +43,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="accCondition">会計帳票条件</param>
         /// <returns>計算書</returns>
-        [MethodException(ErrCode = MethodCode_CalculateOutput + ExpErrCode, ExceptionVerb = ExceptionVerbType.CalculateOutput)]
+        [MethodException(ErrCode = MethodCode_CalculateOutput + ExpErrCode, ExceptionVerb = ExceptionVerbType.Calculate)]
         public BICashFlowStatementResult CalculateOutput(BEAccCondition accCondition)
         {
             #region インスタンスの生成

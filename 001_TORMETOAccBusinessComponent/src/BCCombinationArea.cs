@@ -45,7 +45,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 合算連結（共用）領域を作成します。
         /// </summary>
         /// <returns>業務処理結果を含む作成結果</returns>
-        [MethodException(ExceptionVerbType.Always, ErrCode = MethodCode_Create + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = MethodCode_Create + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         [OperationLogEntry(OperationLogType.BatchPerform, "[合算領域の作成]を実行")]
         public BusinessEntityWithCancelStateResult<BECommonDataArea> Create()
@@ -261,7 +261,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCombinationDataOutputDateList">合算データの作成条件</param>
         /// <returns>業務処理結果を含む合算データ</returns>
-        [MethodException(ExceptionVerbType.Range, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BECombinationData>> CalculateOutput(List<BECombinationDataOutputDate> beCombinationDataOutputDateList)
         {
@@ -324,7 +324,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCombinationDataOutputDateList">合算データの作成条件</param>
         /// <returns>業務処理結果を含む合算データ</returns>
-        [MethodException(ExceptionVerbType.Range, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BECombinationData>> CalculateOutputFD(List<BECombinationDataOutputDate> beCombinationDataOutputDateList)
         {

@@ -32,7 +32,7 @@ namespace TORMETO.Acc.BusinessComponent
 
         #region List of IBCCombinationKmkPattern
 
-        [MethodException(ExceptionVerbType.Normal, ErrCode = "BCCKP020" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = "BCCKP020" + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BECombinationKmkPattern> Modify(BECombinationKmkPattern beCombinationKmkPattern)
         {
@@ -57,7 +57,7 @@ namespace TORMETO.Acc.BusinessComponent
             return result;
         }
 
-        [MethodException(ExceptionVerbType.SearchMultiple, ErrCode = "BCCKP050" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = "BCCKP050" + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BECombinationKmkPattern>> Find(BECombinationKmkPatternCondition beCondition)
         {
@@ -77,7 +77,7 @@ namespace TORMETO.Acc.BusinessComponent
             return result;
         }
 
-        [MethodException(ExceptionVerbType.SearchSingle, ErrCode = "BCCKP060" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = "BCCKP060" + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<BECombinationKmkPattern> Get(int buId)
         {
@@ -101,7 +101,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beBuList">部門情報BEリスト</param>
         /// <param name="beKmkList">科目情報BEリスト</param>
         /// <returns>実行結果</returns>
-        [MethodException(ExceptionVerbType.Normal, ErrCode = "BCCKP951" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = "BCCKP951" + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BECombinationKmkPattern>> IBCCombinationKmkPatternInternal.UpdateAnnual_Internal(
             List<BECombinationKmkPattern> beCombinationKmkPatternList, List<BEBu> beBuList, List<BEKmk> beKmkList)

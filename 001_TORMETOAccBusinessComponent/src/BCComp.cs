@@ -314,7 +314,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <summary>
 		/// キャッシュ更新
 		/// </summary>
-		[MethodException(ExceptionVerbType.Sync, ErrCode = MethodCode_SyncCache + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_SyncCache + ExpErrCode)]
 		[TransactionSupport(TransactionMode.NotSupported)]
 		public BusinessIntResult SyncCache()
 		{
@@ -339,7 +339,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="type">変更する科目の種別</param>
 		/// <param name="codeLength">コード桁数</param>
 		/// <param name="fillZero">ゼロ埋めするかどうか</param>
-		[MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_ChangeCodeLength + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_ChangeCodeLength + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Required)]
 		AccBusinessResult IBCCompInternal.ChangeCodeLength_Internal(ChangeCodeLengthType type, int codeLength, bool fillZero)
 		{
@@ -412,7 +412,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <summary>
 		/// データバージョン更新
 		/// </summary>
-		[MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_UpdateDataVersion + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_UpdateDataVersion + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Required)]
 		BusinessEntityResult<BEComp> IBCCompInternal.UpdateDataVersion_Internal(BEComp beComp)
 		{

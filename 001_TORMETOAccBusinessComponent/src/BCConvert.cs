@@ -107,7 +107,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 		#region Find
 
-		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Find, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
 		[TransactionSupport(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BETaxClass>> Find(string databaseName, BETaxClassCondition beCondition)
 		{
@@ -120,7 +120,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Find, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BEKmkAttribute>> Find(string databaseName, BEKmkAttributeCondition beCondition)
 		{
@@ -130,7 +130,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Find, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BECashFlowItem>> Find(string databaseName, BECashFlowItemCondition beCondition)
 		{
@@ -140,7 +140,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Find, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BECashFlowLayout>> Find(string databaseName, BECashFlowLayoutAndEditCondition beCondition)
 		{
@@ -150,7 +150,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Find, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BEFinancingItem>> Find(string databaseName, BEFinancingItemCondition beCondition)
 		{
@@ -160,7 +160,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Find, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BEFinancingLayout>> Find(string databaseName, BEFinancingLayoutAndEditCondition beCondition)
 		{
@@ -170,7 +170,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Find, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BEKmk>> Find(string databaseName, BEKmkCondition beCondition)
 		{
@@ -180,7 +180,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Find, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
 		[TransactionSupport(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BECommonProgramLevel>> Find(string databaseName, BECommonProgramLevelCondition beCondition)
 		{
@@ -190,7 +190,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Find, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BECommonSystemUser>> Find(string databaseName, BECommonSystemUserCondition beCondition)
 		{
@@ -200,7 +200,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Find, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BEAreaUser>> Find(string databaseName, BEAreaUserCondition beCondition)
 		{
@@ -210,7 +210,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Find, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BEBusinessAnalysisExpression>> FindBusinessAnalysisExpression(string databaseName)
 		{
@@ -220,7 +220,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Find, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BEBusinessAnalysisItem>> FindBusinessAnalysisItem(string databaseName)
 		{
@@ -230,7 +230,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Find, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BEJournalNumber>> Find(string databaseName, BEJournalNumberCondition beCondition)
 		{
@@ -240,7 +240,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Find, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BETitleSet>> Find(string databaseName, BETitleSetCondition beCondition)
 		{
@@ -250,7 +250,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Find, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BEValuationOut>> Find(string databaseName, BEValuationOutCondition beCondition)
 		{
@@ -260,7 +260,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Find, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BETaxInfo>> Find(string databaseName, BETaxInfoCondition beCondition)
 		{
@@ -270,7 +270,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Find, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BETrialBalanceLayout>> Find(string databaseName, BETrialBalanceLayoutAndEditCondition beCondition)
 		{
@@ -280,7 +280,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Find, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BEFinancialStatementsLayout>> Find(string databaseName, BEFinancialStatementsLayoutAndEditCondition beCondition)
 		{
@@ -290,7 +290,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Find, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BEHs>> Find(string databaseName, BEHsCondition beCondition)
 		{
@@ -300,7 +300,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Find, ErrCode = BCConvert.MethodCode_Find + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BEBudgetClass>> Find(string databaseName, BEBudgetClassCondition beCondition)
 		{
@@ -314,7 +314,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 		#region Get
 
-		[MethodException(ExceptionVerbType.GET_DATA, ErrCode = BCConvert.MethodCode_Get + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Get, ErrCode = BCConvert.MethodCode_Get + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityWithLockResult<BEXComp> GetXComp(string databaseName, bool forUpdate)
 		{
@@ -326,7 +326,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.GET_DATA, ErrCode = BCConvert.MethodCode_Get + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Get, ErrCode = BCConvert.MethodCode_Get + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityWithLockResult<BECashFlowHeader> GetCashFlowHeader(string databaseName, int id, bool forUpdate)
 		{
@@ -336,7 +336,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.GET_DATA, ErrCode = BCConvert.MethodCode_Get + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Get, ErrCode = BCConvert.MethodCode_Get + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityWithLockResult<BEFinancingHeader> GetFinancingHeader(string databaseName, int id, bool forUpdate)
 		{
@@ -346,7 +346,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.GET_DATA, ErrCode = BCConvert.MethodCode_Get + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Get, ErrCode = BCConvert.MethodCode_Get + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityWithLockResult<BETrialBalanceHeader> GetTrialBalanceHeader(string databaseName, int id, bool forUpdate)
 		{
@@ -356,7 +356,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.GET_DATA, ErrCode = BCConvert.MethodCode_Get + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Get, ErrCode = BCConvert.MethodCode_Get + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityWithLockResult<BEFinancialStatementsHeader> GetFinancialStatementHeader(string databaseName, int id, bool forUpdate)
 		{
@@ -366,7 +366,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.GET_DATA, ErrCode = BCConvert.MethodCode_Get + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Get, ErrCode = BCConvert.MethodCode_Get + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityWithLockResult<List<BEMcaBusinessAnalysisLayout>> GetMcaBusinessAnalysisLayout(string databaseName, bool forUpdate)
 		{
@@ -376,7 +376,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.GET_DATA, ErrCode = BCConvert.MethodCode_Get + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Get, ErrCode = BCConvert.MethodCode_Get + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityWithLockResult<List<BEMcaBusinessAnalysisInputItem>> GetMcaBusinessAnalysisInputItem(string databaseName, bool forUpdate)
 		{
@@ -390,7 +390,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 		#region Create
 
-		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEHs>> BatchCreate(string databaseName, List<BEHs> beHsList)
 		{
@@ -400,7 +400,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEBu>> BatchCreate(string databaseName, BEComp beComp, List<BEBu> beBuList)
 		{
@@ -412,7 +412,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEKmk>> BatchCreate(string databaseName, BEComp beComp, List<BEKmk> beKmkList)
 		{
@@ -422,7 +422,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEHojo>> BatchCreate(string databaseName, BEComp beComp, List<BEHojo> beHojoList)
 		{
@@ -432,7 +432,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessResult BatchCreate(string databaseName, BEComp beComp, List<BEBeginningBalance> beBeginningBalanceList)
 		{
@@ -442,7 +442,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BERem>> BatchCreate(string databaseName, List<BERem> beRemList)
 		{
@@ -452,7 +452,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEAuto>> BatchCreate(string databaseName, List<BEAuto> beAutoList)
 		{
@@ -462,7 +462,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEReserve>> BatchCreate(string databaseName, List<BEReserve> beReserveList)
 		{
@@ -472,7 +472,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEBuGroup>> BatchCreate(string databaseName, BEComp beComp, List<BEBuGroup> beBuGroupList)
 		{
@@ -482,7 +482,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessResult BatchCreate(string databaseName, BEComp beComp, List<BEBudgetRemItem> beBudgetRemItemList, List<BEBudget> beBudgetList)
 		{
@@ -492,7 +492,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessResult BatchCreate(string databaseName, BEComp beComp, List<BEPastZan> bePastZanList)
 		{
@@ -502,7 +502,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEHsJournalHeaderLinkInfo>> BatchCreate(string databaseName, List<BEHsJournalHeaderLinkInfo> beHsJournalHeaderLinkInfo)
 		{
@@ -512,7 +512,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEBankTransfer>> BatchCreate(string databaseName, List<BEBankTransfer> beBankTransferList)
 		{
@@ -523,7 +523,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEBankInformation>> BatchCreate(string databaseName, List<BEBankInformation> beBankInformationList)
 		{
@@ -534,7 +534,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_Create + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = BCConvert.MethodCode_Create + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BECashFlowItem> Create(string databaseName, BECashFlowItem beCashFlowItem)
 		{
@@ -544,7 +544,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_Create + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = BCConvert.MethodCode_Create + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BEFinancingItem> Create(string databaseName, BEFinancingItem beFinancingItem)
 		{
@@ -554,7 +554,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_Create + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = BCConvert.MethodCode_Create + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BEAreaUser> Create(string databaseName, BEAreaUser beAreaUser)
 		{
@@ -564,7 +564,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_Create + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = BCConvert.MethodCode_Create + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEMasterLog>> Create(string databaseName, List<BEMasterLog> beMasterLogList)
 		{
@@ -575,7 +575,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_Create + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = BCConvert.MethodCode_Create + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEAreaUser>> UnSafeCreate(string databaseName, List<BEAreaUser> beAreaUserList)
 		{
@@ -585,7 +585,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_Create + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = BCConvert.MethodCode_Create + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BEBankAccountInformation> Create(string databaseName, BEBankAccount beBankAccount, string bankCode, string branchName, string branchCode)
 		{
@@ -595,7 +595,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BETitleSet> Create(string databaseName, BETitleSet beTitleSet)
 		{
@@ -605,7 +605,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BEListCondition> Create(string databaseName, BEListCondition beListCondition)
 		{
@@ -615,7 +615,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = BCConvert.MethodCode_BatchCreate + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEReserveKmkHojo>> Create(string databaseName, ReserveKmkHojoType type, List<BEReserveKmkHojo> beReserveKmkHojoList)
 		{
@@ -626,7 +626,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_Create + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = BCConvert.MethodCode_Create + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEDateZan>> Create(string databaseName, List<BEDateZan> beDateZanList)
 		{
@@ -636,7 +636,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_Create + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = BCConvert.MethodCode_Create + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BECommonDataArea> Create(BECommonDataAreaSetup beSetup)
 		{
@@ -644,7 +644,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return bc.Create(beSetup);
 		}
 
-		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_Create + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = BCConvert.MethodCode_Create + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BECommonDataArea> CompleteCreation(string databaseName)
 		{
@@ -660,7 +660,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 		#region Modify
 
-		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BEComp> Modify(string databaseName, BEXComp beXComp)
 		{
@@ -724,7 +724,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BEBuGroup> Modify(string databaseName, BEBuGroup beBuGroup)
 		{
@@ -734,7 +734,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BECashFlowItem> Modify(string databaseName, BECashFlowItem beCashFlowItem)
 		{
@@ -744,7 +744,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BEFinancingItem> Modify(string databaseName, BEFinancingItem beFinancingItem)
 		{
@@ -754,7 +754,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BECommonProgramLevel> Modify(string databaseName, BECommonProgramLevel beCommonPrgramLevel)
 		{
@@ -764,7 +764,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BEAreaUser> Modify(string databaseName, BEAreaUser beAreaUser)
 		{
@@ -774,7 +774,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEBusinessAnalysisExpression>> Modify(string databaseName, List<BEBusinessAnalysisExpression> beBusinessAnalysisExpressionList)
 		{
@@ -784,7 +784,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BEBusinessAnalysisItem> Modify(string databaseName, BEBusinessAnalysisItem beBusinessAnalysisItem)
 		{
@@ -794,7 +794,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BEJournalNumber> Modify(string databaseName, BEJournalNumber beJournalNumber)
 		{
@@ -806,7 +806,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BETitleSet> Modify(string databaseName, BETitleSet beTitleSet)
 		{
@@ -816,7 +816,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BEValuationOut> Modify(string databaseName, BEValuationOut beValuationOut)
 		{
@@ -826,7 +826,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BETaxInfo>> Modify(string databaseName, List<BETaxInfo> beTaxInfoList)
 		{
@@ -836,7 +836,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BETrialBalancePattern> Modify(string databaseName, OperationType operationType, BETrialBalanceHeader beHeader, BETrialBalanceEditItem beEditItem)
 		{
@@ -846,7 +846,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BEFinancialStatementsPattern> Modify(string databaseName, OperationType operationType, BEFinancialStatementsHeader beHeader, BEFinancialStatementsEditItem beEditItem, BookType bookType)
 		{
@@ -856,7 +856,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BECashFlowPattern> Modify(string databaseName, OperationType operationType, BECashFlowHeader beHeader, BECashFlowEdit beEditItem)
 		{
@@ -866,7 +866,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BEFinancingPattern> Modify(string databaseName, OperationType operationType, BEFinancingHeader beHeader, BEFinancingEdit beEditItem)
 		{
@@ -876,7 +876,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessIntResult ModifyMaxId(string databaseName, string tableName, int id)
 		{
@@ -888,7 +888,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BEHs> ModifyOutputTimeCount(string databaseName, BEHs beHs)
 		{
@@ -898,7 +898,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BEBudgetClass> Modify(string databaseName, BEBudgetClass beBudgetClass)
 		{
@@ -908,7 +908,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEMcaBusinessAnalysisLayout>> Modify(string databaseName, List<BEMcaBusinessAnalysisLayout> mcaBusinessAnalysisLayoutList)
 		{
@@ -918,7 +918,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = BCConvert.MethodCode_Modify + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEMcaBusinessAnalysisInputItem>> Modify(string databaseName, List<BEMcaBusinessAnalysisInputItem> mcaBusinessAnalysisInputItemList)
 		{
@@ -932,7 +932,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 		#region ChangeCode
 
-		[MethodException(ExceptionVerbType.CHANGE_CODE, ErrCode = BCConvert.MethodCode_ChangeCode + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.ChangeCode, ErrCode = BCConvert.MethodCode_ChangeCode + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BECashFlowItem> ChangeCode(string databaseName, BECashFlowItem beCashFlowItem)
 		{
@@ -942,7 +942,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.CHANGE_CODE, ErrCode = BCConvert.MethodCode_ChangeCode + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.ChangeCode, ErrCode = BCConvert.MethodCode_ChangeCode + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BEFinancingItem> ChangeCode(string databaseName, BEFinancingItem beFinancingItem)
 		{
@@ -955,7 +955,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 		#region Initialize
 
-		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_Initialize + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = BCConvert.MethodCode_Initialize + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEPastCompTerm>> InitializePastCompTerm(string databaseName)
 		{
@@ -966,7 +966,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_Initialize + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = BCConvert.MethodCode_Initialize + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessResult InitializeBusinessAnalysisItem(string databaseName)
 		{
@@ -980,7 +980,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 		#region Exclusive
 
-		[MethodException(ExceptionVerbType.DELETE, ErrCode = BCConvert.MethodCode_Unlock + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Erase, ErrCode = BCConvert.MethodCode_Unlock + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BIExclusiveRecordResult LockExclusiveRecord(string databaseName, BEExclusiveRecord beExclusiveRecord)
 		{
@@ -992,7 +992,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.UNLOCK, ErrCode = BCConvert.MethodCode_Unlock + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Lock, ErrCode = BCConvert.MethodCode_Unlock + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessResult UnlockExclusiveRecord(string databaseName, BEExclusiveRecord beExclusiveRecord)
 		{
@@ -1002,7 +1002,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.UNLOCK, ErrCode = BCConvert.MethodCode_Unlock + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Lock, ErrCode = BCConvert.MethodCode_Unlock + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessResult UnlockCommonDataArea(string databaseName)
 		{
@@ -1018,7 +1018,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 		#region Erase
 
-		[MethodException(ExceptionVerbType.DELETE, ErrCode = BCConvert.MethodCode_Erase + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Erase, ErrCode = BCConvert.MethodCode_Erase + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessIntResult EraseLog(string databaseName)
 		{
@@ -1042,7 +1042,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 		#region Entry
 
-		[MethodException(ExceptionVerbType.BATCH_CREATE, ErrCode = BCConvert.MethodCode_Entry + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = BCConvert.MethodCode_Entry + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessEntityResult<BEOperationLog> CreateOperationLog(string databaseName, BEOperationLog beOperationLog, bool isSystem)
 		{
@@ -1059,7 +1059,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 		#region Transfer
 
-		[MethodException(ExceptionVerbType.TRANSFER, ErrCode = BCConvert.MethodCode_Transfer + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Execute, ErrCode = BCConvert.MethodCode_Transfer + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessResult UnSafeTransfer(string databaseName, List<BEJournal> beJournalList, bool writeLog)
 		{
@@ -1073,7 +1073,7 @@ namespace TORMETO.Acc.BusinessComponent
 		#endregion
 
 		#region CalculateDateZan
-		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_CalculateDateZan + BCConvert.ExpErrCode, Subject = "日次発生データ")]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = BCConvert.MethodCode_CalculateDateZan + BCConvert.ExpErrCode, Subject = "日次発生データ")]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		public BusinessResult CalculateDateZan(string databaseName, IntDate fromDate, IntDate toDate)
 		{
@@ -1089,7 +1089,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 		#region Backup
 
-		[MethodException(ExceptionVerbType.BEGIN, ErrCode = BCConvert.MethodCode_BeginBackup + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Other, ErrCode = BCConvert.MethodCode_BeginBackup + BCConvert.ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.NotSupported)]
 		public BIBackupResult BeginBackup(string databaseName, BEBackupCondition beCondition)
 		{
@@ -1101,7 +1101,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.FIND_MULTIPLE_DATA, ErrCode = BCConvert.MethodCode_FindAllTables + BCConvert.ExpErrCode, Subject = "バックアップテーブル")]
+		[MethodException(ExceptionVerbType.Find, ErrCode = BCConvert.MethodCode_FindAllTables + BCConvert.ExpErrCode, Subject = "バックアップテーブル")]
 		public BIBackupResult FindAllTables(string databaseName, string backupKey)
 		{
 			BIBackupResult result = null;
@@ -1110,7 +1110,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.CONVERT, ErrCode = BCConvert.MethodCode_ExportTable + BCConvert.ExpErrCode, Subject = "バックアップテーブルの抽出")]
+		[MethodException(ExceptionVerbType.Execute, ErrCode = BCConvert.MethodCode_ExportTable + BCConvert.ExpErrCode, Subject = "バックアップテーブルの抽出")]
 		[TransactionSupportAttribute(TransactionMode.NotSupported)]
 		public BIBackupResult ExportTable(string databaseName, string backupKey, string tableName)
 		{
@@ -1120,7 +1120,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.GET_DATA, ErrCode = BCConvert.MethodCode_GetTableBlock + BCConvert.ExpErrCode, Subject = "バックアップデータ")]
+		[MethodException(ExceptionVerbType.Get, ErrCode = BCConvert.MethodCode_GetTableBlock + BCConvert.ExpErrCode, Subject = "バックアップデータ")]
 		[TransactionSupportAttribute(TransactionMode.NotSupported)]
 		public BIBackupResult GetTableBlock(string databaseName, string backupKey, string tableName, long dataOffset, long dataSize)
 		{
@@ -1130,7 +1130,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.DELETE, ErrCode = BCConvert.MethodCode_CleanupTable + BCConvert.ExpErrCode, Subject = "バックアップデータ")]
+		[MethodException(ExceptionVerbType.Erase, ErrCode = BCConvert.MethodCode_CleanupTable + BCConvert.ExpErrCode, Subject = "バックアップデータ")]
 		[TransactionSupportAttribute(TransactionMode.NotSupported)]
 		public BusinessResult CleanupTable(string databaseName, string backupKey, string tableName)
 		{
@@ -1140,7 +1140,7 @@ namespace TORMETO.Acc.BusinessComponent
 			return result;
 		}
 
-		[MethodException(ExceptionVerbType.END, ErrCode = BCConvert.MethodCode_EndBackup + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Other, ErrCode = BCConvert.MethodCode_EndBackup + BCConvert.ExpErrCode)]
 		public BusinessResult EndBackup(string databaseName, string backupKey)
 		{
 			BusinessResult result = null;
@@ -1157,7 +1157,7 @@ namespace TORMETO.Acc.BusinessComponent
 		///     データ領域をコンバートする
 		/// </summary>
 		/// <param name="beSetup"></param>
-		[MethodException(ExceptionVerbType.CONVERT, ErrCode = BCConvert.MethodCode_ConvertDataArea + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Execute, ErrCode = BCConvert.MethodCode_ConvertDataArea + BCConvert.ExpErrCode)]
 		[TransactionSupport(TransactionMode.NotSupported)]
 		public BusinessResult ConvertDataArea(BECommonDataAreaSetup beSetup)
 		{
@@ -1192,7 +1192,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="databaseName"></param>
 		/// <param name="dataVersion"></param>
 		/// <returns></returns>
-		[MethodException(ExceptionVerbType.MODIFY, ErrCode = BCConvert.MethodCode_UpdateData + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = BCConvert.MethodCode_UpdateData + BCConvert.ExpErrCode)]
 		[TransactionSupport(TransactionMode.Required)]
 		public BusinessEntityResult<List<string>> UpdateData(string databaseName, string dataVersion)
 		{
@@ -1248,7 +1248,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		/// <param name="beLegacyDatabaseInformation"></param>
 		/// <returns></returns>
-		[MethodException(ExceptionVerbType.PROCESS, ErrCode = BCConvert.MethodCode_ValidateConvertTarget + BCConvert.ExpErrCode)]
+		[MethodException(ExceptionVerbType.Execute, ErrCode = BCConvert.MethodCode_ValidateConvertTarget + BCConvert.ExpErrCode)]
 		[TransactionSupport(TransactionMode.Supported)]
 		public BusinessResult ValidateConvertTarget(BELegacyDatabaseInformation beLegacyDatabaseInformation)
 		{

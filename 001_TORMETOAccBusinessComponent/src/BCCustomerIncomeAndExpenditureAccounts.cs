@@ -42,7 +42,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">条件指示</param>
         /// <returns>結果</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.NAME_DESCRIPTION, ErrCode = "BCCIE080" + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = "BCCIE080" + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<BECustomerIncomeAndExpenditureAccounts>> CalculateOutput(BEAccCondition beCondition)
         {
@@ -127,7 +127,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="buOutputCondition">部門出力条件</param>
         /// <param name="hojoOutputCondition">補助出力条件</param>
         /// <returns>出力候補一覧</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.DESCRIPTION, ErrCode = "BCCIE450" + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = "BCCIE450" + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<BEOutputCandidate>> FindOutputCandidate(
             BEAccCondition beCondition, BuOutputCondition buOutputCondition, HojoOutputCondition hojoOutputCondition)

@@ -34,7 +34,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">DEフィールドあり（集計開始年月日・終了年月日）</param>
         /// <returns>DEフィールドあり（日計表DE─リスト）</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.Output, ErrCode = BCDailyAccount.MethodCode_CalculateOutput + BCDailyAccount.ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Execute, ErrCode = BCDailyAccount.MethodCode_CalculateOutput + BCDailyAccount.ExpErrCode)]
         [TransactionSupport]
         public BIDailyAccountResult CalculateOutput(BEAccCondition beCondition)
         {

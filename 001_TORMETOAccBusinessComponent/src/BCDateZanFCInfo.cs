@@ -118,7 +118,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// 日次発生データ外貨情報を更新する
 		/// </summary>
 		/// <param name="beDateZanFCInfo">日次発生データ外貨情報</param>
-		[MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_Modify + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Required)]
 		BusinessEntityResult<BEDateZanFCInfo> IBCDateZanFCInfoInternal.Modify_Internal(BEDateZanFCInfo beDateZanFCInfo)
 		{
@@ -206,7 +206,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		/// <param name="beDateZanFCInfoCondition">日次発生データ外貨情報検索条件</param>
 		/// <param name="onlyFor0Yen">0円のデータのみ削除する場合は true</param>
-		[MethodException(ExceptionVerbType.Delete, ErrCode = MethodCode_Erase + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Erase, ErrCode = MethodCode_Erase + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Required)]
 		BusinessResult IBCDateZanFCInfoInternal.BatchErase_Internal(BEDateZanFCInfoCondition beDateZanFCInfoCondition, bool onlyFor0Yen)
 		{
@@ -338,7 +338,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		/// <param name="fromDate">更新したい領域の開始伝票伝票日付(年月日)</param>
 		/// <param name="toDate">更新したい領域の終了伝票伝票日付(年月日)</param>
-		[MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_CalculateDateZanFCInfo + ExpErrCode, Subject = Info)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_CalculateDateZanFCInfo + ExpErrCode, Subject = Info)]
 		[TransactionSupport(TransactionMode.Required)]
 		AccBusinessResult IBCDateZanFCInfoInternal.CalculateDateZanFCInfo_Internal(IntDate fromDate, IntDate toDate)
 		{
@@ -681,7 +681,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="beBuList">部門リスト(統合先領域)</param>
 		/// <param name="beForeignCurrencyList">外貨リスト(統合先領域)</param>
 		/// <param name="beOldKmkList">勘定科目リスト(更新元領域)</param>
-		[MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_UpdateAnnual + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_UpdateAnnual + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Required)]
 		BusinessResult IBCDateZanFCInfoInternal.UpdateAnnual_Internal(
 			List<BEDateZanFCInfo> beDateZanFCInfoList, 

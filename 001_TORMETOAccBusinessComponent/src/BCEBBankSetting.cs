@@ -54,7 +54,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		/// <param name="beEBBankSetting">入出金口座設定エンティティ</param>
 		/// <returns>入出金口座設定エンティティ</returns>
-		[MethodException(ExceptionVerbType.BCCreate, ErrCode = MethodCode_Create + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_Create + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Required)]
 		[OperationLogEntry(OperationLogType.Create, "入出金口座設定[@EBBankInformation]を作成")]
 		public BusinessEntityResult<BEEBBankSetting> Create(BEEBBankSetting beEBBankSetting)
@@ -137,7 +137,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		/// <param name="beEBBankSetting">入出金口座設定エンティティ</param>
 		/// <returns>入出金口座設定エンティティ</returns>
-		[MethodException(ExceptionVerbType.BCUpdate, ErrCode = MethodCode_Modify + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Required)]
 		[OperationLogEntry(OperationLogType.Update, "入出金口座設定[@EBBankInformation]を修正")]
         public BusinessEntityResult<BEEBBankSetting> Modify(BEEBBankSetting beEBBankSetting)
@@ -227,7 +227,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// 入出金口座設定マスタを削除します。
 		/// </summary>
 		/// <param name="beEBBankSetting">入出金口座設定エンティティ</param>
-		[MethodException(ExceptionVerbType.BCDelete, ErrCode = MethodCode_Erase + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Erase, ErrCode = MethodCode_Erase + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Required)]
 		[OperationLogEntry(OperationLogType.Delete, "入出金口座設定[@EBBankInformation]を削除")]
         public BusinessResult Erase(BEEBBankSetting beEBBankSetting)
@@ -283,7 +283,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		/// <param name="beCondition">入出金口座設定取得条件</param>
 		/// <returns>入出金口座設定取得結果</returns>
-		[MethodException(ExceptionVerbType.BCFind, ErrCode = MethodCode_Find + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_Find + ExpErrCode)]
 		[TransactionSupport(TransactionMode.RequiresNew)]
 		public BusinessEntityResult<List<BEEBBankSetting>> Find(BEEBBankSettingCondition beCondition)
 		{
@@ -321,7 +321,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="id">ID</param>
 		/// <param name="forUpdate">排他ロックの使用有無を指定します</param>
 		/// <returns>入出金口座設定エンティティ</returns>
-		[MethodException(ExceptionVerbType.BCGet, ErrCode = MethodCode_Get + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Other, ErrCode = MethodCode_Get + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Required)]
 		public BusinessEntityWithLockResult<BEEBBankSetting> Get(int id, bool forUpdate)
 		{
@@ -367,7 +367,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">入出金口座設定取得条件</param>
         /// <returns>件数</returns>
-        [MethodException(ExceptionVerbType.BCFind, ErrCode = MethodCode_GetCount + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_GetCount + ExpErrCode)]
         [TransactionSupport(TransactionMode.RequiresNew)]
         public BusinessIntResult GetCount(BEEBBankSettingCondition beCondition)
         {
@@ -407,7 +407,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 銀行口座に関連する入出金口座設定を一括削除します。
         /// </summary>
-        [MethodException(ExceptionVerbType.BCDelete, ErrCode = MethodCode_BatchErase + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Erase, ErrCode = MethodCode_BatchErase + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         AccBusinessResult IBCEBBankSettingInternal.BatchErase_Internal(int bankAccountId)
         {

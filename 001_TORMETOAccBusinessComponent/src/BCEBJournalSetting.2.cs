@@ -313,7 +313,7 @@ namespace TORMETO.Acc.BusinessComponent
         #endregion
 
         #region 削除
-        [MethodException(ExceptionVerbType.Delete, ErrCode = MethodCode_Erase + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Erase, ErrCode = MethodCode_Erase + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessResult Erase(BEEDocLink beEDocLink)
         {
@@ -395,7 +395,7 @@ namespace TORMETO.Acc.BusinessComponent
         #endregion
 
         #region 一覧取得
-        [MethodException(ExceptionVerbType.Read, ErrCode = MethodCode_Find + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_Find + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEEDocLink>> Find(BEEDocLinkCondition beCondition)
         {
@@ -424,7 +424,7 @@ namespace TORMETO.Acc.BusinessComponent
         #endregion
 
         #region 取得
-        [MethodException(ExceptionVerbType.Retrieve, ErrCode = MethodCode_Get + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_Get + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityWithLockResult<BEEDocLink> Get(int id, bool forUpdate)
         {
@@ -466,7 +466,7 @@ namespace TORMETO.Acc.BusinessComponent
 
         #region 実体
 
-        [MethodException(ExceptionVerbType.Delete, ErrCode = MethodCode_BatchErase + ExpErrCode)] //BCEDL701900
+        [MethodException(ExceptionVerbType.Erase, ErrCode = MethodCode_BatchErase + ExpErrCode)] //BCEDL701900
         [TransactionSupport(TransactionMode.Required)]
         AccBusinessResult IBCEDocLinkInternal.BatchErase_Internal(EDocLinkType eDocLinkType)
         {

@@ -90,7 +90,7 @@ namespace TORMETO.Acc.BusinessComponent
 #else
 	AutoComplete,
 #endif
-    MethodException(ExceptionVerbType.ReturnErrorAddData, ErrCode = ErrCode + "010" + ExpErrCode),
+    MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + "010" + ExpErrCode),
     OperationLogEntry(OperationLogType.Add, "入出金仕訳設定[@SenderName @EDIInformation @Summary]を作成")
     ]
     public BusinessEntityResult<BEEBJournalSetting> Create(BEEBJournalSetting beEBJournalSetting)
@@ -292,7 +292,7 @@ namespace TORMETO.Acc.BusinessComponent
 #else
 	AutoComplete,
 #endif
-    MethodException(ExceptionVerbType.ReturnErrorUpdate, ErrCode = ErrCode + "020" + ExpErrCode),
+    MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + "020" + ExpErrCode),
     OperationLogEntry(OperationLogType.Update, "入出金仕訳設定[@SenderName @EDIInformation @Summary]を修正")
     ]
     public BusinessEntityResult<BEEBJournalSetting> Modify(BEEBJournalSetting beEBJournalSetting)
@@ -394,7 +394,7 @@ namespace TORMETO.Acc.BusinessComponent
 #else
 	AutoComplete,
 #endif
-    MethodException(ExceptionVerbType.ReturnErrorDelete, ErrCode = ErrCode + "030" + ExpErrCode),
+    MethodException(ExceptionVerbType.Erase, ErrCode = ErrCode + "030" + ExpErrCode),
     OperationLogEntry(OperationLogType.Delete, "入出金仕訳設定[@SenderName @EDIInformation @Summary]を削除")
     ]
     public BusinessResult Erase(BEEBJournalSetting beEBJournalSetting)
@@ -459,7 +459,7 @@ namespace TORMETO.Acc.BusinessComponent
 #else
 	AutoComplete(false),
 #endif
-    MethodException(ExceptionVerbType.ReturnErrorRetrieveData, ErrCode = ErrCode + "050" + ExpErrCode)
+    MethodException(ExceptionVerbType.Find, ErrCode = ErrCode + "050" + ExpErrCode)
     ]
     public BusinessEntityResult<List<BEEBJournalSetting>> Find(BEEBJournalSettingCondition beCondition)
     {
@@ -517,7 +517,7 @@ namespace TORMETO.Acc.BusinessComponent
 #else
 	AutoComplete,
 #endif
-    MethodException(ExceptionVerbType.ReturnErrorGetData, ErrCode = ErrCode + "060" + ExpErrCode)
+    MethodException(ExceptionVerbType.Other, ErrCode = ErrCode + "060" + ExpErrCode)
     ]
     public BusinessEntityWithLockResult<BEEBJournalSetting> Get(int id, Boolean forUpdate)
     {
@@ -579,7 +579,7 @@ namespace TORMETO.Acc.BusinessComponent
 #else
 	AutoComplete(false),
 #endif
-    MethodException(ExceptionVerbType.ReturnErrorRetrieveData, ErrCode = ErrCode + "070" + ExpErrCode)
+    MethodException(ExceptionVerbType.Find, ErrCode = ErrCode + "070" + ExpErrCode)
     ]
     public BusinessIntResult GetCount(BEEBJournalSettingCondition beCondition)
     {
@@ -624,7 +624,7 @@ namespace TORMETO.Acc.BusinessComponent
 #else
     AutoComplete,
 #endif
-    MethodException(ExceptionVerbType.ReturnErrorUpdate, ErrCode = ErrCode + "521" + ExpErrCode)
+    MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + "521" + ExpErrCode)
     ]
     BusinessResult IBCEBJournalSettingInternal.ModifyConnectionItem_Internal(EntryItemType entryItemType, List<Int32> idList, Boolean denial)
     {
@@ -674,7 +674,7 @@ namespace TORMETO.Acc.BusinessComponent
 #else
 	AutoComplete,
 #endif
-    MethodException(ExceptionVerbType.ReturnErrorDelete, ErrCode = ErrCode + "701" + ExpErrCode),
+    MethodException(ExceptionVerbType.Erase, ErrCode = ErrCode + "701" + ExpErrCode),
     OperationLogEntry(OperationLogType.Delete, "[入出金仕訳設定の一括削除]を実行")
     ]
     public BusinessResult BatchErase()

@@ -47,7 +47,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		/// <param name="beExchangePattern">為替換算パターン情報</param>
 		/// <returns>使用された為替換算パターン情報、エラーメッセージ</returns>
-		[MethodException(ExceptionVerbType.EntityCreate1, ErrCode = ErrCode + "010" + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + "010" + ExpErrCode)]
         [OperationLogEntry(OperationLogType.Create, "為替換算パターン[@Code @Name]を作成")]
 		[TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEExchangePattern> Create(BEExchangePattern beExchangePattern)
@@ -164,7 +164,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		/// <param name="beExchangePattern">為替換算パターン情報</param>
 		/// <returns>使用された為替換算パターン情報、エラーメッセージ</returns>
-		[MethodException(ExceptionVerbType.EntityModify1, ErrCode = ErrCode + "020" + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + "020" + ExpErrCode)]
         [OperationLogEntry(OperationLogType.Modify, "為替換算パターン[@Code @Name]を修正")]
 		[TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEExchangePattern> Modify(BEExchangePattern beExchangePattern)
@@ -282,7 +282,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		/// <param name="beExchangePattern">為替換算パターン情報</param>
 		/// <returns>エラーメッセージ</returns>
-		[MethodException(ExceptionVerbType.EntityErase1, ErrCode = ErrCode + "030" + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Erase, ErrCode = ErrCode + "030" + ExpErrCode)]
         [OperationLogEntry(OperationLogType.Erase, "為替換算パターン[@Code @Name]を削除")]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessResult Erase(BEExchangePattern beExchangePattern)
@@ -352,7 +352,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beExchangePattern">為替換算パターン情報</param>
         /// <returns>使用された為替換算パターン情報、エラーメッセージ</returns>
-		[MethodException(ExceptionVerbType.ChangeCode1, ErrCode = ErrCode + "040" + ExpErrCode)]
+		[MethodException(ExceptionVerbType.ChangeCode, ErrCode = ErrCode + "040" + ExpErrCode)]
         [OperationLogEntry(OperationLogType.ChangeCode, "為替換算パターン[@OldCode @OldName]を[@Code]にコード変更")]
 		[TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEExchangePattern> ChangeCode(BEExchangePattern beExchangePattern)
@@ -431,7 +431,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">条件値</param>
         /// <returns>為替換算パターンエンティティのコレクション、エラーメッセージ</returns>
-		[MethodException(ExceptionVerbType.EntityFind1, ErrCode = ErrCode + "050" + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Find, ErrCode = ErrCode + "050" + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEExchangePattern>> Find(BEExchangePatternCondition beCondition)
         {
@@ -489,7 +489,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="id">為替換算パターンID</param>
         /// <param name="forUpdate">更新のために取得する場合、trueを指定してください。</param>
         /// <returns>為替換算パターンエンティティ、排他レコード情報、エラーメッセージ</returns>
-		[MethodException(ExceptionVerbType.EntityGet1, ErrCode = ErrCode + "060" + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Other, ErrCode = ErrCode + "060" + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityWithLockResult<BEExchangePattern> Get(int id, bool forUpdate)
 		{
@@ -555,7 +555,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">条件値</param>
         /// <returns>為替換算パターンエンティティ、エラーメッセージ</returns>
-          [MethodException(ExceptionVerbType.EntityFind1, ErrCode = ErrCode + "070" + ExpErrCode)]
+          [MethodException(ExceptionVerbType.Find, ErrCode = ErrCode + "070" + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessIntResult GetCount(BEExchangePatternCondition beCondition)
         {
@@ -589,7 +589,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="idList">リスト項目ID一覧</param>
         /// <param name="denial">参照不可かどうか</param>
         /// <returns>結果</returns>
-        [MethodException(ExceptionVerbType.EntityModify1, ErrCode = ErrCode + "510" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + "510" + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         AccBusinessResult IBCExchangePatternInternal.ModifyEntry_Internal(EntryItemType entryItemType, List<int> idList, bool denial)
         {
@@ -610,7 +610,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="entryItemType">リスト項目種別</param>
         /// <param name="masterId">マスタのID</param>
         /// <returns>マスタに依存した為替換算パターンが存在する場合「true」、存在しない場合「false」を返却。</returns>
-        [MethodException(ExceptionVerbType.EntityFind1, ErrCode = ErrCode + "914" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = ErrCode + "914" + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessBoolResult ContainsMaster(EntryItemType entryItemType, int masterId)
         {
@@ -633,7 +633,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beHojoList">補助科目情報コレクション</param>
         /// <param name="beBuList">部門情報コレクション</param>
         /// <returns>為替換算パターン情報コレクション</returns>
-        [MethodException(ExceptionVerbType.EntityModify1, ErrCode = ErrCode + "951" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + "951" + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEExchangePattern>> IBCExchangePatternInternal.UpdateAnnual_Internal(List<BEExchangePattern> beExchangePatternList, bool reUpdate, List<BEKmk> beKmkList, List<BEHojo> beHojoList, List<BEBu> beBuList)
         {

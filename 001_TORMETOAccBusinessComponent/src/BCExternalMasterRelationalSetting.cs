@@ -50,7 +50,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		/// <param name="beExternalMasterRelationalSetting">外部マスター関連設定エンティティ</param>
 		/// <returns>外部マスター関連設定処理結果(外部マスター関連設定エンティティ 登録)</returns>
-		[MethodException(ExceptionVerbType.Add, ErrCode = ErrCode + MethodCode_Create + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + MethodCode_Create + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Required)]
 		BusinessEntityResult<BEExternalMasterRelationalSetting> IBCExternalMasterRelationalSettingInternal.
 			Create_Internal(BEExternalMasterRelationalSetting beExternalMasterRelationalSetting)
@@ -191,7 +191,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		/// <param name="beExternalMasterRelationalSettingList">外部マスター関連設定エンティティリスト</param>
 		/// <returns>外部マスター関連設定処理結果(外部マスター関連設定エンティティリスト 一括登録)</returns>
-		[MethodException(ExceptionVerbType.Add, ErrCode = ErrCode + MethodCode_BatchCreate + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + MethodCode_BatchCreate + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Required)]
 		BusinessEntityResult<List<BEExternalMasterRelationalSetting>> IBCExternalMasterRelationalSettingInternal.
 			BatchCreate_Internal(List<BEExternalMasterRelationalSetting> beExternalMasterRelationalSettingList)

@@ -84,7 +84,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <exception cref="BimpException">入力形式が不正です</exception>
 		/// <exception cref="BimpException">引継区分が不正です</exception>
 		/// <exception cref="BimpException">作成者情報が不正です</exception>
-		[MethodException(ExceptionVerbType.Register, ErrCode = MethodCode_Create + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_Create + ExpErrCode)]
 		[TransactionSupport(TransactionMode.RequiresNew)]
 		[OperationLogEntry(OperationLogType.LedgerMasterCreate, "外貨管理科目・補助を修正")]
 		public BusinessEntityResult<BEFCManageKmkHojo> Create(BEFCManageKmkHojo beFCManageKmkHojo)
@@ -161,7 +161,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <exception cref="BimpException">入力形式が不正です</exception>
 		/// <exception cref="BimpException">引継区分が不正です</exception>
 		/// <exception cref="BimpException">更新者情報が不正です</exception>
-		[MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_Modify + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)]
 		[TransactionSupport(TransactionMode.RequiresNew)]
 		[OperationLogEntry(OperationLogType.LedgerMasterModify, "外貨管理科目・補助を修正")]
 		public BusinessEntityResult<List<BEFCManageKmkHojoEx>> Modify(IEnumerable<BEFCManageKmkHojo> beFCManageKmkHojoCollection)
@@ -251,7 +251,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="idList">削除対象の外貨管理科目・補助IDリスト</param>
 		/// <returns>削除された外貨管理科目・補助の業務結果を返します</returns>
 		/// <exception cref="BimpException">使用されている外貨管理科目・補助が存在します</exception>
-		[MethodException(ExceptionVerbType.Delete, ErrCode = MethodCode_Erase + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Erase, ErrCode = MethodCode_Erase + ExpErrCode)]
 		[TransactionSupport(TransactionMode.RequiresNew)]
 		AccBusinessResult IBCFCManageKmkHojoInternal.Erase_Internal(EntryItemType type, List<int> idList)
 		{
@@ -307,7 +307,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <exception cref="BimpException">補助科目登録年度上限条件が不正です</exception>
 		/// <exception cref="BimpException">補助科目登録年度下限条件が上限を超えています</exception>
 		/// <exception cref="BimpException">外部システムコードが不正です</exception>
-		[MethodException(ExceptionVerbType.Search, ErrCode = MethodCode_Find + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_Find + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BEFCManageKmkHojo>> Find(BEFCManageKmkHojoCondition beCondition)
 		{
@@ -379,7 +379,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// 緊急キャッシュ作成
 		/// </summary>
 		/// <returns>BusinessIntResult</returns>
-		[MethodException(ExceptionVerbType.SyncCache, ErrCode = MethodCode_SyncCache + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_SyncCache + ExpErrCode)]
 		[TransactionSupport(TransactionMode.NotSupported)]
 		public BusinessIntResult SyncCache()
 		{
@@ -403,7 +403,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <exception cref="ReferenceConstraintException">参照重複例外</exception>
 		/// <exception cref="ExclusiveConflictException">排他例外</exception>
 		/// <exception cref="DuplicationConstraintException">一意性制約例外</exception>
-		[MethodException(ExceptionVerbType.Register, ErrCode = MethodCode_BatchCreate + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_BatchCreate + ExpErrCode)]
 		[TransactionSupport(TransactionMode.RequiresNew)]
 		BusinessEntityResult<List<BEFCManageKmkHojo>> IBCFCManageKmkHojoInternal.BatchCreate_Internal(List<BEFCManageKmkHojo> beFCManageKmkHojoList)
 		{
@@ -463,7 +463,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <exception cref="ReferenceConstraintException">参照重複例外</exception>
 		/// <exception cref="ExclusiveConflictException">排他例外</exception>
 		/// <exception cref="DuplicationConstraintException">一意性制約例外</exception>
-		[MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_ClearHsID + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_ClearHsID + ExpErrCode)]
 		[TransactionSupport(TransactionMode.RequiresNew)]
 		AccBusinessResult IBCFCManageKmkHojoInternal.ClearHsID_Internal(int hsId)
 		{
@@ -507,7 +507,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <exception cref="ExclusiveConflictException">排他例外</exception>
 		/// <exception cref="DuplicationConstraintException">一意性制約例外</exception>
 		// reUpdate : true 再年更新
-		[MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_UpdateAnnual + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_UpdateAnnual + ExpErrCode)]
 		[TransactionSupport(TransactionMode.RequiresNew)] // ロックは親関数にて。Waitはしない。
 		BusinessEntityResult<List<BEFCManageKmkHojo>> IBCFCManageKmkHojoInternal.UpdateAnnual_Internal(List<BEFCManageKmkHojo> beFCManageKmkHojoList, bool reUpdate, List<BEKmk> beKmkList, List<BEHojo> beHojoList, List<BEHs> beHsList)
 		{

@@ -17,7 +17,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beFSEditItem">編集する項目(編集した項目を反映したものを返す)</param>
         /// <param name="bookType">帳票タイプ</param>
         /// <returns>結果</returns>
-        [MethodException(ExceptionVerbType.OverrideErrorCode, ErrCode = "BCFSP020900")]
+        [MethodException(ExceptionVerbType.ChangeCode, ErrCode = "BCFSP020900")]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEFinancialStatementsPattern> Modify(OperationType operationType, BEFinancialStatementsHeader beFSHeader, BEFinancialStatementsEditItem beFSEditItem, BookType bookType)
         {
@@ -229,7 +229,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beFinancialStatementsHeader">更新内容</param>
         /// <returns>結果</returns>
-        [MethodException(ExceptionVerbType.OverrideErrorCode, ErrCode = "BCFSP021900")]
+        [MethodException(ExceptionVerbType.ChangeCode, ErrCode = "BCFSP021900")]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEFinancialStatementsHeader> ModifyHeader(BEFinancialStatementsHeader beFinancialStatementsHeader)
         {

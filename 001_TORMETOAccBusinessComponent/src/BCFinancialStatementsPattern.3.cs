@@ -24,7 +24,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="baseBookType">反映元帳票種類</param>
         /// <param name="targetBookTypeList">反映先帳票種類リスト</param>
         /// <returns>BE決算書パターン</returns>
-        [MethodException(ExceptionVerbType.Throw, ErrCode = "BCFSP591900")]
+        [MethodException(ExceptionVerbType.Other, ErrCode = "BCFSP591900")]
         [TransactionSupport(TransactionMode.RequiresNew)]
         public BusinessEntityResult<BEFinancialStatementsPattern> ReflectPattren(BEFinancialStatementsHeader beTargetHeader, BookType baseBookType, List<BookType> targetBookTypeList)
         {
@@ -406,7 +406,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beFinancialStatementsHeader">BE決算書ヘッダー</param>
         /// <returns>処理結果</returns>
-        [MethodException(ExceptionVerbType.Throw, ErrCode = "BCFSP030900")]
+        [MethodException(ExceptionVerbType.Other, ErrCode = "BCFSP030900")]
         [TransactionSupport(TransactionMode.RequiresNew)]
         public BusinessResult Erase(BEFinancialStatementsHeader beFinancialStatementsHeader)
         {
@@ -460,7 +460,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">検索条件</param>
         /// <returns>BE決算書ヘッダーリスト</returns>
-        [MethodException(ExceptionVerbType.Throw, ErrCode = "BCFSP050900")]
+        [MethodException(ExceptionVerbType.Other, ErrCode = "BCFSP050900")]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEFinancialStatementsHeader>> Find(BEFinancialStatementsHeaderCondition beCondition)
         {

@@ -24,7 +24,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <param name="bookType">レイアウトデータ帳簿区分</param>
     /// <returns>処理結果を保持した[決算書パターン]を返却します。</returns>
     /// <remarks><paramref name="forUpdate"/> = true の場合、レコードロックします。</remarks>
-    [MethodExceptionAttribute(ExceptionVerbType.Const, ErrCode = ErrCode + "060900")]
+    [MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = ErrCode + "060900")]
     [TransactionSupport(TransactionMode.Required)]
     public BusinessEntityWithLockResult<BEFinancialStatementsPattern> Get(int headerId, bool forUpdate, OutputSheetTypeFlags outputSheetType, BookType bookType)
     {
@@ -152,7 +152,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <param name="forUpdate">更新用読込フラグ</param> 
     /// <returns>処理結果を保持した[決算書ヘッダー]を返却します。</returns>
     /// <remarks><paramref name="forUpdate"/> = true の場合、レコードロックします。</remarks>
-    [MethodExceptionAttribute(ExceptionVerbType.Const, ErrCode = ErrCode + "062900")]
+    [MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = ErrCode + "062900")]
     [TransactionSupport(TransactionMode.Required)]
     public BusinessEntityWithLockResult<BEFinancialStatementsHeader> GetHeader(int headerId, bool forUpdate)
     {
@@ -215,7 +215,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <param name="beFSNotesList">[決算書注記]を指定します。</param>
     /// <returns>処理結果を保持した[決算書ヘッダー]を返却します。</returns>
     /// <remarks>DuplicateKeyConstraintException, TORMETOUpdateConcurrencyException 例外が発生する可能性があります。</remarks>
-    [MethodExceptionAttribute(ExceptionVerbType.Update, ErrCode = ErrCode + "021900")]
+    [MethodExceptionAttribute(ExceptionVerbType.Modify, ErrCode = ErrCode + "021900")]
     [TransactionSupport(TransactionMode.Required)]
     public BusinessEntityResult<BEFinancialStatementsHeader> ModifyNotes(BEFinancialStatementsHeader beFinancialStatementsHeader, List<BEFinancialStatementsNotes> beFSNotesList)
     {
@@ -272,7 +272,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// </summary>
     /// <param name="newVersion">更新先のバージョン</param>
     /// <returns>処理結果を保持した[TORMETO.Acc.BusinessEntity.AccBusinessResult]を返却します。</returns>
-    [MethodExceptionAttribute(ExceptionVerbType.Update, ErrCode = ErrCode + "662900")]
+    [MethodExceptionAttribute(ExceptionVerbType.Modify, ErrCode = ErrCode + "662900")]
     [TransactionSupport(TransactionMode.Required)]
     AccBusinessResult IBCFinancialStatementsPatternInternal.UpdateLayoutVersion_Internal(string newVersion)
     {
@@ -376,7 +376,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// <param name="beFinancialStatementsHeader">[決算書ヘッダー]を指定します。</param>
     /// <returns>処理結果を保持した[決算書ヘッダー]を返却します。</returns>
     /// <remarks>Acc.BusinessComponent.Exceptions.VersionMismatchException 例外が発生する可能性があります。</remarks>
-    [MethodExceptionAttribute(ExceptionVerbType.Update, ErrCode = ErrCode + "703900")]
+    [MethodExceptionAttribute(ExceptionVerbType.Modify, ErrCode = ErrCode + "703900")]
     [TransactionSupport(TransactionMode.Required)]
     AccBusinessEntityResult<BEFinancialStatementsHeader> IBCFinancialStatementsPatternInternal.Initialize_Internal(BEFinancialStatementsHeader beFinancialStatementsHeader)
     {
@@ -490,7 +490,7 @@ namespace TORMETO.Acc.BusinessComponent
     /// </summary>
     /// <param name="dataPattern">データパターン</param>
     /// <returns>処理結果を返却します。</returns>
-    [MethodExceptionAttribute(ExceptionVerbType.Custom, ErrCode = ErrCode + "703900")]
+    [MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = ErrCode + "703900")]
     [TransactionSupport(TransactionMode.Required)]
     BusinessResult IBCFinancialStatementsPatternInternal.InitializeData_Internal(int dataPattern)
     {

@@ -23,7 +23,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// 決算書エリア明細桁数を補正する処理(Internal)
 		/// </summary>
 		/// <param name="codeLength">変更後勘定科目コード桁数</param>
-		[MethodException(ExceptionVerbType.Any, ErrCode = ErrCode + "612900")]
+		[MethodException(ExceptionVerbType.Other, ErrCode = ErrCode + "612900")]
 		[TransactionSupport(TransactionMode.Required)]
 		AccBusinessResult IBCFinancialStatementsPatternInternal.AdjustCodeLength_Internal(int codeLength)
 		{
@@ -72,7 +72,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <summary>
 		/// 帳表・決算書のデータを全削除する処理(Internal)
 		/// </summary>
-		[MethodException(ExceptionVerbType.Delete, ErrCode = ErrCode + "701900")]
+		[MethodException(ExceptionVerbType.Erase, ErrCode = ErrCode + "701900")]
 		[TransactionSupport(TransactionMode.Required)]
 		public BusinessResult BatchErase_Internal()
 		{
@@ -99,7 +99,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		/// <param name="dataPattern">パターン</param>
 		/// <returns>パターン名</returns>
-		[MethodException(ExceptionVerbType.Select, ErrCode = ErrCode + "927900")]
+		[MethodException(ExceptionVerbType.Find, ErrCode = ErrCode + "927900")]
 		[TransactionSupport(TransactionMode.Supported)]
 		BusinessStringResult IBCFinancialStatementsPatternInternal.GetUniquePatternName_Internal(int dataPattern)
 		{
@@ -126,7 +126,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="beNotesList">注記情報</param>
 		/// <param name="beOldTitleSetList">変更前タイトルセット情報</param>
 		/// <param name="beNewTitleSetList">変更後タイトルセット情報</param>
-		[MethodException(ExceptionVerbType.Any, ErrCode = ErrCode + "951900")]
+		[MethodException(ExceptionVerbType.Other, ErrCode = ErrCode + "951900")]
 		[TransactionSupport(TransactionMode.Required)]
 		BusinessResult IBCFinancialStatementsPatternInternal.UpdateAnnual_Internal(
 			List<BEFinancialStatementsHeader> beHeaderList,

@@ -67,7 +67,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>処理結果に応じたビジネスエンティティのコレクション</returns>
         /// <overloads cref="Create(DuplicationType, int, int, BEFinancialStatementsHeader)">複製モードによる生成指定オーバロード</overloads>
         [TransactionSupport()]
-        [MethodException(ExceptionVerbType.LogWrite_Wrap, ErrCode = MethodCode_Create + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Create + ExpErrCode)]
         public BusinessEntityResult<BEFinancialStatementsHeader> Create(DuplicationType duplicationType, int masterHeaderId, int dataPattern, BEFinancialStatementsHeader beFSHeaderCreate)
         {
             BusinessEntityResult<BEFinancialStatementsHeader> result = new BusinessEntityResult<BEFinancialStatementsHeader>();

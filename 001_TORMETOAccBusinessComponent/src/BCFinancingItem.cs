@@ -44,7 +44,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 新規登録を行います。
         /// </summary>
-        [MethodException(ExceptionVerbType.CreateAdd3BE, ErrCode = BCFinancingItem.ErrCode + "010" + BCFinancingItem.ExpErrCode)]
+        [MethodException(ExceptionVerbType.Create, ErrCode = BCFinancingItem.ErrCode + "010" + BCFinancingItem.ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEFinancingItem> Create(BEFinancingItem beFinancingItem)
         {
@@ -76,7 +76,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 新規登録を行います。
         /// </summary>
-        [MethodException(ExceptionVerbType.CreateAdd3BE, ErrCode = BCFinancingItem.ErrCode + "010" + BCFinancingItem.ExpErrCode)]
+        [MethodException(ExceptionVerbType.Create, ErrCode = BCFinancingItem.ErrCode + "010" + BCFinancingItem.ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<BEFinancingItem> CreateCore(BEFinancingItem beFinancingItem, bool checkDeletable, bool checkUniqueItemType)
         {
@@ -177,7 +177,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 削除を行います。
         /// </summary>
-        [MethodException(ExceptionVerbType.Delete, ErrCode = BCFinancingItem.ErrCode + "030" + BCFinancingItem.ExpErrCode)]
+        [MethodException(ExceptionVerbType.Erase, ErrCode = BCFinancingItem.ErrCode + "030" + BCFinancingItem.ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessResult Erase(BEFinancingItem beFinancingItem)
         {
@@ -226,7 +226,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 検索を行います。
         /// </summary>
-        [MethodException(ExceptionVerbType.Search, ErrCode = BCFinancingItem.ErrCode + "050" + BCFinancingItem.ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = BCFinancingItem.ErrCode + "050" + BCFinancingItem.ExpErrCode)]
         [TransactionSupport(TransactionMode.RequiresNew)]
         public BusinessEntityResult<List<BEFinancingItem>> Find(BEFinancingItemCondition beCondition)
         {
@@ -421,7 +421,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 資金繰計算項目マスタを、一括登録します。
         /// </summary>
-        [MethodException(ExceptionVerbType.CreateAdd3BE, ErrCode = BCFinancingItem.ErrCode + "601" + BCFinancingItem.ExpErrCode)]
+        [MethodException(ExceptionVerbType.Create, ErrCode = BCFinancingItem.ErrCode + "601" + BCFinancingItem.ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEFinancingItem>> IBCFinancingItemInternal.BatchCreate_Internal(List<BEFinancingItem> beFinancingItemList)
         {

@@ -23,7 +23,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// The error code is MethodCode_CalculateOutput "BCFNM080" followed by ExpErrCode "900",
         /// giving "BCFNM080900".
         /// </summary>
-        [MethodException(ExceptionVerbType.Normal, ErrCode="BCFNM080900")]
+        [MethodException(ExceptionVerbType.Other, ErrCode="BCFNM080900")]
         public BIFinancingMonthlyResult CalculateOutput(BEAccCondition accCondition)
         {
             BIFinancingMonthlyResult target = new BIFinancingMonthlyResult();

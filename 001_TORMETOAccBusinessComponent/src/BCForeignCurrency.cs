@@ -299,7 +299,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <returns>処理結果</returns>
         [
-        MethodException(ExceptionVerbType.ExecutionError, ErrCode = ErrCode + "120" + ExpErrCode),
+        MethodException(ExceptionVerbType.Execute, ErrCode = ErrCode + "120" + ExpErrCode),
         TransactionSupport(TransactionMode.NotSupported)
         ]
         public BusinessIntResult SyncCache()

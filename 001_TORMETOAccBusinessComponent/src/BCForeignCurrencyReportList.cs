@@ -76,7 +76,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCondition">BEAccCondition 一覧表条件エンティティ</param>
         /// <returns>実行結果</returns>
         [TransactionSupport(TransactionMode.NotSupported)]
-        [MethodException(ExceptionVerbType.Post, ErrCode = BCForeignCurrencyReportList.Code + BCForeignCurrencyReportList.MethodCode_CalculateOutput + BCForeignCurrencyReportList.ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = BCForeignCurrencyReportList.Code + BCForeignCurrencyReportList.MethodCode_CalculateOutput + BCForeignCurrencyReportList.ExpErrCode)]
         public BusinessEntityResult<List<BEForeignCurrencyReportList>> CalculateOutput
             (BEAccCondition beCondition)
         {
@@ -609,7 +609,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// then account code when more than one account is requested.
         /// </summary>
         [TransactionSupport(TransactionMode.NotSupported)]
-        [MethodException(ExceptionVerbType.Quote, ErrCode = BCForeignCurrencyReportList.Code + BCForeignCurrencyReportList.MethodCode_FindOutputCandidate + BCForeignCurrencyReportList.ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = BCForeignCurrencyReportList.Code + BCForeignCurrencyReportList.MethodCode_FindOutputCandidate + BCForeignCurrencyReportList.ExpErrCode)]
         public BusinessEntityResult<List<BEOutputCandidate>> FindOutputCandidate
             (BEAccCondition beCondition, BuOutputCondition buOutputCondition,
             KmkOutputCondition kmkOutputCondition, ForeignCurrencyOutputCondition foreignCurrencyOutputCondition)

@@ -59,7 +59,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		/// <param name="beForeignKmkSettingList">ビジネスエンティティ</param>
 		/// <returns>ビジネスエンティティと、ビジネスロジック上のエラー情報が格納されているビジネスロジック</returns>
-		[MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_Modify + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Required)]
 		[OperationLogEntry(OperationLogType.Modify, "連携科目の設定を修正")]
 		public BusinessEntityResult<List<BEForeignKmkSetting>> Modify(List<BEForeignKmkSetting> beForeignKmkSettingList)
@@ -110,7 +110,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		/// <param name="beCondition">ビジネスエンティティ(condition)</param>
 		/// <returns>ビジネスエンティティと、ビジネスロジック上のエラー情報が格納されているビジネスロジック</returns>
-		[MethodException(ExceptionVerbType.Select, ErrCode = MethodCode_Find + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_Find + ExpErrCode)]
 		[TransactionSupport(TransactionMode.NotSupported)]
 		public BusinessEntityResult<List<BEForeignKmkSetting>> Find(BEForeignKmkSettingCondition beCondition)
 		{
@@ -135,7 +135,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 
 		#region 内部ロジック
-		[MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_UpdateAnnual + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_UpdateAnnual + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Required)]
 		BusinessEntityResult<List<BEForeignKmkSetting>> IBCForeignKmkSettingInternal.UpdateAnnual_Internal(List<BEForeignKmkSetting> beForeignKmkSettingList, bool reUpdate, List<BEKmk> beKmkList)
 		{

@@ -433,7 +433,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="calcType">キャッシュ・フロー計算方式</param>
         /// <param name="isInTax">true: 内税対象/false: 外税対象</param>
         /// <returns>取得結果</returns>
-        [MethodException(ExceptionVerbType.Read, ErrCode = MethodCode_ReadOutput + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_ReadOutput + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BIFundsJournalBookJournalResult ReadOutput_CashFlow(List<BEFundsJournalDataId> journalDataIdList,
             int cashFlowItemId, CFCalcType calcType, bool isInTax)
@@ -688,7 +688,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="financingItemId">対象資金繰計算項目ID</param>
         /// <param name="isInTax">true: 内税対象/false: 外税対象</param>
         /// <returns>取得結果</returns>
-        [MethodException(ExceptionVerbType.Read, ErrCode = MethodCode_ReadOutput + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_ReadOutput + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BIFundsJournalBookJournalResult ReadOutput_Financing(List<BEFundsJournalDataId> journalDataIdList,
             int financingItemId, bool isInTax)

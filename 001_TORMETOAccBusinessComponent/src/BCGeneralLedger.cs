@@ -66,7 +66,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="type">元帳種類</param>
         /// <param name="beCondition">総勘定の計算条件</param>
         /// <returns>ＩＤリスト取得結果</returns>
-        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.Fatal, ErrCode = MethodCode_FindIdList + ExpErrCode)]
+        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.Other, ErrCode = MethodCode_FindIdList + ExpErrCode)]
         [TORMETO.BaseFramework.TransactionSupport(TORMETO.BaseFramework.TransactionMode.NotSupported)]
         public BIGeneralLedgerIdListResult FindIdList(GeneralLedgerFindIdType type, BEAccCondition beCondition)
         {
@@ -217,7 +217,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="condition">総勘定の計算条件</param>
         /// <param name="isFDReg">FD登録処理の乙仲算出制御フォーマット番号用であればtrue、それ以外ならfalse</param>
         /// <returns>出力結果</returns>
-        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.Error, ErrCode = MethodCode_ReadOutput + ExpErrCode)]
+        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.Other, ErrCode = MethodCode_ReadOutput + ExpErrCode)]
         [TORMETO.BaseFramework.TransactionSupport(TORMETO.BaseFramework.TransactionMode.NotSupported)]
         public BIGeneralLedgerResult ReadOutput(List<BEGeneralLedgerId> idList, BEGeneralLedgerCalculateCondition condition, bool isFDReg)
         {
@@ -546,7 +546,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="hojoOutputCondition">補助出力条件</param>
         /// <param name="fcOutputCondition">外貨出力条件</param>
         /// <returns>出力候補リスト</returns>
-        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.Fatal, ErrCode = MethodCode_FindOutputCandidate + ExpErrCode)]
+        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.Other, ErrCode = MethodCode_FindOutputCandidate + ExpErrCode)]
         [TORMETO.BaseFramework.TransactionSupport(TORMETO.BaseFramework.TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEOutputCandidate>> FindOutputCandidate(GeneralLedgerFindIdType type, BEAccCondition beCondition,
             BuOutputCondition buOutputCondition, KmkOutputCondition kmkOutputCondition, HojoOutputCondition hojoOutputCondition, ForeignCurrencyOutputCondition fcOutputCondition)
@@ -614,7 +614,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="next">次の総勘定を選択する時はtrue、前の総勘定を選択する時はfalse</param>
         /// <param name="reserveKmkHojoIdList">特殊キー対象の科目・補助科目ＩＤ</param>
         /// <returns>選択された科目・補助科目ＩＤ</returns>
-        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.Fatal, ErrCode = MethodCode_FindNeighbor + ExpErrCode)]
+        [TORMETO.BaseFramework.MethodException(TORMETO.BaseFramework.ExceptionVerbType.Other, ErrCode = MethodCode_FindNeighbor + ExpErrCode)]
         [TORMETO.BaseFramework.TransactionSupport(TORMETO.BaseFramework.TransactionMode.NotSupported)]
         public BusinessIntResult FindNeighbor(GeneralLedgerFindIdType type, BEAccCondition condition, bool next, List<int> reserveKmkHojoIdList)
         {

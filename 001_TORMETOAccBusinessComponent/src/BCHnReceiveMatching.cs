@@ -357,7 +357,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="entryItemType">属性タイプ</param>
 		/// <param name="masterId">会計項目ID</param>
 		/// <returns>TRUE：ほのぼのNEXT受入設定で指定した会計管理項目IDを参照している</returns>
-		[MethodException(ExceptionVerbType.Contains, ErrCode = ErrCode + MethodCode_ContainsMaster + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Find, ErrCode = ErrCode + MethodCode_ContainsMaster + ExpErrCode)]
 		[TransactionSupport(TransactionMode.NotSupported)]
 		public BusinessBoolResult ContainsMaster(EntryItemType entryItemType, int masterId)
 		{

@@ -20,7 +20,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beHojo">削除対象の補助科目</param>
         /// <returns>削除結果</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.Delete, ErrCode = ErrCode + "030900")]
+        [MethodExceptionAttribute(ExceptionVerbType.Erase, ErrCode = ErrCode + "030900")]
         [TransactionSupportAttribute(TransactionMode.Required)]
         [OperationLogEntryAttribute(OperationLogType.Delete, "補助科目[@KmkCode @KmkName @Code @Name]を削除")]
         public BusinessResult Erase(BEHojo beHojo)

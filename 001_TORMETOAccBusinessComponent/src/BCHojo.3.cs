@@ -18,7 +18,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">補助科目条件</param>
         /// <returns>補助科目一覧</returns>
-        [MethodException(ExceptionVerbType.UselessDesignHandling, ErrCode = ErrCode + "050900")]
+        [MethodException(ExceptionVerbType.Other, ErrCode = ErrCode + "050900")]
         [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<BEHojo>> Find(BEHojoCondition beCondition)
         {
@@ -96,7 +96,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">補助科目条件</param>
         /// <returns>補助科目（軽量版）一覧</returns>
-        [MethodException(ExceptionVerbType.UselessDesignHandling, ErrCode = ErrCode + "051900")]
+        [MethodException(ExceptionVerbType.Other, ErrCode = ErrCode + "051900")]
         [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<BEHojoSimple>> FindSimple(BEHojoCondition beCondition)
         {
@@ -165,7 +165,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="hojoUnionId">補助科目統合内連番</param>
         /// <param name="forUpdate">更新用取得かどうか</param>
         /// <returns>補助科目</returns>
-        [MethodException(ExceptionVerbType.SelfUseMethodHandling, ErrCode = ErrCode + "060900")]
+        [MethodException(ExceptionVerbType.Other, ErrCode = ErrCode + "060900")]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityWithLockResult<BEHojo> Get(int id, int hojoUnionId, bool forUpdate)
         {
@@ -232,7 +232,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="id">補助科目内連番</param>
         /// <returns>補助科目（軽量版）</returns>
-        [MethodException(ExceptionVerbType.SelfUseMethodHandling, ErrCode = ErrCode + "061900")]
+        [MethodException(ExceptionVerbType.Other, ErrCode = ErrCode + "061900")]
         [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<BEHojoSimple> GetSimple(int id)
         {
@@ -276,7 +276,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">補助科目条件</param>
         /// <returns>数値（補助科目情報数）</returns>
-        [MethodException(ExceptionVerbType.UselessDesignHandling, ErrCode = ErrCode + "070900")]
+        [MethodException(ExceptionVerbType.Other, ErrCode = ErrCode + "070900")]
         [TransactionSupport(TransactionMode.Supported)]
         public BusinessIntResult GetCount(BEHojoCondition beCondition)
         {
@@ -333,7 +333,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beHojo">補助科目</param>
         /// <returns>補助科目</returns>
-        [MethodException(ExceptionVerbType.Insert, ErrCode = ErrCode + "040900")]
+        [MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + "040900")]
         [OperationLogEntry(OperationLogType.Change, "補助科目[@OldCode @OldName]を[@Code]にコード変更")]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEHojo> ChangeCode(BEHojo beHojo)
@@ -476,7 +476,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beHojo">補助科目</param>
         /// <returns>補助科目</returns>
-        [MethodException(ExceptionVerbType.Insert, ErrCode = ErrCode + "041900")]
+        [MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + "041900")]
         [OperationLogEntry(OperationLogType.Change, "補助科目[@OldCode @OldName]を[@Code]に拡張コード変更")]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEHojo> ChangeExtendedCode(BEHojo beHojo)

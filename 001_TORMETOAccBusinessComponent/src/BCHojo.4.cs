@@ -36,7 +36,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <exception cref="TORMETO.BaseFramework.BusinessComponentException">ConstraintUniqueHojoCode</exception>
         /// <exception cref="TORMETO.BaseFramework.BusinessComponentException">ConstraintUniqueHojoExtendedCode</exception>
         /// <exception cref="TORMETO.BaseFramework.BusinessComponentException">ConstraintReferenceBy</exception>
-        [MethodException(ExceptionVerbType.Introducing, ErrCode = ErrCode + "042900")]
+        [MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + "042900")]
         [OperationLogEntry(OperationLogType.Change, "補助科目[@Code @Name]を[@Section]に変更")]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEHojo> ModifySection(BEHojo beHojo, BEHojoSimple beHojoOrg, bool commonSection)
@@ -241,7 +241,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="hojoUnionId">補助科目共通エンティティのID。</param>
         /// <returns>補助科目エンティティのリストを格納したBusinessEntityResultクラスのインスタンス。</returns>
-        [MethodException(ExceptionVerbType.Search, ErrCode = ErrCode + "311900")]
+        [MethodException(ExceptionVerbType.Find, ErrCode = ErrCode + "311900")]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEHojo>> GetCommonHojoList(int hojoUnionId)
         {
@@ -274,7 +274,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="hojoUnionId">補助科目共通エンティティのID。</param>
         /// <returns>補助科目エンティティのリストを格納したBusinessEntityResultクラスのインスタンス。</returns>
-        [MethodException(ExceptionVerbType.Search, ErrCode = ErrCode + "316900")]
+        [MethodException(ExceptionVerbType.Find, ErrCode = ErrCode + "316900")]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEHojo>> GetCommonHojoListCahe(int hojoUnionId)
         {
@@ -306,7 +306,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="hojoUnionId">補助科目共通エンティティのID。</param>
         /// <param name="hojoCount">補助科目共通エンティティに該当する補助科目の数</param>
         /// <returns>補助科目エンティティのリストを格納したBusinessEntityResultクラスのインスタンス。</returns>
-        [MethodException(ExceptionVerbType.Search, ErrCode = ErrCode + "312900")]
+        [MethodException(ExceptionVerbType.Find, ErrCode = ErrCode + "312900")]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEHojoSimple>> GetCommonHojoSimpleList(int hojoUnionId, int hojoCount)
         {
@@ -341,7 +341,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="hojoUnionId">補助科目共通エンティティのID。</param>
         /// <param name="hojoCount">補助科目共通エンティティに該当する補助科目の数</param>
         /// <returns>補助科目エンティティのリストを格納したBusinessEntityResultクラスのインスタンス。</returns>
-        [MethodException(ExceptionVerbType.Search, ErrCode = ErrCode + "317900")]
+        [MethodException(ExceptionVerbType.Find, ErrCode = ErrCode + "317900")]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEHojoSimple>> GetCommonHojoSimpleListCache(int hojoUnionId, int hojoCount)
         {
@@ -374,7 +374,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="hojoUnionId">補助科目共通エンティティのID。</param>
         /// <returns>補助科目エンティティのリストを格納したBusinessEntityResultクラスのインスタンス。</returns>
-        [MethodException(ExceptionVerbType.Search, ErrCode = ErrCode + "314900")]
+        [MethodException(ExceptionVerbType.Find, ErrCode = ErrCode + "314900")]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEHojo>> GetBankTransferList(int hojoUnionId)
         {
@@ -434,7 +434,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 全会社共有、同期テーブルの状態を確認し、必要に応じ、補助科目キャッシュを再構築する。
         /// </summary>
         /// <returns>補助科目のテーブルレコード数を示すIntResultクラスのインスタンス</returns>
-        [MethodException(ExceptionVerbType.Synchronize, ErrCode = ErrCode + "120900")]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + "120900")]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessIntResult SyncCache()
         {
@@ -448,7 +448,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 共通補助件数を取得する
         /// </summary>
         /// <returns>共通補助件数を示すIntResultクラスのインスタンス</returns>
-        [MethodException(ExceptionVerbType.Retrieve, ErrCode = ErrCode + "322900")]
+        [MethodException(ExceptionVerbType.Find, ErrCode = ErrCode + "322900")]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessIntResult GetCommonHojoCount()
         {

@@ -22,7 +22,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="codeLength">変更する桁数</param>
         /// <returns>ビジネス例外結果</returns>
-        [MethodException(ExceptionVerbType.Update, ErrCode = "BCHJO612900")]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = "BCHJO612900")]
         [TORMETO.BaseFramework.TransactionSupport(TransactionMode.Required)]
         BusinessResult IBCHojoInternal.AdjustCodeLength_Internal(int codeLength)
         {
@@ -176,7 +176,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>ビジネス結果例外クラス</returns>
         /// <remarks>排他制御情報を持ったビジネス結果クラスのインスタンス(AccBusinessResult)を<br />
         /// 受け取る。正常に処理が実行された場合は処理例外結果クラスのインスタンスにnullを返す。</remarks>
-        [MethodException(ExceptionVerbType.Update, ErrCode = "BCHJO918900")]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = "BCHJO918900")]
         [TORMETO.BaseFramework.TransactionSupport(TransactionMode.RequiresNew)]
         AccBusinessResult IBCHojoInternal.UpdateCF_Internal()
         {
@@ -524,7 +524,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beHojoList">補助科目BEリスト（Id、組織ID）</param>
         /// <returns>ビジネスエンティティ結果</returns>
-        [MethodException(ExceptionVerbType.Update, ErrCode = "BCHJO920900")]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = "BCHJO920900")]
         [TORMETO.BaseFramework.TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEHojo>> IBCHojoInternal.UpdateOrgID_Internal(List<BEHojo> beHojoList)
         {

@@ -18,7 +18,7 @@ namespace TORMETO.Acc.BusinessComponent
     {
         #region 年初更新
 
-        [MethodExceptionAttribute(ExceptionVerbType.Frequent, ErrCode = "BCHJO951900")]
+        [MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = "BCHJO951900")]
         [TransactionSupport(TransactionMode.Required)]
         #region ■補助科目(List) UpdateAnnual_Internal(補助科目(List)、再更新フラグ、会社、勘定科目(List)、入出金情報(List)、対象年度の勘定科目(List)、消費税区分更新区分、消費税区分(Dictionary）、補助種別情報(List))
 
@@ -386,7 +386,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="hsID">補助種別ID</param>
         /// <returns>処理結果</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.Frequent, ErrCode = "BCHJO922900")]
+        [MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = "BCHJO922900")]
         [TransactionSupport(TransactionMode.Required)]
         AccBusinessResult IBCHojoInternal.ClearHsID_Internal(int hsID)
         {
@@ -428,7 +428,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beKmk">勘定科目情報</param>
         /// <param name="collationType">照合順序</param>
         /// <returns>登録後の補助科目情報返却値</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.Normal, ErrCode = "BCHJO601900")]
+        [MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = "BCHJO601900")]
         [TransactionSupport(TransactionMode.RequiresNew)]
         private BusinessEntityResult<BEHojo> CreateCoreWrapper(BEHojo beHojo, BEKmk beKmk, DatabaseCollationType? collationType)
         {

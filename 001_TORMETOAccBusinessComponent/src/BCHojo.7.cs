@@ -15,7 +15,7 @@ namespace TORMETO.Acc.BusinessComponent
 
     public partial class BCHojo : ContextBoundObject, IBCHojo, IBCHojoInternal
     {
-        [MethodException(ExceptionVerbType.C, ErrCode="BCHJO010900"), TransactionSupport(TransactionMode.Required)]
+        [MethodException(ExceptionVerbType.Create, ErrCode="BCHJO010900"), TransactionSupport(TransactionMode.Required)]
         private BusinessEntityResult<BEHojo> CreateCore(BEHojo beHojo, BEComp beComp, List<BEHojo> beHojoList, BEKmk beKmk, DatabaseCollationType? collationType, bool allCheck, bool isWrapper, bool isOverWriteCommonHojoItem)
         {
             BusinessEntityResult<BEHojo> result = new BusinessEntityResult<BEHojo>();
@@ -157,7 +157,7 @@ namespace TORMETO.Acc.BusinessComponent
             return result;
         }
 
-        [MethodException(ExceptionVerbType.D, ErrCode="BCHJO659900"), TransactionSupport(TransactionMode.Required)]
+        [MethodException(ExceptionVerbType.Erase, ErrCode="BCHJO659900"), TransactionSupport(TransactionMode.Required)]
         AccBusinessResult IBCHojoInternal.Update5PercentTaxClass_Internal()
         {
             AccBusinessResult result = new AccBusinessResult();
@@ -188,11 +188,11 @@ namespace TORMETO.Acc.BusinessComponent
             return result;
         }
 
-        [MethodException(ExceptionVerbType.D, ErrCode="BCHJO676900"), TransactionSupport(TransactionMode.Required)]
+        [MethodException(ExceptionVerbType.Erase, ErrCode="BCHJO676900"), TransactionSupport(TransactionMode.Required)]
         AccBusinessResult IBCHojoInternal.Update8PercentTaxClass_Internal() => 
             new Update8PercentTaxClassInternalMethodContext("BCHJO676").Execute();
 
-        [MethodException(ExceptionVerbType.U, ErrCode="BCHJO924900"), TransactionSupport(TransactionMode.Required)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode="BCHJO924900"), TransactionSupport(TransactionMode.Required)]
         public BILockHojoResult BatchLockIntegration(List<BEHojo> beHojoList, bool isExistCheck)
         {
             // An empty or null list is a programming error and throws. It is not returned as a
@@ -265,7 +265,7 @@ namespace TORMETO.Acc.BusinessComponent
             return result;
         }
 
-        [MethodException(ExceptionVerbType.Z, ErrCode="BCHJO667900"), TransactionSupport(TransactionMode.Required)]
+        [MethodException(ExceptionVerbType.Other, ErrCode="BCHJO667900"), TransactionSupport(TransactionMode.Required)]
         BusinessResult IBCHojoInternal.BatchModifyTaxClass_Internal(BEHojoBatchModifyTaxClassCondition condition)
         {
             BusinessResult result = new BusinessResult();

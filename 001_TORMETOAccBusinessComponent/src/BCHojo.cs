@@ -116,7 +116,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>処理結果のビジネスエンティティを返します。
         /// 登録処理に成功した場合は登録された補助科目情報のビジネスエンティティを保持し、
         /// 失敗した場合はエラー情報のビジネスエンティティを保持します。</returns>
-        [MethodException(ExceptionVerbType.NewInsert, ErrCode = "BCHJO010" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Create, ErrCode = "BCHJO010" + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         [TORMETO.BaseFramework.OperationLogEntry(TORMETO.BaseFramework.OperationLogType.Insert, "補助科目[@KmkCode @KmkName @Code @Name]を作成")]
         public BusinessEntityResult<BEHojo> Create(BEHojo beHojo,bool isOverWriteCommonHojoItem)
@@ -208,7 +208,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>処理結果のビジネスエンティティを返します。
         /// 処理に成功した場合は修正された補助科目情報のビジネスエンティティを保持し、
         /// 失敗した場合はエラー情報のビジネスエンティティを保持します。</returns>
-        [MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_Modify + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         [TORMETO.BaseFramework.OperationLogEntry(TORMETO.BaseFramework.OperationLogType.Update, "補助科目[@KmkCode @KmkName @Code @Name]を修正")]
         public BusinessEntityResult<BEHojo> Modify(BEHojo beHojo)

@@ -55,7 +55,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		/// <param name="beCondition">補助科目残高月次推移表検索条件Entity</param>
 		/// <returns>BIHojoZanMonthlyResult</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.ReportOutput, ErrCode = "BCHZM080900")]
+        [MethodExceptionAttribute(ExceptionVerbType.Execute, ErrCode = "BCHZM080900")]
 		[TransactionSupport(TransactionMode.NotSupported)]
 		public BIHojoZanMonthlyResult CalculateOutput(BEAccCondition beCondition)
 		{
@@ -982,7 +982,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="buOutputCondition"></param>
 		/// <param name="kmkOutputCondition"></param>
 		/// <returns>処理結果と処理結果がErrorである場合エラー情報</returns>
-		[MethodExceptionAttribute(ExceptionVerbType.Search, ErrCode = "BCHZM450900")]
+		[MethodExceptionAttribute(ExceptionVerbType.Find, ErrCode = "BCHZM450900")]
 		[TransactionSupport(TransactionMode.NotSupported)]
 		public BusinessEntityResult<List<BEOutputCandidate>> FindOutputCandidate(BEAccCondition beCondition, BuOutputCondition buOutputCondition, KmkOutputCondition kmkOutputCondition)
 		{

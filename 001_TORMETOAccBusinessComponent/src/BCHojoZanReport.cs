@@ -35,7 +35,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <remarks>
 		/// <para>出力対象のデータを抽出・加工して返します。</para>
 		/// </remarks>
-		[MethodException(ExceptionVerbType.Source, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Other, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
 		[TransactionSupport(TransactionMode.NotSupported)]
 		public BusinessEntityResult<List<BEHojoZanReport>> CalculateOutput(BEAccCondition beCondition)
 		{
@@ -142,7 +142,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="buOutputCondition"></param>
 		/// <param name="kmkOutputCondition"></param>
 		/// <returns></returns>
-		[MethodException(ExceptionVerbType.ConvertedProcessException, ErrCode = MethodCode_FindOutputCandidate + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_FindOutputCandidate + ExpErrCode)]
 		[TransactionSupport(TransactionMode.NotSupported)]
 		public BusinessEntityResult<List<BEOutputCandidate>> FindOutputCandidate(BEAccCondition beCondition, BuOutputCondition buOutputCondition, KmkOutputCondition kmkOutputCondition)
 		{

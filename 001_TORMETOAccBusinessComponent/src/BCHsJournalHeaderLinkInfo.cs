@@ -214,7 +214,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 指定した本社支社の分散データ伝票リンク情報を削除します。
         /// </summary>
         /// <param name="hsId">本社支社ID（SubBook側）</param>
-        [MethodException(ExceptionVerbType.Copy, ErrCode = ErrCode + MethodCode_ModifyEntry_Internal + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Execute, ErrCode = ErrCode + MethodCode_ModifyEntry_Internal + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         AccBusinessResult IBCHsJournalHeaderLinkInfoInternal.ModifyEntry_Internal(int hsId)
         {
@@ -280,7 +280,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="hsId">本社支社Id</param>
         /// <param name="rePrepare">伝票を読み直し</param>
-        [MethodException(ExceptionVerbType.Copy, ErrCode = ErrCode + MethodCode_PrepareHsIntroduction_Internal + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Execute, ErrCode = ErrCode + MethodCode_PrepareHsIntroduction_Internal + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         BusinessEntityResult<List<BEHsJournalHeaderLinkInfo>> IBCHsJournalHeaderLinkInfoInternal.PrepareHsIntroduction_Internal(int hsId, bool rePrepare)
         {

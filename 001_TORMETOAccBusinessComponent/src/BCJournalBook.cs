@@ -66,7 +66,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="type">検索条件タイプ</param>
         /// <param name="beCondition">条件指示画面集合エンティティ</param>
         /// <returns>処理結果</returns>
-        [TORMETO.BaseFramework.MethodException(ExceptionVerbType.Rethrow, ErrCode = BCJournalBook.MethodCode_FindIdList + BCJournalBook.ExpErrCode)]
+        [TORMETO.BaseFramework.MethodException(ExceptionVerbType.Other, ErrCode = BCJournalBook.MethodCode_FindIdList + BCJournalBook.ExpErrCode)]
         [TORMETO.BaseFramework.TransactionSupport(TransactionMode.Supported)]
         public TORMETO.BaseFramework.BusinessEntityResult<List<BEJournalBookId>> FindIdList(TORMETO.Acc.BusinessEntity.JournalBookFindIdType type, BEAccCondition beCondition)
         {
@@ -220,7 +220,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beConditionList">条件エンティティのリスト
         ///                              抽出条件画面の値と抽出条件画面開始ボタン押下後の値でControlerから設定された条件エンティティが入ったリストが設定される</param>
         /// <returns>処理結果</returns>
-        [TORMETO.BaseFramework.MethodException(ExceptionVerbType.Rethrow, ErrCode = BCJournalBook.MethodCode_FindIdList + BCJournalBook.ExpErrCode)]
+        [TORMETO.BaseFramework.MethodException(ExceptionVerbType.Other, ErrCode = BCJournalBook.MethodCode_FindIdList + BCJournalBook.ExpErrCode)]
         [TORMETO.BaseFramework.TransactionSupport(TransactionMode.Supported)]
         public TORMETO.BaseFramework.BusinessEntityResult<List<BEJournalBookId>> FindIdList_FindCondition(BEAccFindCondition beCondition, List<BEAccFindCondition> beConditionList)
         {
@@ -339,7 +339,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="sortOrderType">ソート区分</param>
         /// <param name="isFDReg">（FDラベル連携の場合:true</param>
         /// <returns>処理結果</returns>
-        [TORMETO.BaseFramework.MethodException(ExceptionVerbType.UserAppend, ErrCode = BCJournalBook.MethodCode_ReadOutput + BCJournalBook.ExpErrCode)]
+        [TORMETO.BaseFramework.MethodException(ExceptionVerbType.Other, ErrCode = BCJournalBook.MethodCode_ReadOutput + BCJournalBook.ExpErrCode)]
         [TORMETO.BaseFramework.TransactionSupport(TransactionMode.Supported)]
         public BIJournalBookResult ReadOutput(List<BEJournalBookId> journalBookIdList, SortOrderTypeFlags sortOrderType, bool isFDReg)
         {
@@ -540,7 +540,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="buOutputCondition">部門条件画面エンティティ</param>
         /// <param name="kmkOutputCondition">科目条件画面エンティティ</param>
         /// <returns>処理結果</returns>
-        [TORMETO.BaseFramework.MethodException(ExceptionVerbType.Rethrow, ErrCode = BCJournalBook.MethodCode_FindOutputCandidate + BCJournalBook.ExpErrCode)]
+        [TORMETO.BaseFramework.MethodException(ExceptionVerbType.Other, ErrCode = BCJournalBook.MethodCode_FindOutputCandidate + BCJournalBook.ExpErrCode)]
         [TORMETO.BaseFramework.TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<BEOutputCandidate>> FindOutputCandidateStampAccounts(BEAccCondition beCondition, BuOutputCondition buOutputCondition, KmkOutputCondition kmkOutputCondition)
         {
@@ -609,7 +609,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="buOutputCondition">部門条件画面エンティティ</param>
         /// <param name="kmkOutputCondition">科目条件画面エンティティ</param>
         /// <returns>処理結果</returns>
-        [TORMETO.BaseFramework.MethodException(ExceptionVerbType.Rethrow, ErrCode = BCJournalBook.MethodCode_FindOutputCandidate + BCJournalBook.ExpErrCode)]
+        [TORMETO.BaseFramework.MethodException(ExceptionVerbType.Other, ErrCode = BCJournalBook.MethodCode_FindOutputCandidate + BCJournalBook.ExpErrCode)]
         [TORMETO.BaseFramework.TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<BEOutputCandidate>> FindOutputCandidateTaxAccount(BEAccCondition beCondition, TaxClassOutputCondition taxClassOutputCondition, BuOutputCondition buOutputCondition, KmkOutputCondition kmkOutputCondition)
         {

@@ -37,7 +37,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="type">チェックリスト区分(通常・消込)</param>
         /// <param name="beCondition">抽出条件</param>
         /// <returns>検索結果</returns>
-        [MethodException(ExceptionVerbType.Select, ErrCode = MethodCode_FindList + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_FindList + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEJournalCheckListHeader>> FindList(CheckListType type, BEAccCondition beCondition)
         {
@@ -110,7 +110,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="id">見出ID</param>
         /// <returns>検索結果</returns>
-        [MethodException(ExceptionVerbType.Select, ErrCode = MethodCode_GetHistoryList + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_GetHistoryList + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEJournalCheckListHeader>> GetHistoryList(int id)
         {
@@ -127,7 +127,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="headerIdList">見出ID配列</param>
         /// <returns>検索結果</returns>
-        [MethodException(ExceptionVerbType.Select, ErrCode = MethodCode_FindReverseList + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_FindReverseList + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEJournalCheckListHeader>> FindReverseList(List<int> headerIdList)
         {
@@ -188,7 +188,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">抽出条件</param>
         /// <returns>検索結果</returns>
-        [MethodException(ExceptionVerbType.Select, ErrCode = MethodCode_FindPreviousList + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_FindPreviousList + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEJournalCheckListHeader>> FindPreviousList(BEAccCondition beCondition)
         {

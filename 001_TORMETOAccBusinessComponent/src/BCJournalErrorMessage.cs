@@ -446,7 +446,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <exception cref="TormetoBCException">
         /// 制約・前提条件エラー
         /// </exception>
-        [MethodException(ExceptionVerbType.MasterMainte, ErrCode = MethodCode_SyncCache + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = MethodCode_SyncCache + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         public BusinessIntResult SyncCache()
         {

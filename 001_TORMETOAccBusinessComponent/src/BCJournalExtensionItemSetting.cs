@@ -34,7 +34,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="journalExtensionItemSettingList"></param>
         /// <returns></returns>
-        [MethodException(ExceptionVerbType.UpdateCollection, ErrCode = ErrCode + "020" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + "020" + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(OperationLogType.W, "伝票拡張項目を修正")]
         public BusinessEntityResult<List<BEJournalExtensionItemSetting>> Modify(List<BEJournalExtensionItemSetting> journalExtensionItemSettingList)
@@ -90,7 +90,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="forUpdate"></param>
         /// <returns></returns>
-        [MethodException(ExceptionVerbType.RetrieveCollection, ErrCode = ErrCode + "060" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = ErrCode + "060" + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityWithLockResult<List<BEJournalExtensionItemSetting>> Get(bool forUpdate)
         {

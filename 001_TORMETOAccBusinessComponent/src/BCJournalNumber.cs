@@ -57,7 +57,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beJournalNumber">登録する月別自動付番カウンタ。</param>
         /// <returns>月別自動付番カウンタのビジネスエンティティ。</returns>
-        [MethodException(ExceptionVerbType.CreateExceptionDifinition, ErrCode = ErrCode + "010" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + "010" + ExpErrCode)]
         [TORMETO.BaseFramework.TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<BEJournalNumber> IBCJournalNumberInternal.Create_Internal(BEJournalNumber beJournalNumber)
         {
@@ -115,7 +115,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beJournalNumber">登録する月別自動付番カウンタ。</param>
         /// <returns>月別自動付番カウンタのビジネスエンティティ。</returns>
-        [MethodException(ExceptionVerbType.ModifyExceptionDifinition, ErrCode = ErrCode + "020" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + "020" + ExpErrCode)]
         [TORMETO.BaseFramework.TransactionSupport(TransactionMode.RequiresNew)]
         BusinessEntityResult<BEJournalNumber> IBCJournalNumberInternal.Modify_Internal(BEJournalNumber beJournalNumber, bool beforeLocked)
         {
@@ -187,7 +187,7 @@ namespace TORMETO.Acc.BusinessComponent
         ///          実行結果を表すステータスコード、
         ///          エラーの場合はエラーコードとエラーメッセージ、
         ///          対象データが排他中の場合はログインユーザ情報が格納されています。</returns>
-        [MethodException(ExceptionVerbType.DeleteExceptionDifinition, ErrCode = ErrCode + "030" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Erase, ErrCode = ErrCode + "030" + ExpErrCode)]
         [TORMETO.BaseFramework.TransactionSupport(TransactionMode.Required)]
         AccBusinessResult IBCJournalNumberInternal.Erase_Internal(BEJournalNumber beJournalNumber)
         {
@@ -236,7 +236,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beJournalNumber">登録する月別自動付番カウンタ。</param>
         /// <returns>月別自動付番カウンタのビジネスエンティティ。</returns>
-        [MethodException(ExceptionVerbType.ModifyExceptionDifinition, ErrCode = ErrCode + "020" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + "020" + ExpErrCode)]
         [TORMETO.BaseFramework.TransactionSupport(TransactionMode.RequiresNew)]
         public BusinessEntityResult<BEJournalNumber> Modify(BEJournalNumber beJournalNumber)
         {
@@ -249,7 +249,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">月別自動付番カウンタの検索条件。</param>
         /// <returns>月別自動付番カウンタのビジネスエンティティ。</returns>
-        [MethodException(ExceptionVerbType.FindExceptionDifinition, ErrCode = ErrCode + "050" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = ErrCode + "050" + ExpErrCode)]
         [TORMETO.BaseFramework.TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEJournalNumber>> Find(BEJournalNumberCondition beCondition)
         {
@@ -278,7 +278,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="id">月別自動付番カウンタを一意に識別するID。</param>
         /// <param name="forUpdate">更新用データとして取得する場合は、<b>true</b>を指定します。</param>
         /// <returns>月別自動付番カウンタのビジネスエンティティ。</returns>
-        [MethodException(ExceptionVerbType.GetExceptionDifinition, ErrCode = ErrCode + "060" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Get, ErrCode = ErrCode + "060" + ExpErrCode)]
         [TORMETO.BaseFramework.TransactionSupport(TransactionMode.RequiresNew)]
         public BusinessEntityWithLockResult<BEJournalNumber> Get(int id, bool forUpdate)
         {
@@ -315,7 +315,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="journalNumberMode">更新対象カウンタを指定するモード。</param>
         /// <returns>更新される会計伝票番号。</returns>
         [TORMETO.BaseFramework.TransactionSupport(TransactionMode.RequiresNew)]
-        [MethodException(ExceptionVerbType.ModifyExceptionDifinition, ErrCode = MethodCode_ModifyNumber + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_ModifyNumber + ExpErrCode)]
         public BusinessIntResult ModifyNumber(BEJournalNumberModifyCondition condition, JournalNumberMode journalNumberMode)
         {
             BusinessIntResult result = new BusinessIntResult();

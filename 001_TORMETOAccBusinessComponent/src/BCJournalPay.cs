@@ -180,7 +180,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <remarks>
         /// <para>勘定科目・補助科目がDelete行となった場合、対象給与仕訳情報が存在すれば、そのIDを変更する</para>
         /// </remarks>
-        [MethodException(ExceptionVerbType.Update, ErrCode = ErrCode + "510" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + "510" + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         AccBusinessEntityResult<List<BEJournalPay>> IBCJournalPayInternal.ModifyEntry_Internal(EntryItemType entryItemType, int id)
         {
@@ -275,7 +275,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 課税仕入の8％軽減税率課対応(5 ⇒ 8)
         /// </summary>
-        [MethodException(ExceptionVerbType.Update, ErrCode = ErrCode + "659" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + "659" + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         AccBusinessResult IBCJournalPayInternal.Update5PercentTaxClass_Internal()
         {
@@ -315,7 +315,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 課税仕入の8％軽減税率課対応(5,6,7 ⇒ 8)
         /// </summary>
-        [MethodException(ExceptionVerbType.Update, ErrCode = ErrCode + "676" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + "676" + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         AccBusinessResult IBCJournalPayInternal.Update8PercentTaxClass_Internal()
         {

@@ -25,7 +25,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <para>ErrorMessage : 制約違反エラーメッセージ、またはエラーメッセージ</para></returns>
         [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(OperationLogType.Delete, "勘定科目[@Code @Name]を削除")]
-        [MethodException(ExceptionVerbType.ReadWriteMethod, ErrCode = "BCKMK030900")]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = "BCKMK030900")]
         public BusinessResult Erase(BEKmk beKmk)
         {
             var reslt = new BusinessResult();

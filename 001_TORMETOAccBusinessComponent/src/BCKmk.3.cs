@@ -9,7 +9,7 @@ namespace TORMETO.Acc.BusinessComponent
 {
     public partial class BCKmk : System.ContextBoundObject, IBCKmkInternal, IBCKmk
     {
-        [MethodException(ExceptionVerbType.Business, ErrCode = ErrCode + "050900")]
+        [MethodException(ExceptionVerbType.Other, ErrCode = ErrCode + "050900")]
         [TransactionSupport(
                TransactionMode.RequiresNew
              )]
@@ -116,7 +116,7 @@ namespace TORMETO.Acc.BusinessComponent
             return result;
         }
 
-        [MethodException(ExceptionVerbType.Business, ErrCode = ErrCode + "070900")]
+        [MethodException(ExceptionVerbType.Other, ErrCode = ErrCode + "070900")]
         [TransactionSupport(
              TransactionMode.RequiresNew
            )]
@@ -162,7 +162,7 @@ namespace TORMETO.Acc.BusinessComponent
             return result;
         }
 
-        [MethodException(ExceptionVerbType.System, ErrCode = ErrCode + "040900")]
+        [MethodException(ExceptionVerbType.Other, ErrCode = ErrCode + "040900")]
         [OperationLogEntry(OperationLogType.Master, "勘定科目[@OldCode @OldName]を[@Code]にコード変更")]
         [TransactionSupport(
              TransactionMode.Required
@@ -281,7 +281,7 @@ namespace TORMETO.Acc.BusinessComponent
             return result;
         }
 
-        [MethodException(ExceptionVerbType.System, ErrCode = ErrCode + "041900")]
+        [MethodException(ExceptionVerbType.Other, ErrCode = ErrCode + "041900")]
         [OperationLogEntry(OperationLogType.Master, "勘定科目[@OldCode @OldName]を[@Code]に拡張コード変更")]
         [TransactionSupport(
              TransactionMode.Required
@@ -342,7 +342,7 @@ namespace TORMETO.Acc.BusinessComponent
             return result;
         }
 
-        [MethodException(ExceptionVerbType.Update, ErrCode = ErrCode + "901900")]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + "901900")]
         [TransactionSupport(TransactionMode.RequiresNew)]
         AccBusinessEntityResult<List<BEKmk>> IBCKmkInternal.UpdateUseMode_Internal(bool useMode)
         {
@@ -399,7 +399,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beKmkList"></param>
         /// <returns></returns>
-        [MethodException(ExceptionVerbType.Update, ErrCode = ErrCode + "511900")]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + "511900")]
         [TransactionSupport(
              TransactionMode.Required
            )]

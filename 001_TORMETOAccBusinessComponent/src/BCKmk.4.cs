@@ -30,7 +30,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="codeLength">コードの桁数を指定します。</param>
         /// <param name="fillZero">ゼロフィルするかどうかを指定します。</param>
         /// <param name="underDigits">内部補修桁数を指定します。</param>
-        [MethodException(VerbType = ExceptionVerbType.Update, ErrCode = ErrCode + "611900")]
+        [MethodException(VerbType = ExceptionVerbType.Modify, ErrCode = ErrCode + "611900")]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessResult InitializeCode(int codeLength, bool fillZero, int underDigits)
         {
@@ -120,7 +120,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 科目コード一括再設定に伴う科目コードの長さ調整。
         /// </summary>
         /// <param name="codeLength">科目コードの長さ。</param>
-        [MethodException(VerbType = ExceptionVerbType.Update, ErrCode = ErrCode + "612900")]
+        [MethodException(VerbType = ExceptionVerbType.Modify, ErrCode = ErrCode + "612900")]
         [TransactionSupport(TransactionMode.Required)]
         BusinessResult IBCKmkInternal.AdjustCodeLength_Internal(int codeLength)
         {
@@ -248,7 +248,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// キャッシュフロ項目更新メソッド
         /// </summary>
-        [MethodException(VerbType = ExceptionVerbType.Update, ErrCode = ErrCode + "918900")]
+        [MethodException(VerbType = ExceptionVerbType.Modify, ErrCode = ErrCode + "918900")]
         [TransactionSupport(TransactionMode.Required)]
         AccBusinessResult IBCKmkInternal.UpdateCF_Internal()
         {
@@ -293,7 +293,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 資金繰項目更新メソッド
         /// </summary>
-        [MethodException(VerbType = ExceptionVerbType.Update, ErrCode = ErrCode + "919900")]
+        [MethodException(VerbType = ExceptionVerbType.Modify, ErrCode = ErrCode + "919900")]
         [TransactionSupport(TransactionMode.Required)]
         AccBusinessResult IBCKmkInternal.UpdateFinancing_Internal()
         {
@@ -346,7 +346,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 外部定数・外部変数連携区分に連携有の科目属性を持つものは、新規には作成できない。
         /// </remarks>
         /// <returns>一括作成結果ビジネスエンティティ。</returns>
-        [MethodException(VerbType = ExceptionVerbType.Insert, ErrCode = ErrCode + "601900")]
+        [MethodException(VerbType = ExceptionVerbType.Create, ErrCode = ErrCode + "601900")]
         [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEKmk>> IBCKmkInternal.BatchCreate_Internal(BEComp beComp, List<BEKmk> beKmkList)
         {
@@ -556,7 +556,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 法人以外の科目の本支社IDを学校法人の科目の本支社IDで更新します。
         /// </summary>
         /// <param name="beKmkList">科目ビジネスエンティティリストを指定します。</param>
-        [MethodException(VerbType = ExceptionVerbType.Update, ErrCode = ErrCode + "920900")]
+        [MethodException(VerbType = ExceptionVerbType.Modify, ErrCode = ErrCode + "920900")]
         [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEKmk>> IBCKmkInternal.UpdateOrgID_Internal(List<BEKmk> beKmkList)
         {

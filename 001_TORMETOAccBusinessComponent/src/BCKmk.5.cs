@@ -29,7 +29,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="taxClassDict">税区分情報Dictionary(自領域データ)</param>
         /// <param name="beHsList">本社支社情報List(自領域データ)。 取得出来ない場合null。BC内で例外として処理する</param>
         /// <returns>BusinessEntityResult<BEKmk> 更新後の勘定科目情報List</returns>
-        [MethodException(ExceptionVerbType.Batch, ErrCode = MethodCode_UpdateAnnual + "900")]
+        [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_UpdateAnnual + "900")]
         [TransactionSupport(TransactionMode.Supported)]
         BusinessEntityResult<List<BEKmk>> IBCKmkInternal.UpdateAnnual_Internal(List<BEKmk> beKmkList, bool reUpdate, BEComp beComp, List<BECashFlowItem> beCashFlowItemList, List<BEFinancingItem> beFinancingItemList, UpdateTaxClass updateTaxClass, Dictionary<int, BETaxClass> taxClassDict, List<BEHs> beHsList)
         {
@@ -555,7 +555,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="hsID">本社支社ID</param>
         /// <returns>AccBusinessResult</returns>
-        [MethodException(ExceptionVerbType.Batch, ErrCode = MethodCode_ClearHsID + "900")]
+        [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_ClearHsID + "900")]
         [TransactionSupport(TransactionMode.Supported)]
         AccBusinessResult IBCKmkInternal.ClearHsID_Internal(int hsID)
         {

@@ -72,7 +72,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <exception cref="TormetoBCException">
         ///     <para>検索条件で指定した内容が誤っている場合、スローされます。</para>
         /// </exception>
-        [MethodException(ExceptionVerbType.Search, ErrCode = "BCKAT050" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = "BCKAT050" + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEKmkAttribute>> Find(BEKmkAttributeCondition beCondition)
         {
@@ -125,7 +125,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <exception cref="TormetoBCException">
         ///     <para>検索条件で指定した内容が誤っている場合、スローされます。</para>
         /// </exception>
-        [MethodException(ExceptionVerbType.ReadOnlyDataOperation, ErrCode = "BCKAT060" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = "BCKAT060" + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEKmkAttribute> Get(int linkNumber, int pattern)
         {
@@ -174,7 +174,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 設定されているすべての勘定科目属性のパターンを返します。
         /// </summary>
         /// <returns>勘定科目属性パターンのリスト。（昇順）</returns>
-        [MethodException(ExceptionVerbType.ReadOnlyDataOperation, ErrCode = "BCKAT306" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = "BCKAT306" + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<int>> GetPatternList()
         {
@@ -193,7 +193,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <exception cref="TormetoBCException">
         /// キャッシュテーブルが更新できない場合、スローされます。
         /// </exception>
-        [MethodException(ExceptionVerbType.General, ErrCode = "BCKAT120" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = "BCKAT120" + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessIntResult SyncCache()
         {
@@ -214,7 +214,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>正常完了した場合はnull<br />
         /// 更新先領域がロックされている場合は<see cref="AccBusinessResult.ExclusiveLockUser"/>に<br />
         /// 最後にロックを行ったUserIDが設定されたAccBusinessResultが返ります。</returns>
-        [MethodException(ExceptionVerbType.DataOperation, ErrCode = "BCKAT659" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = "BCKAT659" + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         AccBusinessResult IBCKmkAttributeInternal.Update5PercentTaxClass_Internal()
         {
@@ -269,7 +269,7 @@ namespace TORMETO.Acc.BusinessComponent
         }
         #endregion
 
-        [MethodException(ExceptionVerbType.DataOperation, ErrCode = "BCKAT676" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = "BCKAT676" + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         AccBusinessResult IBCKmkAttributeInternal.Update8PercentTaxClass_Internal() =>
             new Update8PercentTaxClassInternalMethodContext(MethodCode_Update8PercentTaxClass).Execute();

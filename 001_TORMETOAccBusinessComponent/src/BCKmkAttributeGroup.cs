@@ -50,7 +50,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="beCondition">検索条件</param>
 		/// <returns>取得結果</returns>
 		[TORMETO.BaseFramework.TransactionSupport(BaseFramework.TransactionMode.Supported)]
-		[MethodException(ExceptionVerbType.FrameworkAndSystemAndBusiness, ErrCode = MethodCode_Find + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Other, ErrCode = MethodCode_Find + ExpErrCode)]
 		public BusinessEntityResult<List<BEKmkAttributeGroup>> Find(BEKmkAttributeGroupCondition beCondition)
 		{
 			BusinessEntityResult<List<BEKmkAttributeGroup>> result = new BusinessEntityResult<List<BEKmkAttributeGroup>>();
@@ -86,7 +86,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		/// <returns>処理結果</returns>
 		[TORMETO.BaseFramework.TransactionSupport(BaseFramework.TransactionMode.NotSupported)]
-		[MethodException(ExceptionVerbType.All, ErrCode = MethodCode_SyncCache + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Other, ErrCode = MethodCode_SyncCache + ExpErrCode)]
 		public BusinessIntResult SyncCache()
 		{
 			return new BusinessIntResult()

@@ -49,7 +49,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// Runs in its own new transaction, so the update commits or rolls back independently of
         /// any caller's transaction.
         /// </summary>
-        [MethodExceptionAttribute(ExceptionVerbType.Update, ErrCode = BCLabel.MethodCode_Modify + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Modify, ErrCode = BCLabel.MethodCode_Modify + ExpErrCode)]
         [TransactionSupportAttribute(TransactionMode.RequiresNew)]
         public BusinessEntityResult<BELabel> Modify(BELabel beLabel)
         {
@@ -99,7 +99,7 @@ namespace TORMETO.Acc.BusinessComponent
             return result;
         }
 
-        [MethodExceptionAttribute(ExceptionVerbType.Read, ErrCode = BCLabel.MethodCode_Find + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Find, ErrCode = BCLabel.MethodCode_Find + ExpErrCode)]
         [TransactionSupportAttribute(TransactionMode.Required)]
         public BusinessEntityResult<List<BELabel>> Find(BELabelCondition beCondition)
         {

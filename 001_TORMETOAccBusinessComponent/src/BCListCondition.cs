@@ -289,7 +289,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="type">一覧表出力パターンの種類</param>
         /// <param name="overWrite">同じ名称の一覧表出力パターンを上書きする場合は true</param>
         /// <returns>コピー先の一覧表出力パターンエンティティのリスト</returns>
-        [MethodException(ExceptionVerbType.Copy, ErrCode = MethodCode_Copy + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_Copy + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEListCondition>> Copy(int areaUserId, ListConditionType type, bool overWrite)
         {

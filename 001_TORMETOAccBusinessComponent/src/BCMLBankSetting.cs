@@ -227,7 +227,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <remarks>
         /// コンポーネント外でのみ直接呼び出しを許可します。
         /// </remarks>
-        [MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_UpdateAnnual + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_UpdateAnnual + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEMLBankSetting>> IBCMLBankSettingInternal.UpdateAnnual_Internal(List<BEMLBankSetting> beMLBankSettingList, List<BEKmk> kmkList, List<BEHojo> hojoList)
         {

@@ -179,7 +179,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="kmkList">該当勘定科目リスト</param>
 		/// <param name="hojoList">該当補助科目リスト</param>
 		/// <returns>業務に関するエラー情報が格納された、MoneyLookカード口座設定の Result クラス。</returns>
-		[MethodExceptionAttribute(ExceptionVerbType.Update, ErrCode = MethodCode_UpdateAnnual + ExpErrCode)]
+		[MethodExceptionAttribute(ExceptionVerbType.Modify, ErrCode = MethodCode_UpdateAnnual + ExpErrCode)]
 		[TransactionSupportAttribute(TransactionMode.Required)]
 		BusinessEntityResult<List<BEMLCardSetting>> IBCMLCardSettingInternal.UpdateAnnual_Internal(List<BEMLCardSetting> beMLCardSettingList, List<BEKmk> kmkList, List<BEHojo> hojoList)
 		{

@@ -37,7 +37,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// ・実行コンテキストにビジネスリザルトが設定されていない場合<br/>
         /// ・メッセージマネージャに例外メッセージIDが登録されていない場合<br/>
         /// </remarks>
-        [MethodException(ExceptionVerbType.RetrieveMasterInfo, ErrCode = (ErrCode + MethodCode_Find + ExpErrCode))]
+        [MethodException(ExceptionVerbType.Find, ErrCode = (ErrCode + MethodCode_Find + ExpErrCode))]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEMLBankSource>> FindBank(IExternalApiAccessor accessor)
         {
@@ -69,7 +69,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// ・実行コンテキストにビジネスリザルトが設定されていない場合<br/>
         /// ・メッセージマネージャに例外メッセージIDが登録されていない場合<br/>
         /// </remarks>
-        [MethodException(ExceptionVerbType.RetrieveMasterInfo, ErrCode = (ErrCode + MethodCode_Find + ExpErrCode))]
+        [MethodException(ExceptionVerbType.Find, ErrCode = (ErrCode + MethodCode_Find + ExpErrCode))]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEMLCardSource>> FindCard(IExternalApiAccessor accessor)
         {

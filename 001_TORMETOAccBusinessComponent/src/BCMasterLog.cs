@@ -54,7 +54,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// [(BC)マスター履歴(内部用)-データベース更新(新規・インポート用)](#BCMLG010)
         /// </remarks>
         [
-        MethodException(ExceptionVerbType.Insert, ErrCode = MethodCode_Create + ExpErrCode),
+        MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_Create + ExpErrCode),
         TransactionSupport(TransactionMode.Required)
         ]
         BusinessEntityResult<List<BEMasterLog>> IBCMasterLogInternal.Create_Internal(List<BEMasterLog> beMasterLogList, bool isAutoSetting)
@@ -147,7 +147,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// [(BC)マスター履歴-データベース検索](#BCMLG050)
         /// </remarks>
         [
-        MethodException(ExceptionVerbType.Select, ErrCode = MethodCode_Find + ExpErrCode),
+        MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_Find + ExpErrCode),
         TransactionSupport(TransactionMode.Required)
         ]
         public BusinessEntityResult<List<BEMasterLog>> Find(BEMasterLogCondition beCondition)
@@ -192,7 +192,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// [(BC)マスター履歴-データベース更新](#BCMLG601)
         /// </remarks>
         [
-        MethodException(ExceptionVerbType.Insert, ErrCode = MethodCode_BatchCreate + ExpErrCode),
+        MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_BatchCreate + ExpErrCode),
         TransactionSupport(TransactionMode.Required)
         ]
         public BusinessEntityResult<List<BEMasterLog>> BatchCreate(string dataAreaName)
@@ -369,7 +369,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// [(BC)マスター履歴-データベース更新](#BCMLG601)
         /// </remarks>
         [
-        MethodException(ExceptionVerbType.Insert, ErrCode = MethodCode_BatchCreate + ExpErrCode),
+        MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_BatchCreate + ExpErrCode),
         TransactionSupport(TransactionMode.Required)
         ]
         BusinessEntityResult<List<BEMasterLog>> IBCMasterLogInternal.BatchCreate_Internal(string dataAreaName, List<BEKmk> beKmkList, List<BEHojo> beHojoList, List<BEBu> beBuList)
@@ -552,7 +552,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="areaUserId">領域ユーザーID</param>
         [
-        MethodException(ExceptionVerbType.Select, ErrCode = MethodCode_ContainsAreaUser + ExpErrCode),
+        MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_ContainsAreaUser + ExpErrCode),
         TransactionSupport(TransactionMode.Required)
         ]
         BusinessBoolResult IBCMasterLogInternal.ContainsAreaUser_Internal(int areaUserId)

@@ -43,7 +43,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// ・目標指数の不正な出力区分の場合<br/>
         /// ・目標指数の文字数の場合<br/>
         /// </remarks>
-        [MethodException(ExceptionVerbType.UpdateData, ErrCode = (ErrCode + MethodCode_Modify + ExpErrCode))]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = (ErrCode + MethodCode_Modify + ExpErrCode))]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEMcaBusinessAnalysisLayout>> Modify(List<BEMcaBusinessAnalysisLayout> beLayoutList)
         {
@@ -125,7 +125,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="forUpdate">更新アクセスによる排他処理の利用可否</param>
         /// <returns>取得結果BusinessEntityWithLockResult</returns>
-        [MethodException(ExceptionVerbType.Select, ErrCode = (ErrCode + MethodCode_Get + ExpErrCode))]
+        [MethodException(ExceptionVerbType.Find, ErrCode = (ErrCode + MethodCode_Get + ExpErrCode))]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityWithLockResult<List<BEMcaBusinessAnalysisLayout>> Get(bool forUpdate)
         {

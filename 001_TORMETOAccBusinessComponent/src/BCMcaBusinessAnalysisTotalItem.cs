@@ -29,7 +29,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 経営分析表軸名取得処理・処理
         /// </summary>
         /// <returns>取得結果BusinessEntityResult</returns>
-        [MethodException(ExceptionVerbType.Select, ErrCode = (ErrCode + MethodCode_GetAxis + ExpErrCode))]
+        [MethodException(ExceptionVerbType.Find, ErrCode = (ErrCode + MethodCode_GetAxis + ExpErrCode))]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEMcaBusinessAnalysisTotalAxis>> GetAxis()
         {

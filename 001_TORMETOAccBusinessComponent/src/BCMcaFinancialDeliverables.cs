@@ -18,7 +18,7 @@ namespace TORMETO.Acc.BusinessComponent
         internal const string MethodCode_CalculateOutput = Code + "080";
         internal const string MethodCode_GetAxis = Code + "912";
 
-        [MethodException(ExceptionVerbType.OutputLog, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<BEMcaFinancialDeliverableSheets> CalculateOutput(BEAccCondition beCondition, OutputSheetTypeFlags outputSheetTypeFlags)
         {
@@ -38,7 +38,7 @@ namespace TORMETO.Acc.BusinessComponent
             return result;
         }
 
-        [MethodException(ExceptionVerbType.NotOutputLog, ErrCode = MethodCode_GetAxis + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_GetAxis + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         BIMcaFinancialDeliverablesAxis IBCMcaFinancialDeliverablesInternal.GetAxis_Internal(BEMcaFinancialDeliverablesAxisCondition beCondition)
         {

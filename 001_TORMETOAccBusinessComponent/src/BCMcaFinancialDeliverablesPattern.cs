@@ -89,7 +89,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 1.連番 昇順
         /// </para>
         /// </remarks>
-        [MethodExceptionAttribute(ExceptionVerbType.N_N_N_Y_Y, ErrCode = MethodCode_Find + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = MethodCode_Find + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEMcaFinancialDeliverablesHeader>> Find(BEMcaFinancialDeliverablesHeaderCondition beCondition)
         {
@@ -123,7 +123,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="headerId">決算届ヘッダーの一意キー。</param>
         /// <param name="forUpdate">ロックを行うか。</param>
         /// <returns>処理結果。</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.N_N_Y_N_N, ErrCode = MethodCode_Get + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = MethodCode_Get + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityWithLockResult<BEMcaFinancialDeliverablesPattern> Get(int headerId, bool forUpdate)
         {
@@ -174,7 +174,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="bePattern">決算届パターン。</param>
         /// <returns>処理結果。</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.N_N_N_N_Y, ErrCode = MethodCode_ModifyNotes + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = MethodCode_ModifyNotes + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<BEMcaFinancialDeliverablesPattern> ModifyNotes(BEMcaFinancialDeliverablesPattern bePattern)
         {
@@ -476,7 +476,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="newVersion">新しい版数。</param>
         /// <returns>処理結果。</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.N_N_N_N_Y, ErrCode = MethodCode_UpdateLayoutVersion_Internal + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = MethodCode_UpdateLayoutVersion_Internal + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         BusinessResult IBCMcaFinancialDeliverablesPatternInternal.UpdateLayoutVersion_Internal(string newVersion)
         {
@@ -543,7 +543,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// コネクト専用_初期化（非公開）。
         /// </summary>
         /// <returns>処理結果。</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.N_N_N_N_Y, ErrCode = MethodCode_Initialize + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = MethodCode_Initialize + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         BusinessResult IBCMcaFinancialDeliverablesPatternInternal.Initialize_Internal()
         {
@@ -594,7 +594,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">検索条件。指定がなければ全件抽出。</param>
         /// <returns>処理結果。</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.N_N_N_Y_Y, ErrCode = MethodCode_FindLayout + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = MethodCode_FindLayout + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEMcaFinancialDeliverablesLayout>> Acc.BusinessComponent.IBCMcaFinancialDeliverablesPatternInternal.FindLayout_Internal(BEMcaFinancialDeliverablesLayoutCondition beCondition)
         {
@@ -622,7 +622,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">検索条件。指定がなければ全件抽出。</param>
         /// <returns>処理結果。</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.N_N_N_Y_Y, ErrCode = MethodCode_FindNotes + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = MethodCode_FindNotes + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEMcaFinancialDeliverablesNotes>> IBCMcaFinancialDeliverablesPatternInternal.FindNotes_Internal(BEMcaFinancialDeliverablesNotesCondition beCondition)
         {
@@ -656,7 +656,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beLayoutList">決算届パターンレイアウト。</param>
         /// <param name="beNotesList">決算届パターン注記。</param>
         /// <returns>処理結果。</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.N_N_N_N_Y, ErrCode = MethodCode_UpdateAnnual + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = MethodCode_UpdateAnnual + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         BusinessResult IBCMcaFinancialDeliverablesPatternInternal.UpdateAnnual_Internal(
             List<BEMcaFinancialDeliverablesHeader> beHeaderList,

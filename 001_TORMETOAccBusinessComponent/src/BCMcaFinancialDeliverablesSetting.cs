@@ -34,7 +34,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="biSetting"></param>
         /// <returns></returns>
-        [MethodException(ExceptionVerbType.UpdateCollection, ErrCode = ErrCode + "020" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + "020" + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BIMcaFinancialDeliverablesSetting> Modify(BIMcaFinancialDeliverablesSetting biSetting)
         {
@@ -192,7 +192,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="settingFlags"></param>
         /// <param name="forUpdate"></param>
         /// <returns></returns>
-        [MethodException(ExceptionVerbType.RetrieveCollection, ErrCode = ErrCode + "060" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = ErrCode + "060" + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityWithLockResult<BIMcaFinancialDeliverablesSetting> Get(McaFinancialDeliverablesSettingFlags settingFlags, bool forUpdate)
         {
@@ -250,7 +250,7 @@ namespace TORMETO.Acc.BusinessComponent
         //ログ用メソッドコード
         private const string MethodCode_UpdateAnnual = "BCMFS951";
 
-        [MethodException(ExceptionVerbType.UpdateCollection, ErrCode = ErrCode + "951" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + "951" + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEMcaFinancialDeliverablesSetting>> IBCMcaFinancialDeliverablesSettingInternal.UpdateAnnual_Internal(List<BEMcaFinancialDeliverablesSetting> beMcaFinancialDeliverablesSettingList)
         {

@@ -24,7 +24,7 @@ namespace TORMETO.Acc.BusinessComponent
 
         #region BC内のコンテキストチェック管理
 
-        [MethodException(ExceptionVerbType.NonFatalError, ErrCode = ErrCode + "020" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = ErrCode + "020" + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         BusinessEntityResult<List<BEMonthRange>> IBCMonthRangeInternal.Modify_Internal(List<BEMonthRange> beMonthRanges, IntDate startDate, IntDate endDate)
         {
@@ -511,7 +511,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 月度範囲を検索する
         /// </summary>
-        [MethodException(ExceptionVerbType.FatalError, ErrCode = ErrCode + "050" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = ErrCode + "050" + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<BEMonthRange>> Find(BEMonthRangeCondition beCondition)
         {
@@ -543,7 +543,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// キャッシュを更新する
         /// </summary>
-        [MethodException(ExceptionVerbType.Warning, ErrCode = ErrCode + "120" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = ErrCode + "120" + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessIntResult SyncCache()
         {

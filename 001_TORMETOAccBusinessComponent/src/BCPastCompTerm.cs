@@ -46,7 +46,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 過年度会計期間実体クラスのインスタンス
         /// </returns>
         [TransactionSupport(TransactionMode.Required)]
-        [MethodException(ExceptionVerbType.Update, ErrCode = ErrCode + "020900")]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + "020900")]
         public BusinessEntityResult<BEPastCompTerm> Modify(BEPastCompTerm bePastCompTerm)
         {
             BusinessEntityResult<BEPastCompTerm> beResult =
@@ -267,7 +267,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 過年度会計期間実体クラスのインスタンスのリスト
         /// </returns>
         [TransactionSupport(TransactionMode.Required)]
-        [MethodException(ExceptionVerbType.AddNew, ErrCode = ErrCode + "703900")]
+        [MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + "703900")]
         public BusinessEntityResult<List<BEPastCompTerm>> Initialize()
         {
             BusinessEntityResult<List<BEPastCompTerm>> result =
@@ -350,7 +350,7 @@ namespace TORMETO.Acc.BusinessComponent
         #region UpdateAnnual_Internal
 
         [TransactionSupport(TransactionMode.Required)]
-        [MethodException(ExceptionVerbType.Update, ErrCode = ErrCode + "951900")]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + "951900")]
         BusinessEntityResult<List<BEPastCompTerm>> IBCPastCompTermInternal.UpdateAnnual_Internal(List<BEPastCompTerm> bePastCompTermList, BEXComp beComp)
         {
             BusinessEntityResult<List<BEPastCompTerm>> result = new BusinessEntityResult<List<BEPastCompTerm>>();

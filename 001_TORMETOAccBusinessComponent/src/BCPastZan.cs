@@ -433,7 +433,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="bePastZan">過年度実績データ情報。</param>
         /// <returns>過年度実績データ情報を格納したビジネスエンティティ。</returns>
-        [MethodException(ExceptionVerbType.Update, ErrCode = ErrCode + MethodCode_Modify + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_Modify + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BIPastZanResult Modify(BEPastZan bePastZan)
         {
@@ -455,7 +455,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beBu">部門情報。</param>
         /// <param name="beCommonBu">共通部門情報。</param>
         /// <returns>過年度実績データ情報を格納したビジネスエンティティ。</returns>
-        [MethodException(ExceptionVerbType.Update, ErrCode = ErrCode + MethodCode_Modify + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_Modify + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         private BIPastZanResult ModifyCore(BEPastZan bePastZan, bool allCheck, bool autoTaxZanInsert, BEComp beComp, BEPastCompTerm bePastCompTerm, BEKmk beKmk, BEHojo beHojo, BEBu beBu, BEBu beCommonBu)
         {
@@ -1441,7 +1441,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beComp">会社情報</param> 
         /// <param name="bePastZanList">過年度実績データ情報リスト。</param>
         /// <returns>処理実行結果情報を格納したビジネスエンティティ。</returns>
-        [MethodException(ExceptionVerbType.BatchCreate, ErrCode = ErrCode + MethodCode_BatchCreate + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + MethodCode_BatchCreate + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessResult BatchCreate(BEComp beComp, List<BEPastZan> bePastZanList)
         {
@@ -1585,7 +1585,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="compTerm">会計期間。</param>
         /// <param name="manageClassList">管理区分情報リスト。</param>
         /// <returns>業務処理結果を表現したビジネスエンティティ。</returns>
-        [MethodException(ExceptionVerbType.BatchErase, ErrCode = ErrCode + MethodCode_BatchErase + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Erase, ErrCode = ErrCode + MethodCode_BatchErase + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         AccBusinessResult IBCPastZanInternal.BatchErase_Internal(int buId, int kmkId, int hojoId, BEPastCompTerm compTerm, List<ManageClass> manageClassList)
         {
@@ -1608,7 +1608,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="manageClass">管理区分。</param>
         /// <param name="dataAreaName">データ領域名。</param>
         /// <param name="isInTax">税込の場合はTrue。税抜の場合はFalse。</param>
-        [MethodException(ExceptionVerbType.Update, ErrCode = ErrCode + MethodCode_CalculateFromDataArea + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_CalculateFromDataArea + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(OperationLogType.Calculate, "[データ領域 @AreaNameから再集計]を実行")]
         public BusinessResult CalculateFromDataArea(YearBefore yearBefore
@@ -1699,7 +1699,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="pastAreaXComp">前年度会社情報。</param>
         /// <param name="bePastCompTerm">過年度会計期間情報。</param>
         /// <returns>処理実行結果情報。</returns>
-        [MethodException(ExceptionVerbType.Update, ErrCode = ErrCode + MethodCode_CalculateFromDataArea + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_CalculateFromDataArea + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         private BusinessResult CalculateFromDataAreaCore(bool allCheck, CalculateFromDataAreaInfo calculateInfo, BEXComp beXComp, List<BEKmk> beKmkList, List<BEHojo> beHojoList, List<BEBu> beBuList, BEXComp pastAreaXComp, BEPastCompTerm bePastCompTerm)
         {
@@ -1859,7 +1859,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beHojoList">補助科目一覧。</param>
         /// <param name="beBuList">部門一覧。</param>
         /// <param name="pastAreaBEXComp">前年度会社情報ビジネスエンティティ。</param>
-        [MethodException(ExceptionVerbType.Update, ErrCode = ErrCode + MethodCode_UpdateAnnual + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_UpdateAnnual + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         BusinessResult IBCPastZanInternal.UpdateAnnual_Internal(List<BEPastZan> bePastZanList, bool isInTax, bool reUpdate, List<BEKmk> beKmkList, List<BEHojo> beHojoList, List<BEBu> beBuList, BEXComp pastAreaBEXComp)
         {
@@ -2162,7 +2162,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCondition">過年度実績データ一覧情報の取得条件（VO）。</param>
         /// <param name="kmkId">補助金額から反映を行う対象の勘定科目ID。</param>
         /// <returns>処理実行結果情報を格納したビジネスエンティティ。</returns>
-        [MethodException(ExceptionVerbType.Update, ErrCode = ErrCode + MethodCode_ReflectKmkMoneyFromHojo + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_ReflectKmkMoneyFromHojo + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BIPastZanReportResult ReflectKmkMoneyFromHojo(BEPastZanReportCondition beCondition, int kmkId)
         {
@@ -2780,7 +2780,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="kmkIdList">消去する勘定科目ID</param>
         /// <returns>業務実行結果(エラーは科目消去処理で実装)</returns>
-        [MethodException(ExceptionVerbType.Update, ErrCode = ErrCode + MethodCode_AdjustTaxKmkPastZan + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_AdjustTaxKmkPastZan + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         BusinessResult IBCPastZanInternal.AdjustTaxKmkPastZan_Internal(List<int> kmkIdList)
         {

@@ -60,7 +60,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// データベースのデータを読み込み、
         /// 前年比月次推移表の計算結果を返却する。
         /// </remarks>
-        [MethodException(ExceptionVerbType.FirstRow, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BIPrevComparisonMonthlyResult CalculateOutput(BEAccCondition beCondition, OutputSheetTypeFlags sheetTypeFlags)
         {
@@ -71,7 +71,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// Shares the error code of the standard calculation, so failures of both versions report
         /// the same method code.
         /// </summary>
-        [MethodException(ExceptionVerbType.FirstRow, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BIPrevComparisonMonthlyResult CalculateOutput_Bu(BEAccCondition beCondition, OutputSheetTypeFlags sheetTypeFlags)
         {
@@ -98,7 +98,7 @@ namespace TORMETO.Acc.BusinessComponent
                 };
         }
 
-        [MethodException(ExceptionVerbType.FirstRow, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BIPrevComparisonMonthlyHojoResult CalculateOutput_Hojo(BEAccCondition beCondition)
         {
@@ -117,7 +117,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// OnlyMessage is used here rather than FirstRow as in the calculation methods, so
         /// candidate lookup failures are reported differently.
         /// </summary>
-        [MethodException(ExceptionVerbType.OnlyMessage, ErrCode = MethodCode_FindOutputCandidate + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = MethodCode_FindOutputCandidate + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEOutputCandidate>> FindOutputCandidate(BEAccCondition beCondition, BuOutputCondition buOutputCondition)
         {
@@ -133,7 +133,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// Adds an account condition to the department condition, narrowing candidates to
         /// sub-accounts; it reuses the candidate lookup error code.
         /// </summary>
-        [MethodException(ExceptionVerbType.OnlyMessage, ErrCode = MethodCode_FindOutputCandidate + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = MethodCode_FindOutputCandidate + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEOutputCandidate>> FindOutputCandidate_Hojo(BEAccCondition beCondition, BuOutputCondition buOutputCondition, KmkOutputCondition kmkOutputCondition)
         {

@@ -207,7 +207,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 進捗状況を初期化します。
         /// </summary>
         /// <param name="type">進捗状況の種別</param>
-        [MethodException(ExceptionVerbType.Initialize, ErrCode = BCProgress.MethodCode_Initialize + BCProgress.ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = BCProgress.MethodCode_Initialize + BCProgress.ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         void IBCProgressInternal.Initialize_Internal(ProgressType type)
         {
@@ -240,7 +240,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 進捗状況の取得を行います。
         /// </summary>
         /// <param name="progressType">進捗状況の種別</param>
-        [MethodException(ExceptionVerbType.EntityGetList, ErrCode = BCProgress.MethodCode_Get + BCProgress.ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = BCProgress.MethodCode_Get + BCProgress.ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEProgress> Get(ProgressType progressType)
         {

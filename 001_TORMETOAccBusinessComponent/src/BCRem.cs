@@ -102,7 +102,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beRem"> BERem </param>
         /// <returns> 結果 BERem </returns>
         [
-        MethodExceptionAttribute(ExceptionVerbType.C, ErrCode = ErrCode + MethodCode_Create + ExpErrCode),
+        MethodExceptionAttribute(ExceptionVerbType.Create, ErrCode = ErrCode + MethodCode_Create + ExpErrCode),
         TransactionSupport(TransactionMode.Required),
         OperationLogEntry(OperationLogType.Create, Info + "[@Code @Name]を作成")
         ]
@@ -137,7 +137,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beRem"> BERem </param>
         /// <returns> 結果 BERem </returns>
         [
-        MethodExceptionAttribute(ExceptionVerbType.C, ErrCode = ErrCode + MethodCode_Create + ExpErrCode),
+        MethodExceptionAttribute(ExceptionVerbType.Create, ErrCode = ErrCode + MethodCode_Create + ExpErrCode),
         TransactionSupport(TransactionMode.Required),
         OperationLogEntry(OperationLogType.Create, Info + "[@Code @Name]を作成")
         ]
@@ -174,7 +174,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beRem"> BERem </param>
         /// <returns> 結果 BERem </returns>
         [
-        MethodExceptionAttribute(ExceptionVerbType.U, ErrCode = ErrCode + MethodCode_Modify + ExpErrCode),
+        MethodExceptionAttribute(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_Modify + ExpErrCode),
         TransactionSupport(TransactionMode.Required),
         OperationLogEntry(OperationLogType.Modify, Info + "[@Code @Name]を修正")
         ]
@@ -208,7 +208,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beRem"> BERem </param>
         /// <returns> 結果 BERem </returns>
         [
-        MethodExceptionAttribute(ExceptionVerbType.U, ErrCode = ErrCode + MethodCode_Modify + ExpErrCode),
+        MethodExceptionAttribute(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_Modify + ExpErrCode),
         TransactionSupport(TransactionMode.Required),
         OperationLogEntry(OperationLogType.Modify, Info + "[@Code @Name]を修正")
         ]
@@ -245,7 +245,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beRem"> BERem </param>
         /// <returns> 結果 BusinessResult </returns>
         [
-        MethodExceptionAttribute(ExceptionVerbType.E, ErrCode = ErrCode + MethodCode_Erase + ExpErrCode),
+        MethodExceptionAttribute(ExceptionVerbType.Execute, ErrCode = ErrCode + MethodCode_Erase + ExpErrCode),
         TransactionSupport(TransactionMode.Required),
         OperationLogEntry(OperationLogType.Erase, Info + "[@Code @Name]を削除")
         ]
@@ -305,7 +305,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCondition"> BERemCondition </param>
         /// <returns> 結果 BERem </returns>
         [
-        MethodExceptionAttribute(ExceptionVerbType.R, ErrCode = ErrCode + MethodCode_Find + ExpErrCode),
+        MethodExceptionAttribute(ExceptionVerbType.Find, ErrCode = ErrCode + MethodCode_Find + ExpErrCode),
         TransactionSupport(TransactionMode.RequiresNew)
         ]
         public BusinessEntityResult<List<BERem>> Find(BERemCondition beCondition)
@@ -339,7 +339,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="forUpdate"> Boolean </param>
         /// <returns> 結果 BERem </returns>
         [
-        MethodExceptionAttribute(ExceptionVerbType.G, ErrCode = ErrCode + MethodCode_Get + ExpErrCode),
+        MethodExceptionAttribute(ExceptionVerbType.Get, ErrCode = ErrCode + MethodCode_Get + ExpErrCode),
         TransactionSupport(TransactionMode.Required)
         ]
     
@@ -383,7 +383,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCondition"> BERemCondition </param>
         /// <returns> 結果 Int32 </returns>
         [
-        MethodExceptionAttribute(ExceptionVerbType.R, ErrCode = ErrCode + MethodCode_GetCount + ExpErrCode),
+        MethodExceptionAttribute(ExceptionVerbType.Find, ErrCode = ErrCode + MethodCode_GetCount + ExpErrCode),
         TransactionSupport(TransactionMode.RequiresNew)
         ]
         public BusinessIntResult GetCount(BERemCondition beCondition)
@@ -484,7 +484,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="kmkId"></param>
         /// <returns> 摘要文マスタの件数 </returns>
         [
-        MethodExceptionAttribute(ExceptionVerbType.R, ErrCode = ErrCode + MethodCode_GetContainMasterCount + ExpErrCode),
+        MethodExceptionAttribute(ExceptionVerbType.Find, ErrCode = ErrCode + MethodCode_GetContainMasterCount + ExpErrCode),
         TransactionSupport(TransactionMode.RequiresNew)
         ]
         public BusinessIntResult GetContainMasterCount(int kmkId)
@@ -503,7 +503,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <returns> キャッシュされている件数 </returns>
         [
-        MethodExceptionAttribute(ExceptionVerbType.SyncCache, ErrCode = ErrCode + MethodCode_SyncCache + ExpErrCode),
+        MethodExceptionAttribute(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_SyncCache + ExpErrCode),
         TransactionSupport(TransactionMode.NotSupported)
         ]
         public BusinessIntResult SyncCache()
@@ -541,7 +541,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </list>
         /// </exception>
         [
-        MethodException(ExceptionVerbType.C, ErrCode = ErrCode + MethodCode_BatchCreate + ExpErrCode),
+        MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + MethodCode_BatchCreate + ExpErrCode),
         TransactionSupport(TransactionMode.NotSupported),
         ]
         public BERemResultList BatchCreateForReceive(List<BERem> beRemList, Boolean continueInError)
@@ -622,7 +622,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="kmkId">勘定科目識別子</param>
         /// <returns>処理結果</returns>
         [
-        MethodException(ExceptionVerbType.U, ErrCode = ErrCode + MethodCode_ModifyEntry_Internal + ExpErrCode),
+        MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_ModifyEntry_Internal + ExpErrCode),
         TransactionSupport(TransactionMode.RequiresNew),
         ]
         AccBusinessResult IBCRemInternal.ModifyEntry_Internal(int kmkId)
@@ -648,7 +648,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <returns>処理結果</returns>
         [
-        MethodException(ExceptionVerbType.E, ErrCode = ErrCode + MethodCode_BatchErase_Internal + ExpErrCode),
+        MethodException(ExceptionVerbType.Execute, ErrCode = ErrCode + MethodCode_BatchErase_Internal + ExpErrCode),
         TransactionSupport(TransactionMode.Required)
         ]
         BusinessResult IBCRemInternal.BatchErase_Internal()
@@ -681,7 +681,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <returns>処理結果</returns>
         [
-        MethodException(ExceptionVerbType.U, ErrCode = ErrCode + MethodCode_Initialize_Internal + ExpErrCode),
+        MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_Initialize_Internal + ExpErrCode),
         TransactionSupport(TransactionMode.Required)
         ]
         BusinessResult IBCRemInternal.Initialize_Internal()
@@ -774,7 +774,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </list>
         /// </exception>
         [
-        MethodException(ExceptionVerbType.C, ErrCode = ErrCode + MethodCode_BatchCreate + ExpErrCode),
+        MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + MethodCode_BatchCreate + ExpErrCode),
         TransactionSupport(TransactionMode.Required),
         ]
         public BusinessEntityResult<List<BERem>> BatchCreate(List<BERem> beRemList)
@@ -890,7 +890,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </list>
         /// </exception>
         [
-        MethodException(ExceptionVerbType.L, ErrCode = ErrCode + MethodCode_BatchLockIntegration + ExpErrCode),
+        MethodException(ExceptionVerbType.Find, ErrCode = ErrCode + MethodCode_BatchLockIntegration + ExpErrCode),
         TransactionSupport(TransactionMode.Required),
         ]
         public BILockRemResult BatchLockIntegration(List<BERem> beRemList, bool isExistCheck)
@@ -941,7 +941,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="reUpdate">摘要文マスタがあった場合に再更新を行うか</param>
         /// <returns>摘要文マスタ一覧</returns>
         [
-        MethodException(ExceptionVerbType.U, ErrCode = ErrCode + MethodCode_UpdateAnnual + ExpErrCode),
+        MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_UpdateAnnual + ExpErrCode),
         TransactionSupport(TransactionMode.Required)
         ]
         BusinessEntityResult<List<BERem>> IBCRemInternal.UpdateAnnual_Internal(List<BEKmk> beKmkList, 
@@ -1046,7 +1046,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beRem"> 作成する摘要文 </param>
         /// <returns> 実行結果ステータス BusinessEntityResult </returns>
         [
-        MethodException(ExceptionVerbType.C, ErrCode = ErrCode + MethodCode_BatchCreate + ExpErrCode),
+        MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + MethodCode_BatchCreate + ExpErrCode),
         TransactionSupport(TransactionMode.NotSupported)
         ]
         private BusinessEntityResult<BERem> CreateCoreWrapper(BERem beRem)
@@ -1067,7 +1067,7 @@ namespace TORMETO.Acc.BusinessComponent
 
         #region 摘要文の実際の登録処理（BCRem.Create から呼出される）
         [
-        MethodException(ExceptionVerbType.C, ErrCode = ErrCode + MethodCode_Create + ExpErrCode),
+        MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + MethodCode_Create + ExpErrCode),
         TransactionSupport(TransactionMode.Required)
         ]
         private BusinessEntityResult<BERem> ExecuteCreate(BCRemMethodContext methodContext, BERem beRem)
@@ -1132,7 +1132,7 @@ namespace TORMETO.Acc.BusinessComponent
 
         #region 摘要文の実際の更新処理（BCRem.Update から呼出される）
         [
-        MethodException(ExceptionVerbType.U, ErrCode = ErrCode + MethodCode_Modify + ExpErrCode),
+        MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_Modify + ExpErrCode),
         TransactionSupport(TransactionMode.Required)
         ]
         private BusinessEntityResult<BERem> ExecuteModify(BCRemMethodContext methodContext, BERem beRem)

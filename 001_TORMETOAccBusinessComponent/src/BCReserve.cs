@@ -76,7 +76,7 @@ namespace TORMETO.Acc.BusinessComponent {
 		/// <param name="beReserve">登録する予約伝票。</param>
 		/// <returns>処理結果。</returns>
 		/// <exception cref="TormetoException">予期せぬエラーが発生。</exception>
-		[MethodException(ExceptionVerbType.Insert, ErrCode = MethodCode_Create + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_Create + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Required)]
 		public BusinessEntityResult<BEReserve> Create(BEReserve beReserve) {
 			var result = new BusinessEntityResult<BEReserve>();
@@ -106,7 +106,7 @@ namespace TORMETO.Acc.BusinessComponent {
 		/// <param name="beReserveList">登録する予約伝票リスト。</param>
 		/// <returns>処理結果。</returns>
 		/// <exception cref="TormetoException">予期せぬエラーが発生。</exception>
-		[MethodException(ExceptionVerbType.Insert, ErrCode = MethodCode_BatchCreate + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_BatchCreate + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Required)]
 		public BusinessEntityResult<List<BEReserve>> BatchCreate(List<BEReserve> beReserveList) {
 			var result = new BusinessEntityResult<List<BEReserve>>();
@@ -262,7 +262,7 @@ namespace TORMETO.Acc.BusinessComponent {
 		/// <param name="continueInError">エラーによる処理の中断を行わない場合は TRUE。それ以外は FALSE。</param>
 		/// <returns>複数エンティティ返却対応処理結果。</returns>
 		/// <exception cref="TormetoException">予期せぬエラーが発生。</exception>
-		[MethodException(ExceptionVerbType.Insert, ErrCode = MethodCode_BatchCreate + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_BatchCreate + ExpErrCode)]
 		[TransactionSupport(TransactionMode.NotSupported)]
 		public BEReserveResultList BatchCreateForReceive(List<BEReserve> beReserveList, bool continueInError) {
 			var bcReserve = new BCReserve();
@@ -316,7 +316,7 @@ namespace TORMETO.Acc.BusinessComponent {
 		/// <param name="beReserve">登録する予約伝票。</param>
 		/// <returns>処理結果。</returns>
 		/// <exception cref="TormetoException">予期せぬエラーが発生。</exception>
-		[MethodException(ExceptionVerbType.Insert, ErrCode = MethodCode_BatchCreate + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_BatchCreate + ExpErrCode)]
 		[TransactionSupport(TransactionMode.RequiresNew)]
 		private BusinessEntityResult<BEReserve> CreateCoreWapper(BEReserve beReserve) {
 			// The receive path skips the spec and consistency checks in CreateCore. Only the
@@ -330,7 +330,7 @@ namespace TORMETO.Acc.BusinessComponent {
 		/// <param name="beReserve">登録する予約伝票。</param>
 		/// <returns>処理結果。</returns>
 		/// <exception cref="TormetoException">予期せぬエラーが発生。</exception>
-		[MethodException(ExceptionVerbType.Insert, ErrCode = MethodCode_Create + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_Create + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Required)]
 		[OperationLogEntry(OperationLogType.NewData, "予約伝票[@Code @Name]を作成", ForceTarget = true)]
 		private BusinessEntityResult<BEReserve> CreateCore(BEReserve beReserve, Dictionary<int, BECommonAreaUser> areaUserDic, CalledMethodType calledType) {
@@ -807,7 +807,7 @@ namespace TORMETO.Acc.BusinessComponent {
 		/// <param name="beCondition">検索条件。</param>
 		/// <returns>処理結果。</returns>
 		/// <exception cref="TormetoException">予期せぬエラーが発生。</exception>
-		[MethodException(ExceptionVerbType.Search, ErrCode = MethodCode_Find + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_Find + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Supported)]
 		public BusinessEntityResult<List<BEReserve>> Find(BEReserveCondition beCondition) {
 			var result = new BusinessEntityResult<List<BEReserve>>();
@@ -914,7 +914,7 @@ namespace TORMETO.Acc.BusinessComponent {
 		/// <param name="beCondition">検索条件。</param>
 		/// <returns>処理結果。</returns>
 		/// <exception cref="TormetoException">予期せぬエラーが発生。</exception>
-		[MethodException(ExceptionVerbType.Search, ErrCode = MethodCode_GetCount + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_GetCount + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Supported)]
 		public BusinessIntResult GetCount(BEReserveCondition beCondition) {
 			var result = new BusinessIntResult();
@@ -939,7 +939,7 @@ namespace TORMETO.Acc.BusinessComponent {
 		/// </summary>
 		/// <returns>処理結果。</returns>
 		/// <exception cref="TormetoException">予期せぬエラーが発生。</exception>
-		[MethodException(ExceptionVerbType.Search, ErrCode = MethodCode_GetDataCount + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_GetDataCount + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Supported)]
 		public BusinessEntityResult<EntityDataCount> GetDataCount() {
 			var entityDataCount = DAFactory.Instance.CreateDAReserve().SelectDataCount();
@@ -954,7 +954,7 @@ namespace TORMETO.Acc.BusinessComponent {
 		/// <param name="beReserve">変更する予約伝票。</param>
 		/// <returns>処理結果。</returns>
 		/// <exception cref="TormetoException">予期せぬエラーが発生。</exception>
-		[MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_ChangeCode + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_ChangeCode + ExpErrCode)]
 		[OperationLogEntry(OperationLogType.ModifyCode, "予約伝票[@OldCode @Name]を[@Code]にコード変更")]
 		[TransactionSupport(TransactionMode.Required)]
 		public BusinessEntityResult<BEReserve> ChangeCode(BEReserve beReserve) {
@@ -1021,7 +1021,7 @@ namespace TORMETO.Acc.BusinessComponent {
 		/// <param name="id">ID。</param>
 		/// <returns>処理結果。</returns>
 		/// <exception cref="TormetoException">予期せぬエラーが発生。</exception>
-		[MethodException(ExceptionVerbType.Search, ErrCode = MethodCode_GetContainMasterCount + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_GetContainMasterCount + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Supported)]
 		public BusinessIntResult GetContainMasterCount(EntryItemType entryItemType, int id) {
 			var result = new BusinessIntResult();
@@ -1036,7 +1036,7 @@ namespace TORMETO.Acc.BusinessComponent {
 		/// </summary>
 		/// <returns>処理結果。</returns>
 		/// <exception cref="TormetoException">予期せぬエラーが発生。</exception>
-		[MethodException(ExceptionVerbType.Task, ErrCode = MethodCode_SyncCache + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_SyncCache + ExpErrCode)]
 		[TransactionSupport(TransactionMode.NotSupported)]
 		public BusinessIntResult SyncCache() {
 			var result = new BusinessIntResult();
@@ -1089,7 +1089,7 @@ namespace TORMETO.Acc.BusinessComponent {
 		/// <param name="beReserve">更新する予約伝票。</param>
 		/// <returns>処理結果。</returns>
 		/// <exception cref="TormetoException">予期せぬエラーが発生。</exception>
-		[MethodException(ExceptionVerbType.Update, ErrCode = MethodCode_UpdateState + ExpErrCode)]
+		[MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_UpdateState + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Supported)]
 		BusinessEntityResult<BEReserve> IBCReserveInternal.UpdateState_Internal(BEReserve beReserve) {
 			var result = new BusinessEntityResult<BEReserve>();

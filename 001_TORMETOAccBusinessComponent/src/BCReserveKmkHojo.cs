@@ -81,7 +81,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beReserveKmkHojo">予約科目・補助情報</param>
         /// <returns>BusinessEntityResult＜BEReserveKmkHojo＞</returns>
         [TransactionSupport(TransactionMode.Required)]
-        [MethodException(ExceptionVerbType.DoNotNotify, ErrCode = MethodCode_Create + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = MethodCode_Create + ExpErrCode)]
         public BusinessEntityResult<BEReserveKmkHojo> Create(ReserveKmkHojoType type, BEReserveKmkHojo beReserveKmkHojo)
         {
             throw new TormetoBCException("現在このメソッドは使用できません。");
@@ -94,7 +94,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beReserveKmkHojo">予約科目・補助情報</param>
         /// <returns>BusinessEntityResult＜BEReserveKmkHojo＞</returns>
         [TransactionSupport(TransactionMode.Required)]
-        [MethodException(ExceptionVerbType.NotifyAndReturn, ErrCode = MethodCode_Modify + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = MethodCode_Modify + ExpErrCode)]
         public BusinessEntityResult<BEReserveKmkHojo> Modify(ReserveKmkHojoType type, BEReserveKmkHojo beReserveKmkHojo)
         {
             throw new TormetoBCException("現在このメソッドは使用できません。");
@@ -107,7 +107,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCondition">条件</param>
         /// <returns>BusinessEntityResult＜List＜BEReserveKmkHojo＞＞</returns>
         [TransactionSupport(TransactionMode.NotSupported)]
-        [MethodException(ExceptionVerbType.Fetch, ErrCode = MethodCode_Find + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_Find + ExpErrCode)]
         public BusinessEntityResult<List<BEReserveKmkHojo>> Find(ReserveKmkHojoType type, BEReserveKmkHojoCondition beCondition)
         {
             switch (type)
@@ -205,7 +205,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="id">予約科目・補助ID</param>
         /// <returns>BusinessIntResult</returns>
         [TransactionSupport(TransactionMode.NotSupported)]
-        [MethodException(ExceptionVerbType.Fetch, ErrCode = MethodCode_GetContainMasterCount + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_GetContainMasterCount + ExpErrCode)]
         public BusinessIntResult GetContainMasterCount(ReserveKmkHojoType type, int id)
         {
             return new BusinessIntResult() { BusinessValue = DAFactory.Instance.CreateDAReserveKmkHojo().SelectContainMasterCount(type, id) };
@@ -218,7 +218,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="idList">ID</param>
         /// <returns>AccBusinessResult</returns>
         [TransactionSupport(TransactionMode.NotSupported)]
-        [MethodException(ExceptionVerbType.NotifyAndReturn, ErrCode = MethodCode_ModifyEntry_Internal + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = MethodCode_ModifyEntry_Internal + ExpErrCode)]
         AccBusinessResult IBCReserveKmkHojoInternal.ModifyEntry_Internal(EntryItemType type, List<int> idList)
         {
             AccBusinessResult accresult = new AccBusinessResult();
@@ -252,7 +252,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="userUniqueId">領域ユーザーの一意キー</param>
         /// <returns>AccBusinessResult</returns>
         [TransactionSupport(TransactionMode.NotSupported)]
-        [MethodException(ExceptionVerbType.CanNotify, ErrCode = MethodCode_EraseUser_Internal + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = MethodCode_EraseUser_Internal + ExpErrCode)]
         AccBusinessResult IBCReserveKmkHojoInternal.EraseUser_Internal(int userUniqueId)
         {
             var beresult = new AccBusinessResult();
@@ -282,7 +282,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="areaUserInfo">前期から引き継がれた領域ユーザー情報</param>
         /// <returns>BusinessEntityResult＜List＜BEReserveKmkHojo＞＞</returns>
         [TransactionSupport(TransactionMode.Required)]
-        [MethodException(ExceptionVerbType.DoNotNotify, ErrCode = MethodCode_BatchCreate + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = MethodCode_BatchCreate + ExpErrCode)]
         BusinessEntityResult<List<BEReserveKmkHojo>> IBCReserveKmkHojoInternal.BatchCreate_Internal(ReserveKmkHojoType type, List<BEReserveKmkHojo> beReserveKmkHojoList, List<AreaUserInfo> areaUserInfo)
         {
             BusinessEntityResult<List<BEReserveKmkHojo>> beresult = new BusinessEntityResult<List<BEReserveKmkHojo>>();
@@ -561,7 +561,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beAreaUser">領域ユーザー情報</param>
         /// <returns>BusinessEntityResult＜BEReserveKmkHojo＞</returns>
         [TransactionSupport(TransactionMode.Required)]
-        [MethodException(ExceptionVerbType.DoNotNotify, ErrCode = MethodCode_Create + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = MethodCode_Create + ExpErrCode)]
         private BusinessEntityResult<BEReserveKmkHojo> CreateCore(ReserveKmkHojoType type, BEReserveKmkHojo beReserveKmkHojo, BEAreaUser beAreaUser)
 
         {
@@ -578,7 +578,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beReserveKmkHojoList">予約科目・補助情報リスト</param>
         /// <returns>BusinessEntityResult＜List＜BEReserveKmkHojo＞＞</returns>
         [TransactionSupport(TransactionMode.Required)]
-        [MethodException(ExceptionVerbType.NotifyAndReturn, ErrCode = MethodCode_BatchModify + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = MethodCode_BatchModify + ExpErrCode)]
         public BusinessEntityResult<List<BEReserveKmkHojo>> BatchModify(ReserveKmkHojoType type, List<BEReserveKmkHojo> beReserveKmkHojoList)
         {
             switch (type)
@@ -678,7 +678,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="typeList">予約科目・補助種類のリスト</param>
         /// <returns>BusinessResult</returns>
         [TransactionSupport(TransactionMode.Required)]
-        [MethodException(ExceptionVerbType.NotifyAndAllReturn, ErrCode = MethodCode_Copy + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = MethodCode_Copy + ExpErrCode)]
         public BusinessResult Copy(int areaUserId,
                                    List<ReserveKmkHojoType> typeList)
         {

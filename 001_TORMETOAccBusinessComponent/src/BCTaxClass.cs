@@ -49,7 +49,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beTaxClass">更新対象業務エンティティ</param>
         /// <returns>業務結果</returns>
-        [MethodException(ExceptionVerbType.Standard, ErrCode = "BCTAX020" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = "BCTAX020" + ExpErrCode)]
         [TransactionSupport(TransactionMode.RequiresNew)]
         [OperationLogEntry(OperationLogType.Modify, "税区分[@Code @Caption]を修正")]
         public BusinessEntityResult<BETaxClass> Modify(BETaxClass beTaxClass)
@@ -139,7 +139,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">検索条件</param>
         /// <returns>業務結果</returns>
-        [MethodException(ExceptionVerbType.View, ErrCode = "BCTAX050" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = "BCTAX050" + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<BETaxClass>> Find(BETaxClassCondition beCondition)
         {
@@ -375,7 +375,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 初期データを作成します
         /// </summary>
         /// <returns>業務結果</returns>
-        [MethodException(ExceptionVerbType.Set, ErrCode = "BCTAX703" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = "BCTAX703" + ExpErrCode)]
         [TransactionSupport(TransactionMode.RequiresNew)]
         AccBusinessResult IBCTaxClassInternal.Initialize_Internal()  // 01.08.00 追加
         {
@@ -449,7 +449,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 税区分のキャッシュを同期する
         /// </summary>
         /// <returns>同期件数</returns>
-        [MethodException(ExceptionVerbType.NoVerb, ErrCode = "BCTAX120" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = "BCTAX120" + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessIntResult SyncCache()
         {

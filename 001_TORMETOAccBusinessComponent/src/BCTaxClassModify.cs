@@ -26,7 +26,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">会計条件</param>
         /// <returns>idリスト</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.ListFindExecute, ErrCode = MethodCode_FindIdList + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Find, ErrCode = MethodCode_FindIdList + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEJournalBookId>> FindIdList(BEAccCondition beCondition)
         {
@@ -57,7 +57,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="journalBookIdList">縦仕訳帳の伝票IDのリスト</param>
         /// <param name="sortOrderType">並び順の種類</param>
         /// <returns>仕訳帳の一覧情報</returns>
-        [MethodException(ExceptionVerbType.ListRead, ErrCode = MethodCode_ReadOutput + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_ReadOutput + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BETaxClassModifyDetail>> ReadOutput(List<BEJournalBookId> journalBookIdList, SortOrderTypeFlags sortOrderType)
         {
@@ -283,7 +283,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="targetLineList">税区分の一括変更対象明細行</param>
         /// <param name="modifyInfo">税区分修正情報</param>
         /// <returns>税区分の一括変更対象明細行</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.ListModify, ErrCode = MethodCode_BatchModifyTaxClass + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Modify, ErrCode = MethodCode_BatchModifyTaxClass + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BEResultList<BEJournalBookDetail> BatchModifyTaxClass(List<BETaxClassModifyTargetLine> targetLineList, TaxClassModifyInfo modifyInfo)
         {
@@ -1170,7 +1170,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 税区分の一括変更を中止
         /// </summary>
         /// <returns>業務結果</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.Cancel, ErrCode = MethodCode_Cancel + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = MethodCode_Cancel + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessResult Cancel()
         {

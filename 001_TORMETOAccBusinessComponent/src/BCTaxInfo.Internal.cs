@@ -56,7 +56,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 消費税申告書設定項目更新処理
         /// </summary>
-        [MethodExceptionAttribute(ExceptionVerbType.U, ErrCode = ErrCode + "020" + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Modify, ErrCode = ErrCode + "020" + ExpErrCode)]
         [TransactionSupportAttribute(TransactionMode.Required)]
         public BusinessEntityResult<List<BETaxInfo>> Modify(List<BETaxInfo> beTaxInfoList)
         {
@@ -438,7 +438,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">消費税申告書設定項目のパラメータ情報</param>
         /// <returns>処理結果</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.R, ErrCode = ErrCode + "050" + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Find, ErrCode = ErrCode + "050" + ExpErrCode)]
         [TransactionSupportAttribute(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BETaxInfo>> Find(BETaxInfoCondition beCondition)
         {
@@ -474,7 +474,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 業種指定方法更新処理
         /// </summary>
-        [MethodExceptionAttribute(ExceptionVerbType.U, ErrCode = ErrCode + "511" + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Modify, ErrCode = ErrCode + "511" + ExpErrCode)]
         [TransactionSupportAttribute(TransactionMode.NotSupported)]
         AccBusinessEntityResult<BETaxInfo> IBCTaxInfoInternal.ModifyTaxCategory_Internal(BETaxInfo.GyousyuType gyousyuType)
         {
@@ -570,7 +570,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 消費税申告書設定項目(年更新用）
         /// </summary>
-        [MethodExceptionAttribute(ExceptionVerbType.C, ErrCode = ErrCode + "951" + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Create, ErrCode = ErrCode + "951" + ExpErrCode)]
         [TransactionSupportAttribute(TransactionMode.Required)]
         AccBusinessEntityResult<List<BETaxInfo>> IBCTaxInfoInternal.UpdateAnnual_Internal(List<BETaxInfo> beTaxInfoList)
         {

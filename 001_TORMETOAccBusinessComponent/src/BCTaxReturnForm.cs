@@ -55,7 +55,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">条件</param>
         /// <returns>消費税申告書を集計した結果</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.Server, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
         [TransactionSupportAttribute(TransactionMode.Required)]
         public BusinessEntityResult<BETaxReturnForm> CalculateOutput(BEAccCondition beCondition)
         {

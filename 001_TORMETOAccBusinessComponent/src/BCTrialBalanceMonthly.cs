@@ -89,7 +89,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCondition">集計用条件</param>
         /// <param name="sheetTypeFlags">取得したい試算表の種類</param>
         /// <returns>BCTrialBalanceMonthlyResult</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.HaveNotConstraintException, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BITrialBalanceMonthlyResult CalculateOutput(BEAccCondition beCondition, OutputSheetTypeFlags sheetTypeFlags)
         {
@@ -319,7 +319,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCondition">集計用条件</param>
         /// <param name="sheetTypeFlags">取得したい試算表の種類</param>
         /// <returns>BCTrialBalanceMonthlyResult</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.HaveNotConstraintException, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BITrialBalanceMonthlyResult CalculateOutput_Bu(BEAccCondition beCondition, OutputSheetTypeFlags sheetTypeFlags)
         {
@@ -336,7 +336,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="buOutputCondition">部門出力条件</param>
         /// <param name="isBuTrialBalanceMonthly">部門月次推移表かどうか</param>
         /// <returns>List(BEOutputCandidate)</returns>
-        [MethodExceptionAttribute(ExceptionVerbType.Simple, ErrCode = MethodCode_FindOutputCandidate + ExpErrCode)]
+        [MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = MethodCode_FindOutputCandidate + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessEntityResult<List<BEOutputCandidate>> FindOutputCandidate(BEAccCondition beCondition, BuOutputCondition buOutputCondition, bool isBuTrialBalanceMonthly)
         {

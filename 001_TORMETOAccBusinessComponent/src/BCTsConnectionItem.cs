@@ -230,7 +230,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>一括更新を行います。</summary>
         /// <param name="beTsConnectionItemList">BE達人シリーズ連動項目リスト</param>
         /// <returns>BE達人シリーズ連動項目リスト</returns>
-        [MethodException(ExceptionVerbType.Batch, ErrCode = ErrCode + MethodCode_BatchModify + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + MethodCode_BatchModify + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(OperationLogType.Modify, "達人シリーズ連動項目を修正")]
         public BusinessEntityResult<List<BETsConnectionItem>> BatchModify(List<BETsConnectionItem> beTsConnectionItemList)

@@ -20,7 +20,7 @@ namespace TORMETO.Acc.BusinessComponent
         private const string MethodCode_Modify = "BCVAO020";
         private const string MethodCode_UpdateAnnual = "BCVAO951";
 
-        [MethodException(ExceptionVerbType.UPDATE, ErrCode="BCVAO020900"), TransactionSupport(TransactionMode.Required)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode="BCVAO020900"), TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEValuationOut> Modify(BEValuationOut beValuationOut)
         {
             // Single updates run the full checks, including the lock and the update-conflict
@@ -28,7 +28,7 @@ namespace TORMETO.Acc.BusinessComponent
             return this.ModifyCore(beValuationOut, null, true);
         }
 
-        [MethodException(ExceptionVerbType.FIND, ErrCode="BCVAO050900"), TransactionSupport(TransactionMode.RequiresNew)]
+        [MethodException(ExceptionVerbType.Find, ErrCode="BCVAO050900"), TransactionSupport(TransactionMode.RequiresNew)]
         public BusinessEntityResult<List<BEValuationOut>> Find(BEValuationOutCondition beCondition)
         {
             BusinessEntityResult<List<BEValuationOut>> businessResult = new BusinessEntityResult<List<BEValuationOut>>();
@@ -45,7 +45,7 @@ namespace TORMETO.Acc.BusinessComponent
             return businessResult;
         }
 
-        [MethodException(ExceptionVerbType.RETRIEVE, ErrCode="BCVAO060900"), TransactionSupport(TransactionMode.Required)]
+        [MethodException(ExceptionVerbType.Find, ErrCode="BCVAO060900"), TransactionSupport(TransactionMode.Required)]
         public BusinessEntityWithLockResult<BEValuationOut> Get(int id, bool forUpdate)
         {
             BusinessEntityWithLockResult<BEValuationOut> businessResult = new BusinessEntityWithLockResult<BEValuationOut>();
@@ -71,7 +71,7 @@ namespace TORMETO.Acc.BusinessComponent
             return businessResult;
         }
 
-        [TransactionSupport(TransactionMode.Required), MethodException(ExceptionVerbType.UPDATE, ErrCode="BCVAO951900")]
+        [TransactionSupport(TransactionMode.Required), MethodException(ExceptionVerbType.Modify, ErrCode="BCVAO951900")]
         BusinessEntityResult<List<BEValuationOut>> IBCValuationOutInternal.UpdateAnnual_Internal(List<BEValuationOut> beValuationOutList, bool reUpdate)
         {
             BusinessEntityResult<List<BEValuationOut>> businessResult = new BusinessEntityResult<List<BEValuationOut>>();
@@ -142,7 +142,7 @@ namespace TORMETO.Acc.BusinessComponent
             return businessResult;
         }
 
-        [TransactionSupport(TransactionMode.Required), MethodException(ExceptionVerbType.INSERT, ErrCode="BCVAO010900")]
+        [TransactionSupport(TransactionMode.Required), MethodException(ExceptionVerbType.Create, ErrCode="BCVAO010900")]
         private BusinessEntityResult<BEValuationOut> CreateCore(BEValuationOut beValuationOut)
         {
             BusinessEntityResult<BEValuationOut> businessResult = new BusinessEntityResult<BEValuationOut>();
@@ -179,7 +179,7 @@ namespace TORMETO.Acc.BusinessComponent
             return businessResult;
         }
 
-        [TransactionSupport(TransactionMode.Required), MethodException(ExceptionVerbType.UPDATE, ErrCode="BCVAO020900")]
+        [TransactionSupport(TransactionMode.Required), MethodException(ExceptionVerbType.Modify, ErrCode="BCVAO020900")]
         private BusinessEntityResult<BEValuationOut> ModifyCore(BEValuationOut beTarget, BEValuationOut beSource, bool allCheck)
         {
             BusinessEntityResult<BEValuationOut> businessResult = new BusinessEntityResult<BEValuationOut>();

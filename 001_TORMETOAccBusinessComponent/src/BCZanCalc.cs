@@ -311,7 +311,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <summary>
 		/// 科目残高データの存在を確認する。
 		/// </summary>
-		[MethodExceptionAttribute(ExceptionVerbType.Check, ErrCode = MethodCode_IsExist + ExpErrCode),
+		[MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = MethodCode_IsExist + ExpErrCode),
 		TransactionSupportAttribute(TransactionMode.NotSupported)]
 		BusinessEntityResult<List<int>> IBCZanCalcInternal.ExistsKmkZan_Internal(BEZanCalcCondition beZanCalcCondition, BEComp comp)
 		{
@@ -346,7 +346,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <summary>
 		/// 補助レベルの検索で、補助レベルを取得する。
 		/// </summary>
-		[MethodExceptionAttribute(ExceptionVerbType.Check, ErrCode = MethodCode_IsExist + ExpErrCode),
+		[MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = MethodCode_IsExist + ExpErrCode),
 		TransactionSupportAttribute(TransactionMode.NotSupported)]
 		BusinessEntityResult<List<int>> IBCZanCalcInternal.ExistsHojoZan_Internal(BEZanCalcCondition beZanCalcCondition, BEComp comp)
 		{
@@ -470,7 +470,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="beZanCalcCondition">残高集計条件エンティティ</param>
 		/// <param name="xcomp">期別会社エンティティ</param>
 		/// <param name="pastCompTermList">過年度期会社時間軸リスト</param>
-		[MethodExceptionAttribute(ExceptionVerbType.Check, ErrCode = MethodCode_IsExistMonthly + ExpErrCode),
+		[MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = MethodCode_IsExistMonthly + ExpErrCode),
 		TransactionSupportAttribute(TransactionMode.NotSupported)]
 		BusinessBoolResult IBCZanCalcInternal.IsExistMonthly_Internal(BEZanCalcCondition beZanCalcCondition, BEXComp xcomp, List<BEPastCompTerm> pastCompTermList)
 		{
@@ -490,7 +490,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="beZanCalcCondition">残高集計条件エンティティ</param>
 		/// <param name="xcomp">期別会社エンティティ</param>
 		/// <param name="pastCompTermList">過年度期会社時間軸リスト</param>
-		[MethodExceptionAttribute(ExceptionVerbType.Check, ErrCode = MethodCode_IsExistMonthly + ExpErrCode),
+		[MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = MethodCode_IsExistMonthly + ExpErrCode),
 		TransactionSupportAttribute(TransactionMode.NotSupported)]
 		BusinessEntityResult<List<int>> IBCZanCalcInternal.ExistsKmkZanMonthly_Internal(BEZanCalcCondition beZanCalcCondition, BEXComp xcomp, List<BEPastCompTerm> pastCompTermList)
 		{
@@ -888,7 +888,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="beZanCalcCondition">残高集計条件エンティティ</param>
 		/// <param name="comp">会社エンティティ</param>
 		/// <returns>存在確認結果</returns>
-		[MethodExceptionAttribute(ExceptionVerbType.Check, ErrCode = MethodCode_IsExist + ExpErrCode),
+		[MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = MethodCode_IsExist + ExpErrCode),
 		TransactionSupportAttribute(TransactionMode.NotSupported)]
 		BusinessBoolResult IBCZanCalcInternal.IsExist_Internal(BEZanCalcCondition beZanCalcCondition, BEComp comp)
 		{

@@ -573,7 +573,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beInputSlipList">仕訳リスト</param>
         /// <param name="isExistCheck">リモートシステム伝票有無チェックをするフラグ</param>
         /// <returns>ロック結果リスト</returns>
-        [MethodException(ExceptionVerbType.Save, ErrCode = MethodCode_BatchLock + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_BatchLock + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BILockInputSlipResult BatchLockIntegration(List<BEInputSlip> beInputSlipList, bool isExistCheck)
         {
@@ -614,7 +614,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beJournalApproveList">仕訳承認リスト</param>
         /// <param name="applove">複数単位承認フラグ</param>
         /// <returns>承認結果リスト</returns>
-        [MethodException(ExceptionVerbType.BatchProcess, ErrCode = MethodCode_BatchApprove + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_BatchApprove + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BEJournalApproveResultList BatchApproveIntegration(List<BEJournalApprove> beJournalApproveList, bool applove)
         {

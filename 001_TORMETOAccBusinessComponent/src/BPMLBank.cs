@@ -106,7 +106,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beMLBankList">MLBank情報リスト</param>
         /// <returns>MLBank情報リスト</returns>
-        [MethodException(ExceptionVerbType.BatchAdjust, ErrCode = BPMLBank.ErrCode + "670" + BPMLBank.ExpErrCode)]
+        [MethodException(ExceptionVerbType.Create, ErrCode = BPMLBank.ErrCode + "670" + BPMLBank.ExpErrCode)]
         [TransactionSupport(TransactionMode.RequiresNew)]
         [OperationLogEntry(IgnoreRootTarget = true)]
         public BusinessEntityResult<System.Collections.Generic.List<BEMLBank>> BatchAdjust(System.Collections.Generic.List<BEMLBank> beMLBankList)

@@ -38,7 +38,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beMLCard"></param>
         /// <returns></returns>
-        [MethodException(ExceptionVerbType.LEVEL_C, ErrCode = MethodCode_Modify + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = MethodCode_Modify + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(IgnoreRootTarget = true)]
         public BusinessEntityResult<BEMLCard> Modify(BEMLCard beMLCard)
@@ -61,7 +61,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition"></param>
         /// <returns></returns>
-        [MethodException(ExceptionVerbType.LEVEL_E, ErrCode = MethodCode_Find + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = MethodCode_Find + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         [OperationLogEntry(IgnoreRootTarget = true)]
         public BusinessEntityResult<List<BEMLCard>> Find(IExternalApiAccessor accessor, BEMLCardSettingCondition beCondition)
@@ -84,7 +84,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beMLCard"></param>
         /// <param name="forUpdate">排他するかどうか。</param>
         /// <returns></returns>
-        [MethodException(ExceptionVerbType.LEVEL_D, ErrCode = MethodCode_Get + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = MethodCode_Get + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(IgnoreRootTarget = true)]
         public BusinessEntityWithLockResult<BEMLCard> Get(BEMLCard beMLCard, bool forUpdate)
@@ -105,7 +105,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beMLCardList"></param>
         /// <returns></returns>
-        [MethodException(ExceptionVerbType.LEVEL_A, ErrCode = MethodCode_BatchAdjust + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = MethodCode_BatchAdjust + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(IgnoreRootTarget = true)]
         public BusinessEntityResult<List<BEMLCard>> BatchAdjust(List<BEMLCard> beMLCardList)

@@ -36,7 +36,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="beCondition">[引数]条件情報</param>
 		/// <param name="sheetTypeFlags">[引数]帳票出力種別</param>
 		/// <returns>合計残高試算表出力イメージ</returns>
-		[MethodExceptionAttribute(ExceptionVerbType.ThrowFaultException, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
+		[MethodExceptionAttribute(ExceptionVerbType.Other, ErrCode = MethodCode_CalculateOutput + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Supported)]
 		public BITrialBalanceResult CalculateOutput(BEAccCondition beCondition, OutputSheetTypeFlags sheetTypeFlags)
 		{

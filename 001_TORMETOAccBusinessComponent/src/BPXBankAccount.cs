@@ -68,7 +68,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="branchCode">銀行マスタの支店番号</param>
         /// <returns>BusinessEntityResult (BEXBankAccountInformation) [会社口座情報]</returns>
         /// <exception cref="SPException">業務エラー</exception>
-        [MethodException(ExceptionVerbType.AddNew, ErrCode = MethodCode_Create + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_Create + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(IgnoreRootTarget = true)]
         public BusinessEntityResult<BEXBankAccountInformation> Create(BEXBankAccount beXBankAccount, string bankCode, string branchName, string branchCode)
@@ -156,7 +156,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beXBankAccount">会社口座情報</param>
         /// <returns>BusinessEntityResult(BEXBankAccount)[会社口座情報]</returns>
         /// <exception cref="SPException">業務エラー</exception>
-        [MethodException(ExceptionVerbType.SaveChanged, ErrCode = MethodCode_Modify + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         [OperationLogEntry(IgnoreRootTarget = true)]
         public BusinessEntityResult<BEXBankAccount> Modify(BEXBankAccount beXBankAccount)
@@ -395,7 +395,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         /// <param name="beCondition">会社口座検索条件（銀行口座検索条件）</param>
         /// <returns>BusinessEntityResult(List(BEXBankAccount)) [会社口座情報のリスト]</returns>
-        [MethodException(ExceptionVerbType.Retrieve, ErrCode = MethodCode_Find + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_Find + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
         public BusinessEntityResult<List<BEXBankAccount>> Find(BEBankAccountCondition beCondition)
         {
@@ -493,7 +493,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="forUpdate">更新の場合はtrue。参照の場合はfalse。</param>
         /// <returns>BusinessEntityWithLockResult (BEXBankAccount) [会社口座]</returns>
         /// <exception cref="SPException">業務エラー</exception>
-        [MethodException(ExceptionVerbType.Retrieve, ErrCode = MethodCode_Get + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = MethodCode_Get + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityWithLockResult<BEXBankAccount> Get(int accountId, bool forUpdate)
         {
@@ -538,7 +538,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 与信チェック用のキャッシュを同期する
         /// </summary>
         /// <returns>BusinessResult [ビジネスコンポーネントの実行結果]</returns>
-        [MethodException(ExceptionVerbType.SyncCache, ErrCode = MethodCode_SyncCache + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_SyncCache + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessResult SyncCache()
         {
@@ -572,7 +572,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="entryItemType">区分項目の種類</param>
         /// <param name="idList">IDのリスト</param>
         /// <returns>BusinessResult [ビジネスコンポーネントの実行結果]</returns>
-        [MethodException(ExceptionVerbType.SaveChanged, ErrCode = MethodCode_ModifyConnectionItem + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_ModifyConnectionItem + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         BusinessResult IBPXBankAccountInternal.ModifyConnectionItem_Internal(EntryItemType entryItemType, List<int> idList)
         {

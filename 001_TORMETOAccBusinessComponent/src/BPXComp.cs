@@ -45,7 +45,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beXComp">会社基本情報ビジネスエンティティ</param>
         /// <returns>変更後のビジネスエンティティを含んだ結果情報</returns>
         /// <remarks>会社情報と月期間情報からの反映を併せて行います。</remarks>
-        [MethodException(ExceptionVerbType.Modification, ErrCode = ErrCode + "020" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + "020" + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required), OperationLogEntry(ForceTarget = true)]
         public BusinessEntityResult<BEXComp> Modify(BEXComp beXComp)
         {
@@ -209,7 +209,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beXComp">会社基本情報ビジネスエンティティ</param>
         /// <returns>修正した内容のビジネスエンティティを含んだ会社基本情報、予算パターン情報の結果情報</returns>
         /// <remarks>会社情報と月期間情報からの反映を併せて行います。</remarks>
-        [MethodException(ExceptionVerbType.Modification, ErrCode = ErrCode + "022" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + "022" + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BIXCompWithPatternResult ModifyWithPattern(BEXComp beXComp)
         {
@@ -225,7 +225,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 会社基本情報を取得します。
         /// </summary>
         /// <param name="forUpdate">修正用として取得するかを示すブール値。</param>
-        [MethodException(ExceptionVerbType.Reference, ErrCode = ErrCode + "060" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = ErrCode + "060" + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityWithLockResult<BEXComp> Get(Boolean forUpdate)
         {
@@ -267,7 +267,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// なければ、Nullを返却する
         /// </summary>
         /// <returns>会社情報結果情報</returns>
-        [MethodException(ExceptionVerbType.Reference, ErrCode = ErrCode + "063" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = ErrCode + "063" + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEXComp> GetCache()
         {
@@ -290,7 +290,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 引継ぎ元データエリアがなければ、Nullを返却する
         /// </summary>
         /// <returns>会社情報結果情報</returns>
-        [MethodException(ExceptionVerbType.Reference, ErrCode = ErrCode + "065" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Find, ErrCode = ErrCode + "065" + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEXComp> GetPrevious()
         {
@@ -342,7 +342,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// キャッシュを削除する
         /// </summary>
-        [MethodException(ExceptionVerbType.Unknown, ErrCode = ErrCode + "120" + ExpErrCode)]
+        [MethodException(ExceptionVerbType.Other, ErrCode = ErrCode + "120" + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
         public BusinessIntResult SyncCache()
         {

@@ -440,7 +440,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// 同期キャッシュを初期化する
 		/// </summary>
 		/// <returns>結果</returns>
-		[MethodExceptionAttribute(ExceptionVerbType.Sync, ErrCode = "BCKMK120900")]
+		[MethodExceptionAttribute(ExceptionVerbType.Modify, ErrCode = "BCKMK120900")]
 		[TransactionSupport(TransactionMode.Supported)]
 		public BusinessIntResult SyncCache()
 		{
@@ -593,7 +593,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// 消費税無しを有効とする金額科目の消費税区分を想定している消費税に更新する内部処理
 		/// </summary>
 		/// <returns>更新結果</returns>
-		[MethodExceptionAttribute(ExceptionVerbType.Update, ErrCode = MethodCode_Update5PercentTaxClass + "900")]
+		[MethodExceptionAttribute(ExceptionVerbType.Modify, ErrCode = MethodCode_Update5PercentTaxClass + "900")]
 		[TransactionSupport(TransactionMode.Required)]
         AccBusinessResult IBCKmkInternal.Update5PercentTaxClass_Internal()
 		{
@@ -637,7 +637,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// 消費税無しを有効とする金額科目の消費税区分を想定している消費税に更新する内部処理
 		/// </summary>
 		/// <returns>更新結果</returns>
-		[MethodExceptionAttribute(ExceptionVerbType.Update, ErrCode = MethodCode_Update8PercentTaxClass + "900")]
+		[MethodExceptionAttribute(ExceptionVerbType.Modify, ErrCode = MethodCode_Update8PercentTaxClass + "900")]
 		[TransactionSupport(TransactionMode.Required)]
         AccBusinessResult IBCKmkInternal.Update8PercentTaxClass_Internal()
 		{

@@ -35,7 +35,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal
         /// Unlike the find above, this runs under a required transaction, so every status in the
         /// batch is written or none is.
         /// </summary>
-        [MethodException(ExceptionVerbType.BatchModify, ErrCode = "BCTDE603900")]
+        [MethodException(ExceptionVerbType.Create, ErrCode = "BCTDE603900")]
         [TransactionSupport(TransactionMode.Required)]
         BusinessEntityResult<List<BEReceivedJournalStatus>> IBCTransactionDetailInternal.BatchModifyStatus_Internal(IEnumerable<BEReceivedJournalStatus> entities)
         {
