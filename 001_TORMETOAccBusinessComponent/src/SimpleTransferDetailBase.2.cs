@@ -182,7 +182,7 @@ namespace TORMETO.Acc.BusinessComponent
                                     writer.AddItem(schema, value.ToString());
                                     break;
 
-                                case TextItemType.Char:
+                                case TextItemType.String:
                                     writer.AddItem(schema, (string)value);
                                     break;
 

@@ -73,18 +73,18 @@ namespace TORMETO.Acc.BusinessComponent
 
 			protected override void SetTextFileSchema()
 			{
-				SchemaList.Add(new TextItemSchema("Id", TextItemType.Numeric) { Symbol = "Id" });
-				SchemaList.Add(new TextItemSchema("Code", TextItemType.PaddingRightSpaceString) { Symbol = "Code" });
+				SchemaList.Add(new TextItemSchema("Id", TextItemType.Integer) { Symbol = "Id" });
+				SchemaList.Add(new TextItemSchema("Code", TextItemType.FixedString) { Symbol = "Code" });
 				// Leading spaces in names and kana are kept, so text that starts with a space
 				// survives the round trip.
-				SchemaList.Add(new TextItemSchema("Name", TextItemType.PaddingRightSpaceString) { Symbol = "Name", TrimStartSpace = false });
-				SchemaList.Add(new TextItemSchema("Kana", TextItemType.PaddingRightSpaceString) { Symbol = "Kana", TrimStartSpace = false });
-				SchemaList.Add(new TextItemSchema("AllocationBasis", TextItemType.Numeric) { Symbol = "AllocationBasis" });
-				SchemaList.Add(new TextItemSchema("KmkId", TextItemType.Numeric) { Symbol = "KmkId" });
-				SchemaList.Add(new TextItemSchema("PaperType", TextItemType.Numeric) { Symbol = "PaperType" });
-				SchemaList.Add(new TextItemSchema("GroupType", TextItemType.PaddingRightSpaceString) { Symbol = "GroupType" });
-				SchemaList.Add(new TextItemSchema("AllocationCalculatedItemId", TextItemType.Numeric) { Symbol = "AllocationCalculatedItemId" });
-				SchemaList.Add(new TextItemSchema("OrgId", TextItemType.Numeric) { Symbol = "OrgId" });
+				SchemaList.Add(new TextItemSchema("Name", TextItemType.FixedString) { Symbol = "Name", TrimStartSpace = false });
+				SchemaList.Add(new TextItemSchema("Kana", TextItemType.FixedString) { Symbol = "Kana", TrimStartSpace = false });
+				SchemaList.Add(new TextItemSchema("AllocationBasis", TextItemType.Integer) { Symbol = "AllocationBasis" });
+				SchemaList.Add(new TextItemSchema("KmkId", TextItemType.Integer) { Symbol = "KmkId" });
+				SchemaList.Add(new TextItemSchema("PaperType", TextItemType.Integer) { Symbol = "PaperType" });
+				SchemaList.Add(new TextItemSchema("GroupType", TextItemType.FixedString) { Symbol = "GroupType" });
+				SchemaList.Add(new TextItemSchema("AllocationCalculatedItemId", TextItemType.Integer) { Symbol = "AllocationCalculatedItemId" });
+				SchemaList.Add(new TextItemSchema("OrgId", TextItemType.Integer) { Symbol = "OrgId" });
 			}
 
 			protected override object GetTargetItemValue(TextItemSchema schema, BEAllocationBasis targetData)
@@ -186,10 +186,10 @@ namespace TORMETO.Acc.BusinessComponent
 
 			protected override void SetTextFileSchema()
 			{
-				SchemaList.Add(new TextItemSchema("AllocationBasisId", TextItemType.Numeric) { Symbol = "AllocationBasisId" });
-				SchemaList.Add(new TextItemSchema("LineNumber", TextItemType.Numeric) { Symbol = "LineNumber" });
-				SchemaList.Add(new TextItemSchema("BuId", TextItemType.Numeric) { Symbol = "BuId" });
-				SchemaList.Add(new TextItemSchema("Ratio", TextItemType.Money) { Symbol = "Ratio" });
+				SchemaList.Add(new TextItemSchema("AllocationBasisId", TextItemType.Integer) { Symbol = "AllocationBasisId" });
+				SchemaList.Add(new TextItemSchema("LineNumber", TextItemType.Integer) { Symbol = "LineNumber" });
+				SchemaList.Add(new TextItemSchema("BuId", TextItemType.Integer) { Symbol = "BuId" });
+				SchemaList.Add(new TextItemSchema("Ratio", TextItemType.Decimal) { Symbol = "Ratio" });
 			}
 
 			protected override object GetTargetItemValue(TextItemSchema schema, BEAllocationBasisEntry targetData)

@@ -76,27 +76,27 @@ namespace TORMETO.Acc.BusinessComponent
 
 		protected override void SetTextFileSchema()
 		{
-			SchemaList.Add(new TextItemSchema("Id", TextItemType.NUMERIC) { Symbol = "Id" });
+			SchemaList.Add(new TextItemSchema("Id", TextItemType.Integer) { Symbol = "Id" });
 
-			SchemaList.Add(new TextItemSchema("Code", TextItemType.ALPHA_NUMERIC) { Symbol = "Code", TrimStartSpace = false });
+			SchemaList.Add(new TextItemSchema("Code", TextItemType.String) { Symbol = "Code", TrimStartSpace = false });
 
-			SchemaList.Add(new TextItemSchema("Name", TextItemType.ALPHA_NUMERIC) { Symbol = "Name", TrimStartSpace = false });
+			SchemaList.Add(new TextItemSchema("Name", TextItemType.String) { Symbol = "Name", TrimStartSpace = false });
 
-			SchemaList.Add(new TextItemSchema("Kana", TextItemType.ALPHA_NUMERIC) { Symbol = "Kana", TrimStartSpace = false });
+			SchemaList.Add(new TextItemSchema("Kana", TextItemType.String) { Symbol = "Kana", TrimStartSpace = false });
 
-			SchemaList.Add(new TextItemSchema("AllocationMode", TextItemType.NUMERIC) { Symbol = "AllocationMode" });
+			SchemaList.Add(new TextItemSchema("AllocationMode", TextItemType.Integer) { Symbol = "AllocationMode" });
 
-			SchemaList.Add(new TextItemSchema("AllocationBasis", TextItemType.NUMERIC) { Symbol = "AllocationBasis" });
+			SchemaList.Add(new TextItemSchema("AllocationBasis", TextItemType.Integer) { Symbol = "AllocationBasis" });
 
-			SchemaList.Add(new TextItemSchema("KmkId", TextItemType.NUMERIC) { Symbol = "KmkId" });
+			SchemaList.Add(new TextItemSchema("KmkId", TextItemType.Integer) { Symbol = "KmkId" });
 
-			SchemaList.Add(new TextItemSchema("PaperType", TextItemType.NUMERIC) { Symbol = "PaperType" });
+			SchemaList.Add(new TextItemSchema("PaperType", TextItemType.Integer) { Symbol = "PaperType" });
 
-			SchemaList.Add(new TextItemSchema("GroupType", TextItemType.ALPHA_NUMERIC) { Symbol = "GroupType" });
+			SchemaList.Add(new TextItemSchema("GroupType", TextItemType.String) { Symbol = "GroupType" });
 
-			SchemaList.Add(new TextItemSchema("AllocationCalculatedItemId", TextItemType.NUMERIC) { Symbol = "AllocationCalculatedItemId" });
+			SchemaList.Add(new TextItemSchema("AllocationCalculatedItemId", TextItemType.Integer) { Symbol = "AllocationCalculatedItemId" });
 
-			SchemaList.Add(new TextItemSchema("AllocationBasisId", TextItemType.NUMERIC) { Symbol = "AllocationBasisId" });
+			SchemaList.Add(new TextItemSchema("AllocationBasisId", TextItemType.Integer) { Symbol = "AllocationBasisId" });
 		}
 
 		protected override object GetTargetItemValue(TextItemSchema schema, BEAllocationPattern targetData)
@@ -206,15 +206,15 @@ namespace TORMETO.Acc.BusinessComponent
 
 		protected override void SetTextFileSchema()
 		{
-			SchemaList.Add(new TextItemSchema("Id", TextItemType.NUMERIC) { Symbol = "Id" });
+			SchemaList.Add(new TextItemSchema("Id", TextItemType.Integer) { Symbol = "Id" });
 
-			SchemaList.Add(new TextItemSchema("AllocationPatternId", TextItemType.NUMERIC) { Symbol = "AllocationPatternId" });
+			SchemaList.Add(new TextItemSchema("AllocationPatternId", TextItemType.Integer) { Symbol = "AllocationPatternId" });
 
-			SchemaList.Add(new TextItemSchema("BuId", TextItemType.NUMERIC) { Symbol = "BuId" });
+			SchemaList.Add(new TextItemSchema("BuId", TextItemType.Integer) { Symbol = "BuId" });
 
-			SchemaList.Add(new TextItemSchema("KmkId", TextItemType.NUMERIC) { Symbol = "KmkId" });
+			SchemaList.Add(new TextItemSchema("KmkId", TextItemType.Integer) { Symbol = "KmkId" });
 
-			SchemaList.Add(new TextItemSchema("HojoId", TextItemType.NUMERIC) { Symbol = "HojoId" });
+			SchemaList.Add(new TextItemSchema("HojoId", TextItemType.Integer) { Symbol = "HojoId" });
 		}
 
 		protected override object GetTargetItemValue(TextItemSchema schema, BEAllocationSource targetData)
@@ -301,21 +301,21 @@ namespace TORMETO.Acc.BusinessComponent
 
 		protected override void SetTextFileSchema()
 		{
-			SchemaList.Add(new TextItemSchema("AllocationPatternId", TextItemType.NUMERIC) { Symbol = "AllocationPatternId" });
+			SchemaList.Add(new TextItemSchema("AllocationPatternId", TextItemType.Integer) { Symbol = "AllocationPatternId" });
 
-			SchemaList.Add(new TextItemSchema("AllocationSourceId", TextItemType.NUMERIC) { Symbol = "AllocationSourceId" });
+			SchemaList.Add(new TextItemSchema("AllocationSourceId", TextItemType.Integer) { Symbol = "AllocationSourceId" });
 
-			SchemaList.Add(new TextItemSchema("LineNumber", TextItemType.NUMERIC) { Symbol = "LineNumber" });
+			SchemaList.Add(new TextItemSchema("LineNumber", TextItemType.Integer) { Symbol = "LineNumber" });
 
-			SchemaList.Add(new TextItemSchema("BuId", TextItemType.NUMERIC) { Symbol = "BuId" });
+			SchemaList.Add(new TextItemSchema("BuId", TextItemType.Integer) { Symbol = "BuId" });
 
-			SchemaList.Add(new TextItemSchema("KmkId", TextItemType.NUMERIC) { Symbol = "KmkId" });
+			SchemaList.Add(new TextItemSchema("KmkId", TextItemType.Integer) { Symbol = "KmkId" });
 
-			SchemaList.Add(new TextItemSchema("HojoId", TextItemType.NUMERIC) { Symbol = "HojoId" });
+			SchemaList.Add(new TextItemSchema("HojoId", TextItemType.Integer) { Symbol = "HojoId" });
 
 			// Ratio is the only signed field in this layout, so negative ratios survive the round
 			// trip.
-			SchemaList.Add(new TextItemSchema("Ratio", TextItemType.SIGNED_NUMERIC) { Symbol = "Ratio" });
+			SchemaList.Add(new TextItemSchema("Ratio", TextItemType.Decimal) { Symbol = "Ratio" });
 		}
 
 		protected override object GetTargetItemValue(TextItemSchema schema, BEAllocationDestination targetData)

@@ -37,10 +37,10 @@ namespace TORMETO.Acc.BusinessComponent
         protected override void SetTextFileSchema()
         {
             SchemaList.Add(new TextItemSchema("Id", TextItemType.Integer) { Symbol = "Id" });
-            SchemaList.Add(new TextItemSchema("Code", TextItemType.Text) { Symbol = "Code", TrimStartSpace = false });
-            SchemaList.Add(new TextItemSchema("ExtendedCode", TextItemType.Text) { Symbol = "ExtendedCode", TrimStartSpace = false });
-            SchemaList.Add(new TextItemSchema("Kana", TextItemType.Text) { Symbol = "Kana", TrimStartSpace = false });
-            SchemaList.Add(new TextItemSchema("Name", TextItemType.Text) { Symbol = "Name", TrimStartSpace = false });
+            SchemaList.Add(new TextItemSchema("Code", TextItemType.String) { Symbol = "Code", TrimStartSpace = false });
+            SchemaList.Add(new TextItemSchema("ExtendedCode", TextItemType.String) { Symbol = "ExtendedCode", TrimStartSpace = false });
+            SchemaList.Add(new TextItemSchema("Kana", TextItemType.String) { Symbol = "Kana", TrimStartSpace = false });
+            SchemaList.Add(new TextItemSchema("Name", TextItemType.String) { Symbol = "Name", TrimStartSpace = false });
             SchemaList.Add(new TextItemSchema("Deletable", TextItemType.Integer) { Symbol = "Deletable" });
             SchemaList.Add(new TextItemSchema("TaxCategory", TextItemType.Integer) { Symbol = "TaxCategory" });
             SchemaList.Add(new TextItemSchema("HsId", TextItemType.Integer) { Symbol = "HsId" });

@@ -67,34 +67,34 @@ namespace TORMETO.Acc.BusinessComponent
         protected override void SetTextFileSchema()
         {
             // ID
-            this.SchemaList.Add(new TextItemSchema("Id", TextItemType.Number) { Symbol = "Id" });
+            this.SchemaList.Add(new TextItemSchema("Id", TextItemType.Integer) { Symbol = "Id" });
 
             // 予算種別
-            this.SchemaList.Add(new TextItemSchema("BudgetType", TextItemType.Number) { Symbol = "BudgetType" });
+            this.SchemaList.Add(new TextItemSchema("BudgetType", TextItemType.Integer) { Symbol = "BudgetType" });
 
             // 対象月
-            this.SchemaList.Add(new TextItemSchema("Month", TextItemType.Number) { Symbol = "Month" });
+            this.SchemaList.Add(new TextItemSchema("Month", TextItemType.Integer) { Symbol = "Month" });
 
             // 配賦区分
-            this.SchemaList.Add(new TextItemSchema("DistributionMode", TextItemType.Number) { Symbol = "DistributionMode" });
+            this.SchemaList.Add(new TextItemSchema("DistributionMode", TextItemType.Integer) { Symbol = "DistributionMode" });
 
             // 部門ID
-            this.SchemaList.Add(new TextItemSchema("BuId", TextItemType.Number) { Symbol = "BuId" });
+            this.SchemaList.Add(new TextItemSchema("BuId", TextItemType.Integer) { Symbol = "BuId" });
 
             // 科目ID
-            this.SchemaList.Add(new TextItemSchema("KmkId", TextItemType.Number) { Symbol = "KmkId" });
+            this.SchemaList.Add(new TextItemSchema("KmkId", TextItemType.Integer) { Symbol = "KmkId" });
 
             // 補助科目ID
-            this.SchemaList.Add(new TextItemSchema("HojoId", TextItemType.Number) { Symbol = "HojoId" });
+            this.SchemaList.Add(new TextItemSchema("HojoId", TextItemType.Integer) { Symbol = "HojoId" });
 
             // 補足説明（予算で利用するのはBMだけ）
             this.SchemaList.Add(new TextItemSchema("Summary", TextItemType.String) { Symbol = "Summary", TrimStartSpace = false });
 
             // 補足説明区分
-            this.SchemaList.Add(new TextItemSchema("SummaryOrder", TextItemType.Number) { Symbol = "SummaryOrder" });
+            this.SchemaList.Add(new TextItemSchema("SummaryOrder", TextItemType.Integer) { Symbol = "SummaryOrder" });
 
             // 最終更新日
-            this.SchemaList.Add(new TextItemSchema("HsId", TextItemType.Number) { Symbol = "HsId" });
+            this.SchemaList.Add(new TextItemSchema("HsId", TextItemType.Integer) { Symbol = "HsId" });
 
         }// TransferDetail.SetTextFileSchema
 

@@ -69,11 +69,11 @@ namespace TORMETO.Acc.BusinessComponent
 
 			protected override void SetTextFileSchema()
 			{
-				SchemaList.Add(new TextItemSchema(SchemaBuId, TextItemType.Numeric) { Symbol = SchemaBuId });
+				SchemaList.Add(new TextItemSchema(SchemaBuId, TextItemType.Integer) { Symbol = SchemaBuId });
 				// Trailing spaces of the subsidiary code are not trimmed by the schema, but
 				// SetValueToEntity still calls TrimEnd on the text.
-				SchemaList.Add(new TextItemSchema(SchemaSubsidiaryKmkCode, TextItemType.PaddingRightSpaceString) { Symbol = SchemaSubsidiaryKmkCode, TrimEndSpace=false });
-				SchemaList.Add(new TextItemSchema(SchemaKmkId, TextItemType.Numeric) { Symbol = SchemaKmkId });
+				SchemaList.Add(new TextItemSchema(SchemaSubsidiaryKmkCode, TextItemType.FixedString) { Symbol = SchemaSubsidiaryKmkCode, TrimEndSpace=false });
+				SchemaList.Add(new TextItemSchema(SchemaKmkId, TextItemType.Integer) { Symbol = SchemaKmkId });
 			}
 			protected override object GetTargetItemValue(TextItemSchema schema, BECombinationKmkPatternForDB targetData)
 			{

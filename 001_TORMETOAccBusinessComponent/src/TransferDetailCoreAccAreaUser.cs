@@ -27,21 +27,21 @@ namespace TORMETO.Acc.BusinessComponent
         {
             //読込スキーマの定義
             //ID
-            SchemaList.Add(new TextItemSchema("Id", TextItemType.INT) { Symbol = "Id" });
+            SchemaList.Add(new TextItemSchema("Id", TextItemType.Integer) { Symbol = "Id" });
             //部門ID
-            SchemaList.Add(new TextItemSchema("BuId", TextItemType.INT) { Symbol = "BuId" });
+            SchemaList.Add(new TextItemSchema("BuId", TextItemType.Integer) { Symbol = "BuId" });
             //変更権限
-            SchemaList.Add(new TextItemSchema("AlterRight", TextItemType.INT) { Symbol = "AlterRight" });
+            SchemaList.Add(new TextItemSchema("AlterRight", TextItemType.Integer) { Symbol = "AlterRight" });
             //承認レベル
-            SchemaList.Add(new TextItemSchema("ApprovalRight", TextItemType.INT) { Symbol = "ApprovalRight" });
+            SchemaList.Add(new TextItemSchema("ApprovalRight", TextItemType.Integer) { Symbol = "ApprovalRight" });
             //仕訳ロック利用可否      
-            SchemaList.Add(new TextItemSchema("JournalLockRight", TextItemType.INT) { Symbol = "JournalLockRight" });
+            SchemaList.Add(new TextItemSchema("JournalLockRight", TextItemType.Integer) { Symbol = "JournalLockRight" });
             //予算利用可否
-            SchemaList.Add(new TextItemSchema("ReserveAnnounce", TextItemType.SHORT) { Symbol = "ReserveAnnounce" });
+            SchemaList.Add(new TextItemSchema("ReserveAnnounce", TextItemType.Short) { Symbol = "ReserveAnnounce" });
             //仕訳作成可能開始日
-            SchemaList.Add(new TextItemSchema("JournalRestrictionStartDate", TextItemType.INT) { Symbol = "JournalRestrictionStartDate" });
+            SchemaList.Add(new TextItemSchema("JournalRestrictionStartDate", TextItemType.Integer) { Symbol = "JournalRestrictionStartDate" });
             //仕訳作成可能終了日
-            SchemaList.Add(new TextItemSchema("JournalRestrictionEndDate", TextItemType.INT) { Symbol = "JournalRestrictionEndDate" });
+            SchemaList.Add(new TextItemSchema("JournalRestrictionEndDate", TextItemType.Integer) { Symbol = "JournalRestrictionEndDate" });
         }
 
         protected override object GetTargetItemValue(TextItemSchema schema, BEAreaUser targetData)

@@ -32,15 +32,15 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         protected override void SetTextFileSchema()
         {
-            SchemaList.Add(new TextItemSchema("Id", TextItemType.NUMBER) { Symbol = "Id" });
+            SchemaList.Add(new TextItemSchema("Id", TextItemType.Integer) { Symbol = "Id" });
             // Leading spaces are kept for the text columns, so Code, Name and Kana read back
             // exactly as written, apart from trailing blanks.
-            SchemaList.Add(new TextItemSchema("Code", TextItemType.STRING) { Symbol = "Code", TrimStartSpace = false });
-            SchemaList.Add(new TextItemSchema("Name", TextItemType.STRING) { Symbol = "Name", TrimStartSpace = false });
-            SchemaList.Add(new TextItemSchema("Kana", TextItemType.STRING) { Symbol = "Kana", TrimStartSpace = false });
-            SchemaList.Add(new TextItemSchema("Reserve1", TextItemType.NUMBER) { Symbol = "Reserve1" });
-            SchemaList.Add(new TextItemSchema("Reserve2", TextItemType.NUMBER) { Symbol = "Reserve2" });
-            SchemaList.Add(new TextItemSchema("Reserve3", TextItemType.NUMBER) { Symbol = "Reserve3" });
+            SchemaList.Add(new TextItemSchema("Code", TextItemType.String) { Symbol = "Code", TrimStartSpace = false });
+            SchemaList.Add(new TextItemSchema("Name", TextItemType.String) { Symbol = "Name", TrimStartSpace = false });
+            SchemaList.Add(new TextItemSchema("Kana", TextItemType.String) { Symbol = "Kana", TrimStartSpace = false });
+            SchemaList.Add(new TextItemSchema("Reserve1", TextItemType.Integer) { Symbol = "Reserve1" });
+            SchemaList.Add(new TextItemSchema("Reserve2", TextItemType.Integer) { Symbol = "Reserve2" });
+            SchemaList.Add(new TextItemSchema("Reserve3", TextItemType.Integer) { Symbol = "Reserve3" });
         }
 
         /// <summary>

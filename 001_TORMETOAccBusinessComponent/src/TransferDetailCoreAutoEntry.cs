@@ -36,28 +36,28 @@ namespace TORMETO.Acc.BusinessComponent
         {
             // The order of the adds fixes the column order in the file. The money columns are
             // decimal, and the tax calculation modes are stored as plain numbers.
-            SchemaList.Add(new TextItemSchema("AutoId", TextItemType.NUMBER) { Symbol = "AutoId" });
-            SchemaList.Add(new TextItemSchema("LineNumber", TextItemType.NUMBER) { Symbol = "LineNumber" });
-            SchemaList.Add(new TextItemSchema("DrBuId", TextItemType.NUMBER) { Symbol = "DrBuId" });
-            SchemaList.Add(new TextItemSchema("DrKmkId", TextItemType.NUMBER) { Symbol = "DrKmkId" });
-            SchemaList.Add(new TextItemSchema("DrHojoId", TextItemType.NUMBER) { Symbol = "DrHojoId" });
-            SchemaList.Add(new TextItemSchema("DrTaxClassId", TextItemType.NUMBER) { Symbol = "DrTaxClassId" });
-            SchemaList.Add(new TextItemSchema("DrMoney", TextItemType.DECIMAL) { Symbol = "DrMoney" });
-            SchemaList.Add(new TextItemSchema("CrBuId", TextItemType.NUMBER) { Symbol = "CrBuId" });
-            SchemaList.Add(new TextItemSchema("CrKmkId", TextItemType.NUMBER) { Symbol = "CrKmkId" });
-            SchemaList.Add(new TextItemSchema("CrHojoId", TextItemType.NUMBER) { Symbol = "CrHojoId" });
-            SchemaList.Add(new TextItemSchema("CrTaxClassId", TextItemType.NUMBER) { Symbol = "CrTaxClassId" });
-            SchemaList.Add(new TextItemSchema("CrMoney", TextItemType.DECIMAL) { Symbol = "CrMoney" });
-            SchemaList.Add(new TextItemSchema("Summary", TextItemType.STRING) { Symbol = "Summary", TrimStartSpace = false });
-            SchemaList.Add(new TextItemSchema("Reserve1", TextItemType.NUMBER) { Symbol = "Reserve1" });
-            SchemaList.Add(new TextItemSchema("Reserve2", TextItemType.NUMBER) { Symbol = "Reserve2" });
-            SchemaList.Add(new TextItemSchema("Reserve3", TextItemType.NUMBER) { Symbol = "Reserve3" });
-            SchemaList.Add(new TextItemSchema("DrTaxCalcMode", TextItemType.NUMBER) { Symbol = "DrTaxCalcMode" });
-            SchemaList.Add(new TextItemSchema("CrTaxCalcMode", TextItemType.NUMBER) { Symbol = "CrTaxCalcMode" });
+            SchemaList.Add(new TextItemSchema("AutoId", TextItemType.Integer) { Symbol = "AutoId" });
+            SchemaList.Add(new TextItemSchema("LineNumber", TextItemType.Integer) { Symbol = "LineNumber" });
+            SchemaList.Add(new TextItemSchema("DrBuId", TextItemType.Integer) { Symbol = "DrBuId" });
+            SchemaList.Add(new TextItemSchema("DrKmkId", TextItemType.Integer) { Symbol = "DrKmkId" });
+            SchemaList.Add(new TextItemSchema("DrHojoId", TextItemType.Integer) { Symbol = "DrHojoId" });
+            SchemaList.Add(new TextItemSchema("DrTaxClassId", TextItemType.Integer) { Symbol = "DrTaxClassId" });
+            SchemaList.Add(new TextItemSchema("DrMoney", TextItemType.Decimal) { Symbol = "DrMoney" });
+            SchemaList.Add(new TextItemSchema("CrBuId", TextItemType.Integer) { Symbol = "CrBuId" });
+            SchemaList.Add(new TextItemSchema("CrKmkId", TextItemType.Integer) { Symbol = "CrKmkId" });
+            SchemaList.Add(new TextItemSchema("CrHojoId", TextItemType.Integer) { Symbol = "CrHojoId" });
+            SchemaList.Add(new TextItemSchema("CrTaxClassId", TextItemType.Integer) { Symbol = "CrTaxClassId" });
+            SchemaList.Add(new TextItemSchema("CrMoney", TextItemType.Decimal) { Symbol = "CrMoney" });
+            SchemaList.Add(new TextItemSchema("Summary", TextItemType.String) { Symbol = "Summary", TrimStartSpace = false });
+            SchemaList.Add(new TextItemSchema("Reserve1", TextItemType.Integer) { Symbol = "Reserve1" });
+            SchemaList.Add(new TextItemSchema("Reserve2", TextItemType.Integer) { Symbol = "Reserve2" });
+            SchemaList.Add(new TextItemSchema("Reserve3", TextItemType.Integer) { Symbol = "Reserve3" });
+            SchemaList.Add(new TextItemSchema("DrTaxCalcMode", TextItemType.Integer) { Symbol = "DrTaxCalcMode" });
+            SchemaList.Add(new TextItemSchema("CrTaxCalcMode", TextItemType.Integer) { Symbol = "CrTaxCalcMode" });
             // Number1 and Number2 are strings but do not set TrimStartSpace = false as Summary
             // does, so their handling of leading spaces follows the schema default.
-            SchemaList.Add(new TextItemSchema("Number1", TextItemType.STRING) { Symbol = "Number1" });
-            SchemaList.Add(new TextItemSchema("Number2", TextItemType.STRING) { Symbol = "Number2" }); 
+            SchemaList.Add(new TextItemSchema("Number1", TextItemType.String) { Symbol = "Number1" });
+            SchemaList.Add(new TextItemSchema("Number2", TextItemType.String) { Symbol = "Number2" }); 
         }
  
         /// <summary>

@@ -27,21 +27,21 @@ namespace TORMETO.Acc.BusinessComponent
         {
             //読込スキーマの定義
             //部門グループID
-            SchemaList.Add(new TextItemSchema("Id", TextItemType.INT) { Symbol = "Id" });
+            SchemaList.Add(new TextItemSchema("Id", TextItemType.Integer) { Symbol = "Id" });
             //コード
-            SchemaList.Add(new TextItemSchema("Code", TextItemType.STRING) { Symbol = "Code", TrimStartSpace = false });
+            SchemaList.Add(new TextItemSchema("Code", TextItemType.String) { Symbol = "Code", TrimStartSpace = false });
             //コード(拡張以降)
-            SchemaList.Add(new TextItemSchema("ExtendedCode", TextItemType.STRING) { Symbol = "ExtendedCode", TrimStartSpace = false });
+            SchemaList.Add(new TextItemSchema("ExtendedCode", TextItemType.String) { Symbol = "ExtendedCode", TrimStartSpace = false });
             //名称(カナ)  
-            SchemaList.Add(new TextItemSchema("Kana", TextItemType.STRING) { Symbol = "Kana", TrimStartSpace = false });
+            SchemaList.Add(new TextItemSchema("Kana", TextItemType.String) { Symbol = "Kana", TrimStartSpace = false });
             //名称(漢字)
-            SchemaList.Add(new TextItemSchema("Name", TextItemType.STRING) { Symbol = "Name", TrimStartSpace = false });
+            SchemaList.Add(new TextItemSchema("Name", TextItemType.String) { Symbol = "Name", TrimStartSpace = false });
             //予備項目１  
-            SchemaList.Add(new TextItemSchema("Reserve1", TextItemType.INT) { Symbol = "Reserve1" });
+            SchemaList.Add(new TextItemSchema("Reserve1", TextItemType.Integer) { Symbol = "Reserve1" });
             //予備項目２
-            SchemaList.Add(new TextItemSchema("Reserve2", TextItemType.INT) { Symbol = "Reserve2" });
+            SchemaList.Add(new TextItemSchema("Reserve2", TextItemType.Integer) { Symbol = "Reserve2" });
             //予備項目３  
-            SchemaList.Add(new TextItemSchema("Reserve3", TextItemType.INT) { Symbol = "Reserve3" });
+            SchemaList.Add(new TextItemSchema("Reserve3", TextItemType.Integer) { Symbol = "Reserve3" });
         }
 
         protected override object GetTargetItemValue(TextItemSchema schema, BEBuGroup targetData)

@@ -23,11 +23,11 @@ namespace TORMETO.Acc.BusinessComponent
         {
             //読込スキーマの定義
             //部門グループID
-            SchemaList.Add(new TextItemSchema("BuGroupId", TextItemType.INT) { Symbol = "BuGroupId" });
+            SchemaList.Add(new TextItemSchema("BuGroupId", TextItemType.Integer) { Symbol = "BuGroupId" });
             //部門・部門グループID
-            SchemaList.Add(new TextItemSchema("EntryBuId", TextItemType.INT) { Symbol = "EntryBuId" });
+            SchemaList.Add(new TextItemSchema("EntryBuId", TextItemType.Integer) { Symbol = "EntryBuId" });
             //登録部門グループID
-            SchemaList.Add(new TextItemSchema("EntryBuGroupId", TextItemType.INT) { Symbol = "EntryBuGroupId" });
+            SchemaList.Add(new TextItemSchema("EntryBuGroupId", TextItemType.Integer) { Symbol = "EntryBuGroupId" });
         }
 
         protected override object GetTargetItemValue(TextItemSchema schema, BEBuGroupEntry targetData)

@@ -27,14 +27,14 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         protected override void SetTextFileSchema()
         {
-            SchemaList.Add(new TextItemSchema("Id", TextItemType.INT) { Symbol = "Id" });
+            SchemaList.Add(new TextItemSchema("Id", TextItemType.Integer) { Symbol = "Id" });
             // Leading spaces in the name are kept on read so a name that starts with a space
             // round-trips unchanged.
-            SchemaList.Add(new TextItemSchema("Name", TextItemType.STRING_FIX) { Symbol = "Name", TrimStartSpace = false });
+            SchemaList.Add(new TextItemSchema("Name", TextItemType.FixedString) { Symbol = "Name", TrimStartSpace = false });
             //業務的なカラム移行対象
-            SchemaList.Add(new TextItemSchema("TitleSetId", TextItemType.INT) { Symbol = "TitleSetId" });
-            SchemaList.Add(new TextItemSchema("Pattern", TextItemType.INT) { Symbol = "Pattern" });
-            SchemaList.Add(new TextItemSchema("Version", TextItemType.INT) { Symbol = "Version" });
+            SchemaList.Add(new TextItemSchema("TitleSetId", TextItemType.Integer) { Symbol = "TitleSetId" });
+            SchemaList.Add(new TextItemSchema("Pattern", TextItemType.Integer) { Symbol = "Pattern" });
+            SchemaList.Add(new TextItemSchema("Version", TextItemType.Integer) { Symbol = "Version" });
         }
 
         /// <summary>
@@ -120,15 +120,15 @@ namespace TORMETO.Acc.BusinessComponent
 
         protected override void SetTextFileSchema()
         {
-            SchemaList.Add(new TextItemSchema("Id", TextItemType.INT) { Symbol = "Id" });
-            SchemaList.Add(new TextItemSchema("CashFlowHeaderId", TextItemType.INT) { Symbol = "CashFlowHeaderId" });
-            SchemaList.Add(new TextItemSchema("OrderNumber", TextItemType.INT) { Symbol = "OrderNumber" });
-            SchemaList.Add(new TextItemSchema("AttributeType", TextItemType.INT) { Symbol = "AttributeType" });
-            SchemaList.Add(new TextItemSchema("DisplayItemType", TextItemType.INT) { Symbol = "DisplayItemType" });
-            SchemaList.Add(new TextItemSchema("ItemName", TextItemType.STRING_FIX) { Symbol = "ItemName", TrimStartSpace = false });
-            SchemaList.Add(new TextItemSchema("Indent", TextItemType.INT) { Symbol = "Indent" });
-            SchemaList.Add(new TextItemSchema("Pattern", TextItemType.INT) { Symbol = "Pattern" });
-            SchemaList.Add(new TextItemSchema("Version", TextItemType.INT) { Symbol = "Version" });
+            SchemaList.Add(new TextItemSchema("Id", TextItemType.Integer) { Symbol = "Id" });
+            SchemaList.Add(new TextItemSchema("CashFlowHeaderId", TextItemType.Integer) { Symbol = "CashFlowHeaderId" });
+            SchemaList.Add(new TextItemSchema("OrderNumber", TextItemType.Integer) { Symbol = "OrderNumber" });
+            SchemaList.Add(new TextItemSchema("AttributeType", TextItemType.Integer) { Symbol = "AttributeType" });
+            SchemaList.Add(new TextItemSchema("DisplayItemType", TextItemType.Integer) { Symbol = "DisplayItemType" });
+            SchemaList.Add(new TextItemSchema("ItemName", TextItemType.FixedString) { Symbol = "ItemName", TrimStartSpace = false });
+            SchemaList.Add(new TextItemSchema("Indent", TextItemType.Integer) { Symbol = "Indent" });
+            SchemaList.Add(new TextItemSchema("Pattern", TextItemType.Integer) { Symbol = "Pattern" });
+            SchemaList.Add(new TextItemSchema("Version", TextItemType.Integer) { Symbol = "Version" });
         }
 
         /// <summary>
@@ -209,15 +209,15 @@ namespace TORMETO.Acc.BusinessComponent
 
         protected override void SetTextFileSchema()
         {
-            SchemaList.Add(new TextItemSchema("Id", TextItemType.INT) { Symbol = "Id" });
-            SchemaList.Add(new TextItemSchema("CashFlowHeaderId", TextItemType.INT) { Symbol = "CashFlowHeaderId" });
-            SchemaList.Add(new TextItemSchema("CashFlowLayoutId", TextItemType.INT) { Symbol = "CashFlowLayoutId" });
-            SchemaList.Add(new TextItemSchema("OrderNumber", TextItemType.INT) { Symbol = "OrderNumber" });
-            SchemaList.Add(new TextItemSchema("EditItemType", TextItemType.INT) { Symbol = "EditItemType" });
-            SchemaList.Add(new TextItemSchema("ItemName", TextItemType.STRING_FIX) { Symbol = "ItemName", TrimStartSpace = false });
+            SchemaList.Add(new TextItemSchema("Id", TextItemType.Integer) { Symbol = "Id" });
+            SchemaList.Add(new TextItemSchema("CashFlowHeaderId", TextItemType.Integer) { Symbol = "CashFlowHeaderId" });
+            SchemaList.Add(new TextItemSchema("CashFlowLayoutId", TextItemType.Integer) { Symbol = "CashFlowLayoutId" });
+            SchemaList.Add(new TextItemSchema("OrderNumber", TextItemType.Integer) { Symbol = "OrderNumber" });
+            SchemaList.Add(new TextItemSchema("EditItemType", TextItemType.Integer) { Symbol = "EditItemType" });
+            SchemaList.Add(new TextItemSchema("ItemName", TextItemType.FixedString) { Symbol = "ItemName", TrimStartSpace = false });
             // The insert position code is kept as text, with leading spaces preserved, and only
             // its trailing padding is trimmed.
-            SchemaList.Add(new TextItemSchema("InsertPositionCode", TextItemType.STRING_FIX) { Symbol = "InsertPositionCode", TrimStartSpace = false });
+            SchemaList.Add(new TextItemSchema("InsertPositionCode", TextItemType.FixedString) { Symbol = "InsertPositionCode", TrimStartSpace = false });
         }
 
         protected override object GetTargetItemValue(TextItemSchema schema, BECashFlowEdit targetData)

@@ -28,16 +28,16 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         protected override void SetTextFileSchema()
         {
-            this.SchemaList.Add(new TextItemSchema("Id", TextItemType.Int) { Symbol = "Id" });
+            this.SchemaList.Add(new TextItemSchema("Id", TextItemType.Integer) { Symbol = "Id" });
             // UserId and the name caches keep leading spaces. Trailing ones are lost to TrimEnd on
             // read.
             this.SchemaList.Add(new TextItemSchema("UserId", TextItemType.String) { Symbol = "UserId", TrimStartSpace=false});
             this.SchemaList.Add(new TextItemSchema("NameCache", TextItemType.String) { Symbol = "NameCache", TrimStartSpace = false });
             this.SchemaList.Add(new TextItemSchema("ShortNameCache", TextItemType.String) { Symbol = "ShortNameCache", TrimStartSpace = false});
-            this.SchemaList.Add(new TextItemSchema("AppCertifyCache", TextItemType.Int) { Symbol = "AppCertifyCache" });
-            this.SchemaList.Add(new TextItemSchema("AppUserLevelCache", TextItemType.Int) { Symbol = "AppUserLevelCache" });
-            this.SchemaList.Add(new TextItemSchema("ProgramLevel", TextItemType.Int) { Symbol = "ProgramLevel" });
-            this.SchemaList.Add(new TextItemSchema("Status", TextItemType.Int) { Symbol = "Status" });
+            this.SchemaList.Add(new TextItemSchema("AppCertifyCache", TextItemType.Integer) { Symbol = "AppCertifyCache" });
+            this.SchemaList.Add(new TextItemSchema("AppUserLevelCache", TextItemType.Integer) { Symbol = "AppUserLevelCache" });
+            this.SchemaList.Add(new TextItemSchema("ProgramLevel", TextItemType.Integer) { Symbol = "ProgramLevel" });
+            this.SchemaList.Add(new TextItemSchema("Status", TextItemType.Integer) { Symbol = "Status" });
         }
 
         /// <summary>

@@ -25,17 +25,17 @@ namespace TORMETO.Acc.BusinessComponent
 
         protected override void SetTextFileSchema()
         {
-			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("Id", TORMETO.BaseFramework.TextFileTools.TextItemType.Int) { Symbol = "Id" });
-			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("FinancialStatementsHeaderId", TORMETO.BaseFramework.TextFileTools.TextItemType.Int) { Symbol = "FinancialStatementsHeaderId" });
-			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("ReportType", TORMETO.BaseFramework.TextFileTools.TextItemType.Int) { Symbol = "ReportType" });
-			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("OrderNumber", TORMETO.BaseFramework.TextFileTools.TextItemType.Int) { Symbol = "OrderNumber" });
-			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("PaperType", TORMETO.BaseFramework.TextFileTools.TextItemType.Int) { Symbol = "PaperType" });
-			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("EditItemType", TORMETO.BaseFramework.TextFileTools.TextItemType.Int) { Symbol = "EditItemType" });
-			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("MoneyDisplayMode", TORMETO.BaseFramework.TextFileTools.TextItemType.Int) { Symbol = "MoneyDisplayMode" });
+			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("Id", TORMETO.BaseFramework.TextFileTools.TextItemType.Integer) { Symbol = "Id" });
+			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("FinancialStatementsHeaderId", TORMETO.BaseFramework.TextFileTools.TextItemType.Integer) { Symbol = "FinancialStatementsHeaderId" });
+			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("ReportType", TORMETO.BaseFramework.TextFileTools.TextItemType.Integer) { Symbol = "ReportType" });
+			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("OrderNumber", TORMETO.BaseFramework.TextFileTools.TextItemType.Integer) { Symbol = "OrderNumber" });
+			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("PaperType", TORMETO.BaseFramework.TextFileTools.TextItemType.Integer) { Symbol = "PaperType" });
+			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("EditItemType", TORMETO.BaseFramework.TextFileTools.TextItemType.Integer) { Symbol = "EditItemType" });
+			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("MoneyDisplayMode", TORMETO.BaseFramework.TextFileTools.TextItemType.Integer) { Symbol = "MoneyDisplayMode" });
 			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("InsertPositionKmkCode", TORMETO.BaseFramework.TextFileTools.TextItemType.String) { Symbol = "InsertPositionKmkCode", TrimStartSpace = false });
 			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("CalcStartKmkCode", TORMETO.BaseFramework.TextFileTools.TextItemType.String) { Symbol = "CalcStartKmkCode", TrimStartSpace = false });
 			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("CalcEndKmkCode", TORMETO.BaseFramework.TextFileTools.TextItemType.String) { Symbol = "CalcEndKmkCode", TrimStartSpace = false });
-			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("FinancialStatementsLayoutId", TORMETO.BaseFramework.TextFileTools.TextItemType.Int) { Symbol = "FinancialStatementsLayoutId" });
+			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("FinancialStatementsLayoutId", TORMETO.BaseFramework.TextFileTools.TextItemType.Integer) { Symbol = "FinancialStatementsLayoutId" });
 			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("Text", TORMETO.BaseFramework.TextFileTools.TextItemType.String) { Symbol = "Text", TrimStartSpace = false });
 			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("ItemName", TORMETO.BaseFramework.TextFileTools.TextItemType.String) { Symbol = "ItemName", TrimStartSpace = false });
 			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("ItemName2", TORMETO.BaseFramework.TextFileTools.TextItemType.String) { Symbol = "ItemName2", TrimStartSpace = false });

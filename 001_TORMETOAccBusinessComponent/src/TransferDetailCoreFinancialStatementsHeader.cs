@@ -25,12 +25,12 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         protected override void SetTextFileSchema()
         {
-            SchemaList.Add(new TextItemSchema("Id", TextItemType.INT) { Symbol = "Id" });
-            SchemaList.Add(new TextItemSchema("Name", TextItemType.STRING_FIX) { Symbol = "Name", TrimStartSpace = false});
+            SchemaList.Add(new TextItemSchema("Id", TextItemType.Integer) { Symbol = "Id" });
+            SchemaList.Add(new TextItemSchema("Name", TextItemType.FixedString) { Symbol = "Name", TrimStartSpace = false});
             //業務的なカラム移行対象
-            SchemaList.Add(new TextItemSchema("TitleSetId", TextItemType.INT) { Symbol = "TitleSetId" });
-            SchemaList.Add(new TextItemSchema("Pattern", TextItemType.INT) { Symbol = "Pattern" });
-            SchemaList.Add(new TextItemSchema("Version", TextItemType.INT) { Symbol = "Version" });
+            SchemaList.Add(new TextItemSchema("TitleSetId", TextItemType.Integer) { Symbol = "TitleSetId" });
+            SchemaList.Add(new TextItemSchema("Pattern", TextItemType.Integer) { Symbol = "Pattern" });
+            SchemaList.Add(new TextItemSchema("Version", TextItemType.Integer) { Symbol = "Version" });
         }
 
         /// <summary>

@@ -28,31 +28,31 @@ namespace TORMETO.Acc.BusinessComponent
 			// Fields are added in record order, and the write side and the read side both follow
 			// this list, so adding, removing or reordering an entry changes the record layout that
 			// both the head office and the branches must share.
-			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("Id", TORMETO.BaseFramework.TextFileTools.TextItemType.Int) { Symbol = "Id" });
-			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("FinancialStatementsHeaderId", TORMETO.BaseFramework.TextFileTools.TextItemType.Int) { Symbol = "FinancialStatementsHeaderId" });
-			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("ReportType", TORMETO.BaseFramework.TextFileTools.TextItemType.Int) { Symbol = "ReportType" });
-			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("OrderNumber", TORMETO.BaseFramework.TextFileTools.TextItemType.Int) { Symbol = "OrderNumber" });
-			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("PaperType", TORMETO.BaseFramework.TextFileTools.TextItemType.Int) { Symbol = "PaperType" });
-			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("DisplayItemType", TORMETO.BaseFramework.TextFileTools.TextItemType.Int) { Symbol = "DisplayItemType" });
-			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("DisplayMode", TORMETO.BaseFramework.TextFileTools.TextItemType.Int) { Symbol = "DisplayMode" });
-			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("Indent", TORMETO.BaseFramework.TextFileTools.TextItemType.Int) { Symbol = "Indent" });
-			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("MoneyDisplayMode", TORMETO.BaseFramework.TextFileTools.TextItemType.Int) { Symbol = "MoneyDisplayMode" });
-			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("Layer", TORMETO.BaseFramework.TextFileTools.TextItemType.Int) { Symbol = "Layer" });
-			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("CustomCalc", TORMETO.BaseFramework.TextFileTools.TextItemType.Int) { Symbol = "CustomCalc" });
-			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("GroupCategory", TORMETO.BaseFramework.TextFileTools.TextItemType.Int) { Symbol = "GroupCategory" });
+			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("Id", TORMETO.BaseFramework.TextFileTools.TextItemType.Integer) { Symbol = "Id" });
+			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("FinancialStatementsHeaderId", TORMETO.BaseFramework.TextFileTools.TextItemType.Integer) { Symbol = "FinancialStatementsHeaderId" });
+			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("ReportType", TORMETO.BaseFramework.TextFileTools.TextItemType.Integer) { Symbol = "ReportType" });
+			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("OrderNumber", TORMETO.BaseFramework.TextFileTools.TextItemType.Integer) { Symbol = "OrderNumber" });
+			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("PaperType", TORMETO.BaseFramework.TextFileTools.TextItemType.Integer) { Symbol = "PaperType" });
+			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("DisplayItemType", TORMETO.BaseFramework.TextFileTools.TextItemType.Integer) { Symbol = "DisplayItemType" });
+			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("DisplayMode", TORMETO.BaseFramework.TextFileTools.TextItemType.Integer) { Symbol = "DisplayMode" });
+			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("Indent", TORMETO.BaseFramework.TextFileTools.TextItemType.Integer) { Symbol = "Indent" });
+			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("MoneyDisplayMode", TORMETO.BaseFramework.TextFileTools.TextItemType.Integer) { Symbol = "MoneyDisplayMode" });
+			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("Layer", TORMETO.BaseFramework.TextFileTools.TextItemType.Integer) { Symbol = "Layer" });
+			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("CustomCalc", TORMETO.BaseFramework.TextFileTools.TextItemType.Integer) { Symbol = "CustomCalc" });
+			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("GroupCategory", TORMETO.BaseFramework.TextFileTools.TextItemType.Integer) { Symbol = "GroupCategory" });
 			// String fields set TrimStartSpace to false so leading spaces in names and codes come
 			// through unchanged; only trailing padding is dropped, by TrimEnd when the value is
 			// read back.
 			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("GroupType", TORMETO.BaseFramework.TextFileTools.TextItemType.String) { Symbol = "GroupType", TrimStartSpace = false });
-			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("DrCrMode", TORMETO.BaseFramework.TextFileTools.TextItemType.Int) { Symbol = "DrCrMode" });
+			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("DrCrMode", TORMETO.BaseFramework.TextFileTools.TextItemType.Integer) { Symbol = "DrCrMode" });
 			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("ItemName", TORMETO.BaseFramework.TextFileTools.TextItemType.String) { Symbol = "ItemName", TrimStartSpace = false });
-			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("GroupCategory2", TORMETO.BaseFramework.TextFileTools.TextItemType.Int) { Symbol = "GroupCategory2" });
+			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("GroupCategory2", TORMETO.BaseFramework.TextFileTools.TextItemType.Integer) { Symbol = "GroupCategory2" });
 			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("GroupType2", TORMETO.BaseFramework.TextFileTools.TextItemType.String) { Symbol = "GroupType2", TrimStartSpace = false });
 			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("ItemName2", TORMETO.BaseFramework.TextFileTools.TextItemType.String) { Symbol = "ItemName2", TrimStartSpace = false });
-			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("ReflectId", TORMETO.BaseFramework.TextFileTools.TextItemType.Int) { Symbol = "ReflectId" });
-			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("GridNode", TORMETO.BaseFramework.TextFileTools.TextItemType.Int) { Symbol = "GridNode" });
-			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("Pattern", TORMETO.BaseFramework.TextFileTools.TextItemType.Int) { Symbol = "Pattern" });
-			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("Version", TORMETO.BaseFramework.TextFileTools.TextItemType.Int) { Symbol = "Version" });
+			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("ReflectId", TORMETO.BaseFramework.TextFileTools.TextItemType.Integer) { Symbol = "ReflectId" });
+			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("GridNode", TORMETO.BaseFramework.TextFileTools.TextItemType.Integer) { Symbol = "GridNode" });
+			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("Pattern", TORMETO.BaseFramework.TextFileTools.TextItemType.Integer) { Symbol = "Pattern" });
+			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("Version", TORMETO.BaseFramework.TextFileTools.TextItemType.Integer) { Symbol = "Version" });
         }
 
         /// <summary>

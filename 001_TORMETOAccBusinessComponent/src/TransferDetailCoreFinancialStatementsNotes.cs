@@ -25,10 +25,10 @@ namespace TORMETO.Acc.BusinessComponent
 
         protected override void SetTextFileSchema()
         {
-			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("Id", TORMETO.BaseFramework.TextFileTools.TextItemType.Int) { Symbol = "Id" });
-			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("FinancialStatementsHeaderId", TORMETO.BaseFramework.TextFileTools.TextItemType.Int) { Symbol = "FinancialStatementsHeaderId" });
-			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("OrderNumber", TORMETO.BaseFramework.TextFileTools.TextItemType.Int) { Symbol = "OrderNumber" });
-			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("DisplayMode", TORMETO.BaseFramework.TextFileTools.TextItemType.Int) { Symbol = "DisplayMode" });
+			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("Id", TORMETO.BaseFramework.TextFileTools.TextItemType.Integer) { Symbol = "Id" });
+			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("FinancialStatementsHeaderId", TORMETO.BaseFramework.TextFileTools.TextItemType.Integer) { Symbol = "FinancialStatementsHeaderId" });
+			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("OrderNumber", TORMETO.BaseFramework.TextFileTools.TextItemType.Integer) { Symbol = "OrderNumber" });
+			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("DisplayMode", TORMETO.BaseFramework.TextFileTools.TextItemType.Integer) { Symbol = "DisplayMode" });
 			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("ItemName", TORMETO.BaseFramework.TextFileTools.TextItemType.String) { Symbol = "ItemName", TrimStartSpace = false });
 			SchemaList.Add(new TORMETO.BaseFramework.TextFileTools.TextItemSchema("Text", TORMETO.BaseFramework.TextFileTools.TextItemType.String) { Symbol = "Text", TrimStartSpace = false });
         }

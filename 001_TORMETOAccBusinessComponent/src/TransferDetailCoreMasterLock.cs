@@ -23,13 +23,13 @@ namespace TORMETO.Acc.BusinessComponent
         {
             //読込スキーマの定義
             //ID
-            SchemaList.Add(new TextItemSchema("AreaUserId", TextItemType.INT) { Symbol = "AreaUserId" });
+            SchemaList.Add(new TextItemSchema("AreaUserId", TextItemType.Integer) { Symbol = "AreaUserId" });
             //科目ID
-            SchemaList.Add(new TextItemSchema("LockKmkId", TextItemType.INT) { Symbol = "LockKmkId" });
+            SchemaList.Add(new TextItemSchema("LockKmkId", TextItemType.Integer) { Symbol = "LockKmkId" });
             //部門ID
-            SchemaList.Add(new TextItemSchema("LockBuId", TextItemType.INT) { Symbol = "LockBuId" });
+            SchemaList.Add(new TextItemSchema("LockBuId", TextItemType.Integer) { Symbol = "LockBuId" });
             //マスター種別
-            SchemaList.Add(new TextItemSchema("LockType", TextItemType.INT) { Symbol = "LockType" });
+            SchemaList.Add(new TextItemSchema("LockType", TextItemType.Integer) { Symbol = "LockType" });
         }
 
         protected override object GetTargetItemValue(TextItemSchema schema, BEMasterLock targetData)

@@ -22,15 +22,15 @@ namespace TORMETO.Acc.BusinessComponent
         {
             //読込スキーマの定義
             //取引先ID
-            SchemaList.Add(new TextItemSchema("Id", TextItemType.INT) { Symbol = "Id" });
+            SchemaList.Add(new TextItemSchema("Id", TextItemType.Integer) { Symbol = "Id" });
             //取引先コード
-            SchemaList.Add(new TextItemSchema("Code", TextItemType.STRING) { Symbol = "Code", TrimStartSpace = false });
+            SchemaList.Add(new TextItemSchema("Code", TextItemType.String) { Symbol = "Code", TrimStartSpace = false });
             //取引先名称(カナ)  
-            SchemaList.Add(new TextItemSchema("Kana", TextItemType.STRING) { Symbol = "Kana", TrimStartSpace = false });
+            SchemaList.Add(new TextItemSchema("Kana", TextItemType.String) { Symbol = "Kana", TrimStartSpace = false });
             //取引先名称(漢字)
-            SchemaList.Add(new TextItemSchema("Name", TextItemType.STRING) { Symbol = "Name", TrimStartSpace = false });
+            SchemaList.Add(new TextItemSchema("Name", TextItemType.String) { Symbol = "Name", TrimStartSpace = false });
             //表示モード
-            SchemaList.Add(new TextItemSchema("DisplayMode", TextItemType.INT) { Symbol = "DisplayMode" });
+            SchemaList.Add(new TextItemSchema("DisplayMode", TextItemType.Integer) { Symbol = "DisplayMode" });
         }
 
         protected override object GetTargetItemValue(TextItemSchema schema, BERem targetData)

@@ -35,10 +35,10 @@ namespace TORMETO.Acc.BusinessComponent
         {
             // Columns are written and read in the order they are added here, so reordering them
             // changes the file layout. All four columns are numeric.
-            SchemaList.Add(new TextItemSchema("RemId", TextItemType.NUMBER) { Symbol = "RemId" });
-            SchemaList.Add(new TextItemSchema("LineNumber", TextItemType.NUMBER) { Symbol = "LineNumber" });
-            SchemaList.Add(new TextItemSchema("EntryDrKmkId", TextItemType.NUMBER) { Symbol = "EntryDrKmkId" });
-            SchemaList.Add(new TextItemSchema("EntryCrKmkId", TextItemType.NUMBER) { Symbol = "EntryCrKmkId" });
+            SchemaList.Add(new TextItemSchema("RemId", TextItemType.Integer) { Symbol = "RemId" });
+            SchemaList.Add(new TextItemSchema("LineNumber", TextItemType.Integer) { Symbol = "LineNumber" });
+            SchemaList.Add(new TextItemSchema("EntryDrKmkId", TextItemType.Integer) { Symbol = "EntryDrKmkId" });
+            SchemaList.Add(new TextItemSchema("EntryCrKmkId", TextItemType.Integer) { Symbol = "EntryCrKmkId" });
         }
 
         /// <summary>

@@ -22,31 +22,31 @@ namespace TORMETO.Acc.BusinessComponent
 		protected override void SetTextFileSchema()
 		{
 			//SchemaList
-			this.SchemaList.Add(new TextItemSchema("Id", TextItemType.Numric) { Symbol = "Id" });
+			this.SchemaList.Add(new TextItemSchema("Id", TextItemType.Integer) { Symbol = "Id" });
 			// Leading spaces are kept for the free-text fields so that values starting with blanks
 			// round-trip unchanged; trailing padding is still removed on read by TrimEnd.
 			this.SchemaList.Add(new TextItemSchema("Code", TextItemType.String) { Symbol = "Code", TrimStartSpace = false });
 			this.SchemaList.Add(new TextItemSchema("Name", TextItemType.String) { Symbol = "Name", TrimStartSpace = false });
 			this.SchemaList.Add(new TextItemSchema("Kana", TextItemType.String) { Symbol = "Kana", TrimStartSpace = false });
-			this.SchemaList.Add(new TextItemSchema("Type", TextItemType.Numric) { Symbol = "Type" });
-			this.SchemaList.Add(new TextItemSchema("Month", TextItemType.Numric) { Symbol = "Month" });
-			this.SchemaList.Add(new TextItemSchema("WeekIndex", TextItemType.Numric) { Symbol = "WeekIndex" });
-			this.SchemaList.Add(new TextItemSchema("Day", TextItemType.Numric) { Symbol = "Day" });
-			this.SchemaList.Add(new TextItemSchema("DayOfWeek", TextItemType.Numric) { Symbol = "DayOfWeek" });
+			this.SchemaList.Add(new TextItemSchema("Type", TextItemType.Integer) { Symbol = "Type" });
+			this.SchemaList.Add(new TextItemSchema("Month", TextItemType.Integer) { Symbol = "Month" });
+			this.SchemaList.Add(new TextItemSchema("WeekIndex", TextItemType.Integer) { Symbol = "WeekIndex" });
+			this.SchemaList.Add(new TextItemSchema("Day", TextItemType.Integer) { Symbol = "Day" });
+			this.SchemaList.Add(new TextItemSchema("DayOfWeek", TextItemType.Integer) { Symbol = "DayOfWeek" });
 			// Date-like values are written as their int form and restored by casting back to
 			// IntDate, so the file holds the same integer the entity carries.
-			this.SchemaList.Add(new TextItemSchema("ReserveDate", TextItemType.Numric) { Symbol = "ReserveDate" });
+			this.SchemaList.Add(new TextItemSchema("ReserveDate", TextItemType.Integer) { Symbol = "ReserveDate" });
 			// TotalCount and RemainCount are read with short.Parse, so a value outside the short
 			// range in the file throws on import.
 			this.SchemaList.Add(new TextItemSchema("TotalCount", TextItemType.Integer) { Symbol = "TotalCount" });
 			this.SchemaList.Add(new TextItemSchema("RemainCount", TextItemType.Integer) { Symbol = "RemainCount" });
-			this.SchemaList.Add(new TextItemSchema("LastRegistDate", TextItemType.Numric) { Symbol = "LastRegistDate" });
-			this.SchemaList.Add(new TextItemSchema("ScheduledDate", TextItemType.Numric) { Symbol = "ScheduledDate" });
-			this.SchemaList.Add(new TextItemSchema("HolidaySetting", TextItemType.Numric) { Symbol = "HolidaySetting" });
-			this.SchemaList.Add(new TextItemSchema("JournalClass", TextItemType.Numric) { Symbol = "JournalClass" });
-			this.SchemaList.Add(new TextItemSchema("Reserve1", TextItemType.Numric) { Symbol = "Reserve1" });
-			this.SchemaList.Add(new TextItemSchema("Reserve2", TextItemType.Numric) { Symbol = "Reserve2" });
-			this.SchemaList.Add(new TextItemSchema("Reserve3", TextItemType.Numric) { Symbol = "Reserve3" });
+			this.SchemaList.Add(new TextItemSchema("LastRegistDate", TextItemType.Integer) { Symbol = "LastRegistDate" });
+			this.SchemaList.Add(new TextItemSchema("ScheduledDate", TextItemType.Integer) { Symbol = "ScheduledDate" });
+			this.SchemaList.Add(new TextItemSchema("HolidaySetting", TextItemType.Integer) { Symbol = "HolidaySetting" });
+			this.SchemaList.Add(new TextItemSchema("JournalClass", TextItemType.Integer) { Symbol = "JournalClass" });
+			this.SchemaList.Add(new TextItemSchema("Reserve1", TextItemType.Integer) { Symbol = "Reserve1" });
+			this.SchemaList.Add(new TextItemSchema("Reserve2", TextItemType.Integer) { Symbol = "Reserve2" });
+			this.SchemaList.Add(new TextItemSchema("Reserve3", TextItemType.Integer) { Symbol = "Reserve3" });
 		}
 
 		/// <summary>

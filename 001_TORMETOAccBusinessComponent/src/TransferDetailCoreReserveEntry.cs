@@ -21,26 +21,26 @@ namespace TORMETO.Acc.BusinessComponent
 		protected override void SetTextFileSchema()
 		{
 			//SchemaList
-			this.SchemaList.Add(new TextItemSchema("ReserveId", TextItemType.Numric) { Symbol = "ReserveId" });
-			this.SchemaList.Add(new TextItemSchema("LineNumber", TextItemType.Numric) { Symbol = "LineNumber" });
-			this.SchemaList.Add(new TextItemSchema("DrBuId", TextItemType.Numric) { Symbol = "DrBuId" });
-			this.SchemaList.Add(new TextItemSchema("DrKmkId", TextItemType.Numric) { Symbol = "DrKmkId" });
-			this.SchemaList.Add(new TextItemSchema("DrHojoId", TextItemType.Numric) { Symbol = "DrHojoId" });
-			this.SchemaList.Add(new TextItemSchema("DrTaxClassId", TextItemType.Numric) { Symbol = "DrTaxClassId" });
+			this.SchemaList.Add(new TextItemSchema("ReserveId", TextItemType.Integer) { Symbol = "ReserveId" });
+			this.SchemaList.Add(new TextItemSchema("LineNumber", TextItemType.Integer) { Symbol = "LineNumber" });
+			this.SchemaList.Add(new TextItemSchema("DrBuId", TextItemType.Integer) { Symbol = "DrBuId" });
+			this.SchemaList.Add(new TextItemSchema("DrKmkId", TextItemType.Integer) { Symbol = "DrKmkId" });
+			this.SchemaList.Add(new TextItemSchema("DrHojoId", TextItemType.Integer) { Symbol = "DrHojoId" });
+			this.SchemaList.Add(new TextItemSchema("DrTaxClassId", TextItemType.Integer) { Symbol = "DrTaxClassId" });
 			// Amounts use the Decimal item type and decimal.Parse, so fractional values are kept
 			// rather than truncated to an integer.
 			this.SchemaList.Add(new TextItemSchema("DrMoney", TextItemType.Decimal) { Symbol = "DrMoney" });
-			this.SchemaList.Add(new TextItemSchema("CrBuId", TextItemType.Numric) { Symbol = "CrBuId" });
-			this.SchemaList.Add(new TextItemSchema("CrKmkId", TextItemType.Numric) { Symbol = "CrKmkId" });
-			this.SchemaList.Add(new TextItemSchema("CrHojoId", TextItemType.Numric) { Symbol = "CrHojoId" });
-			this.SchemaList.Add(new TextItemSchema("CrTaxClassId", TextItemType.Numric) { Symbol = "CrTaxClassId" });
+			this.SchemaList.Add(new TextItemSchema("CrBuId", TextItemType.Integer) { Symbol = "CrBuId" });
+			this.SchemaList.Add(new TextItemSchema("CrKmkId", TextItemType.Integer) { Symbol = "CrKmkId" });
+			this.SchemaList.Add(new TextItemSchema("CrHojoId", TextItemType.Integer) { Symbol = "CrHojoId" });
+			this.SchemaList.Add(new TextItemSchema("CrTaxClassId", TextItemType.Integer) { Symbol = "CrTaxClassId" });
 			this.SchemaList.Add(new TextItemSchema("CrMoney", TextItemType.Decimal) { Symbol = "CrMoney" });
 			this.SchemaList.Add(new TextItemSchema("Summary", TextItemType.String) { Symbol = "Summary", TrimStartSpace = false });
-			this.SchemaList.Add(new TextItemSchema("Reserve1", TextItemType.Numric) { Symbol = "Reserve1" });
-			this.SchemaList.Add(new TextItemSchema("Reserve2", TextItemType.Numric) { Symbol = "Reserve2" });
-			this.SchemaList.Add(new TextItemSchema("Reserve3", TextItemType.Numric) { Symbol = "Reserve3" });
-			this.SchemaList.Add(new TextItemSchema("DrTaxCalcMode", TextItemType.Numric) { Symbol = "DrTaxCalcMode" });
-			this.SchemaList.Add(new TextItemSchema("CrTaxCalcMode", TextItemType.Numric) { Symbol = "CrTaxCalcMode" });
+			this.SchemaList.Add(new TextItemSchema("Reserve1", TextItemType.Integer) { Symbol = "Reserve1" });
+			this.SchemaList.Add(new TextItemSchema("Reserve2", TextItemType.Integer) { Symbol = "Reserve2" });
+			this.SchemaList.Add(new TextItemSchema("Reserve3", TextItemType.Integer) { Symbol = "Reserve3" });
+			this.SchemaList.Add(new TextItemSchema("DrTaxCalcMode", TextItemType.Integer) { Symbol = "DrTaxCalcMode" });
+			this.SchemaList.Add(new TextItemSchema("CrTaxCalcMode", TextItemType.Integer) { Symbol = "CrTaxCalcMode" });
 			// Number1 and Number2 are stored as strings and leave TrimStartSpace at its default,
 			// unlike Summary, which sets it to false.
 			this.SchemaList.Add(new TextItemSchema("Number1", TextItemType.String) { Symbol = "Number1" });

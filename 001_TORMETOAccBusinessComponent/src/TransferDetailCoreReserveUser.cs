@@ -20,8 +20,8 @@ namespace TORMETO.Acc.BusinessComponent
 		protected override void SetTextFileSchema()
 		{
 			//SchemaList
-			this.SchemaList.Add(new TextItemSchema("ReserveId", TextItemType.Numric) { Symbol = "ReserveId" });
-			this.SchemaList.Add(new TextItemSchema("AreaUserId", TextItemType.Numric) { Symbol = "AreaUserId" });
+			this.SchemaList.Add(new TextItemSchema("ReserveId", TextItemType.Integer) { Symbol = "ReserveId" });
+			this.SchemaList.Add(new TextItemSchema("AreaUserId", TextItemType.Integer) { Symbol = "AreaUserId" });
 		}
 
 		protected override object GetTargetItemValue(TextItemSchema schema, BEReserveUser targetData)

@@ -32,23 +32,23 @@ namespace TORMETO.Acc.BusinessComponent
             // Item names are matched as plain strings in GetTargetItemValue and SetValueToEntity,
             // so renaming or adding an item here needs the same string in both switches, or the
             // value is written as null or silently skipped on read.
-            this.SchemaList.Add(new TextItemSchema("Id", TextItemType.International) { Symbol = "Id" });
-            this.SchemaList.Add(new TextItemSchema("Date", TextItemType.International) { Symbol = "Date" });
-            this.SchemaList.Add(new TextItemSchema("JournalClass", TextItemType.International) { Symbol = "JournalClass" });
-            this.SchemaList.Add(new TextItemSchema("DateClass", TextItemType.International) { Symbol = "DateClass" });
-            this.SchemaList.Add(new TextItemSchema("ManageClass", TextItemType.International) { Symbol = "ManageClass" });
-            this.SchemaList.Add(new TextItemSchema("BuId", TextItemType.International) { Symbol = "BuId" });
-            this.SchemaList.Add(new TextItemSchema("KmkId", TextItemType.International) { Symbol = "KmkId" });
-            this.SchemaList.Add(new TextItemSchema("HojoId", TextItemType.International) { Symbol = "HojoId" });
-            this.SchemaList.Add(new TextItemSchema("TaxClassId", TextItemType.International) { Symbol = "TaxClassId" });
+            this.SchemaList.Add(new TextItemSchema("Id", TextItemType.Integer) { Symbol = "Id" });
+            this.SchemaList.Add(new TextItemSchema("Date", TextItemType.Integer) { Symbol = "Date" });
+            this.SchemaList.Add(new TextItemSchema("JournalClass", TextItemType.Integer) { Symbol = "JournalClass" });
+            this.SchemaList.Add(new TextItemSchema("DateClass", TextItemType.Integer) { Symbol = "DateClass" });
+            this.SchemaList.Add(new TextItemSchema("ManageClass", TextItemType.Integer) { Symbol = "ManageClass" });
+            this.SchemaList.Add(new TextItemSchema("BuId", TextItemType.Integer) { Symbol = "BuId" });
+            this.SchemaList.Add(new TextItemSchema("KmkId", TextItemType.Integer) { Symbol = "KmkId" });
+            this.SchemaList.Add(new TextItemSchema("HojoId", TextItemType.Integer) { Symbol = "HojoId" });
+            this.SchemaList.Add(new TextItemSchema("TaxClassId", TextItemType.Integer) { Symbol = "TaxClassId" });
             // The four money columns use the Currency type and are read back with decimal.Parse;
             // the rest are International and read with int.Parse.
-            this.SchemaList.Add(new TextItemSchema("DrMoney", TextItemType.Currency) { Symbol = "DrMoney" });
-            this.SchemaList.Add(new TextItemSchema("CrMoney", TextItemType.Currency) { Symbol = "CrMoney" });
-            this.SchemaList.Add(new TextItemSchema("DrTaxMoney", TextItemType.Currency) { Symbol = "DrTaxMoney" });
-            this.SchemaList.Add(new TextItemSchema("CrTaxMoney", TextItemType.Currency) { Symbol = "CrTaxMoney" });
-            this.SchemaList.Add(new TextItemSchema("HsId", TextItemType.International) { Symbol = "HsId" });
-            this.SchemaList.Add(new TextItemSchema("CombinationMode", TextItemType.International) { Symbol = "CombinationMode" });
+            this.SchemaList.Add(new TextItemSchema("DrMoney", TextItemType.Decimal) { Symbol = "DrMoney" });
+            this.SchemaList.Add(new TextItemSchema("CrMoney", TextItemType.Decimal) { Symbol = "CrMoney" });
+            this.SchemaList.Add(new TextItemSchema("DrTaxMoney", TextItemType.Decimal) { Symbol = "DrTaxMoney" });
+            this.SchemaList.Add(new TextItemSchema("CrTaxMoney", TextItemType.Decimal) { Symbol = "CrTaxMoney" });
+            this.SchemaList.Add(new TextItemSchema("HsId", TextItemType.Integer) { Symbol = "HsId" });
+            this.SchemaList.Add(new TextItemSchema("CombinationMode", TextItemType.Integer) { Symbol = "CombinationMode" });
         }
 
         /// <summary>

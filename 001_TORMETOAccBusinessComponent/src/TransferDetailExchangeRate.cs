@@ -64,7 +64,7 @@ namespace TORMETO.Acc.BusinessComponent
         protected override void SetTextFileSchema()
         {
             // ID
-            this.SchemaList.Add(new TextItemSchema("Id", TextItemType.Number) { Symbol = "Id" });
+            this.SchemaList.Add(new TextItemSchema("Id", TextItemType.Integer) { Symbol = "Id" });
 
             // 通貨コード
             this.SchemaList.Add(new TextItemSchema("Code", TextItemType.String) { Symbol = "Code", TrimStartSpace = false });
@@ -79,7 +79,7 @@ namespace TORMETO.Acc.BusinessComponent
             this.SchemaList.Add(new TextItemSchema("Kana", TextItemType.String) { Symbol = "Kana", TrimStartSpace = false });
 
             // 通貨単位
-            this.SchemaList.Add(new TextItemSchema("Unit", TextItemType.Number) { Symbol = "Unit" });
+            this.SchemaList.Add(new TextItemSchema("Unit", TextItemType.Integer) { Symbol = "Unit" });
 
         }// TransferDetail.SetTextFileSchema
 

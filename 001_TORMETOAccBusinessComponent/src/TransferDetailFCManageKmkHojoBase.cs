@@ -63,13 +63,13 @@ namespace TORMETO.Acc.BusinessComponent
         protected override void SetTextFileSchema()
         {
             // 科目ID
-            this.SchemaList.Add(new TextItemSchema("KmkId", TextItemType.Number) { Symbol = "KmkId" });
+            this.SchemaList.Add(new TextItemSchema("KmkId", TextItemType.Integer) { Symbol = "KmkId" });
 
             // 補助科目ID
-            this.SchemaList.Add(new TextItemSchema("HojoId", TextItemType.Number) { Symbol = "HojoId" });
+            this.SchemaList.Add(new TextItemSchema("HojoId", TextItemType.Integer) { Symbol = "HojoId" });
 
             // ハンドルID
-            this.SchemaList.Add(new TextItemSchema("HsId", TextItemType.Number) { Symbol = "HsId" });
+            this.SchemaList.Add(new TextItemSchema("HsId", TextItemType.Integer) { Symbol = "HsId" });
 
         }// TransferDetail.SetTextFileSchema
 

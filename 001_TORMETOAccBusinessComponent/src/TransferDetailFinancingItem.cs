@@ -32,14 +32,14 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         protected override void SetTextFileSchema()
         {
-            SchemaList.Add(new TextItemSchema("Id", TextItemType.NUMBER) { Symbol = "Id" });
+            SchemaList.Add(new TextItemSchema("Id", TextItemType.Integer) { Symbol = "Id" });
             // Leading spaces are kept so that a code or name that starts with spaces comes back
             // the same.
-            SchemaList.Add(new TextItemSchema("Code", TextItemType.ALF) { Symbol = "Code", TrimStartSpace = false });
-            SchemaList.Add(new TextItemSchema("Name", TextItemType.ALF) { Symbol = "Name", TrimStartSpace = false });
-            SchemaList.Add(new TextItemSchema("AttributeType", TextItemType.NUMBER) { Symbol = "AttributeType" });
-            SchemaList.Add(new TextItemSchema("UniqueItemType", TextItemType.NUMBER) { Symbol = "UniqueItemType" });
-            SchemaList.Add(new TextItemSchema("Deletable", TextItemType.NUMBER) { Symbol = "Deletable" });
+            SchemaList.Add(new TextItemSchema("Code", TextItemType.String) { Symbol = "Code", TrimStartSpace = false });
+            SchemaList.Add(new TextItemSchema("Name", TextItemType.String) { Symbol = "Name", TrimStartSpace = false });
+            SchemaList.Add(new TextItemSchema("AttributeType", TextItemType.Integer) { Symbol = "AttributeType" });
+            SchemaList.Add(new TextItemSchema("UniqueItemType", TextItemType.Integer) { Symbol = "UniqueItemType" });
+            SchemaList.Add(new TextItemSchema("Deletable", TextItemType.Integer) { Symbol = "Deletable" });
         }
 
 

@@ -64,7 +64,7 @@ namespace TORMETO.Acc.BusinessComponent
         protected override void SetTextFileSchema()
         {
             // ID
-            this.SchemaList.Add(new TextItemSchema("Id", TextItemType.Number) { Symbol = "Id" });
+            this.SchemaList.Add(new TextItemSchema("Id", TextItemType.Integer) { Symbol = "Id" });
 
             // 外貨コード
             this.SchemaList.Add(new TextItemSchema("Code", TextItemType.String) { Symbol = "Code", TrimStartSpace = false });
@@ -82,7 +82,7 @@ namespace TORMETO.Acc.BusinessComponent
             this.SchemaList.Add(new TextItemSchema("DecimalPlaces", TextItemType.Decimal) { Symbol = "DecimalPlaces" });
 
             // 最終更新日
-            this.SchemaList.Add(new TextItemSchema("HsId", TextItemType.Number) { Symbol = "HsId" });
+            this.SchemaList.Add(new TextItemSchema("HsId", TextItemType.Integer) { Symbol = "HsId" });
 
         }// TransferDetail.SetTextFileSchema
 

@@ -63,7 +63,7 @@ namespace TORMETO.Acc.BusinessComponent
         protected override void SetTextFileSchema()
         {
             // ID
-            this.SchemaList.Add(new TextItemSchema("Id", TextItemType.Number) { Symbol = "Id" });
+            this.SchemaList.Add(new TextItemSchema("Id", TextItemType.Integer) { Symbol = "Id" });
 
             // 連携科目コード
             this.SchemaList.Add(new TextItemSchema("ForeignKmkCode", TextItemType.String) { Symbol = "ForeignKmkCode", TrimStartSpace = false });
@@ -75,10 +75,10 @@ namespace TORMETO.Acc.BusinessComponent
             this.SchemaList.Add(new TextItemSchema("Remarks", TextItemType.String) { Symbol = "Remarks", TrimStartSpace = false });
 
             // 区分（科目ID）
-            this.SchemaList.Add(new TextItemSchema("KmkId", TextItemType.Number) { Symbol = "KmkId" });
+            this.SchemaList.Add(new TextItemSchema("KmkId", TextItemType.Integer) { Symbol = "KmkId" });
 
             // 補助ID
-            this.SchemaList.Add(new TextItemSchema("HojoId", TextItemType.Number) { Symbol = "HojoId" });
+            this.SchemaList.Add(new TextItemSchema("HojoId", TextItemType.Integer) { Symbol = "HojoId" });
 
         }// TransferDetail.SetTextFileSchema
 

@@ -57,20 +57,20 @@ namespace TORMETO.Acc.BusinessComponent
             SchemaList.Add(new TextItemSchema("Reserve3", TextItemType.Integer) { Symbol = "Reserve3" });
             // Text fields keep leading spaces so codes and names round-trip unchanged; only
             // trailing spaces are trimmed on read.
-            SchemaList.Add(new TextItemSchema("Code", TextItemType.Text) { Symbol = "Code", TrimStartSpace = false });
-            SchemaList.Add(new TextItemSchema("ExtendedCode", TextItemType.Text) { Symbol = "ExtendedCode", TrimStartSpace = false });
-            SchemaList.Add(new TextItemSchema("Name", TextItemType.Text) { Symbol = "Name", TrimStartSpace = false });
-            SchemaList.Add(new TextItemSchema("Kana", TextItemType.Text) { Symbol = "Kana", TrimStartSpace = false });
-            SchemaList.Add(new TextItemSchema("FormalName", TextItemType.Text) { Symbol = "FormalName", TrimStartSpace = false });
-            SchemaList.Add(new TextItemSchema("FormalKana", TextItemType.Text) { Symbol = "FormalKana", TrimStartSpace = false });
-            SchemaList.Add(new TextItemSchema("ZipCode", TextItemType.Text) { Symbol = "ZipCode", TrimStartSpace = false });
-            SchemaList.Add(new TextItemSchema("Address1", TextItemType.Text) { Symbol = "Address1", TrimStartSpace = false });
-            SchemaList.Add(new TextItemSchema("Address2", TextItemType.Text) { Symbol = "Address2", TrimStartSpace = false });
-            SchemaList.Add(new TextItemSchema("Tel", TextItemType.Text) { Symbol = "Tel", TrimStartSpace = false });
-            SchemaList.Add(new TextItemSchema("Fax", TextItemType.Text) { Symbol = "Fax", TrimStartSpace = false });
+            SchemaList.Add(new TextItemSchema("Code", TextItemType.String) { Symbol = "Code", TrimStartSpace = false });
+            SchemaList.Add(new TextItemSchema("ExtendedCode", TextItemType.String) { Symbol = "ExtendedCode", TrimStartSpace = false });
+            SchemaList.Add(new TextItemSchema("Name", TextItemType.String) { Symbol = "Name", TrimStartSpace = false });
+            SchemaList.Add(new TextItemSchema("Kana", TextItemType.String) { Symbol = "Kana", TrimStartSpace = false });
+            SchemaList.Add(new TextItemSchema("FormalName", TextItemType.String) { Symbol = "FormalName", TrimStartSpace = false });
+            SchemaList.Add(new TextItemSchema("FormalKana", TextItemType.String) { Symbol = "FormalKana", TrimStartSpace = false });
+            SchemaList.Add(new TextItemSchema("ZipCode", TextItemType.String) { Symbol = "ZipCode", TrimStartSpace = false });
+            SchemaList.Add(new TextItemSchema("Address1", TextItemType.String) { Symbol = "Address1", TrimStartSpace = false });
+            SchemaList.Add(new TextItemSchema("Address2", TextItemType.String) { Symbol = "Address2", TrimStartSpace = false });
+            SchemaList.Add(new TextItemSchema("Tel", TextItemType.String) { Symbol = "Tel", TrimStartSpace = false });
+            SchemaList.Add(new TextItemSchema("Fax", TextItemType.String) { Symbol = "Fax", TrimStartSpace = false });
             SchemaList.Add(new TextItemSchema("CloseDay", TextItemType.Integer) { Symbol = "CloseDay" });
             SchemaList.Add(new TextItemSchema("PayDay", TextItemType.Integer) { Symbol = "PayDay" });
-            SchemaList.Add(new TextItemSchema("CorporateMyNumber", TextItemType.Text) { Symbol = "CorporateMyNumber", TrimStartSpace = false });
+            SchemaList.Add(new TextItemSchema("CorporateMyNumber", TextItemType.String) { Symbol = "CorporateMyNumber", TrimStartSpace = false });
         }
 
         /// <summary>

@@ -68,17 +68,17 @@ namespace TORMETO.Acc.BusinessComponent
 
 			protected override void SetTextFileSchema()
 			{
-				SchemaList.Add(new TextItemSchema("Id", TextItemType.NUMERIC) { Symbol = "Id" });
+				SchemaList.Add(new TextItemSchema("Id", TextItemType.Integer) { Symbol = "Id" });
 
-				SchemaList.Add(new TextItemSchema("Code", TextItemType.ALPHA_NUMERIC) { Symbol = "Code", TrimStartSpace = false });
+				SchemaList.Add(new TextItemSchema("Code", TextItemType.String) { Symbol = "Code", TrimStartSpace = false });
 
-				SchemaList.Add(new TextItemSchema("Kana", TextItemType.ALPHA_NUMERIC) { Symbol = "Kana", TrimStartSpace = false });
+				SchemaList.Add(new TextItemSchema("Kana", TextItemType.String) { Symbol = "Kana", TrimStartSpace = false });
 
-				SchemaList.Add(new TextItemSchema("Name", TextItemType.ALPHA_NUMERIC) { Symbol = "Name", TrimStartSpace = false });
+				SchemaList.Add(new TextItemSchema("Name", TextItemType.String) { Symbol = "Name", TrimStartSpace = false });
 
-				SchemaList.Add(new TextItemSchema("UseMode", TextItemType.NUMERIC) { Symbol = "UseMode" });
+				SchemaList.Add(new TextItemSchema("UseMode", TextItemType.Integer) { Symbol = "UseMode" });
 
-				SchemaList.Add(new TextItemSchema("Message", TextItemType.ALPHA_NUMERIC) { Symbol = "Message" });
+				SchemaList.Add(new TextItemSchema("Message", TextItemType.String) { Symbol = "Message" });
 			}
 
 			protected override object GetTargetItemValue(TextItemSchema schema, BEJournalErrorMessage targetData)
@@ -160,13 +160,13 @@ namespace TORMETO.Acc.BusinessComponent
 
 			protected override void SetTextFileSchema()
 			{
-				SchemaList.Add(new TextItemSchema("JournalErrorMessageId", TextItemType.NUMERIC) { Symbol = "JournalErrorMessageId" });
+				SchemaList.Add(new TextItemSchema("JournalErrorMessageId", TextItemType.Integer) { Symbol = "JournalErrorMessageId" });
 
-				SchemaList.Add(new TextItemSchema("LineNumber", TextItemType.NUMERIC) { Symbol = "LineNumber" });
+				SchemaList.Add(new TextItemSchema("LineNumber", TextItemType.Integer) { Symbol = "LineNumber" });
 
-				SchemaList.Add(new TextItemSchema("EntryDrKmkId", TextItemType.NUMERIC) { Symbol = "EntryDrKmkId" });
+				SchemaList.Add(new TextItemSchema("EntryDrKmkId", TextItemType.Integer) { Symbol = "EntryDrKmkId" });
 
-				SchemaList.Add(new TextItemSchema("EntryCrKmkId", TextItemType.NUMERIC) { Symbol = "EntryCrKmkId" });
+				SchemaList.Add(new TextItemSchema("EntryCrKmkId", TextItemType.Integer) { Symbol = "EntryCrKmkId" });
 			}
 
 			protected override object GetTargetItemValue(TextItemSchema schema, BEJournalErrorMessageEntry targetData)

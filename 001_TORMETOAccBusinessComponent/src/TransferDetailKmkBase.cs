@@ -39,46 +39,46 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         protected override void SetTextFileSchema()
         {
-            this.SchemaList.Add(new TextItemSchema("Id", TextItemType._Integer) { Symbol = "Id" });
-            this.SchemaList.Add(new TextItemSchema("KmkAttributeLinkNumber", TextItemType._Integer) { Symbol = "KmkAttributeLinkNumber" });
+            this.SchemaList.Add(new TextItemSchema("Id", TextItemType.Integer) { Symbol = "Id" });
+            this.SchemaList.Add(new TextItemSchema("KmkAttributeLinkNumber", TextItemType.Integer) { Symbol = "KmkAttributeLinkNumber" });
             // TrimStartSpace is false on the text items so leading spaces in codes and names
             // survive a round trip. Only trailing padding is removed when reading.
-            this.SchemaList.Add(new TextItemSchema("Code", TextItemType._AlphabetNumber) { Symbol = "Code", TrimStartSpace = false });
-            this.SchemaList.Add(new TextItemSchema("ExtendedCode", TextItemType._AlphabetNumber) { Symbol = "ExtendedCode", TrimStartSpace = false });
-            this.SchemaList.Add(new TextItemSchema("IncomeType", TextItemType._Integer) { Symbol = "IncomeType" });
-            this.SchemaList.Add(new TextItemSchema("Deletable", TextItemType._Integer) { Symbol = "Deletable" });
-            this.SchemaList.Add(new TextItemSchema("Kana", TextItemType._AlphabetNumber) { Symbol = "Kana", TrimStartSpace = false });
-            this.SchemaList.Add(new TextItemSchema("Name", TextItemType._AlphabetNumber) { Symbol = "Name", TrimStartSpace = false });
-            this.SchemaList.Add(new TextItemSchema("FormalName", TextItemType._AlphabetNumber) { Symbol = "FormalName", TrimStartSpace = false });
-            this.SchemaList.Add(new TextItemSchema("DrCrMode", TextItemType._Integer) { Symbol = "DrCrMode" });
-            this.SchemaList.Add(new TextItemSchema("DrTaxClassId", TextItemType._Integer) { Symbol = "DrTaxClassId" });
-            this.SchemaList.Add(new TextItemSchema("CrTaxClassId", TextItemType._Integer) { Symbol = "CrTaxClassId" });
-            this.SchemaList.Add(new TextItemSchema("ConnectionKmkId", TextItemType._Integer) { Symbol = "ConnectionKmkId" });
-            this.SchemaList.Add(new TextItemSchema("UseMode", TextItemType._Integer) { Symbol = "UseMode" });
-            this.SchemaList.Add(new TextItemSchema("DisplayMode", TextItemType._Integer) { Symbol = "DisplayMode" });
-            this.SchemaList.Add(new TextItemSchema("TaxCalcMode", TextItemType._Integer) { Symbol = "TaxCalcMode" });
-            this.SchemaList.Add(new TextItemSchema("TaxRoundMode", TextItemType._Integer) { Symbol = "TaxRoundMode" });
-            this.SchemaList.Add(new TextItemSchema("ConstantVariableCostMode", TextItemType._Integer) { Symbol = "ConstantVariableCostMode" });
+            this.SchemaList.Add(new TextItemSchema("Code", TextItemType.String) { Symbol = "Code", TrimStartSpace = false });
+            this.SchemaList.Add(new TextItemSchema("ExtendedCode", TextItemType.String) { Symbol = "ExtendedCode", TrimStartSpace = false });
+            this.SchemaList.Add(new TextItemSchema("IncomeType", TextItemType.Integer) { Symbol = "IncomeType" });
+            this.SchemaList.Add(new TextItemSchema("Deletable", TextItemType.Integer) { Symbol = "Deletable" });
+            this.SchemaList.Add(new TextItemSchema("Kana", TextItemType.String) { Symbol = "Kana", TrimStartSpace = false });
+            this.SchemaList.Add(new TextItemSchema("Name", TextItemType.String) { Symbol = "Name", TrimStartSpace = false });
+            this.SchemaList.Add(new TextItemSchema("FormalName", TextItemType.String) { Symbol = "FormalName", TrimStartSpace = false });
+            this.SchemaList.Add(new TextItemSchema("DrCrMode", TextItemType.Integer) { Symbol = "DrCrMode" });
+            this.SchemaList.Add(new TextItemSchema("DrTaxClassId", TextItemType.Integer) { Symbol = "DrTaxClassId" });
+            this.SchemaList.Add(new TextItemSchema("CrTaxClassId", TextItemType.Integer) { Symbol = "CrTaxClassId" });
+            this.SchemaList.Add(new TextItemSchema("ConnectionKmkId", TextItemType.Integer) { Symbol = "ConnectionKmkId" });
+            this.SchemaList.Add(new TextItemSchema("UseMode", TextItemType.Integer) { Symbol = "UseMode" });
+            this.SchemaList.Add(new TextItemSchema("DisplayMode", TextItemType.Integer) { Symbol = "DisplayMode" });
+            this.SchemaList.Add(new TextItemSchema("TaxCalcMode", TextItemType.Integer) { Symbol = "TaxCalcMode" });
+            this.SchemaList.Add(new TextItemSchema("TaxRoundMode", TextItemType.Integer) { Symbol = "TaxRoundMode" });
+            this.SchemaList.Add(new TextItemSchema("ConstantVariableCostMode", TextItemType.Integer) { Symbol = "ConstantVariableCostMode" });
             // This is the only decimal column. Every other numeric item is written and read as an
             // integer.
-            this.SchemaList.Add(new TextItemSchema("FixedCostRatio", TextItemType._CurrencyDecimal) { Symbol = "FixedCostRatio" });
-            this.SchemaList.Add(new TextItemSchema("TaxCategory", TextItemType._Integer) { Symbol = "TaxCategory" });
-            this.SchemaList.Add(new TextItemSchema("HsId", TextItemType._Integer) { Symbol = "HsId" });
-            this.SchemaList.Add(new TextItemSchema("CfPriorityMode", TextItemType._Integer) { Symbol = "CfPriorityMode" });
-            this.SchemaList.Add(new TextItemSchema("DrCfDirectId", TextItemType._Integer) { Symbol = "DrCfDirectId" });
-            this.SchemaList.Add(new TextItemSchema("CrCfDirectId", TextItemType._Integer) { Symbol = "CrCfDirectId" });
-            this.SchemaList.Add(new TextItemSchema("DrCfIndirectId", TextItemType._Integer) { Symbol = "DrCfIndirectId" });
-            this.SchemaList.Add(new TextItemSchema("CrCfIndirectId", TextItemType._Integer) { Symbol = "CrCfIndirectId" });
-            this.SchemaList.Add(new TextItemSchema("PlCfIndirectId", TextItemType._Integer) { Symbol = "PlCfIndirectId" });
-            this.SchemaList.Add(new TextItemSchema("DrFinancingId", TextItemType._Integer) { Symbol = "DrFinancingId" });
-            this.SchemaList.Add(new TextItemSchema("CrFinancingId", TextItemType._Integer) { Symbol = "CrFinancingId" });
-            this.SchemaList.Add(new TextItemSchema("VanishMode", TextItemType._Integer) { Symbol = "VanishMode" });
+            this.SchemaList.Add(new TextItemSchema("FixedCostRatio", TextItemType.Decimal) { Symbol = "FixedCostRatio" });
+            this.SchemaList.Add(new TextItemSchema("TaxCategory", TextItemType.Integer) { Symbol = "TaxCategory" });
+            this.SchemaList.Add(new TextItemSchema("HsId", TextItemType.Integer) { Symbol = "HsId" });
+            this.SchemaList.Add(new TextItemSchema("CfPriorityMode", TextItemType.Integer) { Symbol = "CfPriorityMode" });
+            this.SchemaList.Add(new TextItemSchema("DrCfDirectId", TextItemType.Integer) { Symbol = "DrCfDirectId" });
+            this.SchemaList.Add(new TextItemSchema("CrCfDirectId", TextItemType.Integer) { Symbol = "CrCfDirectId" });
+            this.SchemaList.Add(new TextItemSchema("DrCfIndirectId", TextItemType.Integer) { Symbol = "DrCfIndirectId" });
+            this.SchemaList.Add(new TextItemSchema("CrCfIndirectId", TextItemType.Integer) { Symbol = "CrCfIndirectId" });
+            this.SchemaList.Add(new TextItemSchema("PlCfIndirectId", TextItemType.Integer) { Symbol = "PlCfIndirectId" });
+            this.SchemaList.Add(new TextItemSchema("DrFinancingId", TextItemType.Integer) { Symbol = "DrFinancingId" });
+            this.SchemaList.Add(new TextItemSchema("CrFinancingId", TextItemType.Integer) { Symbol = "CrFinancingId" });
+            this.SchemaList.Add(new TextItemSchema("VanishMode", TextItemType.Integer) { Symbol = "VanishMode" });
 
             // The reserve columns are written and read like any other integer column, so they stay
             // in the layout even when unused.
-            this.SchemaList.Add(new TextItemSchema("Reserve1", TextItemType._Integer) { Symbol = "Reserve1" });
-            this.SchemaList.Add(new TextItemSchema("Reserve2", TextItemType._Integer) { Symbol = "Reserve2" });
-            this.SchemaList.Add(new TextItemSchema("Reserve3", TextItemType._Integer) { Symbol = "Reserve3" });
+            this.SchemaList.Add(new TextItemSchema("Reserve1", TextItemType.Integer) { Symbol = "Reserve1" });
+            this.SchemaList.Add(new TextItemSchema("Reserve2", TextItemType.Integer) { Symbol = "Reserve2" });
+            this.SchemaList.Add(new TextItemSchema("Reserve3", TextItemType.Integer) { Symbol = "Reserve3" });
         }
 
 

@@ -113,18 +113,18 @@ namespace TORMETO.Acc.BusinessComponent
             // Items are added in this order, which sets their order in the schema list. Adding,
             // removing or reordering items has to stay in step with GetTargetItemValue and
             // SetValueToEntity.
-            this.SchemaList.Add(new TextItemSchema("Id", TextItemType.Number) { Symbol = "Id" });
-            this.SchemaList.Add(new TextItemSchema("IndustryType", TextItemType.Number) { Symbol = "IndustryType" });
-            this.SchemaList.Add(new TextItemSchema("SystemId", TextItemType.Number) { Symbol = "SystemId" });
-            this.SchemaList.Add(new TextItemSchema("KmkId", TextItemType.Number) { Symbol = "KmkId" });
-            this.SchemaList.Add(new TextItemSchema("HojoId", TextItemType.Number) { Symbol = "HojoId" });
+            this.SchemaList.Add(new TextItemSchema("Id", TextItemType.Integer) { Symbol = "Id" });
+            this.SchemaList.Add(new TextItemSchema("IndustryType", TextItemType.Integer) { Symbol = "IndustryType" });
+            this.SchemaList.Add(new TextItemSchema("SystemId", TextItemType.Integer) { Symbol = "SystemId" });
+            this.SchemaList.Add(new TextItemSchema("KmkId", TextItemType.Integer) { Symbol = "KmkId" });
+            this.SchemaList.Add(new TextItemSchema("HojoId", TextItemType.Integer) { Symbol = "HojoId" });
             // Text items keep their leading spaces, and SetValueToEntity trims only trailing
             // whitespace. A name such as "  Bank  " comes back as "  Bank".
-            this.SchemaList.Add(new TextItemSchema("BankName", TextItemType.Text) { Symbol = "BankName", TrimStartSpace = false });
-            this.SchemaList.Add(new TextItemSchema("BranchName", TextItemType.Text) { Symbol = "BranchName", TrimStartSpace = false });
-            this.SchemaList.Add(new TextItemSchema("DepositType", TextItemType.Number) { Symbol = "DepositType" });
-            this.SchemaList.Add(new TextItemSchema("Number", TextItemType.Text) { Symbol = "Number", TrimStartSpace = false });
-            this.SchemaList.Add(new TextItemSchema("UsingJournalReceive", TextItemType.Number) { Symbol = "UsingJournalReceive" });
+            this.SchemaList.Add(new TextItemSchema("BankName", TextItemType.String) { Symbol = "BankName", TrimStartSpace = false });
+            this.SchemaList.Add(new TextItemSchema("BranchName", TextItemType.String) { Symbol = "BranchName", TrimStartSpace = false });
+            this.SchemaList.Add(new TextItemSchema("DepositType", TextItemType.Integer) { Symbol = "DepositType" });
+            this.SchemaList.Add(new TextItemSchema("Number", TextItemType.String) { Symbol = "Number", TrimStartSpace = false });
+            this.SchemaList.Add(new TextItemSchema("UsingJournalReceive", TextItemType.Integer) { Symbol = "UsingJournalReceive" });
         }
 
         // 値を取得し、エンティティにセットします。

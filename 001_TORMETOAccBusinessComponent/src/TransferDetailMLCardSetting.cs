@@ -39,16 +39,16 @@ namespace TORMETO.Acc.BusinessComponent
         {
             // The order of these items sets their order in the schema list. It must stay in step
             // with the cases in GetTargetItemValue and SetValueToEntity.
-            this.SchemaList.Add(new TextItemSchema("Id", TextItemType.Number) { Symbol = "Id" });
-            this.SchemaList.Add(new TextItemSchema("IndustryType", TextItemType.Number) { Symbol = "IndustryType" });
-            this.SchemaList.Add(new TextItemSchema("SystemId", TextItemType.Number) { Symbol = "SystemId" });
-            this.SchemaList.Add(new TextItemSchema("KmkId", TextItemType.Number) { Symbol = "KmkId" });
-            this.SchemaList.Add(new TextItemSchema("HojoId", TextItemType.Number) { Symbol = "HojoId" });
+            this.SchemaList.Add(new TextItemSchema("Id", TextItemType.Integer) { Symbol = "Id" });
+            this.SchemaList.Add(new TextItemSchema("IndustryType", TextItemType.Integer) { Symbol = "IndustryType" });
+            this.SchemaList.Add(new TextItemSchema("SystemId", TextItemType.Integer) { Symbol = "SystemId" });
+            this.SchemaList.Add(new TextItemSchema("KmkId", TextItemType.Integer) { Symbol = "KmkId" });
+            this.SchemaList.Add(new TextItemSchema("HojoId", TextItemType.Integer) { Symbol = "HojoId" });
             // Type and Name keep leading spaces; only trailing whitespace is trimmed when the file
             // is read.
-            this.SchemaList.Add(new TextItemSchema("Type", TextItemType.Text) { Symbol = "Type", TrimStartSpace = false });
-            this.SchemaList.Add(new TextItemSchema("Name", TextItemType.Text) { Symbol = "Name", TrimStartSpace = false });
-            this.SchemaList.Add(new TextItemSchema("UsingJournalReceive", TextItemType.Number) { Symbol = "UsingJournalReceive" });
+            this.SchemaList.Add(new TextItemSchema("Type", TextItemType.String) { Symbol = "Type", TrimStartSpace = false });
+            this.SchemaList.Add(new TextItemSchema("Name", TextItemType.String) { Symbol = "Name", TrimStartSpace = false });
+            this.SchemaList.Add(new TextItemSchema("UsingJournalReceive", TextItemType.Integer) { Symbol = "UsingJournalReceive" });
         }
 
         // 項目の値を取得するメソッドです。

@@ -204,13 +204,13 @@ namespace TORMETO.Acc.BusinessComponent
 
             protected override void SetTextFileSchema()
             {
-                this.SchemaList.Add(new TextItemSchema("Id", TextItemType.Number) { Symbol = "Id" });
-                this.SchemaList.Add(new TextItemSchema("Name", TextItemType.AlphabetNumber) { Symbol = "Name" });
-                this.SchemaList.Add(new TextItemSchema("PaperPattern", TextItemType.Number) { Symbol = "PaperPattern" });
+                this.SchemaList.Add(new TextItemSchema("Id", TextItemType.Integer) { Symbol = "Id" });
+                this.SchemaList.Add(new TextItemSchema("Name", TextItemType.String) { Symbol = "Name" });
+                this.SchemaList.Add(new TextItemSchema("PaperPattern", TextItemType.Integer) { Symbol = "PaperPattern" });
                 // KmkAttributePattern comes before Version in this schema, even though the value
                 // switch lists them the other way round. The schema order is the one that counts.
-                this.SchemaList.Add(new TextItemSchema("KmkAttributePattern", TextItemType.Number) { Symbol = "KmkAttributePattern" });
-                this.SchemaList.Add(new TextItemSchema("Version", TextItemType.Number) { Symbol = "Version" });
+                this.SchemaList.Add(new TextItemSchema("KmkAttributePattern", TextItemType.Integer) { Symbol = "KmkAttributePattern" });
+                this.SchemaList.Add(new TextItemSchema("Version", TextItemType.Integer) { Symbol = "Version" });
             }
 
             protected override void SetValueToEntity(TextItem textItem, BusinessEntityBase targetEntity)
@@ -315,14 +315,14 @@ namespace TORMETO.Acc.BusinessComponent
 
             protected override void SetTextFileSchema()
             {
-                this.SchemaList.Add(new TextItemSchema("Id", TextItemType.Number) { Symbol = "Id" });
-                this.SchemaList.Add(new TextItemSchema("HeaderId", TextItemType.Number) { Symbol = "HeaderId" });
-                this.SchemaList.Add(new TextItemSchema("OrderNumber", TextItemType.Number) { Symbol = "OrderNumber" });
-                this.SchemaList.Add(new TextItemSchema("DisplayMode", TextItemType.Number) { Symbol = "DisplayMode" });
+                this.SchemaList.Add(new TextItemSchema("Id", TextItemType.Integer) { Symbol = "Id" });
+                this.SchemaList.Add(new TextItemSchema("HeaderId", TextItemType.Integer) { Symbol = "HeaderId" });
+                this.SchemaList.Add(new TextItemSchema("OrderNumber", TextItemType.Integer) { Symbol = "OrderNumber" });
+                this.SchemaList.Add(new TextItemSchema("DisplayMode", TextItemType.Integer) { Symbol = "DisplayMode" });
                 // TrimStartSpace is turned off for the free-text columns so that their leading
                 // spaces survive the round trip. Numeric columns keep the default setting.
-                this.SchemaList.Add(new TextItemSchema("ItemName", TextItemType.AlphabetNumber) { Symbol = "ItemName", TrimStartSpace = false });
-                this.SchemaList.Add(new TextItemSchema("Text", TextItemType.AlphabetNumber) { Symbol = "Text", TrimStartSpace = false });
+                this.SchemaList.Add(new TextItemSchema("ItemName", TextItemType.String) { Symbol = "ItemName", TrimStartSpace = false });
+                this.SchemaList.Add(new TextItemSchema("Text", TextItemType.String) { Symbol = "Text", TrimStartSpace = false });
             }
 
             protected override void SetValueToEntity(TextItem textItem, BusinessEntityBase targetEntity)
@@ -461,25 +461,25 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 // The order of the entries in SchemaList is the column layout of the text file.
                 // The order of the cases in GetTargetItemValue has no effect on it.
-                this.SchemaList.Add(new TextItemSchema("Id", TextItemType.Number) { Symbol = "Id" });
-                this.SchemaList.Add(new TextItemSchema("HeaderId", TextItemType.Number) { Symbol = "HeaderId" });
-                this.SchemaList.Add(new TextItemSchema("OrderNumber", TextItemType.Number) { Symbol = "OrderNumber" });
-                this.SchemaList.Add(new TextItemSchema("PaperType", TextItemType.Number) { Symbol = "PaperType" });
-                this.SchemaList.Add(new TextItemSchema("DisplayItemType", TextItemType.Number) { Symbol = "DisplayItemType" });
-                this.SchemaList.Add(new TextItemSchema("DisplayMode", TextItemType.Number) { Symbol = "DisplayMode" });
-                this.SchemaList.Add(new TextItemSchema("Indent", TextItemType.Number) { Symbol = "Indent" });
-                this.SchemaList.Add(new TextItemSchema("MoneyDisplayMode", TextItemType.Number) { Symbol = "MoneyDisplayMode" });
-                this.SchemaList.Add(new TextItemSchema("Layer", TextItemType.Number) { Symbol = "Layer" });
-                this.SchemaList.Add(new TextItemSchema("CustomLayout", TextItemType.Number) { Symbol = "CustomLayout" });
-                this.SchemaList.Add(new TextItemSchema("GroupCategory", TextItemType.Number) { Symbol = "GroupCategory" });
-                this.SchemaList.Add(new TextItemSchema("GroupType", TextItemType.AlphabetNumber) { Symbol = "GroupType" });
-                this.SchemaList.Add(new TextItemSchema("Operation", TextItemType.Number) { Symbol = "Operation" });
-                this.SchemaList.Add(new TextItemSchema("DrCrMode", TextItemType.Number) { Symbol = "DrCrMode" });
-                this.SchemaList.Add(new TextItemSchema("ItemName", TextItemType.AlphabetNumber) { Symbol = "ItemName", TrimStartSpace = false });
-                this.SchemaList.Add(new TextItemSchema("ItemName2", TextItemType.AlphabetNumber) { Symbol = "ItemName2", TrimStartSpace = false });
-                this.SchemaList.Add(new TextItemSchema("GridNode", TextItemType.Number) { Symbol = "GridNode" });
-                this.SchemaList.Add(new TextItemSchema("Pattern", TextItemType.Number) { Symbol = "Pattern" });
-                this.SchemaList.Add(new TextItemSchema("Version", TextItemType.Number) { Symbol = "Version" });
+                this.SchemaList.Add(new TextItemSchema("Id", TextItemType.Integer) { Symbol = "Id" });
+                this.SchemaList.Add(new TextItemSchema("HeaderId", TextItemType.Integer) { Symbol = "HeaderId" });
+                this.SchemaList.Add(new TextItemSchema("OrderNumber", TextItemType.Integer) { Symbol = "OrderNumber" });
+                this.SchemaList.Add(new TextItemSchema("PaperType", TextItemType.Integer) { Symbol = "PaperType" });
+                this.SchemaList.Add(new TextItemSchema("DisplayItemType", TextItemType.Integer) { Symbol = "DisplayItemType" });
+                this.SchemaList.Add(new TextItemSchema("DisplayMode", TextItemType.Integer) { Symbol = "DisplayMode" });
+                this.SchemaList.Add(new TextItemSchema("Indent", TextItemType.Integer) { Symbol = "Indent" });
+                this.SchemaList.Add(new TextItemSchema("MoneyDisplayMode", TextItemType.Integer) { Symbol = "MoneyDisplayMode" });
+                this.SchemaList.Add(new TextItemSchema("Layer", TextItemType.Integer) { Symbol = "Layer" });
+                this.SchemaList.Add(new TextItemSchema("CustomLayout", TextItemType.Integer) { Symbol = "CustomLayout" });
+                this.SchemaList.Add(new TextItemSchema("GroupCategory", TextItemType.Integer) { Symbol = "GroupCategory" });
+                this.SchemaList.Add(new TextItemSchema("GroupType", TextItemType.String) { Symbol = "GroupType" });
+                this.SchemaList.Add(new TextItemSchema("Operation", TextItemType.Integer) { Symbol = "Operation" });
+                this.SchemaList.Add(new TextItemSchema("DrCrMode", TextItemType.Integer) { Symbol = "DrCrMode" });
+                this.SchemaList.Add(new TextItemSchema("ItemName", TextItemType.String) { Symbol = "ItemName", TrimStartSpace = false });
+                this.SchemaList.Add(new TextItemSchema("ItemName2", TextItemType.String) { Symbol = "ItemName2", TrimStartSpace = false });
+                this.SchemaList.Add(new TextItemSchema("GridNode", TextItemType.Integer) { Symbol = "GridNode" });
+                this.SchemaList.Add(new TextItemSchema("Pattern", TextItemType.Integer) { Symbol = "Pattern" });
+                this.SchemaList.Add(new TextItemSchema("Version", TextItemType.Integer) { Symbol = "Version" });
             }
 
             protected override void SetValueToEntity(TextItem textItem, BusinessEntityBase targetEntity)
@@ -608,9 +608,9 @@ namespace TORMETO.Acc.BusinessComponent
 
             protected override void SetTextFileSchema()
             {
-                this.SchemaList.Add(new TextItemSchema("Id", TextItemType.Number) { Symbol = "Id" });
-                this.SchemaList.Add(new TextItemSchema("Type", TextItemType.Number) { Symbol = "Type" });
-                this.SchemaList.Add(new TextItemSchema("BooleanValue", TextItemType.Number) { Symbol = "BooleanValue" });
+                this.SchemaList.Add(new TextItemSchema("Id", TextItemType.Integer) { Symbol = "Id" });
+                this.SchemaList.Add(new TextItemSchema("Type", TextItemType.Integer) { Symbol = "Type" });
+                this.SchemaList.Add(new TextItemSchema("BooleanValue", TextItemType.Integer) { Symbol = "BooleanValue" });
             }
 
             protected override void SetValueToEntity(TextItem textItem, BusinessEntityBase targetEntity)

@@ -44,17 +44,17 @@ namespace TORMETO.Acc.BusinessComponent
         {
             // PastZan differs from DateZan: it has no Id and stores a single Money and TaxMoney
             // with a DrCrMode instead of separate debit and credit columns.
-            this.SchemaList.Add(new TextItemSchema("YearBefore", TextItemType.International) { Symbol = "YearBefore" });
-            this.SchemaList.Add(new TextItemSchema("Month", TextItemType.International) { Symbol = "Month" });
-            this.SchemaList.Add(new TextItemSchema("JournalClass", TextItemType.International) { Symbol = "JournalClass" });
-            this.SchemaList.Add(new TextItemSchema("ManageClass", TextItemType.International) { Symbol = "ManageClass" });
-            this.SchemaList.Add(new TextItemSchema("TaxCalcMode", TextItemType.International) { Symbol = "TaxCalcMode" });
-            this.SchemaList.Add(new TextItemSchema("BuId", TextItemType.International) { Symbol = "BuId" });
-            this.SchemaList.Add(new TextItemSchema("KmkId", TextItemType.International) { Symbol = "KmkId" });
-            this.SchemaList.Add(new TextItemSchema("HojoId", TextItemType.International) { Symbol = "HojoId" });
-            this.SchemaList.Add(new TextItemSchema("DrCrMode", TextItemType.International) { Symbol = "DrCrMode" });
-            this.SchemaList.Add(new TextItemSchema("Money", TextItemType.Currency) { Symbol = "Money" });
-            this.SchemaList.Add(new TextItemSchema("TaxMoney", TextItemType.Currency) { Symbol = "TaxMoney" });
+            this.SchemaList.Add(new TextItemSchema("YearBefore", TextItemType.Integer) { Symbol = "YearBefore" });
+            this.SchemaList.Add(new TextItemSchema("Month", TextItemType.Integer) { Symbol = "Month" });
+            this.SchemaList.Add(new TextItemSchema("JournalClass", TextItemType.Integer) { Symbol = "JournalClass" });
+            this.SchemaList.Add(new TextItemSchema("ManageClass", TextItemType.Integer) { Symbol = "ManageClass" });
+            this.SchemaList.Add(new TextItemSchema("TaxCalcMode", TextItemType.Integer) { Symbol = "TaxCalcMode" });
+            this.SchemaList.Add(new TextItemSchema("BuId", TextItemType.Integer) { Symbol = "BuId" });
+            this.SchemaList.Add(new TextItemSchema("KmkId", TextItemType.Integer) { Symbol = "KmkId" });
+            this.SchemaList.Add(new TextItemSchema("HojoId", TextItemType.Integer) { Symbol = "HojoId" });
+            this.SchemaList.Add(new TextItemSchema("DrCrMode", TextItemType.Integer) { Symbol = "DrCrMode" });
+            this.SchemaList.Add(new TextItemSchema("Money", TextItemType.Decimal) { Symbol = "Money" });
+            this.SchemaList.Add(new TextItemSchema("TaxMoney", TextItemType.Decimal) { Symbol = "TaxMoney" });
         }
 
         /// <summary>

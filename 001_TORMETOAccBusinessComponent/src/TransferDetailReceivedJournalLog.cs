@@ -39,32 +39,32 @@ namespace TORMETO.Acc.BusinessComponent
             // them changes the layout that files already written were read with. Each ItemName
             // must also match a case in GetTargetItemValue and SetValueToEntity, or that column is
             // written as null and ignored on read.
-            this.SchemaList.Add(new TextItemSchema("TransactionDetailKeyId", TextItemType.Int) { Symbol = "TransactionDetailKeyId" });
+            this.SchemaList.Add(new TextItemSchema("TransactionDetailKeyId", TextItemType.Integer) { Symbol = "TransactionDetailKeyId" });
 
-            this.SchemaList.Add(new TextItemSchema("DetailType", TextItemType.Int) { Symbol = "DetailType" });
-            this.SchemaList.Add(new TextItemSchema("DetailId", TextItemType.Int) { Symbol = "DetailId" });
-            this.SchemaList.Add(new TextItemSchema("AccountId", TextItemType.Int) { Symbol = "AccountId" });
+            this.SchemaList.Add(new TextItemSchema("DetailType", TextItemType.Integer) { Symbol = "DetailType" });
+            this.SchemaList.Add(new TextItemSchema("DetailId", TextItemType.Integer) { Symbol = "DetailId" });
+            this.SchemaList.Add(new TextItemSchema("AccountId", TextItemType.Integer) { Symbol = "AccountId" });
 
-            this.SchemaList.Add(new TextItemSchema("MainKmkId", TextItemType.Int) { Symbol = "MainKmkId" });
-            this.SchemaList.Add(new TextItemSchema("MainHojoId", TextItemType.Int) { Symbol = "MainHojoId" });
-            this.SchemaList.Add(new TextItemSchema("MainTaxClassId", TextItemType.Int) { Symbol = "MainTaxClassId" });
-            this.SchemaList.Add(new TextItemSchema("MainTaxCalcMode", TextItemType.Int) { Symbol = "MainTaxCalcMode" });
-            this.SchemaList.Add(new TextItemSchema("MainBuId", TextItemType.Int) { Symbol = "MainBuId" });
+            this.SchemaList.Add(new TextItemSchema("MainKmkId", TextItemType.Integer) { Symbol = "MainKmkId" });
+            this.SchemaList.Add(new TextItemSchema("MainHojoId", TextItemType.Integer) { Symbol = "MainHojoId" });
+            this.SchemaList.Add(new TextItemSchema("MainTaxClassId", TextItemType.Integer) { Symbol = "MainTaxClassId" });
+            this.SchemaList.Add(new TextItemSchema("MainTaxCalcMode", TextItemType.Integer) { Symbol = "MainTaxCalcMode" });
+            this.SchemaList.Add(new TextItemSchema("MainBuId", TextItemType.Integer) { Symbol = "MainBuId" });
 
-            this.SchemaList.Add(new TextItemSchema("MatchKmkId", TextItemType.Int) { Symbol = "MatchKmkId" });
-            this.SchemaList.Add(new TextItemSchema("MatchHojoId", TextItemType.Int) { Symbol = "MatchHojoId" });
-            this.SchemaList.Add(new TextItemSchema("MatchTaxClassId", TextItemType.Int) { Symbol = "MatchTaxClassId" });
-            this.SchemaList.Add(new TextItemSchema("MatchTaxCalcMode", TextItemType.Int) { Symbol = "MatchTaxCalcMode" });
-            this.SchemaList.Add(new TextItemSchema("MatchBuId", TextItemType.Int) { Symbol = "MatchBuId" });
+            this.SchemaList.Add(new TextItemSchema("MatchKmkId", TextItemType.Integer) { Symbol = "MatchKmkId" });
+            this.SchemaList.Add(new TextItemSchema("MatchHojoId", TextItemType.Integer) { Symbol = "MatchHojoId" });
+            this.SchemaList.Add(new TextItemSchema("MatchTaxClassId", TextItemType.Integer) { Symbol = "MatchTaxClassId" });
+            this.SchemaList.Add(new TextItemSchema("MatchTaxCalcMode", TextItemType.Integer) { Symbol = "MatchTaxCalcMode" });
+            this.SchemaList.Add(new TextItemSchema("MatchBuId", TextItemType.Integer) { Symbol = "MatchBuId" });
 
-            this.SchemaList.Add(new TextItemSchema("FeeKmkId", TextItemType.Int) { Symbol = "FeeKmkId" });
-            this.SchemaList.Add(new TextItemSchema("FeeHojoId", TextItemType.Int) { Symbol = "FeeHojoId" });
-            this.SchemaList.Add(new TextItemSchema("FeeTaxClassId", TextItemType.Int) { Symbol = "FeeTaxClassId" });
-            this.SchemaList.Add(new TextItemSchema("FeeTaxCalcMode", TextItemType.Int) { Symbol = "FeeTaxCalcMode" });
-            this.SchemaList.Add(new TextItemSchema("FeeBuId", TextItemType.Int) { Symbol = "FeeBuId" });
+            this.SchemaList.Add(new TextItemSchema("FeeKmkId", TextItemType.Integer) { Symbol = "FeeKmkId" });
+            this.SchemaList.Add(new TextItemSchema("FeeHojoId", TextItemType.Integer) { Symbol = "FeeHojoId" });
+            this.SchemaList.Add(new TextItemSchema("FeeTaxClassId", TextItemType.Integer) { Symbol = "FeeTaxClassId" });
+            this.SchemaList.Add(new TextItemSchema("FeeTaxCalcMode", TextItemType.Integer) { Symbol = "FeeTaxCalcMode" });
+            this.SchemaList.Add(new TextItemSchema("FeeBuId", TextItemType.Integer) { Symbol = "FeeBuId" });
 
-            this.SchemaList.Add(new TextItemSchema("FeeType", TextItemType.Int) { Symbol = "FeeType" });
-            this.SchemaList.Add(new TextItemSchema("FeeId", TextItemType.Int) { Symbol = "FeeId" });
+            this.SchemaList.Add(new TextItemSchema("FeeType", TextItemType.Integer) { Symbol = "FeeType" });
+            this.SchemaList.Add(new TextItemSchema("FeeId", TextItemType.Integer) { Symbol = "FeeId" });
             this.SchemaList.Add(new TextItemSchema("FeeMoney", TextItemType.Decimal) { Symbol = "FeeMoney" });
 
             // TrimStartSpace is false so leading spaces in summary and number text survive the

@@ -42,61 +42,61 @@ namespace TORMETO.Acc.BusinessComponent
             TextItemSchema schema;
 
             // 対象データを識別するキー値
-            schema = new TextItemSchema("KeyId", TextItemType.Int);
+            schema = new TextItemSchema("KeyId", TextItemType.Integer);
             schema.Symbol = "KeyId";
             SchemaList.Add(schema);
 
-            schema = new TextItemSchema("MainBuId", TextItemType.Int);
+            schema = new TextItemSchema("MainBuId", TextItemType.Integer);
             schema.Symbol = "MainBuId";
             SchemaList.Add(schema);
 
             // 受入仕訳パターン．仕訳明細サブクラスのプロパティ
-            schema = new TextItemSchema("MatchKmkId", TextItemType.Int);
+            schema = new TextItemSchema("MatchKmkId", TextItemType.Integer);
             schema.Symbol = "MatchKmkId";
             SchemaList.Add(schema);
 
-            schema = new TextItemSchema("MatchHojoId", TextItemType.Int);
+            schema = new TextItemSchema("MatchHojoId", TextItemType.Integer);
             schema.Symbol = "MatchHojoId";
             SchemaList.Add(schema);
 
-            schema = new TextItemSchema("MatchTaxClassId", TextItemType.Int);
+            schema = new TextItemSchema("MatchTaxClassId", TextItemType.Integer);
             schema.Symbol = "MatchTaxClassId";
             SchemaList.Add(schema);
 
-            schema = new TextItemSchema("MatchTaxCalcMode", TextItemType.Int);
+            schema = new TextItemSchema("MatchTaxCalcMode", TextItemType.Integer);
             schema.Symbol = "MatchTaxCalcMode";
             SchemaList.Add(schema);
 
-            schema = new TextItemSchema("MatchBuId", TextItemType.Int);
+            schema = new TextItemSchema("MatchBuId", TextItemType.Integer);
             schema.Symbol = "MatchBuId";
             SchemaList.Add(schema);
 
             // 受入仕訳パターン．回収手数料情報サブクラスのプロパティ
-            schema = new TextItemSchema("FeeKmkId", TextItemType.Int);
+            schema = new TextItemSchema("FeeKmkId", TextItemType.Integer);
             schema.Symbol = "FeeKmkId";
             SchemaList.Add(schema);
 
-            schema = new TextItemSchema("FeeHojoId", TextItemType.Int);
+            schema = new TextItemSchema("FeeHojoId", TextItemType.Integer);
             schema.Symbol = "FeeHojoId";
             SchemaList.Add(schema);
 
-            schema = new TextItemSchema("FeeTaxClassId", TextItemType.Int);
+            schema = new TextItemSchema("FeeTaxClassId", TextItemType.Integer);
             schema.Symbol = "FeeTaxClassId";
             SchemaList.Add(schema);
 
-            schema = new TextItemSchema("FeeTaxCalcMode", TextItemType.Int);
+            schema = new TextItemSchema("FeeTaxCalcMode", TextItemType.Integer);
             schema.Symbol = "FeeTaxCalcMode";
             SchemaList.Add(schema);
 
-            schema = new TextItemSchema("FeeBuId", TextItemType.Int);
+            schema = new TextItemSchema("FeeBuId", TextItemType.Integer);
             schema.Symbol = "FeeBuId";
             SchemaList.Add(schema);
 
-            schema = new TextItemSchema("FeeType", TextItemType.Int);
+            schema = new TextItemSchema("FeeType", TextItemType.Integer);
             schema.Symbol = "FeeType";
             SchemaList.Add(schema);
 
-            schema = new TextItemSchema("FeeId", TextItemType.Int);
+            schema = new TextItemSchema("FeeId", TextItemType.Integer);
             schema.Symbol = "FeeId";
             SchemaList.Add(schema);
 

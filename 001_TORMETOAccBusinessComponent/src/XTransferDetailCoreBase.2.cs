@@ -107,7 +107,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                         switch (schema.ItemType)
                         {
-                            case TextItemType.VarString:
+                            case TextItemType.String:
                                 writer.AddItem(schema, value.ToString());
                                 break;
 
@@ -119,7 +119,7 @@ namespace TORMETO.Acc.BusinessComponent
                                 writer.AddItem(schema, (short)value);
                                 break;
 
-                            case TextItemType.Int:
+                            case TextItemType.Integer:
                                 writer.AddItem(schema, (int)value);
                                 break;
 
