@@ -155,7 +155,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             BEAllocationCalculatedItemCondition condtion = new BEAllocationCalculatedItemCondition();
             condtion.IdCollection = idList;
-            condtion.IdOperator = WhereQueryOperator.Contains;
+            condtion.IdOperator = WhereQueryOperator.Like;
             BusinessEntityResult<List<BEAllocationCalculatedItem>> result = BCFactory.Instance.CreateBCAllocationCalculatedItem().Find(condtion);
 
             if (result.Status == BusinessStatus.Error)

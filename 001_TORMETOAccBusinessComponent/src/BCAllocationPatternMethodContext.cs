@@ -312,7 +312,7 @@ namespace TORMETO.Acc.BusinessComponent
             // 科目ID群にて取得
             BEKmkCondition condition = new BEKmkCondition();
             condition.IdCollection.AddRange(idList);
-            condition.IdOperator = WhereQueryOperator.MultiEqual;
+            condition.IdOperator = WhereQueryOperator.In;
             var result = BCFactory.Instance.CreateBCKmk().Find(condition);
             if (result.Status == BaseFramework.BusinessStatus.Error)
             {
@@ -370,7 +370,7 @@ namespace TORMETO.Acc.BusinessComponent
             // 補助ID群にて取得
             BEHojoCondition condition = new BEHojoCondition();
             condition.IdCollection.AddRange(hojoIdList);
-            condition.IdOperator = WhereQueryOperator.MultiEqual;
+            condition.IdOperator = WhereQueryOperator.In;
             var result = BCFactory.Instance.CreateBCHojo().FindSimple(condition);
             if (result.Status == BaseFramework.BusinessStatus.Error)
             {
@@ -451,7 +451,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             var condition = new BEAllocationCalculatedItemCondition();
             condition.IdCollection.AddRange(idSet);
-            condition.IdOperator = WhereQueryOperator.MultiEqual;
+            condition.IdOperator = WhereQueryOperator.In;
             var result = BCFactory.Instance.CreateBCAllocationCalculatedItem().Find(condition);
             if (result.Status == BaseFramework.BusinessStatus.Error)
             {
@@ -500,7 +500,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             var condition = new BEAllocationBasisCondition();
             condition.IdCollection.AddRange(idSet);
-            condition.IdOperator = WhereQueryOperator.MultiEqual;
+            condition.IdOperator = WhereQueryOperator.In;
             var result = BCFactory.Instance.CreateBCAllocationBasis().Find(condition);
             if (result.Status == BaseFramework.BusinessStatus.Error)
             {

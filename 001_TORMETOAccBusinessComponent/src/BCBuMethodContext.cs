@@ -102,7 +102,7 @@ namespace TORMETO.Acc.BusinessComponent
 			if (this.SourceList != null) return;
 
 			// 取得条件
-			var condition = new BEBuCondition { IdOperator = WhereQueryOperator.EqualIn };
+			var condition = new BEBuCondition { IdOperator = WhereQueryOperator.In };
 			var buIdList = new List<int>();
 			this.Targets.ForEach(beBu => buIdList.Add(beBu.Id));
 

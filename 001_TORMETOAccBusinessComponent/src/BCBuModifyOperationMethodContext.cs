@@ -66,7 +66,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             //取得条件
             BEBuCondition condition = new BEBuCondition();
-            condition.IdOperator = WhereQueryOperator.EqualIn;
+            condition.IdOperator = WhereQueryOperator.In;
 
             this.SourceList = new List<BEBu>();
             // SplitCollection breaks the ID list into batches so that each IN query stays bounded.

@@ -2062,7 +2062,7 @@ namespace TORMETO.Acc.BusinessComponent
                 = BCFactory.Instance.CreateBCBudgetClass().Find(new BEBudgetClassCondition()
                 {
                     BudgetType = beCondition.BudgetType,
-                    BudgetTypeOperator = WhereQueryOperator.OR
+                    BudgetTypeOperator = WhereQueryOperator.Or
                 });
 
             if (budgetClassResult.Status == BusinessStatus.Error)

@@ -1064,7 +1064,7 @@ namespace TORMETO.Acc.BusinessComponent
                         if (buCondition.BuId > 0)
                         {
                             budgetCondition.BuId = buCondition.BuId;
-                            budgetCondition.BuIdOperator = WhereQueryOperator.Equals;
+                            budgetCondition.BuIdOperator = WhereQueryOperator.Equal;
                         }
                         BusinessIntResult countResult = BCFactory.Instance.CreateBCBudget().GetCount(budgetCondition);
                         if (countResult.Status == BusinessStatus.Error)

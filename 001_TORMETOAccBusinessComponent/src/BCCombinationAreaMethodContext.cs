@@ -1732,11 +1732,11 @@ namespace TORMETO.Acc.BusinessComponent
 			BEDateZanCondition beKmkCondition = new BEDateZanCondition
 			{
 				BuId = buId,
-				BuIdOperator = WhereQueryOperator.Equals,
-				CombinationModeOperator = WhereQueryOperator.Equals,
+				BuIdOperator = WhereQueryOperator.Equal,
+				CombinationModeOperator = WhereQueryOperator.Equal,
 				CombinationMode = CombinationMode.No,
 				Date = 0,
-				DateOperator = WhereQueryOperator.Equals
+				DateOperator = WhereQueryOperator.Equal
 			};
 
 			if (EraseDateZan(beKmkCondition, result) == false)
@@ -1747,8 +1747,8 @@ namespace TORMETO.Acc.BusinessComponent
 			BEDateZanCondition beBuCondition = new BEDateZanCondition
 			{
 				BuId = buId,
-				BuIdOperator = WhereQueryOperator.Equals,
-				CombinationModeOperator = WhereQueryOperator.Equals,
+				BuIdOperator = WhereQueryOperator.Equal,
+				CombinationModeOperator = WhereQueryOperator.Equal,
 				CombinationMode = CombinationMode.Yes,
 			};
 			return EraseDateZan(beBuCondition, result);
@@ -2390,11 +2390,11 @@ namespace TORMETO.Acc.BusinessComponent
 			BEDateZanFCInfoCondition beKmkCondition = new BEDateZanFCInfoCondition
 			{
 				BuId = buId,
-				BuIdOperator = WhereQueryOperator.Equals,
+				BuIdOperator = WhereQueryOperator.Equal,
 				CombinationMode = CombinationMode.No,
-				CombinationModeOperator = WhereQueryOperator.Equals,
+				CombinationModeOperator = WhereQueryOperator.Equal,
 				Date = IntDate.Empty,
-				DateOperator = WhereQueryOperator.Equals,
+				DateOperator = WhereQueryOperator.Equal,
 			};
 
 			if (EraseDateZanFCInfo(beKmkCondition) == false)
@@ -2405,9 +2405,9 @@ namespace TORMETO.Acc.BusinessComponent
 			BEDateZanFCInfoCondition beBuCondition = new BEDateZanFCInfoCondition
 			{
 				BuId = buId,
-				BuIdOperator = WhereQueryOperator.Equals,
+				BuIdOperator = WhereQueryOperator.Equal,
 				CombinationMode = CombinationMode.Yes,
-				CombinationModeOperator = WhereQueryOperator.Equals,
+				CombinationModeOperator = WhereQueryOperator.Equal,
 			};
 
 			return EraseDateZanFCInfo(beBuCondition);

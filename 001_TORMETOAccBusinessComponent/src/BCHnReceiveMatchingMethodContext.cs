@@ -127,7 +127,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             this.KmkDict = new Dictionary<int, BEKmk>();
             var condition = new BEKmkCondition();
-            condition.IdOperator = WhereQueryOperator.IN;
+            condition.IdOperator = WhereQueryOperator.In;
 
             foreach (var range in fromToList)
             {
@@ -182,7 +182,7 @@ namespace TORMETO.Acc.BusinessComponent
             // Unlike the account lookup, all sub-account IDs go into a single IN query without
             // chunking.
             condition.IdCollection.AddRange(hojoIdList);
-            condition.IdOperator = WhereQueryOperator.IN;
+            condition.IdOperator = WhereQueryOperator.In;
 
             var result = BCFactory.Instance.CreateBCHojo().FindSimple(condition);
             if (result.Status == BusinessStatus.Error)

@@ -138,7 +138,7 @@ namespace TORMETO.Acc.BusinessComponent
             var bedCondt = new BEDateZanCondition();
             bedCondt.HojoId = beHojo.Id;
             bedCondt.Date = IntDate.Empty;
-            bedCondt.DateOperator = WhereQueryOperator.DifferentTo;
+            bedCondt.DateOperator = WhereQueryOperator.NotEqual;
             // Removes the opening balance rows for this sub-account that have a date, meaning
             // every date other than IntDate.Empty. The rows with an empty date are handled
             // separately in the next step.
@@ -154,7 +154,7 @@ namespace TORMETO.Acc.BusinessComponent
             var bedConut2 = new BEDateZanCondition();
             bedConut2.HojoId = beHojo.Id;
             bedConut2.Date = IntDate.Empty;
-            bedConut2.DateOperator = WhereQueryOperator.EqualTo;
+            bedConut2.DateOperator = WhereQueryOperator.Equal;
             // Removes the opening balance rows whose date equals IntDate.Empty. Together with the
             // previous call, this covers every opening balance row for the sub-account.
             var results5 = BCFactory.Instance.CreateBCDateZanInternal().BatchErase_Internal(bedConut2);
@@ -284,7 +284,7 @@ namespace TORMETO.Acc.BusinessComponent
             var bedCondtF = new BEDateZanFCInfoCondition();
             bedCondtF.HojoId = beHojo.Id;
             bedCondtF.Date = IntDate.Empty;
-            bedCondtF.DateOperator = WhereQueryOperator.DifferentTo;
+            bedCondtF.DateOperator = WhereQueryOperator.NotEqual;
             // Removes the dated foreign currency opening balance rows first, then the rows with
             // IntDate.Empty, in the same way as the two DateZan calls above.
             var results8 = BCFactory.Instance.CreateBCDateZanFCInfoInternal().BatchErase_Internal(bedCondtF, false);
@@ -298,7 +298,7 @@ namespace TORMETO.Acc.BusinessComponent
             var bedCondtF2 = new BEDateZanFCInfoCondition();
             bedCondtF2.HojoId = beHojo.Id;
             bedCondtF2.Date = IntDate.Empty;
-            bedCondtF2.DateOperator = WhereQueryOperator.EqualTo;
+            bedCondtF2.DateOperator = WhereQueryOperator.Equal;
             var results9 = BCFactory.Instance.CreateBCDateZanFCInfoInternal().BatchErase_Internal(bedCondtF2);
             if (results9.Status == BusinessStatus.Error)
             {

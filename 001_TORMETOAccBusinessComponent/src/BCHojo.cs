@@ -437,7 +437,7 @@ namespace TORMETO.Acc.BusinessComponent
             BEKmkCondition kmkCondition = new BEKmkCondition()
             {
                 IdCollection = hojoList.ConvertAll(hojo => hojo.KmkId),
-                IdOperator = WhereQueryOperator.IN
+                IdOperator = WhereQueryOperator.In
             };
 
             // The account-title pattern is set only when company settings are loaded; otherwise

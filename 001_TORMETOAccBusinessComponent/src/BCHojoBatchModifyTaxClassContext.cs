@@ -144,7 +144,7 @@ namespace TORMETO.Acc.BusinessComponent
 				BusinessEntityResult<List<BEKmk>> result = BCFactory.Instance.CreateBCKmk().Find(new BEKmkCondition
 				{
 					IdCollection = new List<int>(ids),
-					IdOperator = WhereQueryOperator.IN,
+					IdOperator = WhereQueryOperator.In,
 				});
 				if (result.Status == BusinessStatus.Error)
 				{
@@ -181,7 +181,7 @@ namespace TORMETO.Acc.BusinessComponent
 				BusinessEntityResult<List<BEHojoSimple>> result = BCFactory.Instance.CreateBCHojo().FindSimple(new BEHojoCondition
 				{
 					IdCollection = new List<int>(ids),
-					IdOperator = WhereQueryOperator.IN,
+					IdOperator = WhereQueryOperator.In,
 				});
 				if (result.Status == BusinessStatus.Error)
 				{
@@ -224,7 +224,7 @@ namespace TORMETO.Acc.BusinessComponent
 			BusinessEntityResult<List<BETaxClass>> result = BCFactory.Instance.CreateBCTaxClass().Find(new BETaxClassCondition
 			{
 				IdCollection = idList,
-				IdOperator = WhereQueryOperator.IN,
+				IdOperator = WhereQueryOperator.In,
 			});
 			if (result.Status == BusinessStatus.Error)
 			{

@@ -249,7 +249,7 @@ namespace TORMETO.Acc.BusinessComponent
             // the first call.
             var condition = new BEHojoCondition();
             condition.KmkIdCollection = kmkIdList;
-            condition.KmkIdOperator = WhereQueryOperator.AmbiguousOperator;
+            condition.KmkIdOperator = WhereQueryOperator.Like;
 
             var dao = DAFactory.Instance.CreateDAHojo();
 

@@ -1702,7 +1702,7 @@ namespace TORMETO.Acc.BusinessComponent {
             var findCondition = new BEInputSlipCondition();
             findCondition.JournalHeaderIdCollection = new List<int>() { journalHeaderId };
             // An exact match on the single ID, so at most one journal comes back.
-            findCondition.JournalHeaderIdOperator = WhereQueryOperator.LogicalEqual;
+            findCondition.JournalHeaderIdOperator = WhereQueryOperator.Equal;
 
             // 検索を行う。
             var findResult = BCFactory.Instance.CreateBCJournalInternal().Find_Internal(findCondition, false, methodContext.MasterContainer);
@@ -1762,7 +1762,7 @@ namespace TORMETO.Acc.BusinessComponent {
                     //仕訳ヘッダ検索条件
                     BEJournalHeaderCondition condition = new BEJournalHeaderCondition();
                     condition.IdCollection.AddRange(journalHeaderIdCollection);
-                    condition.IdOperator = WhereQueryOperator.LogicalEqual;
+                    condition.IdOperator = WhereQueryOperator.Equal;
                     // The order comes from the caller's condition. The ID lookup alone would lose
                     // the requested sort.
                     condition.OrderBy = beCondition.OrderBy;
@@ -1925,7 +1925,7 @@ namespace TORMETO.Acc.BusinessComponent {
             var condition = new BEInputSlipCondition();
             // A null idList throws here, because AddRange needs a collection.
             condition.JournalHeaderIdCollection.AddRange(idList);
-            condition.JournalHeaderIdOperator = WhereQueryOperator.LogicalEqual;
+            condition.JournalHeaderIdOperator = WhereQueryOperator.Equal;
             // Date then number order, which book views list in.
             condition.OrderBy = BEInputSlipCondition.OrderByType.DateNumber;
 
@@ -1988,7 +1988,7 @@ namespace TORMETO.Acc.BusinessComponent {
                 // 仕訳検索用条件作成
                 var findCondition = new BEInputSlipCondition();
                 findCondition.JournalHeaderIdCollection = new List<int>() { journalHeaderId };
-                findCondition.JournalHeaderIdOperator = WhereQueryOperator.LogicalEqual;
+                findCondition.JournalHeaderIdOperator = WhereQueryOperator.Equal;
 
                 // 検索を行う。
                 var findResult = BCFactory.Instance.CreateBCJournalInternal().Find_Internal(findCondition, false, methodContext.MasterContainer);

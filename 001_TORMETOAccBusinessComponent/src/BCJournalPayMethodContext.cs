@@ -98,7 +98,7 @@ namespace TORMETO.Acc.BusinessComponent
 			}
 			BEKmkCondition condition = new BEKmkCondition();
 			condition.IdCollection.AddRange(kmkIdList);
-			condition.IdOperator = WhereQueryOperator.IN;
+			condition.IdOperator = WhereQueryOperator.In;
 			BusinessEntityResult<List<BEKmk>> result = BCFactory.Instance.CreateBCKmk().Find(condition);
 			if (result.Status == BusinessStatus.Error)
 			{
@@ -138,7 +138,7 @@ namespace TORMETO.Acc.BusinessComponent
 			}
 			BEHojoCondition condition = new BEHojoCondition();
 			condition.IdCollection.AddRange(hojoIdList);
-			condition.IdOperator = WhereQueryOperator.IN;
+			condition.IdOperator = WhereQueryOperator.In;
 			BusinessEntityResult<List<BEHojo>> result = BCFactory.Instance.CreateBCHojo().Find(condition);
 			if (result.Status == BusinessStatus.Error)
 			{

@@ -176,7 +176,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             condition.IdCollection.AddRange(linkNumberCollection);
 
-            condition.IdOperator = WhereQueryOperator.InList;
+            condition.IdOperator = WhereQueryOperator.In;
 
             condition.Pattern = this.Comp.DefaultKmkAttributePattern;
 

@@ -255,7 +255,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 // システムIDの条件を設定
                 SystemIdCollection = systemIdList.ToList(),
-                SystemIdOperator = WhereQueryOperator.IN,
+                SystemIdOperator = WhereQueryOperator.In,
             };
 
             //ファクトリを使用して検索

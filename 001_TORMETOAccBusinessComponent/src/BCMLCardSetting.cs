@@ -453,7 +453,7 @@ namespace TORMETO.Acc.BusinessComponent
 			// The list is materialised once for the query, but idList is enumerated again by
 			// Count() below, so a lazy sequence runs twice.
 			condition.IdCollection = idList.ToList();
-			condition.IdOperator = WhereQueryOperator.Contains;
+			condition.IdOperator = WhereQueryOperator.Like;
 
 			var result = BCFactory.Instance.CreateBCExternalMasterRelationalSettingInternal()
 				.Find_Internal(condition.ConvertToExternalMasterRelationalSettingCondition());

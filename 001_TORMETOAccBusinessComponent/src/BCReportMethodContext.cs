@@ -987,7 +987,7 @@ namespace TORMETO.Acc.BusinessComponent
                 = BCFactory.Instance.CreateBCPastCompTerm().Find(new BEPastCompTermCondition()
                 {
                     YearBeforeCollection = yearBeforeList,
-                    YearBeforeOperator = WhereQueryOperator.OrEqual
+                    YearBeforeOperator = WhereQueryOperator.Or
                 });
             if (result.Status == BusinessStatus.Error)
             {

@@ -259,7 +259,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             BEKmkCondition cond = new BEKmkCondition();
-            cond.IdOperator = WhereQueryOperator.Any;
+            cond.IdOperator = WhereQueryOperator.In;
 
             if (Comp != null)
             {
@@ -350,7 +350,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             BEHojoCondition cond = new BEHojoCondition();
             cond.IdCollection.AddRange(hojoIdList);
-            cond.IdOperator = WhereQueryOperator.Any;
+            cond.IdOperator = WhereQueryOperator.In;
             BusinessEntityResult<List<BEHojoSimple>> result = BCFactory.Instance.CreateBCHojo().FindSimple(cond);
             if (result.Status == BusinessStatus.Error)
             {

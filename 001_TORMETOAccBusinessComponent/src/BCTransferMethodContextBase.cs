@@ -324,7 +324,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             var kmkAttributeResult = BCFactory.Instance.CreateBCKmkAttribute().Find(new BEKmkAttributeCondition {
                 PatternCollection = patternResult.Target,
-                PatternOperator = WhereQueryOperator.EqualIn,
+                PatternOperator = WhereQueryOperator.In,
             });
 
             // An error here leaves OriginAreaKmkAttributeList unchanged.

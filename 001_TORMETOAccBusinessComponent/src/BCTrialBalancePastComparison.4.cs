@@ -265,7 +265,7 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     TrialBalanceHeaderId = methodContext.TrialBalanceHeader.Id,
                     PaperTypeCollection = methodContext.NecessaryPaperTypeList,
-                    PaperTypeOperator = WhereQueryOperator.OR
+                    PaperTypeOperator = WhereQueryOperator.Or
                 };
             }
 
@@ -292,7 +292,7 @@ namespace TORMETO.Acc.BusinessComponent
                 return new BEPastCompTermCondition
                 {
                     YearBeforeCollection = yearBeforeList,
-                    YearBeforeOperator = WhereQueryOperator.OR,
+                    YearBeforeOperator = WhereQueryOperator.Or,
                     ValidTermOnly = true
                 };
             }

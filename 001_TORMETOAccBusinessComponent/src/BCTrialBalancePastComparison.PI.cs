@@ -111,7 +111,7 @@ namespace TORMETO.Acc.BusinessComponent
 			{
 				TrialBalanceHeaderId = context.TrialBalanceHeader.Id,
 				PaperTypeCollection = paperTypeList,
-				PaperTypeOperator = WhereQueryOperator.IN
+				PaperTypeOperator = WhereQueryOperator.In
 			};
 
 			// The same condition object is passed to both the layout and the edit lookup, so both

@@ -102,7 +102,7 @@ namespace TORMETO.Acc.BusinessComponent
 				pastCompTermCondition.YearBeforeCollection.Add(YearBefore.ThreeYears);
 				pastCompTermCondition.YearBeforeCollection.Add(YearBefore.FourYears);
 			}
-			pastCompTermCondition.YearBeforeOperator = WhereQueryOperator.IN;
+			pastCompTermCondition.YearBeforeOperator = WhereQueryOperator.In;
 			// Only valid terms are returned, so a past year can be absent from the list.
 			pastCompTermCondition.ValidTermOnly = true;
 

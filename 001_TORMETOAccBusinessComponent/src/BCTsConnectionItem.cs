@@ -553,7 +553,7 @@ namespace TORMETO.Acc.BusinessComponent
             BETsConnectionItemCondition condition = new BETsConnectionItemCondition
             {
                 IdCollection = idList,
-                IdOperator = WhereQueryOperator.OpenAndClose
+                IdOperator = WhereQueryOperator.Between
             };
 
             var beList = m_DataAccess.SelectWrapper(condition);

@@ -439,7 +439,7 @@ namespace TORMETO.Acc.BusinessComponent
                 = new BEBankAccountConnectionKmkCondition()
                 {
                     BankAccountIdCollection = bankaccountList.Target.Select(bankAccount => bankAccount.Id).ToList(),
-                    BankAccountIdOperator = WhereQueryOperator.IN
+                    BankAccountIdOperator = WhereQueryOperator.In
                 };
 
             if (beCondition != null)
@@ -594,7 +594,7 @@ namespace TORMETO.Acc.BusinessComponent
             BEBankAccountCondition beCondition = new BEBankAccountCondition()
             {
                 IdCollection = bankResult.BusinessValue,
-                IdOperator = WhereQueryOperator.IN
+                IdOperator = WhereQueryOperator.In
             };
 
             // 銀行口座情報を取得する

@@ -64,7 +64,7 @@ namespace TORMETO.Acc.BusinessComponent
                     new BEDateZanCondition()
                     {
                         Date = IntDate.Empty,
-                        DateOperator = WhereQueryOperator.Less
+                        DateOperator = WhereQueryOperator.LessThan
                     });
             if (otherBu.Status == BusinessStatus.Error)
             {

@@ -49,57 +49,5 @@ namespace TORMETO.BaseFramework
         Or = 12,
 
         #endregion
-
-        #region 別名
-
-        /// <summary>In の別名。</summary>
-        IN = In,
-
-        /// <summary>Equal の別名。</summary>
-        Equals = Equal,
-
-        /// <summary>In の別名。</summary>
-        MultiEqual = In,
-
-        /// <summary>Equal の別名。</summary>
-        LogicalEqual = Equal,
-
-        /// <summary>Or の別名。</summary>
-        OR = Or,
-
-        /// <summary>In の別名。</summary>
-        EqualIn = In,
-
-        /// <summary>Equal の別名。</summary>
-        EqualTo = Equal,
-
-        /// <summary>NotEqual の別名。</summary>
-        DifferentTo = NotEqual,
-
-        /// <summary>Like の別名。</summary>
-        Contains = Like,
-
-        /// <summary>In の別名。</summary>
-        Any = In,
-
-        /// <summary>Or の別名。</summary>
-        OrEqual = Or,
-
-        /// <summary>Between の別名。</summary>
-        OpenAndClose = Between,
-
-        /// <summary>LessThan の別名。</summary>
-        Less = LessThan,
-
-        /// <summary>In の別名。</summary>
-        InList = In,
-
-        /// <summary>GreaterEqual の別名。</summary>
-        GreaterThanOrEqual = GreaterEqual,
-
-        /// <summary>Like の別名。</summary>
-        AmbiguousOperator = Like,
-
-        #endregion
     }
 }

@@ -54,7 +54,7 @@ namespace TORMETO.Acc.BusinessComponent.Constraints.Journal
             // required class.
             if (condition.InputProgramClassOperator == WhereQueryOperator.Equal
                 || condition.InputProgramClassOperator == WhereQueryOperator.GreaterThan
-                || condition.InputProgramClassOperator == WhereQueryOperator.GreaterThanOrEqual
+                || condition.InputProgramClassOperator == WhereQueryOperator.GreaterEqual
                 || condition.InputProgramClassOperator == WhereQueryOperator.LessThan
                 || condition.InputProgramClassOperator == WhereQueryOperator.LessThanOrEqual
                 || condition.InputProgramClassOperator == WhereQueryOperator.NotEqual)
