@@ -124,7 +124,7 @@ namespace TORMETO.Acc.BusinessComponent {
 	    {
 	        string dataAreaType = "Acc10Unit";
             // Only legacy data areas of the "Acc10Unit" type that are Online are listed.
-            BusinessEntityResult<List<BECommonDataArea>> beCommonDataAreaResult = BCCommonFactory.Instance.CreateBCCommonDataArea().FindLegacies_Internal(dataAreaType, DataAreaStatus.Online);
+            BusinessEntityResult<List<BECommonDataArea>> beCommonDataAreaResult = BCCommonFactory.Instance.CreateBCCommonDataArea().FindLegacies_Internal(dataAreaType, DataAreaStatus.Normal);
 	        if (beCommonDataAreaResult.Status == BusinessStatus.Error)
 	        {
                 this.SetConstraintError(beCommonDataAreaResult.ErrorCode, beCommonDataAreaResult.ErrorMessage);
@@ -466,7 +466,7 @@ namespace TORMETO.Acc.BusinessComponent {
 				if (context.RetrieveTargetDataArea())
 				{
 					if (context.Source.Status == DataAreaStatus.Onlining ||
-						context.Source.Status == DataAreaStatus.Offlining)
+						context.Source.Status == DataAreaStatus.Invalid)
 					{
 						status = true;
 					}

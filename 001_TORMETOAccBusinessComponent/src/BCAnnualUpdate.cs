@@ -240,7 +240,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // The status check limits unlocking to the case where UpdateOriginDataArea set the
                 // origin area to BeingUpdated. A run that stopped before that point leaves the
                 // lock untouched.
-                if (methodContext.OriginDataArea != null && methodContext.OriginDataArea.Status == DataAreaStatus.BeingUpdated)
+                if (methodContext.OriginDataArea != null && methodContext.OriginDataArea.Status == DataAreaStatus.Invalid)
                 {//元データ領域が更新中だった場合
                     BCCommonFactory.Instance.CreateBCCommonDataArea().CorrectAreaUsers_Internal(methodContext.OriginDataArea.Name, true);
                     BCCommonFactory.Instance.CreateBCCommonDataArea().Unlock(methodContext.OriginDataArea.Name);
@@ -453,7 +453,7 @@ namespace TORMETO.Acc.BusinessComponent
                 #region 対象データ領域に施した変更をDBに反映する
                 //対象データ領域のステータスを管理テーブル(共通業務)に反映する
 
-                if (methodContext.OriginDataArea != null && methodContext.OriginDataArea.Status == DataAreaStatus.BeingUpdated)
+                if (methodContext.OriginDataArea != null && methodContext.OriginDataArea.Status == DataAreaStatus.Invalid)
                 {//対象データ領域が更新中だった場合
                     BCCommonFactory.Instance.CreateBCCommonDataArea().CorrectAreaUsers_Internal(methodContext.OriginDataArea.Name, true);
                     BCCommonFactory.Instance.CreateBCCommonDataArea().Unlock(methodContext.OriginDataArea.Name);
@@ -474,7 +474,7 @@ namespace TORMETO.Acc.BusinessComponent
                 }
 
                 //更新対象領域のステータスを戻す
-                if (methodContext.UpdateDataArea != null && methodContext.UpdateDataArea.Status == DataAreaStatus.BeingUpdated)
+                if (methodContext.UpdateDataArea != null && methodContext.UpdateDataArea.Status == DataAreaStatus.Invalid)
                 {
                     // This runs whether the transaction was committed or rolled back, so a failed
                     // re-run still leaves the target area unlocked.
@@ -483,7 +483,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                     // Setting the in-memory status to Ready lets the returned entity be used as an
                     // update target again without reloading it.
-                    methodContext.UpdateDataArea.Status = DataAreaStatus.Ready; //以降、更新対象領域として使えるように更新詳細BEのデータ領域も戻しておく
+                    methodContext.UpdateDataArea.Status = DataAreaStatus.Normal; //以降、更新対象領域として使えるように更新詳細BEのデータ領域も戻しておく
                     ((BusinessEntityResult<BECommonDataArea>)result).Target = methodContext.UpdateDataArea;//再処理の場合戻り値は更新対象データ領域情報
                 }
 

@@ -394,7 +394,7 @@ namespace TORMETO.Acc.BusinessComponent
                 SetConstraintError("017", ErrorMessageConstraint.GetExistsDataAreaMessage1(Condition.DataAreaName));
                 return false;
             }
-            if (UpdateDataArea.Status != DataAreaStatus.Valid)
+            if (UpdateDataArea.Status != DataAreaStatus.Normal)
             {
                 //期末更新対象の会計データ領域が使用不可または試用期間満了
                 SetConstraintError("017", ErrorMessageConstraint.GetDataAreaInfoStatus("更新先領域", Condition.DataAreaName));

@@ -128,7 +128,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
             var beCommonDataArea = TORMETO.BaseFramework.BusinessComponent.BCCommonFactory.Instance
                 .CreateBCCommonDataArea()
-                .GetByName_Internal(bpContext.LogOnDataArea, DataAreaStatus.当日, false);
+                .GetByName_Internal(bpContext.LogOnDataArea, DataAreaStatus.Normal, false);
             if (beCommonDataArea is null)
             {
                 return false;

@@ -262,7 +262,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 			// 会計データエリアを参照する
 			var previousDataArea = BCCommonFactory.Instance.CreateBCCommonDataArea()
-				.GetByName_Internal(this.Comp.PreviousAreaName, DataAreaStatus.Using, false);
+				.GetByName_Internal(this.Comp.PreviousAreaName, DataAreaStatus.Normal, false);
 
 			// 会計データエリアが無い場合は失敗とする
 			if (previousDataArea == null) return false;

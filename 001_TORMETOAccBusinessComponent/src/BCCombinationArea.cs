@@ -171,7 +171,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // Only an origin area still marked 使用中 is corrected and unlocked; a run that
                 // failed before locking it skips this.
                 if (context.OriginDataArea != null  // 元領域が存在する
-                    && context.OriginDataArea.Status == DataAreaStatus.使用中)
+                    && context.OriginDataArea.Status == DataAreaStatus.Normal)
                 {
                     // 処理中だった場合、ユーザ情報を補正して、領域を排他解除
                     BCCommonFactory.Instance.CreateBCCommonDataArea().CorrectAreaUsers_Internal(

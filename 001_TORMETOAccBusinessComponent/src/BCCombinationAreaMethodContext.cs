@@ -411,7 +411,7 @@ namespace TORMETO.Acc.BusinessComponent
 				return false;
 			}
 			// The status is changed only on this object.
-			OriginDataArea.Status = DataAreaStatus.Ready;
+			OriginDataArea.Status = DataAreaStatus.Normal;
 			#endregion
 
 			#region マスター編集モードのチェック

@@ -475,7 +475,7 @@ namespace TORMETO.Acc.BusinessComponent
                 return false;
             }
 
-            var areaData = BCCommonFactory.Instance.CreateBCCommonDataArea().GetByName_Internal(Comp.PreviousAreaName, DataAreaStatus.UnPublished, false);
+            var areaData = BCCommonFactory.Instance.CreateBCCommonDataArea().GetByName_Internal(Comp.PreviousAreaName, DataAreaStatus.InActice, false);
             if (areaData == null)
             {
                 return false;

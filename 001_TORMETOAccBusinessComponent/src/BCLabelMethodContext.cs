@@ -102,7 +102,7 @@ namespace TORMETO.Acc.BusinessComponent
                     return false;
 
                 // Only an area in Running status counts as available previous-period data.
-                var area = BCCommonFactory.Instance.CreateBCCommonDataArea().GetByName_Internal(this.Comp.PreviousAreaName, DataAreaStatus.Running, false);
+                var area = BCCommonFactory.Instance.CreateBCCommonDataArea().GetByName_Internal(this.Comp.PreviousAreaName, DataAreaStatus.Normal, false);
                 if (area == null)
                 {
                     return false;

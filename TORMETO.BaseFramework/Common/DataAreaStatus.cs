@@ -37,45 +37,5 @@ namespace TORMETO.BaseFramework
         All = -1,
 
         #endregion
-
-        #region 別名
-
-        /// <summary>Normal の別名。</summary>
-        Ready = Normal,
-
-        /// <summary>Normal の別名。</summary>
-        配本中 = Normal,
-
-        /// <summary>Normal の別名。</summary>
-        当日 = Normal,
-
-        /// <summary>Normal の別名。</summary>
-        使用中 = Normal,
-
-        /// <summary>Normal の別名。</summary>
-        Valid = Normal,
-
-        /// <summary>Normal の別名。</summary>
-        Using = Normal,
-
-        /// <summary>InActice の別名。</summary>
-        UnPublished = InActice,
-
-        /// <summary>期末更新中。期末更新は領域をロック (Lock) するので、Invalid の別名。</summary>
-        BeingUpdated = Invalid,
-
-        /// <summary>Normal の別名。</summary>
-        Running = Normal,
-
-        /// <summary>Normal の別名。</summary>
-        Online = Normal,
-
-        /// <summary>Normal の別名。</summary>
-        InUse = Normal,
-
-        /// <summary>Invalid の別名 (ロック中。BCAccDataArea.Modify が「ロック中」として受け付けます)。</summary>
-        Offlining = Invalid,
-
-        #endregion
     }
 }

@@ -153,7 +153,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
             // Only an area in status 配本中 is looked up, so a current area in any other status gives
             // null and false.
             BECommonDataArea retDataArea = BCCommonFactory.Instance
-                .CreateBCCommonDataArea().GetByName_Internal(dataAreaName, DataAreaStatus.配本中, false);
+                .CreateBCCommonDataArea().GetByName_Internal(dataAreaName, DataAreaStatus.Normal, false);
 
             if (retDataArea == null)
             {

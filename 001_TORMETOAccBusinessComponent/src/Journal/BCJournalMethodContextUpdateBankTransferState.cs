@@ -105,7 +105,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
 			}
 
 			// Unlike the previous-area lookup, this one asks only for areas with status InUse.
-			var commonDataArea = BCCommonFactory.Instance.CreateBCCommonDataArea().GetByName_Internal( bpContext.LogOnDataArea, DataAreaStatus.InUse, false );
+			var commonDataArea = BCCommonFactory.Instance.CreateBCCommonDataArea().GetByName_Internal( bpContext.LogOnDataArea, DataAreaStatus.Normal, false );
 			if ( commonDataArea == null )
 			{
 				return false;

@@ -132,7 +132,7 @@ namespace TORMETO.Tests.Framework
             Assert.NotNull(areas.GetByName_Internal(name, null, false));
             Assert.Equal(BusinessStatus.Error, areas.Lock(name).Status);
 
-            FrameworkDatabase.Execute("UPDATE public.\"Common_App_DataArea\" SET \"Status\" = @p1 WHERE \"Name\" = @p0", name, (int)DataAreaStatus.Valid);
+            FrameworkDatabase.Execute("UPDATE public.\"Common_App_DataArea\" SET \"Status\" = @p1 WHERE \"Name\" = @p0", name, (int)DataAreaStatus.Normal);
             Assert.Equal(BusinessStatus.Completed, areas.Lock(name).Status);
             Assert.Null(areas.GetByName_Internal(name, DataAreaStatus.Normal, false));
             Assert.Equal(DataAreaStatus.Invalid, areas.GetByName_Internal(name, DataAreaStatus.Invalid, false).Status);
