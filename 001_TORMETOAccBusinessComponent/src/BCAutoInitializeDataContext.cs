@@ -67,7 +67,7 @@ namespace TORMETO.Acc.BusinessComponent
             var ent = new BEDatabaseScriptCondition()
             {
                 AutoNewId = true,
-                Behavior = DatabaseScriptBehavior.Initialize,
+                Behavior = DatabaseScriptBehavior.DELETE_INSERT,
                 TargetTable = "Auto",
             };
             return ent;

@@ -36,7 +36,7 @@ namespace TORMETO.Acc.BusinessComponent
             // 検索
             var beList = DAFactory.Instance.CreateDAMcaBusinessAnalysisTotalItem().Select(false);
             // 軸ごとにグループ化
-            var lookup = beList.ToLookup(target => target.Code, TORMETO.BaseFramework.StringTool.CreateEqualityComparer(DatabaseCollationType.N));
+            var lookup = beList.ToLookup(target => target.Code, TORMETO.BaseFramework.StringTool.CreateEqualityComparer(DatabaseCollationType.Unknown));
             
             // Groups keep the order in which each code first appears in the query result, so axis
             // order follows the data access ordering.

@@ -27,7 +27,7 @@ namespace TORMETO.Acc.BusinessComponent
             DataPattern dataPatternTarget = DataPatternTool.DataPatternList.Find(dataPattern => dataPattern.Pattern == this.m_DataPattern);
             // Throws when the pattern is not in DataPatternTool.DataPatternList. No name can be
             // built without it.
-            ObjectNullValidator.ExecuteThrowException(NullExceptionType.NullException, new object[] { dataPatternTarget });
+            ObjectNullValidator.ExecuteThrowException(NullExceptionType.NullReference, new object[] { dataPatternTarget });
             return dataPatternTarget.OutLine;
         }
 
@@ -124,7 +124,7 @@ namespace TORMETO.Acc.BusinessComponent
             public void Check(BCMethodContext methodContext)
             {
                 BCTrialBalancePatternGetUniquePatternNameContext context = methodContext as BCTrialBalancePatternGetUniquePatternNameContext;
-                ObjectNullValidator.ExecuteThrowException(NullExceptionType.ArgumentNullException, new object[] { context });
+                ObjectNullValidator.ExecuteThrowException(NullExceptionType.ArgumentNull, new object[] { context });
                 // The comparison is strictly greater, so serial 100 is still allowed and 101 is
                 // rejected.
                 if (this.GetAppendedSerialNumber() > LimitSerialNumber)

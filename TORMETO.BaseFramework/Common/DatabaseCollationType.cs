@@ -37,15 +37,5 @@ namespace TORMETO.BaseFramework
         Sapporo = 8,
 
         #endregion
-
-        #region 別名
-
-        /// <summary>Unknown の別名。</summary>
-        Undefined = Unknown,
-
-        /// <summary>Unknown の別名。</summary>
-        N = Unknown,
-
-        #endregion
     }
 }

@@ -26,9 +26,6 @@ namespace TORMETO.BaseFramework
         /// <summary>データのバージョンを更新する処理の一部として実行します (扱いは InsertOnly と同じです)。</summary>
         UpdateVersion = 16,
 
-        /// <summary>DELETE_INSERT の別名。</summary>
-        Initialize = DELETE_INSERT,
-
         /// <summary>DELETE_INSERT と Update を合わせたもの。</summary>
         MergeWithDelete = DELETE_INSERT | Update,
     }

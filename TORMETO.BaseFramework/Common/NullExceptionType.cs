@@ -25,15 +25,5 @@ namespace TORMETO.BaseFramework
         NullReference = 4,
 
         #endregion
-
-        #region 別名
-
-        /// <summary>NullReference の別名。</summary>
-        NullException = NullReference,
-
-        /// <summary>ArgumentNull の別名。</summary>
-        ArgumentNullException = ArgumentNull,
-
-        #endregion
     }
 }

@@ -205,7 +205,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
             List<IBusinessConstraint> constraintList = new List<IBusinessConstraint>();
 
             // 科目分類
-            DatabaseCollationType databaseCollation = DatabaseCollationType.Undefined;
+            DatabaseCollationType databaseCollation = DatabaseCollationType.Unknown;
             // If the collation lookup fails, Undefined is passed to the tax class constraint
             // rather than aborting the check.
             var retrieve = BCCommonFactory.Instance.CreateBCDatabaseManager().GetDatabaseCollation(this.BPContext.DatabaseName);
