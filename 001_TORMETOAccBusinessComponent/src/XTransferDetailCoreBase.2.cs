@@ -85,7 +85,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // The file is named after TargetTableName inside the job's work directory, so LoadData
             // must use the same TargetTableName to find it.
-            using (var writer = new TextFileWriter(Path.Combine(methodContext.GetWorkDirectory(), TargetTableName), TextEncodingType.ShiftJIS) { Separator = TextFileSeparator.TAB })
+            using (var writer = new TextFileWriter(Path.Combine(methodContext.GetWorkDirectory(), TargetTableName), TextEncodingType.ShiftJIS) { Separator = TextFileSeparator.Tab })
             {
                 SchemaList.ForEach(target => writer.Schemas.Add(target));
                 if (!writer.Open())
@@ -158,7 +158,7 @@ namespace TORMETO.Acc.BusinessComponent
         {
             var targetEntityList = new List<T>();
 
-            using (var reader = new TextFileReader(Path.Combine(methodContext.GetWorkDirectory(), TargetTableName), TextEncodingType.ShiftJIS) { Separator = TextFileSeparator.TAB })
+            using (var reader = new TextFileReader(Path.Combine(methodContext.GetWorkDirectory(), TargetTableName), TextEncodingType.ShiftJIS) { Separator = TextFileSeparator.Tab })
             {
                 SchemaList.ForEach(target => reader.Schemas.Add(target));
                 if (!reader.Open())

@@ -12,13 +12,6 @@ namespace TORMETO.BaseFramework.TextFileTools
         /// <summary>タブ</summary>
         Tab = 0,
 
-        /// <summary>タブ</summary>
-        TAB = 0,
-
-        #endregion
-
-        #region 別名
-
         #endregion
     }
 }

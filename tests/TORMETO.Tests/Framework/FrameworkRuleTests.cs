@@ -170,7 +170,7 @@ namespace TORMETO.Tests.Framework
             }
             File.AppendAllText(path, "x\tnot-a-number\r\nonly-one-column\r\n", System.Text.Encoding.GetEncoding(932));
 
-            using (var reader = new TextFileReader(path, TextEncodingType.ShiftJIS) { Separator = TextFileSeparator.TAB })
+            using (var reader = new TextFileReader(path, TextEncodingType.ShiftJIS) { Separator = TextFileSeparator.Tab })
             {
                 reader.Schemas.Add(code);
                 reader.Schemas.Add(amount);
