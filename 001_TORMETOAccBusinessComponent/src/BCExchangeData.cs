@@ -681,12 +681,12 @@ namespace TORMETO.Acc.BusinessComponent
 
             BEInputSlipData data = new BEInputSlipData
             {
-                DrTaxCalcMode = TORMETO.BaseFramework.TaxCalcMode.EXCLUDED,
+                DrTaxCalcMode = TORMETO.BaseFramework.TaxCalcMode.OutTax,
                 DrTaxClassId = taxClass.Id,
                 DrTaxMoney = 0,
                 DrTaxOrgMoney = 0,
 
-                CrTaxCalcMode = TORMETO.BaseFramework.TaxCalcMode.EXCLUDED,
+                CrTaxCalcMode = TORMETO.BaseFramework.TaxCalcMode.OutTax,
                 CrTaxClassId = taxClass.Id,
                 CrTaxMoney = 0,
                 CrTaxOrgMoney = 0,

@@ -649,7 +649,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // computed on top of the amount.
                 if (!IsBeforeTaxClassTaxation && IsAfterTaxClassTaxation)
                 {
-                    if (taxCalcMode == TaxCalcMode.None || taxCalcMode == TaxCalcMode.OutTax)
+                    if (taxCalcMode == TaxCalcMode.NoCalc || taxCalcMode == TaxCalcMode.OutTax)
                     {
                         return TaxCalcMode.OutTax;
                     }
@@ -675,7 +675,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 // Only None, OutTax and InTax are accepted; any other mode is rejected before
                 // rounding or amounts are looked at.
-                if (taxCalcMode != TaxCalcMode.None && taxCalcMode != TaxCalcMode.OutTax && taxCalcMode != TaxCalcMode.InTax)
+                if (taxCalcMode != TaxCalcMode.NoCalc && taxCalcMode != TaxCalcMode.OutTax && taxCalcMode != TaxCalcMode.InTax)
                 {
                     throw AccExceptionFactory.CreateArgumentException("消費税計算モード");
                 }
@@ -782,7 +782,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 switch (taxCalcMode)
                 {
-                    case TaxCalcMode.None:
+                    case TaxCalcMode.NoCalc:
                         // Making a line taxed with mode None is rejected; GetTaxCalcMode normally
                         // turns None into OutTax before this point.
                         throw AccExceptionFactory.CreateArgumentException("消費税計算モード");
@@ -804,7 +804,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 switch (taxCalcMode)
                 {
-                    case TaxCalcMode.None:
+                    case TaxCalcMode.NoCalc:
                         return MoneyCalcType.NotCalc;
                     case TaxCalcMode.OutTax:
                         return MoneyCalcType.TaxMoney;
@@ -824,7 +824,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 switch (taxCalcMode)
                 {
-                    case TaxCalcMode.None:
+                    case TaxCalcMode.NoCalc:
                         return MoneyCalcType.NotCalc;
                     case TaxCalcMode.OutTax:
                         return MoneyCalcType.TaxMoney;

@@ -189,7 +189,7 @@ namespace TORMETO.Acc.BusinessEntity
                 return false;
             }
             TaxRoundType roundType = GetTaxRoundType(masterContainer, kmkId, hojoId);
-            if (TaxOrgMoneyCalcedByAs && taxCalcMode != TaxCalcMode.None)
+            if (TaxOrgMoneyCalcedByAs && taxCalcMode != TaxCalcMode.NoCalc)
             {
                 decimal total = money;
                 taxMoney = TaxTool.Calculate(total, taxClass.Rate, TaxCalcMode.InTax, roundType);

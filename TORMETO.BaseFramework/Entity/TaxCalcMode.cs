@@ -26,14 +26,11 @@ namespace TORMETO.BaseFramework
 
         #region 別名
 
-        /// <summary>NoCalc の別名。</summary>
+        /// <summary>NoCalc の別名。値 0 の名前 (ToString、Enum.GetName) は None で、勘定科目と会社の操作ログの明細 (BEOperationLog.SetDetailsByEntity) と、TaxCalcModeEx.ToStringEx を通して制約エラーのメッセージと受入仕訳設定の操作ログに出ます。</summary>
         None = NoCalc,
 
-        /// <summary>NoCalc の別名。</summary>
+        /// <summary>NoCalc の別名。名前を引く二分探索が値 0 に None を返すのはこの名前もあるときなので、残しています。</summary>
         NoTax = NoCalc,
-
-        /// <summary>OutTax の別名。</summary>
-        EXCLUDED = OutTax,
 
         #endregion
     }

@@ -40,11 +40,11 @@ namespace TORMETO.Acc.BusinessComponent.Constraints.Journal
             //仕訳明細の税計算モードが無税以外
 
             if (target.JournalDataList.Find(data =>
-                data.TaxCalcMode != TaxCalcMode.NoTax) != null)
+                data.TaxCalcMode != TaxCalcMode.NoCalc) != null)
             {
                 throw new TormetoBCException(string.Format("仕訳ヘッダーの入力プログラム区分に [{0}] が設定されています。" + System.Environment.NewLine + "仕訳明細の税計算モードに [{1}] を指定してください。",
                     InputProgramClassEx.ToStringEx(target.JournalHeader.InputProgramClass),
-                    TaxCalcModeEx.ToStringEx(TaxCalcMode.NoTax)));
+                    TaxCalcModeEx.ToStringEx(TaxCalcMode.NoCalc)));
             }
         }
     }

@@ -31,7 +31,7 @@ namespace TORMETO.Acc.BusinessComponent.Constraints.Journal
             //仕訳明細の税計算モードが無税で、消費税額が入力されている
 
             BEJournalData journalData = target.JournalDataList.Find(data =>
-                data.TaxCalcMode == TaxCalcMode.NoTax && data.TaxMoney != decimal.Zero);
+                data.TaxCalcMode == TaxCalcMode.NoCalc && data.TaxMoney != decimal.Zero);
 
             if (journalData != null)
             {
