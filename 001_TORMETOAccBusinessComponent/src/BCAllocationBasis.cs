@@ -63,7 +63,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>作成結果</returns>
 		[MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + MethodCode_Create + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Required)]
-		[OperationLogEntry(OperationLogType.Register, "部門配賦基準[@Code @Name]を作成")]
+		[OperationLogEntry(OperationLogType.Create, "部門配賦基準[@Code @Name]を作成")]
 		public BusinessEntityResult<BEAllocationBasis> Create(BEAllocationBasis beAllocationBasis)
 		{
 			var result = new BusinessEntityResult<BEAllocationBasis>();

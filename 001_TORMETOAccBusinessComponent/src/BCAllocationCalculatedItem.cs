@@ -62,7 +62,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beAllocationCalculatedItem">[In]実績計算項目情報</param>
         /// <returns>実績計算項目を返します。</returns>
         [MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + MethodCode_Create + ExpErrCode)]
-        [OperationLogEntry(OperationLogType.新規作成, "実績計算項目[@Code @Name]を作成", ForceTarget = true)]
+        [OperationLogEntry(OperationLogType.Create, "実績計算項目[@Code @Name]を作成", ForceTarget = true)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEAllocationCalculatedItem> Create(BEAllocationCalculatedItem beAllocationCalculatedItem)
         {
@@ -143,7 +143,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beAllocationCalculatedItem">[In]実績計算項目情報</param>
         /// <returns>実績計算項目を返します。</returns>
         [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_Modify + ExpErrCode)]
-        [OperationLogEntry(OperationLogType.修正, "実績計算項目[@Code @Name]を修正")]
+        [OperationLogEntry(OperationLogType.Modify, "実績計算項目[@Code @Name]を修正")]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEAllocationCalculatedItem> Modify(BEAllocationCalculatedItem beAllocationCalculatedItem)
         {
@@ -223,7 +223,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beAllocationCalculatedItem">[In]実績計算項目情報</param>
         /// <returns>成功/失敗</returns>
         [MethodException(ExceptionVerbType.Erase, ErrCode = ErrCode + MethodCode_Erase + ExpErrCode)]
-        [OperationLogEntry(OperationLogType.削除, "実績計算項目[@Code @Name]を削除")]
+        [OperationLogEntry(OperationLogType.Erase, "実績計算項目[@Code @Name]を削除")]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessResult Erase(BEAllocationCalculatedItem beAllocationCalculatedItem)
         {
@@ -298,7 +298,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beAllocationCalculatedItem">[In]実績計算項目情報</param>
         /// <returns>実績計算項目を返します。</returns>
         [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_ChangeCode + ExpErrCode)]
-        [OperationLogEntry(OperationLogType.コード変更, "実績計算項目[@OldCode @OldName]を[@Code]にコード変更")]
+        [OperationLogEntry(OperationLogType.ChangeCode, "実績計算項目[@OldCode @OldName]を[@Code]にコード変更")]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEAllocationCalculatedItem> ChangeCode(BEAllocationCalculatedItem beAllocationCalculatedItem)
         {

@@ -107,7 +107,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>配賦パターンの処理結果を返します。</returns>
         [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_Create + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
-        [OperationLogEntry(OperationLogType.Insert, Info + "[@Code @Name]を作成", ForceTarget = true)]
+        [OperationLogEntry(OperationLogType.Create, Info + "[@Code @Name]を作成", ForceTarget = true)]
         private BusinessEntityResult<BEAllocationPattern> CreateCore(BEAllocationPattern beAllocationPattern, bool batchCreate)
         {
             #region 引数事前処理
@@ -720,7 +720,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>配賦パターンの処理結果を返します。</returns>
         [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
-        [OperationLogEntry(OperationLogType.Update, Info + "[@Code @Name]を修正", ForceTarget = true)]
+        [OperationLogEntry(OperationLogType.Modify, Info + "[@Code @Name]を修正", ForceTarget = true)]
         private BusinessEntityResult<BEAllocationPattern> ModifyCore(BEAllocationPattern beAllocationPattern, bool checkConstraints)
         {
             #region 引数事前処理
@@ -901,7 +901,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>配賦パターンの処理結果を返します。</returns>
         [MethodException(ExceptionVerbType.Erase, ErrCode = MethodCode_Erase + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
-        [OperationLogEntry(OperationLogType.Delete, Info + "[@Code @Name]を削除", ForceTarget = true)]
+        [OperationLogEntry(OperationLogType.Erase, Info + "[@Code @Name]を削除", ForceTarget = true)]
         private BusinessResult EraseCore(BEAllocationPattern beAllocationPattern, bool checkConstraints)
         {
             AccLog.Lap("BCAllocationPattern.EraseCore　開始");

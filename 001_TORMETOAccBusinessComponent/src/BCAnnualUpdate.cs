@@ -187,7 +187,7 @@ namespace TORMETO.Acc.BusinessComponent
                     Summary = string.Format("[{0}]領域に[{1}]で期末更新",
                                             beCondition.DataAreaName,
                                             beCondition.TaxAccountMode.ToStringEx()),
-                    Type = OperationLogType.AnnualUpdateCreate
+                    Type = OperationLogType.Create
                 });
                 bcOperationLog.EntryForSystem(new BEOperationLog()
                 {
@@ -195,7 +195,7 @@ namespace TORMETO.Acc.BusinessComponent
                                             methodContext.OriginDataArea.Name,
                                             beCondition.DataAreaName,
                                             beCondition.TaxAccountMode.ToStringEx()),
-                    Type = OperationLogType.AnnualUpdateCreate
+                    Type = OperationLogType.Create
                 });
 
                 // 対象データ領域切替
@@ -210,7 +210,7 @@ namespace TORMETO.Acc.BusinessComponent
                         Summary = string.Format("[{0}]領域から[{1}]で期末更新",
                                                 methodContext.OriginDataArea.Name,
                                                 beCondition.TaxAccountMode.ToStringEx()),
-                        Type = OperationLogType.AnnualUpdateCreated
+                        Type = OperationLogType.Create
                     });
                 }
                 finally
@@ -401,7 +401,7 @@ namespace TORMETO.Acc.BusinessComponent
                     Summary = string.Format("[{0}]領域に[{1}]で期末更新",
                                             beCondition.DataAreaName,
                                             beCondition.TaxAccountMode.ToStringEx()),
-                    Type = OperationLogType.AnnualUpdateCreate
+                    Type = OperationLogType.Create
                 });
                 bcOperationLog.EntryForSystem(new BEOperationLog()
                 {
@@ -409,7 +409,7 @@ namespace TORMETO.Acc.BusinessComponent
                                             methodContext.OriginDataArea.Name,
                                             beCondition.DataAreaName,
                                             beCondition.TaxAccountMode.ToStringEx()),
-                    Type = OperationLogType.AnnualUpdateCreate
+                    Type = OperationLogType.Create
                 });
 
                 // 対象データ領域切替
@@ -421,7 +421,7 @@ namespace TORMETO.Acc.BusinessComponent
                         Summary = string.Format("[{0}]領域から[{1}]で期末再更新",
                                                 methodContext.OriginDataArea.Name,
                                                 beCondition.TaxAccountMode.ToStringEx()),
-                        Type = OperationLogType.AnnualUpdateReCreated
+                        Type = OperationLogType.Create
                     });
                 }
                 finally

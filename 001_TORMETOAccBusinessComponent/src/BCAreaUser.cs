@@ -57,7 +57,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns></returns>
         [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Create + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
-        [OperationLogEntry(OperationLogType.BCInfo, "領域ユーザー[@Id @Name]を作成")]
+        [OperationLogEntry(OperationLogType.Modify, "領域ユーザー[@Id @Name]を作成")]
         public BusinessEntityResult<BEAreaUser> Create(BEAreaUser beAreaUser)
         {
             // Public create: full checks, a common-side Create with plug-ins, and the accounting
@@ -195,7 +195,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
-        [OperationLogEntry(OperationLogType.BCUpdate, "領域ユーザー[@Id @Name]を修正")]
+        [OperationLogEntry(OperationLogType.Modify, "領域ユーザー[@Id @Name]を修正")]
         public BusinessEntityResult<BEAreaUser> Modify(BEAreaUser beAreaUser)
         {
             // Public modify runs every check and takes the row lock.
@@ -211,7 +211,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         [MethodException(ExceptionVerbType.Erase, ErrCode = MethodCode_Erase + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
-        [OperationLogEntry(OperationLogType.BCDelete, "領域ユーザー[@Id @Name]を削除")]
+        [OperationLogEntry(OperationLogType.Erase, "領域ユーザー[@Id @Name]を削除")]
         public BusinessResult Erase(BEAreaUser beAreaUser)
         {
             BusinessResult result = new BusinessResult();
@@ -1516,7 +1516,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
-        [OperationLogEntry(OperationLogType.BCUpdate, "領域ユーザー[@Id @Name]を修正")]
+        [OperationLogEntry(OperationLogType.Modify, "領域ユーザー[@Id @Name]を修正")]
         private BusinessEntityResult<BEAreaUser> ModifyCore(BEAreaUser beAreaUser, bool allCheck, bool checkCommonConstraint, BEAreaUser beSource, BECommonSystemUser beSysUser)
         {
             // Shared by the public Modify (allCheck and checkCommonConstraint true) and the

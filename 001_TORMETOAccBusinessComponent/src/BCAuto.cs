@@ -945,7 +945,7 @@ namespace TORMETO.Acc.BusinessComponent
 		[TORMETO.BaseFramework.MethodExceptionAttribute(TORMETO.BaseFramework.ExceptionVerbType.ChangeCode,
 			ErrCode = ErrCode + "040" + ExpErrCode)]
         [TORMETO.BaseFramework.OperationLogEntry(
-            OperationLogType.CodeChange, "自動仕訳[@OldCode @Name]を[@Code]にコード変更")]
+            OperationLogType.ChangeCode, "自動仕訳[@OldCode @Name]を[@Code]にコード変更")]
         [TORMETO.BaseFramework.TransactionSupportAttribute(
             TORMETO.BaseFramework.TransactionMode.Required)]
         public BusinessEntityResult<BEAuto> ChangeCode(BEAuto beAuto)

@@ -37,7 +37,7 @@ namespace TORMETO.Acc.BusinessComponent
 
     [MethodException(ExceptionVerbType.Create, ErrCode = "BCBAT010900")]
     [TransactionSupport(TransactionMode.RequiresNew)]
-    [OperationLogEntry(OperationLogType.New, "振込先[@Code @Name]を作成")]
+    [OperationLogEntry(OperationLogType.Create, "振込先[@Code @Name]を作成")]
     public BusinessEntityResult<BEBankTransfer> Create(BEBankTransfer beBankTransfer)
     {
       //結果値を作成する。
@@ -201,7 +201,7 @@ namespace TORMETO.Acc.BusinessComponent
 
     [MethodException(ExceptionVerbType.Erase, ErrCode = "BCBAT030900")]
     [TransactionSupport(TransactionMode.RequiresNew)]
-    [OperationLogEntry(OperationLogType.Delete, "振込先[@Code @Name]を削除")]
+    [OperationLogEntry(OperationLogType.Erase, "振込先[@Code @Name]を削除")]
     public BusinessResult Erase(BEBankTransfer beBankTransfer)
     {
       BusinessResult result = new BusinessResult();

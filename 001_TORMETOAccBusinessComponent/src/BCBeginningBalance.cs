@@ -403,7 +403,7 @@ namespace TORMETO.Acc.BusinessComponent
             string beginningBalanceType = BeginningBalanceTypeEx.ToStringEx(type) + "別";
             string message = string.Format("{0}期首残高[{1}]を修正", beginningBalanceType, targetname);
             BEOperationLog beOpLog = new BEOperationLog();
-            beOpLog.Type = OperationLogType.Update;
+            beOpLog.Type = OperationLogType.Modify;
             beOpLog.TargetEntityName = Info;
             beOpLog.Level = OperationLogLevel.Necessary;
             beOpLog.Summary = message;

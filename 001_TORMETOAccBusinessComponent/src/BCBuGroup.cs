@@ -496,7 +496,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>処理結果</returns>
         [MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_Create + ExpErrCode)]
         [TransactionSupport]
-        [OperationLogEntry(OperationLogType.マスター登録, "部門グループ[@Code @Name]を作成")]
+        [OperationLogEntry(OperationLogType.Create, "部門グループ[@Code @Name]を作成")]
         public BusinessEntityResult<BEBuGroup> Create(BEBuGroup beBuGroup)
         {
             // 戻り値の作成
@@ -557,7 +557,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>処理結果</returns>
         [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)]
         [TransactionSupport]
-        [OperationLogEntry(OperationLogType.マスター修正, "部門グループ[@Code @Name]を修正")]
+        [OperationLogEntry(OperationLogType.Modify, "部門グループ[@Code @Name]を修正")]
         public BusinessEntityResult<BEBuGroup> Modify(BEBuGroup beBuGroup)
         {
             // 排他ロック
@@ -577,7 +577,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>処理結果</returns>
         [MethodException(ExceptionVerbType.Erase, ErrCode = MethodCode_Erase + ExpErrCode)]
         [TransactionSupport]
-        [OperationLogEntry(OperationLogType.マスター削除, "部門グループ[@Code @Name]を削除")]
+        [OperationLogEntry(OperationLogType.Erase, "部門グループ[@Code @Name]を削除")]
         public BusinessResult Erase(BEBuGroup beBuGroup)
         {
             // 戻り値の作成
@@ -856,7 +856,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beBuGroup">ビジネスエンティティ</param>
         /// <returns>処理結果</returns>
         [MethodException(ExceptionVerbType.ChangeCode, ErrCode = MethodCode_ChangeCode + ExpErrCode)]
-        [OperationLogEntry(OperationLogType.マスターコード変更, "部門グループ[@OldCode @OldName]を[@Code]にコード変更")]
+        [OperationLogEntry(OperationLogType.ChangeCode, "部門グループ[@OldCode @OldName]を[@Code]にコード変更")]
         [TransactionSupport]
         public BusinessEntityResult<BEBuGroup> ChangeCode(BEBuGroup beBuGroup)
         {
@@ -966,7 +966,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beBuGroup">ビジネスエンティティ</param>
         /// <returns>処理結果</returns>
         [MethodException(ExceptionVerbType.ChangeCode, ErrCode = MethodCode_ChangeExtendedCode + ExpErrCode)]
-        [OperationLogEntry(OperationLogType.マスターコード変更, "部門グループ[@OldCode @OldName]を[@Code]に拡張コード変更")]
+        [OperationLogEntry(OperationLogType.ChangeCode, "部門グループ[@OldCode @OldName]を[@Code]に拡張コード変更")]
         [TransactionSupport]
         public BusinessEntityResult<BEBuGroup> ChangeExtendedCode(BEBuGroup beBuGroup)
         {
@@ -1884,7 +1884,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>処理結果</returns>
         [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)]
         [TransactionSupport]
-        [OperationLogEntry(OperationLogType.マスター修正, "部門グループ[@Code @Name]を修正")]
+        [OperationLogEntry(OperationLogType.Modify, "部門グループ[@Code @Name]を修正")]
         private AccBusinessEntityResult<BEBuGroup> ModifyCore(BEBuGroup beBuGroup, string methodCode, bool checkMasterLock)
         {
             // 戻り値の作成

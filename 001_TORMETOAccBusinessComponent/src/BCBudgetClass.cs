@@ -225,7 +225,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beCondition">複写条件</param>
         [MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_Copy + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
-        [OperationLogEntry(OperationLogType.Copy, "予算区分[@SourceName]から予算区分[@DestinationName]に複写")]
+        [OperationLogEntry(OperationLogType.Create, "予算区分[@SourceName]から予算区分[@DestinationName]に複写")]
         public BusinessResult Copy(BEBudgetClassCopyCondition beCondition)
         {
             var result = new BusinessResult(); 

@@ -47,7 +47,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>業務処理結果を含む作成結果</returns>
         [MethodException(ExceptionVerbType.Other, ErrCode = MethodCode_Create + ExpErrCode)]
         [TransactionSupport(TransactionMode.NotSupported)]
-        [OperationLogEntry(OperationLogType.BatchPerform, "[合算領域の作成]を実行")]
+        [OperationLogEntry(OperationLogType.Modify, "[合算領域の作成]を実行")]
         public BusinessEntityWithCancelStateResult<BECommonDataArea> Create()
         {
             // 初期化
@@ -135,7 +135,7 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     Summary = string.Format("[{0}]領域から合算領域[{1}]を作成",
                         context.OriginDataArea.Name, context.UpdateDataArea.Name),
-                    Type = OperationLogType.BatchPerform
+                    Type = OperationLogType.Modify
                 };
 
                 BCCommonFactory.Instance.CreateBCOperationLog().EntryForSystem(entryBeOperationLog);
@@ -390,7 +390,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>業務処理結果を含む登録結果</returns>
         [MethodException(ExceptionVerbType.Execute, ErrCode = MethodCode_ReceiveCombinationData + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
-        [OperationLogEntry(OperationLogType.BatchPerform, "[合算データの受入]を実行")]
+        [OperationLogEntry(OperationLogType.Modify, "[合算データの受入]を実行")]
         public BusinessResult ReceiveCombinationData(
             BECombinationDataInputData beCombinationDataInputData,
             List<BECombinationDataInputData> beCombinationForeignDataInputDataList)

@@ -1066,7 +1066,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		[MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Required)]
-		[OperationLogEntry(OperationLogType.Update, "会社基本情報(海外会計データ受入オプション)[@Name]を修正")]
+		[OperationLogEntry(OperationLogType.Modify, "会社基本情報(海外会計データ受入オプション)[@Name]を修正")]
 		public BusinessEntityResult<BEComp> Modify_ForeignData(BEComp beComp)
 		{
 			var result = new BusinessEntityResult<BEComp>();

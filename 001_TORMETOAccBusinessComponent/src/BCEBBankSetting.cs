@@ -139,7 +139,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>入出金口座設定エンティティ</returns>
 		[MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Required)]
-		[OperationLogEntry(OperationLogType.Update, "入出金口座設定[@EBBankInformation]を修正")]
+		[OperationLogEntry(OperationLogType.Modify, "入出金口座設定[@EBBankInformation]を修正")]
         public BusinessEntityResult<BEEBBankSetting> Modify(BEEBBankSetting beEBBankSetting)
         {
             BusinessEntityResult<BEEBBankSetting> methodResult = new BusinessEntityResult<BEEBBankSetting>();
@@ -229,7 +229,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <param name="beEBBankSetting">入出金口座設定エンティティ</param>
 		[MethodException(ExceptionVerbType.Erase, ErrCode = MethodCode_Erase + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Required)]
-		[OperationLogEntry(OperationLogType.Delete, "入出金口座設定[@EBBankInformation]を削除")]
+		[OperationLogEntry(OperationLogType.Erase, "入出金口座設定[@EBBankInformation]を削除")]
         public BusinessResult Erase(BEEBBankSetting beEBBankSetting)
         {
             BusinessResult methodResult = new BusinessResult();

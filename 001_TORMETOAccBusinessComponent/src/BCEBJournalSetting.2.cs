@@ -295,7 +295,7 @@ namespace TORMETO.Acc.BusinessComponent
                     //作業履歴
                     var slipOperationLog = new TORMETO.BaseFramework.BEOperationLog()
                     {
-                        Type = TORMETO.BaseFramework.OperationLogType.EDocLink,
+                        Type = TORMETO.BaseFramework.OperationLogType.Modify,
                         Summary = string.Format("[{0} {1}]に[{2}]を関連付け",  // [YYYY/MM/DD No.XXXXX]に[URL]を関連付け
                         journalHeader.Date.ToAccSeirekiString(),
                         journalHeader.Number,
@@ -376,7 +376,7 @@ namespace TORMETO.Acc.BusinessComponent
                     //作業履歴
                     var slipOperationLog = new TORMETO.BaseFramework.BEOperationLog()
                     {
-                        Type = TORMETO.BaseFramework.OperationLogType.EDocLinkDelete,
+                        Type = TORMETO.BaseFramework.OperationLogType.Erase,
                         Summary = string.Format("[{0} {1}]に[{2}]を関連付けを削除",  // [YYYY/MM/DD No.XXXXX]に[URL]を関連付けを削除
                         journalHeader.Date.ToAccSeirekiString(),
                         journalHeader.Number,

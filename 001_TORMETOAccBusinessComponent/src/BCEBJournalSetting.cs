@@ -91,7 +91,7 @@ namespace TORMETO.Acc.BusinessComponent
 	AutoComplete,
 #endif
     MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + "010" + ExpErrCode),
-    OperationLogEntry(OperationLogType.Add, "入出金仕訳設定[@SenderName @EDIInformation @Summary]を作成")
+    OperationLogEntry(OperationLogType.Create, "入出金仕訳設定[@SenderName @EDIInformation @Summary]を作成")
     ]
     public BusinessEntityResult<BEEBJournalSetting> Create(BEEBJournalSetting beEBJournalSetting)
     {
@@ -293,7 +293,7 @@ namespace TORMETO.Acc.BusinessComponent
 	AutoComplete,
 #endif
     MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + "020" + ExpErrCode),
-    OperationLogEntry(OperationLogType.Update, "入出金仕訳設定[@SenderName @EDIInformation @Summary]を修正")
+    OperationLogEntry(OperationLogType.Modify, "入出金仕訳設定[@SenderName @EDIInformation @Summary]を修正")
     ]
     public BusinessEntityResult<BEEBJournalSetting> Modify(BEEBJournalSetting beEBJournalSetting)
     {
@@ -395,7 +395,7 @@ namespace TORMETO.Acc.BusinessComponent
 	AutoComplete,
 #endif
     MethodException(ExceptionVerbType.Erase, ErrCode = ErrCode + "030" + ExpErrCode),
-    OperationLogEntry(OperationLogType.Delete, "入出金仕訳設定[@SenderName @EDIInformation @Summary]を削除")
+    OperationLogEntry(OperationLogType.Erase, "入出金仕訳設定[@SenderName @EDIInformation @Summary]を削除")
     ]
     public BusinessResult Erase(BEEBJournalSetting beEBJournalSetting)
     {
@@ -675,7 +675,7 @@ namespace TORMETO.Acc.BusinessComponent
 	AutoComplete,
 #endif
     MethodException(ExceptionVerbType.Erase, ErrCode = ErrCode + "701" + ExpErrCode),
-    OperationLogEntry(OperationLogType.Delete, "[入出金仕訳設定の一括削除]を実行")
+    OperationLogEntry(OperationLogType.Erase, "[入出金仕訳設定の一括削除]を実行")
     ]
     public BusinessResult BatchErase()
     {

@@ -69,7 +69,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>戻り値（処理結果と登録の際に採番した新規コードを格納）</returns>
         [MethodExceptionAttribute(ExceptionVerbType.Create, ErrCode = MethodCode_Create + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
-        [OperationLogEntry(OperationLogType.CreateMaster, "為替レート[@Code @Name]を作成")]
+        [OperationLogEntry(OperationLogType.Create, "為替レート[@Code @Name]を作成")]
         public BusinessEntityResult<BEExchangeRate> Create(BEExchangeRate beExchangeRate)
         {
             BusinessEntityResult<BEExchangeRate> result = new BusinessEntityResult<BEExchangeRate>();
@@ -218,7 +218,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>戻り値（処理結果）</returns>
         [MethodExceptionAttribute(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
-        [OperationLogEntry(OperationLogType.UpdateMaster, "為替レート[@Code @Name]を修正")]
+        [OperationLogEntry(OperationLogType.Modify, "為替レート[@Code @Name]を修正")]
         public BusinessEntityResult<BEExchangeRate> Modify(BEExchangeRate beExchangeRate)
         {
             BusinessEntityResult<BEExchangeRate> result = new BusinessEntityResult<BEExchangeRate>();
@@ -371,7 +371,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>戻り値（処理結果）</returns>
         [MethodExceptionAttribute(ExceptionVerbType.Erase, ErrCode = MethodCode_Erase + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
-        [OperationLogEntry(OperationLogType.EraseMaster, "為替レート[@Code @Name]を削除")]
+        [OperationLogEntry(OperationLogType.Erase, "為替レート[@Code @Name]を削除")]
         public BusinessResult Erase(BEExchangeRate beExchangeRate)
         {
             BusinessResult result = new BusinessResult();
@@ -444,7 +444,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beExchangeRate">為替レートビジネスエンティティ</param>
         /// <returns>戻り値（処理結果）</returns>
         [MethodExceptionAttribute(ExceptionVerbType.ChangeCode, ErrCode = MethodCode_ChangeCode + ExpErrCode)]
-        [OperationLogEntry(OperationLogType.ChangeCodeMaster, "為替レート[@OldCode @OldName]を[@Code]にコード変更")]
+        [OperationLogEntry(OperationLogType.ChangeCode, "為替レート[@OldCode @OldName]を[@Code]にコード変更")]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEExchangeRate> ChangeCode(BEExchangeRate beExchangeRate)
         {

@@ -86,7 +86,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <exception cref="BimpException">作成者情報が不正です</exception>
 		[MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_Create + ExpErrCode)]
 		[TransactionSupport(TransactionMode.RequiresNew)]
-		[OperationLogEntry(OperationLogType.LedgerMasterCreate, "外貨管理科目・補助を修正")]
+		[OperationLogEntry(OperationLogType.Create, "外貨管理科目・補助を修正")]
 		public BusinessEntityResult<BEFCManageKmkHojo> Create(BEFCManageKmkHojo beFCManageKmkHojo)
 		{
 			// 作成結果用Entity
@@ -163,7 +163,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <exception cref="BimpException">更新者情報が不正です</exception>
 		[MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)]
 		[TransactionSupport(TransactionMode.RequiresNew)]
-		[OperationLogEntry(OperationLogType.LedgerMasterModify, "外貨管理科目・補助を修正")]
+		[OperationLogEntry(OperationLogType.Modify, "外貨管理科目・補助を修正")]
 		public BusinessEntityResult<List<BEFCManageKmkHojoEx>> Modify(IEnumerable<BEFCManageKmkHojo> beFCManageKmkHojoCollection)
 		{
 			// 修正結果用Entity

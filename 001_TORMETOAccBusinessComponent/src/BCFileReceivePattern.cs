@@ -171,7 +171,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		[MethodException(ExceptionVerbType.Erase, ErrCode = ErrCode + MethodCode_Erase + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Required)]
-		[OperationLogEntry(OperationLogType.Delete, info: "" + Info + "[@Name]を削除")]
+		[OperationLogEntry(OperationLogType.Erase, info: "" + Info + "[@Name]を削除")]
 		public BusinessResult Erase(BEFileReceivePattern beFileReceivePattern)
 		{
 			BusinessResult businessResult = new BusinessResult();

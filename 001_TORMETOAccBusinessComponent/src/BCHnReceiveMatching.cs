@@ -69,7 +69,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>ほのぼのNEXT受入設定</returns>
 		[MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + MethodCode_Modify + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Required)]
-		[OperationLogEntry(OperationLogType.Label_DBCreate, "ほのぼのNEXT受入設定を修正")]
+		[OperationLogEntry(OperationLogType.Create, "ほのぼのNEXT受入設定を修正")]
 		public BusinessEntityResult<List<BEHnReceiveMatching>> Modify(
 			List<BEHnReceiveMatching> beHnReceiveMatchingCreateList
 			, List<BEHnReceiveMatching> beBEHnReceiveMatchingModifyList)

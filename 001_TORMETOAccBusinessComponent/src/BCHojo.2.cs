@@ -22,7 +22,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>削除結果</returns>
         [MethodExceptionAttribute(ExceptionVerbType.Erase, ErrCode = ErrCode + "030900")]
         [TransactionSupportAttribute(TransactionMode.Required)]
-        [OperationLogEntryAttribute(OperationLogType.Delete, "補助科目[@KmkCode @KmkName @Code @Name]を削除")]
+        [OperationLogEntryAttribute(OperationLogType.Erase, "補助科目[@KmkCode @KmkName @Code @Name]を削除")]
         public BusinessResult Erase(BEHojo beHojo)
         {
             BusinessResult results = new BusinessResult();

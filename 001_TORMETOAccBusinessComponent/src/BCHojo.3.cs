@@ -334,7 +334,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beHojo">補助科目</param>
         /// <returns>補助科目</returns>
         [MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + "040900")]
-        [OperationLogEntry(OperationLogType.Change, "補助科目[@OldCode @OldName]を[@Code]にコード変更")]
+        [OperationLogEntry(OperationLogType.Modify, "補助科目[@OldCode @OldName]を[@Code]にコード変更")]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEHojo> ChangeCode(BEHojo beHojo)
         {
@@ -477,7 +477,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="beHojo">補助科目</param>
         /// <returns>補助科目</returns>
         [MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + "041900")]
-        [OperationLogEntry(OperationLogType.Change, "補助科目[@OldCode @OldName]を[@Code]に拡張コード変更")]
+        [OperationLogEntry(OperationLogType.Modify, "補助科目[@OldCode @OldName]を[@Code]に拡張コード変更")]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEHojo> ChangeExtendedCode(BEHojo beHojo)
         {

@@ -37,7 +37,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <exception cref="TORMETO.BaseFramework.BusinessComponentException">ConstraintUniqueHojoExtendedCode</exception>
         /// <exception cref="TORMETO.BaseFramework.BusinessComponentException">ConstraintReferenceBy</exception>
         [MethodException(ExceptionVerbType.Create, ErrCode = ErrCode + "042900")]
-        [OperationLogEntry(OperationLogType.Change, "補助科目[@Code @Name]を[@Section]に変更")]
+        [OperationLogEntry(OperationLogType.Modify, "補助科目[@Code @Name]を[@Section]に変更")]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<BEHojo> ModifySection(BEHojo beHojo, BEHojoSimple beHojoOrg, bool commonSection)
         {

@@ -118,7 +118,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 失敗した場合はエラー情報のビジネスエンティティを保持します。</returns>
         [MethodException(ExceptionVerbType.Create, ErrCode = "BCHJO010" + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
-        [TORMETO.BaseFramework.OperationLogEntry(TORMETO.BaseFramework.OperationLogType.Insert, "補助科目[@KmkCode @KmkName @Code @Name]を作成")]
+        [TORMETO.BaseFramework.OperationLogEntry(TORMETO.BaseFramework.OperationLogType.Create, "補助科目[@KmkCode @KmkName @Code @Name]を作成")]
         public BusinessEntityResult<BEHojo> Create(BEHojo beHojo,bool isOverWriteCommonHojoItem)
         {
             var result = new BusinessEntityResult<BEHojo>();
@@ -210,7 +210,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 失敗した場合はエラー情報のビジネスエンティティを保持します。</returns>
         [MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
-        [TORMETO.BaseFramework.OperationLogEntry(TORMETO.BaseFramework.OperationLogType.Update, "補助科目[@KmkCode @KmkName @Code @Name]を修正")]
+        [TORMETO.BaseFramework.OperationLogEntry(TORMETO.BaseFramework.OperationLogType.Modify, "補助科目[@KmkCode @KmkName @Code @Name]を修正")]
         public BusinessEntityResult<BEHojo> Modify(BEHojo beHojo)
         {
             var result = new BusinessEntityResult<BEHojo>();

@@ -368,7 +368,7 @@ namespace TORMETO.Acc.BusinessComponent
 								}
 								BEOperationLog log = new BEOperationLog();
 								log.TargetEntityName = "補助科目";
-								log.Type = OperationLogType.一括変更;
+								log.Type = OperationLogType.Modify;
 								log.Summary = string.Format("補助科目[{0} {1} {2} {3}]の[税区分の一括変更]を実行",
 										kmk.Code, kmk.Name, beforeHojo.Code, beforeHojo.Name);
 								log.Details.AddRange(detailList);

@@ -66,7 +66,7 @@ namespace TORMETO.Acc.BusinessComponent
 		[
 		MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_Create + ExpErrCode),
 		TransactionSupport(TransactionMode.Required), 
-		OperationLogEntry(OperationLogType.CreateMaster, "本社・支社情報[@PartnerCode @Comment]を作成")
+		OperationLogEntry(OperationLogType.Create, "本社・支社情報[@PartnerCode @Comment]を作成")
 		]
 		public BusinessEntityResult<BEHs> Create(BEHs beHs)
 		{
@@ -132,7 +132,7 @@ namespace TORMETO.Acc.BusinessComponent
 		[
 		MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode),
 		TransactionSupport(TransactionMode.Required), 
-		OperationLogEntry(OperationLogType.ModifyMaster, "本社・支社情報[@PartnerCode @Comment]を修正")
+		OperationLogEntry(OperationLogType.Modify, "本社・支社情報[@PartnerCode @Comment]を修正")
 		]
 		public BusinessEntityResult<BEHs> Modify(BEHs beHs)
 		{
@@ -197,7 +197,7 @@ namespace TORMETO.Acc.BusinessComponent
 		[
 		MethodException(ExceptionVerbType.Erase, ErrCode = MethodCode_Erase + ExpErrCode),
 		TransactionSupport(TransactionMode.Required), 
-		OperationLogEntry(OperationLogType.DeleteMaster, "本社・支社情報[@PartnerCode @Comment]を削除")
+		OperationLogEntry(OperationLogType.Erase, "本社・支社情報[@PartnerCode @Comment]を削除")
 		]
 		public BusinessResult Erase(BEHs beHs)
 		{
@@ -471,7 +471,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <exception cref="Exception"></exception>
 		[
 		MethodException(ExceptionVerbType.ChangeCode, ErrCode = MethodCode_ChangeCode + ExpErrCode),
-		OperationLogEntry(OperationLogType.ChangeCodeMaster, "本社・支社情報[@OldPartnerCode @OldComment]を[@PartnerCode]にコード変更"), 
+		OperationLogEntry(OperationLogType.ChangeCode, "本社・支社情報[@OldPartnerCode @OldComment]を[@PartnerCode]にコード変更"), 
 		TransactionSupport(TransactionMode.Required)
 		]
 		public BusinessEntityResult<BEHs> ChangeCode(BEHs beHs)
@@ -636,7 +636,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>エンティティ（check: BusinessStatus）</returns>
 		[
 		MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_PrepareHsIntroduction + ExpErrCode),
-		OperationLogEntry(OperationLogType.Introduction, "[@PartnerCode @Commentの導入時確定]を実行"), 
+		OperationLogEntry(OperationLogType.Create, "[@PartnerCode @Commentの導入時確定]を実行"), 
 		TransactionSupport(TransactionMode.Required)
 		]
 		public BusinessEntityResult<BEHs> PrepareHsIntroduction(BEHs beHs)

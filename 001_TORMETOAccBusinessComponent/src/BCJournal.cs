@@ -351,7 +351,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// <returns>作成処理の処理結果</returns>
         [MethodException(ErrorVerb.BCInternalCreate, ErrCode = MethodCode_Create + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
-        [OperationLogEntry(OperationLogType.BCInternalCreate, "伝票[@Date @Number]@Reserveを作成", ForceTarget = true)]
+        [OperationLogEntry(OperationLogType.Create, "伝票[@Date @Number]@Reserveを作成", ForceTarget = true)]
         BusinessEntityResult<BEJournal> IBCJournalInternal.CreateInSupportTransaction_Internal(BEJournal beJournal, bool outputLog, JournalMasterContainer journalMasterContainer, JournalLogInfo journalLogInfo, bool isNewRecord, bool beforeLocked) {
             // Bundles the loose flags into a JournalCreateCondition. Both overloads then share one
             // implementation, and ApprovalRank keeps its default.
@@ -360,7 +360,7 @@ namespace TORMETO.Acc.BusinessComponent {
 
         [MethodException(ErrorVerb.BCInternalCreate, ErrCode = MethodCode_Create + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
-        [OperationLogEntry(OperationLogType.BCInternalCreate, "伝票[@Date @Number]@Reserveを作成", ForceTarget = true)]
+        [OperationLogEntry(OperationLogType.Create, "伝票[@Date @Number]@Reserveを作成", ForceTarget = true)]
         BusinessEntityResult<BEJournal> IBCJournalInternal.CreateInSupportTransaction_Internal(BEJournal beJournal, JournalMasterContainer journalMasterContainer, JournalCreateCondition journalCreateCondition) {
 
             BusinessEntityResult<BEJournal> businessEntityResult = new BusinessEntityResult<BEJournal>();
@@ -503,7 +503,7 @@ namespace TORMETO.Acc.BusinessComponent {
         /// <returns>仕訳の削除処理の処理結果</returns>
         [MethodException(ErrorVerb.BCInternalErase, ErrCode = MethodCode_Erase + ExpErrCode)]
         [TransactionSupport(TransactionMode.Supported)]
-        [OperationLogEntry(OperationLogType.BCInternalErase, "伝票[@Date @Number]を削除", ForceTarget = true)]
+        [OperationLogEntry(OperationLogType.Erase, "伝票[@Date @Number]を削除", ForceTarget = true)]
         BusinessResult IBCJournalInternal.Erase_Internal(BEJournal beJournal, bool outputLog, JournalMasterContainer journalMasterContainer, bool beforeLocked) {
 
             BusinessResult result = new BusinessResult();

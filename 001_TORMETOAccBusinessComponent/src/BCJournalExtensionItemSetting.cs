@@ -36,7 +36,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns></returns>
         [MethodException(ExceptionVerbType.Modify, ErrCode = ErrCode + "020" + ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
-        [OperationLogEntry(OperationLogType.W, "伝票拡張項目を修正")]
+        [OperationLogEntry(OperationLogType.Modify, "伝票拡張項目を修正")]
         public BusinessEntityResult<List<BEJournalExtensionItemSetting>> Modify(List<BEJournalExtensionItemSetting> journalExtensionItemSettingList)
         {
             var result = new BusinessEntityResult<List<BEJournalExtensionItemSetting>>();

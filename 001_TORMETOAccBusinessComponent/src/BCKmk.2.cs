@@ -24,7 +24,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// <para>ErrorCode : 制約違反エラーコード</para>
         /// <para>ErrorMessage : 制約違反エラーメッセージ、またはエラーメッセージ</para></returns>
         [TransactionSupport(TransactionMode.Required)]
-        [OperationLogEntry(OperationLogType.Delete, "勘定科目[@Code @Name]を削除")]
+        [OperationLogEntry(OperationLogType.Erase, "勘定科目[@Code @Name]を削除")]
         [MethodException(ExceptionVerbType.Modify, ErrCode = "BCKMK030900")]
         public BusinessResult Erase(BEKmk beKmk)
         {

@@ -163,7 +163,7 @@ namespace TORMETO.Acc.BusinessComponent
         }
 
         [MethodException(ExceptionVerbType.Other, ErrCode = ErrCode + "040900")]
-        [OperationLogEntry(OperationLogType.Master, "勘定科目[@OldCode @OldName]を[@Code]にコード変更")]
+        [OperationLogEntry(OperationLogType.Modify, "勘定科目[@OldCode @OldName]を[@Code]にコード変更")]
         [TransactionSupport(
              TransactionMode.Required
            )]
@@ -282,7 +282,7 @@ namespace TORMETO.Acc.BusinessComponent
         }
 
         [MethodException(ExceptionVerbType.Other, ErrCode = ErrCode + "041900")]
-        [OperationLogEntry(OperationLogType.Master, "勘定科目[@OldCode @OldName]を[@Code]に拡張コード変更")]
+        [OperationLogEntry(OperationLogType.Modify, "勘定科目[@OldCode @OldName]を[@Code]に拡張コード変更")]
         [TransactionSupport(
              TransactionMode.Required
            )]

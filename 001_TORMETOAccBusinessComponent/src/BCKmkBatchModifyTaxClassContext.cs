@@ -549,7 +549,7 @@ namespace TORMETO.Acc.BusinessComponent
                     {
                         var log = new BEOperationLog();
                         log.TargetEntityName = "勘定科目";
-                        log.Type = OperationLogType.TaxClassInformationBatchChange;
+                        log.Type = OperationLogType.Modify;
                         log.Summary = string.Format("勘定科目[{0} {1}]の[税区分の一括変更]を実行", beforeKmk.Code, beforeKmk.Name);
                         log.Details.AddRange(logDetailList);
                         logList.Add(log);

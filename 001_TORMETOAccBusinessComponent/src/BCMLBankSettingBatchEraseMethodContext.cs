@@ -134,7 +134,7 @@ namespace TORMETO.Acc.BusinessComponent
                     var beOpLog = new BEOperationLog
                     {
                         TargetEntityName = "MoneyLook銀行口座設定",
-                        Type = OperationLogType.DELETE,
+                        Type = OperationLogType.Erase,
                         Summary = string.Format(
                                             "MoneyLook銀行口座設定[{0} {1} {2} {3}]を削除",
                                             target.BankName,

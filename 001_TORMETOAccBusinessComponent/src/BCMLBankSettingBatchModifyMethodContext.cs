@@ -161,7 +161,7 @@ namespace TORMETO.Acc.BusinessComponent
                     var beOpLog = new BEOperationLog
                     {
                         TargetEntityName = "MoneyLook銀行口座設定",
-                        Type = OperationLogType.CHANGE,
+                        Type = OperationLogType.Modify,
                         Summary = string.Format(
                                             "MoneyLook銀行口座設定[{0} {1} {2} {3}]を修正",
                                             target.BankName,

@@ -148,7 +148,7 @@ namespace TORMETO.Acc.BusinessComponent
                 BEOperationLog beOpLog = new BEOperationLog
                 {
                     TargetEntityName = "MoneyLookカード口座設定",
-                    Type = OperationLogType.MasterErase,
+                    Type = OperationLogType.Erase,
                     Summary = string.Format("MoneyLookカード口座設定[{0} {1}]を削除", target.Type, target.Name),
                 };
 

@@ -179,7 +179,7 @@ namespace TORMETO.Acc.BusinessComponent
                     BEOperationLog beOpLog = new BEOperationLog
                     {
                         TargetEntityName = "MoneyLookカード口座設定",
-                        Type = OperationLogType.MasterModify,
+                        Type = OperationLogType.Modify,
                         Summary = string.Format("MoneyLookカード口座設定[{0} {1}]を修正", target.Type, target.Name),
                     };
 

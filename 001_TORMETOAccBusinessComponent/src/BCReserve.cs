@@ -297,7 +297,7 @@ namespace TORMETO.Acc.BusinessComponent {
 					resultList.Target.Add(result);
 					beOpLog = new BEOperationLog {
 						TargetEntityName = Info,
-						Type = OperationLogType.NewData,
+						Type = OperationLogType.Create,
 						Summary = string.Format(opLogFormat, beReserve.Code, beReserve.Name)
 					};
 					beOpLogList.Add(beOpLog);
@@ -332,7 +332,7 @@ namespace TORMETO.Acc.BusinessComponent {
 		/// <exception cref="TormetoException">予期せぬエラーが発生。</exception>
 		[MethodException(ExceptionVerbType.Create, ErrCode = MethodCode_Create + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Required)]
-		[OperationLogEntry(OperationLogType.NewData, "予約伝票[@Code @Name]を作成", ForceTarget = true)]
+		[OperationLogEntry(OperationLogType.Create, "予約伝票[@Code @Name]を作成", ForceTarget = true)]
 		private BusinessEntityResult<BEReserve> CreateCore(BEReserve beReserve, Dictionary<int, BECommonAreaUser> areaUserDic, CalledMethodType calledType) {
 			var result = new BusinessEntityResult<BEReserve>();
 			beReserve.SetEntryLineNumber();
@@ -566,7 +566,7 @@ namespace TORMETO.Acc.BusinessComponent {
 		/// <exception cref="TormetoException">予期せぬエラーが発生。</exception>
 		[MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_Modify + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Required)]
-		[OperationLogEntry(OperationLogType.ModifyData, "予約伝票[@Code @Name]を修正", ForceTarget = true)]
+		[OperationLogEntry(OperationLogType.Modify, "予約伝票[@Code @Name]を修正", ForceTarget = true)]
 		private BusinessEntityResult<BEReserve> ModifyCore(BEReserve beReserve, List<BEAreaUser> areaUserList, bool checkConstraints) {
 			var result = new BusinessEntityResult<BEReserve>();
 			beReserve.SetEntryLineNumber();
@@ -745,7 +745,7 @@ namespace TORMETO.Acc.BusinessComponent {
 		/// </summary>
 		[MethodException(ExceptionVerbType.Erase, ErrCode = MethodCode_Erase + ExpErrCode)]
 		[TransactionSupport(TransactionMode.Required)]
-		[OperationLogEntry(OperationLogType.DeleteData, "予約伝票[@Code @Name]を削除", ForceTarget = true)]
+		[OperationLogEntry(OperationLogType.Erase, "予約伝票[@Code @Name]を削除", ForceTarget = true)]
 		private BusinessResult EraseCore(BEReserve beReserve, bool checkConstraints) {
 			var result = new BusinessResult();
 
@@ -955,7 +955,7 @@ namespace TORMETO.Acc.BusinessComponent {
 		/// <returns>処理結果。</returns>
 		/// <exception cref="TormetoException">予期せぬエラーが発生。</exception>
 		[MethodException(ExceptionVerbType.Modify, ErrCode = MethodCode_ChangeCode + ExpErrCode)]
-		[OperationLogEntry(OperationLogType.ModifyCode, "予約伝票[@OldCode @Name]を[@Code]にコード変更")]
+		[OperationLogEntry(OperationLogType.ChangeCode, "予約伝票[@OldCode @Name]を[@Code]にコード変更")]
 		[TransactionSupport(TransactionMode.Required)]
 		public BusinessEntityResult<BEReserve> ChangeCode(BEReserve beReserve) {
 			var result = new BusinessEntityResult<BEReserve>();

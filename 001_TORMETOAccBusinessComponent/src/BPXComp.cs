@@ -129,7 +129,7 @@ namespace TORMETO.Acc.BusinessComponent
             // The summary is filled from beXComp.Comp.Name, the name as passed in, and the detail
             // diff compares the before and after company entities; month ranges are not in the
             // detail.
-            bpContext.CurrentOpLog.Type = OperationLogType.ModifyData;
+            bpContext.CurrentOpLog.Type = OperationLogType.Modify;
             bpContext.CurrentOpLog.SummaryFormat = Organization.ReplaceCompanyText("会社基本情報[@Name]を修正");
             bpContext.SetOpLogSummary("@Name", beXComp.Comp.Name);
             // The converter turns enum and bool properties into readable text for the detail log;

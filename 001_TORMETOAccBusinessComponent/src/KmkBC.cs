@@ -520,7 +520,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                     beOpLog = new BEOperationLog();
                     beOpLog.TargetEntityName = Info;
-                    beOpLog.Type = OperationLogType.BatchCreate;
+                    beOpLog.Type = OperationLogType.Create;
                     beOpLog.Summary = string.Format(opLogFormat, beKmk.Code, beKmk.Name);
                     beOpLogList.Add(beOpLog);
 

@@ -122,7 +122,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
 				beJournal.JournalHeader.Number.ToString(), beJournalApprove.ApprovalRank.ToStringEx(),
 				IsApproved ? "を承認" : "の承認を取消");
 			// The log type follows IsApproved, as does the wording of the summary.
-			entity.Type = IsApproved ? OperationLogType.Approval : OperationLogType.ApproveCancel;
+			entity.Type = IsApproved ? OperationLogType.Approve : OperationLogType.ApproveCancel;
 			BCCommonFactory.Instance.CreateBCOperationLog().Entry(entity);
 		}
 

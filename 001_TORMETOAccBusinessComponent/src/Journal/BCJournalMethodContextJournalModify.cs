@@ -175,7 +175,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
         {
             var createOpLog = new BEOperationLog();
             createOpLog.TargetEntityName = "仕訳";
-            createOpLog.Type = OperationLogType.Modification;
+            createOpLog.Type = OperationLogType.Modify;
 
             string paymentText = string.Empty;
             if (journalLogInfo != null && journalLogInfo.Reserve != null)

@@ -59,7 +59,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
             return new BEOperationLog()
                          {
                              TargetEntityName = "仕訳",
-                             Type = OperationLogType.InsertSuccess,
+                             Type = OperationLogType.Create,
                              Summary = string.Format("伝票[{0} {1}]を作成", header.Date.ToAccSeirekiString(), header.Number.ToString())
                          };
 

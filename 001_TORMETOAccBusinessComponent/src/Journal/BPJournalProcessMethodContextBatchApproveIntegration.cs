@@ -399,7 +399,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
                 var opLog = new BEOperationLog();
                 opLog.TargetEntityName = "仕訳";
                 opLog.Type = this.m_IsApproved ? OperationLogType.Approve
-                                               : OperationLogType.CancelApprove;
+                                               : OperationLogType.ApproveCancel;
                 // The summary reads as the slip date, number and approval rank, followed by the
                 // approve or cancel wording.
                 opLog.Summary = string.Format("伝票[{0} {1} {2}]{3}",

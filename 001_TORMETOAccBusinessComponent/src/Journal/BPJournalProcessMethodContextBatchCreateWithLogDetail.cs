@@ -196,7 +196,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal {
 
             var log = new BEOperationLog();
             log.TargetEntityName = "仕訳";
-            log.Type = OperationLogType.Add;
+            log.Type = OperationLogType.Create;
             // Header Date is an integer holding a date, so it needs this conversion before it can
             // be shown as a date string.
             var date = journal.JournalHeader.Date.ToAccSeirekiString(); //integer型（日付形式で格納）で入っているので ToAccSeirekiString で変換

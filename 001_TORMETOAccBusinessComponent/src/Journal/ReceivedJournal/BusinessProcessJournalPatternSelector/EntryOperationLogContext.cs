@@ -57,7 +57,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessProcessJ
         /// </summary>
         public BusinessEntityResult<BEOperationLog> EntryCreateLog()
         {
-            BEOperationLog entity = CreateOperationLog(OperationLogType.BEReceivedJournalPattern_CreateRecord, m_Target.TransactionDetailKey);
+            BEOperationLog entity = CreateOperationLog(OperationLogType.Create, m_Target.TransactionDetailKey);
 
             return BCCommonFactory.Instance.CreateBCOperationLog().Entry(entity);
         }
@@ -72,7 +72,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessProcessJ
             m_Source = source;
             m_Comp = comp;
 
-            BEOperationLog entity = CreateOperationLog(OperationLogType.BEReceivedJournalPattern_ModifyRecord, m_Target.TransactionDetailKey);
+            BEOperationLog entity = CreateOperationLog(OperationLogType.Modify, m_Target.TransactionDetailKey);
             // Only modify logs carry details. Create and delete logs hold just the summary, so
             // they never load the master lists.
             entity.Details = CreateOperationLogDetails(source, m_Target, comp, collation);
@@ -85,7 +85,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessProcessJ
         /// </summary>
         public BusinessEntityResult<BEOperationLog> EntryDeleteLog()
         {
-            BEOperationLog entity = CreateOperationLog(OperationLogType.BEReceivedJournalPattern_DeleteRecord, m_Target.TransactionDetailKey);
+            BEOperationLog entity = CreateOperationLog(OperationLogType.Erase, m_Target.TransactionDetailKey);
 
             return BCCommonFactory.Instance.CreateBCOperationLog().Entry(entity);
         }
