@@ -43,9 +43,5 @@ namespace TORMETO.BaseFramework.BusinessComponent
         ApprovalCancelJournalInputLockEntity = 10,
 
         #endregion
-
-        #region 別名
-
-        #endregion
     }
 }

@@ -16,9 +16,5 @@ namespace TORMETO.BaseFramework.BusinessComponent
         NotExist = 1,
 
         #endregion
-
-        #region 別名
-
-        #endregion
     }
 }

@@ -26,9 +26,5 @@ namespace TORMETO.BaseFramework
         BOTH = 3,
 
         #endregion
-
-        #region 別名
-
-        #endregion
     }
 }

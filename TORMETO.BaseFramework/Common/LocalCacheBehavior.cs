@@ -19,9 +19,5 @@ namespace TORMETO.BaseFramework
         Disable = 2,
 
         #endregion
-
-        #region 別名
-
-        #endregion
     }
 }

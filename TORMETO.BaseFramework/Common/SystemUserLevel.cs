@@ -16,9 +16,5 @@ namespace TORMETO.BaseFramework
         Administrator = 1,
 
         #endregion
-
-        #region 別名
-
-        #endregion
     }
 }

@@ -46,9 +46,5 @@ namespace TORMETO.BaseFramework
         BCInternalGet = 16,
 
         #endregion
-
-        #region 別名
-
-        #endregion
     }
 }

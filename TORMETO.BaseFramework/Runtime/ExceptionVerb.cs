@@ -22,9 +22,5 @@ namespace TORMETO.BaseFramework
         Get = 3,
 
         #endregion
-
-        #region 別名
-
-        #endregion
     }
 }

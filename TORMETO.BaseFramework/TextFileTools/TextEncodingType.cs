@@ -16,9 +16,5 @@ namespace TORMETO.BaseFramework.TextFileTools
         SjisClassic = 0,
 
         #endregion
-
-        #region 別名
-
-        #endregion
     }
 }
