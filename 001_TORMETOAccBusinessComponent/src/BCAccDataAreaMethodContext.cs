@@ -123,7 +123,7 @@ namespace TORMETO.Acc.BusinessComponent {
 	    public bool RetrieveAcc10CommonDataArea()
 	    {
 	        string dataAreaType = "Acc10Unit";
-            // Only legacy data areas of the "Acc10Unit" type that are Online are listed.
+            // Only legacy data areas of the "Acc10Unit" type that are Normal are listed.
             BusinessEntityResult<List<BECommonDataArea>> beCommonDataAreaResult = BCCommonFactory.Instance.CreateBCCommonDataArea().FindLegacies_Internal(dataAreaType, DataAreaStatus.Normal);
 	        if (beCommonDataAreaResult.Status == BusinessStatus.Error)
 	        {
@@ -461,7 +461,7 @@ namespace TORMETO.Acc.BusinessComponent {
 				string targetName = context.TargetName;
 				bool status = false;
 
-				// Passes only while the data area is in the transitional Onlining or Offlining
+				// Passes only while the data area is in the Onlining or Invalid (locked)
 				// state. Any other status, or a failed lookup, becomes constraint error 301.
 				if (context.RetrieveTargetDataArea())
 				{

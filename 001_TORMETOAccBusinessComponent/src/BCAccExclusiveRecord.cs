@@ -803,7 +803,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
             else
             {
-                // Get returns a single entity, not a list, so there is no count check. A Normal
+                // Get returns a single entity, not a list, so there is no count check. A Completed
                 // status alone is taken to mean Target is set.
                 BusinessEntityWithLockResult<BEBusinessAnalysisItem> retBusinessAnalysisItem = BCFactory.Instance.CreateBCBusinessAnalysisExpression().Get(beRecord.TargetId, false);
                 if (retBusinessAnalysisItem.Status == BusinessStatus.Completed)
@@ -1250,7 +1250,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
             else
             {
-                // Like the other Get-based lookups, only a Normal status is checked before Target
+                // Like the other Get-based lookups, only a Completed status is checked before Target
                 // is read.
                 BusinessEntityWithLockResult<BEMcaBusinessAnalysisCalculationItem> ret = BCFactory.Instance.CreateBCMcaBusinessAnalysisCalculationItem().Get(beRecord.TargetId, false);
                 if (ret.Status == BusinessStatus.Completed)
@@ -1367,12 +1367,12 @@ namespace TORMETO.Acc.BusinessComponent
             }
             BusinessEntityWithLockResult<BEMcaFinancialDeliverablesPattern> retMcaFinancialDeliverablesPattern;
             retMcaFinancialDeliverablesPattern = BCFactory.Instance.CreateBCMcaFinancialDeliverablesPattern().Get(beRecord.TargetId, false);
-            // If the lookup is not Normal, strName stays empty. The result is then "決算届パターン " with
+            // If the lookup is not Completed, strName stays empty. The result is then "決算届パターン " with
             // a trailing space and no name.
             string strName = string.Empty;
             if (retMcaFinancialDeliverablesPattern.Status == BusinessStatus.Completed)
             {
-                // This relies on Header being set whenever the status is Normal.
+                // This relies on Header being set whenever the status is Completed.
                 strName = retMcaFinancialDeliverablesPattern.Target.Header.Name;
             }
             return string.Format("{0} {1}", "決算届パターン", strName);

@@ -97,7 +97,7 @@ namespace TORMETO.Acc.BusinessComponent
             context.Constraints.Add(new ConstraintBuGroupEntryNotExists());
 
             // The checker returns the result to use from here on, replacing the local instance.
-            // Only ApplicationError stops processing.
+            // Only Error stops processing.
             result = context.CheckConstraints() as BusinessEntityResult<List<BEAccountAnalysisReport>>;
             if (result.Status == BusinessStatus.Error)
             {

@@ -291,7 +291,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 		    BusinessResult unlockResult = null;
 
-            // Exists stops at the first record whose unlock result is Invalid. Records after that
+            // Exists stops at the first record whose unlock result is Error. Records after that
             // one are not attempted, and unlockResult then holds that failing result for the error
             // below.
             if (m_LockedRecords.Exists(lockedRecord =>

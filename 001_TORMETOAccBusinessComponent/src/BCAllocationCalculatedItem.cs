@@ -243,7 +243,7 @@ namespace TORMETO.Acc.BusinessComponent
             // return here leaves the result that these context calls filled in.
             if (!context.BatchAllLocksRefMaster()) return result;
 
-            // Dependent master data is changed before the delete itself, inside the same Requires
+            // Dependent master data is changed before the delete itself, inside the same Required
             // transaction, so a later constraint failure happens within that transaction.
             if (!context.ModifyRelationMaster(beAllocationCalculatedItem.Id)) return result;
 

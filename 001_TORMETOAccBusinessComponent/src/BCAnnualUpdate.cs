@@ -200,7 +200,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                 // 対象データ領域切替
                 methodContext.ChangeDatabaseToUpdateArea();
-                // The AnnualUpdateCreated entry belongs to the new area. The finally block
+                // The Create log entry belongs to the new area. The finally block
                 // switches back to the origin area even if logging fails, so the cleanup below
                 // runs against the origin database.
                 try
@@ -238,7 +238,7 @@ namespace TORMETO.Acc.BusinessComponent
                 #region 元データ領域のステータスを元に戻す
 
                 // The status check limits unlocking to the case where UpdateOriginDataArea set the
-                // origin area to BeingUpdated. A run that stopped before that point leaves the
+                // origin area to Invalid. A run that stopped before that point leaves the
                 // lock untouched.
                 if (methodContext.OriginDataArea != null && methodContext.OriginDataArea.Status == DataAreaStatus.Invalid)
                 {//元データ領域が更新中だった場合
@@ -268,7 +268,7 @@ namespace TORMETO.Acc.BusinessComponent
                         BCCommonFactory.Instance.CreateBCCommonDataArea().CorrectAreaUsers_Internal(methodContext.UpdateDataArea.Name, true);
                         BusinessEntityResult<BECommonDataArea> updateDataArea = BCCommonFactory.Instance.CreateBCCommonDataArea().CompleteCreation(methodContext.UpdateDataArea.Name);
                         // CompleteCreation still runs when result carries an error. The created
-                        // area is returned as Target only when the status is Success.
+                        // area is returned as Target only when the status is Completed.
                         if (result.Status == BusinessStatus.Completed)
                         {//処理中に処理違反などエラーが発生していない場合のみ格納する
                             ((BusinessEntityResult<BECommonDataArea>)result).Target = updateDataArea.Target;
@@ -481,7 +481,7 @@ namespace TORMETO.Acc.BusinessComponent
                     BCCommonFactory.Instance.CreateBCCommonDataArea().CorrectAreaUsers_Internal(methodContext.UpdateDataArea.Name, true);
                     BCCommonFactory.Instance.CreateBCCommonDataArea().Unlock(methodContext.UpdateDataArea.Name);
 
-                    // Setting the in-memory status to Ready lets the returned entity be used as an
+                    // Setting the in-memory status to Normal lets the returned entity be used as an
                     // update target again without reloading it.
                     methodContext.UpdateDataArea.Status = DataAreaStatus.Normal; //以降、更新対象領域として使えるように更新詳細BEのデータ領域も戻しておく
                     ((BusinessEntityResult<BECommonDataArea>)result).Target = methodContext.UpdateDataArea;//再処理の場合戻り値は更新対象データ領域情報

@@ -2140,7 +2140,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                 // マスタ類を取得
                 var result = info.LoadMasters(m_Condition.WithinCompany);
-                // Anything other than Normal stops loading, so a warning status aborts the copy as
+                // Anything other than Completed stops loading, so a warning status aborts the copy as
                 // well.
                 if (result.Status != BusinessStatus.Completed)
                 {

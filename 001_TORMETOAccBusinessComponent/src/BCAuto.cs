@@ -320,7 +320,7 @@ namespace TORMETO.Acc.BusinessComponent
 		private BusinessEntityResult<BEAuto> CreateCoreWrapper(BEAuto beAuto)
 		{
 			// This wrapper exists so the per-entity RequiresNew transaction attribute applies,
-			// instead of the Requires attribute on CreateCore.
+			// instead of the Required attribute on CreateCore.
 			return CreateCore(beAuto, CalledMethodType.BatchCreateForReceive);
 		}
 

@@ -127,7 +127,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // 重複制約を確認し、エラーを設定して返す。
                 ConstraintUnique cu = null;
                 // Duplicate and foreign-key failures become constraint results, not exceptions, so
-                // the client sees a normal ProcError with code "010" or "007".
+                // the client sees a normal Error with code "010" or "007".
                 switch (duplicateException.Constraint)
                 {
                     // The only unique key is on BankAccountId, so one bank account can have at
@@ -463,7 +463,7 @@ namespace TORMETO.Acc.BusinessComponent
             // データアクセス層へ問い合わせます。
             try
             {
-                // All rows go in one call inside the Requires transaction, so a database error
+                // All rows go in one call inside the Required transaction, so a database error
                 // leaves none of them inserted.
                 result.Target = DAFactory.Instance.CreateDABankAccountConnectionKmk().BatchInsert(beBankAccountConnectionKmkList);
             }

@@ -159,7 +159,7 @@ namespace TORMETO.Acc.BusinessComponent
         {
             // 排他情報作成
             BEExclusiveRecord record = new BEExclusiveRecord();
-            // Any status other than OK from the lock check is reported as not locked.
+            // Any status other than Completed from the lock check is reported as not locked.
             bool isLocking = false;
             record.Name = lockName;
             record.TargetId = targetId;

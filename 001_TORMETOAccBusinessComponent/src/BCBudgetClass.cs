@@ -84,7 +84,7 @@ namespace TORMETO.Acc.BusinessComponent
             // 予算管理方法が変更された場合は初期化する。
             if (source.BudgetManagement != beBudgetClass.BudgetManagement)
             {
-                // The reset runs after Update and inside the same Requires transaction. If the
+                // The reset runs after Update and inside the same Required transaction. If the
                 // reset fails, the method returns before Unlock, and the lock and the error stay
                 // with the caller.
                 AccBusinessResult initResult = BCFactory.Instance.CreateBCBudgetInternal().Initialize_Internal(0, true, new List<BudgetType>{ beBudgetClass.BudgetType });

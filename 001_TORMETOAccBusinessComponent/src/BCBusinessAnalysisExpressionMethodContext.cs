@@ -244,7 +244,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             BusinessEntityResult<List<BEKmk>> bRes = BCFactory.Instance.CreateBCKmk().Find(condition);
 
-            // Only SystemError counts as failure; any other status stores bRes.Target as the
+            // Only Error counts as failure; any other status stores bRes.Target as the
             // account list, even when it is empty.
             if (bRes.Status == BusinessStatus.Error)
             {
@@ -294,7 +294,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 
             // Only the first matching trial-balance header is used, so the list must hold at least
-            // one header when the status is not SystemError.
+            // one header when the status is not Error.
             BETrialBalanceLayoutAndEditCondition layoutCondition = new BETrialBalanceLayoutAndEditCondition()
             {
                 TrialBalanceHeaderId = headerBResult.Target[0].Id

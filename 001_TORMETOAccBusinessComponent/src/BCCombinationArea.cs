@@ -168,7 +168,7 @@ namespace TORMETO.Acc.BusinessComponent
                     // 処理を続行します。
                 }
 
-                // Only an origin area still marked 使用中 is corrected and unlocked; a run that
+                // Only an origin area still marked Normal is corrected and unlocked; a run that
                 // failed before locking it skips this.
                 if (context.OriginDataArea != null  // 元領域が存在する
                     && context.OriginDataArea.Status == DataAreaStatus.Normal)
@@ -202,7 +202,7 @@ namespace TORMETO.Acc.BusinessComponent
                             context.UpdateDataArea.Name, true);
                         var result1 = BCCommonFactory.Instance.CreateBCCommonDataArea()
                             .CompleteCreation(context.UpdateDataArea.Name);
-                        // The created area is returned only while the result still holds Success;
+                        // The created area is returned only while the result still holds Completed;
                         // an error set earlier is kept instead.
                         if (result.Status == BusinessStatus.Completed)
                         {

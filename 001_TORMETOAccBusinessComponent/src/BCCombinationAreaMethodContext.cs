@@ -1538,7 +1538,7 @@ namespace TORMETO.Acc.BusinessComponent
 			}
 
 			LockResult = results;
-			// Succeeds only when the call returned Ok and the record is actually locked.
+			// Succeeds only when the call returned Completed and the record is actually locked.
 			if (results.Status == BusinessStatus.Completed && results.IsLocked == true)
 			{
 				return true;

@@ -107,7 +107,7 @@ namespace TORMETO.Acc.BusinessComponent
 			if (beComp.BuCodeLength != source.BuCodeLength)
 			{
 				// The department code length is changed in the department component before the
-				// company record is written. Because of the Requires transaction, a failure here
+				// company record is written. Because of the Required transaction, a failure here
 				// returns before the company update.
 				AccBusinessResult result2 = BCFactory.Instance.CreateBCBuInternal().ChangeCodeLength_Internal(source.BuCodeLength, beComp.BuCodeLength);
 				if (result2.Status == BusinessStatus.Error)
@@ -1047,7 +1047,7 @@ namespace TORMETO.Acc.BusinessComponent
 			if (innerResult.Status == BusinessStatus.Error)
 			{
 				// On failure, Target is cleared so callers do not see a company record that the
-				// Requires transaction will not keep.
+				// Required transaction will not keep.
 				result.Target = null;
 				methodContext.SetConstraintError(innerResult.ErrorCode.Substring(8, 3), innerResult.ErrorMessage);
 				result.InnerResult = innerResult;

@@ -319,7 +319,7 @@ namespace TORMETO.Acc.BusinessComponent
 		public BusinessEntityWithLockResult<BEXComp> GetXComp(string databaseName, bool forUpdate)
 		{
 			var result = new BusinessEntityWithLockResult<BEXComp>();
-			// With forUpdate, the lookup runs under a REQUIRED transaction, so any lock it takes
+			// With forUpdate, the lookup runs under a Required transaction, so any lock it takes
 			// is held inside that transaction.
 			this.WrapHelper(databaseName, () => result = new BPXComp().Get(forUpdate));
 

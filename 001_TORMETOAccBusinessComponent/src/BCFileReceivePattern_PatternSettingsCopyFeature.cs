@@ -78,7 +78,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 			StringBuilder copyLog = new StringBuilder();
 			
-			// The method runs with NoTransaction, so when a later type fails, the types copied
+			// The method runs with NotSupported, so when a later type fails, the types copied
 			// earlier stay copied.
 			foreach (var patternSettingsCopyingManager in patternSettingsCopyingBaseCollection)
 			{

@@ -213,7 +213,7 @@ namespace TORMETO.Acc.BusinessComponent
                 return result;
             }
 
-            // This runs once, after all target types were reflected, inside the RequiredNew
+            // This runs once, after all target types were reflected, inside the RequiresNew
             // transaction.
             BEFinancialStatementsHeader updatedHeader = DataAccess.DAFactory.Instance.CreateDAFinancialStatementsPattern().UpdateHeader(beTargetHeader, out effectCount);
             result.Target.Header = updatedHeader;

@@ -547,7 +547,7 @@ namespace TORMETO.Acc.BusinessComponent
                 TORMETO.BaseFramework.BEExclusiveRecord beEx = new TORMETO.BaseFramework.BEExclusiveRecord();
                 beEx.Name = lockName;
                 beEx.TargetId = id;
-                // Only a Success status is trusted. A failed lock query counts as not locked, so
+                // Only a Completed status is trusted. A failed lock query counts as not locked, so
                 // the save is refused rather than allowed.
                 BusinessBoolResult result = BCCommonFactory.Instance.CreateBCExclusiveRecord().IsCallerLocking(beEx, true);
                 // 失敗した場合はエラー

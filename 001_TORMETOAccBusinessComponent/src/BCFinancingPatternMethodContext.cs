@@ -83,7 +83,7 @@ namespace TORMETO.Acc.BusinessComponent {
 				return false;
 			}
 
-			// Only a Warning status is treated as failure here; for any other status the returned
+			// Only an Error status is treated as failure here; for any other status the returned
 			// Target is cached as it stands.
 			this.FinancingHeaderList = result.Target;
 

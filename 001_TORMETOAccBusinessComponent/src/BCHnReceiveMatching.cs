@@ -111,7 +111,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 			#endregion
 
-			// Inserts run before updates inside one Requires transaction. An exception from either
+			// Inserts run before updates inside one Required transaction. An exception from either
 			// batch means neither list is committed.
 			try
 			{

@@ -156,7 +156,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // example, unions 5, 5 and 7 lock only the two keys 5 and 7.
                 var multipleKeyList = context.Targets.ConvertAll(beHojo => new MultipleKey(beHojo.HojoUnionId));
                 var lockResult = bcExclusiveRecord.BatchLock(target, multipleKeyList.Distinct().ToList());
-                // Both a Success status and IsLocked are required. A successful call that still
+                // Both a Completed status and IsLocked are required. A successful call that still
                 // could not lock goes to the error branch.
                 if (lockResult.Status == BusinessStatus.Completed && lockResult.IsLocked)
                 {

@@ -1008,7 +1008,7 @@ namespace TORMETO.Acc.BusinessComponent {
         [MethodException(ErrorVerb.BCInternalCreate, ErrCode = MethodCode_BatchCreate + ExpErrCode)]
         [TransactionSupport(TransactionMode.RequiresNew)]
         BusinessEntityResult<BEJournal> IBCJournalInternal.CreateInNewTransaction_Internal(BEJournal beJournal, JournalMasterContainer journalMasterContainer, JournalCreateCondition journalCreateCondition) {
-            // Same steps as the supported-transaction create. TransactionRequiredAlways gives each
+            // Same steps as the supported-transaction create. RequiresNew gives each
             // call its own transaction, so one failing item of a batch does not undo the others.
             return BCFactory.Instance.CreateBCJournalInternal().CreateInSupportTransaction_Internal(beJournal, journalMasterContainer, journalCreateCondition);
         }
@@ -1713,7 +1713,7 @@ namespace TORMETO.Acc.BusinessComponent {
             }
 
             // The journal can disappear between the ID lookup and the load. That case is also
-            // Success with a null Target.
+            // Completed with a null Target.
             if (findResult.Target.Count == 0) {
                 return result;
             }

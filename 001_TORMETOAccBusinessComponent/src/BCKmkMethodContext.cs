@@ -718,7 +718,7 @@ namespace TORMETO.Acc.BusinessComponent
                 return true;
             }
 
-            // Any outcome other than Done with IsLocked is reported as a conflict, and the user is
+            // Any outcome other than Completed with IsLocked is reported as a conflict, and the user is
             // read from the first exclusive record. A failure that returns no exclusive records
             // would throw here.
             this.ExclusiveRecordLockUser = beResult.ExclusiveRecords[0].UserId;

@@ -101,7 +101,7 @@ namespace TORMETO.Acc.BusinessComponent
                 if (string.IsNullOrEmpty(this.Comp.PreviousAreaName))
                     return false;
 
-                // Only an area in Running status counts as available previous-period data.
+                // Only an area in Normal status counts as available previous-period data.
                 var area = BCCommonFactory.Instance.CreateBCCommonDataArea().GetByName_Internal(this.Comp.PreviousAreaName, DataAreaStatus.Normal, false);
                 if (area == null)
                 {

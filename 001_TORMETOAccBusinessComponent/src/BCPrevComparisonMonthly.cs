@@ -114,7 +114,7 @@ namespace TORMETO.Acc.BusinessComponent
         }
         
         /// <summary>
-        /// OnlyMessage is used here rather than FirstRow as in the calculation methods, so
+        /// Other is used here rather than Find as in the calculation methods, so
         /// candidate lookup failures are reported differently.
         /// </summary>
         [MethodException(ExceptionVerbType.Other, ErrCode = MethodCode_FindOutputCandidate + ExpErrCode)]

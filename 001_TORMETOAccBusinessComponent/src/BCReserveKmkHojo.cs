@@ -337,7 +337,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 // Each group replaces that user's rows for this type. A failure in a later group
                 // returns without undoing the earlier groups here; any rollback is left to the
-                // Requires transaction.
+                // Required transaction.
                 var result = this.BatchModify(type, group.ToList());
                 if (result.Status == BusinessStatus.Error)
                 {

@@ -101,7 +101,7 @@ namespace TORMETO.Acc.BusinessComponent
             context.Constraints.Add(new ConstraintTaxModeExempt());
 
             BusinessResult resultCheckConstraints = context.CheckConstraints();
-            // Only Exception status stops the call; any other status from the constraints carries
+            // Only Error status stops the call; any other status from the constraints carries
             // on into the calculation.
             if (resultCheckConstraints.Status == BusinessStatus.Error)
             {

@@ -80,7 +80,7 @@ namespace TORMETO.Acc.BusinessComponent
             constraints.Add(new TORMETO.Acc.BusinessComponent.Constraints.ConstraintBuConsistency(TORMETO.Acc.BusinessComponent.Constraints.ConstraintBuConsistency.CheckBuManageType.None, TORMETO.Acc.BusinessComponent.Constraints.ConstraintBuConsistency.EntityType.Condition));
             constraints.Add(new TORMETO.Acc.BusinessComponent.Constraints.ConstraintBuGroupEntryNotExists());
 
-            // Only a Failed status rejects the request; warnings still pass.
+            // Only an Error status rejects the request; warnings still pass.
             return this.CheckConstraints(constraints).Status != BusinessStatus.Error;
         }
 

@@ -84,7 +84,7 @@ namespace TORMETO.Acc.BusinessComponent
         private BusinessResult GetDatabaseCollationType()
         {
             // The result returned is BusinessResult, not this lookup's result, so a lookup failure
-            // is never reported as ERROR and Execute carries on with the default collation.
+            // is never reported as Error and Execute carries on with the default collation.
             var result = BCCommonFactory.Instance.CreateBCDatabaseManager().GetDatabaseCollation(string.Empty);
             if (result.Status == BusinessStatus.Completed)
             {

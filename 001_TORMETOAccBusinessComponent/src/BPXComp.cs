@@ -75,7 +75,7 @@ namespace TORMETO.Acc.BusinessComponent
             // 制約条件検査の結果、エラーが発生している場合は処理中断
             if (businessEntityResult.Status != BusinessStatus.Completed)
             {
-                // Any status other than Ok stops here, including non-error outcomes; Get and
+                // Any status other than Completed stops here, including non-error outcomes; Get and
                 // GetPrevious stop only on Error.
                 return businessEntityResult;
             }

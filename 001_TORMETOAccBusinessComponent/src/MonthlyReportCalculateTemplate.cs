@@ -19,7 +19,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // キャッシュされているマスタデータの取得
             result = methodContext.SyncCacheMaster();
-            // Each step replaces result, and a Severe status stops the chain at the first failing
+            // Each step replaces result, and an Error status stops the chain at the first failing
             // step.
             if (result.Status == BusinessStatus.Error)
                 return result;

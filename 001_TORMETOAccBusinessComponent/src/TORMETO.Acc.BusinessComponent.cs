@@ -164,7 +164,7 @@ namespace TORMETO.Acc.BusinessComponent
                       };
       var result = kmkEntity.Find(condition);
 
-      // Only a Fatal status counts as failure. Any other status goes on to use result.Target.
+      // Only an Error status counts as failure. Any other status goes on to use result.Target.
       if (result.Status == BusinessStatus.Error)
       {
         SetConstraintError(result.ErrorCode, result.ErrorMessage);

@@ -41,8 +41,8 @@ namespace TORMETO.Acc.BusinessComponent
             this.SchemaList.Add(new TextItemSchema("KmkId", TextItemType.Integer) { Symbol = "KmkId" });
             this.SchemaList.Add(new TextItemSchema("HojoId", TextItemType.Integer) { Symbol = "HojoId" });
             this.SchemaList.Add(new TextItemSchema("TaxClassId", TextItemType.Integer) { Symbol = "TaxClassId" });
-            // The four money columns use the Currency type and are read back with decimal.Parse;
-            // the rest are International and read with int.Parse.
+            // The four money columns use the Decimal type and are read back with decimal.Parse;
+            // the rest are Integer and read with int.Parse.
             this.SchemaList.Add(new TextItemSchema("DrMoney", TextItemType.Decimal) { Symbol = "DrMoney" });
             this.SchemaList.Add(new TextItemSchema("CrMoney", TextItemType.Decimal) { Symbol = "CrMoney" });
             this.SchemaList.Add(new TextItemSchema("DrTaxMoney", TextItemType.Decimal) { Symbol = "DrTaxMoney" });

@@ -61,7 +61,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             //決算書設定（決算書パターン）を取得
             var fsPatternHeaderResult = BCFactory.Instance.CreateBCFinancialStatementsPattern().Find(null);
-            // Only SystemError stops the read; any other status, including one meaning nothing was
+            // Only Error stops the read; any other status, including one meaning nothing was
             // found, falls through and Target is stored as the header list.
             if (fsPatternHeaderResult.Status == BusinessStatus.Error)
             {

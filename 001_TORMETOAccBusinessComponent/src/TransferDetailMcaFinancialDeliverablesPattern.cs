@@ -424,7 +424,7 @@ namespace TORMETO.Acc.BusinessComponent
                         return (int)detail.GroupCategory;
                     case "GroupType":
                         // GroupType is a long and is written as text. Its schema column is
-                        // AlphabetNumber rather than Number, and on import it is read back with
+                        // String rather than Integer, and on import it is read back with
                         // long.Parse.
                         return detail.GroupType.ToString();
                     case "Operation":

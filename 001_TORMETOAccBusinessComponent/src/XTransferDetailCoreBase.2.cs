@@ -101,7 +101,7 @@ namespace TORMETO.Acc.BusinessComponent
                     SchemaList.ForEach(schema =>
                     {
                         // The value's runtime type must match the schema's ItemType, or the casts
-                        // below throw InvalidCastException; a null value throws for VarString and
+                        // below throw InvalidCastException; a null value throws for String and
                         // the numeric types.
                         var value = GetTargetItemValue(schema, targetData);
 

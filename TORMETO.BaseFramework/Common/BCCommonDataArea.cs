@@ -300,7 +300,7 @@ namespace TORMETO.BaseFramework.BusinessComponent
 
         /// <summary>
         /// 復元するデータがこのアプリケーションで扱えるかどうかを検証します。
-        /// データバージョンがこのアプリケーションより新しければ ErrorInfo (エラー) です。
+        /// データバージョンがこのアプリケーションより新しければ Error (エラー) です。
         /// </summary>
         /// <param name="dataVersion">復元するデータのバージョン</param>
         /// <param name="companyChainId">復元する会社の連結 ID</param>

@@ -217,7 +217,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
             }
 
             // CommonBu is overwritten on every call with whatever Target holds, for any status
-            // other than ConstraintError.
+            // other than Error.
             this.CommonBu = result.Target;
 
             return true;

@@ -150,7 +150,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
                 return false;
             }
             
-            // Only an area in status 配本中 is looked up, so a current area in any other status gives
+            // Only an area in status Normal is looked up, so a current area in any other status gives
             // null and false.
             BECommonDataArea retDataArea = BCCommonFactory.Instance
                 .CreateBCCommonDataArea().GetByName_Internal(dataAreaName, DataAreaStatus.Normal, false);

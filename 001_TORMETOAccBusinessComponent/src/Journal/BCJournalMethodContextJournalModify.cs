@@ -158,7 +158,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
             var eDocLinkList = BCFactory.Instance.CreateBCEDocLink().Find(searchCondition);
             if (eDocLinkList.Status == BusinessStatus.Completed)
             {
-                // LinkId is rewritten only on a Normal status, so the found links are re-pointed
+                // LinkId is rewritten only on a Completed status, so the found links are re-pointed
                 // to the new voucher before they are created in a batch; the source links
                 // themselves are not deleted here.
                 eDocLinkList.Target.ForEach(eDocLink => eDocLink.LinkId = newLinkId);

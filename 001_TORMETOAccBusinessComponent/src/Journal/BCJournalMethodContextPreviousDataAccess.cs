@@ -141,7 +141,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
                 return false;
             }
 
-            // Any status other than ApplicationError is accepted. If Target is null, the next call
+            // Any status other than Error is accepted. If Target is null, the next call
             // queries again.
             PreviousAreaUser = areaUserResult.Target;
 

@@ -104,7 +104,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
 				return false;
 			}
 
-			// Unlike the previous-area lookup, this one asks only for areas with status InUse.
+			// Unlike the previous-area lookup, this one asks only for areas with status Normal.
 			var commonDataArea = BCCommonFactory.Instance.CreateBCCommonDataArea().GetByName_Internal( bpContext.LogOnDataArea, DataAreaStatus.Normal, false );
 			if ( commonDataArea == null )
 			{

@@ -206,7 +206,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
 
             // 科目分類
             DatabaseCollationType databaseCollation = DatabaseCollationType.Unknown;
-            // If the collation lookup fails, Undefined is passed to the tax class constraint
+            // If the collation lookup fails, Unknown is passed to the tax class constraint
             // rather than aborting the check.
             var retrieve = BCCommonFactory.Instance.CreateBCDatabaseManager().GetDatabaseCollation(this.BPContext.DatabaseName);
             if (retrieve.Status == BusinessStatus.Completed)

@@ -145,7 +145,7 @@ namespace TORMETO.Acc.BusinessComponent.McaAnnexedDetailedStatement
             {
                 // 科目別増減残の取得
                 var getResult = this.GetKmkZanCalc(comp, kmkList);
-                // On failure the result returns with its default Fail status and empty lists; the
+                // On failure the result returns with its default Error status and empty lists; the
                 // error is already recorded on the context.
                 if (getResult.Status == BusinessStatus.Error) { return result; }
                 kmkZanCalcList = getResult.Target;
@@ -160,7 +160,7 @@ namespace TORMETO.Acc.BusinessComponent.McaAnnexedDetailedStatement
                 kmkBuZanCalcList = getResult.Target;
             }
 
-            // Success is set only after every required fetch has succeeded, and lists that were
+            // Completed is set only after every required fetch has succeeded, and lists that were
             // not needed stay empty.
             result.Status = BusinessStatus.Completed;
             result.KmkZanCalcList = kmkZanCalcList;

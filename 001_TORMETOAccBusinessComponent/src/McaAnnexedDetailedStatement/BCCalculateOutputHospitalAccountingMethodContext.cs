@@ -101,7 +101,7 @@ namespace TORMETO.Acc.BusinessComponent.McaAnnexedDetailedStatement {
             constraints.Add(new ConstraintBuGroupEntryNotExists());
 
 
-            // Only SystemError fails validation. Warnings and other non-success statuses still
+            // Only Error fails validation. Warnings and other non-success statuses still
             // return true.
             if (this.CheckConstraints(constraints).Status == BusinessStatus.Error) {
                 return false;
@@ -151,7 +151,7 @@ namespace TORMETO.Acc.BusinessComponent.McaAnnexedDetailedStatement {
             var result = BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(c, comp);
             if (result.Status == BusinessStatus.Error) {
                 this.SetAccConstraintError(result);
-                // The result is returned even on SystemError, with the error also recorded in the
+                // The result is returned even on Error, with the error also recorded in the
                 // context. Callers must check Status before using Target.
                 return result;
             }

@@ -69,7 +69,7 @@ namespace TORMETO.Acc.BusinessComponent.McaAnnexedDetailedStatement
                 this.m_BuOutputCondition, "条件指示"
                 ));
 
-            // Only a Fail status stops the caller; warnings raised by the constraints still let
+            // Only an Error status stops the caller; warnings raised by the constraints still let
             // processing continue.
             return this.CheckConstraints(constraintList).Status != BusinessStatus.Error;
         }

@@ -211,7 +211,7 @@ namespace TORMETO.Acc.BusinessComponent.McaFinancialDeliverables {
                 new ConstraintRefMasterLock(ConstraintRefMasterLock.CheckEntityType.Kmk, ConstraintRefMasterLock.MessageType.Calc), 
                 new ConstraintRefMasterLock(ConstraintRefMasterLock.CheckEntityType.Bu, ConstraintRefMasterLock.MessageType.Calc),
             };
-            // Any status other than NoError counts as failure, including warnings.
+            // Any status other than Completed counts as failure, including warnings.
             return this.CheckConstraints(constraints).Status == BusinessStatus.Completed;
         }
 
@@ -277,7 +277,7 @@ namespace TORMETO.Acc.BusinessComponent.McaFinancialDeliverables {
                 HeaderId = headerId
             };
             var result = BCFactory.Instance.CreateBCMcaFinancialDeliverablesPatternInternal().FindLayout_Internal(condition);
-            // Only SystemError aborts. Other non-success statuses still store result.Target.
+            // Only Error aborts. Other non-success statuses still store result.Target.
             if (result.Status == BusinessStatus.Error) {
                 this.SetAccConstraintError(result);
                 return false;

@@ -448,7 +448,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessProcessJ
                 IdCollection = idList,
                 IdOperator = WhereQueryOperator.In,
             });
-            // Only a Fatal status aborts. Any other status returns whatever Target holds.
+            // Only an Error status aborts. Any other status returns whatever Target holds.
             if (findResult.Status == BusinessStatus.Error)
             {
                 throw new TormetoBCException("部門の取得に失敗しました。");

@@ -83,7 +83,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessProcessT
             // 主キー推測処理
             var idResult = BCFactory.Instance.CreateBCReceivedJournalLog()
                 .FindLatestDetailId_Internal(new BEReceivedJournalLogCondition(condition.MLAccountInfos));
-            // Only InternalError stops here; any other status lets the found ID flow into the
+            // Only Error stops here; any other status lets the found ID flow into the
             // detail lookup below.
             if (idResult.Status == BusinessStatus.Error)
             {
