@@ -59,7 +59,7 @@ namespace TORMETO.SaasClient2
         public IEnumerable<Types> CreateParameterTypes(Saas2ParameterCollection parameters)
         {
             return this.ParameterNames.Select(name => {
-                var p = ((IEnumerable<Saas2Parameter>)parameters).FirstOrDefault(x => string.Equals(TrimName(x.ParameterName), name, StringComparison.OrdinalIgnoreCase));
+                var p = parameters.FirstOrDefault(x => string.Equals(TrimName(x.ParameterName), name, StringComparison.OrdinalIgnoreCase));
                 if (p == null) {
                     throw new Saas2Exception($"パラメータ @{name} が設定されていません。");
                 }

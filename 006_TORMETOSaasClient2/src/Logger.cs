@@ -67,7 +67,7 @@ namespace TORMETO.SaasClient2
                 LogLevel level = LogLevel.Error;
                 using (var profile = ProfileSettings.CreateCustomCommonProfile(appId: appid))
                 {
-                    level = (LogLevel)profile.Sections["SaasClient2"].Entries["LogLevel"].GetEnum(LogLevel.Error);
+                    level = profile.Sections["SaasClient2"].Entries["LogLevel"].GetEnum(LogLevel.Error);
                 }
 
                 // The file name holds the start time and process id, plus the session id under
