@@ -221,8 +221,8 @@ namespace TORMETO.BaseFramework.BusinessComponent
             return CommonDb.Query(false, "SELECT " + Columns + " FROM \"Common_App_AreaUser\" WHERE (@p0 = 0 OR \"Id\" = @p0) AND (@p1::integer[] IS NULL OR \"Id\" = ANY(@p1)) " +
                 "AND (@p2::text IS NULL OR \"UserId\" = @p2) AND (@p3::integer IS NULL OR \"AppCertifyCache\" = @p3) AND (@p4::integer IS NULL OR \"Status\" = @p4) " +
                 "AND (NOT @p5 OR \"Status\" = 0) ORDER BY \"Id\"", Read,
-                c.Id, c.IdList == null ? null : c.IdList.ToArray(), c.UserId, c.AppCertify == null ? null : (object)(int)c.AppCertify.Value,
-                c.Status == null ? null : (object)(int)c.Status.Value, c.AccountUseRequired);
+                c.Id, c.IdList == null ? null : c.IdList.ToArray(), c.UserId, c.AppCertify == null ? null : (int)c.AppCertify.Value,
+                c.Status == null ? null : (int)c.Status.Value, c.AccountUseRequired);
         }
 
         private static BECommonAreaUser Read(NpgsqlDataReader r)

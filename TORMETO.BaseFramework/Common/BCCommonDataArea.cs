@@ -321,14 +321,14 @@ namespace TORMETO.BaseFramework.BusinessComponent
 
         private static object StatusFilter(DataAreaStatus? status)
         {
-            return status == null || status == DataAreaStatus.All ? null : (object)(int)status.Value;
+            return status == null || status == DataAreaStatus.All ? null : (int)status.Value;
         }
 
         private BusinessEntityResult<BECommonDataArea> ChangeStatus(string name, DataAreaStatus status, DataAreaStatus? from)
         {
             BusinessEntityResult<BECommonDataArea> result = new BusinessEntityResult<BECommonDataArea>();
             int count = CommonDb.Execute(false, "UPDATE public.\"Common_App_DataArea\" SET \"Status\" = @p1, \"UpdateTime\" = now() WHERE \"Name\" = @p0 AND (@p2::integer IS NULL OR \"Status\" = @p2)",
-                name, (int)status, from == null ? null : (object)(int)from.Value);
+                name, (int)status, from == null ? null : (int)from.Value);
             if (count == 0)
             {
                 result.SetErrorInfo(ErrCode + "030" + "017", ErrorMessageConstraint.GetDataAreaInfoStatus("データ領域", name));
