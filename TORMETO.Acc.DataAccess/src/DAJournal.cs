@@ -413,7 +413,7 @@ namespace TORMETO.Acc.DataAccess
             foreach (BEJournalDataFCInfo fcInfo in journal.FcInfos)
             {
                 this.ExecuteNonQuery("INSERT INTO \"JournalDataFCInfo\" (\"JournalHeaderId\", \"ForeignCurrencyId\", \"DrCrMode\", \"LineNumber\", \"Money\", \"TaxMoney\", \"UpdateTime\") VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6)",
-                    journal.JournalHeader.Id, fcInfo.ForeignCurrencyId == 0 ? null : (object)fcInfo.ForeignCurrencyId, fcInfo.DrCrMode, fcInfo.LineNumber, fcInfo.Money, fcInfo.TaxMoney, DateTime.Now);
+                    journal.JournalHeader.Id, fcInfo.ForeignCurrencyId == 0 ? null : fcInfo.ForeignCurrencyId, fcInfo.DrCrMode, fcInfo.LineNumber, fcInfo.Money, fcInfo.TaxMoney, DateTime.Now);
             }
         }
 

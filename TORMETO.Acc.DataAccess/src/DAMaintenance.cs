@@ -221,8 +221,8 @@ namespace TORMETO.Acc.DataAccess
             List<object> values = new List<object>();
             string where = JournalTargetWhere(values, maintenanceJournalCondition.DateFrom, maintenanceJournalCondition.DateTo, journalLockDate, journalLockJournalClass, IntDate.Empty, LiveStates);
             this.ExecuteNonQuery("UPDATE \"JournalHeader\" h SET \"State\" = CASE WHEN h.\"State\" = " + Param(values, (int)JournalState.Unrgt) + " THEN " + Param(values, (int)JournalState.Cancel) +
-                " ELSE " + Param(values, (int)JournalState.Erase) + " END, \"DeleteAreaUserId\" = " + Param(values, areaUserId == 0 ? null : (object)areaUserId) +
-                ", \"DeleteUserBuId\" = " + Param(values, buId == 0 ? null : (object)buId) + ", \"DeleteDateTime\" = now(), \"HsId\" = NULL, \"UpdateTime\" = now() WHERE " + where, values.ToArray());
+                " ELSE " + Param(values, (int)JournalState.Erase) + " END, \"DeleteAreaUserId\" = " + Param(values, areaUserId == 0 ? null : areaUserId) +
+                ", \"DeleteUserBuId\" = " + Param(values, buId == 0 ? null : buId) + ", \"DeleteDateTime\" = now(), \"HsId\" = NULL, \"UpdateTime\" = now() WHERE " + where, values.ToArray());
         }
 
         /// <summary>PhysicalDeleteJournal</summary>

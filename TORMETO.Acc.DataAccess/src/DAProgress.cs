@@ -33,7 +33,7 @@ namespace TORMETO.Acc.DataAccess
         public List<BEProgress> Select(BEProgressCondition progressCondition, bool forUpdate)
         {
             return this.Query<BEProgress>("SELECT * FROM \"Progress\" WHERE @p0::integer IS NULL OR \"Type\" = @p0" + (forUpdate ? " FOR UPDATE" : string.Empty),
-                progressCondition == null ? null : (object)progressCondition.Type);
+                progressCondition == null ? null : progressCondition.Type);
         }
 
         /// <summary>Update</summary>

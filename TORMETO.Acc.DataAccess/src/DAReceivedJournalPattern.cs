@@ -94,7 +94,7 @@ namespace TORMETO.Acc.DataAccess
         /// </summary>
         private List<object> PatternValues(BEReceivedJournalPattern pattern)
         {
-            List<object> values = new List<object> { pattern.KeyId, pattern.MainBuId == 0 ? null : (object)pattern.MainBuId, pattern.SummaryText, pattern.FeeSummaryText };
+            List<object> values = new List<object> { pattern.KeyId, pattern.MainBuId == 0 ? null : pattern.MainBuId, pattern.SummaryText, pattern.FeeSummaryText };
             foreach (BEJournalElements elements in new[] { pattern.MatchElements, pattern.FeeElements ?? new BEJournalFeeElements() })
             {
                 values.AddRange(ElementValues(elements));
@@ -124,7 +124,7 @@ namespace TORMETO.Acc.DataAccess
         /// </summary>
         internal static object Ref(int id)
         {
-            return id == 0 ? null : (object)id;
+            return id == 0 ? null : id;
         }
 
         /// <summary>Update8PercentTaxClass</summary>
