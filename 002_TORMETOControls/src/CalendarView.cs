@@ -1609,7 +1609,7 @@ namespace TORMETO.Controls
                             if ( holiday.LegalClass )
                             {
                                 // 日曜日かどうか
-                                if((int)tableStruct.CellDateTime.DayOfWeek == 0)
+                                if(tableStruct.CellDateTime.DayOfWeek == 0)
                                 {
                                     // 日曜日なら翌日に振替休日
                                     m_Substitute.CellDateTime = tableStruct.CellDateTime.AddDays(1);
@@ -1669,7 +1669,7 @@ namespace TORMETO.Controls
                             if ( holiday.LegalClass )
                             {
                                 // 日曜日かどうか
-                                if ( (int)tableStruct.CellDateTime.DayOfWeek == 0 )
+                                if ( tableStruct.CellDateTime.DayOfWeek == 0 )
                                 {
                                     // 日曜日なら翌日に振替休日
                                     m_Substitute.CellDateTime = tableStruct.CellDateTime.AddDays( 1 );
@@ -1719,7 +1719,7 @@ namespace TORMETO.Controls
                             if ( holiday.LegalClass )
                             {
                                 // 日曜日かどうか
-                                if ( (int)tableStruct.CellDateTime.DayOfWeek == 0 )
+                                if ( tableStruct.CellDateTime.DayOfWeek == 0 )
                                 {
                                     // 日曜日なら翌日に振替休日
                                     m_Substitute.CellDateTime = tableStruct.CellDateTime.AddDays( 1 );
@@ -1755,7 +1755,7 @@ namespace TORMETO.Controls
                             if (holiday.LegalClass)
                             {
                                 // 日曜日かどうか
-                                if ((int)tableStruct.CellDateTime.DayOfWeek == 0)
+                                if (tableStruct.CellDateTime.DayOfWeek == 0)
                                 {
                                     // 日曜日なら翌日に振替休日
                                     m_Substitute.CellDateTime = tableStruct.CellDateTime.AddDays(1);

@@ -78,7 +78,7 @@ namespace TORMETO.Controls
 
             if (control is Control)
             {
-                Control ctrl = control as Control;
+                Control ctrl = control;
                 ctrl.Select();
                 ctrl.Focus();
                 return;

@@ -463,7 +463,7 @@ namespace TORMETO.Controls
             // Unicode文字数か、バイト文字数で長さをチェックする場合で処理を分ける。
             if (UseUnicodeLength == true)
             {
-                textBox.MaxLength = (int)LimitLength;
+                textBox.MaxLength = LimitLength;
                 textBox.LimitLength = 0;
             }
             else
@@ -622,7 +622,7 @@ namespace TORMETO.Controls
         /// </summary>
         private void SetDropDownOnlyProperty(TormetoComboBox comboBox)
         {
-            comboBox.MaxLength = (int)LimitLength;
+            comboBox.MaxLength = LimitLength;
             comboBox.AllowTextFlags = AllowTextFlags;
 
             comboBox.AutoCompleteCustomSource.Clear();
@@ -1383,7 +1383,7 @@ namespace TORMETO.Controls
 
         [Category("PCA表示")]
         [Description("このセルに対する初期値")]
-        [DefaultValue((string)null)]
+        [DefaultValue(null)]
         public object DefaultValue
         {
             get { return m_DefaultValue; }
@@ -2016,7 +2016,7 @@ namespace TORMETO.Controls
 
         [Category("PCA表示")]
         [Description("日付の年月日ラベル")]
-        [DefaultValue((string)null)]
+        [DefaultValue(null)]
         public string[] DateLabels
         {
             get { return m_DateLabels; }
@@ -2152,7 +2152,7 @@ namespace TORMETO.Controls
 
         [Category("PCA表示")]
         [Description("期間の年月ラベル")]
-        [DefaultValue((string)null)]
+        [DefaultValue(null)]
         public string[] TermLabels
         {
             get { return m_TermLabels; }
@@ -2252,7 +2252,7 @@ namespace TORMETO.Controls
             // This is floor(log10(n)) + 1, the number of decimal digits. For 59 it gives 2, so the
             // format is "{0}:{1,2:D2}". For 9999 it gives 4, so the format is "{0}:{1,4:D1}" when
             // zero fill is off.
-            format += string.Format("{0}", (Math.Truncate(Math.Log10((double)minuteMaxLimit)) + 1));
+            format += string.Format("{0}", (Math.Truncate(Math.Log10(minuteMaxLimit)) + 1));
             // With zero fill on, minutes always show at least two digits (5 becomes "05"). With it
             // off, they show at least one digit.
             if (FillZeroFlag)
@@ -2585,13 +2585,13 @@ namespace TORMETO.Controls
                 // Anchored on both sides, the cell stretches by the column's growth. For example,
                 // a column going from 100 to 130 widens a 40-pixel cell to 70. A zero-width cell
                 // stays zero.
-                if ((int)(CellStyle.Anchor & CellAnchorStyles.Left) != 0 && (int)(CellStyle.Anchor & CellAnchorStyles.Right) != 0)
+                if ((CellStyle.Anchor & CellAnchorStyles.Left) != 0 && (CellStyle.Anchor & CellAnchorStyles.Right) != 0)
                 {
                     ResizingWidth = (0 < Width) ? parentColumn.ResizingWidth - (parentColumn.Width - Width) : 0;
                 }
-                else if ((int)(CellStyle.Anchor & CellAnchorStyles.Left) == 0)
+                else if ((CellStyle.Anchor & CellAnchorStyles.Left) == 0)
                 {
-                    if ((int)(CellStyle.Anchor & CellAnchorStyles.Right) != 0)
+                    if ((CellStyle.Anchor & CellAnchorStyles.Right) != 0)
                     {
                         // Anchored right only, the cell keeps its width and moves right by the
                         // growth (30 in the example above).

@@ -109,7 +109,7 @@ namespace TORMETO.Controls
 			// The rate is resizing width over design width, e.g. 150 / 100 gives 1.5 for every
 			// resizable cell. A column Width of zero makes the rate infinite or NaN, so callers
 			// must not resize a zero-width column.
-			float resizeRate = (float)parentColumn.ResizingWidth / (float)parentColumn.Width;
+			float resizeRate = parentColumn.ResizingWidth / (float)parentColumn.Width;
 
 			foreach (TormetoCell cell in this)
 			{

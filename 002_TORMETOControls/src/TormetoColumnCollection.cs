@@ -119,7 +119,7 @@ namespace TORMETO.Controls {
                 if(Height != value) {
                     // Throws if SizeUnit is still null, and a unit height of zero gives an
                     // infinite or NaN ratio.
-                    TextHeight = (float)value / (float)m_Parent.SizeUnit.ControlHeight;
+                    TextHeight = value / (float)m_Parent.SizeUnit.ControlHeight;
                 }
             }
         }
@@ -255,7 +255,7 @@ namespace TORMETO.Controls {
             // Without positive extra width or with no resizable base width, the ratio stays 1 so
             // no division by zero occurs.
             if(resizableWidth > 0 && baseWidth != 0) {
-                resizeRatio = (float)(baseWidth + resizableWidth) / (float)baseWidth;
+                resizeRatio = (baseWidth + resizableWidth) / (float)baseWidth;
             }
 
             int sumResizedWidth = 0;

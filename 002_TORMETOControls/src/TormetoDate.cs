@@ -588,7 +588,7 @@ namespace TORMETO.Controls
 					// before FixDate reads it back through CurrentInputYear.
 					this.InitSettings();
 
-					Control yearControl = (this.AllowCentury) ? (Control)this.TextYear : this.TextDoubleYear;
+					Control yearControl = (this.AllowCentury) ? this.TextYear : this.TextDoubleYear;
 					if (this.AllowEmpty && !this.CheckInput.Checked)
 					{
 						yearControl.Text = string.Empty;

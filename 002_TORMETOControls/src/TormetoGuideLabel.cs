@@ -516,7 +516,7 @@ namespace TORMETO.Controls
 
             // The width keeps the source aspect ratio and is floored. For example, 48x32 scaled to
             // height 24 gives floor(48 * 0.75) = 36.
-            int width = (int)Math.Floor(src.Width * ((double)maxHeight / (double)src.Height));
+            int width = (int)Math.Floor(src.Width * (maxHeight / (double)src.Height));
             int height = maxHeight;
 
             Bitmap dst = new Bitmap(width, height);

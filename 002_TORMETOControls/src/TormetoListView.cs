@@ -1413,7 +1413,7 @@ namespace TORMETO.Controls
         /// </summary>
         private int GetHeaderHeight()
         {
-            IntPtr headerPr = Win32Message.SendMessage(this.Handle, (uint)Win32Message.LVM_GETHEADER, 0, 0);
+            IntPtr headerPr = Win32Message.SendMessage(this.Handle, Win32Message.LVM_GETHEADER, 0, 0);
 
             RECT pr;
             // A header height of 0 is used if the header rectangle cannot be read.

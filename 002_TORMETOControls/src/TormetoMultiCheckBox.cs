@@ -2258,11 +2258,11 @@ namespace TORMETO.Controls
 
 			height = this.ClientRectangle.Height;
 
-			if( height < ( int )16 )
+			if( height < 16 )
 			{
 				// A client height under 16 pixels is raised to 16. The resize this causes
 				// re-enters RedrawControls, which then lays out at the new height.
-				height = ( int )16;
+				height = 16;
 
 				//最小サイズ強制変更
 				this.SetClientSizeCore( this.ClientRectangle.Width, height );
@@ -2614,11 +2614,11 @@ namespace TORMETO.Controls
 				SizeF size;
 
 				// サイズを指定する場合
-				if( ( int )0 < m_ItemList[ i ].TextLength )
+				if( 0 < m_ItemList[ i ].TextLength )
 				{
 					// A positive TextLength fixes the width from that many units and the height at
 					// BaseHeight, whatever the text.
-					size = new SizeF( ( int )m_SizeUnit.GetControlWidth(
+					size = new SizeF( m_SizeUnit.GetControlWidth(
 						m_ItemList[ i ].TextLength ),
 						m_SizeUnit.BaseHeight );
 				}
@@ -2646,7 +2646,7 @@ namespace TORMETO.Controls
 				}
 
 				// 縦方向のサイズは余裕を持ってサイズを取る。
-				size.Height += ( float )m_YTextMargin;
+				size.Height += m_YTextMargin;
 
 				// Four pixels have just been added to the height, so a text height of 16 gives a
 				// row height of 20. Every item counts toward the minimum, maximum and height,
@@ -2979,7 +2979,7 @@ namespace TORMETO.Controls
 				{
 					// Half again a BaseHeight for the caption; the labeled line takes 6 pixels
 					// less.
-					h += ( int )( m_SizeUnit.BaseHeight * 3 / 2 );
+					h += m_SizeUnit.BaseHeight * 3 / 2;
 
 					if( m_LabeledLineVisible )
 					{
@@ -3357,7 +3357,7 @@ namespace TORMETO.Controls
 				{
 					if( m_ColumnCount > 1 )
 					{
-						update_w = ( int )( ( float )( dispW - wx ) / ( float )( m_ColumnCount - 1 ) );
+						update_w = ( int )( ( dispW - wx ) / ( float )( m_ColumnCount - 1 ) );
 						for( int c = 0; c < m_ColumnCount; c++ )
 						{
 							col_width[ c ] += update_w;
@@ -3876,7 +3876,7 @@ namespace TORMETO.Controls
 
 			TextBoxsize = oT.GetControlWidth( m_TextSize );
 
-			return new SizeF( ( float )TextBoxsize, ( float )oT.BaseHeight );
+			return new SizeF( TextBoxsize, oT.BaseHeight );
 
 		}
 

@@ -1985,7 +1985,7 @@ namespace TORMETO.Controls
                 {
                     // Existing buttons are reused by position; every entry must be a
                     // TormetoRadioButton for the cast below.
-                    m_RbtList.Add(new TormetoRadioButton() as RadioButton);
+                    m_RbtList.Add(new TormetoRadioButton());
                 }
                 TormetoRadioButton rbt = m_RbtList[Sw] as TormetoRadioButton;
                 RadioButton rbt2 = new RadioButton();
@@ -2070,7 +2070,7 @@ namespace TORMETO.Controls
                     rbt2.AutoSize = true;
                     rbt2.UseMnemonic = this.UseMnemonic;
                     p.Controls.Add(rbt2);
-                    f = new SizeF((float)rbt2.Width, GetTextSize(rbt.Text, rbt).Height);
+                    f = new SizeF(rbt2.Width, GetTextSize(rbt.Text, rbt).Height);
                     p.Controls.Remove(rbt2);
                     rbt2.Dispose();
                 }
@@ -2162,7 +2162,7 @@ namespace TORMETO.Controls
                         for (da = 0; da < ilist.Count; da++)
                         {
                             int x = da % i;
-                            wArray[x] = (int)System.Math.Max((double)wArray[x], (double)ilist[da].Width);
+                            wArray[x] = (int)System.Math.Max(wArray[x], (double)ilist[da].Width);
                         }
                         me = this.m_XOffset * (i - 1) + 2 * this.RadioButtonXMargin;
                         foreach (int w in wArray)
@@ -2264,7 +2264,7 @@ namespace TORMETO.Controls
                         //縦並び(行数優先)
                         k = i / rowCount;
                     }
-                    wArray[k] = (int)System.Math.Max((double)wArray[k], (double)ilist[i].Width);
+                    wArray[k] = (int)System.Math.Max(wArray[k], (double)ilist[i].Width);
                 }
 
                 // 列の合計分を計算
@@ -2309,7 +2309,7 @@ namespace TORMETO.Controls
                     SizeF Sz = this.GetTextSize(this.m_GroupBox.Text, this.m_GroupBox);
                     // The group box is at least as wide as its caption plus three BaseWidth.
                     // Adding 0.9999 before the truncating cast rounds a fractional width up.
-                    w = (int)System.Math.Max((double)w, (double)(Sz.Width + 0.9999 + this.m_SizeUnit.BaseWidth * (float)3));
+                    w = (int)System.Math.Max(w, (double)(Sz.Width + 0.9999 + this.m_SizeUnit.BaseWidth * (float)3));
                 }
                 if (!AutoYMargin)
                 {
@@ -2412,7 +2412,7 @@ namespace TORMETO.Controls
                         // 300, margin 7, XOffset 0 and widths 40 to 60 give (300 - 14) / 40 = 7
                         // and 286 / 60 = 4. Adding one XOffset in the numerator accounts for the
                         // missing gap after the last column.
-                        defCols = ((int)(v1 - 2 * this.RadioButtonXMargin + m_XOffset) / (this.m_RbtWidthMin + m_XOffset));
+                        defCols = ((v1 - 2 * this.RadioButtonXMargin + m_XOffset) / (this.m_RbtWidthMin + m_XOffset));
                     }
                     if (this.m_RbtWidthMax + m_XOffset == 0)
                     {
@@ -2420,7 +2420,7 @@ namespace TORMETO.Controls
                     }
                     else
                     {
-                        minSize = ((int)(v1 - 2 * this.RadioButtonXMargin + m_XOffset) / (m_RbtWidthMax + m_XOffset));
+                        minSize = ((v1 - 2 * this.RadioButtonXMargin + m_XOffset) / (m_RbtWidthMax + m_XOffset));
                     }
                     if (defCols > ilist.Count)
                     {
@@ -2454,7 +2454,7 @@ namespace TORMETO.Controls
                         for (i = 0; i < ilist.Count; i++)
                         {
                             int t = i % k;
-                            colWidths[t] = (int)System.Math.Max((double)colWidths[t], (double)ilist[i].Width);
+                            colWidths[t] = (int)System.Math.Max(colWidths[t], (double)ilist[i].Width);
                         }
                         size = this.m_XOffset * (k - 1) + 2 * this.RadioButtonXMargin;
                         foreach (int t in colWidths)
@@ -2489,7 +2489,7 @@ namespace TORMETO.Controls
                     for (i = 0; i < ilist.Count; i++)
                     {
                         int t = i % m_ColumnCount;
-                        wArray[t] = (int)System.Math.Max((double)wArray[t], (double)ilist[i].Width);
+                        wArray[t] = (int)System.Math.Max(wArray[t], (double)ilist[i].Width);
                     }
                     mWidth = this.m_XOffset * (m_ColumnCount - 1) + 2 * this.RadioButtonXMargin;
                     foreach (int t in wArray)
@@ -2536,7 +2536,7 @@ namespace TORMETO.Controls
                 for (i = 0; i < ilist.Count; i++)
                 {
                     k = i / m_RowCount;
-                    wArray[k] = (int)System.Math.Max((double)wArray[k], (double)ilist[i].Width);
+                    wArray[k] = (int)System.Math.Max(wArray[k], (double)ilist[i].Width);
                 }
                 mWidth = this.m_XOffset * (m_ColumnCount - 1) + 2 * this.RadioButtonXMargin;
                 foreach (int t in wArray)
@@ -2620,7 +2620,7 @@ namespace TORMETO.Controls
                         // Spare height is split into rows + 1 equal parts, used above the first
                         // row and between rows. Height 100, mHeight 70 and 2 rows give 10, and a
                         // negative spare moves the rows closer.
-                        dt = ((int)Height - mHeight) / (m_RowCount + 1);
+                        dt = (Height - mHeight) / (m_RowCount + 1);
                     }
                     yMargin += dt;
                 }

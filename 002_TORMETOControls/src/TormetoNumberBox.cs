@@ -563,7 +563,7 @@ namespace TORMETO.Controls
                 {
                     // F8 opens the calculator only with no modifier keys held, and not when
                     // SuppressF8Key is set.
-                    if (e.KeyCode == Keys.F8 && (int)keys == 0)
+                    if (e.KeyCode == Keys.F8 && keys == 0)
                     {
                         this.ShowCalculatorDialog();
                         e.Handled = true;

@@ -114,7 +114,7 @@ namespace TORMETO.Controls
                 }
                 return;
             }
-            using (FileDialog dialog = (m_InputMode == PathInputMode.FileSave) ? (FileDialog)new SaveFileDialog() : new OpenFileDialog())
+            using (FileDialog dialog = (m_InputMode == PathInputMode.FileSave) ? new SaveFileDialog() : new OpenFileDialog())
             {
                 dialog.FileName = this.Path;
                 dialog.Filter = this.Filter;

@@ -2308,8 +2308,8 @@ namespace TORMETO.Controls
 
             // The From set, range label and To set move between this control and groupRange. The
             // title label always stays a direct child of this control.
-            Control oldParent = groupboxVisible ? (Control)this : groupRange;
-            Control newParent = groupboxVisible ? (Control)groupRange : this;
+            Control oldParent = groupboxVisible ? this : groupRange;
+            Control newParent = groupboxVisible ? groupRange : this;
             Control[] rangeControls = new Control[] { FromCodeSet, labelRange, ToCodeSet };
 
             // 元の親コントロールから取り外す

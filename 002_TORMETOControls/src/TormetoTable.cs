@@ -2007,7 +2007,7 @@ namespace TORMETO.Controls
 
             bool thisResult = false;
 
-            Keys keyCode = keyData & (Keys)~(Keys.Shift | Keys.Control | Keys.Alt);
+            Keys keyCode = keyData & ~(Keys.Shift | Keys.Control | Keys.Alt);
             Keys keyModifiers = keyData & (Keys.Shift | Keys.Control | Keys.Alt);
 
             // With UpDownKeyAsTab, Up becomes Shift+Tab and Down becomes a plain Tab, and keyCode
@@ -2026,7 +2026,7 @@ namespace TORMETO.Controls
                     keyData &= ~Keys.Shift;
                     keyData |= Keys.Tab;
                 }
-                keyCode = keyData & (Keys)~(Keys.Shift | Keys.Control | Keys.Alt);
+                keyCode = keyData & ~(Keys.Shift | Keys.Control | Keys.Alt);
                 keyModifiers = keyData & (Keys.Shift | Keys.Control | Keys.Alt);
             }
 
@@ -2319,7 +2319,7 @@ namespace TORMETO.Controls
                 return;
             }
 
-            Keys keyCode = keyData & (Keys)~(Keys.Shift | Keys.Control | Keys.Alt);
+            Keys keyCode = keyData & ~(Keys.Shift | Keys.Control | Keys.Alt);
             Keys keyModifiers = keyData & (Keys.Shift | Keys.Control | Keys.Alt);
 
             int prevNextState = GetPrevNextState(keyCode, keyModifiers);
@@ -2739,7 +2739,7 @@ namespace TORMETO.Controls
                 bool detectProcess = false;
                 if (0 < movePrevNext)
                 {
-                    moveInputName = BodyColumns.NextInputControl(rowInputName, (TormetoRow)null);
+                    moveInputName = BodyColumns.NextInputControl(rowInputName, null);
                     // Cells are scanned in order until one has an enabled row from the start row.
                     // Each later cell restarts from the first input row.
                     while (moveInputName != null)
@@ -2765,7 +2765,7 @@ namespace TORMETO.Controls
                         {
                             break;
                         }
-                        moveInputName = BodyColumns.NextInputControl(moveInputName, (TormetoRow)null);
+                        moveInputName = BodyColumns.NextInputControl(moveInputName, null);
                         moveInputRow = this.GetFirstInputRow(0);
                     }
                     if (moveInputName == null)
@@ -2778,7 +2778,7 @@ namespace TORMETO.Controls
                 }
                 else
                 {
-                    moveInputName = BodyColumns.PreviousInputControl(rowInputName, (TormetoRow)null);
+                    moveInputName = BodyColumns.PreviousInputControl(rowInputName, null);
                     while (moveInputName != null)
                     {
                         for (; 0 <= moveInputRow; moveInputRow--)
@@ -2803,7 +2803,7 @@ namespace TORMETO.Controls
                         {
                             break;
                         }
-                        moveInputName = BodyColumns.PreviousInputControl(moveInputName, (TormetoRow)null);
+                        moveInputName = BodyColumns.PreviousInputControl(moveInputName, null);
                         moveInputRow = this.GetLastInputRow(VScrollableDataRowCount - 1);
                     }
                     if (moveInputName == null)
@@ -2834,7 +2834,7 @@ namespace TORMETO.Controls
         /// </summary>
         private bool GetDirectionState(Keys keyData, ref int verticalChangeValue, ref bool verticalIncrement, ref int movePrevNext, ref bool scrollOnly)
         {
-            Keys keyCode = keyData & (Keys)~(Keys.Shift | Keys.Control | Keys.Alt);
+            Keys keyCode = keyData & ~(Keys.Shift | Keys.Control | Keys.Alt);
             Keys keyModifiers = keyData & (Keys.Shift | Keys.Control | Keys.Alt);
 
             scrollOnly = false;
@@ -4076,7 +4076,7 @@ namespace TORMETO.Controls
                 {
                     break;
                 }
-                targetInputName = this.BodyColumns.NextInputControl(oldInputName, (TormetoRow)null);
+                targetInputName = this.BodyColumns.NextInputControl(oldInputName, null);
                 targetInputRow = 0;
             }
         }
@@ -4117,7 +4117,7 @@ namespace TORMETO.Controls
                 {
                     break;
                 }
-                targetInputName = this.BodyColumns.PreviousInputControl(oldInputName, (TormetoRow)null);
+                targetInputName = this.BodyColumns.PreviousInputControl(oldInputName, null);
                 targetInputRow = VScrollableDataRowCount - 1;
             }
         }

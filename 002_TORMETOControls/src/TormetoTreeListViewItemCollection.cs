@@ -171,7 +171,7 @@ namespace TORMETO.Controls
 
 				if (this.Owner != null)
 				{
-					ListView listView = this.Owner as ListView;
+					ListView listView = this.Owner;
 
 					listView.BeginUpdate();
 					if (oldItem.Items != null && oldItem.Items.Count > 0)
@@ -214,7 +214,7 @@ namespace TORMETO.Controls
 				if (this.Owner != null)
 				{
 					// Ownerの再表示処理(↑のクリアについてはRemoveCascadeItemsメソッドで処理済み)
-					ListView listView = this.Owner as ListView;
+					ListView listView = this.Owner;
 					listView.BeginUpdate();
 					listView.Items.Remove(item);
 					listView.EndUpdate();
@@ -406,7 +406,7 @@ namespace TORMETO.Controls
 		{
 			// これ＝'子コレクション'
 			// Owner(親のOwnerと同じもの)
-			ListView listView = this.Owner as ListView;
+			ListView listView = this.Owner;
 
 			if (collapseChildren)
 			{

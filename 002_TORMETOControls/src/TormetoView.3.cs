@@ -883,8 +883,8 @@ namespace TORMETO.Controls
                 {
                     break;
                 }
-                PointF fromPoint = (PointF)innerLines[i];
-                PointF toPoint = (PointF)innerLines[i + 1];
+                PointF fromPoint = innerLines[i];
+                PointF toPoint = innerLines[i + 1];
 
                 point1.X = (int)TableTool.RoundOff(fromPoint.X * SizeUnit.BaseWidth);
                 point1.Y = (int)TableTool.RoundOff(fromPoint.Y * SizeUnit.ControlHeight);

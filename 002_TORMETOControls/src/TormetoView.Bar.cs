@@ -101,7 +101,7 @@ namespace TORMETO.Controls
             // Pixels are converted to TextWidth units. For example, a 24px move with BaseWidth 8
             // adds 3.0.
             float MouseMovingWidthOffset = (float)(MouseMovingX - m_SplitterDragStartX) / SizeUnit.BaseWidth;
-            float newTextWidth = (float)m_ResizeColumnTextWidthSet[1] + MouseMovingWidthOffset;
+            float newTextWidth = m_ResizeColumnTextWidthSet[1] + MouseMovingWidthOffset;
 
             // Keeps about three units of scrollable area plus any end-frozen columns to the right
             // of the splitter.
@@ -126,12 +126,12 @@ namespace TORMETO.Controls
                 if (0 < m_FixHeadColumnCount)
                 {
                     bodyColumn = HeadColumns[m_FixHeadColumnCount - 1];
-                    bodyColumn.TextWidth = (float)m_ResizeColumnTextWidthSet[0] + MouseMovingWidthOffset;
+                    bodyColumn.TextWidth = m_ResizeColumnTextWidthSet[0] + MouseMovingWidthOffset;
                 }
                 if (0 < m_FixFootColumnCount)
                 {
                     bodyColumn = FootColumns[m_FixFootColumnCount - 1];
-                    bodyColumn.TextWidth = (float)m_ResizeColumnTextWidthSet[2] + MouseMovingWidthOffset;
+                    bodyColumn.TextWidth = m_ResizeColumnTextWidthSet[2] + MouseMovingWidthOffset;
                 }
             }
         }

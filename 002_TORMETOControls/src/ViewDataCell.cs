@@ -206,7 +206,7 @@ namespace TORMETO.Controls
                     // checks and is formatted as is.
                     if(decimal.TryParse(stringValue, out decimalValue))
                     {
-                        integerNum = this.GetIntegerNumber((decimal)decimalValue);
+                        integerNum = this.GetIntegerNumber(decimalValue);
                     }
                 }
                 if (IsLimitLengthOver(cellSchema, integerNum))

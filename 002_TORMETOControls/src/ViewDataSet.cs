@@ -116,7 +116,7 @@ namespace TORMETO.Controls
 
 				// Only the logical count changes here; cached rows past the new count stay in the
 				// table but GetDataRow stops returning them.
-				this.m_DataRowCount = (int)value;
+				this.m_DataRowCount = value;
 			}
 		}
 
