@@ -761,7 +761,7 @@ namespace TORMETO.Acc.BusinessComponent
                 beDataArea.CompanyKana = compResult.Target.Kana;
                 // Term number, dates and combination mode are narrowed by explicit casts to fit
                 // the area entity's field types.
-                beDataArea.CompanyTerm = (int)compResult.Target.Number;
+                beDataArea.CompanyTerm = compResult.Target.Number;
                 beDataArea.CompanyTermStart = (int)compResult.Target.StartDate;
                 beDataArea.CompanyTermEnd = (int)compResult.Target.EndDate;
                 beDataArea.CompanyType = (short)(int)compResult.Target.CombinationMode;

@@ -55,7 +55,7 @@ namespace TORMETO.Acc.BusinessComponent
             //Parameterが不正な場合、ExceptionをCatchしResultの "002" でReturnする
             BusinessEntityResult<BEAllocationPattern> result = new BusinessEntityResult<BEAllocationPattern>();
             BCAllocationPatternMethodContext methodContext = new BCAllocationPatternMethodContext(result);
-            methodContext.Target = beAllocationPattern as IBusinessEntityBase;
+            methodContext.Target = beAllocationPattern;
             methodContext.MethodCode = MethodCode_Create;
             //引数Null
             methodContext.Constraints.Add(new ExceptionConstraintNotNull());
@@ -121,7 +121,7 @@ namespace TORMETO.Acc.BusinessComponent
             //Parameterが不正な場合、ExceptionをCatchしResultの "002" でReturnする
             BusinessEntityResult<BEAllocationPattern> result = new BusinessEntityResult<BEAllocationPattern>();
             BCAllocationPatternMethodContext methodContext = new BCAllocationPatternMethodContext(result);
-            methodContext.Target = beAllocationPattern as IBusinessEntityBase;
+            methodContext.Target = beAllocationPattern;
             methodContext.MethodCode = MethodCode_Create;
 
             //引数Null
@@ -419,7 +419,7 @@ namespace TORMETO.Acc.BusinessComponent
             //Parameterが不正な場合、ExceptionをCatchしResultの "002" でReturnする
             BusinessEntityResult<BEAllocationPattern> result = new BusinessEntityResult<BEAllocationPattern>();
             BCAllocationPatternMethodContext methodContext = new BCAllocationPatternMethodContext(result);
-            methodContext.Target = beAllocationPattern as IBusinessEntityBase;
+            methodContext.Target = beAllocationPattern;
             methodContext.MethodCode = MethodCode_Modify;
             //引数Null
             methodContext.Constraints.Add(new ExceptionConstraintNotNull());
@@ -733,7 +733,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             BusinessEntityResult<BEAllocationPattern> result = new BusinessEntityResult<BEAllocationPattern>();
             BCAllocationPatternMethodContext methodContext = new BCAllocationPatternMethodContext(result);
-            methodContext.Target = beAllocationPattern as IBusinessEntityBase;
+            methodContext.Target = beAllocationPattern;
             methodContext.MethodCode = MethodCode_Modify;
 
             // With checkConstraints false the update runs with no validation and no lock, and no
@@ -908,7 +908,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             BusinessResult result = new BusinessResult();
             BCAllocationPatternMethodContext methodContext = new BCAllocationPatternMethodContext(result);
-            methodContext.Target = beAllocationPattern as IBusinessEntityBase;
+            methodContext.Target = beAllocationPattern;
             methodContext.MethodCode = MethodCode_Erase;
 
             #region 制約チェック
@@ -1158,7 +1158,7 @@ namespace TORMETO.Acc.BusinessComponent
             //Parameterが不正な場合、ExceptionをCatchしResultの "002" でReturnする
             BusinessEntityResult<BEAllocationPattern> result = new BusinessEntityResult<BEAllocationPattern>();
             BCAllocationPatternMethodContext methodContext = new BCAllocationPatternMethodContext(result);
-            methodContext.Target = beAllocationPattern as IBusinessEntityBase;
+            methodContext.Target = beAllocationPattern;
             methodContext.MethodCode = MethodCode_ChangeCode;
             methodContext.Constraints.Add(new ExceptionConstraintNotNull());
             methodContext.Constraints.Add(new ExceptionConstraintSpec());
@@ -1273,7 +1273,7 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     // 外部メソッドのエラーコードはBC以下のエラーコードになるように変更する。
                     methodContext.SetConstraintError(targetAreaResult.ErrorCode.Substring(8), targetAreaResult.ErrorMessage);
-                    result.InnerResult = targetAreaResult as BusinessResult;
+                    result.InnerResult = targetAreaResult;
                     return result;
                 }
                 // 対象範囲のコード
@@ -1349,7 +1349,7 @@ namespace TORMETO.Acc.BusinessComponent
                             source.KmkId = (kmk != null ? kmk.Id : 0);
                             beHojoDic.TryGetValue(source.HojoId, out hojo);
                             // Sub-accounts are read through BEHojoSimple's Id.
-                            source.HojoId = (hojo != null ? ((BEHojoSimple)hojo).Id : 0);
+                            source.HojoId = (hojo != null ? hojo.Id : 0);
                             beBuDic.TryGetValue(source.BuId, out bu);
                             source.BuId = (bu != null ? bu.Id : 0);
 
@@ -1358,7 +1358,7 @@ namespace TORMETO.Acc.BusinessComponent
                                 beKmkDic.TryGetValue(destination.KmkId, out kmk);
                                 destination.KmkId = (kmk != null ? kmk.Id : 0);
                                 beHojoDic.TryGetValue(destination.HojoId, out hojo);
-                                destination.HojoId = (hojo != null ? ((BEHojoSimple)hojo).Id : 0);
+                                destination.HojoId = (hojo != null ? hojo.Id : 0);
                                 beBuDic.TryGetValue(destination.BuId, out bu);
                                 destination.BuId = (bu != null ? bu.Id : 0);
                             });
@@ -1379,7 +1379,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 // 外部メソッドのエラーコードはBC以下のエラーコードになるように変更する。
                 methodContext.SetConstraintError(batchCreate.ErrorCode.Substring(8), batchCreate.ErrorMessage);
-                result.InnerResult = batchCreate as BusinessResult;
+                result.InnerResult = batchCreate;
                 return result;
             }
 

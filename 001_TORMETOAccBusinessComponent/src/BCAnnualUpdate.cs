@@ -271,7 +271,7 @@ namespace TORMETO.Acc.BusinessComponent
                         // area is returned as Target only when the status is Completed.
                         if (result.Status == BusinessStatus.Completed)
                         {//処理中に処理違反などエラーが発生していない場合のみ格納する
-                            ((BusinessEntityResult<BECommonDataArea>)result).Target = updateDataArea.Target;
+                            result.Target = updateDataArea.Target;
                         }
                     }
                 }
@@ -484,7 +484,7 @@ namespace TORMETO.Acc.BusinessComponent
                     // Setting the in-memory status to Normal lets the returned entity be used as an
                     // update target again without reloading it.
                     methodContext.UpdateDataArea.Status = DataAreaStatus.Normal; //以降、更新対象領域として使えるように更新詳細BEのデータ領域も戻しておく
-                    ((BusinessEntityResult<BECommonDataArea>)result).Target = methodContext.UpdateDataArea;//再処理の場合戻り値は更新対象データ領域情報
+                    result.Target = methodContext.UpdateDataArea;//再処理の場合戻り値は更新対象データ領域情報
                 }
 
                 // Progress BE の Progress テーブルを更新するのはネストしたトランザクションが終わった後でOK

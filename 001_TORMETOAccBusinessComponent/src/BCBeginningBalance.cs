@@ -1099,7 +1099,7 @@ namespace TORMETO.Acc.BusinessComponent
                 else if (target.DisplayItemType == DisplayItemType.Item)
                 {
                     outputItem.Type = DataType.KmkCalculateLine;
-                    outputItem.DrCrMode = ((BETrialBalanceItem)target).DrCrMode;
+                    outputItem.DrCrMode = target.DrCrMode;
                     outputItem.GroupTypeList = target.GroupTypeList;
                     outputItem.ItemName = target.ItemName;
                     calculateLineList.Add(outputItem);

@@ -969,7 +969,7 @@ namespace TORMETO.Acc.BusinessComponent
             /// </summary>
             public override bool CheckConstraint(BCBeginningBalanceTransferMethodContext methodContext, IEnumerable<IDateZan> dateZanIEnumerable)
             {
-                BCBeginningBalanceTransferMethodContext bcContext = methodContext as BCBeginningBalanceTransferMethodContext;
+                BCBeginningBalanceTransferMethodContext bcContext = methodContext;
                 BEBeginningBalanceTransferCondition condition = bcContext.Condition as BEBeginningBalanceTransferCondition;
 
                 foreach (IDateZan dateZan in dateZanIEnumerable)

@@ -210,7 +210,7 @@ namespace TORMETO.Acc.BusinessComponent
                 remList.ForEach(rem => { remIdList.Add(rem.Id); });
                 // Journal data is grouped by header Id. CalcOutput then matches rows to a memo by
                 // header Id and line number.
-                dataLookup = daBillMaturityReport.SelectData(remIdList).ToLookup(data => ((BEJournalDataSimple)data).JournalHeaderId);
+                dataLookup = daBillMaturityReport.SelectData(remIdList).ToLookup(data => data.JournalHeaderId);
                 AccLog.Lap("仕訳データの取得完了");
             }
             // 結果格納用の変数を用意
@@ -316,7 +316,7 @@ namespace TORMETO.Acc.BusinessComponent
                     // 摘要データに紐づくデータの取得
                     List<int> previousAreaRemIdList = new List<int>();
                     previousAreaRemList.ForEach(rem => { previousAreaRemIdList.Add(rem.Id); });
-                    previousAreaDataLookup = daBillMaturityReport.SelectData(previousAreaRemIdList).ToLookup(data => ((BEJournalDataSimple)data).JournalHeaderId);
+                    previousAreaDataLookup = daBillMaturityReport.SelectData(previousAreaRemIdList).ToLookup(data => data.JournalHeaderId);
                     AccLog.Lap("前期の仕訳データの取得完了");
                 }
 
@@ -393,18 +393,18 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     // Only the journal line that carries the memo becomes a row. Other lines of
                     // the same slip are ignored.
-                    if (((BEJournalDataSimple)beData).LineNumber == beRem.LineNumber)
+                    if (beData.LineNumber == beRem.LineNumber)
                     {
                         // 科目IDから科目情報の取得
                         BEKmk kmk = null;
                         // A row is produced only when both the account and the counter account are
                         // in the active account dictionary. Lines whose accounts fall outside the
                         // default attribute pattern are skipped silently.
-                        if (kmkDictionary.TryGetValue(((BEJournalDataSimple)beData).KmkId, out kmk))
+                        if (kmkDictionary.TryGetValue(beData.KmkId, out kmk))
                         {
                             // 相手科目IDから相手科目情報の取得
                             BEKmk matchKmk = null;
-                            if (kmkDictionary.TryGetValue(((BEJournalDataSimple)beData).MatchKmkId, out matchKmk))
+                            if (kmkDictionary.TryGetValue(beData.MatchKmkId, out matchKmk))
                             {
                                 // 手形種別を取得する
                                 BillType billType = BillType.None;
@@ -414,10 +414,10 @@ namespace TORMETO.Acc.BusinessComponent
                                         // Paper notes and electronically recorded claims use
                                         // disjoint sets of attribute link numbers, so the same
                                         // journal line can fall into at most one report type.
-                                        billType = SelectBillType(((BEJournalDataSimple)beData).DrCrMode, kmk.KmkAttributeLinkNumber);
+                                        billType = SelectBillType(beData.DrCrMode, kmk.KmkAttributeLinkNumber);
                                         break;
                                     case ReportType.ElectronicRecords:
-                                        billType = SelectBillType_ElectronicRecords(((BEJournalDataSimple)beData).DrCrMode, kmk.KmkAttributeLinkNumber);
+                                        billType = SelectBillType_ElectronicRecords(beData.DrCrMode, kmk.KmkAttributeLinkNumber);
                                         break;
                                 }
                                 switch (billType)
@@ -747,7 +747,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 // 仕訳の借貸が貸方で、手形種別が支払手形か、手形種別が割引手形の場合
                 // 制約有りのため、科目固定補助を模索
-                beHojoSimple = hojoSimpleList.Find(target => target.Id == ((BEJournalDataSimple)beData).HojoId);
+                beHojoSimple = hojoSimpleList.Find(target => target.Id == beData.HojoId);
                 hojoName = beHojoSimple == null ? string.Empty : beHojoSimple.Name;
             }
 
@@ -782,7 +782,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             // 金額
-            beRow.Money = ((BEJournalDataSimple)beData).Money;
+            beRow.Money = beData.Money;
             // 摘要
             beRow.Summary = beRem.Summary;
             // 銀行名
@@ -805,11 +805,11 @@ namespace TORMETO.Acc.BusinessComponent
             // 仕訳ヘッダーID
             beRow.JournalHeaderId = beHeader.Id;
             // 仕訳データID
-            beRow.JournalDataId = ((BEJournalDataSimple)beData).Id;
+            beRow.JournalDataId = beData.Id;
             // 仕訳種別
             beRow.JournalClass = beHeader.JournalClass;
             // 行番号
-            beRow.LineNumber = ((BEJournalDataSimple)beData).LineNumber;
+            beRow.LineNumber = beData.LineNumber;
             // 入力プログラム種別
             beRow.InputProgramClass = beHeader.InputProgramClass;
             return beRow;
@@ -912,7 +912,7 @@ namespace TORMETO.Acc.BusinessComponent
                 int result = 0;
                 for (int i = 0; i < comparisonList.Count; i++)
                 {
-                    result = (int)comparisonList[i].Invoke(x, y);
+                    result = comparisonList[i].Invoke(x, y);
                     // 比較した結果、差分が出た場合はforを抜ける
                     if (result != 0)
                     {

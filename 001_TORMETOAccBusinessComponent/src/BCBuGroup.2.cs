@@ -58,7 +58,7 @@ namespace TORMETO.Acc.BusinessComponent
             // An empty list means the group was not found.
             List<BEBuGroup> beBuGroupList = dao.SelectWrapper(condition, forUpdate);
             if (0 < beBuGroupList.Count) {
-                Source = (IBusinessEntityBase)beBuGroupList[0];
+                Source = beBuGroupList[0];
                 return true;
             }
             return false;
@@ -323,9 +323,9 @@ namespace TORMETO.Acc.BusinessComponent
                 // negative EntryBuId counts as a group there but as a department here.
                 if (target.EntryBuId != 0)
                 {
-                    if (!expandEntryBuIdList.Contains((int)target.EntryBuId))
+                    if (!expandEntryBuIdList.Contains(target.EntryBuId))
                     {
-                        expandEntryBuIdList.Add((int)target.EntryBuId);
+                        expandEntryBuIdList.Add(target.EntryBuId);
                     }
                 }
                 else
@@ -333,9 +333,9 @@ namespace TORMETO.Acc.BusinessComponent
                     // finishedExpandBuGroupIdList keeps a cyclic reference from looping forever.
                     // For example, if A contains B and B contains A, A is already finished when B
                     // is expanded, so the recursion ends.
-                    if (!finishedExpandBuGroupIdList.Contains((int)target.EntryBuGroupId))
+                    if (!finishedExpandBuGroupIdList.Contains(target.EntryBuGroupId))
                     {
-                        nextTargetCollection.Add((int)target.EntryBuGroupId);
+                        nextTargetCollection.Add(target.EntryBuGroupId);
                     }
                 }
             });

@@ -553,7 +553,7 @@ namespace TORMETO.Acc.BusinessComponent
         private void RemoveRem(BEBudgetReport report, bool isOmitRem)
         {
             report.Rem.RemoveAll(
-                    (Predicate<BEBudgetRemMonthlyItem>)(remMonthlyItem =>
+                    remMonthlyItem =>
                     {
                         if (isOmitRem)
                         {
@@ -566,7 +566,7 @@ namespace TORMETO.Acc.BusinessComponent
                         }
 
                         return !remMonthlyItem.MonthlyItem.Exists(target => target.Money != 0);
-                    }));
+                    });
 
             if (report.Rem.Count == 1)
             {

@@ -191,7 +191,7 @@ namespace TORMETO.Acc.BusinessComponent
 					beCommonDataArea.CompanyName = beComp.Name;
 					// Number, StartDate and EndDate are cast to int because the shared data area
 					// stores them as plain integers.
-					beCommonDataArea.CompanyTerm = (int)beComp.Number;
+					beCommonDataArea.CompanyTerm = beComp.Number;
 					beCommonDataArea.CompanyTermStart = (int)beComp.StartDate;
 					beCommonDataArea.CompanyTermEnd = (int)beComp.EndDate;
 					BusinessEntityResult<BECommonDataArea> result2 = bcCommonDataArea.Modify(beCommonDataArea);

@@ -527,7 +527,7 @@ namespace TORMETO.Acc.BusinessComponent
             context.MethodCode = MethodCode_BatchCreate;
 
             // 入力チェック
-            inputResult = (BusinessEntityResult<List<BEEDocLink>>)context.ValidateBatchCreateConstraints();
+            inputResult = context.ValidateBatchCreateConstraints();
             if (inputResult.Status == BusinessStatus.Error)
             {
                 return inputResult;

@@ -22,7 +22,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                 // Block rows only take amounts from their own child accounts; other axis types
                 // take every entry in the list.
-                if ((FsDisplayItemType)axis.DisplayItemType == FsDisplayItemType.StClosingBlock)
+                if (axis.DisplayItemType == FsDisplayItemType.StClosingBlock)
                 {
                     //块项目的场合，其从属科目在所含的场合
                     if (!axis.ChildKmkList.Exists(childKmk => { return childKmk.Id == zanMoney.Kmk.Id; }))
@@ -54,7 +54,7 @@ namespace TORMETO.Acc.BusinessComponent
         {
             zanMoneySEList.ForEach(zanMoney => {
 
-                if ((FsDisplayItemType)axis.DisplayItemType == FsDisplayItemType.StClosingBlock)
+                if (axis.DisplayItemType == FsDisplayItemType.StClosingBlock)
                 {
                     //块项目的场合，其从属科目在所含的场合
                     if (!axis.ChildKmkList.Exists(childKmk => { return childKmk.Id == zanMoney.Kmk.Id; }))
@@ -222,7 +222,7 @@ namespace TORMETO.Acc.BusinessComponent
                     //対象の繰越項目に同じ科目が登録されているか確認
                     isOutput = axisList.Exists(item =>
                     {
-                        if ((FsDisplayItemType)item.DisplayItemType == FsDisplayItemType.StClosingItem
+                        if (item.DisplayItemType == FsDisplayItemType.StClosingItem
                             && item.Kmk.Id == axis.Kmk.Id
                             && item.SeRowType == SERowType.BringForward)
                         {
@@ -247,7 +247,7 @@ namespace TORMETO.Acc.BusinessComponent
         {
             bool isOutput = axisList.Exists(item =>
             {
-                if ((FsDisplayItemType)item.DisplayItemType == FsDisplayItemType.StClosingItem && item.Kmk.Id == axis.Kmk.Id)
+                if (item.DisplayItemType == FsDisplayItemType.StClosingItem && item.Kmk.Id == axis.Kmk.Id)
                 {
                     if (item.SeRowType == SERowType.Occur || item.SeRowType == SERowType.DrOccur || item.SeRowType == SERowType.CrOccur)
                     {
@@ -274,7 +274,7 @@ namespace TORMETO.Acc.BusinessComponent
             // 対象の残項目に科目の残高が登録されているか確認
             bool isZenzanOut = axisList.Exists(item =>
             {
-                if ((FsDisplayItemType)item.DisplayItemType == FsDisplayItemType.StClosingItem && item.Kmk.Id == axis.Kmk.Id)
+                if (item.DisplayItemType == FsDisplayItemType.StClosingItem && item.Kmk.Id == axis.Kmk.Id)
                 {
                     if (item.SeRowType == SERowType.Zenzan || item.SeRowType == SERowType.BringForward)
                     {
@@ -291,7 +291,7 @@ namespace TORMETO.Acc.BusinessComponent
             // 対象の発生項目に科目の発生高が登録されているか確認
             bool isOccurOut = axisList.Exists(item =>
             {
-                if ((FsDisplayItemType)item.DisplayItemType == FsDisplayItemType.StClosingItem && item.Kmk.Id == axis.Kmk.Id)
+                if (item.DisplayItemType == FsDisplayItemType.StClosingItem && item.Kmk.Id == axis.Kmk.Id)
                 {
                     if (item.SeRowType == SERowType.Occur || item.SeRowType == SERowType.DrOccur || item.SeRowType == SERowType.CrOccur)
                     {

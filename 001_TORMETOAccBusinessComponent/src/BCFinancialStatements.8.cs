@@ -597,7 +597,7 @@ namespace TORMETO.Acc.BusinessComponent
             public FsDisplayItemType? GetLatestDisplayItemType()
             {
                 BEFinancialStatements entity = GetLatestData();
-                return (entity == null) ? null : (FsDisplayItemType?)entity.DisplayItemType;
+                return (entity == null) ? null : entity.DisplayItemType;
             }
 
             /// <summary>
@@ -607,7 +607,7 @@ namespace TORMETO.Acc.BusinessComponent
             public SERowType? GetLatestSERowType()
             {
                 BEFinancialStatements entity = GetLatestData();
-                return (entity == null) ? null : (SERowType?)entity.SERowType;
+                return (entity == null) ? null : entity.SERowType;
             }
 
             /// <summary>

@@ -436,7 +436,7 @@ namespace TORMETO.Acc.BusinessComponent
 			{
 
 				// 期首日を取得
-				zanCondition.CalcDateTo = (IntDate)Tool.CalcDate((int)acccomp.Comp.StartDate, (int)-1);
+				zanCondition.CalcDateTo = (IntDate)Tool.CalcDate((int)acccomp.Comp.StartDate, -1);
 
 			}
 			else

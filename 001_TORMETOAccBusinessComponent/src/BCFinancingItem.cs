@@ -134,7 +134,7 @@ namespace TORMETO.Acc.BusinessComponent
         	
         	BCFinancingItemMethodContext methodContext = new BCFinancingItemMethodContext(bResult);
         	
-        	methodContext.Target = (IBusinessEntityBase)beFinancingItem;
+        	methodContext.Target = beFinancingItem;
         	methodContext.MethodCode = MethodCode_Modify;
         	methodContext.Constraints.Add(new ExceptionConstraintNotNull());
             methodContext.Constraints.Add(new ExceptionConstraintSpec());
@@ -185,7 +185,7 @@ namespace TORMETO.Acc.BusinessComponent
         	
         	BCFinancingItemMethodContext methodContext = new BCFinancingItemMethodContext(bResult);
         	
-        	methodContext.Target = (IBusinessEntityBase)beFinancingItem;
+        	methodContext.Target = beFinancingItem;
         	methodContext.MethodCode = MethodCode_Erase;
         	methodContext.Constraints.Add(new ExceptionConstraintNotNull());
         	methodContext.Constraints.Add(new ExceptionConstraintSpec());
@@ -293,7 +293,7 @@ namespace TORMETO.Acc.BusinessComponent
 
         	BCFinancingItemMethodContext methodContext = new BCFinancingItemMethodContext(bResult);
         	
-        	methodContext.Target = (IBusinessEntityBase)beFinancingItem;
+        	methodContext.Target = beFinancingItem;
         	methodContext.MethodCode = MethodCode_ChangeCode;
         	methodContext.Constraints.Add(new ExceptionConstraintNotNull());
             methodContext.Constraints.Add(new ExceptionConstraintSpec());

@@ -333,7 +333,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 			BusinessEntityResult<List<BEFinancingHeader>> result = new BusinessEntityResult<List<BEFinancingHeader>>();
 
-			BCMethodContext methodContext = (BCMethodContext)new BCFinancingPatternMethodContext(result);
+			BCMethodContext methodContext = new BCFinancingPatternMethodContext(result);
 			methodContext.Condition = beCondition;
 			methodContext.MethodCode = MethodCode_Find;
 
@@ -456,7 +456,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 			BusinessIntResult result = new BusinessIntResult();
 
-			BCMethodContext methodContext = (BCMethodContext)new BCFinancingPatternMethodContext(result);
+			BCMethodContext methodContext = new BCFinancingPatternMethodContext(result);
 			methodContext.Condition = beCondition;
 			methodContext.MethodCode = MethodCode_GetCount;
 
@@ -486,7 +486,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 			BusinessEntityResult<List<BEFinancingLayout>> result = new BusinessEntityResult<List<BEFinancingLayout>>();
 
-			BCMethodContext methodContext = (BCMethodContext)new BCFinancingPatternMethodContext(result);
+			BCMethodContext methodContext = new BCFinancingPatternMethodContext(result);
 			methodContext.Condition = beCondition;
 			methodContext.MethodCode = MethodCode_FindLayout;
 
@@ -668,7 +668,7 @@ namespace TORMETO.Acc.BusinessComponent
 					return;
 				}
 
-				IEntityUpdateTime targetEntity = m_BETbHeader as IEntityUpdateTime;
+				IEntityUpdateTime targetEntity = m_BETbHeader;
 				IEntityUpdateTime sourceEntity = context.Source as IEntityUpdateTime;
 				if (targetEntity == null || sourceEntity == null)
 				{

@@ -359,7 +359,7 @@ namespace TORMETO.Acc.BusinessComponent
             if (result.Status == BusinessStatus.Error)
             {
                 // Error and InnerResult are both set, so callers can see the underlying failure.
-                SetConstraintError(((BusinessResult)result).ErrorCode.Substring(8, 3), ((BusinessResult)result).ErrorMessage);
+                SetConstraintError(result.ErrorCode.Substring(8, 3), result.ErrorMessage);
                 BusinessResult.InnerResult = result;
                 return false;
             }
@@ -499,7 +499,7 @@ namespace TORMETO.Acc.BusinessComponent
             BusinessEntityResult<BEAreaUser> result = BCFactory.Instance.CreateBCAreaUser().IsAreaUser(Comp.PreviousAreaName);
             if (result.Status == BusinessStatus.Error)
             {
-                SetConstraintError(((BusinessResult)result).ErrorCode.Substring(8, 3), ((BusinessResult)result).ErrorMessage);
+                SetConstraintError(result.ErrorCode.Substring(8, 3), result.ErrorMessage);
                 return false;
             }
 

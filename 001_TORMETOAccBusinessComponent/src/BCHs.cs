@@ -416,7 +416,7 @@ namespace TORMETO.Acc.BusinessComponent
 				return result;
 
 			// The entity comes from the existence check; no separate select is run.
-			result.Target = (BEHs)(mc.Source);
+			result.Target = mc.Source;
 			// ExclusiveRecord carries the lock taken above so the caller can later release it or
 			// update under it.
 			result.ExclusiveRecord = mc.ExclusiveRecord;

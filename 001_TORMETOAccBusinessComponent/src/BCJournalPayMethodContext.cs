@@ -151,7 +151,7 @@ namespace TORMETO.Acc.BusinessComponent
 			result.Target.ForEach(delegate(BEHojo hojo)
 			{
 				// Add throws if the lookup returns the same sub-account id twice.
-				HojoDictionary.Add(((BEHojoSimple)hojo).Id, ((BEHojoSimple)hojo).KmkId);
+				HojoDictionary.Add(hojo.Id, hojo.KmkId);
 			});
 			return true;
 		}

@@ -148,7 +148,7 @@ namespace TORMETO.Acc.BusinessComponent
             DAKmk da = DAFactory.Instance.CreateDAKmk();
             // The snapshot must be taken before the resize; after the update the old codes can no
             // longer be read.
-            List<BEKmk> beOldKmkList = da.Select((BEKmkCondition)null);
+            List<BEKmk> beOldKmkList = da.Select(null);
 
             #region コード長調整
 
@@ -182,7 +182,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             #region マスタ変更ログ登録
 
-            List<BEKmk> beNewKmkList = da.Select((BEKmkCondition)null);
+            List<BEKmk> beNewKmkList = da.Select(null);
 
             // The pre-update snapshot is keyed by Id so each reloaded account can be matched to
             // its old code; accounts absent from the snapshot are skipped and get no log entry.

@@ -72,10 +72,10 @@ namespace TORMETO.Acc.BusinessComponent
 		public BusinessEntityResult<BEKmk> Create(BEKmk beKmk)
 		{
 			BusinessEntityResult<BEKmk> result = new BusinessEntityResult<BEKmk>();
-			BCKmkMethodContext methodContext = new BCKmkMethodContext((BusinessResult) result);
+			BCKmkMethodContext methodContext = new BCKmkMethodContext(result);
 			methodContext.Target = beKmk;
 			methodContext.MethodCode = "BCKMK010";
-			methodContext.Constraints.Add((IBusinessConstraint) new ExceptionConstraintNotNull(ErrorMessageException.GetNotNullMessage(Info)));
+			methodContext.Constraints.Add(new ExceptionConstraintNotNull(ErrorMessageException.GetNotNullMessage(Info)));
 			BusinessEntityResult<BEKmk> result2 = result = (BusinessEntityResult<BEKmk>) methodContext.CheckConstraints();
 			if (result.Status == BusinessStatus.Error)
 			{
@@ -143,33 +143,33 @@ namespace TORMETO.Acc.BusinessComponent
 		public BusinessEntityResult<BEKmk> Modify(BEKmk beKmk)
 		{
 			BusinessEntityResult<BEKmk> result = new BusinessEntityResult<BEKmk>();
-			BCKmkMethodContext methodContext = new BCKmkMethodContext((BusinessResult) result);
+			BCKmkMethodContext methodContext = new BCKmkMethodContext(result);
 			methodContext.Target = beKmk;
 			methodContext.MethodCode = "BCKMK020";
 			// Constraints run in the order they are added: null and spec checks first, then the
 			// begin lock, existence and update checks, then the attribute, connection, cash-flow,
 			// financing and input-lock rules.
-			methodContext.Constraints.Add((IBusinessConstraint) new ExceptionConstraintNotNull());
-			methodContext.Constraints.Add((IBusinessConstraint) new ExceptionConstraintSpec());
-			methodContext.Constraints.Add((IBusinessConstraint) new ConstraintBeginLock());
-			methodContext.Constraints.Add((IBusinessConstraint) new ConstraintExist(true, "003", ErrorMessageConstraint.GetNotExistMessage3(Info, beKmk)));
-			methodContext.Constraints.Add((IBusinessConstraint) new ConstraintUpdate("004", ErrorMessageConstraint.GetUpdateMessage3(Info, beKmk)));
-			methodContext.Constraints.Add((IBusinessConstraint) new ExceptionConstraintCode());
-			methodContext.Constraints.Add((IBusinessConstraint) new ExceptionConstraintExtendedCode());
-			methodContext.Constraints.Add((IBusinessConstraint) new ExceptionConstraintKmkAttributeExist());
-			methodContext.Constraints.Add((IBusinessConstraint) new ExceptionConstraintKmkAttribute(ExceptionConstraintKmkAttribute.VerbType.Modify));
-			methodContext.Constraints.Add((IBusinessConstraint) new ExceptionConstraintDrCrModeKmkAttribute());
-			methodContext.Constraints.Add((IBusinessConstraint) new ExceptionConstraintChangeDeleteFlag());
-			methodContext.Constraints.Add((IBusinessConstraint) new ExceptionConstraintConnectionKmk());
-			methodContext.Constraints.Add((IBusinessConstraint) new ExceptionConstraintConstantVariableCostMode());
-			methodContext.Constraints.Add((IBusinessConstraint) new ExceptionConstraintCFSetting());
-			methodContext.Constraints.Add((IBusinessConstraint) new ExceptionConstraintFinancingSetting());
-			methodContext.Constraints.Add((IBusinessConstraint) new ExceptionConstraintGenYokinTaxClass());
-			methodContext.Constraints.Add((IBusinessConstraint) new ConstraintChangeDrCrMode());
-			methodContext.Constraints.Add((IBusinessConstraint) new ConstraIntChangeKmkAttribute());
-			methodContext.Constraints.Add((IBusinessConstraint) new ConstraintInputLockEntity(ConstraintCheckType.Erase, ConstraintInputLockEntity.MessageType.Simple));
-			methodContext.Constraints.Add((IBusinessConstraint) new ConstraintInputLockConnectionKmk());
-			methodContext.Constraints.Add((IBusinessConstraint) new ConstraintConnectionKmkSetting());
+			methodContext.Constraints.Add(new ExceptionConstraintNotNull());
+			methodContext.Constraints.Add(new ExceptionConstraintSpec());
+			methodContext.Constraints.Add(new ConstraintBeginLock());
+			methodContext.Constraints.Add(new ConstraintExist(true, "003", ErrorMessageConstraint.GetNotExistMessage3(Info, beKmk)));
+			methodContext.Constraints.Add(new ConstraintUpdate("004", ErrorMessageConstraint.GetUpdateMessage3(Info, beKmk)));
+			methodContext.Constraints.Add(new ExceptionConstraintCode());
+			methodContext.Constraints.Add(new ExceptionConstraintExtendedCode());
+			methodContext.Constraints.Add(new ExceptionConstraintKmkAttributeExist());
+			methodContext.Constraints.Add(new ExceptionConstraintKmkAttribute(ExceptionConstraintKmkAttribute.VerbType.Modify));
+			methodContext.Constraints.Add(new ExceptionConstraintDrCrModeKmkAttribute());
+			methodContext.Constraints.Add(new ExceptionConstraintChangeDeleteFlag());
+			methodContext.Constraints.Add(new ExceptionConstraintConnectionKmk());
+			methodContext.Constraints.Add(new ExceptionConstraintConstantVariableCostMode());
+			methodContext.Constraints.Add(new ExceptionConstraintCFSetting());
+			methodContext.Constraints.Add(new ExceptionConstraintFinancingSetting());
+			methodContext.Constraints.Add(new ExceptionConstraintGenYokinTaxClass());
+			methodContext.Constraints.Add(new ConstraintChangeDrCrMode());
+			methodContext.Constraints.Add(new ConstraIntChangeKmkAttribute());
+			methodContext.Constraints.Add(new ConstraintInputLockEntity(ConstraintCheckType.Erase, ConstraintInputLockEntity.MessageType.Simple));
+			methodContext.Constraints.Add(new ConstraintInputLockConnectionKmk());
+			methodContext.Constraints.Add(new ConstraintConnectionKmkSetting());
 			// The "Kmk" sync lock is taken before CheckConstraints so the existence and update
 			// checks see a state that no concurrent modify can change before the write.
 			BCCommonFactory.Instance.CreateBCSyncProcess().Lock("Kmk");

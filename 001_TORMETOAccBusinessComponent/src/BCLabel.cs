@@ -74,7 +74,7 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.Constraints.Add(new ConstraintBeginLock());
             // The existence check follows the lock check; both must pass before the update is
             // attempted.
-            methodContext.Constraints.Add(new ExceptionConstraintId(ErrorMessageException.GetExistMasterIdMessage(BCLabel.Info, beLabel as IEntityId)));
+            methodContext.Constraints.Add(new ExceptionConstraintId(ErrorMessageException.GetExistMasterIdMessage(BCLabel.Info, beLabel)));
 
             #region 以下、FWが実装
             // The update constraint is added last, after the lock and id checks; every check runs

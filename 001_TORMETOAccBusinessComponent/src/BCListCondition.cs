@@ -680,7 +680,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             // アンロックを行う
-            ((BCMethodContext)methodContext).Unlock();
+            methodContext.Unlock();
             return result;
         }
 
@@ -891,7 +891,7 @@ namespace TORMETO.Acc.BusinessComponent
                 throw;
             }
             // アンロックを行う
-            ((BCMethodContext)methodContext).Unlock();
+            methodContext.Unlock();
             return result;
         }
         #endregion

@@ -974,7 +974,7 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     // In rank mode the update is allowed only when the requested rank is at least
                     // the company's required rank; otherwise updatable stays true.
-                    updatable = (int)beApprove.ApprovalRank >= (int)beComp.JournalApprovalRank;
+                    updatable = (int)beApprove.ApprovalRank >= beComp.JournalApprovalRank;
                 }
 
                 //承認対象データがあるため、データベースを更新する。

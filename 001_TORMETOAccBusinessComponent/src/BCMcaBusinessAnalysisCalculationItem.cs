@@ -49,7 +49,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// Message: メッセージ情報  (処理完了メッセージ / チェックエラー / エラーメッセージ)   
         /// Target: 更新後の経営分析表計算項目 
         /// </returns>
-        [MethodException((ExceptionVerbType)(ExceptionVerbType.NotNull | ExceptionVerbType.Lock | ExceptionVerbType.Modify)
+        [MethodException((ExceptionVerbType.NotNull | ExceptionVerbType.Lock | ExceptionVerbType.Modify)
             , ErrCode = BCMcaBusinessAnalysisCalculationItem.MethodCode_Modify + BCMcaBusinessAnalysisCalculationItem.ExpErrCode)]
         [TransactionSupport(TransactionMode.RequiresNew)]
         [OperationLogEntry(OperationLogType.Modify, "経営分析表計算項目[@Code @Name]を修正")]
@@ -131,7 +131,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// Message: メッセージ情報  (処理完了メッセージ / エラーメッセージ)   
         /// Target: 経営分析表計算項目情報リスト
         /// </returns>
-        [MethodException((ExceptionVerbType)(ExceptionVerbType.Find),
+        [MethodException(ExceptionVerbType.Find,
             ErrCode = BCMcaBusinessAnalysisCalculationItem.MethodCode_Find + BCMcaBusinessAnalysisCalculationItem.ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         public BusinessEntityResult<List<BEMcaBusinessAnalysisCalculationItem>> Find()
@@ -153,7 +153,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// Target: 取得された経営分析表計算項目情報   
         /// ExclusiveRecord：排他日時
         /// </returns>
-        [MethodException((ExceptionVerbType)(ExceptionVerbType.Find | ExceptionVerbType.Lock)
+        [MethodException((ExceptionVerbType.Find | ExceptionVerbType.Lock)
             , ErrCode = BCMcaBusinessAnalysisCalculationItem.MethodCode_Get + BCMcaBusinessAnalysisCalculationItem.ExpErrCode)]
         [TransactionSupport(TransactionMode.RequiresNew)]
         public BusinessEntityWithLockResult<BEMcaBusinessAnalysisCalculationItem> Get(int id, bool forUpdate)
@@ -189,7 +189,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// 勘定科目マスター修正で修正が完了したあとに、経営分析表計算項目要素のキャッシュを更新します。
         /// </summary>
         /// <param name="kmkId">修正が行われた勘定科目のID</param>
-        [MethodException((ExceptionVerbType)(ExceptionVerbType.Modify), ErrCode = BCMcaBusinessAnalysisCalculationItem.MethodCode_Modify_Internal + BCMcaBusinessAnalysisCalculationItem.ExpErrCode)]
+        [MethodException(ExceptionVerbType.Modify, ErrCode = BCMcaBusinessAnalysisCalculationItem.MethodCode_Modify_Internal + BCMcaBusinessAnalysisCalculationItem.ExpErrCode)]
         [TransactionSupport(TransactionMode.Required)]
         BusinessResult IBCMcaBusinessAnalysisCalculationItemInternal.ModifyEntry_Internal(int kmkId)
         {

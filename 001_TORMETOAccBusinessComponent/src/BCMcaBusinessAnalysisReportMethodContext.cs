@@ -965,7 +965,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // The current value is rounded to the number of decimal places implied by the
                 // line's unit. The condition decides the rounding mode, so the target and the
                 // ratio are computed from these rounded figures.
-                return Tool.Round(expressionParser.Parse(substitutionExpression).Calculate(), Convert.ToInt32((int)BEMcaBusinessAnalysisLayout.GetDecimalDigit(layout.Unit)), m_Condition.FractionRoundType);
+                return Tool.Round(expressionParser.Parse(substitutionExpression).Calculate(), Convert.ToInt32(BEMcaBusinessAnalysisLayout.GetDecimalDigit(layout.Unit)), m_Condition.FractionRoundType);
             }
 
             /// <summary>
@@ -975,7 +975,7 @@ namespace TORMETO.Acc.BusinessComponent
             /// <returns>経営分析表分析値の目標値</returns>
             public Decimal CalculateTargetValue(BEMcaBusinessAnalysisLayout layout)
             {
-                return Tool.Round(layout.Value, Convert.ToInt32((int)BEMcaBusinessAnalysisLayout.GetDecimalDigit(layout.Unit)), m_Condition.FractionRoundType);
+                return Tool.Round(layout.Value, Convert.ToInt32(BEMcaBusinessAnalysisLayout.GetDecimalDigit(layout.Unit)), m_Condition.FractionRoundType);
             }
 
             /// <summary>
@@ -988,7 +988,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 // The achievement ratio is always rounded to the decimal places of the Ratio unit,
                 // whatever the unit of the line itself is.
-                return RatioCalculator.Execute(currentValue, targetValue, Convert.ToInt32((int)BEMcaBusinessAnalysisLayout.GetDecimalDigit(McaBusinessAnalysisDigit.Ratio)));
+                return RatioCalculator.Execute(currentValue, targetValue, Convert.ToInt32(BEMcaBusinessAnalysisLayout.GetDecimalDigit(McaBusinessAnalysisDigit.Ratio)));
             }
 
             /// <summary>

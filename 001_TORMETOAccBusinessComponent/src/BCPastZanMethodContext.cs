@@ -1020,7 +1020,7 @@ namespace TORMETO.Acc.BusinessComponent
                                            {
                                                // The month is stored as an IntDate of yyyyMM00,
                                                // e.g. year 2019 month 4 gives 20190400.
-                                               bePastZanCore.Month = new IntDate((int)(beMonthRange.Year * 10000 + beMonthRange.Month * 100));
+                                               bePastZanCore.Month = new IntDate(beMonthRange.Year * 10000 + beMonthRange.Month * 100);
                                            }
                                            else
                                            {

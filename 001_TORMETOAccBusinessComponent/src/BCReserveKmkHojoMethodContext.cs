@@ -173,7 +173,7 @@ namespace TORMETO.Acc.BusinessComponent
             // item, otherwise indexing throws.
             if (id <= 0)
             {
-                BEReserveKmkHojo tgt = (BEReserveKmkHojo)this.Targets[0];
+                BEReserveKmkHojo tgt = this.Targets[0];
                 if (tgt != null)
                 {
                     id = tgt.AreaUserId;
@@ -207,7 +207,7 @@ namespace TORMETO.Acc.BusinessComponent
         public bool RetrieveAreaUser()
         {
             // Uses only the first target; Targets must not be null or empty.
-            BEReserveKmkHojo entity = (BEReserveKmkHojo)this.Targets[0];
+            BEReserveKmkHojo entity = this.Targets[0];
             if (entity == null) return false;
 
             // On error AreaUser keeps its previous value and no constraint error is recorded,

@@ -413,7 +413,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                 // スクリプトファイル実行
                 IBCDatabaseManager idbm = BCCommonFactory.Instance.CreateBCDatabaseManager();
-                BusinessIntResult intResult = (BusinessIntResult)idbm.ExecuteScriptFile_Internal(path, null);
+                BusinessIntResult intResult = idbm.ExecuteScriptFile_Internal(path, null);
                 if (intResult.Status == BusinessStatus.Error)
                 {
                     // Error code is shortened to its last part, as in BatchCreate_Internal, and

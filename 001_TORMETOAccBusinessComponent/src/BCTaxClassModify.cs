@@ -31,7 +31,7 @@ namespace TORMETO.Acc.BusinessComponent
         public BusinessEntityResult<List<BEJournalBookId>> FindIdList(BEAccCondition beCondition)
         {
             var result = new BusinessEntityResult<List<BEJournalBookId>>();
-            var context = new BCTaxClassModifyMethodContext((BusinessResult)result) { Condition = beCondition, MethodCode = MethodCode_FindIdList };
+            var context = new BCTaxClassModifyMethodContext(result) { Condition = beCondition, MethodCode = MethodCode_FindIdList };
 
             // A failed master sync returns the empty result; the sync is assumed to record the
             // error on it.
@@ -62,7 +62,7 @@ namespace TORMETO.Acc.BusinessComponent
         public BusinessEntityResult<List<BETaxClassModifyDetail>> ReadOutput(List<BEJournalBookId> journalBookIdList, SortOrderTypeFlags sortOrderType)
         {
             var result = new BusinessEntityResult<List<BETaxClassModifyDetail>>();
-            var context = new BCTaxClassModifyMethodContext((BusinessResult)result, "伝票ID")
+            var context = new BCTaxClassModifyMethodContext(result, "伝票ID")
             {
                 MethodCode = MethodCode_ReadOutput,
                 Targets = journalBookIdList
@@ -288,7 +288,7 @@ namespace TORMETO.Acc.BusinessComponent
         public BEResultList<BEJournalBookDetail> BatchModifyTaxClass(List<BETaxClassModifyTargetLine> targetLineList, TaxClassModifyInfo modifyInfo)
         {
             var result = new BEResultList<BEJournalBookDetail>();
-            var methodContext = new BCTaxClassModifyBatchModifyMethodContext((BusinessResult)result)
+            var methodContext = new BCTaxClassModifyBatchModifyMethodContext(result)
             {
                 MethodCode = MethodCode_BatchModifyTaxClass,
                 Targets = targetLineList

@@ -1214,17 +1214,17 @@ namespace TORMETO.Acc.BusinessComponent
                 row.TaxIncludedMoney =
                     (rowList.Exists((BETaxReport target) => target.TaxIncludedMoney != null)
                             ? Decimal.Zero
-                            : (decimal?)null);
+                            : null);
                 row.PileTaxMoney =
                     (rowList.Exists((BETaxReport target) => target.PileTaxMoney != null)
                             ? Decimal.Zero
-                            : (decimal?)null);
+                            : null);
                 row.TaxExcludedMoney =
                     (rowList.Exists((BETaxReport target) => target.TaxExcludedMoney != null)
                             ? Decimal.Zero
-                            : (decimal?)null);
+                            : null);
                 row.TaxMoney =
-                    (rowList.Exists((BETaxReport target) => target.TaxMoney != null) ? Decimal.Zero : (decimal?)null);
+                    (rowList.Exists((BETaxReport target) => target.TaxMoney != null) ? Decimal.Zero : null);
             }
             else
             {

@@ -690,7 +690,7 @@ namespace TORMETO.Acc.BusinessComponent
             // The row goes on the smaller side. Example: assets 900 and liabilities plus equity
             // 1000 give a debit row of 100 added to assets.
             transferAxis.DrCrMode = totalAssets.Zan < totalLiabilitiesAndNetAsset.Zan ? DrCrMode.Dr : DrCrMode.Cr;
-            ((BETrialBalanceItem)transferAxis).ItemName = TransferRow;
+            transferAxis.ItemName = TransferRow;
 
             if (transferAxis.DrCrMode == DrCrMode.Dr)
             {

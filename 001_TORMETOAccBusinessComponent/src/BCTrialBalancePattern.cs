@@ -687,19 +687,19 @@ namespace TORMETO.Acc.BusinessComponent
             // manufacturing cost, 8 selling expense. For example, a value of 5 selects the trial
             // balance and manufacturing cost. A value of 0 gives an empty paper type list for the
             // IN filter.
-            if (((int)condition.OutputSheetType & 1) == 1)
+            if ((condition.OutputSheetType & 1) == 1)
             {
                 paperTypeList.Add(PaperType.TrialBalanceStatement);
             }
-            if (((int)condition.OutputSheetType & 2) == 2)
+            if ((condition.OutputSheetType & 2) == 2)
             {
                 paperTypeList.Add(PaperType.ProfitAndLossStatement);
             }
-            if (((int)condition.OutputSheetType & 4) == 4)
+            if ((condition.OutputSheetType & 4) == 4)
             {
                 paperTypeList.Add(PaperType.ManufacturingCostStatement);
             }
-            if (((int)condition.OutputSheetType & 8) == 8)
+            if ((condition.OutputSheetType & 8) == 8)
             {
                 paperTypeList.Add(PaperType.SellingExpenseStatement);
             }

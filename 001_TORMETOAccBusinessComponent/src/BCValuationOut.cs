@@ -147,7 +147,7 @@ namespace TORMETO.Acc.BusinessComponent
         {
             BusinessEntityResult<BEValuationOut> businessResult = new BusinessEntityResult<BEValuationOut>();
             BCValuationOutMethodContext methodContext = new BCValuationOutMethodContext(businessResult) {
-                Target = (IBusinessEntityBase) beValuationOut,
+                Target = beValuationOut,
                 MethodCode = "BCVAO010"
             };
             methodContext.Constraints.Add(new ExceptionConstraintNotNull());
@@ -184,9 +184,9 @@ namespace TORMETO.Acc.BusinessComponent
         {
             BusinessEntityResult<BEValuationOut> businessResult = new BusinessEntityResult<BEValuationOut>();
             BCValuationOutMethodContext methodContext = new BCValuationOutMethodContext(businessResult) {
-                Target = (IBusinessEntityBase) beTarget,
+                Target = beTarget,
                 MethodCode = "BCVAO020",
-                Source = (IBusinessEntityBase) beSource
+                Source = beSource
             };
             methodContext.Constraints.Add(new ExceptionConstraintNotNull());
             methodContext.Constraints.Add(new ExceptionConstraintSpec());

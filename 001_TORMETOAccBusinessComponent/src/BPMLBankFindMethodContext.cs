@@ -23,7 +23,7 @@ namespace TORMETO.Acc.BusinessComponent
         protected new BEMLBankSettingCondition Condition
         {
             get { return (BEMLBankSettingCondition)base.Condition; }
-            set { base.Condition = (IBusinessEntityBase)value; }
+            set { base.Condition = value; }
         }
         public BPMLBankFindMethodContext()
         {

@@ -19,7 +19,7 @@ namespace TORMETO.Acc.BusinessComponent
         protected new BEMLBank Target
         {
             get { return (BEMLBank)base.Target; }
-            set { base.Target = (IBusinessEntityBase)value; }
+            set { base.Target = value; }
         }
         public BPMLBankGetMethodContext()
         {

@@ -15,7 +15,7 @@ namespace TORMETO.Acc.BusinessComponent
         protected new BEMLBank Target
         {
             get { return (BEMLBank)base.Target; }
-            set { base.Target = (IBusinessEntityBase)value; }
+            set { base.Target = value; }
         }
         /// <summary>
         /// Parameterless constructor leaves MethodCode unset and Target null, so

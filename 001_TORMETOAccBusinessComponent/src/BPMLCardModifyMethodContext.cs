@@ -14,7 +14,7 @@ namespace TORMETO.Acc.BusinessComponent
         protected new BEMLCard Target
         {
             get { return (BEMLCard)base.Target; }
-            set { base.Target = (IBusinessEntityBase)value; }
+            set { base.Target = value; }
         }
         /// <summary>
         /// Parameterless constructor leaves MethodCode unset and Target null, so

@@ -120,7 +120,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
             // The linked ledger row is created only when at least one of its three ledger ids is
             // non-zero; with all three at zero, no row is written and the returned link is null.
-            if (((BPXBankAccountMethodContext)_context).HasSetKmkItem())
+            if (_context.HasSetKmkItem())
             {
                 // 科目マスタの相手科目関連情報マスタの作成
                 BEBankAccountConnectionKmk kmk = beXBankAccount.BankAccountConnectionKmk;

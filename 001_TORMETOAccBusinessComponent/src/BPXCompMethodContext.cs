@@ -41,7 +41,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 
         public BPXCompMethodContext() : base() { }
-        public BPXCompMethodContext(BusinessResult result) : base((BusinessResult)result) { }
+        public BPXCompMethodContext(BusinessResult result) : base(result) { }
 
         // エンティティ・マスタ部名
         public override string EntityName { get { return BEXComp.MasterName; } }

@@ -367,7 +367,7 @@ namespace TORMETO.Acc.BusinessComponent
         void IBusinessConstraint.Check(BCMethodContext methodContext)
         {
             // The entity must implement IBusinessEntityBase; otherwise Validate below throws.
-            IBusinessEntityBase entity = m_Entity as IBusinessEntityBase;
+            IBusinessEntityBase entity = m_Entity;
             IMasterEntity master = m_Entity as IMasterEntity;
 
             if (!entity.Validate())
@@ -591,7 +591,7 @@ namespace TORMETO.Acc.BusinessComponent
         public void Check(BCMethodContext methodContext)
         {
             // 存在チェックの外部制約（false指定）を実行します。
-            ((IBusinessConstraint)new ConstraintExist(false)).Check(methodContext);
+            new ConstraintExist(false).Check(methodContext);
 
             // The existence constraint runs first with false, and Source is tested only after
             // that.
@@ -768,7 +768,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             //条件にDeleteFlagを入れると、このControlで止まってしまう、削除データがあっても許してしまう。
             //正しくは領域ユーザマスタ復活するのでそこで見つけて戻ってくる。
-            List<BEAccAreaUser> AccResult = ((DAAccAreaUser)DAFactory.Instance.CreateDAAccAreaUser()).SelectWrapper
+            List<BEAccAreaUser> AccResult = DAFactory.Instance.CreateDAAccAreaUser().SelectWrapper
                (new BEAccAreaUserCondition { Id = commonResult.Target[0].Id});
             
             // Uses only the first match and assumes the accounting record exists; an empty

@@ -534,7 +534,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // The cast to BCMethodContext calls the base Retrieve, using the stored record whose
             // ID matches the incoming bank account.
-            if (bcContext.Source == null && !((BCMethodContext)bcContext).Retrieve(targetEntity.BankAccount.Id, false)){return;}
+            if (bcContext.Source == null && !bcContext.Retrieve(targetEntity.BankAccount.Id, false)){return;}
 
             BEXBankAccount sourceEntity = bcContext.Source as BEXBankAccount;
 

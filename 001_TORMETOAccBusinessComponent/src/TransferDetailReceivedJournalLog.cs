@@ -120,15 +120,15 @@ namespace TORMETO.Acc.BusinessComponent
                     // FeeElements is read through a cast to BEJournalElements to reach the shared
                     // journal element members. The cast throws InvalidCastException if the runtime
                     // object is not a BEJournalElements.
-                    return ((BEJournalElements)targetData.FeeElements).KmkId;
+                    return targetData.FeeElements.KmkId;
                 case "FeeHojoId":
-                    return ((BEJournalElements)targetData.FeeElements).HojoId;
+                    return targetData.FeeElements.HojoId;
                 case "FeeTaxClassId":
-                    return ((BEJournalElements)targetData.FeeElements).TaxClassId;
+                    return targetData.FeeElements.TaxClassId;
                 case "FeeTaxCalcMode":
-                    return ((BEJournalElements)targetData.FeeElements).TaxCalcMode;
+                    return targetData.FeeElements.TaxCalcMode;
                 case "FeeBuId":
-                    return ((BEJournalElements)targetData.FeeElements).BuId;
+                    return targetData.FeeElements.BuId;
                 case "FeeType":
                     return targetData.FeeElements.SelectedFeeType;
                 case "FeeId":
@@ -217,19 +217,19 @@ namespace TORMETO.Acc.BusinessComponent
                     break;
 
                 case "FeeKmkId":
-                    ((BEJournalElements)targetEntity.FeeElements).KmkId = Int32.Parse(value);
+                    targetEntity.FeeElements.KmkId = Int32.Parse(value);
                     break;
                 case "FeeHojoId":
-                    ((BEJournalElements)targetEntity.FeeElements).HojoId = Int32.Parse(value);
+                    targetEntity.FeeElements.HojoId = Int32.Parse(value);
                     break;
                 case "FeeTaxClassId":
-                    ((BEJournalElements)targetEntity.FeeElements).TaxClassId = Int32.Parse(value);
+                    targetEntity.FeeElements.TaxClassId = Int32.Parse(value);
                     break;
                 case "FeeTaxCalcMode":
-                    ((BEJournalElements)targetEntity.FeeElements).TaxCalcMode = (TaxCalcMode)Int32.Parse(value);
+                    targetEntity.FeeElements.TaxCalcMode = (TaxCalcMode)Int32.Parse(value);
                     break;
                 case "FeeBuId":
-                    ((BEJournalElements)targetEntity.FeeElements).BuId = Int32.Parse(value);
+                    targetEntity.FeeElements.BuId = Int32.Parse(value);
                     break;
 
                 case "FeeType":

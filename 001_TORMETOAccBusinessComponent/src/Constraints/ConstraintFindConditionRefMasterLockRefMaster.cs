@@ -119,10 +119,10 @@ namespace TORMETO.Acc.BusinessComponent.Constraints
                 context.Kmk2 != null && context.Kmk2.KmkLockType == MasterLockType.RefLock ||
                 context.DrKmk != null && context.DrKmk.KmkLockType == MasterLockType.RefLock ||
                 context.CrKmk != null && context.CrKmk.KmkLockType == MasterLockType.RefLock ||
-                context.Hojo1 != null && ((BEHojoSimple)context.Hojo1).KmkLockType == MasterLockType.RefLock ||
-                context.Hojo2 != null && ((BEHojoSimple)context.Hojo2).KmkLockType == MasterLockType.RefLock ||
-                context.DrHojo != null && ((BEHojoSimple)context.DrHojo).KmkLockType == MasterLockType.RefLock ||
-                context.CrHojo != null && ((BEHojoSimple)context.CrHojo).KmkLockType == MasterLockType.RefLock)
+                context.Hojo1 != null && context.Hojo1.KmkLockType == MasterLockType.RefLock ||
+                context.Hojo2 != null && context.Hojo2.KmkLockType == MasterLockType.RefLock ||
+                context.DrHojo != null && context.DrHojo.KmkLockType == MasterLockType.RefLock ||
+                context.CrHojo != null && context.CrHojo.KmkLockType == MasterLockType.RefLock)
             {
                 m_ErrorName = "勘定科目";
 

@@ -82,7 +82,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
         public BEJournal CreateAdjustedValueJournal(BEJournal journal)
         {
             // 必要な調整をしているクローンを準備
-            BEJournal clonedJournal = journal.Clone() as BEJournal;
+            BEJournal clonedJournal = journal.Clone();
 
             clonedJournal.JournalHeader.DateClass = BEJournalTool.GetDateClass(clonedJournal.JournalHeader.Date, clonedJournal.JournalHeader.JournalClass);
             clonedJournal.JournalHeader.AccProcessDate = IntDate.Today;

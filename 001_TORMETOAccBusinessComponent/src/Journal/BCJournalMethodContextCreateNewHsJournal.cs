@@ -82,7 +82,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
         public BEJournal CreateAdjustedValueJournal(BEJournal journal)
         {
             // 必要な調整をしているクローンを準備
-            BEJournal clonedJournal = journal.Clone() as BEJournal;
+            BEJournal clonedJournal = journal.Clone();
 
             // The date class is derived again from the cloned date and journal class, so it is
             // never copied stale from the source. The lines below copy this value from the header.

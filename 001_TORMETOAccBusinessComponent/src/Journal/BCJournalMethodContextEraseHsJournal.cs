@@ -99,7 +99,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
             // argument are dropped except HsId. Detail and remark lines come from the argument's
             // clone.
             BEJournal sourceJournal = this.Source as BEJournal;
-            BEJournal clonedJournal = journal.Clone() as BEJournal;
+            BEJournal clonedJournal = journal.Clone();
 
             // ヘッダ
             clonedJournal.JournalHeader = sourceJournal.JournalHeader.Clone();

@@ -115,7 +115,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
 
                 // The first entry that breaks a constraint stops the loop and its result is
                 // returned; later entries are not checked.
-                var result = (TResult)m_ApproveContext.CheckConstraints<TResult>(constraintList);
+                var result = m_ApproveContext.CheckConstraints<TResult>(constraintList);
                 if (result.Status == BusinessStatus.Error)
                 {
                     return result;

@@ -388,7 +388,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
             // 伝票承認モードが「承認必須」で、伝票の承認階層が規程の承認階層数に達したら
             // 伝票を「計上」状態にする
             if (XComp.Comp.JournalApprovalMode == JournalApprovalMode.Yes
-                && (int)XComp.Comp.JournalApprovalRank <= (int)approvalRank)
+                && XComp.Comp.JournalApprovalRank <= (int)approvalRank)
             {
                 beJournal.JournalHeader.State = JournalState.Rgt;
                 beJournal.JournalDataList.ForEach(data =>

@@ -151,7 +151,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
             var source = (BEJournal)this.Source;
             // The clone supplies the submitted lines and remarks, and its header is then replaced
             // below. The submitted journal itself is left unchanged.
-            var clonedJournal = (BEJournal)journal.Clone();
+            var clonedJournal = journal.Clone();
 
             // ※ヘッダ
             clonedJournal.JournalHeader = source.JournalHeader.Clone();

@@ -343,7 +343,7 @@ namespace TORMETO.Acc.BusinessComponent.McaAnnexedDetailedStatement
                 {
                     // CheckFlags throws TormetoBEException on an invalid combination; that
                     // exception is turned into a warning here.
-                    AccEntityValidator.CheckFlags((object)this.m_SheetTypeFlags, true, typeof(MASFdOutputSheetTypeFlags), string.Empty, (object)this.m_SheetTypeFlags);
+                    AccEntityValidator.CheckFlags(this.m_SheetTypeFlags, true, typeof(MASFdOutputSheetTypeFlags), string.Empty, this.m_SheetTypeFlags);
                 }
                 catch (TormetoBEException)
                 {

@@ -66,7 +66,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal
         /// </summary>
         protected override bool SafeConstraint(T methodContext)
         {
-            return ((IKmkHojoCombinationMethodContext)methodContext).ValidateKmkHojoCombination();
+            return methodContext.ValidateKmkHojoCombination();
         }
     }
 }
