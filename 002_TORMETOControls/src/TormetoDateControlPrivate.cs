@@ -345,10 +345,10 @@ namespace TORMETO.Controls
                 }
 
                 // This throws if the box holds anything other than an integer.
-                int num = Convert.ToInt32(m_Text.Text);
+                int twoDigitYear = Convert.ToInt32(m_Text.Text);
                 int century = (this.m_IsY2K) ? 2000 : 1900;
 
-                return Convert.ToString(num + century);
+                return Convert.ToString(twoDigitYear + century);
             }
             set
             {
@@ -358,9 +358,9 @@ namespace TORMETO.Controls
                     // out again from them. "1985" becomes "85" and reads back as 1985, but "2085"
                     // also reads back as 1985, so only 1980 to 2079 survive a round trip. A null
                     // value or non-numeric text throws here.
-                    int num = int.Parse(value);
-                    num %= 100;
-                    m_Text.Text = string.Format("{0:00}", num);
+                    int year = int.Parse(value);
+                    year %= 100;
+                    m_Text.Text = string.Format("{0:00}", year);
                 }
                 else
                 {
@@ -412,14 +412,14 @@ namespace TORMETO.Controls
 
         private void m_Text_Leave(object sender, EventArgs e)
         {
-            int num = 0;
+            int twoDigitYear = 0;
             if (m_Text.Text.Length > 0)
             {
-                num = Convert.ToInt32(m_Text.Text);
+                twoDigitYear = Convert.ToInt32(m_Text.Text);
             }
             // Leaving the box always leaves two digits. "7" becomes "07", and an empty box becomes
             // "00", which then reads as 2000.
-            m_Text.Text = string.Format("{0:00}", num);
+            m_Text.Text = string.Format("{0:00}", twoDigitYear);
 
             m_Text_TextChanged(null, EventArgs.Empty);
         }
@@ -433,10 +433,10 @@ namespace TORMETO.Controls
                 return;
             }
 
-            int num = Convert.ToInt32(m_Text.Text);
+            int twoDigitYear = Convert.ToInt32(m_Text.Text);
             // The century rule is that 80 to 99 mean the 1900s and 00 to 79 mean the 2000s. For
             // example, "85" reads back as 1985 and "05" reads back as 2005.
-            this.m_IsY2K = ((num >= 80) ? false : true);
+            this.m_IsY2K = ((twoDigitYear >= 80) ? false : true);
             this.Invalidate();
         }
 

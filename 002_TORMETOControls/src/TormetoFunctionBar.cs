@@ -241,7 +241,7 @@ namespace TORMETO.Controls
 		}
 
 		/// <summary>
-		/// Picks one of three sizings. Example: with 580 px free, a widest caption of 60 (num3) and
+		/// Picks one of three sizings. Example: with 580 px free, a widest caption of 60 (maxCaptionWidth) and
 		/// 5 captioned buttons, 580/12 = 48 &lt; 60. Then 5*60 + 7*26 = 482 &lt; 580, so captioned
 		/// buttons get 60 and the seven empty ones get (580 − 300)/7 = 40.
 		/// </summary>
@@ -266,43 +266,43 @@ namespace TORMETO.Controls
 			this.Height = this.m_SizeUnit.FunctionBarHeight;
 			// This is the usable width after the grip and overflow button, e.g. 600 − 10 − 10 =
 			// 580.
-			int num = this.m_ToolStrip.Width;
-			num -= this.m_ToolStrip.GripRectangle.Width;
-			int num2 = this.m_ToolStrip.Height - 1;
-			num -= this.m_ToolStrip.OverflowButton.Width;
+			int availableWidth = this.m_ToolStrip.Width;
+			availableWidth -= this.m_ToolStrip.GripRectangle.Width;
+			int buttonHeight = this.m_ToolStrip.Height - 1;
+			availableWidth -= this.m_ToolStrip.OverflowButton.Width;
 			// 26 px is the width of a button with no caption, and the padding added to each
 			// caption's width.
-			Size size = new Size(26, num2);
-			int num3 = 0;
-			int num4 = 0;
+			Size size = new Size(26, buttonHeight);
+			int maxCaptionWidth = 0;
+			int captionedCount = 0;
 			foreach (FunctionButton functionButton in this.m_ToolStrip.Items)
 			{
 				if (!string.IsNullOrEmpty(functionButton.Text))
 				{
-					num3 = Math.Max(num3, this.m_SizeUnit.GetControlWidth(StringTool.GetStringWidth(functionButton.Text)) + size.Width);
-					num4++;
+					maxCaptionWidth = Math.Max(maxCaptionWidth, this.m_SizeUnit.GetControlWidth(StringTool.GetStringWidth(functionButton.Text)) + size.Width);
+					captionedCount++;
 				}
 			}
 			// Every caption fits in an even twelfth, so all buttons get the same width.
-			if (num / 12 >= num3)
+			if (availableWidth / 12 >= maxCaptionWidth)
 			{
-				foreach (FunctionButton functionButton2 in this.m_ToolStrip.Items)
+				foreach (FunctionButton functionButton in this.m_ToolStrip.Items)
 				{
-					functionButton2.Size = new Size(num / 12 - 1, num2);
+					functionButton.Size = new Size(availableWidth / 12 - 1, buttonHeight);
 				}
 			}
-			else if (num3 * num4 + size.Width * (12 - num4) < num)
+			else if (maxCaptionWidth * captionedCount + size.Width * (12 - captionedCount) < availableWidth)
 			{
-				int num5 = num - num3 * num4;
-				foreach (FunctionButton functionButton3 in this.m_ToolStrip.Items)
+				int emptyButtonsWidth = availableWidth - maxCaptionWidth * captionedCount;
+				foreach (FunctionButton functionButton in this.m_ToolStrip.Items)
 				{
-					if (string.IsNullOrEmpty(functionButton3.Text))
+					if (string.IsNullOrEmpty(functionButton.Text))
 					{
-						functionButton3.Size = new Size(num5 / (12 - num4), num2);
+						functionButton.Size = new Size(emptyButtonsWidth / (12 - captionedCount), buttonHeight);
 					}
 					else
 					{
-						functionButton3.Size = new Size(num3, num2);
+						functionButton.Size = new Size(maxCaptionWidth, buttonHeight);
 					}
 				}
 			}
@@ -311,18 +311,18 @@ namespace TORMETO.Controls
 				// Empty buttons keep 26 px and captioned ones share the rest. Example: with 8
 				// captions, (580 − 4*26)/8 = 59. If that drops below 26, sizes are left unchanged
 				// and the overflow menu takes the excess.
-				int num6 = (num - size.Width * (12 - num4)) / num4;
-				if (size.Width <= num6)
+				int captionedWidth = (availableWidth - size.Width * (12 - captionedCount)) / captionedCount;
+				if (size.Width <= captionedWidth)
 				{
-					foreach (FunctionButton functionButton4 in this.m_ToolStrip.Items)
+					foreach (FunctionButton functionButton in this.m_ToolStrip.Items)
 					{
-						if (string.IsNullOrEmpty(functionButton4.Text))
+						if (string.IsNullOrEmpty(functionButton.Text))
 						{
-							functionButton4.Size = size;
+							functionButton.Size = size;
 						}
 						else
 						{
-							functionButton4.Size = new Size(num6, num2);
+							functionButton.Size = new Size(captionedWidth, buttonHeight);
 						}
 					}
 				}
