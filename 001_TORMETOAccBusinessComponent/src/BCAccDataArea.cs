@@ -759,8 +759,8 @@ namespace TORMETO.Acc.BusinessComponent
                 beDataArea.CompanyCode = compResult.Target.Code;
                 beDataArea.CompanyName = compResult.Target.Name;
                 beDataArea.CompanyKana = compResult.Target.Kana;
-                // Term number, dates and combination mode are narrowed by explicit casts to fit
-                // the area entity's field types.
+                // Dates and combination mode are narrowed by explicit casts to fit the area
+                // entity's field types.
                 beDataArea.CompanyTerm = compResult.Target.Number;
                 beDataArea.CompanyTermStart = (int)compResult.Target.StartDate;
                 beDataArea.CompanyTermEnd = (int)compResult.Target.EndDate;

@@ -189,8 +189,8 @@ namespace TORMETO.Acc.BusinessComponent
 					beCommonDataArea.CompanyCode = beComp.Code;
 					beCommonDataArea.CompanyKana = beComp.Kana;
 					beCommonDataArea.CompanyName = beComp.Name;
-					// Number, StartDate and EndDate are cast to int because the shared data area
-					// stores them as plain integers.
+					// StartDate and EndDate are cast to int because the shared data area stores them
+					// as plain integers.
 					beCommonDataArea.CompanyTerm = beComp.Number;
 					beCommonDataArea.CompanyTermStart = (int)beComp.StartDate;
 					beCommonDataArea.CompanyTermEnd = (int)beComp.EndDate;

@@ -1025,7 +1025,7 @@ namespace TORMETO.Acc.BusinessComponent
                 BEKmk kmk = kmkList.Find(item => item.Id == entity.KmkId);
                 // The cast to object makes this a reference null test, which avoids any ==
                 // overload on BEKmk. An account not in the list goes on to have its zeros cleared.
-                if (kmk != null && IsAlwaysOutputKmk(kmk))
+                if ((object)kmk != null && IsAlwaysOutputKmk(kmk))
                 {
                     return;
                 }

@@ -532,8 +532,7 @@ namespace TORMETO.Acc.BusinessComponent
             BEXBankAccount targetEntity = methodContext.Target as BEXBankAccount;
             if (targetEntity == null){return;}
 
-            // The cast to BCMethodContext calls the base Retrieve, using the stored record whose
-            // ID matches the incoming bank account.
+            // Retrieve loads the stored record whose ID matches the incoming bank account.
             if (bcContext.Source == null && !bcContext.Retrieve(targetEntity.BankAccount.Id, false)){return;}
 
             BEXBankAccount sourceEntity = bcContext.Source as BEXBankAccount;

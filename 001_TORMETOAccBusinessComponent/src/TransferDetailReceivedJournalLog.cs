@@ -117,9 +117,6 @@ namespace TORMETO.Acc.BusinessComponent
                 case "MatchBuId":
                     return targetData.MatchElements.BuId;
                 case "FeeKmkId":
-                    // FeeElements is read through a cast to BEJournalElements to reach the shared
-                    // journal element members. The cast throws InvalidCastException if the runtime
-                    // object is not a BEJournalElements.
                     return targetData.FeeElements.KmkId;
                 case "FeeHojoId":
                     return targetData.FeeElements.HojoId;

@@ -113,8 +113,7 @@ namespace TORMETO.Acc.BusinessComponent.Constraints
                 return true;
             }
 
-            // Null entries are the unset conditions, skipped; sub-accounts are cast to
-            // BEHojoSimple to read their account lock type.
+            // Null entries are the unset conditions, skipped.
             if (context.Kmk1 != null && context.Kmk1.KmkLockType == MasterLockType.RefLock ||
                 context.Kmk2 != null && context.Kmk2.KmkLockType == MasterLockType.RefLock ||
                 context.DrKmk != null && context.DrKmk.KmkLockType == MasterLockType.RefLock ||
