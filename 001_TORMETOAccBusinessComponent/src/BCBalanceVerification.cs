@@ -26,16 +26,16 @@ namespace TORMETO.Acc.BusinessComponent
         private List<TORMETO.Acc.BusinessComponent.BCBalanceVerification.CorrespondentMaster> CreateBase(List<BEKmk> currentKmkList, List<BEKmk> previousKmkList, List<BEBu> currentBuList, List<BEBu> previousBuList, List<BEHojoSimple> currentHojoList, List<BEHojoSimple> previousHojoList, List<BEDateZan> beginningBalanceList, List<BEDateZan> balanceBroughtForwardList)
         {
             List<TORMETO.Acc.BusinessComponent.BCBalanceVerification.CorrespondentMaster> list = new List<TORMETO.Acc.BusinessComponent.BCBalanceVerification.CorrespondentMaster>();
-            List<TORMETO.Acc.BusinessComponent.BCBalanceVerification.CorrespondentMaster> collection = this.CreateBeginningBalanceBase(currentKmkList, previousKmkList, currentBuList, previousBuList, currentHojoList, previousHojoList, beginningBalanceList);
-            if (collection.Any<TORMETO.Acc.BusinessComponent.BCBalanceVerification.CorrespondentMaster>())
+            List<TORMETO.Acc.BusinessComponent.BCBalanceVerification.CorrespondentMaster> beginningBalanceMasters = this.CreateBeginningBalanceBase(currentKmkList, previousKmkList, currentBuList, previousBuList, currentHojoList, previousHojoList, beginningBalanceList);
+            if (beginningBalanceMasters.Any<TORMETO.Acc.BusinessComponent.BCBalanceVerification.CorrespondentMaster>())
             {
-                list.AddRange(collection);
+                list.AddRange(beginningBalanceMasters);
             }
             // Keyed by the previous-period ids (account, department, sub-account), where 0 means
             // absent. The comparer gives the keys value equality. Dictionary.Add throws if two
             // opening-balance rows resolve to the same previous-period key.
             Dictionary<TORMETO.Acc.BusinessComponent.BCBalanceVerification.RetrievalKey, TORMETO.Acc.BusinessComponent.BCBalanceVerification.CorrespondentMaster> masterDic = new Dictionary<TORMETO.Acc.BusinessComponent.BCBalanceVerification.RetrievalKey, TORMETO.Acc.BusinessComponent.BCBalanceVerification.CorrespondentMaster>(new TORMETO.Acc.BusinessComponent.BCBalanceVerification.MasterIdComparer());
-            collection.ForEach(item => {
+            beginningBalanceMasters.ForEach(item => {
                 // Rows with no previous-period counterpart are not indexed. All of them would
                 // share the key (0,0,0) and collide. They also cannot claim any brought-forward
                 // row.
@@ -48,10 +48,10 @@ namespace TORMETO.Acc.BusinessComponent
                 // change after the row is stored here, or the stored key changes with them.
                 masterDic.Add(item.PreviousKey, item);
             });
-            List<TORMETO.Acc.BusinessComponent.BCBalanceVerification.CorrespondentMaster> collection2 = this.CreateBalanceBroughtForwardBase(masterDic, currentKmkList, previousKmkList, currentBuList, previousBuList, currentHojoList, previousHojoList, balanceBroughtForwardList);
-            if (collection2.Any<TORMETO.Acc.BusinessComponent.BCBalanceVerification.CorrespondentMaster>())
+            List<TORMETO.Acc.BusinessComponent.BCBalanceVerification.CorrespondentMaster> broughtForwardMasters = this.CreateBalanceBroughtForwardBase(masterDic, currentKmkList, previousKmkList, currentBuList, previousBuList, currentHojoList, previousHojoList, balanceBroughtForwardList);
+            if (broughtForwardMasters.Any<TORMETO.Acc.BusinessComponent.BCBalanceVerification.CorrespondentMaster>())
             {
-                list.AddRange(collection2);
+                list.AddRange(broughtForwardMasters);
             }
             return list;
         }
@@ -260,7 +260,7 @@ namespace TORMETO.Acc.BusinessComponent
             List<TORMETO.Acc.BusinessComponent.BCBalanceVerification.CorrespondentMaster> correspondentMasterList = new List<TORMETO.Acc.BusinessComponent.BCBalanceVerification.CorrespondentMaster>();
             TORMETO.Acc.BusinessComponent.BCBalanceVerification.CorrespondentMaster correspondentMaster = null;
             beginningBalanceList.ForEach(delegate (BEDateZan currentDateZan) {
-                bool flag = true;
+                bool previousFound = true;
                 if (currentKmkIdDictionary.ContainsKey(currentDateZan.KmkId))
                 {
                     correspondentMaster = new TORMETO.Acc.BusinessComponent.BCBalanceVerification.CorrespondentMaster();
@@ -271,7 +271,7 @@ namespace TORMETO.Acc.BusinessComponent
                     previousKmk = this.GetKmk(correspondentMaster.CurrentKmk.Code, previousKmkCodeDictionary);
                     if (previousKmk == null)
                     {
-                        flag = false;
+                        previousFound = false;
                     }
                     // A department id of 0, or one not in the current list, means the row has no
                     // department.
@@ -281,7 +281,7 @@ namespace TORMETO.Acc.BusinessComponent
                         previousBu = this.GetBu(correspondentMaster.CurrentBu.Code, previousBuCodeDictionary);
                         if (previousBu == null)
                         {
-                            flag = false;
+                            previousFound = false;
                         }
                     }
                     if (this.HojoCheck(currentDateZan.HojoId, currentHojoIdDictionary))
@@ -292,12 +292,12 @@ namespace TORMETO.Acc.BusinessComponent
                         previousHojo = this.GetHojo(correspondentMaster.CurrentHojo.Code, previousKmk, previousHojoCodeLookup);
                         if (previousHojo == null)
                         {
-                            flag = false;
+                            previousFound = false;
                         }
                     }
                     // All three parts are kept or none are. A partial previous side would sum a
                     // different balance than the current row.
-                    if (flag)
+                    if (previousFound)
                     {
                         correspondentMaster.PreviousKmk = previousKmk;
                         correspondentMaster.PreviousBu = previousBu;
@@ -348,21 +348,21 @@ namespace TORMETO.Acc.BusinessComponent
                     // triple, with 0 for a missing department or sub-account.
                     if (!masterDic.ContainsKey(correspondentMaster.PreviousKey))
                     {
-                        bool flag = true;
+                        bool currentFound = true;
                         BEKmk currentKmk = null;
                         BEBu currentBu = null;
                         BEHojoSimple currentHojo = null;
                         currentKmk = this.GetKmk(correspondentMaster.PreviousKmk.Code, currentKmkCodeDictionary);
                         if (currentKmk == null)
                         {
-                            flag = false;
+                            currentFound = false;
                         }
                         if (correspondentMaster.PreviousBu != null)
                         {
                             currentBu = this.GetBu(correspondentMaster.PreviousBu.Code, currentBuCodeDictionary);
                             if (currentBu == null)
                             {
-                                flag = false;
+                                currentFound = false;
                             }
                         }
                         if (correspondentMaster.PreviousHojo != null)
@@ -372,10 +372,10 @@ namespace TORMETO.Acc.BusinessComponent
                             currentHojo = this.GetHojo(correspondentMaster.PreviousHojo.Code, currentKmk, currentHojoCodeLookup);
                             if (currentHojo == null)
                             {
-                                flag = false;
+                                currentFound = false;
                             }
                         }
-                        if (flag)
+                        if (currentFound)
                         {
                             correspondentMaster.CurrentKmk = currentKmk;
                             correspondentMaster.CurrentBu = currentBu;
@@ -401,29 +401,29 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         private int CompareBu(TORMETO.Acc.BusinessComponent.BCBalanceVerification.CorrespondentMaster row1, TORMETO.Acc.BusinessComponent.BCBalanceVerification.CorrespondentMaster row2, Dictionary<string, BEBu> buDictionary, DatabaseCollationType collationType)
         {
-            string code = string.Empty;
-            string str2 = string.Empty;
+            string row1Code = string.Empty;
+            string row2Code = string.Empty;
             if (((row1.CurrentBu == null) && (row1.PreviousBu == null)) && ((row2.CurrentBu == null) && (row2.PreviousBu == null)))
             {
                 return 0;
             }
             if (row1.CurrentBu != null)
             {
-                code = row1.CurrentBu.Code;
+                row1Code = row1.CurrentBu.Code;
             }
             else if (row1.PreviousBu != null)
             {
-                code = this.IsExistBu(row1.PreviousBu.Code, buDictionary) ? row1.PreviousBu.Code : string.Empty;
+                row1Code = this.IsExistBu(row1.PreviousBu.Code, buDictionary) ? row1.PreviousBu.Code : string.Empty;
             }
             if (row2.CurrentBu != null)
             {
-                str2 = row2.CurrentBu.Code;
+                row2Code = row2.CurrentBu.Code;
             }
             else if (row2.PreviousBu != null)
             {
-                str2 = this.IsExistBu(row2.PreviousBu.Code, buDictionary) ? row2.PreviousBu.Code : string.Empty;
+                row2Code = this.IsExistBu(row2.PreviousBu.Code, buDictionary) ? row2.PreviousBu.Code : string.Empty;
             }
-            if (string.IsNullOrEmpty(code) && string.IsNullOrEmpty(str2))
+            if (string.IsNullOrEmpty(row1Code) && string.IsNullOrEmpty(row2Code))
             {
                 if (row1.PreviousBu == null)
                 {
@@ -435,7 +435,7 @@ namespace TORMETO.Acc.BusinessComponent
                 }
                 return StringTool.Compare(row1.PreviousBu.Code, row2.PreviousBu.Code, collationType);
             }
-            return this.CompareCode(code, str2, collationType);
+            return this.CompareCode(row1Code, row2Code, collationType);
         }
 
         /// <summary>
@@ -472,13 +472,13 @@ namespace TORMETO.Acc.BusinessComponent
             correspondentMasterList.ForEach(delegate (TORMETO.Acc.BusinessComponent.BCBalanceVerification.CorrespondentMaster correspondentMaster) {
                 if (!notBuManage || ((correspondentMaster.CurrentBu == null) && (correspondentMaster.PreviousBu == null)))
                 {
-                    // num is the current opening balance and num2 is the previous closing balance.
-                    // Each is computed with its own side's ids against its own side's lookup.
-                    decimal num = this.CalcBalanceMoney(correspondentMaster.CurrentKmk, correspondentMaster.CurrentHojo, correspondentMaster.CurrentBu, correspondentMaster.PreviousHojo, correspondentMaster.PreviousBu, beginningBalanceDic);
-                    decimal num2 = this.CalcBalanceMoney(correspondentMaster.PreviousKmk, correspondentMaster.PreviousHojo, correspondentMaster.PreviousBu, correspondentMaster.CurrentHojo, correspondentMaster.CurrentBu, balanceBroughtForwardDic);
+                    // The current opening and previous closing balances are each computed with their own
+                    // side's ids against their own side's lookup.
+                    decimal currentBeginningBalance = this.CalcBalanceMoney(correspondentMaster.CurrentKmk, correspondentMaster.CurrentHojo, correspondentMaster.CurrentBu, correspondentMaster.PreviousHojo, correspondentMaster.PreviousBu, beginningBalanceDic);
+                    decimal previousFinalBalance = this.CalcBalanceMoney(correspondentMaster.PreviousKmk, correspondentMaster.PreviousHojo, correspondentMaster.PreviousBu, correspondentMaster.CurrentHojo, correspondentMaster.CurrentBu, balanceBroughtForwardDic);
                     // Compares decimals by value, so 100.0 and 100 count as equal and are not
                     // reported.
-                    if (!num.Equals(num2))
+                    if (!currentBeginningBalance.Equals(previousFinalBalance))
                     {
                         BEBalanceDifference item = new BEBalanceDifference {
                             KmkName = (correspondentMaster.CurrentKmk == null) ? correspondentMaster.PreviousKmk.Name : correspondentMaster.CurrentKmk.Name
@@ -499,8 +499,8 @@ namespace TORMETO.Acc.BusinessComponent
                         {
                             item.BuName = (correspondentMaster.CurrentBu == null) ? correspondentMaster.PreviousBu.Name : correspondentMaster.CurrentBu.Name;
                         }
-                        item.BeginningBalance = num;
-                        item.PreviousFinalBalance = num2;
+                        item.BeginningBalance = currentBeginningBalance;
+                        item.PreviousFinalBalance = previousFinalBalance;
                         balanceDifferenceList.Add(item);
                     }
                 }
@@ -516,10 +516,10 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         private decimal CalcBalanceMoney(BEKmk kmk, BEHojoSimple selfHojo, BEBu selfBu, BEHojoSimple otherHojo, BEBu otherBu, ILookup<TORMETO.Acc.BusinessComponent.BCBalanceVerification.RetrievalKey, TORMETO.Acc.BusinessComponent.BCBalanceVerification.DateZanWithKey> dateZanDic)
         {
-            decimal num = 0M;
+            decimal balance = 0M;
             if (kmk != null)
             {
-                bool flag = true;
+                bool sidesMatch = true;
                 int buId = 0;
                 int hojoId = 0;
                 if ((selfHojo == null) && (otherHojo == null))
@@ -532,8 +532,8 @@ namespace TORMETO.Acc.BusinessComponent
                 }
                 else
                 {
-                    num = 0M;
-                    flag = false;
+                    balance = 0M;
+                    sidesMatch = false;
                 }
                 if ((selfBu == null) && (otherBu == null))
                 {
@@ -545,10 +545,10 @@ namespace TORMETO.Acc.BusinessComponent
                 }
                 else
                 {
-                    num = 0M;
-                    flag = false;
+                    balance = 0M;
+                    sidesMatch = false;
                 }
-                if (flag)
+                if (sidesMatch)
                 {
                     TORMETO.Acc.BusinessComponent.BCBalanceVerification.RetrievalKey key = new TORMETO.Acc.BusinessComponent.BCBalanceVerification.RetrievalKey {
                         KmkId = kmk.Id,
@@ -557,15 +557,15 @@ namespace TORMETO.Acc.BusinessComponent
                     };
                     // An ILookup returns an empty sequence for an unknown key, so a missing
                     // balance row adds 0 and does not throw.
-                    foreach (TORMETO.Acc.BusinessComponent.BCBalanceVerification.DateZanWithKey key2 in dateZanDic[key])
+                    foreach (TORMETO.Acc.BusinessComponent.BCBalanceVerification.DateZanWithKey keyedDateZan in dateZanDic[key])
                     {
                         // Debit-side accounts sum DrMoney and all others sum CrMoney. Both sides
                         // use the same account's mode.
-                        num += (kmk.DrCrMode == DrCrMode.Dr) ? key2.DateZan.DrMoney : key2.DateZan.CrMoney;
+                        balance += (kmk.DrCrMode == DrCrMode.Dr) ? keyedDateZan.DateZan.DrMoney : keyedDateZan.DateZan.CrMoney;
                     }
                 }
             }
-            return num;
+            return balance;
         }
 
         /// <summary>
@@ -640,7 +640,7 @@ namespace TORMETO.Acc.BusinessComponent
             BEKmk beKmk = null;
             BEHojoSimple beHojo = null;
             comparisonList.Add(delegate (TORMETO.Acc.BusinessComponent.BCBalanceVerification.CorrespondentMaster row1, TORMETO.Acc.BusinessComponent.BCBalanceVerification.CorrespondentMaster row2) {
-                bool flag = false;
+                bool existsInCurrent = false;
                 if (row1 == row2)
                 {
                     return 0;
@@ -654,8 +654,8 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     // A previous-only account sorts by its code only if that code exists in the
                     // current period. Otherwise it is treated as empty and goes after coded rows.
-                    flag = this.IsExistKmk(row1.PreviousKmk.Code, kmkDictionary);
-                    row1Code = flag ? row1.PreviousKmk.Code : string.Empty;
+                    existsInCurrent = this.IsExistKmk(row1.PreviousKmk.Code, kmkDictionary);
+                    row1Code = existsInCurrent ? row1.PreviousKmk.Code : string.Empty;
                     beKmk = row1.PreviousKmk;
                 }
                 if (row2.CurrentKmk != null)
@@ -664,8 +664,8 @@ namespace TORMETO.Acc.BusinessComponent
                 }
                 else if (row2.PreviousKmk != null)
                 {
-                    flag = this.IsExistKmk(row2.PreviousKmk.Code, kmkDictionary);
-                    row2Code = flag ? row2.PreviousKmk.Code : string.Empty;
+                    existsInCurrent = this.IsExistKmk(row2.PreviousKmk.Code, kmkDictionary);
+                    row2Code = existsInCurrent ? row2.PreviousKmk.Code : string.Empty;
                 }
                 // Neither row has a usable code. A row with no previous account goes last, and
                 // otherwise the previous codes decide.
@@ -701,7 +701,7 @@ namespace TORMETO.Acc.BusinessComponent
                 return 0;
             });
             comparisonList.Add(delegate (TORMETO.Acc.BusinessComponent.BCBalanceVerification.CorrespondentMaster row1, TORMETO.Acc.BusinessComponent.BCBalanceVerification.CorrespondentMaster row2) {
-                bool flag = false;
+                bool existsInCurrent = false;
                 if (row1 == row2)
                 {
                     return 0;
@@ -721,8 +721,8 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     // Existence is checked under beKmk, which is set only from row1 in the account
                     // comparison.
-                    flag = this.IsExistHojo(row1.PreviousHojo.Code, beKmk, hojoLookup);
-                    row1Code = flag ? row1.PreviousHojo.Code : string.Empty;
+                    existsInCurrent = this.IsExistHojo(row1.PreviousHojo.Code, beKmk, hojoLookup);
+                    row1Code = existsInCurrent ? row1.PreviousHojo.Code : string.Empty;
                     beHojo = row1.PreviousHojo;
                 }
                 if (row2.CurrentHojo != null)
@@ -731,8 +731,8 @@ namespace TORMETO.Acc.BusinessComponent
                 }
                 else if (row2.PreviousHojo != null)
                 {
-                    flag = this.IsExistHojo(row2.PreviousHojo.Code, beKmk, hojoLookup);
-                    row2Code = flag ? row2.PreviousHojo.Code : string.Empty;
+                    existsInCurrent = this.IsExistHojo(row2.PreviousHojo.Code, beKmk, hojoLookup);
+                    row2Code = existsInCurrent ? row2.PreviousHojo.Code : string.Empty;
                 }
                 if (string.IsNullOrEmpty(row1Code) && string.IsNullOrEmpty(row2Code))
                 {
@@ -865,16 +865,16 @@ namespace TORMETO.Acc.BusinessComponent
 
             public int Compare(TORMETO.Acc.BusinessComponent.BCBalanceVerification.CorrespondentMaster x, TORMETO.Acc.BusinessComponent.BCBalanceVerification.CorrespondentMaster y)
             {
-                int num = 0;
+                int result = 0;
                 for (int i = 0; i < this.m_ComparisonList.Count; i++)
                 {
-                    num = this.m_ComparisonList[i](x, y);
-                    if (num != 0)
+                    result = this.m_ComparisonList[i](x, y);
+                    if (result != 0)
                     {
                         break;
                     }
                 }
-                return num;
+                return result;
             }
         }
 

@@ -109,16 +109,16 @@ namespace TORMETO.Acc.BusinessComponent
 				// The department code length is changed in the department component before the
 				// company record is written. Because of the Required transaction, a failure here
 				// returns before the company update.
-				AccBusinessResult result2 = BCFactory.Instance.CreateBCBuInternal().ChangeCodeLength_Internal(source.BuCodeLength, beComp.BuCodeLength);
-				if (result2.Status == BusinessStatus.Error)
+				AccBusinessResult buResult = BCFactory.Instance.CreateBCBuInternal().ChangeCodeLength_Internal(source.BuCodeLength, beComp.BuCodeLength);
+				if (buResult.Status == BusinessStatus.Error)
 				{
 					// When the error is not a department lock error, the child's own
 					// three-character error suffix and message are passed through.
-					if (result2.ErrorCode == ErrorCode.GetErrorCodeString(FunctionType.Bu, ErrorType.LockErrorExists, "BCBUM"))
+					if (buResult.ErrorCode == ErrorCode.GetErrorCodeString(FunctionType.Bu, ErrorType.LockErrorExists, "BCBUM"))
 					{
 						// A lock held by another user on the department master is reported under
 						// code "002", naming the user who holds the lock.
-						methodContext.SetConstraintError("002", ErrorMessageConstraint.GetLockMessage4("部門", BCCommonFactory.Instance.CreateBCCommonSystemUser().GetUserName_Internal(result2.ExclusiveLockUser), BEComp.MasterName, "変更"));
+						methodContext.SetConstraintError("002", ErrorMessageConstraint.GetLockMessage4("部門", BCCommonFactory.Instance.CreateBCCommonSystemUser().GetUserName_Internal(buResult.ExclusiveLockUser), BEComp.MasterName, "変更"));
 					}
 					else
 					{
@@ -126,9 +126,9 @@ namespace TORMETO.Acc.BusinessComponent
 						// eight-character method code and then a three-character suffix. For
 						// "BCCMP020" + "900", Substring(8, 3) yields "900". A code shorter than 11
 						// characters would throw here.
-						methodContext.SetConstraintError(result2.ErrorCode.Substring(8, 3), result2.ErrorMessage);
+						methodContext.SetConstraintError(buResult.ErrorCode.Substring(8, 3), buResult.ErrorMessage);
 					}
-					result.InnerResult = result2;
+					result.InnerResult = buResult;
 					return result;
 				}
 			}
@@ -136,25 +136,25 @@ namespace TORMETO.Acc.BusinessComponent
 			// 生産費科目の利用有無
 			if (beComp.ProductionCostKmkMode != source.ProductionCostKmkMode)
 			{
-				AccBusinessEntityResult<List<BEKmk>> result2 = BCFactory.Instance.CreateBCKmkInternal().UpdateUseMode_Internal(beComp.ProductionCostKmkMode);
-				if (result2.Status == BusinessStatus.Error)
+				AccBusinessEntityResult<List<BEKmk>> kmkResult = BCFactory.Instance.CreateBCKmkInternal().UpdateUseMode_Internal(beComp.ProductionCostKmkMode);
+				if (kmkResult.Status == BusinessStatus.Error)
 				{
-					if (result2.ErrorCode == ErrorCode.GetErrorCodeString(FunctionType.Kmk, ErrorType.LockErrorExists, "BCKMK"))
+					if (kmkResult.ErrorCode == ErrorCode.GetErrorCodeString(FunctionType.Kmk, ErrorType.LockErrorExists, "BCKMK"))
 					{
 						// The account master lock error is mapped to "002", the same as the
 						// department lock error above.
-						methodContext.SetConstraintError("002", ErrorMessageConstraint.GetLockMessage4("勘定科目", BCCommonFactory.Instance.CreateBCCommonSystemUser().GetUserName_Internal(result2.ExclusiveLockUser), BEComp.MasterName, "変更"));
+						methodContext.SetConstraintError("002", ErrorMessageConstraint.GetLockMessage4("勘定科目", BCCommonFactory.Instance.CreateBCCommonSystemUser().GetUserName_Internal(kmkResult.ExclusiveLockUser), BEComp.MasterName, "変更"));
 					}
-					else if (result2.ErrorCode == ErrorCode.GetErrorCodeString(FunctionType.Kmk, ErrorType.ExistError, "BCKMK"))
+					else if (kmkResult.ErrorCode == ErrorCode.GetErrorCodeString(FunctionType.Kmk, ErrorType.ExistError, "BCKMK"))
 					{
 						// The account "exists" error is reported under the fixed code "514".
-						methodContext.SetConstraintError("514", result2.ErrorMessage);
+						methodContext.SetConstraintError("514", kmkResult.ErrorMessage);
 					}
 					else
 					{
-						methodContext.SetConstraintError(result2.ErrorCode.Substring(8, 3), result2.ErrorMessage);
+						methodContext.SetConstraintError(kmkResult.ErrorCode.Substring(8, 3), kmkResult.ErrorMessage);
 					}
-					result.InnerResult = result2;
+					result.InnerResult = kmkResult;
 					return result;
 				}
 			}
@@ -194,13 +194,13 @@ namespace TORMETO.Acc.BusinessComponent
 					beCommonDataArea.CompanyTerm = beComp.Number;
 					beCommonDataArea.CompanyTermStart = (int)beComp.StartDate;
 					beCommonDataArea.CompanyTermEnd = (int)beComp.EndDate;
-					BusinessEntityResult<BECommonDataArea> result2 = bcCommonDataArea.Modify(beCommonDataArea);
-					if (result2.Status == BusinessStatus.Error)
+					BusinessEntityResult<BECommonDataArea> dataAreaResult = bcCommonDataArea.Modify(beCommonDataArea);
+					if (dataAreaResult.Status == BusinessStatus.Error)
 					{
 						// The shared data area error is passed up with its own suffix, and the
 						// company record is left unwritten.
-						methodContext.SetConstraintError(result2.ErrorCode.Substring(8, 3), result2.ErrorMessage);
-						result.InnerResult = result2;
+						methodContext.SetConstraintError(dataAreaResult.ErrorCode.Substring(8, 3), dataAreaResult.ErrorMessage);
+						result.InnerResult = dataAreaResult;
 						return result;
 					}
 				}

@@ -75,11 +75,11 @@ namespace TORMETO.Acc.BusinessComponent
 
             //決算書編集データ挿入
             condition.TargetTable = "FinancialStatementsEdit";
-            var result3 = BCCommonFactory.Instance.CreateBCDatabaseManager().ExecuteScriptFile_Internal(editInitDataFilePath, condition);
+            var editResult = BCCommonFactory.Instance.CreateBCDatabaseManager().ExecuteScriptFile_Internal(editInitDataFilePath, condition);
 
-            if (result3.Status == BusinessStatus.Error)
+            if (editResult.Status == BusinessStatus.Error)
             {
-                this.SetAccConstraintError(result3);
+                this.SetAccConstraintError(editResult);
                 return this.BusinessResult;
             }
 

@@ -63,53 +63,53 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 return target;
             }
-            BusinessEntityResult<List<BEKmk>> result = BCFactory.Instance.CreateBCKmk().Find(new BEKmkCondition { Pattern = context.Comp.DefaultKmkAttributePattern, ByCache = true });
-            if (result.Status == BusinessStatus.Error)
+            BusinessEntityResult<List<BEKmk>> kmkResult = BCFactory.Instance.CreateBCKmk().Find(new BEKmkCondition { Pattern = context.Comp.DefaultKmkAttributePattern, ByCache = true });
+            if (kmkResult.Status == BusinessStatus.Error)
             {
-                target.SetErrorInfo(result.ErrorCode, result.ErrorMessage);
+                target.SetErrorInfo(kmkResult.ErrorCode, kmkResult.ErrorMessage);
                 return target;
             }
-            BEFinancingLayoutAndEditCondition condition2 = new BEFinancingLayoutAndEditCondition(context.FinancingHeader);
-            BusinessEntityResult<List<BEFinancingLayout>> result2 = BCFactory.Instance.CreateBCFinancingPattern().FindLayout(condition2);
-            BusinessEntityResult<List<BEFinancingEdit>> result3 = BCFactory.Instance.CreateBCFinancingPatternInternal().FindEdit_Internal(condition2);
-            BusinessEntityResult<List<BEFinancingItem>> result4 = BCFactory.Instance.CreateBCFinancingItem().Find(null);
-            if (result2.Status == BusinessStatus.Error)
+            BEFinancingLayoutAndEditCondition layoutAndEditCondition = new BEFinancingLayoutAndEditCondition(context.FinancingHeader);
+            BusinessEntityResult<List<BEFinancingLayout>> layoutResult = BCFactory.Instance.CreateBCFinancingPattern().FindLayout(layoutAndEditCondition);
+            BusinessEntityResult<List<BEFinancingEdit>> editResult = BCFactory.Instance.CreateBCFinancingPatternInternal().FindEdit_Internal(layoutAndEditCondition);
+            BusinessEntityResult<List<BEFinancingItem>> itemResult = BCFactory.Instance.CreateBCFinancingItem().Find(null);
+            if (layoutResult.Status == BusinessStatus.Error)
             {
-                target.SetErrorInfo(result2.ErrorCode, result2.ErrorMessage);
+                target.SetErrorInfo(layoutResult.ErrorCode, layoutResult.ErrorMessage);
                 return target;
             }
-            if (result3.Status == BusinessStatus.Error)
+            if (editResult.Status == BusinessStatus.Error)
             {
-                target.SetErrorInfo(result3.ErrorCode, result3.ErrorMessage);
+                target.SetErrorInfo(editResult.ErrorCode, editResult.ErrorMessage);
                 return target;
             }
-            if (result4.Status == BusinessStatus.Error)
+            if (itemResult.Status == BusinessStatus.Error)
             {
-                target.SetErrorInfo(result4.ErrorCode, result4.ErrorMessage);
+                target.SetErrorInfo(itemResult.ErrorCode, itemResult.ErrorMessage);
                 return target;
             }
             List<BEFundsCalcJournal> journalList = TORMETO.Acc.DataAccess.DAFactory.Instance.CreateDAFunds().SelectFinancingMonthly(accCondition, context.Comp.StartDate);
             // Accounts are attached to journal rows and balance rows before the calculation. Both
             // lists use the same account list, loaded with the company's default attribute
             // pattern.
-            journalList.Join(result.Target);
+            journalList.Join(kmkResult.Target);
             List<BEZanCalc> calcList = new List<BEZanCalc>();
             BEZanCalcCondition calcCondition = FundsZanCalcConditionFactory.FinancingMonthly(accCondition, context.Comp);
-            BusinessEntityResult<List<BEZanCalc>> result5 = BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(calcCondition, context.Comp);
-            calcList.AddRange(result5.Target);
-            calcList.Join(result.Target);
-            BEFinancingCalcCondition condition3 = new BEFinancingCalcCondition {
+            BusinessEntityResult<List<BEZanCalc>> zanCalcResult = BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(calcCondition, context.Comp);
+            calcList.AddRange(zanCalcResult.Target);
+            calcList.Join(kmkResult.Target);
+            BEFinancingCalcCondition financingCondition = new BEFinancingCalcCondition {
                 AccCondition = accCondition,
                 Header = context.FinancingHeader,
-                LayoutList = result2.Target,
-                EditList = result3.Target,
-                ItemList = result4.Target,
+                LayoutList = layoutResult.Target,
+                EditList = editResult.Target,
+                ItemList = itemResult.Target,
                 JounalList = journalList,
                 ZanCalc = calcList,
                 IntervalCount = accCondition.IntervalList.Count,
                 KoyomiMode = context.Comp.KoyomiMode
             };
-            FinancingCalculator.ExecuteFnMonthly(target, condition3);
+            FinancingCalculator.ExecuteFnMonthly(target, financingCondition);
             return target;
         }
     }

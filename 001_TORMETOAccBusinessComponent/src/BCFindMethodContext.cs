@@ -124,18 +124,18 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 return true;
             }
-            BusinessEntityResult<List<BEBu>> result2 = BCFactory.Instance.CreateBCBu().Find(new BEBuCondition { Id = condition.Bu1.BuId, ByCache = true });
+            BusinessEntityResult<List<BEBu>> buResult = BCFactory.Instance.CreateBCBu().Find(new BEBuCondition { Id = condition.Bu1.BuId, ByCache = true });
             // A failed department lookup returns false without recording the error, unlike the
             // group branch.
-            if (result2.Status == BusinessStatus.Error)
+            if (buResult.Status == BusinessStatus.Error)
             {
                 return false;
             }
-            if (result2.Target.Count != 1)
+            if (buResult.Target.Count != 1)
             {
                 return false;
             }
-            this.Bu1 = result2.Target[0];
+            this.Bu1 = buResult.Target[0];
             return true;
         }
 
@@ -169,16 +169,16 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 return true;
             }
-            BusinessEntityResult<List<BEBu>> result2 = BCFactory.Instance.CreateBCBu().Find(new BEBuCondition { Id = condition.Bu2.BuId, ByCache = true });
-            if (result2.Status == BusinessStatus.Error)
+            BusinessEntityResult<List<BEBu>> buResult = BCFactory.Instance.CreateBCBu().Find(new BEBuCondition { Id = condition.Bu2.BuId, ByCache = true });
+            if (buResult.Status == BusinessStatus.Error)
             {
                 return false;
             }
-            if (result2.Target.Count != 1)
+            if (buResult.Target.Count != 1)
             {
                 return false;
             }
-            this.Bu2 = result2.Target[0];
+            this.Bu2 = buResult.Target[0];
             return true;
         }
 

@@ -65,23 +65,23 @@ namespace TORMETO.Acc.BusinessComponent
             // deletion before any related data is changed. Each key here must also be a key of
             // lockKindNameAll, because the name of a conflicting lock is looked up in that
             // dictionary below.
-            var results2 = BCCommonFactory.Instance.CreateBCExclusiveRecord().BatchAllLocks_Internal(lockKindNameAll.Keys.ToList());
-            if (results2.Status == BusinessStatus.Error)
+            var resultsLock = BCCommonFactory.Instance.CreateBCExclusiveRecord().BatchAllLocks_Internal(lockKindNameAll.Keys.ToList());
+            if (resultsLock.Status == BusinessStatus.Error)
             {
                 // The first eight characters of the inner error code are dropped and the rest is
                 // passed on as this method's constraint code. Every ErrorCode.Substring(8) in this
                 // method assumes the code is at least eight characters long.
-                context.SetConstraintError(results2.ErrorCode.Substring(8), results2.ErrorMessage);
-                results.InnerResult = results2;
+                context.SetConstraintError(resultsLock.ErrorCode.Substring(8), resultsLock.ErrorMessage);
+                results.InnerResult = resultsLock;
                 return results;
             }
-            if (!results2.IsLocked)
+            if (!resultsLock.IsLocked)
             {
                 // Only the first conflicting record is reported. Its Name is used as a key into
                 // lockKindNameAll, so a lock kind added to the batch without an entry in the
                 // dictionary would throw KeyNotFoundException here.
-                var suffix = lockKindNameAll[results2.ExclusiveRecords[0].Name];
-                var userName = BCCommonFactory.Instance.CreateBCCommonSystemUser().GetUserName_Internal(results2.ExclusiveRecords[0].UserId);
+                var suffix = lockKindNameAll[resultsLock.ExclusiveRecords[0].Name];
+                var userName = BCCommonFactory.Instance.CreateBCCommonSystemUser().GetUserName_Internal(resultsLock.ExclusiveRecords[0].UserId);
                 context.SetConstraintError("002", ErrorMessageConstraint.GetLockMessage4(suffix, userName, Info, "削除"));
                 return results;
             }
@@ -95,12 +95,12 @@ namespace TORMETO.Acc.BusinessComponent
             List<int> hojoIds = new List<int> { beHojo.Id };
 
             //自動仕訳データチェック
-            var results3 = BCFactory.Instance.CreateBCAutoInternal().ModifyEntry_Internal(EntryItemType.HojoId, hojoIds);
-            if (results3.Status == BusinessStatus.Error)
+            var resultsAuto = BCFactory.Instance.CreateBCAutoInternal().ModifyEntry_Internal(EntryItemType.HojoId, hojoIds);
+            if (resultsAuto.Status == BusinessStatus.Error)
             {
-                context.SetConstraintError(results3.ErrorCode.Substring(8),
-                                           results3.ErrorMessage);
-                results.InnerResult = results3;
+                context.SetConstraintError(resultsAuto.ErrorCode.Substring(8),
+                                           resultsAuto.ErrorMessage);
+                results.InnerResult = resultsAuto;
                 return results;
             }
 
@@ -142,44 +142,44 @@ namespace TORMETO.Acc.BusinessComponent
             // Removes the opening balance rows for this sub-account that have a date, meaning
             // every date other than IntDate.Empty. The rows with an empty date are handled
             // separately in the next step.
-            var results4 = BCFactory.Instance.CreateBCDateZanInternal().BatchErase_Internal(bedCondt, false);
-            if (results4.Status == BusinessStatus.Error)
+            var resultsDateZan = BCFactory.Instance.CreateBCDateZanInternal().BatchErase_Internal(bedCondt, false);
+            if (resultsDateZan.Status == BusinessStatus.Error)
             {
-                context.SetConstraintError(results4.ErrorCode.Substring(8), results4.ErrorMessage);
-                results.InnerResult = results4;
+                context.SetConstraintError(resultsDateZan.ErrorCode.Substring(8), resultsDateZan.ErrorMessage);
+                results.InnerResult = resultsDateZan;
                 return results;
             }
 
             //期首残高データチェック（未登録科目）
-            var bedConut2 = new BEDateZanCondition();
-            bedConut2.HojoId = beHojo.Id;
-            bedConut2.Date = IntDate.Empty;
-            bedConut2.DateOperator = WhereQueryOperator.Equal;
+            var bedCondtEmpty = new BEDateZanCondition();
+            bedCondtEmpty.HojoId = beHojo.Id;
+            bedCondtEmpty.Date = IntDate.Empty;
+            bedCondtEmpty.DateOperator = WhereQueryOperator.Equal;
             // Removes the opening balance rows whose date equals IntDate.Empty. Together with the
             // previous call, this covers every opening balance row for the sub-account.
-            var results5 = BCFactory.Instance.CreateBCDateZanInternal().BatchErase_Internal(bedConut2);
-            if (results5.Status == BusinessStatus.Error)
+            var resultsEmptyDateZan = BCFactory.Instance.CreateBCDateZanInternal().BatchErase_Internal(bedCondtEmpty);
+            if (resultsEmptyDateZan.Status == BusinessStatus.Error)
             {
-                context.SetConstraintError(results5.ErrorCode.Substring(8), results5.ErrorMessage);
-                results.InnerResult = results5;
+                context.SetConstraintError(resultsEmptyDateZan.ErrorCode.Substring(8), resultsEmptyDateZan.ErrorMessage);
+                results.InnerResult = resultsEmptyDateZan;
                 return results;
             }
 
             // 予算データチェック
-            var results6 = BCFactory.Instance.CreateBCBudgetInternal().BatchErase_Internal(0, 0, beHojo.Id);
-            if (results6.Status == BusinessStatus.Error)
+            var resultsBudget = BCFactory.Instance.CreateBCBudgetInternal().BatchErase_Internal(0, 0, beHojo.Id);
+            if (resultsBudget.Status == BusinessStatus.Error)
             {
-                context.SetConstraintError(results6.ErrorCode.Substring(8), results6.ErrorMessage);
-                results.InnerResult = results6;
+                context.SetConstraintError(resultsBudget.ErrorCode.Substring(8), resultsBudget.ErrorMessage);
+                results.InnerResult = resultsBudget;
                 return results;
             }
 
             // 過年度実績データチェック
-            var results7 = BCFactory.Instance.CreateBCPastZanInternal().BatchErase_Internal(0, 0, beHojo.Id, null, null);
-            if (results7.Status == BusinessStatus.Error)
+            var resultsPastZan = BCFactory.Instance.CreateBCPastZanInternal().BatchErase_Internal(0, 0, beHojo.Id, null, null);
+            if (resultsPastZan.Status == BusinessStatus.Error)
             {
-                context.SetConstraintError(results7.ErrorCode.Substring(8), results7.ErrorMessage);
-                results.InnerResult = results7;
+                context.SetConstraintError(resultsPastZan.ErrorCode.Substring(8), resultsPastZan.ErrorMessage);
+                results.InnerResult = resultsPastZan;
                 return results;
             }
 
@@ -213,11 +213,11 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             //給与仕訳データチェック
-            var result13 = BCFactory.Instance.CreateBCJournalPayInternal().ModifyEntry_Internal(EntryItemType.HojoId, beHojo.Id);
-            if (result13.Status == BusinessStatus.Error)
+            var resultsJournalPay = BCFactory.Instance.CreateBCJournalPayInternal().ModifyEntry_Internal(EntryItemType.HojoId, beHojo.Id);
+            if (resultsJournalPay.Status == BusinessStatus.Error)
             {
-                context.SetConstraintError(result13.ErrorCode.Substring(8), result13.ErrorMessage);
-                results.InnerResult = result13;
+                context.SetConstraintError(resultsJournalPay.ErrorCode.Substring(8), resultsJournalPay.ErrorMessage);
+                results.InnerResult = resultsJournalPay;
                 return results;
             }
 
@@ -272,11 +272,11 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             //為替換算パターンデータチェック
-            var result15 = BCFactory.Instance.CreateBCExchangePatternInternal().ModifyEntry_Internal(EntryItemType.HojoId, hojoIds);
-            if (result15.Status == BusinessStatus.Error)
+            var resultsExchangePattern = BCFactory.Instance.CreateBCExchangePatternInternal().ModifyEntry_Internal(EntryItemType.HojoId, hojoIds);
+            if (resultsExchangePattern.Status == BusinessStatus.Error)
             {
-                context.SetConstraintError(result15.ErrorCode.Substring(8), result15.ErrorMessage);
-                results.InnerResult = result15;
+                context.SetConstraintError(resultsExchangePattern.ErrorCode.Substring(8), resultsExchangePattern.ErrorMessage);
+                results.InnerResult = resultsExchangePattern;
                 return results;
             }
 
@@ -287,23 +287,23 @@ namespace TORMETO.Acc.BusinessComponent
             bedCondtF.DateOperator = WhereQueryOperator.NotEqual;
             // Removes the dated foreign currency opening balance rows first, then the rows with
             // IntDate.Empty, in the same way as the two DateZan calls above.
-            var results8 = BCFactory.Instance.CreateBCDateZanFCInfoInternal().BatchErase_Internal(bedCondtF, false);
-            if (results8.Status == BusinessStatus.Error)
+            var resultsDateZanFC = BCFactory.Instance.CreateBCDateZanFCInfoInternal().BatchErase_Internal(bedCondtF, false);
+            if (resultsDateZanFC.Status == BusinessStatus.Error)
             {
-                context.SetConstraintError(results8.ErrorCode.Substring(8), results8.ErrorMessage);
-                results.InnerResult = results8;
+                context.SetConstraintError(resultsDateZanFC.ErrorCode.Substring(8), resultsDateZanFC.ErrorMessage);
+                results.InnerResult = resultsDateZanFC;
                 return results;
             }
 
-            var bedCondtF2 = new BEDateZanFCInfoCondition();
-            bedCondtF2.HojoId = beHojo.Id;
-            bedCondtF2.Date = IntDate.Empty;
-            bedCondtF2.DateOperator = WhereQueryOperator.Equal;
-            var results9 = BCFactory.Instance.CreateBCDateZanFCInfoInternal().BatchErase_Internal(bedCondtF2);
-            if (results9.Status == BusinessStatus.Error)
+            var bedCondtFEmpty = new BEDateZanFCInfoCondition();
+            bedCondtFEmpty.HojoId = beHojo.Id;
+            bedCondtFEmpty.Date = IntDate.Empty;
+            bedCondtFEmpty.DateOperator = WhereQueryOperator.Equal;
+            var resultsEmptyDateZanFC = BCFactory.Instance.CreateBCDateZanFCInfoInternal().BatchErase_Internal(bedCondtFEmpty);
+            if (resultsEmptyDateZanFC.Status == BusinessStatus.Error)
             {
-                context.SetConstraintError(results9.ErrorCode.Substring(8), results9.ErrorMessage);
-                results.InnerResult = results9;
+                context.SetConstraintError(resultsEmptyDateZanFC.ErrorCode.Substring(8), resultsEmptyDateZanFC.ErrorMessage);
+                results.InnerResult = resultsEmptyDateZanFC;
                 return results;
             }
 
@@ -453,20 +453,20 @@ namespace TORMETO.Acc.BusinessComponent
                 OldFormalName = target.FormalName,
                 OldParentCode = context.Kmk.Code,
             };
-            var resultsX2 = BCFactory.Instance.CreateBCMasterLogInternal().Create_Internal(
+            var resultsMasterLog = BCFactory.Instance.CreateBCMasterLogInternal().Create_Internal(
                 new List<BEMasterLog> { masterLog }, true);
-            if (resultsX2.Status == BusinessStatus.Error)
+            if (resultsMasterLog.Status == BusinessStatus.Error)
             {
                 results = context.SetConstraintError(
-                    resultsX2.ErrorCode.Substring(8),
-                    resultsX2.ErrorMessage);
-                results.InnerResult = resultsX2;
+                    resultsMasterLog.ErrorCode.Substring(8),
+                    resultsMasterLog.ErrorMessage);
+                results.InnerResult = resultsMasterLog;
                 return results;
             }
 
             #region 排他解除
             //すべて排他を解放する
-            foreach (var beExByTable in results2.LockedRecords)
+            foreach (var beExByTable in resultsLock.LockedRecords)
             {
                 var unlock = BCCommonFactory.Instance.CreateBCExclusiveRecord().Unlock(beExByTable);
                 if (unlock.Status == BusinessStatus.Error)

@@ -228,28 +228,28 @@ namespace TORMETO.Acc.BusinessComponent
                 BEHojoCondition condition = new BEHojoCondition();
                 condition.IdCollection.AddRange(idCollection);
                 condition.IdOperator = WhereQueryOperator.In;
-                List<BEHojo> list2 = DAFactory.Instance.CreateDAHojo().Select(condition);
+                List<BEHojo> storedHojoList = DAFactory.Instance.CreateDAHojo().Select(condition);
                 Dictionary<int, int> idDict = new Dictionary<int, int>();
                 // Add cannot meet a duplicate key because the query returned distinct ids.
-                list2.ForEach(beHojo => idDict.Add(beHojo.Id, beHojo.HojoUnionId));
+                storedHojoList.ForEach(beHojo => idDict.Add(beHojo.Id, beHojo.HojoUnionId));
                 foreach (BEHojo beHojo in methodContext.Targets)
                 {
-                    int num;
+                    int storedUnionId;
                     // A target counts as missing if its id is gone or if it now belongs to a
                     // different union. Either case fails the whole batch with error "003".
-                    if (!idDict.TryGetValue(beHojo.Id, out num) || (beHojo.HojoUnionId != num))
+                    if (!idDict.TryGetValue(beHojo.Id, out storedUnionId) || (beHojo.HojoUnionId != storedUnionId))
                     {
                         return (BILockHojoResult) methodContext.SetConstraintError("003", ErrorMessageConstraint.GetNotExistMessage1("補助科目"));
                     }
                 }
                 methodContext.Constraints.Clear();
-                methodContext.Constraints.Add(new ConstraintSetReferenceMasterLock(list2));
+                methodContext.Constraints.Add(new ConstraintSetReferenceMasterLock(storedHojoList));
                 result = (BILockHojoResult) methodContext.CheckConstraints();
                 if (result.Status == BusinessStatus.Error)
                 {
                     return result;
                 }
-                result.BEHojoList.AddRange(list2);
+                result.BEHojoList.AddRange(storedHojoList);
             }
             // The constraint list is not cleared here. After the existence check it still holds
             // the reference-master lock, which therefore runs again together with the batch lock.
@@ -453,12 +453,12 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     if (context.RetrieveKmk(target.KmkId))
                     {
-                        foreach (int num in this.m_UnjustLinkNumbers)
+                        foreach (int linkNumber in this.m_UnjustLinkNumbers)
                         {
-                            if (context.Kmk.KmkAttributeLinkNumber == num)
+                            if (context.Kmk.KmkAttributeLinkNumber == linkNumber)
                             {
                                 BEKmkAttributeCondition condition = new BEKmkAttributeCondition();
-                                condition.LinkNumber = num;
+                                condition.LinkNumber = linkNumber;
                                 condition.LinkNumberOperator = WhereQueryOperator.Equal;
                                 condition.Pattern = context.Kmk.Pattern;
                                 condition.ByCache = true;

@@ -850,11 +850,11 @@ namespace TORMETO.Acc.BusinessComponent
                     money += columnItem.Money;
                 }));
 
-				BEHojoZanMonthlyItem item2 = new BEHojoZanMonthlyItem();
-				item2.ColumnNumber = index + 1;
-				item2.Money = money;
+				BEHojoZanMonthlyItem totalItem = new BEHojoZanMonthlyItem();
+				totalItem.ColumnNumber = index + 1;
+				totalItem.Money = money;
 
-				totalRow.ItemList.Add(item2);
+				totalRow.ItemList.Add(totalItem);
 			}
 
 			return totalRow;

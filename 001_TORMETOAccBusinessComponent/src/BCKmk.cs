@@ -92,10 +92,10 @@ namespace TORMETO.Acc.BusinessComponent
 			{
 				return result2;
 			}
-			BusinessEntityResult<BEKmk> result3 = CreateCore(beKmk, methodContext.Comp, null, true, false);
-			if (result3.Status == BusinessStatus.Error)
+			BusinessEntityResult<BEKmk> createResult = CreateCore(beKmk, methodContext.Comp, null, true, false);
+			if (createResult.Status == BusinessStatus.Error)
 			{
-				return result3;
+				return createResult;
 			}
 			BEMasterLog item = new BEMasterLog
 			{
@@ -119,24 +119,24 @@ namespace TORMETO.Acc.BusinessComponent
 				// Substring(8) drops the eight-character method code prefix of the inner error
 				// code, keeping only the trailing detail code; for example "BCKMK010007" becomes
 				// "007".
-				result3 = (BusinessEntityResult<BEKmk>) methodContext.SetConstraintError(logResult.ErrorCode.Substring(8), logResult.ErrorMessage);
-				result3.InnerResult = logResult;
-				return result3;
+				createResult = (BusinessEntityResult<BEKmk>) methodContext.SetConstraintError(logResult.ErrorCode.Substring(8), logResult.ErrorMessage);
+				createResult.InnerResult = logResult;
+				return createResult;
 			}
 			// The record is read back by its new Id with the company's default attribute pattern,
 			// so the returned entity holds the stored values rather than the caller's input.
 			BusinessEntityResult<List<BEKmk>> businessEntityResult = Find(new BEKmkCondition
 			{
-				Id = result3.Target.Id,
+				Id = createResult.Target.Id,
 				Pattern = methodContext.Comp.DefaultKmkAttributePattern
 			});
 			// Index 0 is taken without a count check; the Find by the Id just created is expected
 			// to return exactly that row.
-			result3.Target = businessEntityResult.Target[0];
+			createResult.Target = businessEntityResult.Target[0];
 			BPContext bPContext = CallContextAccessor.GetBPContext();
 			bPContext.SetOpLogSummary("@Code", beKmk.Code);
 			bPContext.SetOpLogSummary("@Name", beKmk.Name);
-			return result3;
+			return createResult;
 		}
 
 		[TransactionSupport(TransactionMode.Required), MethodException(ExceptionVerbType.Modify, ErrCode = "BCKMK020900"), OperationLogEntry(OperationLogType.Modify, "勘定科目[@Code @Name]を修正")]
@@ -223,13 +223,13 @@ namespace TORMETO.Acc.BusinessComponent
 				methodContext.SetConstraintError("007", ErrorMessageConstraint.GetNotExistRefMasterMessage1(Info, "勘定科目属性"));
 				return result;
 			}
-			int num;
+			int affectedCount;
 			try
 			{
-				// num is passed by ref to UpdateWrapper, which may set it; the value is not used
+				// affectedCount is passed by ref to UpdateWrapper, which may set it; the value is not used
 				// after the call.
-				num = 0;
-				result.Target = DAFactory.Instance.CreateDAKmk().UpdateWrapper(beKmk, methodContext.Comp.DefaultKmkAttributePattern, ref num);
+				affectedCount = 0;
+				result.Target = DAFactory.Instance.CreateDAKmk().UpdateWrapper(beKmk, methodContext.Comp.DefaultKmkAttributePattern, ref affectedCount);
 			}
 			catch (ReferenceConstraintException constraint)
 			{

@@ -369,22 +369,22 @@ namespace TORMETO.Acc.BusinessComponent
                     }
 
                     //試算表パターン
-                    AccBusinessResult accResult = BCFactory.Instance.CreateBCTrialBalancePatternInternal().AdjustCodeLength_Internal(codeLength);
-                    if (accResult.Status == BusinessStatus.Error)
+                    AccBusinessResult trialBalancePatternResult = BCFactory.Instance.CreateBCTrialBalancePatternInternal().AdjustCodeLength_Internal(codeLength);
+                    if (trialBalancePatternResult.Status == BusinessStatus.Error)
                     {
                         context.SetConstraintError("002", ErrorMessageConstraint.GetLockMessage4("試算表パターン",
-                            BCCommonFactory.Instance.CreateBCCommonSystemUser().GetUserName_Internal(accResult.ExclusiveLockUser), "勘定科目コード桁数", "変更"));
-                        ret.InnerResult = accResult;
+                            BCCommonFactory.Instance.CreateBCCommonSystemUser().GetUserName_Internal(trialBalancePatternResult.ExclusiveLockUser), "勘定科目コード桁数", "変更"));
+                        ret.InnerResult = trialBalancePatternResult;
                         return ret;
                     }
 
                     //決算書パターン
-                    AccBusinessResult accResult2 = BCFactory.Instance.CreateBCFinancialStatementsPatternInternal().AdjustCodeLength_Internal(codeLength);
-                    if (accResult2.Status == BusinessStatus.Error)
+                    AccBusinessResult financialStatementsPatternResult = BCFactory.Instance.CreateBCFinancialStatementsPatternInternal().AdjustCodeLength_Internal(codeLength);
+                    if (financialStatementsPatternResult.Status == BusinessStatus.Error)
                     {
                         context.SetConstraintError("002", ErrorMessageConstraint.GetLockMessage4("決算書パターン",
-                            BCCommonFactory.Instance.CreateBCCommonSystemUser().GetUserName_Internal(accResult2.ExclusiveLockUser), "勘定科目コード桁数", "変更"));
-                        ret.InnerResult = accResult2;
+                            BCCommonFactory.Instance.CreateBCCommonSystemUser().GetUserName_Internal(financialStatementsPatternResult.ExclusiveLockUser), "勘定科目コード桁数", "変更"));
+                        ret.InnerResult = financialStatementsPatternResult;
                         return ret;
                     }
                 }
@@ -2432,29 +2432,29 @@ namespace TORMETO.Acc.BusinessComponent
                 }
 
                 // 予約伝票
-                BusinessResult result2 = BCFactory.Instance.CreateBCReserveInternal().ModifyEntry_Internal(EntryItemType.Hojo, eraseTargertHojoIdList, false);
-                if (result2.Status == BusinessStatus.Error)
+                BusinessResult reserveResult = BCFactory.Instance.CreateBCReserveInternal().ModifyEntry_Internal(EntryItemType.Hojo, eraseTargertHojoIdList, false);
+                if (reserveResult.Status == BusinessStatus.Error)
                 {
-                    context.SetConstraintError(result2.ErrorCode.Substring(8), result2.ErrorMessage);
-                    ret.InnerResult = result2;
+                    context.SetConstraintError(reserveResult.ErrorCode.Substring(8), reserveResult.ErrorMessage);
+                    ret.InnerResult = reserveResult;
                     return ret;
                 }
 
                 // 配賦パターン
-                BusinessResult result3 = BCFactory.Instance.CreateBCAllocationPatternInternal().ModifyEntry_Internal(EntryItemType.Hojo, eraseTargertHojoIdList, false);
-                if (result3.Status == BusinessStatus.Error)
+                BusinessResult allocationPatternResult = BCFactory.Instance.CreateBCAllocationPatternInternal().ModifyEntry_Internal(EntryItemType.Hojo, eraseTargertHojoIdList, false);
+                if (allocationPatternResult.Status == BusinessStatus.Error)
                 {
-                    context.SetConstraintError(result3.ErrorCode.Substring(8), result3.ErrorMessage);
-                    ret.InnerResult = result3;
+                    context.SetConstraintError(allocationPatternResult.ErrorCode.Substring(8), allocationPatternResult.ErrorMessage);
+                    ret.InnerResult = allocationPatternResult;
                     return ret;
                 }
 
                 // 予約科目・補助より外す
-                BusinessResult result4 = BCFactory.Instance.CreateBCReserveKmkHojoInternal().ModifyEntry_Internal(EntryItemType.Hojo, eraseTargertHojoIdList);
-                if (result4.Status == BusinessStatus.Error)
+                BusinessResult reserveKmkHojoResult = BCFactory.Instance.CreateBCReserveKmkHojoInternal().ModifyEntry_Internal(EntryItemType.Hojo, eraseTargertHojoIdList);
+                if (reserveKmkHojoResult.Status == BusinessStatus.Error)
                 {
-                    context.SetConstraintError(result4.ErrorCode.Substring(8), result4.ErrorMessage);
-                    ret.InnerResult = result4;
+                    context.SetConstraintError(reserveKmkHojoResult.ErrorCode.Substring(8), reserveKmkHojoResult.ErrorMessage);
+                    ret.InnerResult = reserveKmkHojoResult;
                     return ret;
                 }
 
@@ -2506,11 +2506,11 @@ namespace TORMETO.Acc.BusinessComponent
                     maintenance.UpdateRefHojoDateZan(eraseTargertHojoIdList);
 
                     // 期首残高
-                    BusinessResult result6 = BCFactory.Instance.CreateBCDateZanInternal().BatchErase_Internal(new BEDateZanCondition { Date = IntDate.Empty, DateOperator = WhereQueryOperator.Equal, HojoIdCollection = eraseTargertHojoIdList, HojoIdOperator = WhereQueryOperator.In }, false);
-                    if (result6.Status == BusinessStatus.Error)
+                    BusinessResult beginningBalanceResult = BCFactory.Instance.CreateBCDateZanInternal().BatchErase_Internal(new BEDateZanCondition { Date = IntDate.Empty, DateOperator = WhereQueryOperator.Equal, HojoIdCollection = eraseTargertHojoIdList, HojoIdOperator = WhereQueryOperator.In }, false);
+                    if (beginningBalanceResult.Status == BusinessStatus.Error)
                     {
-                        context.SetConstraintError(result6.ErrorCode.Substring(8), result6.ErrorMessage);
-                        ret.InnerResult = result6;
+                        context.SetConstraintError(beginningBalanceResult.ErrorCode.Substring(8), beginningBalanceResult.ErrorMessage);
+                        ret.InnerResult = beginningBalanceResult;
                         return ret;
                     }
 
@@ -2518,11 +2518,11 @@ namespace TORMETO.Acc.BusinessComponent
 
                     maintenance.UpdateRefHojoDateZanFCInfo(eraseTargertHojoIdList);
 
-                    BusinessResult result7 = BCFactory.Instance.CreateBCDateZanFCInfoInternal().BatchErase_Internal(new BEDateZanFCInfoCondition { Date = IntDate.Empty, DateOperator = WhereQueryOperator.Equal, HojoIdCollection = eraseTargertHojoIdList, HojoIdOperator = WhereQueryOperator.In }, false);
-                    if (result7.Status == BusinessStatus.Error)
+                    BusinessResult beginningBalanceFCInfoResult = BCFactory.Instance.CreateBCDateZanFCInfoInternal().BatchErase_Internal(new BEDateZanFCInfoCondition { Date = IntDate.Empty, DateOperator = WhereQueryOperator.Equal, HojoIdCollection = eraseTargertHojoIdList, HojoIdOperator = WhereQueryOperator.In }, false);
+                    if (beginningBalanceFCInfoResult.Status == BusinessStatus.Error)
                     {
-                        context.SetConstraintError(result7.ErrorCode.Substring(8), result7.ErrorMessage);
-                        ret.InnerResult = result7;
+                        context.SetConstraintError(beginningBalanceFCInfoResult.ErrorCode.Substring(8), beginningBalanceFCInfoResult.ErrorMessage);
+                        ret.InnerResult = beginningBalanceFCInfoResult;
                         return ret;
                     }
                 }
@@ -2530,19 +2530,19 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     // Without allErase, the sub-accounts erased here are unused, so their balance
                     // rows of any date are removed.
-                    BusinessResult result8 = BCFactory.Instance.CreateBCDateZanInternal().BatchErase_Internal(new BEDateZanCondition { HojoIdCollection = eraseTargertHojoIdList, HojoIdOperator = WhereQueryOperator.In }, true);
-                    if (result8.Status == BusinessStatus.Error)
+                    BusinessResult dateZanResult = BCFactory.Instance.CreateBCDateZanInternal().BatchErase_Internal(new BEDateZanCondition { HojoIdCollection = eraseTargertHojoIdList, HojoIdOperator = WhereQueryOperator.In }, true);
+                    if (dateZanResult.Status == BusinessStatus.Error)
                     {
-                        context.SetConstraintError(result8.ErrorCode.Substring(8), result8.ErrorMessage);
-                        ret.InnerResult = result8;
+                        context.SetConstraintError(dateZanResult.ErrorCode.Substring(8), dateZanResult.ErrorMessage);
+                        ret.InnerResult = dateZanResult;
                         return ret;
                     }
 
-                    BusinessResult result9 = BCFactory.Instance.CreateBCDateZanFCInfoInternal().BatchErase_Internal(new BEDateZanFCInfoCondition { HojoIdCollection = eraseTargertHojoIdList, HojoIdOperator = WhereQueryOperator.In }, true);
-                    if (result9.Status == BusinessStatus.Error)
+                    BusinessResult dateZanFCInfoResult = BCFactory.Instance.CreateBCDateZanFCInfoInternal().BatchErase_Internal(new BEDateZanFCInfoCondition { HojoIdCollection = eraseTargertHojoIdList, HojoIdOperator = WhereQueryOperator.In }, true);
+                    if (dateZanFCInfoResult.Status == BusinessStatus.Error)
                     {
-                        context.SetConstraintError(result9.ErrorCode.Substring(8), result9.ErrorMessage);
-                        ret.InnerResult = result9;
+                        context.SetConstraintError(dateZanFCInfoResult.ErrorCode.Substring(8), dateZanFCInfoResult.ErrorMessage);
+                        ret.InnerResult = dateZanFCInfoResult;
                         return ret;
                     }
                 }
@@ -3064,20 +3064,20 @@ namespace TORMETO.Acc.BusinessComponent
                 }
 
                 // 予約伝票
-                BusinessResult result2 = BCFactory.Instance.CreateBCReserveInternal().ModifyEntry_Internal(EntryItemType.Bu, buList, true);
-                if (result2.Status == BusinessStatus.Error)
+                BusinessResult reserveResult = BCFactory.Instance.CreateBCReserveInternal().ModifyEntry_Internal(EntryItemType.Bu, buList, true);
+                if (reserveResult.Status == BusinessStatus.Error)
                 {
-                    context.SetConstraintError(result2.ErrorCode.Substring(8), result2.ErrorMessage);
-                    ret.InnerResult = result2;
+                    context.SetConstraintError(reserveResult.ErrorCode.Substring(8), reserveResult.ErrorMessage);
+                    ret.InnerResult = reserveResult;
                     return ret;
                 }
 
                 // 配賦パターン
-                BusinessResult result3 = BCFactory.Instance.CreateBCAllocationPatternInternal().ModifyEntry_Internal(EntryItemType.Bu, buList, true);
-                if (result3.Status == BusinessStatus.Error)
+                BusinessResult allocationPatternResult = BCFactory.Instance.CreateBCAllocationPatternInternal().ModifyEntry_Internal(EntryItemType.Bu, buList, true);
+                if (allocationPatternResult.Status == BusinessStatus.Error)
                 {
-                    context.SetConstraintError(result3.ErrorCode.Substring(8), result3.ErrorMessage);
-                    ret.InnerResult = result3;
+                    context.SetConstraintError(allocationPatternResult.ErrorCode.Substring(8), allocationPatternResult.ErrorMessage);
+                    ret.InnerResult = allocationPatternResult;
                     return ret;
                 }
 
@@ -3085,11 +3085,11 @@ namespace TORMETO.Acc.BusinessComponent
                 maintenance.BatchDeleteJournalNumber(bu.Id);
 
                 // 日次発生データ
-                BusinessResult result8 = BCFactory.Instance.CreateBCDateZanInternal().BatchErase_Internal(new BEDateZanCondition { BuId = bu.Id, BuIdOperator = WhereQueryOperator.NotEqual, Date = IntDate.Empty, DateOperator = WhereQueryOperator.NotEqual }, false);
-                if (result8.Status == BusinessStatus.Error)
+                BusinessResult dateZanResult = BCFactory.Instance.CreateBCDateZanInternal().BatchErase_Internal(new BEDateZanCondition { BuId = bu.Id, BuIdOperator = WhereQueryOperator.NotEqual, Date = IntDate.Empty, DateOperator = WhereQueryOperator.NotEqual }, false);
+                if (dateZanResult.Status == BusinessStatus.Error)
                 {
-                    context.SetConstraintError(result8.ErrorCode.Substring(8), result8.ErrorMessage);
-                    ret.InnerResult = result8;
+                    context.SetConstraintError(dateZanResult.ErrorCode.Substring(8), dateZanResult.ErrorMessage);
+                    ret.InnerResult = dateZanResult;
                     return ret;
                 }
 

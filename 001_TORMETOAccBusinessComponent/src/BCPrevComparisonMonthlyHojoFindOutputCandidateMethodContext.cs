@@ -238,18 +238,18 @@ namespace TORMETO.Acc.BusinessComponent {
             }
 
             var kmkHashSet = new HashSet<int>();
-            var result = this.ExistsPrevMonthlyZan(masterContainer, condition);
+            var prevResult = this.ExistsPrevMonthlyZan(masterContainer, condition);
             // A failed or empty result adds nothing; it does not abort the search. The other year
             // can still supply accounts.
-            if (result.Status == BusinessStatus.Completed && result.Target != null && result.Target.Count > 0) {
-                result.Target.ForEach((kmkId) => {
+            if (prevResult.Status == BusinessStatus.Completed && prevResult.Target != null && prevResult.Target.Count > 0) {
+                prevResult.Target.ForEach((kmkId) => {
                     kmkHashSet.Add(kmkId);
                 });
             }
 
-            var result2 = this.ExistsCurrentMonthlyZan(masterContainer, condition);
-            if (result2.Status == BusinessStatus.Completed && result2.Target != null && result2.Target.Count > 0) {
-                result2.Target.ForEach((kmkId) => {
+            var currentResult = this.ExistsCurrentMonthlyZan(masterContainer, condition);
+            if (currentResult.Status == BusinessStatus.Completed && currentResult.Target != null && currentResult.Target.Count > 0) {
+                currentResult.Target.ForEach((kmkId) => {
                     kmkHashSet.Add(kmkId);
                 });
             }

@@ -833,34 +833,34 @@ namespace TORMETO.Acc.BusinessComponent
         /// <returns>該当の年度欄の増減金額</returns>
         private decimal CalcMoneyDifference(Dictionary<YearColumnType, BETrialBalancePastComparisonItem> dictionary, YearColumnType yearColumnType)
         {
-            YearColumnType yearColumnType1;
-            YearColumnType yearColumnType2;
+            YearColumnType newerYearColumnType;
+            YearColumnType olderYearColumnType;
 
             // ChangeAmount is current year minus Past1. Every other type passed in is taken as
             // Past1 minus Past2.
             if (yearColumnType == YearColumnType.ChangeAmount)
             {
-                yearColumnType1 = YearColumnType.CurrentYear;
-                yearColumnType2 = YearColumnType.Past1;
+                newerYearColumnType = YearColumnType.CurrentYear;
+                olderYearColumnType = YearColumnType.Past1;
             }
             else
             {
-                yearColumnType1 = YearColumnType.Past1;
-                yearColumnType2 = YearColumnType.Past2;
+                newerYearColumnType = YearColumnType.Past1;
+                olderYearColumnType = YearColumnType.Past2;
             }
 
-            BETrialBalancePastComparisonItem item1 = null;
-            BETrialBalancePastComparisonItem item2 = null;
+            BETrialBalancePastComparisonItem newerItem = null;
+            BETrialBalancePastComparisonItem olderItem = null;
 
-            dictionary.TryGetValue(yearColumnType1, out item1);
-            dictionary.TryGetValue(yearColumnType2, out item2);
+            dictionary.TryGetValue(newerYearColumnType, out newerItem);
+            dictionary.TryGetValue(olderYearColumnType, out olderItem);
 
             // A column missing from the dictionary counts as 0. For example, current 1200 with no
             // Past1 gives 1200, and with Past1 at 1000 gives 200.
-            decimal money1 = item1 == null ? 0 : item1.Money;
-            decimal money2 = item2 == null ? 0 : item2.Money;
+            decimal newerMoney = newerItem == null ? 0 : newerItem.Money;
+            decimal olderMoney = olderItem == null ? 0 : olderItem.Money;
 
-            return money1 - money2;
+            return newerMoney - olderMoney;
         }
 
         /// <summary>

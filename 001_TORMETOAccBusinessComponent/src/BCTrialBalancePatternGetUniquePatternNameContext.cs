@@ -44,14 +44,14 @@ namespace TORMETO.Acc.BusinessComponent
             }
             // The collation is passed to the name creator so that duplicate names are compared the
             // way the database compares them.
-            BusinessResult<DatabaseCollationType> result2 = this.RetrieveDababaseCollation();
-            if (result2.Status == BusinessStatus.Error)
+            BusinessResult<DatabaseCollationType> collationResult = this.RetrieveDababaseCollation();
+            if (collationResult.Status == BusinessStatus.Error)
             {
-                BCMethodContextExtension.SetAccConstraintError(this, result2);
+                BCMethodContextExtension.SetAccConstraintError(this, collationResult);
                 return this.BusinessResult;
             }
             string defaultDataPatternName = this.GetDefaultDataPatternName();
-            string patterName = UniqueTextCreator.ExecuteAppendSerialNumber(this.GetNameCollection(findResult), defaultDataPatternName, result2.BusinessValue);
+            string patterName = UniqueTextCreator.ExecuteAppendSerialNumber(this.GetNameCollection(findResult), defaultDataPatternName, collationResult.BusinessValue);
             // BusinessValue is set only when the serial limit passes. Otherwise it stays unset and
             // the constraint error is carried by the result.
             if (this.ValidateConstraints(patterName, defaultDataPatternName).Status == BusinessStatus.Completed)
@@ -113,12 +113,12 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     return 0;
                 }
-                int num;
-                if (!int.TryParse(s, out num))
+                int serialNumber;
+                if (!int.TryParse(s, out serialNumber))
                 {
                     throw AccExceptionFactory.CreateInvalidOperationException("serialNumber");
                 }
-                return num;
+                return serialNumber;
             }
 
             public void Check(BCMethodContext methodContext)

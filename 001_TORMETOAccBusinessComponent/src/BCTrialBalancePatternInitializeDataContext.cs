@@ -20,23 +20,23 @@ namespace TORMETO.Acc.BusinessComponent
 
         public BusinessResult InitializeData(int dataPattern)
         {
-            BusinessEntityResult<List<int>> result = BCFactory.Instance.CreateBCKmkAttribute().GetPatternList();
-            if (result.Status == BusinessStatus.Error)
+            BusinessEntityResult<List<int>> patternListResult = BCFactory.Instance.CreateBCKmkAttribute().GetPatternList();
+            if (patternListResult.Status == BusinessStatus.Error)
             {
-                BCMethodContextExtension.SetAccConstraintError(this, result);
+                BCMethodContextExtension.SetAccConstraintError(this, patternListResult);
                 return base.BusinessResult;
             }
             // An unknown pattern throws instead of setting a constraint error, because it is a
             // caller error rather than a data state.
-            if (!result.Target.Contains(dataPattern))
+            if (!patternListResult.Target.Contains(dataPattern))
             {
                 throw new TormetoBCException(ErrorMessageException.GetDataPattern, EventLogEntryType.Warning);
             }
-            string file = PathCreator.CreateScriptFilePath(DataPatternTool.GetTrialBalanceHeaderInitialDataScriptName(dataPattern));
-            string filePath = PathCreator.CreateScriptFilePath(DataPatternTool.GetTrialBalanceLayoutInitialDataScriptName(dataPattern));
+            string headerFilePath = PathCreator.CreateScriptFilePath(DataPatternTool.GetTrialBalanceHeaderInitialDataScriptName(dataPattern));
+            string layoutFilePath = PathCreator.CreateScriptFilePath(DataPatternTool.GetTrialBalanceLayoutInitialDataScriptName(dataPattern));
             // Both files are checked before either script runs, so a missing layout file cannot
             // leave only the headers seeded.
-            if (!File.Exists(file) || !File.Exists(filePath))
+            if (!File.Exists(headerFilePath) || !File.Exists(layoutFilePath))
             {
                 throw new TormetoBCException(ErrorMessageException.GetNotFindInitDataFileMessage, EventLogEntryType.FailureAudit);
             }
@@ -45,17 +45,17 @@ namespace TORMETO.Acc.BusinessComponent
             // header ids through RefTargetTables.
             BEDatabaseScriptCondition condition = CreateCondition();
             condition.TargetTable = "TrialBalanceHeader";
-            BusinessIntResult result2 = BCCommonFactory.Instance.CreateBCDatabaseManager().ExecuteScriptFile_Internal(file, condition);
-            if (result2.Status == BusinessStatus.Error)
+            BusinessIntResult headerResult = BCCommonFactory.Instance.CreateBCDatabaseManager().ExecuteScriptFile_Internal(headerFilePath, condition);
+            if (headerResult.Status == BusinessStatus.Error)
             {
-                BCMethodContextExtension.SetAccConstraintError(this, result2);
+                BCMethodContextExtension.SetAccConstraintError(this, headerResult);
                 return base.BusinessResult;
             }
             condition.TargetTable = "TrialBalanceLayout";
-            BusinessIntResult result3 = BCCommonFactory.Instance.CreateBCDatabaseManager().ExecuteScriptFile_Internal(filePath, condition);
-            if (result3.Status == BusinessStatus.Error)
+            BusinessIntResult layoutResult = BCCommonFactory.Instance.CreateBCDatabaseManager().ExecuteScriptFile_Internal(layoutFilePath, condition);
+            if (layoutResult.Status == BusinessStatus.Error)
             {
-                BCMethodContextExtension.SetAccConstraintError(this, result3);
+                BCMethodContextExtension.SetAccConstraintError(this, layoutResult);
                 return base.BusinessResult;
             }
             return base.BusinessResult;

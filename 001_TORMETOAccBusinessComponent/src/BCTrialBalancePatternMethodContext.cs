@@ -139,12 +139,12 @@ namespace TORMETO.Acc.BusinessComponent
             }
             // Only the layout script path is resolved here. The header script is not checked by
             // this context.
-            string str = PathCreator.CreateScriptFilePath(DataPatternTool.GetTrialBalanceLayoutInitialDataScriptName(dataPattern));
-            if (string.IsNullOrEmpty(str))
+            string layoutFilePath = PathCreator.CreateScriptFilePath(DataPatternTool.GetTrialBalanceLayoutInitialDataScriptName(dataPattern));
+            if (string.IsNullOrEmpty(layoutFilePath))
             {
                 return false;
             }
-            this.DataFilePath = str;
+            this.DataFilePath = layoutFilePath;
             return true;
         }
 

@@ -86,13 +86,13 @@ namespace TORMETO.Acc.BusinessComponent
                 return businessResult;
             }
             List<BEValuationOut> collection = new List<BEValuationOut>();
-            bool flag = false;
+            bool failed = false;
             if (reUpdate)
             {
                 // A null condition is passed so that every stored record is loaded once for
                 // matching by Id.
                 List<BEValuationOut> sourceList = this.Find(null).Target;
-                flag = beValuationOutList.Exists(delegate (BEValuationOut beValuationOut) {
+                failed = beValuationOutList.Exists(delegate (BEValuationOut beValuationOut) {
                     // Year book entries are skipped on re-update and never modified by the annual
                     // carry-over.
                     if (beValuationOut.BookType == BookType.Year)
@@ -121,7 +121,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
             else
             {
-                flag = beValuationOutList.Exists(delegate (BEValuationOut beValuationOut) {
+                failed = beValuationOutList.Exists(delegate (BEValuationOut beValuationOut) {
                     BusinessEntityResult<BEValuationOut> result = this.CreateCore(beValuationOut);
                     if (result.Status == BusinessStatus.Error)
                     {
@@ -134,7 +134,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
             // On any failure the result carries only the constraint error, and Target stays unset
             // rather than holding a partial list.
-            if (flag)
+            if (failed)
             {
                 return businessResult;
             }

@@ -77,12 +77,12 @@ namespace TORMETO.Acc.BusinessComponent
 
         private decimal CalcOccurMoney(BEZanCalc zanCalc, DrCrMode drCrMode)
         {
-            decimal num = zanCalc.DrMoney - zanCalc.CrMoney;
+            decimal occurMoney = zanCalc.DrMoney - zanCalc.CrMoney;
             if (drCrMode == DrCrMode.Cr)
             {
-                num = -num;
+                occurMoney = -occurMoney;
             }
-            return num;
+            return occurMoney;
         }
 
         private decimal CalcTotalMoney(BEZanCalc zanCalc, DrCrMode drCrMode)

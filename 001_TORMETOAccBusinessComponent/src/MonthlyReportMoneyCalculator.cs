@@ -200,12 +200,12 @@ namespace TORMETO.Acc.BusinessComponent
         {
             // Movement is debit minus credit, negated for credit-side accounts, so a normal-side
             // increase is always positive.
-            decimal num = zanCalc.DrMoney - zanCalc.CrMoney;
+            decimal occurMoney = zanCalc.DrMoney - zanCalc.CrMoney;
             if (drCrMode == DrCrMode.Cr)
             {
-                num = -num;
+                occurMoney = -occurMoney;
             }
-            return num;
+            return occurMoney;
         }
 
         private decimal CalcOccurMoney(BEZanCalc zanCalc, IntDate dateFrom, int columnIndex)

@@ -122,15 +122,15 @@ namespace TORMETO.Acc.BusinessComponent
 
             // OfType drops any element that is not of the expected entity type without raising an
             // error. A mistyped entry is therefore left out of the save rather than failing it.
-            var list1 = new List<BEMcaFinancialDeliverablesHeader>(mcaFinancialDeliverables.HeaderList.OfType<BEMcaFinancialDeliverablesHeader>());
-            var list2 = new List<BEMcaFinancialDeliverablesNotes>(mcaFinancialDeliverables.NotesList.OfType<BEMcaFinancialDeliverablesNotes>());
-            var list3 = new List<BEMcaFinancialDeliverablesLayout>(mcaFinancialDeliverables.LayoutList.OfType<BEMcaFinancialDeliverablesLayout>());
-            var list4 = new List<BEMcaFinancialDeliverablesSetting>(mcaFinancialDeliverables.SettingList.OfType<BEMcaFinancialDeliverablesSetting>());
+            var headerList = new List<BEMcaFinancialDeliverablesHeader>(mcaFinancialDeliverables.HeaderList.OfType<BEMcaFinancialDeliverablesHeader>());
+            var notesList = new List<BEMcaFinancialDeliverablesNotes>(mcaFinancialDeliverables.NotesList.OfType<BEMcaFinancialDeliverablesNotes>());
+            var layoutList = new List<BEMcaFinancialDeliverablesLayout>(mcaFinancialDeliverables.LayoutList.OfType<BEMcaFinancialDeliverablesLayout>());
+            var settingList = new List<BEMcaFinancialDeliverablesSetting>(mcaFinancialDeliverables.SettingList.OfType<BEMcaFinancialDeliverablesSetting>());
 
             // The business method takes the lists in the order header, layout, notes, which is not
-            // the order they are declared in. Swapping list2 and list3 here would pass each list
+            // the order they are declared in. Swapping notesList and layoutList here would pass each list
             // to the wrong parameter.
-            var result = BCFactory.Instance.CreateBCMcaFinancialDeliverablesPatternInternal().UpdateAnnual_Internal(list1, list3, list2);
+            var result = BCFactory.Instance.CreateBCMcaFinancialDeliverablesPatternInternal().UpdateAnnual_Internal(headerList, layoutList, notesList);
             // The settings are saved only when the header, notes and layout save succeeds. On
             // failure that error result is returned and the settings are not written.
             if (result.Status == BusinessStatus.Error)
@@ -140,7 +140,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // The settings are written through a separate business component, after the pattern
             // data.
-            return BCFactory.Instance.CreateBCMcaFinancialDeliverablesSettingInternal().UpdateAnnual_Internal(list4);
+            return BCFactory.Instance.CreateBCMcaFinancialDeliverablesSettingInternal().UpdateAnnual_Internal(settingList);
         }
 
 

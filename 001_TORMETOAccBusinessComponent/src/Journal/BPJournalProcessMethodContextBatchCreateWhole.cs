@@ -236,7 +236,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal {
             // Commits only when func returns a non-error result. An error result, or an exception
             // thrown by func, leads to rollback. A null result causes a NullReferenceException and
             // also leads to rollback.
-            var flag = false;
+            var succeeded = false;
             TResult result = null;
 
             try {
@@ -248,10 +248,10 @@ namespace TORMETO.Acc.BusinessComponent.Journal {
                     return result;
                 }
 
-                flag = true;
+                succeeded = true;
             }
             finally {
-                if (flag) {
+                if (succeeded) {
                     //トランザクションのコミット
                     BPContext.CommitTransaction();
                 }
