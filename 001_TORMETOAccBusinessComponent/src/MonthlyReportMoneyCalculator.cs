@@ -192,8 +192,7 @@ namespace TORMETO.Acc.BusinessComponent
         {
             // Running balance is the brought-forward balance plus the signed movement, e.g. 1,000
             // + (300 − 100) = 1,200 for a debit account.
-            decimal num = zanCalc.ZenZanMoney + this.CalcOccurMoney(zanCalc, drCrMode);
-            return num;
+            return zanCalc.ZenZanMoney + this.CalcOccurMoney(zanCalc, drCrMode);
         }
 
         private decimal CalcOccurMoney(BEZanCalc zanCalc, DrCrMode drCrMode)
