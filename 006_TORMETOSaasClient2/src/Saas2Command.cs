@@ -268,8 +268,8 @@ namespace TORMETO.SaasClient2
                 // them in place for the next call.
                 this.ClearParameterValues();
 
-                var json2 = await res.Content.ReadAsStringAsync().ConfigureAwait(false);
-                using (var reader = new Saas2DataReader(this, json2)) {
+                var responseJson = await res.Content.ReadAsStringAsync().ConfigureAwait(false);
+                using (var reader = new Saas2DataReader(this, responseJson)) {
                     int result = 0;
                     // Result sets that report -1 affected rows, such as queries, are skipped so
                     // the total counts only statements that changed rows.
@@ -332,8 +332,8 @@ namespace TORMETO.SaasClient2
                 await res.ThrowIfServletErrorAsync().ConfigureAwait(false);
                 this.ClearParameterValues();
 
-                var json2 = await res.Content.ReadAsStringAsync().ConfigureAwait(false);
-                using (var reader = new Saas2DataReader(this, json2)) {
+                var responseJson = await res.Content.ReadAsStringAsync().ConfigureAwait(false);
+                using (var reader = new Saas2DataReader(this, responseJson)) {
                     int result = 0;
                     do {
                         if (reader.RecordsAffected != -1) {
@@ -388,9 +388,9 @@ namespace TORMETO.SaasClient2
                 await res.ThrowIfServletErrorAsync().ConfigureAwait(false);
                 this.ClearParameterValues();
 
-                var json2 = await res.Content.ReadAsStringAsync().ConfigureAwait(false);
+                var responseJson = await res.Content.ReadAsStringAsync().ConfigureAwait(false);
                 // The reader is kept so the next execution on this command closes it first.
-                var reader = new Saas2DataReader(this, json2);
+                var reader = new Saas2DataReader(this, responseJson);
                 this.Reader = reader;
                 return reader;
             } catch (Exception) {
