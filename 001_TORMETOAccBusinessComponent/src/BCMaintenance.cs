@@ -907,10 +907,10 @@ namespace TORMETO.Acc.BusinessComponent
 		{
 			// Only ranks 01 through 04 are accepted; anything else throws before any lock or
 			// constraint check.
-			if (approvalRank != ApprovalRank.Rank04
-				&& approvalRank != ApprovalRank.Rank03
-				&& approvalRank != ApprovalRank.Rank02
-				&& approvalRank != ApprovalRank.Rank01)
+			if (approvalRank != ApprovalRank.Kaikei
+				&& approvalRank != ApprovalRank.Buchou
+				&& approvalRank != ApprovalRank.Manager
+				&& approvalRank != ApprovalRank.Section)
 			{
 				throw new TormetoArgumentException("approvalRank に不正な値が渡されました。");
 			}

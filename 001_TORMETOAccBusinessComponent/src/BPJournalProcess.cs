@@ -40,7 +40,7 @@ namespace TORMETO.Acc.BusinessComponent
         {
             BEInputSlipResultList result = new BEInputSlipResultList();
             BPJournalProcessMethodContextBatchCreateEachTransaction mc =
-                    new BPJournalProcessMethodContextBatchCreateEachTransaction(result, MethodCode_BatchCreate, beInputSlipList, ApprovalRank.Unsettled, continueInError, false);
+                    new BPJournalProcessMethodContextBatchCreateEachTransaction(result, MethodCode_BatchCreate, beInputSlipList, ApprovalRank.None, continueInError, false);
 
             if (!mc.RetrieveMasters())
             {
@@ -56,7 +56,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 IsOutputLog = true,
                 IsNewRecord = true,       // 新規登録
-                ApprovalRank = ApprovalRank.Unsettled
+                ApprovalRank = ApprovalRank.None
             };
 
             // Only this per-entry create wraps the loop; a framework exception is rethrown with

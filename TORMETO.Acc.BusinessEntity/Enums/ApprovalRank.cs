@@ -1,4 +1,5 @@
 using System;
+using TORMETO.BaseFramework;
 
 namespace TORMETO.Acc.BusinessEntity
 {
@@ -7,45 +8,19 @@ namespace TORMETO.Acc.BusinessEntity
     {
         #region 値
 
+        /// <summary>承認なし (Tool.GetEnumFieldText は Yet を返し、仕訳の承認の操作ログの概要に出ます)</summary>
+        [EnumFieldText("Yet")]
         None = 0,
         Section = 1,
+        /// <summary>課長 (Tool.GetEnumFieldText は Level2 を返し、仕訳の承認の操作ログの概要に出ます)</summary>
+        [EnumFieldText("Level2")]
         Manager = 2,
+        /// <summary>部門管理者 (Tool.GetEnumFieldText は Therd を返し、仕訳の承認の操作ログの概要に出ます)</summary>
+        [EnumFieldText("Therd")]
         Buchou = 3,
+        /// <summary>経理担当者 (Tool.GetEnumFieldText は Rank4 を返し、仕訳の承認の操作ログの概要に出ます)</summary>
+        [EnumFieldText("Rank4")]
         Kaikei = 4,
-
-        #endregion
-
-        #region 別名
-
-        NoApproval = None,
-        Yet = None,
-        Unsettled = None,
-        No = None,
-        ApprovalRankNotApproval = None,
-        Rank1 = Section,
-        Rank01 = Section,
-        Level1 = Section,
-        FirstApproval = Section,
-        First = Section,
-        One = Section,
-        Rank2 = Manager,
-        Rank02 = Manager,
-        Level2 = Manager,
-        SecondApproval = Manager,
-        Second = Manager,
-        Two = Manager,
-        Rank3 = Buchou,
-        Rank03 = Buchou,
-        Level3 = Buchou,
-        ThirdApproval = Buchou,
-        Therd = Buchou,
-        Three = Buchou,
-        Rank4 = Kaikei,
-        Rank04 = Kaikei,
-        Level4 = Kaikei,
-        Forth = Kaikei,
-        Four = Kaikei,
-        ShouninEnd = Kaikei,
 
         #endregion
     }

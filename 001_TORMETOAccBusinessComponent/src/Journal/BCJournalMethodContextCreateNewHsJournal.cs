@@ -113,26 +113,26 @@ namespace TORMETO.Acc.BusinessComponent.Journal
             //承認ランクの再設定
             if (clonedJournal.JournalHeader.ApprovalAreaUserId1 != 0)
             {
-                clonedJournal.JournalHeader.ApprovalRank = ApprovalRank.ShouninEnd;
+                clonedJournal.JournalHeader.ApprovalRank = ApprovalRank.Kaikei;
             }
             else if (clonedJournal.JournalHeader.ApprovalAreaUserId2 != 0)
             {
-                clonedJournal.JournalHeader.ApprovalRank = ApprovalRank.ThirdApproval;
+                clonedJournal.JournalHeader.ApprovalRank = ApprovalRank.Buchou;
             }
             else if (clonedJournal.JournalHeader.ApprovalAreaUserId3 != 0)
             {
-                clonedJournal.JournalHeader.ApprovalRank = ApprovalRank.SecondApproval;
+                clonedJournal.JournalHeader.ApprovalRank = ApprovalRank.Manager;
             }
             else if (clonedJournal.JournalHeader.ApprovalAreaUserId4 != 0)
             {
-                clonedJournal.JournalHeader.ApprovalRank = ApprovalRank.FirstApproval;
+                clonedJournal.JournalHeader.ApprovalRank = ApprovalRank.Section;
             }
             else if (clonedJournal.JournalHeader.ApprovalAreaUserId1 == 0
                 && clonedJournal.JournalHeader.ApprovalAreaUserId2 == 0
                 && clonedJournal.JournalHeader.ApprovalAreaUserId3 == 0
                 && clonedJournal.JournalHeader.ApprovalAreaUserId4 == 0)
             {
-                clonedJournal.JournalHeader.ApprovalRank = ApprovalRank.Yet;
+                clonedJournal.JournalHeader.ApprovalRank = ApprovalRank.None;
             }
             //承認日時の再設定
             if (clonedJournal.JournalHeader.ApprovalAreaUserId1 != 0)

@@ -358,27 +358,27 @@ namespace TORMETO.Acc.BusinessComponent.Journal
         {
             switch (approvalRank)
             {
-                case ApprovalRank.No:
-                    // Rank No returns here, leaving ApprovalRank and State unchanged.
+                case ApprovalRank.None:
+                    // Rank None returns here, leaving ApprovalRank and State unchanged.
                     return;
-                case ApprovalRank.First:
+                case ApprovalRank.Section:
                     beJournal.JournalHeader.ApprovalAreaUserId1 = this.LogOnAreaUser.Id;
                     beJournal.JournalHeader.ApprovalDateTime1 = DateTime.Now;
                     break;
-                case ApprovalRank.Second:
+                case ApprovalRank.Manager:
                     beJournal.JournalHeader.ApprovalAreaUserId2 = this.LogOnAreaUser.Id;
                     beJournal.JournalHeader.ApprovalDateTime2 = DateTime.Now;
                     break;
-                case ApprovalRank.Therd:
+                case ApprovalRank.Buchou:
                     beJournal.JournalHeader.ApprovalAreaUserId3 = this.LogOnAreaUser.Id;
                     beJournal.JournalHeader.ApprovalDateTime3 = DateTime.Now;
                     break;
-                case ApprovalRank.Forth:
+                case ApprovalRank.Kaikei:
                     beJournal.JournalHeader.ApprovalAreaUserId4 = this.LogOnAreaUser.Id;
                     beJournal.JournalHeader.ApprovalDateTime4 = DateTime.Now;
                     break;
                 default:
-                    // Any rank beyond Forth is rejected rather than silently ignored.
+                    // Any rank beyond Kaikei is rejected rather than silently ignored.
                     throw AccExceptionFactory.CreateInvalidEnumException("承認階層");
             }
 

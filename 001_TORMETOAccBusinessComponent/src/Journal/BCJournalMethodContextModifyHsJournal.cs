@@ -181,13 +181,13 @@ namespace TORMETO.Acc.BusinessComponent.Journal
                 clonedJournal.JournalHeader.ApprovalAreaUserId4 = MasterContainer.InputUser.Id;
             // どれかに承認者情報があったら一番高位のランクに振り替え
             if (journal.JournalHeader.ApprovalAreaUserId1 != 0)
-                clonedJournal.JournalHeader.ApprovalRank = ApprovalRank.Four;
+                clonedJournal.JournalHeader.ApprovalRank = ApprovalRank.Kaikei;
             else if (journal.JournalHeader.ApprovalAreaUserId2 != 0)
-                clonedJournal.JournalHeader.ApprovalRank = ApprovalRank.Three;
+                clonedJournal.JournalHeader.ApprovalRank = ApprovalRank.Buchou;
             else if (journal.JournalHeader.ApprovalAreaUserId3 != 0)
-                clonedJournal.JournalHeader.ApprovalRank = ApprovalRank.Two;
+                clonedJournal.JournalHeader.ApprovalRank = ApprovalRank.Manager;
             else if (journal.JournalHeader.ApprovalAreaUserId4 != 0)
-                clonedJournal.JournalHeader.ApprovalRank = ApprovalRank.One;
+                clonedJournal.JournalHeader.ApprovalRank = ApprovalRank.Section;
             else if ( journal.JournalHeader.ApprovalAreaUserId1 == 0 && journal.JournalHeader.ApprovalAreaUserId2 == 0 
                     && journal.JournalHeader.ApprovalAreaUserId3 == 0 && journal.JournalHeader.ApprovalAreaUserId4 == 0 )
                 clonedJournal.JournalHeader.ApprovalRank= ApprovalRank.None;

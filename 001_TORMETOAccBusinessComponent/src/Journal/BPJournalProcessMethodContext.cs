@@ -185,7 +185,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
         {
             // With the not-approval rank, no approval checks run and the current result is
             // returned unchanged.
-            if (this.m_ApprovalRank == ApprovalRank.ApprovalRankNotApproval)
+            if (this.m_ApprovalRank == ApprovalRank.None)
             {
                 return (TResult)(object)this.BusinessResult;
             }

@@ -116,7 +116,7 @@ namespace TORMETO.Tests.BusinessEntity
             Assert.Equal(ApprovalRank.Manager, journal.JournalHeader.ApprovalRank);
             Assert.Equal(0, journal.JournalHeader.ApprovalAreaUserId1);
 
-            journal.UnApprove(comp, ApprovalRank.Rank2);
+            journal.UnApprove(comp, ApprovalRank.Manager);
             Assert.Equal(ApprovalRank.None, journal.JournalHeader.ApprovalRank);
             Assert.Throws<InvalidOperationException>(() => journal.Approve(comp, ApprovalRank.None, 1));
         }

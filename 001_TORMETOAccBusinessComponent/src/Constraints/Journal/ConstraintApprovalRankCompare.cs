@@ -68,47 +68,47 @@ namespace TORMETO.Acc.BusinessComponent.Constraints.Journal
             // errorApprovalRank is only read when isError is set, so its initial value never
             // reaches the message.
             bool isError = false;
-            ApprovalRank errorApprovalRank = ApprovalRank.NoApproval;
+            ApprovalRank errorApprovalRank = ApprovalRank.None;
 
             // The ranks map to level settings in reverse order: Rank4 uses ApprovalRank1Level and
             // Rank1 uses ApprovalRank4Level.
             switch (beJournalApprove.ApprovalRank)
             {       
-                case ApprovalRank.Rank4:
+                case ApprovalRank.Kaikei:
                     // This compares ordered values. A level equal to the required one passes, and
                     // only a strictly lower right fails.
                     if (context.XComp.Comp.ApprovalRank1Level > areaUser.ApprovalRight)
                     {
                         isError = true;
-                        errorApprovalRank = ApprovalRank.Rank4;
+                        errorApprovalRank = ApprovalRank.Kaikei;
                     }
                     break;
 
-                case ApprovalRank.Rank3:
+                case ApprovalRank.Buchou:
                     if (context.XComp.Comp.ApprovalRank2Level > areaUser.ApprovalRight)
                     {
                         isError = true;
-                        errorApprovalRank = ApprovalRank.Rank3;
+                        errorApprovalRank = ApprovalRank.Buchou;
                     }
                     break;
 
-                case ApprovalRank.Rank2:
+                case ApprovalRank.Manager:
                     if (context.XComp.Comp.ApprovalRank3Level > areaUser.ApprovalRight)
                     {
                         isError = true;
-                        errorApprovalRank = ApprovalRank.Rank2;
+                        errorApprovalRank = ApprovalRank.Manager;
                     }
                     break;
 
-                case ApprovalRank.Rank1:
+                case ApprovalRank.Section:
                     if (context.XComp.Comp.ApprovalRank4Level > areaUser.ApprovalRight)
                     {
                         isError = true;
-                        errorApprovalRank = ApprovalRank.Rank1;
+                        errorApprovalRank = ApprovalRank.Section;
                     }                
                     break;
 
-                // Any rank outside Rank1 to Rank4, NoApproval included, throws instead of
+                // Any rank outside Section to Kaikei, None included, throws instead of
                 // recording a constraint error.
                 default:
                     throw new TormetoBCException("承認階層が指定されていません。");
@@ -223,39 +223,39 @@ namespace TORMETO.Acc.BusinessComponent.Constraints.Journal
             
             #region 成功
 
-            // NoApproval serves as the no-error sentinel. The default branch throws, so NoApproval
+            // None serves as the no-error sentinel. The default branch throws, so None
             // is never set as a failing rank.
-            ApprovalRank errorApprovalRank = ApprovalRank.NoApproval;
+            ApprovalRank errorApprovalRank = ApprovalRank.None;
 
             switch (m_ApprovalRank)
             {       
                 // The same reversed mapping is used: Rank4 uses ApprovalRank1Level, down to Rank1
                 // using ApprovalRank4Level.
-                case ApprovalRank.Rank4:
+                case ApprovalRank.Kaikei:
                     if (context.XComp.Comp.ApprovalRank1Level > areaUser.ApprovalRight)
                     {                        
-                        errorApprovalRank = ApprovalRank.Rank4;
+                        errorApprovalRank = ApprovalRank.Kaikei;
                     }
                     break;
 
-                case ApprovalRank.Rank3:
+                case ApprovalRank.Buchou:
                     if (context.XComp.Comp.ApprovalRank2Level > areaUser.ApprovalRight)
                     {                        
-                        errorApprovalRank = ApprovalRank.Rank3;
+                        errorApprovalRank = ApprovalRank.Buchou;
                     }
                     break;
 
-                case ApprovalRank.Rank2:
+                case ApprovalRank.Manager:
                     if (context.XComp.Comp.ApprovalRank3Level > areaUser.ApprovalRight)
                     {                        
-                        errorApprovalRank = ApprovalRank.Rank2;
+                        errorApprovalRank = ApprovalRank.Manager;
                     }
                     break;
 
-                case ApprovalRank.Rank1:
+                case ApprovalRank.Section:
                     if (context.XComp.Comp.ApprovalRank4Level > areaUser.ApprovalRight)
                     {                        
-                        errorApprovalRank = ApprovalRank.Rank1;
+                        errorApprovalRank = ApprovalRank.Section;
                     }                
                     break;
 
@@ -266,7 +266,7 @@ namespace TORMETO.Acc.BusinessComponent.Constraints.Journal
 
             // Any rank that was set means the approver's right is strictly below the configured
             // level.
-            if (errorApprovalRank != ApprovalRank.NoApproval)
+            if (errorApprovalRank != ApprovalRank.None)
             {
                 // チェックOK。制約エラー。
                 methodContext.SetConstraintError(

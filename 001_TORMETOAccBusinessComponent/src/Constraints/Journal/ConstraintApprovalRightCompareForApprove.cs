@@ -36,22 +36,22 @@ namespace TORMETO.Acc.BusinessComponent.Constraints.Journal {
             // Level1 against 4; when that slot holds 0 the level has no earlier approver and the
             // check ends without error.
             switch( target.ApprovalRank ) {
-                case ApprovalRank.Level4:
+                case ApprovalRank.Kaikei:
                     if( source.JournalHeader.ApprovalAreaUserId1 == 0 ) {
                         return;
                     }
                     break;
-                case ApprovalRank.Level3:
+                case ApprovalRank.Buchou:
                     if( source.JournalHeader.ApprovalAreaUserId2 == 0 ) {
                         return;
                     }
                     break;
-                case ApprovalRank.Level2:
+                case ApprovalRank.Manager:
                     if( source.JournalHeader.ApprovalAreaUserId3 == 0 ) {
                         return;
                     }
                     break;
-                case ApprovalRank.Level1:
+                case ApprovalRank.Section:
                     if( source.JournalHeader.ApprovalAreaUserId4 == 0 ) {
                         return;
                     }
@@ -78,16 +78,16 @@ namespace TORMETO.Acc.BusinessComponent.Constraints.Journal {
             // This uses the same rank-to-slot mapping as the first switch, so both switches must
             // be changed together.
             switch( target.ApprovalRank ) {
-                case ApprovalRank.Level4:
+                case ApprovalRank.Kaikei:
                     beforeapprovalUser = context.AreaUserList.Find( user => user.Id == source.JournalHeader.ApprovalAreaUserId1 );
                     break;
-                case ApprovalRank.Level3:
+                case ApprovalRank.Buchou:
                     beforeapprovalUser = context.AreaUserList.Find( user => user.Id == source.JournalHeader.ApprovalAreaUserId2 );
                     break;
-                case ApprovalRank.Level2:
+                case ApprovalRank.Manager:
                     beforeapprovalUser = context.AreaUserList.Find( user => user.Id == source.JournalHeader.ApprovalAreaUserId3 );
                     break;
-                case ApprovalRank.Level1:
+                case ApprovalRank.Section:
                     beforeapprovalUser = context.AreaUserList.Find( user => user.Id == source.JournalHeader.ApprovalAreaUserId4 );
                     break;
                 default:
