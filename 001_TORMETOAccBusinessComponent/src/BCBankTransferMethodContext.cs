@@ -255,7 +255,7 @@ namespace TORMETO.Acc.BusinessComponent
 				var g2 = new HojoGroup( ) { Code = g.First( ).Code };
 				hojoDic.Add( g.Key, g2 );
 
-				var items = g.Where( h => h.BankTransferMode == BankTransferMode.設定対象 ).ToList( );
+				var items = g.Where( h => h.BankTransferMode == BankTransferMode.Create ).ToList( );
 
 				if( items.Any( hojo => hojo.KmkLockType == MasterLockType.ロックしない ) )
 				{

@@ -638,11 +638,11 @@ namespace TORMETO.Acc.BusinessComponent
                 var isIncrementTarget = false;
                 // 借方
                 if (detail.DrHojo.HojoUnionId == target.BankTransfer.HojoUnionId
-                      && detail.DrHojo.BankTransferMode == BankTransferMode.Header)
+                      && detail.DrHojo.BankTransferMode == BankTransferMode.Create)
                 {
                     // 依頼人預保金対象外
                     if (transferDic.Values.SingleOrDefault(transfer => transfer.HojoUnionId == detail.DrMatchHojo.HojoUnionId) == null
-                      || detail.DrMatchHojo.BankTransferMode == BankTransferMode.None)
+                      || detail.DrMatchHojo.BankTransferMode == BankTransferMode.NotCreate)
                     {
                         if (BIBankTransferRequestFormJournalResult.IsRemoveKmk(detail.DrMatchKmk))
                         {
@@ -658,7 +658,7 @@ namespace TORMETO.Acc.BusinessComponent
                 }
                 // 貸方
                 if (detail.CrHojo.HojoUnionId == target.BankTransfer.HojoUnionId
-                      && detail.CrHojo.BankTransferMode == BankTransferMode.Header)
+                      && detail.CrHojo.BankTransferMode == BankTransferMode.Create)
                 {
                     target.UnadjustedMoney
                       += detail.SlipData.CrMoney + detail.SlipData.CrTaxMoney;
@@ -692,12 +692,12 @@ namespace TORMETO.Acc.BusinessComponent
                 var isIncrementTarget = false;
                 // 借方
                 if (StringTool.Equals(detail.DrHojo.Code, target.BankTransfer.HojoCode, collationType)
-                      && detail.DrHojo.BankTransferMode == BankTransferMode.Header
+                      && detail.DrHojo.BankTransferMode == BankTransferMode.Create
                       && target.KmkCodeList.Contains(detail.DrKmk.Code))
                 {
                     // 依頼人預保金対象外
                     if (transferDic.Values.FirstOrDefault(transfer => StringTool.Equals(detail.DrMatchHojo.Code, transfer.HojoCode, collationType)) == null
-                      || detail.DrMatchHojo.BankTransferMode == BankTransferMode.None)
+                      || detail.DrMatchHojo.BankTransferMode == BankTransferMode.NotCreate)
                     {
                         if (BIBankTransferRequestFormJournalResult.IsRemoveKmk(detail.DrMatchKmk))
                         {
@@ -710,7 +710,7 @@ namespace TORMETO.Acc.BusinessComponent
                 }
                 // 貸方
                 if (StringTool.Equals(detail.CrHojo.Code, target.BankTransfer.HojoCode, collationType)
-                      && detail.CrHojo.BankTransferMode == BankTransferMode.Header
+                      && detail.CrHojo.BankTransferMode == BankTransferMode.Create
                       && target.KmkCodeList.Contains(detail.CrKmk.Code))
                 {
                     target.UnadjustedMoney
@@ -994,10 +994,10 @@ namespace TORMETO.Acc.BusinessComponent
                 var accountBankBind = (
                 accountBindTransfer.Exists(
                                               tr => tr.HojoUnionId == detail.DrHojo.HojoUnionId)
-                                              && detail.DrHojo.BankTransferMode == BankTransferMode.Header);
+                                              && detail.DrHojo.BankTransferMode == BankTransferMode.Create);
                 var select = bankTransferId != 0
                                             && detail.DrHojo.HojoUnionId == hojoUnionId
-                                            && detail.DrHojo.BankTransferMode == BankTransferMode.Header;
+                                            && detail.DrHojo.BankTransferMode == BankTransferMode.Create;
 
                 if (accountBankBind || select)
                 {
@@ -1005,7 +1005,7 @@ namespace TORMETO.Acc.BusinessComponent
                     if (transList.SingleOrDefault(transfer => transfer.HojoUnionId
                         == detail.DrMatchHojo.HojoUnionId) == null
                       || detail.DrMatchHojo.BankTransferMode
-                        == BankTransferMode.None)
+                        == BankTransferMode.NotCreate)
                     {
                         if (BIBankTransferRequestFormJournalResult.IsRemoveKmk
                           (detail.DrMatchKmk))
@@ -1066,7 +1066,7 @@ namespace TORMETO.Acc.BusinessComponent
                     delegate (BEBankTransfer target)
                     {
                         if (StringTool.Equals(detail.DrHojo.Code, target.HojoCode, collationType)
-                            && detail.DrHojo.BankTransferMode == BankTransferMode.Header)
+                            && detail.DrHojo.BankTransferMode == BankTransferMode.Create)
                         {
                             return true;
                         }
@@ -1074,7 +1074,7 @@ namespace TORMETO.Acc.BusinessComponent
                     }));
                 var select = bankTransferId != 0
                   && StringTool.Equals(detail.DrHojo.Code, hojoCode, collationType)
-                  && detail.DrHojo.BankTransferMode == BankTransferMode.Header;
+                  && detail.DrHojo.BankTransferMode == BankTransferMode.Create;
 
                 if (accountBankBind || select)
                 {
@@ -1082,7 +1082,7 @@ namespace TORMETO.Acc.BusinessComponent
                     if (transList.FirstOrDefault(transfer => StringTool.Equals(detail.DrMatchHojo.Code, transfer.HojoCode, collationType))
                         == null
                       || detail.DrMatchHojo.BankTransferMode
-                        == BankTransferMode.None)
+                        == BankTransferMode.NotCreate)
                     {
                         if (BIBankTransferRequestFormJournalResult.IsRemoveKmk
                           (detail.DrMatchKmk))
@@ -1117,14 +1117,14 @@ namespace TORMETO.Acc.BusinessComponent
                 // 補助科目 in hojoList.
                 kmkLists = hojoUnionKmkCodeList[bankTransfer.HojoUnionId];
                 if (StringTool.Equals(detail.DrHojo.Code, bankTransfer.HojoCode, collationType)
-                      && detail.DrHojo.BankTransferMode == BankTransferMode.Header
+                      && detail.DrHojo.BankTransferMode == BankTransferMode.Create
                       && kmkLists.Contains(detail.DrKmk.Code))
                 {
                     return true;
 
                 }
                 if (StringTool.Equals(detail.CrHojo.Code, bankTransfer.HojoCode, collationType)
-                      && detail.CrHojo.BankTransferMode == BankTransferMode.Header
+                      && detail.CrHojo.BankTransferMode == BankTransferMode.Create
                       && kmkLists.Contains(detail.CrKmk.Code))
                 {
                     return true;
@@ -1145,14 +1145,14 @@ namespace TORMETO.Acc.BusinessComponent
         private static bool IsSubjectBankTransferDetail(string hojoCode, DatabaseCollationType collationType, List<string> kmkLists, BEBankTransferRequestFormDetail detail)
         {
             if (StringTool.Equals(detail.DrHojo.Code, hojoCode, collationType)
-                && detail.DrHojo.BankTransferMode == BankTransferMode.Header
+                && detail.DrHojo.BankTransferMode == BankTransferMode.Create
                 && kmkLists.Contains(detail.DrKmk.Code))
             {
                 return true;
 
             }
             if (StringTool.Equals(detail.CrHojo.Code, hojoCode, collationType)
-                  && detail.CrHojo.BankTransferMode == BankTransferMode.Header
+                  && detail.CrHojo.BankTransferMode == BankTransferMode.Create
                   && kmkLists.Contains(detail.CrKmk.Code))
             {
                 return true;
@@ -1222,7 +1222,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // Only 補助科目 already named in HojoUnionIdList are considered, so this must run
                 // after that list is filled. A value of -1 for CloseDay or PaymentDay means no
                 // filter on that field.
-                if (hojo.BankTransferMode == BankTransferMode.Header
+                if (hojo.BankTransferMode == BankTransferMode.Create
                     && condition.HojoUnionIdList.Contains(hojo.HojoUnionId))
                 {
                     // 締日で絞る

@@ -197,8 +197,8 @@ namespace TORMETO.Acc.BusinessComponent
             var commonHojoList = resultsCH.Target;
             // Bank transfer details belong to the HojoUnionId, which the sub-accounts in this list
             // share. The details are removed only when no other sub-account in the list still has
-            // BankTransferMode.On.
-            var existsHojoCount = resultsCH.Target.Exists(hojo => hojo.Id != beHojo.Id && hojo.BankTransferMode == BankTransferMode.On);
+            // BankTransferMode.Create.
+            var existsHojoCount = resultsCH.Target.Exists(hojo => hojo.Id != beHojo.Id && hojo.BankTransferMode == BankTransferMode.Create);
             if (!existsHojoCount)
             {
                 //振込先情報を削除する
