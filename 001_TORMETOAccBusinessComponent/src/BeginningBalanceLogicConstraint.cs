@@ -26,10 +26,10 @@ namespace TORMETO.Acc.BusinessComponent
             if (bcContext == null || target == null){return;}
 
             // 共通-科目(固定コード)、諸口、取引先勘定(期首一括登録)は処理なし
-            if (target.BeginningBalanceType == BeginningBalanceType.Kmk
-                || target.BeginningBalanceType == BeginningBalanceType.Suspense
-                || target.BeginningBalanceType == BeginningBalanceType.KmkBatch
-                || target.BeginningBalanceType == BeginningBalanceType.CustomerBatch) return;
+            if (target.BeginningBalanceType == BeginningBalanceType.AllPure
+                || target.BeginningBalanceType == BeginningBalanceType.BuPureHojoIncludeAnother
+                || target.BeginningBalanceType == BeginningBalanceType.ForeignCurrencyStyle
+                || target.BeginningBalanceType == BeginningBalanceType.BuStyleFC) return;
 
             // 勘定科目、補助科目取得
             if (!bcContext.RetrieveKmk(target.KmkId) || !bcContext.RetrieveHojo(target.HojoId)) return;
@@ -110,12 +110,12 @@ namespace TORMETO.Acc.BusinessComponent
             // take the narrower lock. Any other type gets no lock check.
             switch (condition.BeginningBalanceType)
             {
-                case BeginningBalanceType.Kmk:
-                case BeginningBalanceType.KmkBatch:
+                case BeginningBalanceType.AllPure:
+                case BeginningBalanceType.ForeignCurrencyStyle:
                     constraint = new ConstraintBeginAllLocks();
                     break;
-                case BeginningBalanceType.Suspense:
-                case BeginningBalanceType.CustomerBatch:
+                case BeginningBalanceType.BuPureHojoIncludeAnother:
+                case BeginningBalanceType.BuStyleFC:
                     constraint = new ConstraintBeginLock();
                     break;
             }
@@ -166,10 +166,10 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             // 補助科目を持つ区分以外は処理なし
-            if (condition.BeginningBalanceType != BeginningBalanceType.KmkBu
-                && condition.BeginningBalanceType != BeginningBalanceType.SuspenseBu
-                && condition.BeginningBalanceType != BeginningBalanceType.KmkBuBatch
-                && condition.BeginningBalanceType != BeginningBalanceType.CustomerBuBatch)
+            if (condition.BeginningBalanceType != BeginningBalanceType.HojoStyle3
+                && condition.BeginningBalanceType != BeginningBalanceType.HojoPseudoStyle3
+                && condition.BeginningBalanceType != BeginningBalanceType.HojoPseudoStyleFC
+                && condition.BeginningBalanceType != BeginningBalanceType.HojoPseudoStyle3FC)
             {
                 return;
             }
@@ -251,42 +251,42 @@ namespace TORMETO.Acc.BusinessComponent
             // is always taken, and an unmatched type takes only the account lock.
             switch (condition.BeginningBalanceType)
             {
-                case BeginningBalanceType.Kmk:
+                case BeginningBalanceType.AllPure:
                     isBuCheck      = false;
                     isHojoCheck    = false;
                     isForeignCheck = false;
                     break;
-                case BeginningBalanceType.KmkBu:
+                case BeginningBalanceType.HojoStyle3:
                     isBuCheck      = false;
                     isHojoCheck    = true;
                     isForeignCheck = false;
                     break;
-                case BeginningBalanceType.Suspense:
+                case BeginningBalanceType.BuPureHojoIncludeAnother:
                     isBuCheck      = true;
                     isHojoCheck    = false;
                     isForeignCheck = false;
                     break;
-                case BeginningBalanceType.SuspenseBu:
+                case BeginningBalanceType.HojoPseudoStyle3:
                     isBuCheck      = true;
                     isHojoCheck    = true;
                     isForeignCheck = false;
                     break;
-                case BeginningBalanceType.KmkBatch:
+                case BeginningBalanceType.ForeignCurrencyStyle:
                     isBuCheck      = false;
                     isHojoCheck    = false;
                     isForeignCheck = true;
                     break;
-                case BeginningBalanceType.KmkBuBatch:
+                case BeginningBalanceType.HojoPseudoStyleFC:
                     isBuCheck      = false;
                     isHojoCheck    = true;
                     isForeignCheck = true;
                     break;
-                case BeginningBalanceType.CustomerBatch:
+                case BeginningBalanceType.BuStyleFC:
                     isBuCheck      = true;
                     isHojoCheck    = false;
                     isForeignCheck = true;
                     break;
-                case BeginningBalanceType.CustomerBuBatch:
+                case BeginningBalanceType.HojoPseudoStyle3FC:
                     isBuCheck      = true;
                     isHojoCheck    = true;
                     isForeignCheck = true;

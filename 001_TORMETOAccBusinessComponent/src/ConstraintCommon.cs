@@ -936,10 +936,10 @@ namespace TORMETO.Acc.BusinessComponent
 
 
             //部門別科目開始残高
-            if (beginningBalance.BeginningBalanceType == BeginningBalanceType.SegmentBeginningBalance ||
-                beginningBalance.BeginningBalanceType == BeginningBalanceType.SegmentHojo ||
-                beginningBalance.BeginningBalanceType == BeginningBalanceType.CurrencySegment ||
-                beginningBalance.BeginningBalanceType == BeginningBalanceType.CurrencySegmentHojo 
+            if (beginningBalance.BeginningBalanceType == BeginningBalanceType.BuPureHojoIncludeAnother ||
+                beginningBalance.BeginningBalanceType == BeginningBalanceType.HojoPseudoStyle3 ||
+                beginningBalance.BeginningBalanceType == BeginningBalanceType.BuStyleFC ||
+                beginningBalance.BeginningBalanceType == BeginningBalanceType.HojoPseudoStyle3FC 
                 )//科目開始残高以外
             {
 
@@ -963,10 +963,10 @@ namespace TORMETO.Acc.BusinessComponent
 
 
             //補助科目開始残高 補助科目開始残高（外貨）
-            if (beginningBalance.BeginningBalanceType == BeginningBalanceType.HojoBeginningBalance ||
-                beginningBalance.BeginningBalanceType == BeginningBalanceType.SegmentHojo ||
-                beginningBalance.BeginningBalanceType == BeginningBalanceType.CurrencyHojo ||
-                beginningBalance.BeginningBalanceType == BeginningBalanceType.CurrencySegmentHojo
+            if (beginningBalance.BeginningBalanceType == BeginningBalanceType.HojoStyle3 ||
+                beginningBalance.BeginningBalanceType == BeginningBalanceType.HojoPseudoStyle3 ||
+                beginningBalance.BeginningBalanceType == BeginningBalanceType.HojoPseudoStyleFC ||
+                beginningBalance.BeginningBalanceType == BeginningBalanceType.HojoPseudoStyle3FC
                 )
             {
 
@@ -992,10 +992,10 @@ namespace TORMETO.Acc.BusinessComponent
 
 
             //外貨 補助科目開始残高（外貨）
-            if (beginningBalance.BeginningBalanceType == BeginningBalanceType.CurrencyBeginningBalance ||
-                beginningBalance.BeginningBalanceType == BeginningBalanceType.CurrencySegment || 
-                beginningBalance.BeginningBalanceType == BeginningBalanceType.CurrencyHojo || 
-                beginningBalance.BeginningBalanceType == BeginningBalanceType.CurrencySegmentHojo
+            if (beginningBalance.BeginningBalanceType == BeginningBalanceType.ForeignCurrencyStyle ||
+                beginningBalance.BeginningBalanceType == BeginningBalanceType.BuStyleFC || 
+                beginningBalance.BeginningBalanceType == BeginningBalanceType.HojoPseudoStyleFC || 
+                beginningBalance.BeginningBalanceType == BeginningBalanceType.HojoPseudoStyle3FC
                 )
             {
                 //外貨ロックチェック
@@ -1024,7 +1024,7 @@ namespace TORMETO.Acc.BusinessComponent
         {
 
             //ロック名，ロックIDをKeyに ユーザロックチェック
-            if (entity.BeginningBalanceType == BeginningBalanceType.KamokuBeginningBalance)
+            if (entity.BeginningBalanceType == BeginningBalanceType.AllPure)
             {
                 // The Kmk balance uses ID 0 as the single lock for the whole screen.
                 if (!CheckCore("BeginningBalance", 0))
@@ -1032,7 +1032,7 @@ namespace TORMETO.Acc.BusinessComponent
                     return false;
                 }
             }
-            else if (entity.BeginningBalanceType == BeginningBalanceType.SegmentBeginningBalance)
+            else if (entity.BeginningBalanceType == BeginningBalanceType.BuPureHojoIncludeAnother)
             {
                 // The segment balance is locked per Bu.
                 if (!CheckCore("BeginningBalance", entity.BuId))
@@ -1041,7 +1041,7 @@ namespace TORMETO.Acc.BusinessComponent
                 }
             }
 
-            else if (entity.BeginningBalanceType == BeginningBalanceType.CurrencyBeginningBalance)
+            else if (entity.BeginningBalanceType == BeginningBalanceType.ForeignCurrencyStyle)
             {
                 // The lock name includes the currency ID, for example BeginningBalanceFC_3, so
                 // each currency has its own lock.
@@ -1050,7 +1050,7 @@ namespace TORMETO.Acc.BusinessComponent
                     return false;
                 }
             }
-            else if (entity.BeginningBalanceType == BeginningBalanceType.CurrencySegment)
+            else if (entity.BeginningBalanceType == BeginningBalanceType.BuStyleFC)
             {
                 // The segment currency balance is locked per currency and per Bu.
                 if (!CheckCore("BeginningBalanceFC_" + entity.ForeignCurrencyId, entity.BuId))
