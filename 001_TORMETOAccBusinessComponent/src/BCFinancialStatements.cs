@@ -177,7 +177,7 @@ namespace TORMETO.Acc.BusinessComponent
 			// any newly created destination rows. It returns clones of the moved rows with their
 			// original amounts.
 			zanMoneyLists.thisYearTegataList = AdjustListZan(zanMoneyLists.thisYearList, kmk.Target);
-			if (fsCondition.BookType == TORMETO.Acc.BusinessEntity.BookType.PeriodPrevious)
+			if (fsCondition.BookType == TORMETO.Acc.BusinessEntity.BookType.Normal)
 			{
 				zanMoneyLists.PreviousList = new List<BEZanCalc>();
 				zanMoneyLists.PreviousList.AddRange(this.GetZanCalcPreviousYear(accCondition, xcomp, kmk.Target, false));
@@ -187,7 +187,7 @@ namespace TORMETO.Acc.BusinessComponent
 			// any list is replaced or refilled, this must be called again, as at line 210.
 			zanMoneyLists.ToDictionary();
 
-			// The XBRL book type is resolved only after balances are gathered. The PeriodPrevious
+			// The XBRL book type is resolved only after balances are gathered. The BookType.Normal
 			// checks above therefore see the requested book type, not the resolved one.
 			if (fsCondition.BookType == TORMETO.Acc.BusinessEntity.BookType.XBRL)
 			{
@@ -224,7 +224,7 @@ namespace TORMETO.Acc.BusinessComponent
 			// Two passes. The first uses previous-year balances up to the previous year's end
 			// month. The second refetches the previous year with the BS end date set to the day
 			// before the company start date. CheckInterHospital then sees only the second set.
-			if (fsCondition.BookType == TORMETO.Acc.BusinessEntity.BookType.PeriodPrevious && accCondition.OtherCondition.IsCalcBSPrePeriodAtEndDate)
+			if (fsCondition.BookType == TORMETO.Acc.BusinessEntity.BookType.Normal && accCondition.OtherCondition.IsCalcBSPrePeriodAtEndDate)
 			{
 				this.CalculateOutputFs(accCondition, fsCondition, result, axisResult, kmk.Target, zanMoneyLists, pattern, dataBaseCollationType, targetAxisDicitionary, false);
 
@@ -255,7 +255,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 			// 株主資本等変動計算書
 			if (((fsCondition.SheetTypeFlags & OutputSheetTypeFlags.CapitalTransaction) > 0)
-				&& (fsCondition.BookType != TORMETO.Acc.BusinessEntity.BookType.PeriodPrevious))
+				&& (fsCondition.BookType != TORMETO.Acc.BusinessEntity.BookType.Normal))
 			{
 				#region 前期-過去のレコード取得
 				List<BEFinancialStatementsRetroaction> retroactionList = null;

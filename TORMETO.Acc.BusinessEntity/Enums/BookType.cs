@@ -4,7 +4,7 @@ using TORMETO.BaseFramework;
 
 namespace TORMETO.Acc.BusinessEntity
 {
-    /// <summary>BookType の区分です。前期比較の決算書は、前期の残高を読む名前（PeriodPrevious）を前期・当期の 2 列に出す名前（Normal）の別名にしています。</summary>
+    /// <summary>BookType の区分です。</summary>
     public enum BookType
     {
         BalanceSheet = 0,
@@ -39,7 +39,6 @@ namespace TORMETO.Acc.BusinessEntity
         None = 29,
         Normal = 30,
         NotTarget = 31,
-        PeriodPrevious = Normal,
         ProfitAndLoss = 33,
         ProfitLostAccount = 34,
         QEDRawData = 35,

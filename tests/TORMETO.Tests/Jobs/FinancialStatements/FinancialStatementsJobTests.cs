@@ -63,7 +63,7 @@ namespace TORMETO.Tests.Jobs.FinancialStatements
 
             BIFinancialStatementsResult result = FinancialStatementsDataArea.Check(BCFactory.Instance.CreateBCFinancialStatements().CalculateOutput(
                 new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430), KSHeaderId = 1 },
-                new BEFinancialStatementsCondition { BookType = BookType.PeriodPrevious, SheetTypeFlags = OutputSheetTypeFlags.BS | OutputSheetTypeFlags.PL }));
+                new BEFinancialStatementsCondition { BookType = BookType.Normal, SheetTypeFlags = OutputSheetTypeFlags.BS | OutputSheetTypeFlags.PL }));
 
             // 前期の 4 月（Money）、当期の 4 月（Money2）、差額：売上高 400 / 500 / 100、当期純損益 400 - 250 = 150 / 500 - 300 - 100 = 100 / -50、
             // 前期の現金は期首の 700（当期 1,000 - 100 = 900）
