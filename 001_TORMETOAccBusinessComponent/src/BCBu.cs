@@ -403,7 +403,7 @@ namespace TORMETO.Acc.BusinessComponent
             // stops the erase on its first error, and the transaction attribute covers rolling
             // back the earlier steps.
             AccBusinessEntityResult<List<BEBuGroup>> buGroupGetResult = BCFactory.Instance.CreateBCBuGroupInternal().ModifyEntry_Internal(
-                BuGroupEntryItemType.Bu,
+                BuGroupEntryItemType.部門,
                 beBu.Id,
                 false);
             if (buGroupGetResult.Status == BusinessStatus.Error)
@@ -1200,7 +1200,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             //消費税申告書設定項目の更新に失敗した場合、エラー返却
-            AccBusinessEntityResult<BETaxInfo> resultTaxInfo = BCFactory.Instance.CreateBCTaxInfoInternal().ModifyTaxCategory_Internal(BETaxInfo.GyousyuType.Bu);
+            AccBusinessEntityResult<BETaxInfo> resultTaxInfo = BCFactory.Instance.CreateBCTaxInfoInternal().ModifyTaxCategory_Internal(BETaxInfo.GyousyuType.Manual);
             if (resultTaxInfo.Status == BusinessStatus.Error)
             {
                 methodContext.SetConstraintError("002", ErrorMessageConstraint.GetLockMessage4("消費税申告書設定項目", BCCommonFactory.Instance.CreateBCCommonSystemUser().GetUserName_Internal(resultTaxInfo.ExclusiveLockUser), Info, "変更"));

@@ -425,7 +425,7 @@ namespace TORMETO.Acc.BusinessComponent
             #endregion
 
             // 消費税終了ファイル存在チェック
-            AccBusinessEntityResult<BETaxInfo> results = BCFactory.Instance.CreateBCTaxInfoInternal().ModifyTaxCategory_Internal(BETaxInfo.GyousyuType.Unknown);
+            AccBusinessEntityResult<BETaxInfo> results = BCFactory.Instance.CreateBCTaxInfoInternal().ModifyTaxCategory_Internal(BETaxInfo.GyousyuType.BA);
             if (results.Status == BusinessStatus.Error)
             {
                 context.SetConstraintError("002",

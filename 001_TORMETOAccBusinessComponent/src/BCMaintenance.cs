@@ -3045,7 +3045,7 @@ namespace TORMETO.Acc.BusinessComponent
             try
             {
                 // 部門グループより外す
-                BusinessResult groupResult = BCFactory.Instance.CreateBCBuGroupInternal().ModifyEntry_Internal(BuGroupEntryItemType.Bu, bu.Id, true);
+                BusinessResult groupResult = BCFactory.Instance.CreateBCBuGroupInternal().ModifyEntry_Internal(BuGroupEntryItemType.部門, bu.Id, true);
                 if (groupResult.Status == BusinessStatus.Error)
                 {
                     context.SetConstraintError(groupResult.ErrorCode.Substring(8), groupResult.ErrorMessage);

@@ -12,17 +12,14 @@ namespace TORMETO.Acc.BusinessEntity
 
         /// <summary>GyousyuType</summary>
         /// <remarks>
-        /// 業種指定方法（TaxInfo の数値）は 0 が勘定科目、それ以外が部門の指定です。勘定科目の消費税分類の更新（BCKmk）は Unknown、
-        /// 部門の更新（BCBu）は Bu を渡し、BCTaxInfo が受け付けるのは BA と Manual なので、それぞれの別名です。
+        /// 業種指定方法（TaxInfo の数値）は 0 が勘定科目、それ以外が部門の指定です。
         /// </remarks>
         public enum GyousyuType
         {
+            /// <summary>勘定科目で指定</summary>
             BA = 0,
+            /// <summary>部門で指定</summary>
             Manual = 2,
-            /// <summary>BA の別名（勘定科目で指定）</summary>
-            Unknown = BA,
-            /// <summary>Manual の別名（部門で指定）</summary>
-            Bu = Manual,
         }
 
         /// <summary>テーブルと列の名前です。</summary>
