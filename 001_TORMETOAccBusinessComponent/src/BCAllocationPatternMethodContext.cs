@@ -186,7 +186,7 @@ namespace TORMETO.Acc.BusinessComponent
                     BEKmk beKmk = KmkDictionary.ContainsKey(entry.KmkId) ? KmkDictionary[entry.KmkId] : null;
                     // When the company uses a common department, a general account paired with the
                     // common department is excluded from department locking.
-                    bool check = ((Comp.BuManageMode == BuManageMode.CommonBu)                  // 共通部門を使用する形式以上であって、
+                    bool check = ((Comp.BuManageMode == BuManageMode.All)                  // 共通部門を使用する形式以上であって、
                                 && (beKmk != null && beKmk.IsGroupType(KmkAttributeGroupType.Ippan))   // 対象科目が一般科目と一般科目属性を持つ科目であって、 
                                 && (entry.BuId == CommonBu.Id));                                        // 部門が共通部門であれば対象外
 
@@ -205,7 +205,7 @@ namespace TORMETO.Acc.BusinessComponent
                             // beKmk and check are reused from the source entry, so each
                             // destination recomputes both before testing.
                             beKmk = KmkDictionary.ContainsKey(destination.KmkId) ? KmkDictionary[destination.KmkId] : null;
-                            check = ((Comp.BuManageMode == BuManageMode.CommonBu)                           // 共通部門を使用する形式以上であって、
+                            check = ((Comp.BuManageMode == BuManageMode.All)                           // 共通部門を使用する形式以上であって、
                                         && (beKmk != null && beKmk.IsGroupType(KmkAttributeGroupType.Ippan))    // 対象科目が一般科目と一般科目属性を持つ科目であって、 
                                         && (destination.BuId == CommonBu.Id));                                  // 部門が共通部門であれば対象外
 

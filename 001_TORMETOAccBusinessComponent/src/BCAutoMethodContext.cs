@@ -180,13 +180,13 @@ namespace TORMETO.Acc.BusinessComponent
                             BEKmk drKmk = this.KmkDictionary.ContainsKey(beAutoEntry.DrKmkId) ? this.KmkDictionary[beAutoEntry.DrKmkId] : null;
                             // True unless all hold: cost-management mode, the debit account is in
                             // the Rd group, and the debit department is the common department.
-                            var isNotRdKmk = this.Comp.BuManageMode != BuManageMode.CostManagement
+                            var isNotRdKmk = this.Comp.BuManageMode != BuManageMode.All
                                 || drKmk == null || !drKmk.IsGroupType(KmkAttributeGroupType.Rd)
                                 || beAutoEntry.DrBuId != this.CommonBu.Id;
 
                             BEKmk crKmk = this.KmkDictionary.ContainsKey(beAutoEntry.CrKmkId) ? this.KmkDictionary[beAutoEntry.CrKmkId] : null;
                             // Same test for the credit side.
-                            var isNotCrKmk = this.Comp.BuManageMode != BuManageMode.CostManagement
+                            var isNotCrKmk = this.Comp.BuManageMode != BuManageMode.All
                                 || crKmk == null || !crKmk.IsGroupType(KmkAttributeGroupType.Rd)
                                 || beAutoEntry.CrBuId != this.CommonBu.Id;
 

@@ -236,7 +236,7 @@ namespace TORMETO.Acc.BusinessComponent
             this.SortMasterList(correspondentMasterList, currentKmkDictionary, currentHojoLookup, currentBuDictionary, databaseCollation);
             // When departments are not managed, only rows without a department on either side are
             // compared.
-            List<BEBalanceDifference> target = this.CompareMaster(correspondentMasterList, currentBeginningBalance.Target, balanceBroughtForward.Target, context.Comp.BuManageMode == BuManageMode.None);
+            List<BEBalanceDifference> target = this.CompareMaster(correspondentMasterList, currentBeginningBalance.Target, balanceBroughtForward.Target, context.Comp.BuManageMode == BuManageMode.NotManage);
             result.Target = target;
             return result;
         }

@@ -139,8 +139,8 @@ namespace TORMETO.Acc.BusinessComponent
                 return;
             }
             // Locks per office apply only when the company manages departments. With BuManageMode
-            // None, nothing is checked and BuLockType stays unchanged.
-            if (Comp.BuManageMode == BuManageMode.None)
+            // NotManage, nothing is checked and BuLockType stays unchanged.
+            if (Comp.BuManageMode == BuManageMode.NotManage)
             {
                 return;
             }            
@@ -200,7 +200,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 return;
             }
-            if (Comp.BuManageMode == BuManageMode.None)
+            if (Comp.BuManageMode == BuManageMode.NotManage)
             {
                 return;
             }            

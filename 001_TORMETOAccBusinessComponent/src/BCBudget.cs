@@ -2090,10 +2090,10 @@ namespace TORMETO.Acc.BusinessComponent
             // この段階で科目が取得できないということは集計時よりも前にメンテナンスされて存在しなくなったということ。集計したものを反映する。
             BEBudgetReportExtension.Join(beReportList, kmkResult.Target, new List<BEHojoSimple>());
 
-            // In Common mode the data lives under the common department, so the delete and the
+            // In NotManage mode the data lives under the common department, so the delete and the
             // insert target that Id and not the requested one.
             int buId = beCondition.BuCondition.BuId;
-            if (methodContext.Comp.BuManageMode == BuManageMode.Common)
+            if (methodContext.Comp.BuManageMode == BuManageMode.NotManage)
             {
                 if (methodContext.RetrieveCommonBu() == false)
                 {

@@ -239,8 +239,8 @@ namespace TORMETO.Acc.BusinessComponent
 
         private MasterLockType GetBuLockType()
         {
-            // In Record mode Bu locks are ignored and everything counts as unlocked.
-            if (XComp.Comp.BuManageMode == BuManageMode.Record)
+            // In NotManage mode Bu locks are ignored and everything counts as unlocked.
+            if (XComp.Comp.BuManageMode == BuManageMode.NotManage)
             {
                 return MasterLockType.Unlock;
             }

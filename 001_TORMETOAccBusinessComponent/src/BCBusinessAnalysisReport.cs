@@ -130,7 +130,7 @@ namespace TORMETO.Acc.BusinessComponent
                 Acc.BusinessComponent.Constraints.ConstraintRefMasterLockRefMaster.EntityType.Condition));
             // The extra department lock check applies only when departments are managed per P/L
             // account.
-            if (xCompResult.Target.Comp.BuManageMode == BuManageMode.PLKmk)
+            if (xCompResult.Target.Comp.BuManageMode == BuManageMode.PL)
             {
                 methodContext.Constraints.Add(new TORMETO.Acc.BusinessComponent.Constraints.ConstraintRefMasterLock(
                     Acc.BusinessComponent.Constraints.ConstraintRefMasterLock.CheckEntityType.Bu,

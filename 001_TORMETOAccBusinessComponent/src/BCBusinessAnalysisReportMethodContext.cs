@@ -83,7 +83,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // [部門群]排他チェック
             // 部門管理区分が部門群の場合のみチェックする
-            if (this.XComp.Comp.BuManageMode == BuManageMode.BuGroup)
+            if (this.XComp.Comp.BuManageMode == BuManageMode.PL)
             {
                 // The department lock check is added only when departments are managed as groups;
                 // in every other mode it is skipped.
@@ -158,7 +158,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // [部門群]排他チェック
             // 部門管理区分が部門群の場合のみチェックする
-            if (this.XComp.Comp.BuManageMode == BuManageMode.BuGroup)
+            if (this.XComp.Comp.BuManageMode == BuManageMode.PL)
             {
                 // The department lock check is added only when the company manages departments as
                 // groups.

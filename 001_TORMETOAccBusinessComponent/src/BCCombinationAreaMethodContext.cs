@@ -766,7 +766,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 			#region エディション毎の会社情報データの編集
 			// 部門管理でのデータの違い
-			activeComp.BuManageMode = BuManageMode.Management;
+			activeComp.BuManageMode = BuManageMode.All;
 
 			// 集約モ-ドでのデータの違い
 			activeComp.CarryingOverMode = CarryingOverMode.Decline;
@@ -973,7 +973,7 @@ namespace TORMETO.Acc.BusinessComponent
             MasterLockItemType newType = type;
 			// In individual department mode, a combined lock query is narrowed to accounts, and a
 			// department-only query returns an empty list without a database call.
-			if (Comp.BuManageMode == BuManageMode.Individual)
+			if (Comp.BuManageMode == BuManageMode.NotManage)
 			{
 				#region 科目部門のチェック
                 if (newType == MasterLockItemType.KmkBu)

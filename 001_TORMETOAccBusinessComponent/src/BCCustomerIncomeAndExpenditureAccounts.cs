@@ -252,7 +252,7 @@ namespace TORMETO.Acc.BusinessComponent
                 CalcWay = CalcWayForZanCalc.EveryBefore,
                 CalcTypes = CalcTypeForZanCalcFlags.Itself | CalcTypeForZanCalcFlags.FurikaeMotochi,
                 KmkAttributeType =
-                 (buManage == BuManageMode.DetailManage &&
+                 (buManage == BuManageMode.PL &&
                   beCondition.BuCondition.BuId != 0) ? KmkAttributeType.Bu : KmkAttributeType.All,
                 IsOccurInOrder = !isCalc,
                 IsCommonHojo = true,
@@ -327,7 +327,7 @@ namespace TORMETO.Acc.BusinessComponent
             zanList.ForEach(zan =>
                 {
                     // 部門集計時で部門指定がある場合は部門に関連する勘定科目のみ
-                    if (buManage == BuManageMode.DetailManage &&
+                    if (buManage == BuManageMode.PL &&
                         beCondition.BuCondition.BuId != 0 && !zan.Kmk.IsGroupType(KmkAttributeGroupType.BuGroupType))
                     {
                         return;

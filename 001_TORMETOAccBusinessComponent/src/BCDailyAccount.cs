@@ -197,7 +197,7 @@ namespace TORMETO.Acc.BusinessComponent
                 DataType = DataTypeForZanCalc.All,
                 CalcWay = CalcWayForZanCalc.CalccRange,
                 CalcTypes = isCandidate ? CalcTypeForZanCalcFlags.DailyAccountCandidate : CalcTypeForZanCalcFlags.DailyAccount,
-                KmkAttributeType = buManage == BuManageMode.DepartmentManagement && beCondition.BuCondition.BuId != (int)EdpartmentvalueStatus.NotBuDiv ? KmkAttributeType.CarryForward : KmkAttributeType.All,
+                KmkAttributeType = buManage == BuManageMode.PL && beCondition.BuCondition.BuId != (int)EdpartmentvalueStatus.NotBuDiv ? KmkAttributeType.CarryForward : KmkAttributeType.All,
                 IsOccurInOrder = isCandidate,
                 CalcDateFrom = beCondition.CalcDateFrom,
                 CalcDateTo = beCondition.CalcDateTo,
@@ -335,7 +335,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // Under department management with one department chosen, only transfer-entry
                 // accounts produce rows. The balance condition asks only for carry-forward
                 // attributes in this case.
-                if (comp.BuManageMode == BuManageMode.DepartmentManagement
+                if (comp.BuManageMode == BuManageMode.PL
                     && beCondition.BuCondition.BuId != (int)EdpartmentvalueStatus.NotBuDiv
                     && kmk.IsGroupType(KmkAttributeGroupType.TransferEntry) == false)
                 {

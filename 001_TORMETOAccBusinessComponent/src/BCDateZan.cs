@@ -510,7 +510,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 			var kmkDic = kmkCollection.ToDictionary(target => target.Id);
 
-			bool buCheckFlag = beComp.BuManageMode == BuManageMode.Use;
+			bool buCheckFlag = beComp.BuManageMode == BuManageMode.All;
 			List<BEDateZan> allDateZan;
 			// Department-level rows are requested only when the company manages departments.
 			allDateZan = DAFactory.Instance.CreateDADateZan().CalcBalanceBroughtForward(buCheckFlag);

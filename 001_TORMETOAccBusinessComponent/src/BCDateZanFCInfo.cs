@@ -553,7 +553,7 @@ namespace TORMETO.Acc.BusinessComponent
 			// ToDictionary throws if the list holds duplicate account Ids.
 			var kmkDic = kmkList.ToDictionary(target => target.Id);
 
-            bool isByDepartment = (beComp.BuManageMode == BuManageMode.ByDepartment);
+            bool isByDepartment = (beComp.BuManageMode == BuManageMode.All);
             // Department-level management changes how the data layer groups the carried-forward
             // sums.
             var brought = DAFactory.Instance.CreateDADateZanFCInfo().CalcBalanceBroughtForward(isByDepartment);

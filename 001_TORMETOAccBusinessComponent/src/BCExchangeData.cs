@@ -847,7 +847,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                 // The adjustment department is required only when the company manages departments
                 // and the pattern uses a detailed department.
-                if (context.Comp.BuManageMode != BuManageMode.None && context.ExchangePattern.BuOrderType == BuOrderType.SyosaiBu)
+                if (context.Comp.BuManageMode != BuManageMode.NotManage && context.ExchangePattern.BuOrderType == BuOrderType.SyosaiBu)
                 {
                     // 【3.為替換算の差額を調整する部門が設定されていない場合】エラーを発生し、メッセージを通知する。
                     if (context.ExchangePattern.BuId == 0)

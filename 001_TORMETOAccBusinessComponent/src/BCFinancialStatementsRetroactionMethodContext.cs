@@ -238,7 +238,7 @@ namespace TORMETO.Acc.BusinessComponent
             MasterLockItemType realType = type;
             // When departments are not used, department locks are never checked: All is narrowed
             // to accounts only, and a Bu request is answered with an empty list without any query.
-            if (Comp.BuManageMode == BuManageMode.SectionUnused)
+            if (Comp.BuManageMode == BuManageMode.NotManage)
             {
                 if (realType == MasterLockItemType.All) //決算書遡及による影響額の「マスタ更新中」情報を出す時、全マスターから選択すると、部門がロック取得しない
                 {

@@ -171,7 +171,7 @@ namespace TORMETO.Acc.BusinessComponent
                 methodContext.Constraints.Add(new Constraints.ConstraintRefMasterLockBuBuManageMode(
                     Constraints.ConstraintRefMasterLockBuBuManageMode.CheckBuManageType.AllKmk));
             }
-            else if (methodContext.Comp.BuManageMode == BuManageMode.PLOnly)
+            else if (methodContext.Comp.BuManageMode == BuManageMode.PL)
             {
                 methodContext.Constraints.Add(new Constraints.ConstraintRefMasterLockBuPLSpecifiedKmkList());
             }
@@ -204,7 +204,7 @@ namespace TORMETO.Acc.BusinessComponent
             // selected. In every other case the list stays empty, and GetTargetKmkList reaches its
             // lock test only in this case.
             if (beCondition.KmkList.Count == 0 &&
-                methodContext.Comp.BuManageMode == BuManageMode.PLOnly &&
+                methodContext.Comp.BuManageMode == BuManageMode.PL &&
                 beCondition.BuCondition.BuId <= 0)
             {
                 // 科目抽出条件は指定がなく、会社の補助管理が費用収益のみ、補助内容の指定が全ての場合
@@ -448,7 +448,7 @@ namespace TORMETO.Acc.BusinessComponent
             // When accounts are named, or departments are not managed for expense and revenue
             // accounts only, every account from CalculateOutput is a target.
             if (beCondition.KmkList.Count > 0 ||
-                masterManager.Comp.BuManageMode != BuManageMode.PLOnly)
+                masterManager.Comp.BuManageMode != BuManageMode.PL)
             {
                 // 科目指定がある場合 || 補助の管理が費用収益のみでない場合 は全ての科目を対象とする
                 return masterManager.KmkList;

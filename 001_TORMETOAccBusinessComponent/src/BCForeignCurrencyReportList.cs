@@ -134,7 +134,7 @@ namespace TORMETO.Acc.BusinessComponent
             // The lock constraint to register depends on the company's department management mode,
             // so the company must be read before the constraints are checked. For any other mode,
             // no department lock constraint is added.
-            if (methodContext.Comp.BuManageMode == BuManageMode.Management)
+            if (methodContext.Comp.BuManageMode == BuManageMode.All)
             {
                 methodContext.Constraints.Add
                     (new ConstraintRefMasterLockBuBuManageMode(ConstraintRefMasterLockBuBuManageMode.CheckBuManageType.AllKmk));

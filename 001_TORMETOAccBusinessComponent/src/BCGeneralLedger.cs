@@ -345,7 +345,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // A department lock applies when every account is department-managed, or when the
                 // account belongs to the DL group. A BuId missing from the department master
                 // leaves Lock false.
-                if ((buManageMode == BuManageMode.ManageAllKmk || (kmk != null && kmk.IsGroupType(KmkAttributeGroupType.DL))) && buDic.ContainsKey(data.BuId))
+                if ((buManageMode == BuManageMode.All || (kmk != null && kmk.IsGroupType(KmkAttributeGroupType.DL))) && buDic.ContainsKey(data.BuId))
                 {
                     data.Lock = buDic[data.BuId].BuLockType == MasterLockType.Locked;
                     if (data.Lock)
@@ -358,7 +358,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // it has a department (MatchBuId nonzero). Here Lock may be reset to false, but
                 // only after the earlier checks already found it false.
                 if (data.MatchBuId != 0
-                    && (buManageMode == BuManageMode.ManageAllKmk || (matchKmk != null && matchKmk.IsGroupType(KmkAttributeGroupType.DL)))
+                    && (buManageMode == BuManageMode.All || (matchKmk != null && matchKmk.IsGroupType(KmkAttributeGroupType.DL)))
                     && buDic.ContainsKey(data.MatchBuId))
                 {
                     data.Lock = buDic[data.MatchBuId].BuLockType == MasterLockType.Locked;
@@ -923,7 +923,7 @@ namespace TORMETO.Acc.BusinessComponent
                             // accounts. Skip non-DL accounts when a department is requested. Also
                             // skip DL accounts when no department is requested and some department
                             // is locked.
-                            bool checkGroupType = methodContext.Comp.BuManageMode == BuManageMode.ManagePLKmk;
+                            bool checkGroupType = methodContext.Comp.BuManageMode == BuManageMode.PL;
                             if (isKmk)
                             {
                                 BEKmk beTargetKmk = null;

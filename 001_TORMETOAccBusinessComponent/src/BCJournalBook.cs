@@ -458,13 +458,13 @@ namespace TORMETO.Acc.BusinessComponent
                 }
 
                 // ロックフラグが立っているか、部門科目管理区分が科目の場合処理を抜ける
-                if ((targetHeader.AllocationLock) || (buManageMode == BuManageMode.ManagementKmk))
+                if ((targetHeader.AllocationLock) || (buManageMode == BuManageMode.NotManage))
                 {
                     return;
                 }
 
                 // 部門科目管理区分が仕訳入力の管理科目か、勘定科目が部門計算書科のいづれかの場合
-                if ((buManageMode == BuManageMode.ManagementSlip)
+                if ((buManageMode == BuManageMode.All)
                     || ((kmk != null) && (kmk.IsGroupType(KmkAttributeGroupType.KmkGroupAggregateAndBsPL))))
                 {
                     // 振替先部門マスターがデータなしの場合処理を抜ける
@@ -496,13 +496,13 @@ namespace TORMETO.Acc.BusinessComponent
                 }
 
                 // 部門科目管理区分が科目ならば処理を抜ける
-                if ((buManageMode == BuManageMode.ManagementKmk))
+                if ((buManageMode == BuManageMode.NotManage))
                 {
                     return;
                 }
 
                 // 部門科目管理区分が仕訳入力の管理科目か、勘定科目が部門計算書科目のいづれかの場合
-                if (((drKmk != null) && ((buManageMode == BuManageMode.ManagementSlip) || (drKmk.IsGroupType(KmkAttributeGroupType.KmkGroupAggregateAndBsPL))))
+                if (((drKmk != null) && ((buManageMode == BuManageMode.All) || (drKmk.IsGroupType(KmkAttributeGroupType.KmkGroupAggregateAndBsPL))))
                     && (targetDetail.Data.DrBuId != 0))
                 {
                     // 部門マスターがデータなしの場合処理を抜ける
@@ -514,7 +514,7 @@ namespace TORMETO.Acc.BusinessComponent
                     }
                 }
                 // 部門マスターを検索し、ロック下限値チェック
-                if (((crKmk != null) && ((buManageMode == BuManageMode.ManagementSlip) || (crKmk.IsGroupType(KmkAttributeGroupType.KmkGroupAggregateAndBsPL))))
+                if (((crKmk != null) && ((buManageMode == BuManageMode.All) || (crKmk.IsGroupType(KmkAttributeGroupType.KmkGroupAggregateAndBsPL))))
                     && (targetDetail.Data.CrBuId != 0))
                 {
                     // 部門マスターがデータなしの場合処理を抜ける

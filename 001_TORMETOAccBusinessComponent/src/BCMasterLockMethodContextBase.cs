@@ -59,7 +59,7 @@ namespace TORMETO.Acc.BusinessComponent
             var itemType = GetMasterLockSelectType;
 
             // 部門管理無しの場合は、部門のマスタロックは取得しない
-            if (Comp.BuManageMode == BuManageMode.None)
+            if (Comp.BuManageMode == BuManageMode.NotManage)
             {
                 switch (itemType)
                 {
@@ -172,7 +172,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             //  部門管理無しの場合は常にＯＫ
-            if (Comp.BuManageMode != BuManageMode.None)
+            if (Comp.BuManageMode != BuManageMode.NotManage)
             {
                 this.CheckMasterLockCore(entity);
             }

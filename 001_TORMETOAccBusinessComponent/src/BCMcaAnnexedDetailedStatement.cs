@@ -202,7 +202,7 @@ namespace TORMETO.Acc.BusinessComponent
             if (sheetTypeFlags.HasFlag(MASFdOutputSheetTypeFlags.BusinessCost1))
             {
                 // 部門が商品や事業ごとか集約かで処理を分岐
-                if (methodContext.Comp.BuManageMode == BuManageMode.Consolidation)
+                if (methodContext.Comp.BuManageMode == BuManageMode.NotManage)
                 {
                     // In consolidation department mode, business cost 1 is built from per-account
                     // balances; in other modes it is built from per-account-and-department

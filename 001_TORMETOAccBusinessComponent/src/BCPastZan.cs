@@ -501,8 +501,8 @@ namespace TORMETO.Acc.BusinessComponent
             }
             // Without exclusive department management, a non-opening row with no department is
             // stored under the common department, so it never keeps BuId 0.
-            if (methodContext.Comp.BuManageMode == BuManageMode.NotBuManage
-                || methodContext.Comp.BuManageMode == BuManageMode.BuManageRecommended)
+            if (methodContext.Comp.BuManageMode == BuManageMode.NotManage
+                || methodContext.Comp.BuManageMode == BuManageMode.PL)
             {
                 if ((bePastZan.JournalClass != JournalClass.Kisyu) && (bePastZan.BuId == 0))
                 {
@@ -1102,12 +1102,12 @@ namespace TORMETO.Acc.BusinessComponent
             // The balance sheet appears unless the company uses recommended department management
             // with a department chosen; the profit and cost sheets appear when there is no
             // department management or a department is chosen.
-            if ((methodContext.Comp.BuManageMode != BuManageMode.BuManageRecommended)
+            if ((methodContext.Comp.BuManageMode != BuManageMode.PL)
                 || (beCondition.BuId == 0))
             {
                 beBalance.PaperTypeCollection.Add(PaperType.Balance);
             }
-            if ((methodContext.Comp.BuManageMode == BuManageMode.NotBuManage)
+            if ((methodContext.Comp.BuManageMode == BuManageMode.NotManage)
                 || (beCondition.BuId > 0))
             {
                 beBalance.PaperTypeCollection.Add(PaperType.Profit);
@@ -1140,7 +1140,7 @@ namespace TORMETO.Acc.BusinessComponent
             List<BEPastMonthRange> monthRangeList = null;
             // Under exclusive department management with no department chosen, no months are
             // listed, so only the opening column is left.
-            if (methodContext.Comp.BuManageMode == BuManageMode.BuManageExclusive
+            if (methodContext.Comp.BuManageMode == BuManageMode.All
                     && beCondition.BuId == 0)
             {
                 monthRangeList = new List<BEPastMonthRange>();
@@ -1162,7 +1162,7 @@ namespace TORMETO.Acc.BusinessComponent
             // 部門IDの初期設定
             int targetBuId = 0;
             // 部門指定と部門管理区分が「１」の場合
-            if ((beCondition.BuId > 0) && (methodContext.Comp.BuManageMode == BuManageMode.BuManageExclusive))
+            if ((beCondition.BuId > 0) && (methodContext.Comp.BuManageMode == BuManageMode.All))
             {
                 targetBuId = beCondition.BuId;
             }
@@ -1173,7 +1173,7 @@ namespace TORMETO.Acc.BusinessComponent
             // 全部門データ集計フラグ
             bool allBuSum = false;
             // 全部門を集計する場合
-            if ((methodContext.Comp.BuManageMode != BuManageMode.BuManageRecommended)
+            if ((methodContext.Comp.BuManageMode != BuManageMode.PL)
                     || (beCondition.BuId == 0))
             {
                 allBuSum = true;
@@ -1468,8 +1468,8 @@ namespace TORMETO.Acc.BusinessComponent
             BEBu beCommonBu = new BEBu();
             // Other modes leave beCommonBu as a new empty entity, but its Id is only read in the
             // two modes that set it.
-            if (methodContext.Comp.BuManageMode == BuManageMode.NotBuManage
-                || methodContext.Comp.BuManageMode == BuManageMode.BuManageRecommended)
+            if (methodContext.Comp.BuManageMode == BuManageMode.NotManage
+                || methodContext.Comp.BuManageMode == BuManageMode.PL)
             {
                 // 共通部門を取得する
                 beCommonBu = BCFactory.Instance.CreateBCBu().GetCommonBu().Target;
@@ -1518,8 +1518,8 @@ namespace TORMETO.Acc.BusinessComponent
                             bePastZanCore.TaxCalcMode = targetPastZan.TaxCalcMode;
                         }
                         bePastZanCore.BuId = targetPastZan.BuId;
-                        if (methodContext.Comp.BuManageMode == BuManageMode.NotBuManage
-                            || methodContext.Comp.BuManageMode == BuManageMode.BuManageRecommended)
+                        if (methodContext.Comp.BuManageMode == BuManageMode.NotManage
+                            || methodContext.Comp.BuManageMode == BuManageMode.PL)
                         {
                             if ((bePastZanCore.JournalClass != JournalClass.Kisyu) && (bePastZanCore.BuId == 0))
                             {
@@ -1772,7 +1772,7 @@ namespace TORMETO.Acc.BusinessComponent
                             {
                                 return true;
                             }
-                            if (methodContext.Comp.BuManageMode != BuManageMode.BuManageExclusive
+                            if (methodContext.Comp.BuManageMode != BuManageMode.All
                                 && target.JournalClass == JournalClass.Kisyu
                                 && target.BuId != 0)
                             {
@@ -2062,8 +2062,8 @@ namespace TORMETO.Acc.BusinessComponent
                     bePastZanCore.TaxCalcMode = bePastZan.TaxCalcMode;
                 }
                 bePastZanCore.BuId = bePastZan.BuId;
-                if (compResult.Target.Comp.BuManageMode == BuManageMode.NotBuManage
-                        || compResult.Target.Comp.BuManageMode == BuManageMode.BuManageRecommended)
+                if (compResult.Target.Comp.BuManageMode == BuManageMode.NotManage
+                        || compResult.Target.Comp.BuManageMode == BuManageMode.PL)
                 {
                     if ((bePastZanCore.JournalClass != JournalClass.Kisyu) && (bePastZanCore.BuId == 0))
                     {
@@ -2200,7 +2200,7 @@ namespace TORMETO.Acc.BusinessComponent
             BEPastZanReportCondition cloneCondition = beCondition.Clone();
 
             // 大部門取得条件の場合
-            if ((cloneCondition.BuId == 0) && (methodContext.Comp.BuManageMode != BuManageMode.BuManageExclusive))
+            if ((cloneCondition.BuId == 0) && (methodContext.Comp.BuManageMode != BuManageMode.All))
             {
                 cloneCondition.BuId = beCompanyBu.Target.Id;
             }
@@ -2208,7 +2208,7 @@ namespace TORMETO.Acc.BusinessComponent
             // 部門IDの初期設定
             int targetBuId = 0;
             // 部門指定と部門管理区分が「１」の場合
-            if ((beCondition.BuId > 0) && (methodContext.Comp.BuManageMode == BuManageMode.BuManageExclusive))
+            if ((beCondition.BuId > 0) && (methodContext.Comp.BuManageMode == BuManageMode.All))
             {
                 targetBuId = beCondition.BuId;
             }
@@ -2219,7 +2219,7 @@ namespace TORMETO.Acc.BusinessComponent
             // 全部門データ集計フラグ
             bool allBuSum = false;
             // 全部門を集計する場合
-            if ((methodContext.Comp.BuManageMode != BuManageMode.BuManageRecommended)
+            if ((methodContext.Comp.BuManageMode != BuManageMode.PL)
                     || (beCondition.BuId == 0))
             {
                 allBuSum = true;
@@ -2262,7 +2262,7 @@ namespace TORMETO.Acc.BusinessComponent
                 dAPastZan.BatchInsert(reflectedCoreList, out resultCount);
 
                 // 部門管理区分が「１」以外、または部門IDが指定されている場合
-                if ((methodContext.Comp.BuManageMode != BuManageMode.BuManageExclusive)
+                if ((methodContext.Comp.BuManageMode != BuManageMode.All)
                     || (beCondition.BuId != 0))
                 {
                     // 過年度会計期間情報を取得する。
@@ -2336,7 +2336,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                     // Under recommended mode, the tax-account rows always sit on the common
                     // department.
-                    if (methodContext.Comp.BuManageMode == BuManageMode.BuManageRecommended)
+                    if (methodContext.Comp.BuManageMode == BuManageMode.PL)
                     {
                         cloneCondition.BuId = beCompanyBu.Target.Id;
                     }
@@ -2676,7 +2676,7 @@ namespace TORMETO.Acc.BusinessComponent
                 List<BEPastMonthRange> monthRangeList = new List<BEPastMonthRange>();
 
                 // 部門管理区分が「１」以外、または部門IDが指定されている場合
-                if (methodContext.Comp.BuManageMode != BuManageMode.BuManageExclusive
+                if (methodContext.Comp.BuManageMode != BuManageMode.All
                         || beCondition.BuId != 0)
                 {
                     monthRangeList.AddRange(methodContext.PastCompTerm.PastMonthRangeList.FindAll(target => target.State));

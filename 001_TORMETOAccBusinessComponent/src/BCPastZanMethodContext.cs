@@ -552,7 +552,7 @@ namespace TORMETO.Acc.BusinessComponent
         {
 
             // マスタロック無し or 部門管理区分が「部門管理無し」
-            if (this.MasterLocks == null || ((this.Comp != null) && (this.Comp.BuManageMode == BuManageMode.UnManage)))
+            if (this.MasterLocks == null || ((this.Comp != null) && (this.Comp.BuManageMode == BuManageMode.NotManage)))
             {
                 return MasterLockType.Valid;
             }

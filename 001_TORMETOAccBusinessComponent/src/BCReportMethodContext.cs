@@ -669,7 +669,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // When the company does not manage departments, an All request is served from the
             // account locks instead. A department request gets an empty list without any query.
-            if (this.Comp.BuManageMode == BuManageMode.No)
+            if (this.Comp.BuManageMode == BuManageMode.NotManage)
             {
                 if (targetType == MasterLockItemType.All)
                 {

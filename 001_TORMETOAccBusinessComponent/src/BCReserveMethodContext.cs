@@ -161,9 +161,9 @@ namespace TORMETO.Acc.BusinessComponent
                 BEKmk drKmk = KmkDictionary.ContainsKey(beReserveEntry.DrKmkId) ? KmkDictionary[beReserveEntry.DrKmkId] : null;
                 // A side is skipped only when the company manages all departments, its account is
                 // in the Kanjyo group and it uses the common department.
-                bool isDrCheck = (Comp.BuManageMode != BuManageMode.AllBu || drKmk == null || !drKmk.IsGroupType(KmkAttributeGroupType.Kanjyo) || beReserveEntry.DrBuId != CommonBu.Id);
+                bool isDrCheck = (Comp.BuManageMode != BuManageMode.All || drKmk == null || !drKmk.IsGroupType(KmkAttributeGroupType.Kanjyo) || beReserveEntry.DrBuId != CommonBu.Id);
                 BEKmk crKmk = KmkDictionary.ContainsKey(beReserveEntry.CrKmkId) ? KmkDictionary[beReserveEntry.CrKmkId] : null;
-                bool isCrCheck = (Comp.BuManageMode != BuManageMode.AllBu || crKmk == null || !crKmk.IsGroupType(KmkAttributeGroupType.Kanjyo) || beReserveEntry.CrBuId != CommonBu.Id);
+                bool isCrCheck = (Comp.BuManageMode != BuManageMode.All || crKmk == null || !crKmk.IsGroupType(KmkAttributeGroupType.Kanjyo) || beReserveEntry.CrBuId != CommonBu.Id);
                 
                 // 部門
                 if ((isDrCheck && beReserveEntry.DrBuId != 0 && beReserveEntry.DrBuId == masterLock.LockBuId) ||

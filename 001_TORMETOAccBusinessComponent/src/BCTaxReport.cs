@@ -188,7 +188,7 @@ namespace TORMETO.Acc.BusinessComponent
                         ConstraintRefMasterLockRefMaster.CheckType.BuAndBuGroup,
                         ConstraintRefMasterLockRefMaster.EntityType.Condition));
 
-                if (beComp.BuManageMode != BuManageMode.NonUse)
+                if (beComp.BuManageMode != BuManageMode.NotManage)
                 {
                     // 部門集計モード設定(全科目按分、損益科目整理按分)に依存する入力値のチェック
                     context.Constraints.Add(
@@ -255,7 +255,7 @@ namespace TORMETO.Acc.BusinessComponent
             // 消費税方式の場合は、業種指定方法を取得します
             if (beComp.TaxMode == TaxMode.RWSuppliedAtTaxRate)
             {
-                if (beComp.BuManageMode == BuManageMode.NonUse)
+                if (beComp.BuManageMode == BuManageMode.NotManage)
                 {
                     // 部門集計モードが集計なしの場合は、科目単位に出力を行います
                     businessType = BusinessType.Kmk;
@@ -411,7 +411,7 @@ namespace TORMETO.Acc.BusinessComponent
                     condition.BuCondition.BuId = beCondition.BuCondition.BuId;
                     condition.BuCondition.IsGroup = beCondition.BuCondition.IsGroup;
                     condition.BuCondition.BuGroup = beCondition.BuCondition.BuGroup;
-                    if (buManageMode == BuManageMode.PLAccountNotApportioned)
+                    if (buManageMode == BuManageMode.PL)
                     {
                         // BuId 0 means no department was chosen.
                         if (beCondition.BuCondition.BuId != 0)
@@ -486,7 +486,7 @@ namespace TORMETO.Acc.BusinessComponent
                     // When the whole-account report runs in the PL-not-apportioned mode with a
                     // department selected, only P/L accounts are kept. This repeats the SQL-side
                     // PLAccount filter in CreateZanCalcCondition.
-                    if ((buManageMode == BuManageMode.PLAccountNotApportioned) && (buId != 0))
+                    if ((buManageMode == BuManageMode.PL) && (buId != 0))
                     {
                         // 損益科目整理按分モード、かつ、部門指定がある場合
                         // は損益科目のみを対象にする。
@@ -2030,14 +2030,14 @@ namespace TORMETO.Acc.BusinessComponent
                     ConstraintRefMasterLockRefMaster.CheckType.BuAndBuGroup,
                     ConstraintRefMasterLockRefMaster.EntityType.Condition));
 
-            if (beComp.BuManageMode == BuManageMode.AllKmkApportioned)
+            if (beComp.BuManageMode == BuManageMode.All)
             {
                 // 全科目按分モードに依存する入力値のチェック
                 context.Constraints.Add(
                     new ConstraintRefMasterLockBuBuManageMode(
                         ConstraintRefMasterLockBuBuManageMode.CheckBuManageType.AllKmk));
             }
-            else if (beComp.BuManageMode == BuManageMode.PLAccountNotApportioned
+            else if (beComp.BuManageMode == BuManageMode.PL
                      && beCondition != null && beCondition.Kmk > 0)
             {
                 context.Constraints.Add(
@@ -2112,7 +2112,7 @@ namespace TORMETO.Acc.BusinessComponent
             // no account selected. In that case any locked department limits the output to B/S
             // accounts.
             bool isBuReferenceLock = false;
-            if (beComp.BuManageMode == BuManageMode.PLAccountNotApportioned
+            if (beComp.BuManageMode == BuManageMode.PL
                 && beCondition.BuCondition.BuId <= 0 && beCondition.Kmk <= 0)
             {
                 isBuReferenceLock = buResult.Target.Exists((bu) => bu.BuLockType == MasterLockType.Error);
@@ -2219,7 +2219,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             if (beComp.TaxMode == TaxMode.RWSuppliedAtTaxRate)
             {
-                if (beComp.BuManageMode == BuManageMode.NonUse)
+                if (beComp.BuManageMode == BuManageMode.NotManage)
                 {
                     // 部門集計モードが集計なしの場合は、科目単位に出力を行います
                     businessType = BusinessType.Kmk;
@@ -2414,7 +2414,7 @@ namespace TORMETO.Acc.BusinessComponent
             List<BEZanCalc> zanList, List<BETaxClass> taxClassList, List<BEKmk> kmkList,
             DatabaseCollationType collation)
         {
-            if (buManageMode == BuManageMode.PLAccountNotApportioned && beCondition.BuCondition.BuId > 0)
+            if (buManageMode == BuManageMode.PL && beCondition.BuCondition.BuId > 0)
             {
                 // 「損益科目整理按分」
                 // and
@@ -2423,7 +2423,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                 zanList = zanList.FindAll((zan) => zan.Kmk.IsGroupType(KmkAttributeGroupType.PL));
             }
-            else if (buManageMode == BuManageMode.PLAccountNotApportioned
+            else if (buManageMode == BuManageMode.PL
                      && beCondition.BuCondition.BuId <= 0
                      && isBuReferenceLock)
             {
@@ -2682,7 +2682,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // SQL limits the data to P/L accounts only when a department is selected and no
             // account is. An explicit account choice overrides this.
-            if (buManageMode == BuManageMode.PLAccountNotApportioned && isBuSpecified && !isKmkSpecified)
+            if (buManageMode == BuManageMode.PL && isBuSpecified && !isKmkSpecified)
             {
                 // 損益科目整理按分の場合、部門が指定されているが、科目が選択されていないときは、残高計算のSQLにて損益科目のみを対象にする
                 condition.KmkAttributeType = KmkAttributeType.PLAccount;

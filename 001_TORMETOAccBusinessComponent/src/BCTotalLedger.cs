@@ -993,7 +993,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             var result = 0;
 
-            var checkGroupType = (methodContext.Comp.BuManageMode == BuManageMode.Kmk);
+            var checkGroupType = (methodContext.Comp.BuManageMode == BuManageMode.PL);
             var beKmkSelected = kmkList.Find(delegate (BEKmk beKmk)
             {
                 // 締め切り科目は飛ばす。

@@ -148,7 +148,7 @@ namespace TORMETO.Acc.BusinessComponent
             // of zero or less).
             if (type != TrialBalanceType.MultiPeriod)
             {
-                if (userContext.Comp.BuManageMode != BuManageMode.Local || beCondition.BuCondition.BuId <= 0)
+                if (userContext.Comp.BuManageMode != BuManageMode.PL || beCondition.BuCondition.BuId <= 0)
                 {
                     if ((sheetTypeFlags & OutputSheetTypeFlags.BSType01) != 0)
                     {
@@ -361,7 +361,7 @@ namespace TORMETO.Acc.BusinessComponent
                 DataType = DataTypeForZanCalc.Account,
                 CalcWay = type == TrialBalanceType.ForeignCurrency ? CalcWayForZanCalc.IgnoreFirstReverseEntry : CalcWayForZanCalc.All,
                 CalcTypes = CalcTypeForZanCalcFlags.Temporary1 | CalcTypeForZanCalcFlags.Temporary2,
-                KmkAttributeType = (beComp.BuManageMode == BuManageMode.Local && beCondition.BuCondition.BuId != 0) ? KmkAttributeType.AuxiliaryInformation : KmkAttributeType.ValuationCount,
+                KmkAttributeType = (beComp.BuManageMode == BuManageMode.PL && beCondition.BuCondition.BuId != 0) ? KmkAttributeType.AuxiliaryInformation : KmkAttributeType.ValuationCount,
                 IsOccurInOrder = false,
             };
 
@@ -1447,7 +1447,7 @@ namespace TORMETO.Acc.BusinessComponent
             if (beCondition.OtherCondition.IsJournalCountEnable)
             {
                 // The journal count is only read when a single local department is not chosen.
-                if (beComp.BuManageMode != BuManageMode.Local || beCondition.BuCondition.BuId == 0)
+                if (beComp.BuManageMode != BuManageMode.PL || beCondition.BuCondition.BuId == 0)
                 {
                     result.JournalCount = DAFactory.Instance.CreateDAReport().GetJournalCountForTrialBalance(beCondition, beComp);
                 }
@@ -1473,7 +1473,7 @@ namespace TORMETO.Acc.BusinessComponent
                     zanList.ForEach(zan =>
                     {
                         //部門を指定しており、起点科目統括の場合は加算しない(DTからは計算データは作成されない)
-                        if (beComp.BuManageMode == BuManageMode.Local && beCondition.BuCondition.BuId != 0 && zan.Kmk.IsGroupType(KmkAttributeGroupType.IncomeMiddleItem))
+                        if (beComp.BuManageMode == BuManageMode.PL && beCondition.BuCondition.BuId != 0 && zan.Kmk.IsGroupType(KmkAttributeGroupType.IncomeMiddleItem))
                         {
                             return;
                         }

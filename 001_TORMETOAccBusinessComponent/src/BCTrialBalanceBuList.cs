@@ -682,7 +682,7 @@ namespace TORMETO.Acc.BusinessComponent
             if (isBuList)
             {
                 // 部門別
-                if (beComp.BuManageMode != BuManageMode.ALL)
+                if (beComp.BuManageMode != BuManageMode.All)
                 {
                     // 環境設定の「部門運用方法」が「全て」以外
                     condition.Option |= AxisOptionFlags.ForceHacihoOnly;
@@ -715,7 +715,7 @@ namespace TORMETO.Acc.BusinessComponent
             var zanCond = this.CreateZanCalcConditionCore(beCondition);
             //部門運用方法に応じて科目属性種別の指定を行う
             zanCond.KmkAttributeType =
-                ((beComp.BuManageMode == BuManageMode.PerBu) ? 
+                ((beComp.BuManageMode == BuManageMode.PL) ? 
                     KmkAttributeType.BUAndBuGroup : KmkAttributeType.None);
             //部門/部門グループ
             Boolean isGroup = (buPageEntry.EntryBuId == 0);
@@ -744,7 +744,7 @@ namespace TORMETO.Acc.BusinessComponent
             var zanCond = this.CreateZanCalcConditionCore(beCondition);
             //部門運用方法に応じて科目属性種別の指定を行う
             zanCond.KmkAttributeType =
-                ((beComp.BuManageMode == BuManageMode.PerBu && beCondition.BuCondition.BuId != 0) ? KmkAttributeType.BUAndBuGroup : KmkAttributeType.None);
+                ((beComp.BuManageMode == BuManageMode.PL && beCondition.BuCondition.BuId != 0) ? KmkAttributeType.BUAndBuGroup : KmkAttributeType.None);
             //部門/部門グループ
             zanCond.BuCondition.BuId = beCondition.BuCondition.BuId;
             zanCond.BuCondition.IsGroup = beCondition.BuCondition.IsGroup;
@@ -1511,7 +1511,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             // 部門別一覧表以外、または部門運用方法によってはBSを生成しない
-            if (!isBuList || beComp.BuManageMode == BuManageMode.PerBu)
+            if (!isBuList || beComp.BuManageMode == BuManageMode.PL)
             {
                 sheetTypeFlags &= OutputSheetTypeFlags.PL | OutputSheetTypeFlags.CR | OutputSheetTypeFlags.SG;
             }

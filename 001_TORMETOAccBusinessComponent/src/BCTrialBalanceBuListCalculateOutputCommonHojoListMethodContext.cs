@@ -284,7 +284,7 @@ namespace TORMETO.Acc.BusinessComponent
         private bool IsCalcOnlyPLKmk(BuManageMode buManageMode)
         {
             // 本部用帳簿と部門集計用帳簿で、かつ、本部を使用しない場合
-            return buManageMode == BuManageMode.BuSum && this.Condition.BuCondition.BuId != 0;
+            return buManageMode == BuManageMode.PL && this.Condition.BuCondition.BuId != 0;
         }
 
         private CommonHojoItemCreator CreateCommonHojoItemCreator(BEComp beComp, List<BEKmk> calcTargetKmkList, List<BEHojoSimple> beHojoList)

@@ -35,7 +35,7 @@ namespace TORMETO.Acc.BusinessComponent
 		}
 		private bool IsCalcOnlyPLKmk(BuManageMode buManageMode)
 		{
-			if (buManageMode == BuManageMode.BuSum)
+			if (buManageMode == BuManageMode.PL)
 			{
 				// PL only when summing and at least one listed department has a nonzero id. An
 				// empty list or only zero ids returns false, giving None.

@@ -892,7 +892,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // Department filtering applies only when the company manages departments and a
             // specific department was chosen. BuId 0 means no department.
-            bool isUseBu = buManageMode == BuManageMode.Manage && buId != 0;
+            bool isUseBu = buManageMode == BuManageMode.PL && buId != 0;
 
             // The result is the 1-based number of the last column that has an occurrence balance,
             // or 0 when none has. Gaps before the last such column still count. For example,

@@ -110,7 +110,7 @@ namespace TORMETO.Acc.BusinessComponent
             // the company uses united account-department management.
             if ( this.OutputSheetTypeFlags.HasFlag( OutputSheetTypeFlags.KmkSheet ) ) {
                 // 部門管理で科目・部門混合管理の場合はセットしない
-                if ( !( isBuManageMode && XComp.Comp.BuManageMode == BuManageMode.BuKmkUnitedManage ) ) {
+                if ( !( isBuManageMode && XComp.Comp.BuManageMode == BuManageMode.PL ) ) {
                     necessaryPaperTypeList.Add( PaperType.KmkSheet );
                 }
             }
@@ -330,7 +330,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             // 科目部門混合モードで部門が指定されている場合のみ、損益科目をbu連動の指標に使う
-            var isOnlyPLKmkComfirm = ( this.XComp.Comp.BuManageMode == BuManageMode.BuKmkUnitedManage && this.Condition.BuCondition.BuId != 0 );
+            var isOnlyPLKmkComfirm = ( this.XComp.Comp.BuManageMode == BuManageMode.PL && this.Condition.BuCondition.BuId != 0 );
 
             // Scans from the last interval backwards; the column number is one-based, so index 2
             // gives column 3. If no interval has amounts the value is left unchanged.

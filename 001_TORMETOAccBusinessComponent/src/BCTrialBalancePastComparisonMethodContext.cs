@@ -112,8 +112,8 @@ namespace TORMETO.Acc.BusinessComponent
             if ((OutputSheetTypeFlags & OutputSheetTypeFlags.BalanceSheet) != 0)
             {
                 // The BS sheet is added for a BalanceSheet request unless bu manage mode is on and
-                // the company mode is Bumon2_BSPL.
-                if (!(isBuManageMode && XComp.Comp.BuManageMode == BuManageMode.Bumon2_BSPL)) // 部門２セグ Ｂ／Ｓでは不要
+                // the company mode is PL.
+                if (!(isBuManageMode && XComp.Comp.BuManageMode == BuManageMode.PL)) // 部門２セグ Ｂ／Ｓでは不要
                 {
                     list.Add(PaperType.PT_T);
                 }

@@ -55,11 +55,11 @@ namespace TORMETO.Acc.BusinessComponent
                 return;
             }
 
-            if (bcContext.Comp.BuManageMode == BuManageMode.NotUseBuManage)
+            if (bcContext.Comp.BuManageMode == BuManageMode.NotManage)
             {
                 if (targetBuId != 0)
                 {
-                    bcContext.SetConstraintError("013", ErrorMessageConstraint.GetBuManageModeMessage3(BuManageMode.NotUseBuManage.ToStringEx(), "条件指示", "部門"));
+                    bcContext.SetConstraintError("013", ErrorMessageConstraint.GetBuManageModeMessage3(BuManageMode.NotManage.ToStringEx(), "条件指示", "部門"));
                 }
             }
         }

@@ -148,7 +148,7 @@ namespace TORMETO.Acc.BusinessComponent.Constraints
                 case CheckBuManageType.PLKmk:
 
                     // 指定禁止。
-                    if (buManageMode == BuManageMode.Pl)
+                    if (buManageMode == BuManageMode.PL)
                         return false;
 
                     break;

@@ -151,7 +151,7 @@ namespace TORMETO.Acc.BusinessComponent.Constraints
                 case CheckBuManageType.PLKmk:
 
                     // 損益以外なら指定可能。
-                    if (buManageMode != BuManageMode.Pl)
+                    if (buManageMode != BuManageMode.PL)
                         return true;
 
                     break;

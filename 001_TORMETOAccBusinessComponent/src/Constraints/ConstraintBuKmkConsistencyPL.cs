@@ -76,7 +76,7 @@ namespace TORMETO.Acc.BusinessComponent.Constraints
             {
                 return;
             }
-            if (context.Comp.BuManageMode == BuManageMode.KmkPL && condition.BuCondition.BuId > 0)
+            if (context.Comp.BuManageMode == BuManageMode.PL && condition.BuCondition.BuId > 0)
             {
                 // Only an account outside the P/L group is rejected; a P/L account combined with a
                 // department passes.
@@ -136,7 +136,7 @@ namespace TORMETO.Acc.BusinessComponent.Constraints
             }
 
             // 部門管理が損益計算書科目かつP/L科目以外ならば
-            if (context.Comp.BuManageMode == BuManageMode.KmkPL && !context.Kmk.IsGroupType(KmkAttributeGroupType.Pl))
+            if (context.Comp.BuManageMode == BuManageMode.PL && !context.Kmk.IsGroupType(KmkAttributeGroupType.Pl))
             {
                 // エラーコードを設定
                 methodContext.SetConstraintError("013", ErrorMessage);
@@ -212,7 +212,7 @@ namespace TORMETO.Acc.BusinessComponent.Constraints
             {
                 return;
             }
-            if (context.Comp.BuManageMode != BuManageMode.KmkPL)
+            if (context.Comp.BuManageMode != BuManageMode.PL)
             {
                 return;
             }
@@ -365,7 +365,7 @@ namespace TORMETO.Acc.BusinessComponent.Constraints
             {
                 return false;
             }
-            return context.Comp.BuManageMode == BuManageMode.KmkPL;
+            return context.Comp.BuManageMode == BuManageMode.PL;
         }
 
         /// <summary>
@@ -509,7 +509,7 @@ namespace TORMETO.Acc.BusinessComponent.Constraints
             }
 
             // 部門管理区分は『損益計算書科目』かをチェック
-            if (context.Comp.BuManageMode != BuManageMode.KmkPL)
+            if (context.Comp.BuManageMode != BuManageMode.PL)
             {
                 return;
             }

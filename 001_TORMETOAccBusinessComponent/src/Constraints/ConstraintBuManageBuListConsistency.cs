@@ -192,10 +192,10 @@ namespace TORMETO.Acc.BusinessComponent.Constraints
             {
                 // When departments are managed for both statements, any department selection is
                 // allowed.
-                case BuManageMode.Both:
+                case BuManageMode.All:
                     return false;
 
-                case BuManageMode.Pl:
+                case BuManageMode.PL:
                     return (CheckBuManageType.PLKmk == m_CheckBuManageType);
 
                 case BuManageMode.NotManage:

@@ -38,7 +38,7 @@ namespace TORMETO.Acc.BusinessComponent.Constraints
             context.RetrieveComp();
 
             // Applies only to companies that manage departments for profit and loss accounts only.
-            if (context.Comp.BuManageMode != BuManageMode.Pl) { return; }
+            if (context.Comp.BuManageMode != BuManageMode.PL) { return; }
             // Only fires when the S02 flag is set; every other sheet combination passes.
             if ((this.m_sheetTypeFlags & OutputSheetTypeFlags.S02) != OutputSheetTypeFlags.S02) { return; }
             

@@ -65,7 +65,7 @@ namespace TORMETO.Acc.BusinessComponent.Constraints
             // The load result is ignored; Comp must already be available, or the property read
             // below fails.
             context.RetrieveComp();
-            if (context.Comp.BuManageMode != BuManageMode.KmkPL)
+            if (context.Comp.BuManageMode != BuManageMode.PL)
             {
                 return;
             }

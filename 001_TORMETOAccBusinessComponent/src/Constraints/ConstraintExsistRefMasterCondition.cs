@@ -346,7 +346,7 @@ namespace TORMETO.Acc.BusinessComponent.Constraints
 
             context.RetrieveComp();
             // When department management is off, any chosen department is ignored and passes.
-            if (context.Comp.BuManageMode == BuManageMode.Off)
+            if (context.Comp.BuManageMode == BuManageMode.NotManage)
                 return true; //部門管理オフ
 
             // チェック対象部門

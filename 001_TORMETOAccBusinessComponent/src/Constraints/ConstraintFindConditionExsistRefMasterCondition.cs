@@ -223,7 +223,7 @@ namespace TORMETO.Acc.BusinessComponent.Constraints
             // With department management off, every department condition, including journal debit
             // and credit departments, is ignored.
             context.RetrieveComp();
-            if (context.Comp.BuManageMode == BuManageMode.Off)
+            if (context.Comp.BuManageMode == BuManageMode.NotManage)
                 return true; //部門管理オフ
 
             if (condition.Bu1.BuId > 0)

@@ -270,7 +270,7 @@ namespace TORMETO.Acc.BusinessComponent.Constraints
 
             context.RetrieveComp();
             // ＰＬ科目管理じゃない場合はエラーチェックしない
-            if (context.Comp.BuManageMode != BuManageMode.PL科目管理)
+            if (context.Comp.BuManageMode != BuManageMode.PL)
             {
                 return true;
             }

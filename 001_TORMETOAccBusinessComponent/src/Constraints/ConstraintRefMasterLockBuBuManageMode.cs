@@ -82,20 +82,20 @@ namespace TORMETO.Acc.BusinessComponent.Constraints
             switch (m_CheckBuManageType)
             {
                 case CheckBuManageType.AllKmk:
-                    if (buManageMode == BuManageMode.全科目管理)
+                    if (buManageMode == BuManageMode.All)
                     {
                         return false;
                     }
                     break;
                 case CheckBuManageType.PLKmk:
-                    if (buManageMode == BuManageMode.PL科目管理)
+                    if (buManageMode == BuManageMode.PL)
                     {
                         return false;
                     }
                     break;
                 case CheckBuManageType.ALLorPL:
                     // 全科目管理かPL科目管理か
-                    if (buManageMode == BuManageMode.全科目管理 || buManageMode == BuManageMode.PL科目管理)
+                    if (buManageMode == BuManageMode.All || buManageMode == BuManageMode.PL)
                     {
                         return false;
                     }

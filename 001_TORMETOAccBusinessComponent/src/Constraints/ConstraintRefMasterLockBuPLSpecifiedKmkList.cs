@@ -24,7 +24,7 @@ namespace TORMETO.Acc.BusinessComponent.Constraints
 
             context.RetrieveComp();
 
-            if (context.Comp.BuManageMode != BuManageMode.PL科目管理)
+            if (context.Comp.BuManageMode != BuManageMode.PL)
             {
                 return;
             }

@@ -184,7 +184,7 @@ namespace TORMETO.Acc.BusinessComponent.Constraints
             context.RetrieveComp();
 
             // 「なし」なら処理を行わない
-            if (context.Comp.BuManageMode == BuManageMode.NoManaged)
+            if (context.Comp.BuManageMode == BuManageMode.NotManage)
             {
                 return true;
             }
@@ -226,7 +226,7 @@ namespace TORMETO.Acc.BusinessComponent.Constraints
             context.RetrieveComp();
 
             // 「なし」なら処理を行わない
-            if (context.Comp.BuManageMode == BuManageMode.NoManaged)
+            if (context.Comp.BuManageMode == BuManageMode.NotManage)
             {
                 return true;
             }
@@ -266,7 +266,7 @@ namespace TORMETO.Acc.BusinessComponent.Constraints
             context.RetrieveComp();
 
             // 部門管理区分で「なし」なら処理を行わない
-            if (context.Comp.BuManageMode == BuManageMode.NoManaged)
+            if (context.Comp.BuManageMode == BuManageMode.NotManage)
             {
                 return true;
             }

@@ -88,7 +88,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
             private bool UsedLockBu(BCJournalMethodContextFindSlipRowConsiderUnspecifiedHojo context)
             {
                 // 【注意】使用しない時は false を返す。
-                if (context.XComp.Comp.BuManageMode == BuManageMode.NotUse)
+                if (context.XComp.Comp.BuManageMode == BuManageMode.NotManage)
                     return false;
 
                 // Lock id 0 means the lock is not on a department, so it is left out. Only locks
@@ -104,7 +104,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
                     {
                         BEKmk kmk;
                         // 【注意】使用するで、勘定科目が見つからない場合、または勘定科目共通部門負担で且つ、共通部門負担設定と同じ場合はチェックしない。
-                        if (context.XComp.Comp.BuManageMode == BuManageMode.Use
+                        if (context.XComp.Comp.BuManageMode == BuManageMode.All
                             && (!context.KmkDictionary.TryGetValue(refMaster.KmkId, out kmk)
                                 || (kmk.IsGroupType(KmkAttributeGroupType.CommonTaxPayment)
                                     && refMaster.BuId == context.CommonBu.Id)))

@@ -63,11 +63,11 @@ namespace TORMETO.Acc.BusinessComponent.Journal
         {
             // The copy is what gets trimmed, and the input is left unchanged. The input is
             // enumerated twice (here and in ToLookup), so it must be re-enumerable. A null input
-            // throws. In All部門管理 mode, XComp and CommonBu must already be loaded.
+            // throws. In PL mode, XComp and CommonBu must already be loaded.
             List<BEJournalSearchResult> result = new List<BEJournalSearchResult>(searchResults);
 
             //All部門なら不要です　排他制御の恩恵受けてください
-            if (XComp.Comp.BuManageMode == BuManageMode.All部門管理)
+            if (XComp.Comp.BuManageMode == BuManageMode.PL)
 
                 //Structureで回して綺麗に排除
                 foreach (var items in searchResults.ToLookup(target => target.Id))

@@ -125,14 +125,14 @@ namespace TORMETO.Acc.BusinessComponent.Journal
     public void AdjustBuId(BEInputSlip inputSlip)
     {
       // A side gets the common department only when it has an account, the company uses department
-      // Manage or Normal mode, and no department is set yet. A department that is already set is
+      // PL or NotManage mode, and no department is set yet. A department that is already set is
       // never overwritten.
       inputSlip.InputSlipDataList.ForEach(
         delegate (BEInputSlipData data)
         {
           if (data.DrKmkId != 0)
           {
-            if (this.XComp.Comp.BuManageMode == BuManageMode.Manage || this.XComp.Comp.BuManageMode == BuManageMode.Normal)
+            if (this.XComp.Comp.BuManageMode == BuManageMode.PL || this.XComp.Comp.BuManageMode == BuManageMode.NotManage)
             {
               if (data.DrBuId == 0)
               {
@@ -142,7 +142,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
           }
           if (data.CrKmkId != 0)
           {
-            if (this.XComp.Comp.BuManageMode == BuManageMode.Manage || this.XComp.Comp.BuManageMode == BuManageMode.Normal)
+            if (this.XComp.Comp.BuManageMode == BuManageMode.PL || this.XComp.Comp.BuManageMode == BuManageMode.NotManage)
             {
               if (data.CrBuId == 0)
               {
@@ -157,7 +157,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
       // null.
       if (inputSlip.InputSlipAllocation.KmkId != 0)
       {
-        if (this.XComp.Comp.BuManageMode == BuManageMode.Manage || this.XComp.Comp.BuManageMode == BuManageMode.Normal)
+        if (this.XComp.Comp.BuManageMode == BuManageMode.PL || this.XComp.Comp.BuManageMode == BuManageMode.NotManage)
         {
           if (inputSlip.InputSlipAllocation.BuId == 0)
           {

@@ -347,7 +347,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
 
             // With no locks defined, or a company that does not manage departments, department
             // lock types are left as they are.
-            if (MasterLocks.Count == 0 || XComp.Comp.BuManageMode == BuManageMode.Not)
+            if (MasterLocks.Count == 0 || XComp.Comp.BuManageMode == BuManageMode.NotManage)
             {
                 return;
             }

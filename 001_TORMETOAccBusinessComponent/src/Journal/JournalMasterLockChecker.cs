@@ -10,10 +10,10 @@ namespace TORMETO.Acc.BusinessComponent.Journal
         {
             switch (buManageMode)
             {
-                case BuManageMode.NoManage:
+                case BuManageMode.NotManage:
                     return MasterLockItemType.OnlyKmk;
-                case BuManageMode.NaiBu:
-                case BuManageMode.DaiBu:
+                case BuManageMode.All:
+                case BuManageMode.PL:
                     return MasterLockItemType.All;
                 default:
                     // An unknown management mode is a configuration error, so it throws instead of
@@ -81,9 +81,9 @@ namespace TORMETO.Acc.BusinessComponent.Journal
 
         private static bool RequiresCheckBuLock(BuManageMode buManageMode, BEKmk beKmk)
         {
-            // Internal department management checks every account; with DaiBu only accounts in the
+            // Internal department management checks every account; with PL only accounts in the
             // Naiyou group are checked.
-            return buManageMode == BuManageMode.NaiBu || (buManageMode == BuManageMode.DaiBu && beKmk.IsGroupType(KmkAttributeGroupType.Naiyou));
+            return buManageMode == BuManageMode.All || (buManageMode == BuManageMode.PL && beKmk.IsGroupType(KmkAttributeGroupType.Naiyou));
         }
 
         public static MasterLockType GetKmkLockType(int kmkId, JournalMasterContainer journalMasterContainer)

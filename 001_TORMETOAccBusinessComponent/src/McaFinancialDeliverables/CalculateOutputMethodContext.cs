@@ -65,7 +65,7 @@ namespace TORMETO.Acc.BusinessComponent.McaFinancialDeliverables {
                 if (Comp == null) {
                     throw AccExceptionFactory.CreateInvalidOperationException("Comp");
                 }
-                if (this.Comp.BuManageMode == BuManageMode.None) {
+                if (this.Comp.BuManageMode == BuManageMode.NotManage) {
                     return true;
                 } else {
                     return ((this.m_SheetTypeFlags & (OutputSheetTypeFlags.BalanceSheet | OutputSheetTypeFlags.FundsFlowStatement | OutputSheetTypeFlags.TotalCostVolumeProfitAnalysis | OutputSheetTypeFlags.ConditionSheet)) > 0);
@@ -83,7 +83,7 @@ namespace TORMETO.Acc.BusinessComponent.McaFinancialDeliverables {
                 if (Comp == null) {
                     throw AccExceptionFactory.CreateInvalidOperationException("Comp");
                 }
-                if (this.Comp.BuManageMode == BuManageMode.None) {
+                if (this.Comp.BuManageMode == BuManageMode.NotManage) {
                     return false;
                 } else {
                     return ((this.m_SheetTypeFlags & (OutputSheetTypeFlags.OperatingStatement | OutputSheetTypeFlags.CostVolumeProfitAnalysis)) > 0);
@@ -175,7 +175,7 @@ namespace TORMETO.Acc.BusinessComponent.McaFinancialDeliverables {
             }
             var syncCachers = new BCReportLocalMastersSyncCacher();
             syncCachers.SyncCachers.Add(new KmkSyncCacher());
-            if (Comp.BuManageMode != BuManageMode.None) {
+            if (Comp.BuManageMode != BuManageMode.NotManage) {
                 syncCachers.SyncCachers.Add(new BuSyncCacher());
             }
 
@@ -242,7 +242,7 @@ namespace TORMETO.Acc.BusinessComponent.McaFinancialDeliverables {
             }
             // The department list is loaded only under department management. Without it, BuList
             // is not filled by this method.
-            if (Comp.BuManageMode != BuManageMode.None) {
+            if (Comp.BuManageMode != BuManageMode.NotManage) {
                 if (!RetrieveBuList()) {
                     return false;
                 }

@@ -45,7 +45,7 @@ namespace TORMETO.Acc.BusinessComponent.Constraints.Journal
             // With split department management, balance-sheet and income accounts are checked
             // separately, so each side may use its own single department. For example, BS lines on
             // 10 and PL lines on 20 pass, but BS lines on 10 and 11 fail.
-            if (context.XComp.Comp.BuManageMode == BuManageMode.Devide)
+            if (context.XComp.Comp.BuManageMode == BuManageMode.PL)
             {
                 HashSet<int> buHashBS = new HashSet<int>();
 

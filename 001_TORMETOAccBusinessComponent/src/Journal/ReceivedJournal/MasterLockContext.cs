@@ -57,7 +57,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal
                 return true;
             }
 
-            var masterLockType = m_Comp.BuManageMode == BuManageMode.Unused ? MasterLockItemType.Kmk : MasterLockItemType.KmkBu;
+            var masterLockType = m_Comp.BuManageMode == BuManageMode.NotManage ? MasterLockItemType.Kmk : MasterLockItemType.KmkBu;
             var cache = CacheToolFactory.CreateMasterLocksCacheTool().Get(CallContextAccessor.GetBPContext());
             if (cache != null)
             {
@@ -97,7 +97,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal
         public void CheckMasterLock(IBuMasterLock entity)
         {
             var pattern = entity as BEReceivedJournalPattern;
-            if (pattern == null || m_Comp.BuManageMode == BuManageMode.Unused || (this.MasterLocks == null && !this.RetrieveMasterLocks()))
+            if (pattern == null || m_Comp.BuManageMode == BuManageMode.NotManage || (this.MasterLocks == null && !this.RetrieveMasterLocks()))
             {
                 return;
             }

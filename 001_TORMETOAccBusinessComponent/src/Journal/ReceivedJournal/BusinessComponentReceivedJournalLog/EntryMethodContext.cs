@@ -134,7 +134,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessComponen
         /// entries with a nonzero account id, while a fresh fetch asks for account locks alone.
         /// </summary>
         IEnumerable<BEMasterLock> LoadMasterLock() {
-            var lockItemType = (Comp.Comp.BuManageMode == BuManageMode.Nashi)
+            var lockItemType = (Comp.Comp.BuManageMode == BuManageMode.NotManage)
                 ? MasterLockItemType.Kmk
                 : MasterLockItemType.KmkBu;
 
@@ -166,7 +166,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessComponen
 
         bool HasLockedBuTarget() {
             // With departments unmanaged, department locks never block a save.
-            if (Comp.Comp.BuManageMode == BuManageMode.Nashi) {
+            if (Comp.Comp.BuManageMode == BuManageMode.NotManage) {
                 return false;
             }
 

@@ -135,7 +135,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessComponen
         {
             // When departments are not managed, only account locks are requested. Otherwise both
             // account and department locks are requested.
-            var masterLockType = Comp.Comp.BuManageMode == BuManageMode.Unused
+            var masterLockType = Comp.Comp.BuManageMode == BuManageMode.NotManage
                 ? MasterLockItemType.Kmk
                 : MasterLockItemType.KmkBu;
 

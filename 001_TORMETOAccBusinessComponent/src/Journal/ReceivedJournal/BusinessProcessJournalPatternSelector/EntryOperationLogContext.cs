@@ -466,7 +466,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessProcessJ
         /// <returns>部門の差分がある場合、true</returns>
         private bool NeedBuDetail(int sourceBuId, int targetBuId, BuManageMode buManageMode)
         {
-            if (buManageMode == BuManageMode.Unused)
+            if (buManageMode == BuManageMode.NotManage)
             {
                 return false;
             }

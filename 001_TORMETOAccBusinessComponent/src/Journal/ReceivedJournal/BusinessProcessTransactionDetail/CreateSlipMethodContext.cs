@@ -175,14 +175,14 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessProcessT
                                                                                           , receivedJournal.MatchElements
                                                                                           , receivedJournal.FeeElements }))
             {
-                // Under Management mode, department ids stay as imported. In any other mode they
+                // Under All mode, department ids stay as imported. In any other mode they
                 // are replaced with the common department.
-                if (masterContainer.Comp.BuManageMode != BuManageMode.Management)
+                if (masterContainer.Comp.BuManageMode != BuManageMode.All)
                 {
-                    // In TransactionDetailByDepartment mode, lines whose account is unknown or
+                    // In PL mode, lines whose account is unknown or
                     // belongs to the SubKmk_Ukinin_Kinyu group keep their own department. All
                     // other lines get the common department.
-                    if (masterContainer.Comp.BuManageMode == BuManageMode.TransactionDetailByDepartment)
+                    if (masterContainer.Comp.BuManageMode == BuManageMode.PL)
                     {
                         var kmk = masterContainer.GetKmk(element.KmkId);
                         if (kmk == null || kmk.IsGroupType(KmkAttributeGroupType.SubKmk_Ukinin_Kinyu))
