@@ -381,12 +381,12 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 // Balances are taken by remainder or by sub-account, depending on the budget
                 // class. Any other value throws.
-                case BudgetManagement.Rem:
+                case BudgetManagement.Overview:
                     {
                         return this.SetTotalZanItems_Rem(calculator, condition);
                     }
 
-                case BudgetManagement.Hojo:
+                case BudgetManagement.Precision:
                     {
                         return this.SetTotalZanItems_Hojo(calculator, condition);
                     }

@@ -168,7 +168,7 @@ namespace TORMETO.Acc.BusinessComponent
                                                                                     .CreateBCBudgetComparisonReportInternal()
                                                                                     .CalculateOutput_Internal(CreateBudgetComparisonReportCalculationCondition(xComp),
                                                                                                                 sheetTypeFlags,
-                                                                                                                originalCondition.BudgetAnalysisType == BudgetAnalysisType.Scope,
+                                                                                                                originalCondition.BudgetAnalysisType == BudgetAnalysisType.BudgetAndThisYearResultAndPrevResult,
                                                                                                                 true,
                                                                                                                 true);
             if (budgetComparisonReportResult.Status == BusinessStatus.Error)
@@ -247,7 +247,7 @@ namespace TORMETO.Acc.BusinessComponent
         private bool RequiresPrevZanCalc(BEAccCondition condition, BEPastCompTerm pastCompTerm)
         {
             // 予算分析表の前年集計として出力する残高が存在しない場合
-            if (condition.BudgetAnalysisType == BudgetAnalysisType.Amount)
+            if (condition.BudgetAnalysisType == BudgetAnalysisType.BudgetAndThisYearResult)
             {
                 return false;
             }
