@@ -2352,8 +2352,8 @@ namespace TORMETO.Acc.BusinessComponent
         {
             HalfAndQuarterMode halfAndQuarterMode = GetHalfAndQuarterMode(calcPeriodCompareType);
             // Without a half type the period is a quarter. This mode class starts with both fields
-            // set to NotTotal.
-            if (halfAndQuarterMode.Half == HalfMode.NotTotal) {
+            // set to None.
+            if (halfAndQuarterMode.Half == HalfMode.None) {
                 return MonthRangeTool.GetQuarterPeriod(currentMonthRangeList, halfAndQuarterMode.Quarter);
             }
             return MonthRangeTool.GetHalfPeriod(currentMonthRangeList, halfAndQuarterMode.Half);
@@ -2368,7 +2368,7 @@ namespace TORMETO.Acc.BusinessComponent
         private PeriodDate CreatePastHalfAndQuarterPeriodDate(CalcPeriodCompareType calcPeriodCompareType, List<BEPastMonthRange> pastMonthRangeList)
         {
             HalfAndQuarterMode halfAndQuarterMode = GetHalfAndQuarterMode(calcPeriodCompareType);
-            if (halfAndQuarterMode.Half == HalfMode.NotTotal) {
+            if (halfAndQuarterMode.Half == HalfMode.None) {
                 return MonthRangeTool.GetQuarterPeriod(pastMonthRangeList, halfAndQuarterMode.Quarter);
             }
             return MonthRangeTool.GetHalfPeriod(pastMonthRangeList, halfAndQuarterMode.Half);
@@ -2391,16 +2391,16 @@ namespace TORMETO.Acc.BusinessComponent
                     halfAndQuarterMode.Half = HalfMode.SecondHalf;
                     break;
                 case CalcPeriodCompareType.FirstQuarter:
-                    halfAndQuarterMode.Quarter = QuarterMode.FirstQuarter;
+                    halfAndQuarterMode.Quarter = QuarterMode.First;
                     break;
                 case CalcPeriodCompareType.SecondQuarter:
-                    halfAndQuarterMode.Quarter = QuarterMode.SecondQuarter;
+                    halfAndQuarterMode.Quarter = QuarterMode.Second;
                     break;
                 case CalcPeriodCompareType.ThirdQuarter:
-                    halfAndQuarterMode.Quarter = QuarterMode.ThirdQuarter;
+                    halfAndQuarterMode.Quarter = QuarterMode.Third;
                     break;
                 case CalcPeriodCompareType.FourthQuarter:
-                    halfAndQuarterMode.Quarter = QuarterMode.FourthQuarter;
+                    halfAndQuarterMode.Quarter = QuarterMode.Fourth;
                     break;
             }
             return halfAndQuarterMode;
@@ -2729,8 +2729,8 @@ namespace TORMETO.Acc.BusinessComponent
             public QuarterMode Quarter { get; set; }
 
             public HalfAndQuarterMode() {
-                this.Half = HalfMode.NotTotal;
-                this.Quarter = QuarterMode.NotTotal;
+                this.Half = HalfMode.None;
+                this.Quarter = QuarterMode.None;
             }
         }
 

@@ -84,11 +84,11 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     if (entity.QuarterMode == QuarterMode.First || entity.QuarterMode == QuarterMode.Second)
                     {
-                        entity.HalfMode = HalfMode.First;
+                        entity.HalfMode = HalfMode.FirstHalf;
                     }
                     else if (entity.QuarterMode == QuarterMode.Third || entity.QuarterMode == QuarterMode.Fourth)
                     {
-                        entity.HalfMode = HalfMode.Second;
+                        entity.HalfMode = HalfMode.SecondHalf;
                     }
                 }
 

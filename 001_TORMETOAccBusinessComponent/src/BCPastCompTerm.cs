@@ -125,11 +125,11 @@ namespace TORMETO.Acc.BusinessComponent
                             break;
                         case QuarterMode.First:
                         case QuarterMode.Second:
-                            pastMonthRange.HalfMode = HalfMode.First;
+                            pastMonthRange.HalfMode = HalfMode.FirstHalf;
                             break;
                         case QuarterMode.Third:
                         case QuarterMode.Fourth:
-                            pastMonthRange.HalfMode = HalfMode.Second;
+                            pastMonthRange.HalfMode = HalfMode.SecondHalf;
                             break;
                         default:
                             break;

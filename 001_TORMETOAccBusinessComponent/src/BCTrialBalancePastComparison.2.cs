@@ -63,7 +63,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             // 画面抽出条件が日付の場合
-            if (beCondition.CalcPeriodCompareType == CalcPeriodCompareType.InputDate)
+            if (beCondition.CalcPeriodCompareType == CalcPeriodCompareType.Month)
             {
                 // In date mode, the requested From and To are first located as months in the
                 // current term's breakdown. They are then shifted against the past term's
@@ -153,7 +153,7 @@ namespace TORMETO.Acc.BusinessComponent
                     break;
 
                 case CalcPeriodCompareType.SpecifyFirstHalf:
-                    calcPeriod = this.GetCalcMonthRange(isCurrent, HalfMode.First, QuarterMode.None, currentMonthRangeList, pastMonthRangeList);
+                    calcPeriod = this.GetCalcMonthRange(isCurrent, HalfMode.FirstHalf, QuarterMode.None, currentMonthRangeList, pastMonthRangeList);
                     break;
             }
 

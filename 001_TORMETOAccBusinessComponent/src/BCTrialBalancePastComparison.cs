@@ -200,7 +200,7 @@ namespace TORMETO.Acc.BusinessComponent
 				calcDate.DateFrom = MonthRangeTool.GetMonthRangeObject(beXComp.MonthRanges, monthFrom).FromDate;
 				calcDate.DateTo = MonthRangeTool.GetMonthRangeObject(beXComp.MonthRanges, monthTo).ToDate;
 			}
-			else if (beCondition.CalcPeriodCompareType == CalcPeriodCompareType.Term)
+			else if (beCondition.CalcPeriodCompareType == CalcPeriodCompareType.AccountingPeriod)
 			{
 				calcDate.DateFrom = beXComp.Comp.StartDate;
 				calcDate.DateTo = beXComp.Comp.EndDate;

@@ -166,8 +166,8 @@ namespace TORMETO.Acc.BusinessComponent
         {
             switch (this.Condition.CalcPeriodCompareType)
             {
-                case CalcPeriodCompareType.Term:
-                    // For Term, the chosen dates are widened to the whole month ranges that
+                case CalcPeriodCompareType.AccountingPeriod:
+                    // For AccountingPeriod, the chosen dates are widened to the whole month ranges that
                     // contain them: the start of the first range and the end of the last.
                     var start = MonthRangeTool.GetContainMonth(XComp.MonthRanges, Condition.CalcDateFrom);
                     var end = MonthRangeTool.GetContainMonth(XComp.MonthRanges, Condition.CalcDateTo);
@@ -234,23 +234,23 @@ namespace TORMETO.Acc.BusinessComponent
             switch (this.Condition.CalcPeriodCompareType)
             {
                 case CalcPeriodCompareType.Quarter1:
-                    return isCurrent ? GetCalcMonthRange(HalfMode.None, QuarterMode.Quarter1, currentMonthRangeList) :
-                        GetCalcMonthRange(HalfMode.None, QuarterMode.Quarter1, pastMonthRangeList);
+                    return isCurrent ? GetCalcMonthRange(HalfMode.None, QuarterMode.First, currentMonthRangeList) :
+                        GetCalcMonthRange(HalfMode.None, QuarterMode.First, pastMonthRangeList);
                 case CalcPeriodCompareType.Quarter2:
-                    return isCurrent ? GetCalcMonthRange(HalfMode.None, QuarterMode.Quarter2, currentMonthRangeList) :
-                        GetCalcMonthRange(HalfMode.None, QuarterMode.Quarter2, pastMonthRangeList);
+                    return isCurrent ? GetCalcMonthRange(HalfMode.None, QuarterMode.Second, currentMonthRangeList) :
+                        GetCalcMonthRange(HalfMode.None, QuarterMode.Second, pastMonthRangeList);
                 case CalcPeriodCompareType.Quarter3:
-                    return isCurrent ? GetCalcMonthRange(HalfMode.None, QuarterMode.Quarter3, currentMonthRangeList) :
-                        GetCalcMonthRange(HalfMode.None, QuarterMode.Quarter3, pastMonthRangeList);
+                    return isCurrent ? GetCalcMonthRange(HalfMode.None, QuarterMode.Third, currentMonthRangeList) :
+                        GetCalcMonthRange(HalfMode.None, QuarterMode.Third, pastMonthRangeList);
                 case CalcPeriodCompareType.Quarter4:
-                    return isCurrent ? GetCalcMonthRange(HalfMode.None, QuarterMode.Quarter4, currentMonthRangeList) :
-                        GetCalcMonthRange(HalfMode.None, QuarterMode.Quarter4, pastMonthRangeList);
+                    return isCurrent ? GetCalcMonthRange(HalfMode.None, QuarterMode.Fourth, currentMonthRangeList) :
+                        GetCalcMonthRange(HalfMode.None, QuarterMode.Fourth, pastMonthRangeList);
                 case CalcPeriodCompareType.FirstHalf:
                     return isCurrent ? GetCalcMonthRange(HalfMode.FirstHalf, QuarterMode.None, currentMonthRangeList) :
                         GetCalcMonthRange(HalfMode.FirstHalf, QuarterMode.None, pastMonthRangeList);
                 case CalcPeriodCompareType.LastHalf:
-                    return isCurrent ? GetCalcMonthRange(HalfMode.LastHalf, QuarterMode.None, currentMonthRangeList) :
-                        GetCalcMonthRange(HalfMode.LastHalf, QuarterMode.None, pastMonthRangeList);
+                    return isCurrent ? GetCalcMonthRange(HalfMode.SecondHalf, QuarterMode.None, currentMonthRangeList) :
+                        GetCalcMonthRange(HalfMode.SecondHalf, QuarterMode.None, pastMonthRangeList);
                 default:
                     return new PeriodDate { DateFrom = 0, DateTo = 0 };
             }
@@ -384,7 +384,7 @@ namespace TORMETO.Acc.BusinessComponent
             var indexArray = new int[2];
             switch (Condition.CalcPeriodCompareType)
             {
-                case CalcPeriodCompareType.Term:
+                case CalcPeriodCompareType.AccountingPeriod:
                     var monthFrom = MonthRangeTool.GetContainMonth(XComp.MonthRanges, Condition.CalcDateFrom);
                     var monthTo = MonthRangeTool.GetContainMonth(XComp.MonthRanges, Condition.CalcDateTo);
                     // The start and end months are found from the current year's month ranges.

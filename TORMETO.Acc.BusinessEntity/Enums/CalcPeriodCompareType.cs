@@ -4,7 +4,7 @@ using TORMETO.BaseFramework;
 
 namespace TORMETO.Acc.BusinessEntity
 {
-    /// <summary>CalcPeriodCompareType の区分です。前年比較の試算表の期間（決算期単位、日付の指定）は、当期と過年度で呼ぶ名前（Term・AccountingPeriod、Month・InputDate）を同じ値の別名にしています。</summary>
+    /// <summary>CalcPeriodCompareType の区分です。前年比較の試算表の期間は、決算期単位が AccountingPeriod、日付の指定が Month です。</summary>
     public enum CalcPeriodCompareType
     {
         AccountingPeriod = 0,
@@ -13,7 +13,6 @@ namespace TORMETO.Acc.BusinessEntity
         FirstHalf = 3,
         FirstQuarter = 4,
         FourthQuarter = 5,
-        InputDate = Month,
         LastHalf = 7,
         Month = 8,
         Quarter1 = 9,
@@ -28,7 +27,6 @@ namespace TORMETO.Acc.BusinessEntity
         SpecifyRestHalf = 18,
         SpecifySecondQuarter = 19,
         SpecifyThirdQuarter = 20,
-        Term = AccountingPeriod,
         ThirdQuarter = 22,
         Year = 23,
     }

@@ -13,14 +13,5 @@ namespace TORMETO.Acc.BusinessEntity
         Rest = 3,
 
         #endregion
-
-        #region 別名
-
-        NotTotal = None,
-        First = FirstHalf,
-        Second = SecondHalf,
-        LastHalf = SecondHalf,
-
-        #endregion
     }
 }

@@ -16,19 +16,5 @@ namespace TORMETO.Acc.BusinessEntity
         Quarter = 6,
 
         #endregion
-
-        #region 別名
-
-        NotTotal = None,
-        FirstQuarter = First,
-        Quarter1 = First,
-        SecondQuarter = Second,
-        Quarter2 = Second,
-        ThirdQuarter = Third,
-        Quarter3 = Third,
-        FourthQuarter = Fourth,
-        Quarter4 = Fourth,
-
-        #endregion
     }
 }
