@@ -1205,7 +1205,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
             else if(confirmationCalc != null
                         && confirmationCalc.CalcProcess == CalcProcess.Monthly
-                        && confirmationCalc.CalcType == CalcType.Total)
+                        && confirmationCalc.CalcType == CalcType.Balance)
             {
                 calcKmkMoney = zanCalc.ZenZanMoney + CalcKmkMoney(zanCalc.Kmk.DrCrMode, zanCalc.DrMoney, zanCalc.CrMoney);
             }
@@ -1275,7 +1275,7 @@ namespace TORMETO.Acc.BusinessComponent
             if (targetTotalItem.PaperType != PaperType.BSAndPL 
                     && confirmationCalc != null
                     && confirmationCalc.CalcProcess == CalcProcess.Monthly
-                    && confirmationCalc.CalcType != CalcType.Total) {
+                    && confirmationCalc.CalcType != CalcType.Balance) {
                 zanCalcList = calculationData.ZanCalcListMonthlyOccor;
             } else {
                 zanCalcList = calculationData.ZanCalcList;
@@ -1302,7 +1302,7 @@ namespace TORMETO.Acc.BusinessComponent
                     {
                         if (confirmationCalc != null
                                 && confirmationCalc.CalcProcess == CalcProcess.Monthly
-                                && confirmationCalc.CalcType == CalcType.Total)
+                                && confirmationCalc.CalcType == CalcType.Balance)
                         {
                             calcItemMoney += CalculateCalculationValueCore(zanCalc, targetTotalItem.DrCrMode, true);
                         }

@@ -936,7 +936,7 @@ namespace TORMETO.Acc.BusinessComponent
         private BEZanCalcCondition CreateZanCalcCondition(bool isKmkZan, BEAccCondition beCondition)
         {
             // 科目残高か外貨科目残高かで計算方法が違う
-            CalcWayForZanCalc calcWay = isKmkZan ? CalcWayForZanCalc.Plain : CalcWayForZanCalc.ExcludeStartDate | CalcWayForZanCalc.IgnoreKmkUsage;
+            CalcWayForZanCalc calcWay = isKmkZan ? CalcWayForZanCalc.None : CalcWayForZanCalc.ExcludeStartDate | CalcWayForZanCalc.IgnoreKmkUsage;
             
             CalcTypeForZanCalcFlags calcTypes = CalcTypeForZanCalcFlags.MainLedger;
             // Every calc type except NotCount_Carrayover adds the carryover flag to the main ledger data.

@@ -48,7 +48,7 @@ namespace TORMETO.Acc.BusinessComponent
             // types and throws on any other.
             if (tempCond.CalcType == CalcType.CompaToDateVolume)
             {
-                tempCond.CalcType = CalcType.CompaToDateBalance;
+                tempCond.CalcType = CalcType.Occur;
             }
 
             BEZanCalcCondition beZanCalcCondition = this.CreateZanCalcCondition(calcWayForZanCalc, KmkAttributeType.NotAffected, intervalList, tempCond);

@@ -115,9 +115,9 @@ namespace TORMETO.Acc.BusinessComponent
             // have to map other types first.
             switch (condition.CalcType)
             {
-                case CalcType.CurrentToDateBalance:
+                case CalcType.Balance:
                     return false;
-                case CalcType.CompaToDateBalance:
+                case CalcType.Occur:
                     return true;
                 default:
                     throw AccExceptionFactory.CreateInvalidEnumException("集計金額");
@@ -131,7 +131,7 @@ namespace TORMETO.Acc.BusinessComponent
         {
             // 試算表は検索条件集計金額の指定が可能なので、検索条件を参照して月末残高まで行うかどうかを判定します。
             if (
-                condition.CalcType == CalcType.CurrentToDateBalance &&
+                condition.CalcType == CalcType.Balance &&
                 condition.OtherCondition.IsMonthlyInventory == false
                 )
             {

@@ -935,13 +935,13 @@ namespace TORMETO.Acc.BusinessComponent
             BEKmk beKmk,
             BEZanCalc targetZan)
         {
-            // The axis may override the requested calc type. Any value other than Occur or Total
+            // The axis may override the requested calc type. Any value other than Occur or Balance
             // throws.
             switch (axis.GetCalcType(calcType))
             {
                 case CalcType.Occur:
                     return this.CalcOccurMoney(beKmk, targetZan);
-                case CalcType.Total:
+                case CalcType.Balance:
                     return this.CalcTotalMoney(beKmk, targetZan);
                 default:
                     throw AccExceptionFactory.CreateInvalidEnumException("集計金額");

@@ -682,7 +682,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 case CalcType.Occur:
                     return this.CalcOccurMonthly(beCondition, intervalList, beXComp, pastCompTermList, kmkList);
-                case CalcType.Total:
+                case CalcType.Balance:
                     return this.CalcTotalMonthly(beCondition, intervalList, beXComp, pastCompTermList, kmkList);
                 case CalcType.TotalOnlyBalanceSheet:
                     return this.CalcBSTotalMonthly(beCondition, intervalList, beXComp, pastCompTermList, kmkList);
@@ -757,7 +757,7 @@ namespace TORMETO.Acc.BusinessComponent
             BEAccCondition calcCondition = beCondition.Clone();
             // The balance-sheet-only mode is calculated as a cumulative total across the full
             // journal class range from Tekiyo to IkatsuJogeKaisha.
-            calcCondition.CalcType = CalcType.Total;
+            calcCondition.CalcType = CalcType.Balance;
             calcCondition.JournalClassFrom = JournalClass.Tekiyo;
             calcCondition.JournalClassTo = JournalClass.IkatsuJogeKaisha;
 
@@ -879,7 +879,7 @@ namespace TORMETO.Acc.BusinessComponent
                                                  int buId,
                                                  CalcType calcType)
         {
-            bool isYTD = calcType == CalcType.Total || calcType == CalcType.TotalOnlyBalanceSheet;
+            bool isYTD = calcType == CalcType.Balance || calcType == CalcType.TotalOnlyBalanceSheet;
 
             if (isYTD && isOutputMoneyLastOccurrenceMonthOnword)
             {
@@ -1156,7 +1156,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             //集計
-            if (beAxis.CalcWay == CalcWay.AddUpChildKmk)
+            if (beAxis.CalcWay == CalcWay.Kmk)
             {
                 //補助科目以下の単月残高を取得する
                 beAxis.ChildKmkList.ForEach(childKmk =>
@@ -1227,7 +1227,7 @@ namespace TORMETO.Acc.BusinessComponent
             List<BEKmk> targetKmkList = new List<BEKmk>();
 
             //集計方法が補助科目を含めて集計なら子科目の加算を集計するので、子科目を取得する。
-            if (beAxis.CalcWay == CalcWay.AddUpChildKmk)
+            if (beAxis.CalcWay == CalcWay.Kmk)
             {
                 // A set is used because the ids of children and grandchildren can overlap, and an
                 // account must be counted once.
@@ -1238,7 +1238,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                     //集計軸にcalcが補助科目とすでに存在していて補助科目を含めてなら集計軸にある子科目も集計する
                     BETrialBalanceAxis containdAxisChild = axisList.Find(axisChild => axisChild.DisplayItemType == DisplayItemType.Kamoku
-                                                                              && axisChild.CalcWay == CalcWay.AddUpChildKmk
+                                                                              && axisChild.CalcWay == CalcWay.Kmk
                                                                               && axisChild.Kmk.Id == childKmk.Id);
 
                     if (containdAxisChild != null && containdAxisChild.ChildKmkList != null)
@@ -1541,12 +1541,12 @@ namespace TORMETO.Acc.BusinessComponent
         {
             switch (beAxis.CalcWay)
             {
-                case CalcWay.Normal:
+                case CalcWay.Account:
                     return GetCalculationRowContainsKmkList(beAxis.GroupTypeList, kmkCollction);
-                case CalcWay.AddUpChildKmk:
+                case CalcWay.Kmk:
                     return GetWithChildKmkCalculationRowContainsKmkList(beAxis);
                 default:
-                    // Only Normal and AddUpChildKmk are supported. Any other calc way throws while
+                    // Only Account and Kmk are supported. Any other calc way throws while
                     // rows are being removed.
                     throw AccExceptionFactory.CreateInvalidEnumException("計算方法");
 
@@ -1632,10 +1632,10 @@ namespace TORMETO.Acc.BusinessComponent
 
             BEAccCondition conditionClone = beCondition.Clone();
             // CreateZanCalcCondition throws for TotalOnlyBalanceSheet, so a clone with CalcType
-            // set to Total is used. The caller's condition is left unchanged.
+            // set to Balance is used. The caller's condition is left unchanged.
             if (beCondition.CalcType == CalcType.TotalOnlyBalanceSheet)
             {
-                conditionClone.CalcType = CalcType.Total;
+                conditionClone.CalcType = CalcType.Balance;
             }
 
             //生金額用月度残高取得条件クラス作成
@@ -2251,7 +2251,7 @@ namespace TORMETO.Acc.BusinessComponent
                     case CalcType.Occur:
                         returnValue = this.GetOccurKmkZanDictionaryContainer(methodContext);
                         break;
-                    case CalcType.Total:
+                    case CalcType.Balance:
                         returnValue = this.GetTotalKmkZanDictionaryContainer(methodContext);
                         break;
                     case CalcType.TotalOnlyBalanceSheet:
@@ -2286,7 +2286,7 @@ namespace TORMETO.Acc.BusinessComponent
             private ZanDictionaryContainer GetTotalKmkZanDictionaryContainer(BCTrialBalanceMonthlyMethodContext methodContext)
             {
                 BEAccCondition kmkAccCondition = methodContext.Condition.Clone();
-                kmkAccCondition.CalcType = CalcType.Total;
+                kmkAccCondition.CalcType = CalcType.Balance;
                 var zanResult = methodContext.CalcMonthlyZan(this.CreateZanClacCondition(kmkAccCondition, methodContext));
 
                 return zanResult.Status == BusinessStatus.Error ?
@@ -2301,7 +2301,7 @@ namespace TORMETO.Acc.BusinessComponent
             private ZanDictionaryContainer GetBSTotalKmkZanDictionaryContainer(BCTrialBalanceMonthlyMethodContext methodContext)
             {
                 BEAccCondition kmkAccCondition = methodContext.Condition.Clone();
-                kmkAccCondition.CalcType = CalcType.Total;
+                kmkAccCondition.CalcType = CalcType.Balance;
                 kmkAccCondition.JournalClassFrom = JournalClass.Tekiyo;
                 kmkAccCondition.JournalClassTo = JournalClass.IkatsuJogeKaisha;
                 var zanResult = methodContext.CalcMonthlyZan(this.CreateZanClacCondition(kmkAccCondition, methodContext));
@@ -2561,13 +2561,13 @@ namespace TORMETO.Acc.BusinessComponent
 
                 // The date class is used only for cumulative totals. Occurrence amounts are summed
                 // without it.
-                condition.IsDateClass = beCondition.CalcType == CalcType.Total;
+                condition.IsDateClass = beCondition.CalcType == CalcType.Balance;
 
                 condition.CalcTypes = CalcTypeForZanCalcFlags.Occur;
                 // The in-process amount is included for cumulative totals always, and for
                 // occurrence amounts only when monthly inventory is enabled.
                 if ((beCondition.CalcType == CalcType.Occur && beCondition.OtherCondition.IsMonthlyInventory) ||
-                    beCondition.CalcType == CalcType.Total)
+                    beCondition.CalcType == CalcType.Balance)
                 {
                     condition.CalcTypes |= CalcTypeForZanCalcFlags.InProcess;
                 }
@@ -2622,7 +2622,7 @@ namespace TORMETO.Acc.BusinessComponent
                 #endregion 部門
 
                 //集計
-                if (beAxis.CalcWay == CalcWay.AddUpChildKmk)
+                if (beAxis.CalcWay == CalcWay.Kmk)
                 {
                     //補助科目以下の単月残高を取得する
                     this.SetCombinationRow(kmkRow, calcMonthlyList, beAxis, methodContext.BuIdList);
@@ -2925,9 +2925,9 @@ namespace TORMETO.Acc.BusinessComponent
 
                 switch (beAxis.CalcWay)
                 {
-                    case CalcWay.Normal:
+                    case CalcWay.Account:
                         return usedKmkList.FindAll(kmk => beAxis.GroupTypeList.Exists(groupType => kmk.IsGroupType(groupType)));
-                    case CalcWay.AddUpChildKmk:
+                    case CalcWay.Kmk:
                         {
                             HashSet<int> targetKmkIdHash = new HashSet<int>();
                             beAxis.ChildKmkList.ForEach(childKmk =>
@@ -2937,7 +2937,7 @@ namespace TORMETO.Acc.BusinessComponent
                                 //集計軸にcalcが補助科目とすでに存在していて補助科目を含めてなら集計軸にある子科目も集計する
                                 BETrialBalanceAxis containdAxisChild = axisList.Find(axisChild =>
                                     axisChild.DisplayItemType == DisplayItemType.Kamoku
-                                    && axisChild.CalcWay == CalcWay.AddUpChildKmk
+                                    && axisChild.CalcWay == CalcWay.Kmk
                                     && axisChild.Kmk.Id == childKmk.Id);
 
                                 if (containdAxisChild != null && containdAxisChild.ChildKmkList != null)
@@ -3344,7 +3344,7 @@ namespace TORMETO.Acc.BusinessComponent
                     case CalcType.Occur:
                         returnValue = this.GetOccurKmkBuZanDictionaryContainer(methodContext);
                         break;
-                    case CalcType.Total:
+                    case CalcType.Balance:
                         returnValue = this.GetTotalKmkBuZanDictionaryContainer(methodContext);
                         break;
                     case CalcType.TotalOnlyBalanceSheet:
@@ -3392,7 +3392,7 @@ namespace TORMETO.Acc.BusinessComponent
             private ZanDictionaryContainer GetTotalKmkBuZanDictionaryContainer(BCTrialBalanceMonthlyMethodContext methodContext)
             {
                 BEAccCondition kmkAccCondition = methodContext.Condition.Clone();
-                kmkAccCondition.CalcType = CalcType.Total;
+                kmkAccCondition.CalcType = CalcType.Balance;
 
                 var zanResult = methodContext.CalcMonthlyZan(this.CreateZanClacCondition(kmkAccCondition, methodContext, CalcWayForZanCalc.Bu));
 
@@ -3417,7 +3417,7 @@ namespace TORMETO.Acc.BusinessComponent
             private ZanDictionaryContainer GetBSTotalKmkBuZanDictionaryContainer(BCTrialBalanceMonthlyMethodContext methodContext)
             {
                 BEAccCondition kmkAccCondition = methodContext.Condition.Clone();
-                kmkAccCondition.CalcType = CalcType.Total;
+                kmkAccCondition.CalcType = CalcType.Balance;
                 kmkAccCondition.JournalClassFrom = JournalClass.Tekiyo;
                 kmkAccCondition.JournalClassTo = JournalClass.IkatsuJogeKaisha;
 
@@ -3707,7 +3707,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                 // 月度別残高集計結果科目累計金額用
                 BEAccCondition kmkTotalCondition = condition.Clone();
-                kmkTotalCondition.CalcType = CalcType.Total;
+                kmkTotalCondition.CalcType = CalcType.Balance;
 
                 if (kmkZanDictContainer.TotalZanDictionary != null)
                 {

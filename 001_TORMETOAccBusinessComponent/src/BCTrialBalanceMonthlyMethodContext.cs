@@ -318,8 +318,8 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         public void SetLastMoneySetColumnNumberNormal()
         {
-            // TotalMoney and AccretedTotalMoney both count as cumulative here.
-            var accretedMoney = ( this.Condition.CalcType == CalcType.TotalMoney || this.Condition.CalcType == CalcType.AccretedTotalMoney );
+            // Balance and TotalOnlyBalanceSheet both count as cumulative here.
+            var accretedMoney = ( this.Condition.CalcType == CalcType.Balance || this.Condition.CalcType == CalcType.TotalOnlyBalanceSheet );
 
             // 残高科目、または累計科目の場合で、月末合計出力オプション指定
             if ( accretedMoney && this.Condition.OtherCondition.IsOutputMoneyLastOccurrenceMonthOnword ) {
@@ -349,7 +349,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         public void SetLastMoneySetColumnNumberBu()
         {
-            var accretedMoney = ( this.Condition.CalcType == CalcType.TotalMoney || this.Condition.CalcType == CalcType.AccretedTotalMoney );
+            var accretedMoney = ( this.Condition.CalcType == CalcType.Balance || this.Condition.CalcType == CalcType.TotalOnlyBalanceSheet );
 
             // 残高科目、または累計科目の場合で、月末合計出力オプション指定
             if ( accretedMoney && this.Condition.OtherCondition.IsOutputMoneyLastOccurrenceMonthOnword ) {

@@ -377,7 +377,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                 // Once locked, or for a normal (non-combination) row, the children are not
                 // examined.
-                if (kmkRow.Lock || beAxis.CalcWay == CalcWay.Normal)
+                if (kmkRow.Lock || beAxis.CalcWay == CalcWay.Account)
                 {
                     return;
                 }
@@ -540,7 +540,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                     // A normal calculated row takes every account belonging to any of the axis
                     // group types.
-                    case CalcWay.Normal:
+                    case CalcWay.Account:
                         //対象集計軸基点の行の場合はそのまま足す
                         return kmkList.FindAll(kmk => beAxis.GroupTypeList.Exists(groupType => kmk.IsGroupType(groupType)));
 

@@ -68,7 +68,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 return this.CalcOccurMoney(zanCalc, zanCalc.Kmk.DrCrMode);
             }
-            if (calcType != CalcType.Total)
+            if (calcType != CalcType.Balance)
             {
                 throw AccExceptionFactory.CreateInvalidEnumException("CalcType");
             }

@@ -179,9 +179,9 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 return CalcOccurMoney(zanCalc, fromDate, columnIndex);
             }
-            // Only Occur (period movement) and Total (running balance) are handled; any other
+            // Only Occur (period movement) and Balance (running balance) are handled; any other
             // CalcType throws.
-            if (calcType != CalcType.Total)
+            if (calcType != CalcType.Balance)
             {
                 throw AccExceptionFactory.CreateInvalidEnumException("集計金額");
             }

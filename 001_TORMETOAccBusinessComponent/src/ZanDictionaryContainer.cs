@@ -254,10 +254,10 @@ namespace TORMETO.Acc.BusinessComponent
         private IReadOnlyDictionary<IntDate, List<BEZanCalc>> GetComfirmExistsOccurZanDictionary()
         {
             switch ( m_CalcType ) {
-                case CalcType.OccurMoney:
+                case CalcType.Occur:
                     return this.OccurZanDictionary;
-                case CalcType.TotalMoney:
-                case CalcType.AccretedTotalMoney:
+                case CalcType.Balance:
+                case CalcType.TotalOnlyBalanceSheet:
                     return this.TotalZanDictionary;
                 default:
                     // Any calc type other than the three above is rejected rather than treated as
@@ -337,10 +337,10 @@ namespace TORMETO.Acc.BusinessComponent
             // The effective type depends on the account as well as the report calc type, so one
             // report can mix occurrence and cumulative amounts.
             switch ( TrialBalanceTool.GetCalcType( this.m_CalcType, kmk ) ) {
-                case CalcType.OccurMoney:
+                case CalcType.Occur:
                     return this.GetOccurZanClac( keyDate, kmk );
 
-                case CalcType.TotalMoney:
+                case CalcType.Balance:
                     return this.GetTotalZanClac( keyDate, kmk );
 
                 default:

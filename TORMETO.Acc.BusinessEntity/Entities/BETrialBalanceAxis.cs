@@ -42,7 +42,7 @@ namespace TORMETO.Acc.BusinessEntity
         /// <summary>軸の集計方法を取得します。貸借対照表の軸は常に残高（累計）で、それ以外は指定の集計方法です。</summary>
         public CalcType GetCalcType(CalcType calcType)
         {
-            return BETrialBalanceAxisBaseReportMoneyInfo.IsBalanceSheet(PaperType) ? CalcType.Total : calcType;
+            return BETrialBalanceAxisBaseReportMoneyInfo.IsBalanceSheet(PaperType) ? CalcType.Balance : calcType;
         }
 
         #endregion

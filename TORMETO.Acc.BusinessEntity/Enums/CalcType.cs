@@ -8,12 +8,9 @@ namespace TORMETO.Acc.BusinessEntity
     public enum CalcType
     {
         AccountPeriod = 0,
-        AccretedTotalMoney = TotalOnlyBalanceSheet,
         All = 2,
         Balance = 3,
-        CompaToDateBalance = Occur,
         CompaToDateVolume = 5,
-        CurrentToDateBalance = Balance,
         Difference = 7,
         IncludeZenZan = 8,
         Net = 9,
@@ -21,9 +18,6 @@ namespace TORMETO.Acc.BusinessEntity
         NotCount_Carrayover = 11,
         Occur = 12,
         OccurBalance = 13,
-        OccurMoney = Occur,
-        Total = Balance,
-        TotalMoney = Total,
         TotalOnlyBalanceSheet = 17,
         UnClosed = 18,
     }

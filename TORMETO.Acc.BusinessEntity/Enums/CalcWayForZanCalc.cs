@@ -18,7 +18,6 @@ namespace TORMETO.Acc.BusinessEntity
         #region 値
 
         public static readonly CalcWayForZanCalc None = new CalcWayForZanCalc(0);
-        public static readonly CalcWayForZanCalc Plain = None;
         public static readonly CalcWayForZanCalc Account = new CalcWayForZanCalc(1L << 0);
         public static readonly CalcWayForZanCalc Accounting = new CalcWayForZanCalc(1L << 1);
         public static readonly CalcWayForZanCalc AccountingDetail = new CalcWayForZanCalc(1L << 2);

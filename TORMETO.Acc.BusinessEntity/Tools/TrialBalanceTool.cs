@@ -47,11 +47,11 @@ namespace TORMETO.Acc.BusinessEntity
         }
 
         /// <summary>
-        /// 科目の集計方法を返します。貸借対照表の科目はいつも累計（TotalMoney）で、それ以外の科目は指定の集計方法です。
+        /// 科目の集計方法を返します。貸借対照表の科目はいつも累計（Balance）で、それ以外の科目は指定の集計方法です。
         /// </summary>
         public static CalcType GetCalcType(CalcType calcType, BEKmk kmk)
         {
-            return kmk.IsGroupType(KmkAttributeGroupType.BSGroup) ? CalcType.TotalMoney : calcType;
+            return kmk.IsGroupType(KmkAttributeGroupType.BSGroup) ? CalcType.Balance : calcType;
         }
 
         /// <summary>条件に合う行を一覧から取り除きます。</summary>

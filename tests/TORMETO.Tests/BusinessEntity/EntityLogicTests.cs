@@ -230,7 +230,7 @@ namespace TORMETO.Tests.BusinessEntity
                 new BEHojoZanMonthly { Type = DataType.Normal, ItemList = { new BEHojoZanMonthlyItem { ColumnNumber = 1, Money = 1m }, new BEHojoZanMonthlyItem { ColumnNumber = 2, Money = 5m } } },
                 new BEHojoZanMonthly { Type = DataType.Total, ItemList = { new BEHojoZanMonthlyItem { ColumnNumber = 1, Money = 3m }, new BEHojoZanMonthlyItem { ColumnNumber = 2, Money = 5m } } },
             };
-            hojos.CalculateRatio(1, CalcType.Total);
+            hojos.CalculateRatio(1, CalcType.Balance);
             Assert.Equal(33.3m, hojos[0].ItemList[0].Ratio);
             Assert.Equal(0m, hojos[0].ItemList[1].Ratio);
         }
@@ -280,7 +280,7 @@ namespace TORMETO.Tests.BusinessEntity
             Assert.Equal(30m, occur.GetBeforeMergeAxisMoney(PaperType.PL));
 
             var total = new BETrialBalancePastComparisonItem();
-            total.SetBeforeMergeAxisMoneyInfo(CalcType.Total, 30m, 130m);
+            total.SetBeforeMergeAxisMoneyInfo(CalcType.Balance, 30m, 130m);
             Assert.Equal(130m, total.GetBeforeMergeAxisMoney(PaperType.PL));
 
             var zeroOccur = new BETrialBalanceMonthlyItem();
