@@ -257,8 +257,8 @@ namespace TORMETO.Acc.BusinessComponent
                 ZanTransferDetailList.Add(new TransferDetailPastZan());
                 // The boolean tells the beginning balance detail whether the tax accounting mode
                 // was chosen.
-                ZanTransferDetailList.Add(new TransferDetailBeginningBalance(Comp, (Condition.TaxAccountMode == TaxAccountMode.Tax)));
-                ZanTransferDetailList.Add(new TransferDetailBeginningBalanceFC(Comp, (Condition.TaxAccountMode == TaxAccountMode.Tax)));
+                ZanTransferDetailList.Add(new TransferDetailBeginningBalance(Comp, (Condition.TaxAccountMode == TaxAccountMode.Include)));
+                ZanTransferDetailList.Add(new TransferDetailBeginningBalanceFC(Comp, (Condition.TaxAccountMode == TaxAccountMode.Include)));
             }
             ZanTransferDetailList.Add(new TransferDetailUpdateHs());
         }
@@ -833,11 +833,11 @@ namespace TORMETO.Acc.BusinessComponent
             // cloned value unchanged.
             switch (Condition.TaxAccountMode)
             {
-                case TaxAccountMode.NonTax:
-                    comp.CarryingOverMode = CarryingOverMode.ExceptProvisional; //残高を繰越し
+                case TaxAccountMode.Exclude:
+                    comp.CarryingOverMode = CarryingOverMode.TaxExclude; //残高を繰越し
                     break;
-                case TaxAccountMode.Tax:
-                    comp.CarryingOverMode = CarryingOverMode.ApartFromPermanent; //期末自動仕訳と残高を繰越し
+                case TaxAccountMode.Include:
+                    comp.CarryingOverMode = CarryingOverMode.TaxInclude; //期末自動仕訳と残高を繰越し
                     break;
                 default:
                     break;
@@ -878,11 +878,11 @@ namespace TORMETO.Acc.BusinessComponent
             BEComp comp = BCFactory.Instance.CreateBCComp().Get(false).Target;
             switch (Condition.TaxAccountMode)
             {
-                case TaxAccountMode.NonTax:
-                    comp.CarryingOverMode = CarryingOverMode.ExceptProvisional; //残高を繰越し
+                case TaxAccountMode.Exclude:
+                    comp.CarryingOverMode = CarryingOverMode.TaxExclude; //残高を繰越し
                     break;
-                case TaxAccountMode.Tax:
-                    comp.CarryingOverMode = CarryingOverMode.ApartFromPermanent; //期末自動仕訳と残高を繰越し
+                case TaxAccountMode.Include:
+                    comp.CarryingOverMode = CarryingOverMode.TaxInclude; //期末自動仕訳と残高を繰越し
                     break;
                 default:
                     break;

@@ -129,8 +129,8 @@ namespace TORMETO.Acc.BusinessComponent
                 return result;
             }
             // Previous-period closing balances. The second argument is true only in
-            // TaxConsumptionTaxSeisan mode.
-            BusinessEntityResult<List<BEDateZan>> balanceBroughtForward = BCFactory.Instance.CreateBCDateZanInternal().GetBalanceBroughtForward_Internal(prevComp.Target, context.Comp.CarryingOverMode == CarryingOverMode.TaxConsumptionTaxSeisan);
+            // TaxInclude mode.
+            BusinessEntityResult<List<BEDateZan>> balanceBroughtForward = BCFactory.Instance.CreateBCDateZanInternal().GetBalanceBroughtForward_Internal(prevComp.Target, context.Comp.CarryingOverMode == CarryingOverMode.TaxInclude);
             if (balanceBroughtForward.Status == BusinessStatus.Error)
             {
                 result.SetErrorInfo(balanceBroughtForward.ErrorCode.Substring(8), balanceBroughtForward.ErrorMessage);

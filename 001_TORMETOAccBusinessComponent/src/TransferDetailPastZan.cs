@@ -189,11 +189,11 @@ namespace TORMETO.Acc.BusinessComponent
             // This cast throws InvalidCastException unless the caller passes a
             // BCAnnualUpdateMethodContext, because Condition is only reachable on that type.
             BCAnnualUpdateMethodContext context = (BCAnnualUpdateMethodContext)methodContext;
-            // The second argument is true only when the tax account mode is TaxOut, so every other
+            // The second argument is true only when the tax account mode is Include, so every other
             // mode is treated the same way.
             return BCFactory.Instance.CreateBCPastZanInternal().UpdateAnnual_Internal(
                 targetEntityList,
-                (context.Condition.TaxAccountMode == TaxAccountMode.TaxOut),
+                (context.Condition.TaxAccountMode == TaxAccountMode.Include),
                 !methodContext.NewDataArea,
                 methodContext.UpdateAreaKmkList,
                 methodContext.UpdateAreaHojoList,

@@ -6,8 +6,7 @@ namespace TORMETO.Acc.BusinessEntity
 {
     /// <summary>CarryingOverMode の区分です。</summary>
     /// <remarks>
-    /// 前期からの繰越方法です。期末更新 (BCAnnualUpdateMethodContext) が更新先の会社に書く名前と、繰越方法を読む
-    /// BCAnnualUpdate.IsSameCarryingOverMode、BCBalanceVerification の名前は違うので、同じ方法の名前は別名です。
+    /// 前期からの繰越方法です。期末更新 (BCAnnualUpdateMethodContext) が更新先の会社に書きます。
     /// 期末更新で作った会社でなければ不明 (None) です。
     /// </remarks>
     public enum CarryingOverMode
@@ -18,9 +17,9 @@ namespace TORMETO.Acc.BusinessEntity
         None = 0,
         /// <summary>従来どおり繰越 (会社設定モード)</summary>
         TaxLess = 1,
-        /// <summary>税抜繰越</summary>
+        /// <summary>税抜繰越 (残高を繰越し)</summary>
         TaxExclude = 2,
-        /// <summary>税込繰越</summary>
+        /// <summary>税込繰越 (期末自動仕訳と残高を繰越し)</summary>
         TaxInclude = 3,
         /// <summary>集約 (統合領域)</summary>
         Decline = 4,
@@ -29,12 +28,10 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region 別名
 
-        /// <summary>残高を繰越し (税抜の繰越)。TaxExclude の別名。</summary>
+        /// <summary>TaxExclude の別名。値 2 の名前 (ToString、Enum.GetName) は ExceptProvisional で、会社の操作ログの明細 (BEOperationLog.SetDetailsByEntity) に出ます。</summary>
         ExceptProvisional = TaxExclude,
-        /// <summary>期末自動仕訳と残高を繰越し (税込の繰越)。TaxInclude の別名。</summary>
+        /// <summary>TaxInclude の別名。値 3 の名前は ApartFromPermanent で、会社の操作ログの明細に出ます。</summary>
         ApartFromPermanent = TaxInclude,
-        /// <summary>税込の繰越 (BCBalanceVerification は消費税額を残高に含める)。TaxInclude の別名。</summary>
-        TaxConsumptionTaxSeisan = TaxInclude,
 
         #endregion
     }
