@@ -195,15 +195,15 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 残高計算抽出条件作成
             var zanCalcCondition = FundsZanCalcConditionFactory.CashFlowMonthly(accCondition, methodContext.Comp);
-            // The first balance pass keeps only accounts whose CfPriorityMode is not Priority, and
-            // the Copy pass below keeps only those that are not Normal. An account that is neither
+            // The first balance pass keeps only accounts whose CfPriorityMode is not Hojo, and
+            // the Copy pass below keeps only those that are not Kmk. An account that is neither
             // is kept by both passes.
             var zanCalcResult = BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(zanCalcCondition, methodContext.Comp);
             // 勘定科目と補助科目とを結合
             zanCalcResult.Target.Join(kmkResult.Target, hojoResult.Target);
             // 優先付加区分絞込み
             zanCalcResult.Target.RemoveAll(target => 
-                target.Kmk.CfPriorityMode == CfPriorityMode.Priority);
+                target.Kmk.CfPriorityMode == CfPriorityMode.Hojo);
             // 結果をマージ
             monthlyZanCalc.AddRange(zanCalcResult.Target);
 
@@ -216,7 +216,7 @@ namespace TORMETO.Acc.BusinessComponent
             zanCalcResult.Target.Join(kmkResult.Target, hojoResult.Target);
             // 優先付加区分絞込み
             zanCalcResult.Target.RemoveAll(target =>
-                target.Kmk.CfPriorityMode == CfPriorityMode.Normal);
+                target.Kmk.CfPriorityMode == CfPriorityMode.Kmk);
             // 結果をマージ
             monthlyZanCalc.AddRange(zanCalcResult.Target);
 

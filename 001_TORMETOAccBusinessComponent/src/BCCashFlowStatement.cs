@@ -190,29 +190,29 @@ namespace TORMETO.Acc.BusinessComponent
             // Unlike the monthly report, this condition is built from the report condition alone,
             // without the company record.
             var zanCalcCondition = FundsZanCalcConditionFactory.CashFlowStatement(accCondition);
-            // First pass: any account whose CfPriorityMode is Priority is dropped after the join,
+            // First pass: any account whose CfPriorityMode is Hojo is dropped after the join,
             // so this pass supplies the other accounts' balances.
             var zanCalcResult = BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(zanCalcCondition, methodContext.Comp);
             // Join must run before RemoveAll, because the filter reads target.Kmk.
             zanCalcResult.Target.Join(kmkResult.Target, hojoResult.Target);
             // 優先付加区分絞込み
             zanCalcResult.Target.RemoveAll(target =>
-                target.Kmk.CfPriorityMode == CfPriorityMode.Priority);
+                target.Kmk.CfPriorityMode == CfPriorityMode.Hojo);
             // 結果をマージ
             baseZanCalc.AddRange(zanCalcResult.Target);
 
             // The same condition object is reused with CalcWay changed, so both passes cover the
             // same range.
             zanCalcCondition.CalcWay = CalcWayForZanCalc.Copy;
-            // Second, Copy pass: accounts whose mode is Normal are dropped, so for Normal and
-            // Priority accounts each account's balance comes from one pass only.
+            // Second, Copy pass: accounts whose mode is Kmk are dropped, so for Kmk and
+            // Hojo accounts each account's balance comes from one pass only.
             zanCalcResult = BCFactory.Instance.CreateBCZanCalcInternal().Calculate_Internal(zanCalcCondition, methodContext.Comp);
             // This is the second join, onto the new target list; the first join does not carry
             // over to it.
             zanCalcResult.Target.Join(kmkResult.Target, hojoResult.Target);
             // 優先付加区分絞込み
             zanCalcResult.Target.RemoveAll(target =>
-                target.Kmk.CfPriorityMode == CfPriorityMode.Normal);
+                target.Kmk.CfPriorityMode == CfPriorityMode.Kmk);
             // 結果をマージ
             baseZanCalc.AddRange(zanCalcResult.Target);
 
