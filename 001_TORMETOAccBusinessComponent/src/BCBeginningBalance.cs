@@ -1059,7 +1059,7 @@ namespace TORMETO.Acc.BusinessComponent
             targetList.ForEach(delegate(BETrialBalanceAxis target)
             {
                 BEBeginningBalanceReport outputItem = new BEBeginningBalanceReport();
-                if (target.DisplayItemType == DisplayItemType.KmkItem)
+                if (target.DisplayItemType == DisplayItemType.Kmk)
                 {
                     outputItem.Type = DataType.KmkHeader;
                     outputItem.KmkId = target.Kmk.Id;
@@ -1096,7 +1096,7 @@ namespace TORMETO.Acc.BusinessComponent
                         return;
                     }
                 }
-                else if (target.DisplayItemType == DisplayItemType.Item)
+                else if (target.DisplayItemType == DisplayItemType.Calc)
                 {
                     outputItem.Type = DataType.KmkCalculateLine;
                     outputItem.DrCrMode = target.DrCrMode;

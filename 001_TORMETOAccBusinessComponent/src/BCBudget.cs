@@ -500,7 +500,7 @@ namespace TORMETO.Acc.BusinessComponent
             // removed here.
             TrialBalanceTool.RemoveAxis(collection: reports, isRemoved: delegate(BEBudgetReport report)
             {
-                if (report.DisplayItemType != DisplayItemType.Axis)
+                if (report.DisplayItemType != DisplayItemType.Calc)
                 {
                     return false;
                 }

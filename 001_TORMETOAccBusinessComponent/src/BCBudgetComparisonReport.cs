@@ -268,10 +268,10 @@ namespace TORMETO.Acc.BusinessComponent
             //（いわゆるデータ削除作業）
             budgetList.RemoveAll(delegate(BEBudgetReport report)
             {
-                // Only account rows (Normal) are pruned or removed. Headings and axis rows are
-                // handled by RemoveAxis afterwards, and they need the surviving Normal rows to be
+                // Only account rows (Kmk) are pruned or removed. Headings and axis rows are
+                // handled by RemoveAxis afterwards, and they need the surviving Kmk rows to be
                 // final.
-                if (report.DisplayItemType != DisplayItemType.Normal)
+                if (report.DisplayItemType != DisplayItemType.Kmk)
                 {
                     return false;
                 }
@@ -295,7 +295,7 @@ namespace TORMETO.Acc.BusinessComponent
             //軸削除
             TrialBalanceTool.RemoveAxis(budgetList, delegate(BEBudgetReport report)
             {
-                if (report.DisplayItemType != DisplayItemType.Axis)
+                if (report.DisplayItemType != DisplayItemType.Calc)
                 {
                     return false;
                 }
@@ -307,7 +307,7 @@ namespace TORMETO.Acc.BusinessComponent
                     {
                         return (budgetList.Exists(delegate(BEBudgetReport targetReport)
                         {
-                            return (targetReport.DisplayItemType == DisplayItemType.Normal) ?
+                            return (targetReport.DisplayItemType == DisplayItemType.Kmk) ?
                                 targetReport.Kmk.IsGroupType(groupType) : false;
                         }));
                     });
@@ -318,7 +318,7 @@ namespace TORMETO.Acc.BusinessComponent
                     {
                         return budgetList.Exists(delegate(BEBudgetReport targetReport)
                         {
-                            return (targetReport.DisplayItemType == DisplayItemType.Normal) ?
+                            return (targetReport.DisplayItemType == DisplayItemType.Kmk) ?
                                 targetReport.KmkId == kmkId : false;
                         });
                     });
@@ -371,8 +371,8 @@ namespace TORMETO.Acc.BusinessComponent
                 comparisonReport.Lock = (report.KmkLockType == MasterLockType.LocalMaster || report.BuLockType == MasterLockType.LocalMaster);
                 comparisonReport.Deletable = report.Deletable;
 
-                if (report.DisplayItemType == DisplayItemType.Normal 
-                    || report.DisplayItemType == DisplayItemType.Axis)
+                if (report.DisplayItemType == DisplayItemType.Kmk 
+                    || report.DisplayItemType == DisplayItemType.Calc)
                 {//集計科目もしくは科目の場合
                     //列項目情報設定
                     comparisonReport.ItemList = new List<BEBudgetReportItem>();
@@ -607,7 +607,7 @@ namespace TORMETO.Acc.BusinessComponent
                 //(いわゆるデータ削除作業)
                 budgetList.RemoveAll(delegate(BEBudgetReport report)
                 {
-                    if (report.DisplayItemType != DisplayItemType.Normal)
+                    if (report.DisplayItemType != DisplayItemType.Kmk)
                     {
                         return false;
                     }
@@ -629,7 +629,7 @@ namespace TORMETO.Acc.BusinessComponent
             //軸削除
             TrialBalanceTool.RemoveAxis(budgetList, delegate(BEBudgetReport report)
             {
-                if (report.DisplayItemType != DisplayItemType.Axis)
+                if (report.DisplayItemType != DisplayItemType.Calc)
                 {
                     return false;
                 }
@@ -643,7 +643,7 @@ namespace TORMETO.Acc.BusinessComponent
                         {
                             return (budgetList.Exists(delegate(BEBudgetReport targetReport)
                             {
-                                return (targetReport.DisplayItemType == DisplayItemType.Normal) ?
+                                return (targetReport.DisplayItemType == DisplayItemType.Kmk) ?
                                     targetReport.Kmk.IsGroupType(groupType) : false;
                             }));
                         });
@@ -656,7 +656,7 @@ namespace TORMETO.Acc.BusinessComponent
                         // which removes the axis.
                         IEnumerable<BEBudgetReport> childList = budgetList.Where(targetReport =>
                         {
-                            if (targetReport.DisplayItemType != DisplayItemType.Normal)
+                            if (targetReport.DisplayItemType != DisplayItemType.Kmk)
                             {
                                 return false;
                             }
@@ -680,7 +680,7 @@ namespace TORMETO.Acc.BusinessComponent
                         {
                             return (budgetList.Exists(delegate(BEBudgetReport targetReport)
                             {
-                                return (targetReport.DisplayItemType == DisplayItemType.Normal) ? (targetReport.KmkId == kmkId) : false;
+                                return (targetReport.DisplayItemType == DisplayItemType.Kmk) ? (targetReport.KmkId == kmkId) : false;
                             }));
                         });
                     }
@@ -688,7 +688,7 @@ namespace TORMETO.Acc.BusinessComponent
                     {//「金額0円科目を含める」OFFの場合
                         IEnumerable<BEBudgetReport> childList = budgetList.Where(targetReport =>
                         {
-                            if (targetReport.DisplayItemType != DisplayItemType.Normal)
+                            if (targetReport.DisplayItemType != DisplayItemType.Kmk)
                             {
                                 return false;
                             }
@@ -718,8 +718,8 @@ namespace TORMETO.Acc.BusinessComponent
                 comparisonReport.KmkId = report.KmkId;
                 comparisonReport.Lock = (report.KmkLockType == MasterLockType.LocalMaster || report.BuLockType == MasterLockType.LocalMaster);
 
-                if (report.DisplayItemType == DisplayItemType.Normal
-                    || report.DisplayItemType == DisplayItemType.Axis)
+                if (report.DisplayItemType == DisplayItemType.Kmk
+                    || report.DisplayItemType == DisplayItemType.Calc)
                 {//集計科目もしくは科目の場合
                     //列項目情報設定
                     comparisonReport.ItemList = new List<BEBudgetReportItem>();

@@ -66,13 +66,13 @@ namespace TORMETO.Acc.BusinessComponent
             ReportCreatorInfo.ReportList.ForEach(report =>
             {
                 // 一般行ではなかったら、何もしない
-                if (report.DisplayItemType != DisplayItemType.General && report.DisplayItemType != DisplayItemType.MinusGeneral)
+                if (report.DisplayItemType != DisplayItemType.Kmk && report.DisplayItemType != DisplayItemType.Calc)
                 {
                     return;
                 }
 
                 // 残高零円部分を表示しない/一般摘要の表示指定ありの場合。一般摘要は計算していないので、一時格納する
-                if (is0YenBu == false && report.DisplayItemType == DisplayItemType.MinusGeneral)
+                if (is0YenBu == false && report.DisplayItemType == DisplayItemType.Calc)
                 {
                     calcReportList.Add(report);
                     return;
@@ -86,7 +86,7 @@ namespace TORMETO.Acc.BusinessComponent
                 Dictionary<int, BEBudgetBuMonthlyItem> buMonthlyItemDic = null;
                 // Budget lookup is done only for general rows; a general row with no budget entry
                 // still gets departments, with budget values left at their initial amounts.
-                if ((report.DisplayItemType == DisplayItemType.General) && buBudgetReportDic.ContainsKey(report.KmkId))
+                if ((report.DisplayItemType == DisplayItemType.Kmk) && buBudgetReportDic.ContainsKey(report.KmkId))
                 {
                     targetReport = buBudgetReportDic[report.KmkId];
                     buMonthlyItemDic = childKmkBuMonthlyItemDic[report.KmkId];
@@ -131,7 +131,7 @@ namespace TORMETO.Acc.BusinessComponent
                     buMonthlyItem.ThisYearResult = CreateMonthlyItemList(intervalList, monthRangeList);
 
                     // 部門ごとの今年度実績
-                    if (thisYearZanBuDitionary != null && report.DisplayItemType == DisplayItemType.General)
+                    if (thisYearZanBuDitionary != null && report.DisplayItemType == DisplayItemType.Kmk)
                     {
                         // 初期値を作る
                         BEBudgetBuMonthlyItem childMonthlyItem = null;
@@ -285,13 +285,13 @@ namespace TORMETO.Acc.BusinessComponent
             ReportCreatorInfo.ReportList.ForEach(report =>
             {
                 // 一般行ではなかったら、何もしない
-                if (report.DisplayItemType != DisplayItemType.General && report.DisplayItemType != DisplayItemType.MinusGeneral)
+                if (report.DisplayItemType != DisplayItemType.Kmk && report.DisplayItemType != DisplayItemType.Calc)
                 {
                     return;
                 }
 
                 // 残高零円部分を表示しない/一般摘要の表示指定ありの場合。一般摘要は計算していないので、一時格納する
-                if (!is0YenBu && report.DisplayItemType == DisplayItemType.MinusGeneral)
+                if (!is0YenBu && report.DisplayItemType == DisplayItemType.Calc)
                 {
                     calcRowList.Add(report);
                     return;
@@ -315,7 +315,7 @@ namespace TORMETO.Acc.BusinessComponent
                     var buGroupMonthlyItem = CreateBEBudgetBuMonthlyItem(buGroup.Id, intervalList, monthRangeList);
                     // Minus-general rows reach here only when zero-amount groups are shown, and
                     // then get empty amounts for every group.
-                    if (report.DisplayItemType == DisplayItemType.MinusGeneral)
+                    if (report.DisplayItemType == DisplayItemType.Calc)
                     {
                         buGroupMonthlyItemList.Add(buGroupMonthlyItem);
                     }
@@ -441,7 +441,7 @@ namespace TORMETO.Acc.BusinessComponent
             // Narrowing applies only to general rows aggregated by their own account with
             // zero-amount groups hidden; a group stays if any member department has a balance or
             // budget.
-            if (report.DisplayItemType == DisplayItemType.General
+            if (report.DisplayItemType == DisplayItemType.Kmk
                 && !is0YenBu
                 && report.CalcWay == CalcWay.ContainByKmk)
             {

@@ -144,7 +144,7 @@ namespace TORMETO.Acc.BusinessComponent
             reportList.ForEach(delegate (BEBudgetComparisonReport report)
             {
                 //科目行、計算行以外の場合は次の行に移動する。
-                if (report.Type != DisplayItemType.Kmk && report.Type != DisplayItemType.Calculation)
+                if (report.Type != DisplayItemType.Kmk && report.Type != DisplayItemType.Calc)
                 {
                     return;
                 }
@@ -212,7 +212,7 @@ namespace TORMETO.Acc.BusinessComponent
                         // is made through the same report object.
                         report = SetKmkTotalReportItem(calculator, report, intervalCount);
                         return;
-                    case DisplayItemType.Calculation:
+                    case DisplayItemType.Calc:
                         report = SetCalculationTotalBudgetReportItem(calculator, report, intervalCount);
                         return;
                 }

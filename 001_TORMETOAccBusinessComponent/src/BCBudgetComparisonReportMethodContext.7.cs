@@ -299,7 +299,7 @@ namespace TORMETO.Acc.BusinessComponent
                             new KmkPaperTypeUniqueKey(budgetComparisonReport.KmkId, budgetComparisonReport.PaperType),
                             out budgetReport);
                         break;
-                    case DisplayItemType.Calculation:
+                    case DisplayItemType.Calc:
                     case DisplayItemType.Invalid:
                     case DisplayItemType.Hokan:
                     case DisplayItemType.OwnershipList:
@@ -532,7 +532,7 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     case DisplayItemType.Kmk:
                         return this.ExecuteKmkPredicate(report);
-                    case DisplayItemType.Calculation:
+                    case DisplayItemType.Calc:
                         return this.ExecuteCalculationPredicate(report);
                     case DisplayItemType.PageFeed:
                         return this.ExecutePageFeedPredicate(report);

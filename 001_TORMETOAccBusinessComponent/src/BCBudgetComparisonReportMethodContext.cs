@@ -714,12 +714,12 @@ namespace TORMETO.Acc.BusinessComponent
 			this.ReportCreatorInfo.TrialBalanceAxis.ForEach(beAxis =>
 			{
 				BEBudgetReport retReport = null;
-				if (beAxis.DisplayItemType == DisplayItemType.KmkRow)
+				if (beAxis.DisplayItemType == DisplayItemType.Kmk)
 				{
 					//科目行
 					retReport = this.CreateKmkRow(budgetReportDict, beAxis, hojosLookupByKmk);
 				}
-				else if (beAxis.DisplayItemType == DisplayItemType.CalculateRow)
+				else if (beAxis.DisplayItemType == DisplayItemType.Calc)
 				{
 					//計算行
 					retReport = this.CreateCalculationRow(beAxis);

@@ -207,7 +207,7 @@ namespace TORMETO.Acc.BusinessComponent
 				{
 					case FsDisplayItemType.Title:
 					case FsDisplayItemType.SubAggregate:
-					case FsDisplayItemType.Aggregate:
+					case FsDisplayItemType.Total:
 					case FsDisplayItemType.SpaceLine:
 					case FsDisplayItemType.Caution:
 					case FsDisplayItemType.CautionCompilationAxis:

@@ -594,7 +594,7 @@ namespace TORMETO.Acc.BusinessComponent
                             this.RemoveAdditionKmk(result, axis, edit, pred, collationType);
 
                             break;
-                        case FsEditItemType.RenewName:
+                        case FsEditItemType.ItemName:
                             axis.ItemName = edit.ItemName;
                             axis.ItemName2 = edit.ItemName2;
                             axis.EditId = edit.Id;

@@ -1221,7 +1221,7 @@ namespace TORMETO.Acc.BusinessComponent
                         BEPastZanReport report = new BEPastZanReport();
 
                         // 科目行
-                        if (target.DisplayItemType == DisplayItemType.Normal)
+                        if (target.DisplayItemType == DisplayItemType.Kmk)
                         {
                             BEPastZanReport reportTarget = null;
                             if (reportDic.ContainsKey(target.Kmk.Id))

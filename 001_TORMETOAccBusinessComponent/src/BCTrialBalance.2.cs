@@ -1393,7 +1393,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 axisList.ForEach(axis =>
                 {
-                    if (axis.DisplayItemType != DisplayItemType.Kmk && axis.DisplayItemType != DisplayItemType.CombineKmk)
+                    if (axis.DisplayItemType != DisplayItemType.Kmk && axis.DisplayItemType != DisplayItemType.Combine)
                     {
                         return;
                     }
@@ -1855,7 +1855,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                             #endregion
                             break;
-                        case DisplayItemType.CombineKmk:
+                        case DisplayItemType.Combine:
                             #region 計算・合算処理行の挿入処理
 
                             //合算範囲の終点の科目行を検索する
@@ -1936,7 +1936,7 @@ namespace TORMETO.Acc.BusinessComponent
             private Dictionary<int, BETrialBalanceEditItem> CreateAddEditItemDictionaryKeyByCombineForKmkId()
             {
                 var editItemListGrablingKeyByCombineForKmkId = this.EditList
-                    .Where(edit => edit.DisplayItemType == DisplayItemType.CombineKmk)
+                    .Where(edit => edit.DisplayItemType == DisplayItemType.Combine)
                     .GroupBy(edit => edit.CombineForKmkId);
 
                 var editItemList = new List<BETrialBalanceEditItem>();

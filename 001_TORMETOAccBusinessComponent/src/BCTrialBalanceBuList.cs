@@ -808,13 +808,13 @@ namespace TORMETO.Acc.BusinessComponent
                 // that are not items. This keeps account-id matching from ever hitting calculation
                 // or heading rows.
                 beTBBuList.KmkId = (axis.DisplayItemType == DisplayItemType.Kmk) ? axis.Kmk.Id : 0;
-                beTBBuList.ItemName = (axis.DisplayItemType == DisplayItemType.Item) ? axis.ItemName : String.Empty;
+                beTBBuList.ItemName = (axis.DisplayItemType == DisplayItemType.Calc) ? axis.ItemName : String.Empty;
                 beTBBuList.ParentId = axis.ParentId;
 
                 // Only account and item rows get an item list and a total. Shrink and other
                 // heading rows keep null here, and the total and delete steps skip them by display
                 // type.
-                if (axis.DisplayItemType == DisplayItemType.Kmk || axis.DisplayItemType == DisplayItemType.Item)
+                if (axis.DisplayItemType == DisplayItemType.Kmk || axis.DisplayItemType == DisplayItemType.Calc)
                 {
                     beTBBuList.ItemList = new List<BETrialBalanceBuItem>();
                     beTBBuList.Total = new BETrialBalanceBuItem();
@@ -1088,8 +1088,8 @@ namespace TORMETO.Acc.BusinessComponent
                 // targetBuList.Lock, never lowered, so a row locked in one column stays locked for
                 // every later column.
                 Boolean isLock = false;
-                // Only Item (calculation) rows are filled here.
-                if (axis.DisplayItemType != DisplayItemType.Item)
+                // Only Calc (calculation) rows are filled here.
+                if (axis.DisplayItemType != DisplayItemType.Calc)
                 {
                     return;
                 }
@@ -1276,12 +1276,12 @@ namespace TORMETO.Acc.BusinessComponent
             // columns have been processed.
             axisList.ForEach(delegate (BETrialBalanceAxis axis) {
                 if (axis.DisplayItemType != DisplayItemType.Kmk &&
-                    axis.DisplayItemType != DisplayItemType.Item)
+                    axis.DisplayItemType != DisplayItemType.Calc)
                 {
                     return;
                 }
 
-                // Item rows are matched by insert position code and account rows by account id,
+                // Calc rows are matched by insert position code and account rows by account id,
                 // both together with layout id and order number.
                 var targetBuList =
                     trialBalanceBuListBase.Find(delegate (BETrialBalanceBuList target) {
@@ -1289,7 +1289,7 @@ namespace TORMETO.Acc.BusinessComponent
                             target.LayoutId == axis.LayoutId &&
                             target.OrderNumber == axis.OrderNumber &&
                             (
-                                axis.DisplayItemType == DisplayItemType.Item ?
+                                axis.DisplayItemType == DisplayItemType.Calc ?
                                 StringTool.Equals(target.InsertPositionKmkCode, axis.InsertPositionKmkCode, collationType) :
                                 target.KmkId == axis.Kmk.Id
                             );
@@ -1373,7 +1373,7 @@ namespace TORMETO.Acc.BusinessComponent
                     return true;
                 }
             }
-            else if (axis.DisplayItemType == DisplayItemType.Item)
+            else if (axis.DisplayItemType == DisplayItemType.Calc)
             {
                 // 計算行
                 if (axis.CalcWay == CalcWay.ByChildKmk)
@@ -1460,7 +1460,7 @@ namespace TORMETO.Acc.BusinessComponent
                         !trialBalanceBuListBase.Find(
                             delegate (BETrialBalanceBuList target) {
                                 return
-                                    target.DisplayItemType == DisplayItemType.Item &&
+                                    target.DisplayItemType == DisplayItemType.Calc &&
                                     target.LayoutId == axis.LayoutId &&
                                     target.OrderNumber == axis.OrderNumber;
                             }).ItemList.Exists(
@@ -1617,7 +1617,7 @@ namespace TORMETO.Acc.BusinessComponent
                 }
 
                 //項目名表示設定
-                if ((targetBuList.Lock && !displayLockedItemName) || targetBuList.DisplayItemType != DisplayItemType.Item)
+                if ((targetBuList.Lock && !displayLockedItemName) || targetBuList.DisplayItemType != DisplayItemType.Calc)
                 {
                     targetBuList.ItemName = String.Empty;
                 }

@@ -981,7 +981,7 @@ namespace TORMETO.Acc.BusinessComponent
             else
             {
                 //月次集計結果に科目行が存在する科目
-                usedKmkList = kmkList.FindAll(kmk => calculatedMonthlyList.Exists(monthly => monthly.DisplayItemType == DisplayItemType.Kamoku
+                usedKmkList = kmkList.FindAll(kmk => calculatedMonthlyList.Exists(monthly => monthly.DisplayItemType == DisplayItemType.Kmk
                                                                                 && monthly.KmkId == kmk.Id));
             }
 
@@ -998,15 +998,15 @@ namespace TORMETO.Acc.BusinessComponent
                 monthly.InsertPositionKmkCode = axis.InsertPositionKmkCode;
                 monthly.OrderNumber = axis.OrderNumber;
                 monthly.Lock = false;
-                monthly.KmkId = (axis.DisplayItemType == DisplayItemType.Kamoku) ? axis.Kmk.Id : 0;
-                monthly.ItemName = axis.DisplayItemType == DisplayItemType.Keisan ? axis.ItemName : string.Empty;
+                monthly.KmkId = (axis.DisplayItemType == DisplayItemType.Kmk) ? axis.Kmk.Id : 0;
+                monthly.ItemName = axis.DisplayItemType == DisplayItemType.Calc ? axis.ItemName : string.Empty;
                 monthly.ItemList = new List<BETrialBalanceMonthlyItem>();
 
                 //科目以外かつ計算以外の時はTotalはnullを設定
-                monthly.Total = (axis.DisplayItemType == DisplayItemType.Kamoku
-                        || axis.DisplayItemType == DisplayItemType.Keisan) ? new BETrialBalanceMonthlyItem() : null;
+                monthly.Total = (axis.DisplayItemType == DisplayItemType.Kmk
+                        || axis.DisplayItemType == DisplayItemType.Calc) ? new BETrialBalanceMonthlyItem() : null;
 
-                if (axis.DisplayItemType == DisplayItemType.Kamoku)
+                if (axis.DisplayItemType == DisplayItemType.Kmk)
                 {
                     //科目行生成
                     BETrialBalanceMonthly calcedMonthly = calculatedMonthlyList.Find(calculatedMonthly =>
@@ -1023,7 +1023,7 @@ namespace TORMETO.Acc.BusinessComponent
                         monthly.ItemList.Clear();
                     }
                 }
-                else if (axis.DisplayItemType == DisplayItemType.Keisan)
+                else if (axis.DisplayItemType == DisplayItemType.Calc)
                 {
                     //計算行生成
                     this.SetCalcRow(monthly, calculatedMonthlyList, axis, intervalList, is0Yen, usedKmkList, axisList);
@@ -1046,7 +1046,7 @@ namespace TORMETO.Acc.BusinessComponent
             monthlyList.ForEach(target =>
             {
                 //科目行のロック設定
-                if (target.DisplayItemType == DisplayItemType.Kamoku && target.Lock)
+                if (target.DisplayItemType == DisplayItemType.Kmk && target.Lock)
                 {
                     // A locked account row keeps its position in the report but loses all amounts
                     // and its total.
@@ -1054,7 +1054,7 @@ namespace TORMETO.Acc.BusinessComponent
                     target.Total = null;
                 }
                 //計算行のロック設定
-                else if (target.DisplayItemType == DisplayItemType.Keisan)
+                else if (target.DisplayItemType == DisplayItemType.Calc)
                 {
                     if (target.Lock)
                     {
@@ -1237,7 +1237,7 @@ namespace TORMETO.Acc.BusinessComponent
                     targetKmkIdHash.Add(childKmk.Id);
 
                     //集計軸にcalcが補助科目とすでに存在していて補助科目を含めてなら集計軸にある子科目も集計する
-                    BETrialBalanceAxis containdAxisChild = axisList.Find(axisChild => axisChild.DisplayItemType == DisplayItemType.Kamoku
+                    BETrialBalanceAxis containdAxisChild = axisList.Find(axisChild => axisChild.DisplayItemType == DisplayItemType.Kmk
                                                                               && axisChild.CalcWay == CalcWay.Kmk
                                                                               && axisChild.Kmk.Id == childKmk.Id);
 
@@ -1417,7 +1417,7 @@ namespace TORMETO.Acc.BusinessComponent
             monthlyList.RemoveAll(monthly =>
             {
                 //計算行　&& マスタロック非ロック && 計算行のItemListがnull
-                if (monthly.DisplayItemType == DisplayItemType.Keisan
+                if (monthly.DisplayItemType == DisplayItemType.Calc
                     && monthly.Lock == false
                     && monthly.ItemList == null)
                 {
@@ -1429,7 +1429,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // database collation.
                 return !axisList.Exists(axis => axis.LayoutId == monthly.LayoutId
                                     && axis.OrderNumber == monthly.OrderNumber
-                                    && (axis.DisplayItemType == DisplayItemType.Kamoku
+                                    && (axis.DisplayItemType == DisplayItemType.Kmk
                                         ? monthly.KmkId == axis.Kmk.Id
                                         : StringTool.Equals(monthly.InsertPositionKmkCode, axis.InsertPositionKmkCode, collationType)
                                         )
@@ -1456,7 +1456,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             //科目
-            if (beAxis.DisplayItemType == DisplayItemType.Kamoku)
+            if (beAxis.DisplayItemType == DisplayItemType.Kmk)
             {
                 // When zero amounts are printed, account and calculation rows are never removed
                 // for lack of money.
@@ -1492,7 +1492,7 @@ namespace TORMETO.Acc.BusinessComponent
                     }
                 }
             }//計算行
-            else if (beAxis.DisplayItemType == DisplayItemType.Keisan)
+            else if (beAxis.DisplayItemType == DisplayItemType.Calc)
             {
                 if (is0Yen)
                 {
@@ -2433,10 +2433,10 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     switch (axis.DisplayItemType)
                     {
-                        case DisplayItemType.Kamoku:
+                        case DisplayItemType.Kmk:
                             monthlyBase.Add(this.CreateKmkRow(methodContext, calcMonthlyList, axis));
                             break;
-                        case DisplayItemType.Keisan:
+                        case DisplayItemType.Calc:
                             monthlyBase.Add(this.CreateCalcRow(methodContext, calcMonthlyList, axis, axisList));
                             break;
                         default:
@@ -2474,7 +2474,7 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     switch (target.DisplayItemType)
                     {
-                        case DisplayItemType.Kamoku:
+                        case DisplayItemType.Kmk:
                             if (!target.Lock)
                             {
                                 return;//2重foreachのcontinue
@@ -2484,7 +2484,7 @@ namespace TORMETO.Acc.BusinessComponent
                             target.BuList = null;
                             target.Total = null;
                             break;
-                        case DisplayItemType.Keisan:
+                        case DisplayItemType.Calc:
                             if (!target.Lock)
                             {
                                 return;//2重foreachのcontinue
@@ -2646,14 +2646,14 @@ namespace TORMETO.Acc.BusinessComponent
                     InsertPositionKmkCode = beAxis.InsertPositionKmkCode,
                     OrderNumber = beAxis.OrderNumber,
                     Lock = false,
-                    KmkId = (beAxis.DisplayItemType == DisplayItemType.Kamoku) ? beAxis.Kmk.Id : 0,
+                    KmkId = (beAxis.DisplayItemType == DisplayItemType.Kmk) ? beAxis.Kmk.Id : 0,
                     BuList = null,
-                    ItemName = (beAxis.DisplayItemType == DisplayItemType.Keisan) ? beAxis.ItemName : string.Empty,
+                    ItemName = (beAxis.DisplayItemType == DisplayItemType.Calc) ? beAxis.ItemName : string.Empty,
                     ItemList = new List<BETrialBalanceMonthlyItem>(),
 
                     //科目以外かつ計算以外の時はTotalはnullを設定
-                    Total = (beAxis.DisplayItemType == DisplayItemType.Kamoku
-                            || beAxis.DisplayItemType == DisplayItemType.Keisan) ? new BETrialBalanceMonthlyItem() : null,
+                    Total = (beAxis.DisplayItemType == DisplayItemType.Kmk
+                            || beAxis.DisplayItemType == DisplayItemType.Calc) ? new BETrialBalanceMonthlyItem() : null,
                 };
             }
 
@@ -2936,7 +2936,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                                 //集計軸にcalcが補助科目とすでに存在していて補助科目を含めてなら集計軸にある子科目も集計する
                                 BETrialBalanceAxis containdAxisChild = axisList.Find(axisChild =>
-                                    axisChild.DisplayItemType == DisplayItemType.Kamoku
+                                    axisChild.DisplayItemType == DisplayItemType.Kmk
                                     && axisChild.CalcWay == CalcWay.Kmk
                                     && axisChild.Kmk.Id == childKmk.Id);
 
@@ -2982,7 +2982,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                 // Without printing zero amounts, only accounts that have a calculated account row
                 // can feed calculation rows.
-                return methodContext.KmkList.FindAll(kmk => calcMonthlyList.Exists(calcMonthly => calcMonthly.DisplayItemType == DisplayItemType.Kamoku && calcMonthly.KmkId == kmk.Id));
+                return methodContext.KmkList.FindAll(kmk => calcMonthlyList.Exists(calcMonthly => calcMonthly.DisplayItemType == DisplayItemType.Kmk && calcMonthly.KmkId == kmk.Id));
             }
 
             /// <summary>月次推移表集計（計算行）の金額を算出する
@@ -3152,12 +3152,12 @@ namespace TORMETO.Acc.BusinessComponent
 
                 switch (beAxis.DisplayItemType)
                 {
-                    case DisplayItemType.Kamoku:
+                    case DisplayItemType.Kmk:
                         monthly = this.FindMonthlyKmkRow(beAxis, monthlyList);
                         // With zero amounts hidden, an account row goes when neither it nor any of
                         // its departments has money.
                         return !methodContext.Is0Yen && this.IsRemoveKmk(beAxis, monthly);
-                    case DisplayItemType.Keisan:
+                    case DisplayItemType.Calc:
                         monthly = this.FindMonthlyCalculationRow(beAxis, monthlyList, methodContext.CollationType);
                         return !methodContext.Is0Yen && this.IsRemoveCalculation(monthly);
                     case DisplayItemType.Blank:
@@ -3222,7 +3222,7 @@ namespace TORMETO.Acc.BusinessComponent
                 monthlyList.RemoveAll(monthly =>
                 {
                     //計算行　&& マスタロック非ロック && 計算行のItemListがnull
-                    if (monthly.DisplayItemType == DisplayItemType.Keisan
+                    if (monthly.DisplayItemType == DisplayItemType.Calc
                         && monthly.Lock == false
                         && monthly.ItemList == null)
                     {
@@ -3232,7 +3232,7 @@ namespace TORMETO.Acc.BusinessComponent
                     // 科目行は科目ID、それ以外は挿入位置科目コードで対応させる
                     return !axisList.Exists(axis => axis.LayoutId == monthly.LayoutId
                                         && axis.OrderNumber == monthly.OrderNumber
-                                        && (axis.DisplayItemType == DisplayItemType.Kamoku
+                                        && (axis.DisplayItemType == DisplayItemType.Kmk
                                             ? monthly.KmkId == axis.Kmk.Id
                                             : StringTool.Equals(monthly.InsertPositionKmkCode, axis.InsertPositionKmkCode, collationType)
                                         )

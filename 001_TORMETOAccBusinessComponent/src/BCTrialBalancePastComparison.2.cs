@@ -414,7 +414,7 @@ namespace TORMETO.Acc.BusinessComponent
                             ItemDictionary = new Dictionary<YearColumnType, BETrialBalancePastComparisonItem>()
                         };
 
-                        pastComparison.DisplayItemType = DisplayItemType.KmkRow;
+                        pastComparison.DisplayItemType = DisplayItemType.Kmk;
                         pastComparison.KmkId = kmk.Id;
                     }
 
@@ -530,7 +530,7 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     return calculatedPastComparisonList.Exists(delegate(BETrialBalancePastComparison pastComparison)
                     {
-                        return pastComparison.DisplayItemType == DisplayItemType.KmkRow
+                        return pastComparison.DisplayItemType == DisplayItemType.Kmk
                             && pastComparison.KmkId == kmk.Id;
                     });
                 });
@@ -549,20 +549,20 @@ namespace TORMETO.Acc.BusinessComponent
 
                 // Only account rows can be locked here. SetKmkRow may also set the lock from child
                 // accounts of a total account.
-                row.Lock = axis.DisplayItemType == DisplayItemType.KmkRow
+                row.Lock = axis.DisplayItemType == DisplayItemType.Kmk
                     && axis.Kmk.KmkLockType == MasterLockType.Lock;
 
                 // Rows other than account rows carry KmkId 0, so they never match a calculated
                 // result by id.
-                row.KmkId = axis.DisplayItemType == DisplayItemType.KmkRow
+                row.KmkId = axis.DisplayItemType == DisplayItemType.Kmk
                   ? axis.Kmk.Id
                   : 0; //科目行以外は0
 
-                row.ItemName = axis.DisplayItemType == DisplayItemType.ItemName
+                row.ItemName = axis.DisplayItemType == DisplayItemType.Calc
                      ? axis.ItemName
                      : string.Empty;
 
-                if (axis.DisplayItemType == DisplayItemType.KmkRow)
+                if (axis.DisplayItemType == DisplayItemType.Kmk)
                 {
                     this.SetKmkRow(row, calculatedPastComparisonList, axis, yearColumnTypeList);
 
@@ -583,7 +583,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // Calculated rows are filled after being added, and they receive the full
                 // axisList. Their values therefore do not depend on which account rows were
                 // dropped.
-                if (axis.DisplayItemType == DisplayItemType.ItemName)
+                if (axis.DisplayItemType == DisplayItemType.Calc)
                 {
                     this.SetCalcRow(row, calculatedPastComparisonList, axis, usedKmkList, yearColumnTypeList, is0Yen, axisList);
                 }
@@ -597,7 +597,7 @@ namespace TORMETO.Acc.BusinessComponent
             if (!is0Yen)
             {
                 //指定科目に科目行が存在しない場合、科目のみの出力とする。
-                if (!pastComparisonBaseKmk.Exists(delegate(BETrialBalancePastComparison target) { return target.DisplayItemType == DisplayItemType.KmkRow; }))
+                if (!pastComparisonBaseKmk.Exists(delegate(BETrialBalancePastComparison target) { return target.DisplayItemType == DisplayItemType.Kmk; }))
                 {
                     return pastComparisonBaseKmk;
                 }

@@ -46,7 +46,7 @@ namespace TORMETO.Acc.BusinessComponent
                     // that axis's own child accounts. The hash set makes sure each account id is
                     // counted only once, even when it is reached both directly and through another
                     // axis.
-                    BETrialBalanceAxis jukeyzanteisanAxis = axisList.Find(axisChild => axisChild.DisplayItemType == DisplayItemType.Normal && axisChild.CalcWay == CalcWay.AccountItems && axisChild.Kmk.Id == childKmk.Id);
+                    BETrialBalanceAxis jukeyzanteisanAxis = axisList.Find(axisChild => axisChild.DisplayItemType == DisplayItemType.Kmk && axisChild.CalcWay == CalcWay.AccountItems && axisChild.Kmk.Id == childKmk.Id);
                     if (jukeyzanteisanAxis != null && jukeyzanteisanAxis.ChildKmkList != null)
                     {
                         jukeyzanteisanAxis.ChildKmkList.ForEach(axisChildKmk => { targetKmkIdHash.Add(axisChildKmk.Id); });
@@ -99,7 +99,7 @@ namespace TORMETO.Acc.BusinessComponent
                 targetKmkList.ForEach(targetKmk =>
                 {
                     //明細リストの該当の情報を取得する
-                    BETrialBalancePastComparison addedpastComparison = calculatedPastComparisonList.Find(monthly => monthly.DisplayItemType == DisplayItemType.Normal
+                    BETrialBalancePastComparison addedpastComparison = calculatedPastComparisonList.Find(monthly => monthly.DisplayItemType == DisplayItemType.Kmk
                                                                                                                                        && monthly.KmkId == targetKmk.Id);
 
                     //全項目金額表示がFalseかつ、該当する明細の設定がない場合は何もしない
@@ -215,7 +215,7 @@ namespace TORMETO.Acc.BusinessComponent
             //比較財務諸表の明細情報の削除 
             pastComparisonList.RemoveAll(pastComparison => axisList.Exists(axis => axis.LayoutId == pastComparison.LayoutId
                 && axis.OrderNumber == pastComparison.OrderNumber
-                && (axis.DisplayItemType != DisplayItemType.Normal ? StringTool.Equals(pastComparison.InsertPositionKmkCode, axis.InsertPositionKmkCode, collationType) : pastComparison.KmkId == axis.Kmk.Id)) == false);
+                && (axis.DisplayItemType != DisplayItemType.Kmk ? StringTool.Equals(pastComparison.InsertPositionKmkCode, axis.InsertPositionKmkCode, collationType) : pastComparison.KmkId == axis.Kmk.Id)) == false);
         }
 
 
@@ -244,7 +244,7 @@ namespace TORMETO.Acc.BusinessComponent
             // axis.
             switch (beAxis.DisplayItemType)
             {
-                case DisplayItemType.Normal:
+                case DisplayItemType.Kmk:
 
                     //全項目金額表示した場合、削除しない
                     if (is0Yen) return false;
@@ -302,7 +302,7 @@ namespace TORMETO.Acc.BusinessComponent
             pastComparisonList.ForEach(pastComparison =>
             {
                 //区分が通常と計算行以外は何もしない
-                if (pastComparison.DisplayItemType != DisplayItemType.Normal
+                if (pastComparison.DisplayItemType != DisplayItemType.Kmk
                     && pastComparison.DisplayItemType != DisplayItemType.Calc)
                     return;
 
@@ -311,9 +311,9 @@ namespace TORMETO.Acc.BusinessComponent
                 //構成比の分母となるBE.TrialBalanceAxisを取得する
                 switch (pastComparison.DisplayItemType)
                 {
-                    case DisplayItemType.Normal:
+                    case DisplayItemType.Kmk:
                         baseAxis = axisList.Find(axis => axis.LayoutId == pastComparison.LayoutId
-                                                          && axis.DisplayItemType == DisplayItemType.Normal
+                                                          && axis.DisplayItemType == DisplayItemType.Kmk
                                                           && axis.Kmk.Id == pastComparison.KmkId);
                         break;
 
@@ -509,7 +509,7 @@ namespace TORMETO.Acc.BusinessComponent
             pastComparisonList.ForEach(pastComparison =>
             {
                 // Only normal and calculation rows are blanked.
-                if (pastComparison.DisplayItemType != DisplayItemType.Normal
+                if (pastComparison.DisplayItemType != DisplayItemType.Kmk
                 && pastComparison.DisplayItemType != DisplayItemType.Calc)
                     return;
 

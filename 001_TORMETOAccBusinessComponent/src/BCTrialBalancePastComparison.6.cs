@@ -115,7 +115,7 @@ namespace TORMETO.Acc.BusinessComponent
                     // The denominator row is the calculation row whose LayoutId equals the axis's
                     // ComponentRatioDivId and whose OrderNumber is 0. If no such row exists, the
                     // result is null and every share becomes 0.
-                    return targetPastComparison.DisplayItemType == DisplayItemType.Calculation && targetPastComparison.LayoutId == componentRatioDivId && targetPastComparison.OrderNumber == 0;
+                    return targetPastComparison.DisplayItemType == DisplayItemType.Calc && targetPastComparison.LayoutId == componentRatioDivId && targetPastComparison.OrderNumber == 0;
                 });
             }
         }
@@ -462,7 +462,7 @@ namespace TORMETO.Acc.BusinessComponent
                         // Account rows match on account Id, and every other row type matches on
                         // insert-position code. Both also need the same layout and order number.
                         // Entries with no matching axis are removed.
-                        return (axis.LayoutId == pastComparison.LayoutId) && (axis.OrderNumber == pastComparison.OrderNumber) && ((axis.DisplayItemType == DisplayItemType.Normal) ? pastComparison.KmkId == axis.Kmk.Id : StringTool.Equals(pastComparison.InsertPositionKmkCode, axis.InsertPositionKmkCode, collationType));
+                        return (axis.LayoutId == pastComparison.LayoutId) && (axis.OrderNumber == pastComparison.OrderNumber) && ((axis.DisplayItemType == DisplayItemType.Kmk) ? pastComparison.KmkId == axis.Kmk.Id : StringTool.Equals(pastComparison.InsertPositionKmkCode, axis.InsertPositionKmkCode, collationType));
                     }) == false;
                 });
             }
@@ -478,13 +478,13 @@ namespace TORMETO.Acc.BusinessComponent
                 switch (pastComparison.DisplayItemType)
                 {
                     //普通行
-                    case DisplayItemType.Normal:
+                    case DisplayItemType.Kmk:
                         // Account rows are matched by layout and account Id. Calculation rows are
                         // matched by layout and order number.
                         return axisList.Find((axis) => { return this.ExistsKmkAxis(axis, pastComparison); });
 
                     //計算行
-                    case DisplayItemType.Calculation:
+                    case DisplayItemType.Calc:
                         return axisList.Find((axis) => { return this.ExistsCalculationAxis(axis, pastComparison); });
 
                     //普通・計算行の中だけに限る為通常実行不可
@@ -502,7 +502,7 @@ namespace TORMETO.Acc.BusinessComponent
             /// <returns></returns>
             private bool ExistsKmkAxis(BETrialBalanceAxis axis, BETrialBalancePastComparison pastComparison)
             {
-                return (axis.DisplayItemType == DisplayItemType.Normal) && (axis.LayoutId == pastComparison.LayoutId) && (axis.Kmk.Id == pastComparison.KmkId);
+                return (axis.DisplayItemType == DisplayItemType.Kmk) && (axis.LayoutId == pastComparison.LayoutId) && (axis.Kmk.Id == pastComparison.KmkId);
             }
 
             /// <summary>
@@ -513,7 +513,7 @@ namespace TORMETO.Acc.BusinessComponent
             /// <returns></returns>
             private bool ExistsCalculationAxis(BETrialBalanceAxis axis, BETrialBalancePastComparison pastComparison)
             {
-                return (axis.DisplayItemType == DisplayItemType.Calculation) && (axis.LayoutId == pastComparison.LayoutId) && (axis.OrderNumber == pastComparison.OrderNumber);
+                return (axis.DisplayItemType == DisplayItemType.Calc) && (axis.LayoutId == pastComparison.LayoutId) && (axis.OrderNumber == pastComparison.OrderNumber);
             }
 
             /// <summary>
@@ -665,8 +665,8 @@ namespace TORMETO.Acc.BusinessComponent
                 pastComparisonList.ForEach((pastComparison) =>
                    {
                        //科目・計算行以外は何もしない
-                       if (pastComparison.DisplayItemType != DisplayItemType.Normal &&
-                           pastComparison.DisplayItemType != DisplayItemType.Calculation)
+                       if (pastComparison.DisplayItemType != DisplayItemType.Kmk &&
+                           pastComparison.DisplayItemType != DisplayItemType.Calc)
                        {
                            return;
                        }

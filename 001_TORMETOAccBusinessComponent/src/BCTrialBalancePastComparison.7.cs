@@ -48,7 +48,7 @@ namespace TORMETO.Acc.BusinessComponent
                     }
                     List<BETrialBalancePastComparison> targetPastComparisonList = null;
 
-                    if (pastComparison.DisplayItemType == DisplayItemType.Calculation)
+                    if (pastComparison.DisplayItemType == DisplayItemType.Calc)
                     {
                         BETrialBalanceAxis axis = this.FindAxisCalculationRow(axisList, pastComparison, methodContext.CollationType);
                         // Only accounts that have their own account row in this list are

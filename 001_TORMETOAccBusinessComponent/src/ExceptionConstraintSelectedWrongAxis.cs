@@ -63,7 +63,7 @@ namespace TORMETO.Acc.BusinessComponent
                 case DisplayItemType.Combine: // 「合算」情報
 
                     // 金額設定区分が "金額" ならチェックしない
-                    if (targetLayout.DisplayItemType == DisplayItemType.Amount)
+                    if (targetLayout.DisplayItemType == DisplayItemType.Kmk)
                     {
                         return;
                     }
@@ -99,7 +99,7 @@ namespace TORMETO.Acc.BusinessComponent
                 case DisplayItemType.ExpandHojo: // 「補助展開」情報
 
                     // 金額設定区分が "金額" ならチェックしない
-                    if (targetLayout.DisplayItemType == DisplayItemType.Amount)
+                    if (targetLayout.DisplayItemType == DisplayItemType.Kmk)
                     {
                         return;
                     }

@@ -121,7 +121,7 @@ namespace TORMETO.Acc.BusinessEntity
             {
                 case DisplayItemType.Kmk:
                     return calculator.Execute(budgetComparisonReport.KmkId);
-                case DisplayItemType.Calculation:
+                case DisplayItemType.Calc:
                     return calculator.Execute(budgetComparisonReport);
                 default:
                     return decimal.Zero;

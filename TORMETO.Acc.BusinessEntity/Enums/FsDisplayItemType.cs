@@ -123,8 +123,6 @@ namespace TORMETO.Acc.BusinessEntity
         Text = 114,
         Title = 115,
         Total = 116,
-        /// <summary>集計（合計行と同じ。金額は計算式で集計し、合計行として出力する）</summary>
-        Aggregate = Total,
         TransactionLine = 117,
         UnDefined = 118,
         UnderLine = 119,

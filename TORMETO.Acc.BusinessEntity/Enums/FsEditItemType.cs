@@ -23,6 +23,7 @@ namespace TORMETO.Acc.BusinessEntity
         Image = 13,
         InsertPage = 14,
         InsertText = 15,
+        /// <summary>名称変更（パターンの編集で項目名を登録し、決算書の計算に反映する）</summary>
         ItemName = 16,
         Kanpyo = 17,
         KmkCalcValue = 18,
@@ -36,8 +37,6 @@ namespace TORMETO.Acc.BusinessEntity
         PageBreak = 26,
         Position = 27,
         Rename = 28,
-        /// <summary>名称変更（パターンの編集は項目名 ItemName として登録し、決算書の計算は RenewName として反映する）</summary>
-        RenewName = ItemName,
         RenewPosition = 30,
         Shrink = 31,
         String = 32,
