@@ -305,10 +305,10 @@ namespace TORMETO.Acc.BusinessComponent
                 // other DrCrMode value, Zan is left at its default.
                 switch (drCrMode)
                 {
-                    case DrCrMode.DebitSubject:
+                    case DrCrMode.Dr:
                         abcAnalysis.Zan = zanCalc.ZenZanMoney + zanCalc.DrMoney - zanCalc.CrMoney;
                         break;
-                    case DrCrMode.CreditSubject:
+                    case DrCrMode.Cr:
                         abcAnalysis.Zan = zanCalc.ZenZanMoney - zanCalc.DrMoney + zanCalc.CrMoney;
                         break;
                 }

@@ -289,14 +289,14 @@ namespace TORMETO.Acc.BusinessComponent
             beDateZan.HojoId = beBeginningBalance.HojoId;
             beDateZan.HsId = beBeginningBalance.HsId;
             beDateZan.TaxClassId = 0;
-            // When DrCrMode is neither ByDr nor ByCr, the money fields are left as they were. A
+            // When DrCrMode is neither Dr nor Cr, the money fields are left as they were. A
             // new entity therefore keeps its defaults, and an existing one keeps its old amounts.
-            if (beBeginningBalance.DrCrMode == DrCrMode.ByDr)
+            if (beBeginningBalance.DrCrMode == DrCrMode.Dr)
             {
                 beDateZan.DrMoney = beBeginningBalance.Money;
                 beDateZan.CrMoney = 0;
             }
-            else if (beBeginningBalance.DrCrMode == DrCrMode.ByCr)
+            else if (beBeginningBalance.DrCrMode == DrCrMode.Cr)
             {
                 beDateZan.DrMoney = 0;
                 beDateZan.CrMoney = beBeginningBalance.Money;
@@ -330,14 +330,14 @@ namespace TORMETO.Acc.BusinessComponent
             beDateZan.TaxClassId = 0;
             beDateZan.ForeignCurrencyId = beBeginningBalance.ForeignCurrencyId;
             // 外貨残高設定
-            if (beBeginningBalance.DrCrMode == DrCrMode.ByDr)
+            if (beBeginningBalance.DrCrMode == DrCrMode.Dr)
             {
                 beDateZan.DrMoney = beBeginningBalance.Money;
                 beDateZan.CrMoney = 0;
                 beDateZan.DrFCMoney = beBeginningBalance.FCMoney;
                 beDateZan.CrFCMoney = 0;
             }
-            else if (beBeginningBalance.DrCrMode == DrCrMode.ByCr)
+            else if (beBeginningBalance.DrCrMode == DrCrMode.Cr)
             {
                 beDateZan.DrMoney = 0;
                 beDateZan.CrMoney = beBeginningBalance.Money;
@@ -623,11 +623,11 @@ namespace TORMETO.Acc.BusinessComponent
                     BEDateZan beDoteatukiDateZan = resultDateZan.Target[0];
                     beBeginningBalance.HsId = beDoteatukiDateZan.HsId;
                     beBeginningBalance.UpdateTime = beDoteatukiDateZan.UpdateTime;
-                    if (methodContext.Kmk.DrCrMode == DrCrMode.ByDr)
+                    if (methodContext.Kmk.DrCrMode == DrCrMode.Dr)
                     {
                         beBeginningBalance.Money = beDoteatukiDateZan.DrMoney;
                     }
-                    else if (methodContext.Kmk.DrCrMode == DrCrMode.ByCr)
+                    else if (methodContext.Kmk.DrCrMode == DrCrMode.Cr)
                     {
                         beBeginningBalance.Money = beDoteatukiDateZan.CrMoney;
                     }
@@ -650,12 +650,12 @@ namespace TORMETO.Acc.BusinessComponent
                     BEDateZanFCInfo beDoteatukiDateZanFcInfo = resultDateZan.Target[0];
                     beBeginningBalance.HsId = beDoteatukiDateZanFcInfo.HsId;
                     beBeginningBalance.UpdateTime = beDoteatukiDateZanFcInfo.UpdateTime;
-                    if (methodContext.Kmk.DrCrMode == DrCrMode.ByDr)
+                    if (methodContext.Kmk.DrCrMode == DrCrMode.Dr)
                     {
                         beBeginningBalance.Money = beDoteatukiDateZanFcInfo.DrMoney;
                         beBeginningBalance.FCMoney = beDoteatukiDateZanFcInfo.DrFCMoney;
                     }
-                    else if (methodContext.Kmk.DrCrMode == DrCrMode.ByCr)
+                    else if (methodContext.Kmk.DrCrMode == DrCrMode.Cr)
                     {
                         beBeginningBalance.Money = beDoteatukiDateZanFcInfo.CrMoney;
                         beBeginningBalance.FCMoney = beDoteatukiDateZanFcInfo.CrFCMoney;
@@ -1700,12 +1700,12 @@ namespace TORMETO.Acc.BusinessComponent
                         if (dateZan.HojoId == 0)
                         {
                             // 貸借区分の判定
-                            if (beKmk.DrCrMode == DrCrMode.ByDr)
+                            if (beKmk.DrCrMode == DrCrMode.Dr)
                             {
                                 // 借方残高
                                 beKmkZan.KmkMoney = dateZan.DrMoney;
                             }
-                            else if (beKmk.DrCrMode == DrCrMode.ByCr)
+                            else if (beKmk.DrCrMode == DrCrMode.Cr)
                             {
                                 // 貸方残高
                                 beKmkZan.KmkMoney = dateZan.CrMoney;
@@ -1714,12 +1714,12 @@ namespace TORMETO.Acc.BusinessComponent
                         else
                         {
                             // 貸借区分の判定
-                            if (beKmk.DrCrMode == DrCrMode.ByDr)
+                            if (beKmk.DrCrMode == DrCrMode.Dr)
                             {
                                 // 借方残高加算
                                 beKmkZan.HojoTotalMoney += dateZan.DrMoney;
                             }
-                            else if (beKmk.DrCrMode == DrCrMode.ByCr)
+                            else if (beKmk.DrCrMode == DrCrMode.Cr)
                             {
                                 // 貸方残高加算
                                 beKmkZan.HojoTotalMoney += dateZan.CrMoney;
@@ -1775,13 +1775,13 @@ namespace TORMETO.Acc.BusinessComponent
                             if (beDateZanFCInfo.HojoId == 0)
                             {
                                 // 貸借区分の判定
-                                if (beKmk.DrCrMode == DrCrMode.ByDr)
+                                if (beKmk.DrCrMode == DrCrMode.Dr)
                                 {
                                     // 借方残高
                                     beKmkZan.KmkMoney = beDateZanFCInfo.DrMoney;
                                     beKmkZan.KmkFCMoney = beDateZanFCInfo.DrFCMoney;
                                 }
-                                else if (beKmk.DrCrMode == DrCrMode.ByCr)
+                                else if (beKmk.DrCrMode == DrCrMode.Cr)
                                 {
                                     // 貸方残高
                                     beKmkZan.KmkMoney = beDateZanFCInfo.CrMoney;
@@ -1791,13 +1791,13 @@ namespace TORMETO.Acc.BusinessComponent
                             else if (fcManageHojoIdSet.Contains(beDateZanFCInfo.HojoId))// 補助科目ID!=0の場合は補助科目の残高
                             {
                                 // 貸借区分の判定
-                                if (beKmk.DrCrMode == DrCrMode.ByDr)
+                                if (beKmk.DrCrMode == DrCrMode.Dr)
                                 {
                                     // 借方残高
                                     beKmkZan.HojoTotalMoney += beDateZanFCInfo.DrMoney;
                                     beKmkZan.HojoTotalFCMoney += beDateZanFCInfo.DrFCMoney;
                                 }
-                                else if (beKmk.DrCrMode == DrCrMode.ByCr)
+                                else if (beKmk.DrCrMode == DrCrMode.Cr)
                                 {
                                     // 貸方残高
                                     beKmkZan.HojoTotalMoney += beDateZanFCInfo.CrMoney;
@@ -2132,10 +2132,10 @@ namespace TORMETO.Acc.BusinessComponent
                 beBeginningBalance.DrCrMode = kmk.DrCrMode;
                 switch (beBeginningBalance.DrCrMode)
                 {
-                    case DrCrMode.ByDr:
+                    case DrCrMode.Dr:
                         beBeginningBalance.Money = target.DrMoney;
                         break;
-                    case DrCrMode.ByCr:
+                    case DrCrMode.Cr:
                         beBeginningBalance.Money = target.CrMoney;
                         break;
                 }

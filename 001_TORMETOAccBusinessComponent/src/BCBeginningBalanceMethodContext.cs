@@ -1011,13 +1011,13 @@ namespace TORMETO.Acc.BusinessComponent
 
             switch (beginningBalance.DrCrMode)
             {
-                case DrCrMode.Debit:
+                case DrCrMode.Dr:
                     // For example, a debit balance of 1000 gives DrMoney 1000 and CrMoney 0.
                     convertedFCZan.DrMoney = beginningBalance.Money;
                     convertedFCZan.CrMoney = decimal.Zero;
                     break;
 
-                case DrCrMode.Credit:
+                case DrCrMode.Cr:
                     convertedFCZan.DrMoney = decimal.Zero;
                     convertedFCZan.CrMoney = beginningBalance.Money;
                     break;

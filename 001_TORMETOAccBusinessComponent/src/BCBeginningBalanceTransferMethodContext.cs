@@ -219,10 +219,10 @@ namespace TORMETO.Acc.BusinessComponent
                 switch (drCrMode)
                 {
                     //借方科目
-                    case DrCrMode.Debit:
+                    case DrCrMode.Dr:
                         return drMoney - crMoney;
                     //貸方科目
-                    case DrCrMode.Credit:
+                    case DrCrMode.Cr:
                         return crMoney - drMoney;
                     default:
                         return decimal.Zero;
@@ -239,12 +239,12 @@ namespace TORMETO.Acc.BusinessComponent
                 switch (drCrMode)
                 {
                     //借方科目
-                    case DrCrMode.Debit:
+                    case DrCrMode.Dr:
                         destinationDateZan.DrMoney = CalcTransferMoney(sourceDateZan.DrMoney, sourceDateZan.CrMoney, drCrMode) + CalcTransferMoney(destinationDateZan.DrMoney, destinationDateZan.CrMoney, drCrMode);
                         destinationDateZan.CrMoney = decimal.Zero;
                         break;
                     //貸方科目
-                    case DrCrMode.Credit:
+                    case DrCrMode.Cr:
                         destinationDateZan.CrMoney = CalcTransferMoney(sourceDateZan.DrMoney, sourceDateZan.CrMoney, drCrMode) + CalcTransferMoney(destinationDateZan.DrMoney, destinationDateZan.CrMoney, drCrMode);
                         destinationDateZan.DrMoney = decimal.Zero;
                         break;
@@ -266,12 +266,12 @@ namespace TORMETO.Acc.BusinessComponent
                 switch (drCrMode)
                 {
                     //借方科目
-                    case DrCrMode.Debit:
+                    case DrCrMode.Dr:
                         destinationFcInfo.DrFCMoney = CalcTransferMoney(sourceFcInfo.DrFCMoney, sourceFcInfo.CrFCMoney, drCrMode) + CalcTransferMoney(destinationFcInfo.DrFCMoney, destinationFcInfo.CrFCMoney, drCrMode);
                         destinationFcInfo.CrFCMoney = decimal.Zero;
                         return destinationFcInfo;
                     //貸方科目
-                    case DrCrMode.Credit:
+                    case DrCrMode.Cr:
                         destinationFcInfo.CrFCMoney = CalcTransferMoney(sourceFcInfo.DrFCMoney, sourceFcInfo.CrFCMoney, drCrMode) + CalcTransferMoney(destinationFcInfo.DrFCMoney, destinationFcInfo.CrFCMoney, drCrMode);
                         destinationFcInfo.DrFCMoney = decimal.Zero;
                         return destinationFcInfo;

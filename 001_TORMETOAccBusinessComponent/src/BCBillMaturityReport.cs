@@ -608,7 +608,7 @@ namespace TORMETO.Acc.BusinessComponent
             BillType billType = BillType.None;
 
             // 借方
-            if (drCrMode == DrCrMode.Debit)
+            if (drCrMode == DrCrMode.Dr)
             {
                 switch (kmkAttributeLinkNumber)
                 {
@@ -627,7 +627,7 @@ namespace TORMETO.Acc.BusinessComponent
                 }
             }
             // 貸方
-            else if (drCrMode == DrCrMode.Credit)
+            else if (drCrMode == DrCrMode.Cr)
             {
                 switch (kmkAttributeLinkNumber)
                 {
@@ -672,7 +672,7 @@ namespace TORMETO.Acc.BusinessComponent
             BillType billType = BillType.None;
 
             // 借方
-            if (drCrMode == DrCrMode.Debit)
+            if (drCrMode == DrCrMode.Dr)
             {
                 switch (kmkAttributeLinkNumber)
                 {
@@ -690,7 +690,7 @@ namespace TORMETO.Acc.BusinessComponent
                 }
             }
             // 貸方
-            else if (drCrMode == DrCrMode.Credit)
+            else if (drCrMode == DrCrMode.Cr)
             {
                 switch (kmkAttributeLinkNumber)
                 {

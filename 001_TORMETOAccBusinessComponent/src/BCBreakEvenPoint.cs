@@ -701,10 +701,10 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     switch (kmk.DrCrMode)
                     {
-                        case DrCrMode.Debit:
+                        case DrCrMode.Dr:
                             money = drMoney - crMoney;
                             break;
-                        case DrCrMode.Credit:
+                        case DrCrMode.Cr:
                             money = (drMoney - crMoney) * Decimal.MinusOne;
                             break;
                         // An account with no debit/credit mode still gets an entry, with the
@@ -723,10 +723,10 @@ namespace TORMETO.Acc.BusinessComponent
                     {
                         switch (kmk.DrCrMode)
                         {
-                            case DrCrMode.Debit:
+                            case DrCrMode.Dr:
                                 money = (drMoney - crMoney) - Tool.RoundOff((drMoney - crMoney) * kmk.FixedCostRatio / 100, 0);
                                 break;
-                            case DrCrMode.Credit:
+                            case DrCrMode.Cr:
                                 // On a credit account, the same 30 percent split of 1000 gives a
                                 // fixed share of 300 and a variable amount of 700, both after the
                                 // sign flip.
@@ -747,10 +747,10 @@ namespace TORMETO.Acc.BusinessComponent
                     {
                         switch (kmk.DrCrMode)
                         {
-                            case DrCrMode.Debit:
+                            case DrCrMode.Dr:
                                 money = drMoney - crMoney;
                                 break;
-                            case DrCrMode.Credit:
+                            case DrCrMode.Cr:
                                 money = (drMoney - crMoney) * Decimal.MinusOne;
                                 break;
                             case DrCrMode.None:
@@ -769,10 +769,10 @@ namespace TORMETO.Acc.BusinessComponent
                     {
                         switch (kmk.DrCrMode)
                         {
-                            case DrCrMode.Debit:
+                            case DrCrMode.Dr:
                                 money = Tool.RoundOff((drMoney - crMoney) * kmk.FixedCostRatio / 100, 0);
                                 break;
-                            case DrCrMode.Credit:
+                            case DrCrMode.Cr:
                                 money = Tool.RoundOff((drMoney - crMoney) * Decimal.MinusOne * kmk.FixedCostRatio / 100, 0);
                                 break;
                             case DrCrMode.None:
@@ -790,10 +790,10 @@ namespace TORMETO.Acc.BusinessComponent
                     {
                         switch (kmk.DrCrMode)
                         {
-                            case DrCrMode.Debit:
+                            case DrCrMode.Dr:
                                 money = drMoney - crMoney;
                                 break;
-                            case DrCrMode.Credit:
+                            case DrCrMode.Cr:
                                 money = (drMoney - crMoney) * Decimal.MinusOne;
                                 break;
                             case DrCrMode.None:
@@ -1201,7 +1201,7 @@ namespace TORMETO.Acc.BusinessComponent
                         {
                             return;
                         }
-                        else if (drcrMode == DrCrMode.Debit)
+                        else if (drcrMode == DrCrMode.Dr)
                         {
                             breakEvenPoint.Item.Money1 -= kmk.Item.Money1;
                             breakEvenPoint.Item.Money2 -= kmk.Item.Money2;
@@ -1224,7 +1224,7 @@ namespace TORMETO.Acc.BusinessComponent
                         {
                             return;
                         }
-                        else if (drcrMode == DrCrMode.Debit)
+                        else if (drcrMode == DrCrMode.Dr)
                         {
                             breakEvenPoint.Item.Money1 += kmk.Item.Money1;
                             breakEvenPoint.Item.Money2 += kmk.Item.Money2;

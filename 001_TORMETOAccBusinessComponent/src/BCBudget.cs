@@ -237,11 +237,11 @@ namespace TORMETO.Acc.BusinessComponent
                     // other DrCr mode leaves the amount at zero.
                     switch (budget.DrCrMode)
                     {
-                        case DrCrMode.Debit:
+                        case DrCrMode.Dr:
                             monthlyItem.Money = core.DrMoney - core.CrMoney;
                             break;
 
-                        case DrCrMode.Credit:
+                        case DrCrMode.Cr:
                             monthlyItem.Money = core.CrMoney - core.DrMoney;
                             break;
                     }
@@ -1748,11 +1748,11 @@ namespace TORMETO.Acc.BusinessComponent
                             // gets no amount.
                             switch (beKmk.DrCrMode)
                             {
-                                case DrCrMode.Debit:
+                                case DrCrMode.Dr:
                                     targetCore.DrMoney = monthlyItem.Money;
                                     break;
 
-                                case DrCrMode.Credit:
+                                case DrCrMode.Cr:
                                     targetCore.CrMoney = monthlyItem.Money;
                                     break;
                             }
@@ -2245,11 +2245,11 @@ namespace TORMETO.Acc.BusinessComponent
                     // the account's DrCr mode receives the amount.
                     switch (report.Kmk.DrCrMode)
                     {
-                        case DrCrMode.Debit:
+                        case DrCrMode.Dr:
                             beBudgetCore.DrMoney = monthlyItem.Money;
                             break;
                             
-                        case DrCrMode.Credit:
+                        case DrCrMode.Cr:
                             beBudgetCore.CrMoney = monthlyItem.Money;
                             break;
                     }
@@ -3016,10 +3016,10 @@ namespace TORMETO.Acc.BusinessComponent
 
                 switch (drCrMode)
                 {
-                    case DrCrMode.Debit:
+                    case DrCrMode.Dr:
                         monthlyItem.Money = reflectedBudgetCore.DrMoney - reflectedBudgetCore.CrMoney;
                         break;
-                    case DrCrMode.Credit:
+                    case DrCrMode.Cr:
                         monthlyItem.Money = reflectedBudgetCore.CrMoney - reflectedBudgetCore.DrMoney;
                         break;
                 }
@@ -3618,11 +3618,11 @@ namespace TORMETO.Acc.BusinessComponent
                             // side matching the account's mode receives the amount.
                             switch (methodContext.Kmk.DrCrMode)
                             {
-                                case DrCrMode.Debit:
+                                case DrCrMode.Dr:
                                     beBudgetCore.DrMoney = monthlyItem.Money;
                                     break;
 
-                                case DrCrMode.Credit:
+                                case DrCrMode.Cr:
                                     beBudgetCore.CrMoney = monthlyItem.Money;
                                     break;
                             }
@@ -3710,11 +3710,11 @@ namespace TORMETO.Acc.BusinessComponent
                     beBudget.UpdateTime = target.UpdateTime;
                     switch (methodContext.Kmk.DrCrMode)
                     {
-                        case DrCrMode.Debit:
+                        case DrCrMode.Dr:
                             returnMonthlyItem.Money = target.DrMoney - target.CrMoney;
                             break;
 
-                        case DrCrMode.Credit:
+                        case DrCrMode.Cr:
                             returnMonthlyItem.Money = target.CrMoney - target.DrMoney;
                             break;
                     }

@@ -578,13 +578,13 @@ namespace TORMETO.Acc.BusinessComponent
             switch (targetDrCrMode)
             {
                 //目的科目貸借が借方の場合
-                case DrCrMode.Debit:
+                case DrCrMode.Dr:
                     // Debit-side accounts show debit minus credit; for example Dr 500 and Cr 200
                     // give 300.
                     money = targetZan.DrMoney - targetZan.CrMoney;
                     break;
                 //目的科目貸借が貸方の場合
-                case DrCrMode.Credit:
+                case DrCrMode.Cr:
                     // Credit-side accounts reverse the sign, so Dr 500 and Cr 200 give -300.
                     money = decimal.MinusOne * (targetZan.DrMoney - targetZan.CrMoney);
                     break;

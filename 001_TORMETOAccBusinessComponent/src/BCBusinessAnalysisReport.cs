@@ -1230,9 +1230,9 @@ namespace TORMETO.Acc.BusinessComponent
             // counts as zero.
             switch (drCrMode)
             {
-                case DrCrMode.Debit:
+                case DrCrMode.Dr:
                     return drMoney - crMoney;
-                case DrCrMode.Credit:
+                case DrCrMode.Cr:
                     return crMoney - drMoney;
                 default:
                     return decimal.Zero;

@@ -1219,7 +1219,7 @@ namespace TORMETO.Acc.BusinessComponent
 								combinationData.ManageClass = zanCalc.ManageClass;
 								combinationData.KmkId = zanCalc.KmkId;
 								// The opening balance (ZenZan) is put on the account's normal
-								// side, and the other side is set to zero. For DrCrMode.NotSet no
+								// side, and the other side is set to zero. For DrCrMode.None no
 								// amounts are assigned, and the row is still added with its
 								// default amounts.
 								if (beCombinationDataOutputDate.CombinationNumber == 0)
@@ -1889,7 +1889,7 @@ namespace TORMETO.Acc.BusinessComponent
 		    BEKmk beKmk = KmkList.Find(delegate(BEKmk kmk) { return kmk.Id == kmkId; });
 		    if (beKmk == null)
 		    {
-		        return DrCrMode.NotSet;
+		        return DrCrMode.None;
 			}
 		    return beKmk.DrCrMode;
 		}
@@ -2333,7 +2333,7 @@ namespace TORMETO.Acc.BusinessComponent
 				case DrCrMode.Dr:
 					// Nets the addend onto the account's normal side. Example: a debit-side
 					// account with DrMoney 500, plus an addend with Dr 100 and Cr 30, becomes 570.
-					// The credit fields of the target are not touched. For DrCrMode.NotSet nothing
+					// The credit fields of the target are not touched. For DrCrMode.None nothing
 					// is added.
 					dateZanAdded.DrMoney += (dateZanToAdd.DrMoney + decimal.MinusOne * dateZanToAdd.CrMoney);
 					dateZanAdded.DrTaxMoney += (dateZanToAdd.DrTaxMoney + decimal.MinusOne * dateZanToAdd.CrTaxMoney);

@@ -395,13 +395,13 @@ namespace TORMETO.Acc.BusinessComponent
                 row.CrMoney = zan.CrMoney;
 
                 // The closing balance depends on which side the account's balance grows on. For
-                // example, opening 1000, debit 300 and credit 100 give 1200 for Excess and 800 for
-                // InExcess. Any other DrCrMode leaves Zan at its default.
-                if (zan.Kmk.DrCrMode == DrCrMode.Excess)
+                // example, opening 1000, debit 300 and credit 100 give 1200 for Dr and 800 for
+                // Cr. Any other DrCrMode leaves Zan at its default.
+                if (zan.Kmk.DrCrMode == DrCrMode.Dr)
                 {
                     row.Zan = zan.ZenZanMoney + zan.DrMoney - zan.CrMoney;
                 }
-                else if (zan.Kmk.DrCrMode == DrCrMode.InExcess)
+                else if (zan.Kmk.DrCrMode == DrCrMode.Cr)
                 {
                     row.Zan = zan.ZenZanMoney - zan.DrMoney + zan.CrMoney;
                 }

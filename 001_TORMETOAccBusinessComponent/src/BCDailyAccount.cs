@@ -443,12 +443,12 @@ namespace TORMETO.Acc.BusinessComponent
                 // Worked example: previous balance 500, debit 200 and credit 50 give a new balance
                 // of 650 for a debit account and 350 for a credit account. Any other mode keeps
                 // the previous balance.
-                if (drCrMode == DrCrMode.Debit)
+                if (drCrMode == DrCrMode.Dr)
                 {
                     //借方科目は借方を加算、貸方を減算する
                     total.Zan = zan.ZenZanMoney + zan.DrMoney - zan.CrMoney;
                 }
-                else if (drCrMode == DrCrMode.Credit)
+                else if (drCrMode == DrCrMode.Cr)
                 {
                     //貸方科目は貸方を加算、借方を減算する
                     total.Zan = zan.ZenZanMoney - zan.DrMoney + zan.CrMoney;

@@ -554,11 +554,11 @@ namespace TORMETO.Acc.BusinessComponent
 				// 貸借区分
 				switch (beKmk.DrCrMode)
 				{
-					case DrCrMode.DrCr:
+					case DrCrMode.Dr:
 						beDateZan.DrMoney -= beDateZan.CrMoney;
 						beDateZan.CrMoney = decimal.Zero;
 						break;
-					case DrCrMode.CrDr:
+					case DrCrMode.Cr:
 						beDateZan.CrMoney -= beDateZan.DrMoney;
 						beDateZan.DrMoney = decimal.Zero;
 						break;
@@ -594,14 +594,14 @@ namespace TORMETO.Acc.BusinessComponent
 					}
 
 					// Each amount is added on the carry-forward account's normal side as debit
-					// minus credit, or credit minus debit. For example, on a CrDr carry-forward
+					// minus credit, or credit minus debit. For example, on a Cr carry-forward
 					// account, a P/L row of Cr 800 then a row of Dr 300 give Cr 500.
 					switch (kurikosiKmk.DrCrMode)
 					{
-						case DrCrMode.DrCr:
+						case DrCrMode.Dr:
 							kurikoshiZan.DrMoney += beDateZan.DrMoney - beDateZan.CrMoney;
 							break;
-						case DrCrMode.CrDr:
+						case DrCrMode.Cr:
 							kurikoshiZan.CrMoney += beDateZan.CrMoney - beDateZan.DrMoney;
 							break;
 					}
@@ -725,12 +725,12 @@ namespace TORMETO.Acc.BusinessComponent
 					var kmk = kmkOrgIdKeyDic[beDateZan.KmkId];
 					beDateZan.KmkId = kmk.Id;
 					// 繰越科目により貸方借方が逆転するチェック
-					if (beDateZan.DrMoney != decimal.Zero && kmk.DrCrMode == DrCrMode.CrDr)
+					if (beDateZan.DrMoney != decimal.Zero && kmk.DrCrMode == DrCrMode.Cr)
 					{
 						beDateZan.CrMoney = beDateZan.DrMoney * (-1);
 						beDateZan.DrMoney = 0;
 					}
-					else if (beDateZan.CrMoney != decimal.Zero && kmk.DrCrMode == DrCrMode.DrCr)
+					else if (beDateZan.CrMoney != decimal.Zero && kmk.DrCrMode == DrCrMode.Dr)
 					{
 						beDateZan.DrMoney = beDateZan.CrMoney * (-1);
 						beDateZan.CrMoney = 0;

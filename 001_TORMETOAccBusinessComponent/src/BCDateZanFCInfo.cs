@@ -590,17 +590,17 @@ namespace TORMETO.Acc.BusinessComponent
 
 				// Nets the two sides onto the account's normal side, and the result may be
 				// negative. For example, a debit-mode account with Dr 300 and Cr 500 becomes Dr
-				// -200 and Cr 0. An account whose DrCrMode is neither DEBIT nor CREDIT keeps both
+				// -200 and Cr 0. An account whose DrCrMode is neither Dr nor Cr keeps both
 				// sides unchanged.
 				switch (beKmk.DrCrMode)
 				{
-					case DrCrMode.DEBIT:
+					case DrCrMode.Dr:
 						beDateZanFCInfo.DrMoney -= beDateZanFCInfo.CrMoney;
 						beDateZanFCInfo.CrMoney = decimal.Zero;
 						beDateZanFCInfo.DrFCMoney -= beDateZanFCInfo.CrFCMoney;
 						beDateZanFCInfo.CrFCMoney = decimal.Zero;
 						break;
-					case DrCrMode.CREDIT:
+					case DrCrMode.Cr:
 						beDateZanFCInfo.CrMoney -= beDateZanFCInfo.DrMoney;
 						beDateZanFCInfo.DrMoney = decimal.Zero;
 						beDateZanFCInfo.CrFCMoney -= beDateZanFCInfo.DrFCMoney;
@@ -649,11 +649,11 @@ namespace TORMETO.Acc.BusinessComponent
 					// adds 800 to CrMoney, and a row of Dr 200 and Cr 0 adds -200.
 					switch (kurikosiKmk.DrCrMode)
 					{
-						case DrCrMode.DEBIT:
+						case DrCrMode.Dr:
 							beNewDateZanFCInfo.DrMoney += beDateZanFCInfo.DrMoney - beDateZanFCInfo.CrMoney;
 							beNewDateZanFCInfo.DrFCMoney += beDateZanFCInfo.DrFCMoney - beDateZanFCInfo.CrFCMoney;
 							break;
-						case DrCrMode.CREDIT:
+						case DrCrMode.Cr:
 							beNewDateZanFCInfo.CrMoney += beDateZanFCInfo.CrMoney - beDateZanFCInfo.DrMoney;
 							beNewDateZanFCInfo.CrFCMoney += beDateZanFCInfo.CrFCMoney - beDateZanFCInfo.DrFCMoney;
 							break;
@@ -799,7 +799,7 @@ namespace TORMETO.Acc.BusinessComponent
 					// overwritten.
 					switch (drCrMode)
 					{
-						case DrCrMode.CREDIT:
+						case DrCrMode.Cr:
 							if (beDateZanFCInfo.DrMoney != decimal.Zero)
 							{
 								beDateZanFCInfo.CrMoney = beDateZanFCInfo.DrMoney * -1;
@@ -812,7 +812,7 @@ namespace TORMETO.Acc.BusinessComponent
 								beDateZanFCInfo.DrFCMoney = decimal.Zero;
 							}
 							break;
-						case DrCrMode.DEBIT:
+						case DrCrMode.Dr:
 							if (beDateZanFCInfo.CrMoney != decimal.Zero)
 							{
 								beDateZanFCInfo.DrMoney = beDateZanFCInfo.CrMoney * -1;

@@ -363,7 +363,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                 switch (kmk.DrCrMode)
                 {
-                    case DrCrMode.Debit:
+                    case DrCrMode.Dr:
                         report.ForeignCurrencyZanDr = afterExchangeForeignMoney;
 
                         // For a debit-normal account, a higher converted value raises the balance,
@@ -380,7 +380,7 @@ namespace TORMETO.Acc.BusinessComponent
                             report.ExchangeDifferenceCr = Decimal.Subtract(report.BeforeExchangeMoney, report.AfterExchangeMoney);
                         }
                         break;
-                    case DrCrMode.Credit:
+                    case DrCrMode.Cr:
                         report.ForeignCurrencyZanCr = afterExchangeForeignMoney;
 
                         // Credit-normal accounts mirror the debit rule: an increase goes to the
@@ -457,10 +457,10 @@ namespace TORMETO.Acc.BusinessComponent
             // figures give 300. Any other mode returns 0.
             switch (kmk.DrCrMode)
             {
-                case DrCrMode.Debit:
+                case DrCrMode.Dr:
                     returnMoney = Decimal.Subtract(Decimal.Add(zenZanTokeiMoney, drMoney), crMoney);
                     break;
-                case DrCrMode.Credit:
+                case DrCrMode.Cr:
                     returnMoney = Decimal.Add(Decimal.Subtract(zenZanTokeiMoney, drMoney), crMoney);
                     break;
             }

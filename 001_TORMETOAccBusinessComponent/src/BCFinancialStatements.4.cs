@@ -558,7 +558,7 @@ namespace TORMETO.Acc.BusinessComponent
 			decimal diff;
 			switch (drCrMode)
 			{
-				case DrCrMode.Debit:
+				case DrCrMode.Dr:
 					diff = totalLiabilitiesAndNetAssetMoney.Value - totalAssetMoney.Value;
 					break;
 				default:

@@ -383,11 +383,11 @@ namespace TORMETO.Acc.BusinessComponent
 				row.DrMoney = zan.DrMoney;
 				row.CrMoney = zan.CrMoney;
 				// 科目の貸借区分により残高を求める
-				if (kmk.DrCrMode == DrCrMode.CorrespondingDr) // 借方科目
+				if (kmk.DrCrMode == DrCrMode.Dr) // 借方科目
 				{
 					row.Zan = zan.ZenZanMoney + zan.DrMoney - zan.CrMoney;
 				}
-				else if (kmk.DrCrMode == DrCrMode.CorrespondingCr) // 貸方科目
+				else if (kmk.DrCrMode == DrCrMode.Cr) // 貸方科目
 				{
 					row.Zan = zan.ZenZanMoney - zan.DrMoney + zan.CrMoney;
 				}

@@ -298,7 +298,7 @@ namespace TORMETO.Acc.BusinessComponent
                 row.DrMoney = zan.DrMoney;
                 row.CrMoney = zan.CrMoney;
 
-                if (kmk.DrCrMode == DrCrMode.AutoDecisionByAccount)
+                if (kmk.DrCrMode == DrCrMode.Dr)
                 {
                     // For debit-side accounts the closing balance is opening + debits - credits.
                     // For example, 1000 + 300 - 200 = 1100.

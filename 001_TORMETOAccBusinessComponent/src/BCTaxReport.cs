@@ -2575,7 +2575,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // A class with no debit/credit setting, or one on the account's own side, adds to the
             // account header. A class on the opposite side subtracts.
-            if (beTaxClass.DrCrMode == DrCrMode.NoSet
+            if (beTaxClass.DrCrMode == DrCrMode.None
                 || beKmk.DrCrMode == beTaxClass.DrCrMode)
             {
                 kmkRow.TaxIncludedMoney = kmkRow.TaxIncludedMoney + taxClassRow.TaxIncludedMoney;

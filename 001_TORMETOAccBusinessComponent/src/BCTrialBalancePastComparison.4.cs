@@ -799,9 +799,9 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 switch (kmk.DrCrMode)
                 {
-                    case DrCrMode.DrScale:
+                    case DrCrMode.Dr:
                         return false;
-                    case DrCrMode.CrScale:
+                    case DrCrMode.Cr:
                         return true;
                     default:
                         // Any DrCrMode other than debit scale or credit scale stops the whole

@@ -203,8 +203,8 @@ namespace TORMETO.Acc.BusinessComponent
                 // a debit-mode account, is shown with its sign flipped so the row reads in the
                 // direction of its group. Example: an asset account in credit mode with a balance
                 // of 300 is shown as -300.
-                if ((kmkAttType == KmkAttType.Asset && axis.Kmk.DrCrMode == DrCrMode.Credit) ||
-                    (kmkAttType == KmkAttType.LiabilityAndEquity && axis.Kmk.DrCrMode == DrCrMode.Debit))
+                if ((kmkAttType == KmkAttType.Asset && axis.Kmk.DrCrMode == DrCrMode.Cr) ||
+                    (kmkAttType == KmkAttType.LiabilityAndEquity && axis.Kmk.DrCrMode == DrCrMode.Dr))
                 {
                     return decimal.Negate(moneyInfo.GetMoney(axis.PaperType));
                 }
@@ -251,8 +251,8 @@ namespace TORMETO.Acc.BusinessComponent
                     // for other groups a child whose debit/credit mode differs from the parent
                     // account is subtracted. Example: parent debit, children debit 500 and credit
                     // 200 gives 500 - 200 = 300 added to the parent's own amount.
-                    if ((kmkAttType == KmkAttType.Asset && childKmk.DrCrMode == DrCrMode.Credit) ||
-                        (kmkAttType == KmkAttType.LiabilityAndEquity && childKmk.DrCrMode == DrCrMode.Debit) ||
+                    if ((kmkAttType == KmkAttType.Asset && childKmk.DrCrMode == DrCrMode.Cr) ||
+                        (kmkAttType == KmkAttType.LiabilityAndEquity && childKmk.DrCrMode == DrCrMode.Dr) ||
                         (kmkAttType == KmkAttType.Other && beAxis.Kmk.DrCrMode != childKmk.DrCrMode))
                     {
                         item.Money += decimal.Negate(moneyInfo.GetMoney(beAxis.PaperType));

@@ -1290,25 +1290,25 @@ namespace TORMETO.Acc.BusinessComponent
 
                     result.Add(CreateInsertLayout(
                         id + 1, headerId, 113,
-                        DisplayItemType.Line, 0, DrCrMode.DrCrNothing, string.Empty, string.Empty,
+                        DisplayItemType.Line, 0, DrCrMode.None, string.Empty, string.Empty,
                         kansanSagakutouId,
                         AccountFormOutType.No, 0));
 
                     result.Add(CreateInsertLayout(
                         id + 2, headerId, 114,
-                        DisplayItemType.Kmk, userGroupType, DrCrMode.Credit, string.Empty, LayoutUpdateDefine.ItemName_KmkTaKansanSagakutou,
+                        DisplayItemType.Kmk, userGroupType, DrCrMode.Cr, string.Empty, LayoutUpdateDefine.ItemName_KmkTaKansanSagakutou,
                         kansanSagakutouId,
                         AccountFormOutType.Simple, maxOrderNumber));
 
                     result.Add(CreateInsertLayout(
                         id + 3, headerId, 115,
-                        DisplayItemType.SumLine, 0, DrCrMode.DrCrNothing, string.Empty, LayoutUpdateDefine.ItemName_Line,
+                        DisplayItemType.SumLine, 0, DrCrMode.None, string.Empty, LayoutUpdateDefine.ItemName_Line,
                         kansanSagakutouId,
                         AccountFormOutType.No, maxOrderNumber));
 
                     result.Add(CreateInsertLayout(
                         id + 4, headerId, 116,
-                        DisplayItemType.Calc, userGroupType, DrCrMode.Credit, "T53", LayoutUpdateDefine.ItemName_CalcTaKansanSagakutou,
+                        DisplayItemType.Calc, userGroupType, DrCrMode.Cr, "T53", LayoutUpdateDefine.ItemName_CalcTaKansanSagakutou,
                         kansanSagakutouId,
                         AccountFormOutType.Simple, 0));
 
@@ -1480,7 +1480,7 @@ namespace TORMETO.Acc.BusinessComponent
                     beEdit.CalcStartKmkCode = string.Empty;
                     beEdit.CalcEndKmkCode = string.Empty;
                     beEdit.InsertPositionKmkCode = string.Empty;
-                    beEdit.DrCrMode = DrCrMode.DrCrNothing;
+                    beEdit.DrCrMode = DrCrMode.None;
                     beEdit.ItemName = string.Empty;
                     break;
                 case DisplayItemType.Title:
@@ -1489,7 +1489,7 @@ namespace TORMETO.Acc.BusinessComponent
                     beEdit.CalcStartKmkCode = string.Empty;
                     beEdit.CalcEndKmkCode = string.Empty;
                     beEdit.InsertPositionKmkCode = string.Empty;
-                    beEdit.DrCrMode = DrCrMode.DrCrNothing;
+                    beEdit.DrCrMode = DrCrMode.None;
                     beEdit.ItemName = editItem.ItemName;
                     break;
                 case DisplayItemType.SumLine:
@@ -1500,7 +1500,7 @@ namespace TORMETO.Acc.BusinessComponent
                     beEdit.CalcStartKmkCode = string.Empty;
                     beEdit.CalcEndKmkCode = string.Empty;
                     beEdit.InsertPositionKmkCode = editItem.InsertPositionKmkCode;
-                    beEdit.DrCrMode = DrCrMode.DrCrNothing;
+                    beEdit.DrCrMode = DrCrMode.None;
                     beEdit.ItemName = string.Empty;
                     break;
                 case DisplayItemType.Expand:

@@ -762,7 +762,7 @@ namespace TORMETO.Acc.BusinessComponent
 				// 集計期間リスト
 				IntervalList = simpleCondition.IntervalList,
 				// グループ集計の方向
-				GroupDrCrMode = DrCrMode.Zero,
+				GroupDrCrMode = DrCrMode.None,
 			};
 		}
 

@@ -11,11 +11,10 @@ namespace TORMETO.Acc.BusinessEntity
         Dr = 1,
         Cr = 2,
         Both = 3,
-        AutoDecisionByAccount = Dr,
         BorrowingTransaction = 5,
         Contrary = 6,
         Deposit = 7,
-        Excess = Dr,
+        /// <summary>Cr の別名。名前を引く二分探索が値 1 と 2 に DrScale と CrScale を返すのはこの名前もあるときなので、残しています。</summary>
         InExcess = Cr,
         KashiKariWasu = 10,
         Lending = 11,
@@ -25,26 +24,14 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region 別名
 
+        /// <summary>None の別名。値 0 の名前 (ToString、Enum.GetName) は NotSet で、勘定科目と会社の操作ログの明細 (BEOperationLog.SetDetailsByEntity) に出ます。</summary>
         NotSet = None,
-        NoSet = None,
-        DrCrNothing = None,
-        Zero = None,
-        Debit = Dr,
-        DEBIT = Dr,
-        ByDr = Dr,
-        DebitSubject = Dr,
-        CorrespondingDr = Dr,
+        /// <summary>Dr の別名。値 1 の名前は DrScale で、勘定科目と会社の操作ログの明細に出ます。</summary>
         DrScale = Dr,
+        /// <summary>Cr の別名。名前を引く二分探索が値 2 に CrScale を返すのはこの名前もあるときなので、残しています。</summary>
         Credit = Cr,
-        CREDIT = Cr,
-        ByCr = Cr,
-        CreditSubject = Cr,
-        CorrespondingCr = Cr,
+        /// <summary>Cr の別名。値 2 の名前は CrScale で、勘定科目と会社の操作ログの明細に出ます。</summary>
         CrScale = Cr,
-        /// <summary>Dr の別名（借方残の科目：BCDateZan の繰越で借方から貸方を引く）。</summary>
-        DrCr = Dr,
-        /// <summary>Cr の別名（貸方残の科目：BCDateZan の繰越で貸方から借方を引く）。</summary>
-        CrDr = Cr,
 
         #endregion
     }

@@ -68,10 +68,10 @@ namespace TORMETO.Acc.BusinessComponent.Journal
 						//合計値を算出する
 						switch ( journalData.DrCrMode )
 						{
-							case DrCrMode.Debit:
+							case DrCrMode.Dr:
 								drMoney += journalData.Money + journalData.TaxMoney;
 								break;
-							case DrCrMode.Credit:
+							case DrCrMode.Cr:
 								crMoney += journalData.Money + journalData.TaxMoney;
 								break;
 							// A line of neither mode, or one with a zero amount, adds nothing. At

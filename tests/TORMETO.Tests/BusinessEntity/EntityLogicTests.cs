@@ -166,7 +166,7 @@ namespace TORMETO.Tests.BusinessEntity
             parent.MonthlyItem.ForEach(item => item.Money = 100m);
             var child = new List<BEBudgetMonthlyItem> { new BEBudgetMonthlyItem { Month = 2, Money = 30m } };
 
-            BEBudgetReport.AddMonthlyItemValues(parent.MonthlyItem, child, DrCrMode.Dr, DrCrMode.Credit);
+            BEBudgetReport.AddMonthlyItemValues(parent.MonthlyItem, child, DrCrMode.Dr, DrCrMode.Cr);
             BEBudgetReport.CalculateReportList(new List<BEBudgetReport> { parent });
 
             Assert.Equal(70m, parent.MonthlyItem[1].Money);

@@ -44,13 +44,13 @@ namespace TORMETO.Acc.BusinessComponent.Constraints.Journal
 			{
 				switch (data.DrCrMode)
 				{
-					case DrCrMode.Debit:
+					case DrCrMode.Dr:
 						// Tax is included in each side's total; for example debit 1000 plus tax
 						// 100 must equal credit 1100.
 						drTotal += data.Money;
 						drTotal += data.TaxMoney;
 						break;
-					case DrCrMode.Credit:
+					case DrCrMode.Cr:
 						crTotal += data.Money;
 						crTotal += data.TaxMoney;
 						break;
