@@ -47,7 +47,7 @@ namespace TORMETO.Acc.BusinessComponent
             switch (operationType)
             {
                 case OperationType.Insert:
-                case OperationType.Update:
+                case OperationType.Modify:
                 case OperationType.Delete:
                     break;
                 default:
@@ -68,9 +68,9 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.Constraints.Add(new ExceptionConstraintCashFlowPatternLocked());
             methodContext.Constraints.Add(new ConstraintExistForCashFlow(beCfHeader));
             methodContext.Constraints.Add(new ConstraintUpdateForCashFlow(beCfHeader));
-            // The existence check applies only to Update and Delete, because both look up the
+            // The existence check applies only to Modify and Delete, because both look up the
             // stored entry by id later.
-            if (operationType == OperationType.Update || operationType == OperationType.Delete) 
+            if (operationType == OperationType.Modify || operationType == OperationType.Delete) 
             {
                 methodContext.Constraints.Add(new ExceptionConstraintCashFlowEditExist());
             }
@@ -81,9 +81,9 @@ namespace TORMETO.Acc.BusinessComponent
                 // allowed per layout.
                 methodContext.Constraints.Add(new ExceptionConstraintDuplicativeEditItem());
             }
-            if (operationType == OperationType.Update) 
+            if (operationType == OperationType.Modify) 
             {
-                // The edit type can never change on Update; switching between a renamed item and a
+                // The edit type can never change on Modify; switching between a renamed item and a
                 // blank row is refused.
                 methodContext.Constraints.Add(new ExceptionConstraintNotChangeEditItemType());
             }
@@ -189,11 +189,11 @@ namespace TORMETO.Acc.BusinessComponent
                     isUpdated = true;
                 }
             }
-            else if (operationType == OperationType.Update)
+            else if (operationType == OperationType.Modify)
             {
                 BECashFlowEdit convertEdit = ConvertCFEditItemToCFEdit(beCfEdit, layout);
                 // The entry is found here because ExceptionConstraintCashFlowEditExist has already
-                // confirmed the id exists for Update.
+                // confirmed the id exists for Modify.
                 BECashFlowEdit mirroringEdit = items.Find(item => item.Id == beCfEdit.Id);
                 // ソート順は登録済みの編集情報を踏襲する。
                 convertEdit.OrderNumber = mirroringEdit.OrderNumber;

@@ -644,7 +644,7 @@ namespace TORMETO.Acc.BusinessComponent
                 var beFSEditItem = bcFinancialStatementsPatternMethodContext.Target as BEFinancialStatementsEditItem;
 
                 // 新規追加の場合は、存在チェックを行わない
-                if (this.m_OperationType == OperationType.Create) { return; }
+                if (this.m_OperationType == OperationType.Add) { return; }
 
                 // 指定したLayoutIdに紐付く編集情報が存在するかの検索
                 bcFinancialStatementsPatternMethodContext.RetrieveEditList();

@@ -340,7 +340,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                     // On update, the item's own stored range must not count as an overlap with
                     // itself.
-                    if (this.m_OperationType == OperationType.Update && edit.Id == target.Id)
+                    if (this.m_OperationType == OperationType.Modify && edit.Id == target.Id)
                         return;
 
                     //チェック除外
@@ -469,11 +469,11 @@ namespace TORMETO.Acc.BusinessComponent
                 if (context == null)
                     return;
 
-                // Responding takes the pattern number from the source header, and the other types
+                // Annual takes the pattern number from the source header, and the other types
                 // use the context's data pattern.
                 int patternNo = 0;
 
-                if (this.m_duplicationType == DuplicationType.Responding)
+                if (this.m_duplicationType == DuplicationType.Annual)
                     patternNo = ((BEFinancialStatementsHeader)context.Source).Pattern;
                 else
                     patternNo = context.DataPattern;
@@ -485,17 +485,17 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     switch (this.m_duplicationType)
                     {
-                        case DuplicationType.Default:
+                        case DuplicationType.Pattern:
                         case DuplicationType.Temporary:
-                            // Default and Temporary need all three files, for layout, edit and
-                            // notes. Responding needs only the layout file.
+                            // Pattern and Temporary need all three files, for layout, edit and
+                            // notes. Annual needs only the layout file.
                             if (System.IO.File.Exists(context.DataFilePathLayout) &&
                               System.IO.File.Exists(context.DataFilePathEdit) &&
                               System.IO.File.Exists(context.DataFilePathNotes))
                                 return;
                             break;
 
-                        case DuplicationType.Responding:
+                        case DuplicationType.Annual:
                             if (System.IO.File.Exists(context.DataFilePathLayout))
                                 return;
                             break;

@@ -58,7 +58,7 @@ namespace TORMETO.Acc.BusinessComponent
 			switch (operationType)
 			{
 				case OperationType.Insert:
-				case OperationType.Update:
+				case OperationType.Modify:
 				case OperationType.Delete:
 					break;
 				default:
@@ -82,9 +82,9 @@ namespace TORMETO.Acc.BusinessComponent
 			methodContext.Constraints.Add(new ExceptionConstraintFinancingPatternLocked());
 			methodContext.Constraints.Add(new ConstraintExistForFinancing(beCfHeader));
 			methodContext.Constraints.Add(new ConstraintUpdateForFinancing(beCfHeader));
-			// Only Update and Delete refer to an existing edit by Id. This check also loads
+			// Only Modify and Delete refer to an existing edit by Id. This check also loads
 			// FinancingEditList, which ModifyCore uses to find the entry to delete.
-			if (operationType == OperationType.Update || operationType == OperationType.Delete)
+			if (operationType == OperationType.Modify || operationType == OperationType.Delete)
 			{
 				methodContext.Constraints.Add(new ExceptionConstraintFinancingEditExist());
 			}
@@ -96,7 +96,7 @@ namespace TORMETO.Acc.BusinessComponent
 				// Only one rename entry is allowed per layout. Layout insert entries may repeat.
 				methodContext.Constraints.Add(new ExceptionConstraintDuplicativeEditItemForFinancing());
 			}
-			if (operationType == OperationType.Update)
+			if (operationType == OperationType.Modify)
 			{
 				// The edit type is fixed once stored, so an update never turns a rename into an
 				// insert or the reverse.
@@ -217,7 +217,7 @@ namespace TORMETO.Acc.BusinessComponent
 				}
 			}
 
-			if (operationType == OperationType.Update)
+			if (operationType == OperationType.Modify)
 			{
 				modifiedEdit = DAFactory.Instance.CreateDAFinancingPattern().UpdateEdit(beFnEdit, ref affectedCount);    // 更新
 				modifiedEditItemList.Add(modifiedEdit);

@@ -7,15 +7,13 @@ namespace TORMETO.Acc.BusinessEntity
     /// <summary>OperationType の区分です。</summary>
     public enum OperationType
     {
+        /// <summary>追加</summary>
         Add = 0,
-        /// <summary>追加（決算書パターンの編集の追加は Add と Create の両方の名前で判定される）</summary>
-        Create = Add,
         Delete = 2,
         Erase = 3,
         Insert = 4,
+        /// <summary>修正</summary>
         Modify = 5,
-        /// <summary>修正（決算書パターンの編集の修正は Modify と Update の両方の名前で判定される）</summary>
-        Update = Modify,
         Remove = 6,
     }
 }
