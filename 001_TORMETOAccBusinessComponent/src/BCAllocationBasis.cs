@@ -433,11 +433,11 @@ namespace TORMETO.Acc.BusinessComponent
 			switch (entryItemType)
 			{
 				case EntryItemType.Kmk:
-				case EntryItemType.AllocationBasisId:
+				case EntryItemType.AllocationBasis:
 					daAllocationBasis.UpdateRefAllocationBasisToManual(idList);
 					break;
 				case EntryItemType.Bu:
-				case EntryItemType.AllocationCalculatedItemId:
+				case EntryItemType.AllocationCalculatedItem:
 					daAllocationBasis.UpdateRefAllocationCalculatedItemToManual(idList);
 					break;
 				default:

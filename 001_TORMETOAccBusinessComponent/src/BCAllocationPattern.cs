@@ -453,21 +453,21 @@ namespace TORMETO.Acc.BusinessComponent
 
             switch (entryItemType)
             {
-                case EntryItemType.KmkId:
+                case EntryItemType.Kmk:
                     result = this.ModifyEntryRefKmk(idList);
                     break;
-                case EntryItemType.HojoId:
+                case EntryItemType.Hojo:
                     result = this.ModifyEntryRefHojo(idList);
                     break;
-                case EntryItemType.BuId:
+                case EntryItemType.Bu:
                     // For departments only the first id in the list is used; any others are
                     // ignored.
                     result = this.ModifyEntryRefBu(idList[0], denial);
                     break;
-                case EntryItemType.AllocationCalculatedItemId:
+                case EntryItemType.AllocationCalculatedItem:
                     result = this.ModifyEntryRefAllocationCalculatedItem(idList);
                     break;
-                case EntryItemType.AllocationBasisId:
+                case EntryItemType.AllocationBasis:
                     result = this.ModifyEntryRefAllocationBasis(idList);
                     break;
                 default:
@@ -550,7 +550,7 @@ namespace TORMETO.Acc.BusinessComponent
             // 削除対象の配賦基準からの配賦を修正する。
             BusinessResult allocationBasisEntryResult
                 = BCFactory.Instance.CreateBCAllocationBasisInternal().ModifyAllocationBasisToManual_Internal(
-                    EntryItemType.AllocationBasisId
+                    EntryItemType.AllocationBasis
                     , deleteAllocationBasisList.Select(target => target.Id).ToList());
             if (allocationBasisEntryResult.Status == BusinessStatus.Error)
             {
@@ -681,7 +681,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 配賦基準を自由配賦に修正する
             BusinessResult allocationBasisEntryResult
-                = BCFactory.Instance.CreateBCAllocationBasisInternal().ModifyAllocationBasisToManual_Internal(EntryItemType.AllocationCalculatedItemId, idList);
+                = BCFactory.Instance.CreateBCAllocationBasisInternal().ModifyAllocationBasisToManual_Internal(EntryItemType.AllocationCalculatedItem, idList);
             if (allocationBasisEntryResult.Status == BusinessStatus.Error)
             {
                 result.SetErrorInfo(allocationBasisEntryResult.ErrorCode.Substring(8, 3)

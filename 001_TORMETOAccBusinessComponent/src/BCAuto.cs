@@ -534,7 +534,7 @@ namespace TORMETO.Acc.BusinessComponent
                     // 補助の参照明細更新
                     da.UpdateRefHojoAuto(idList);
 					break;
-                case EntryItemType.Bumon:
+                case EntryItemType.Bu:
                     // 部門の参照明細更新
                     da.UpdateRefBuAuto(idList[0], denial);
 					break;

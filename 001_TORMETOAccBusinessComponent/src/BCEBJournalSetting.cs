@@ -655,7 +655,7 @@ namespace TORMETO.Acc.BusinessComponent
         case EntryItemType.Bu:
           daEBJournalSetting.UpdateRefBu(idList, denial);
           break;
-        case EntryItemType.FeeClassKmk:
+        case EntryItemType.FeeClass:
           daEBJournalSetting.UpdateRefFeeClass(idList);
           break;
       }

@@ -275,11 +275,11 @@ namespace TORMETO.Acc.BusinessComponent
 				return result;
 			}
 			
-			// Kamoku deletes rows by account ID and Hojo by sub-account ID; any other entry type
+			// Kmk deletes rows by account ID and Hojo by sub-account ID; any other entry type
 			// is rejected as an invalid argument before anything is removed.
 			switch (type)
 			{
-				case EntryItemType.Kamoku:
+				case EntryItemType.Kmk:
 					DAFactory.Instance.CreateDAFCManageKmkHojo().DeleteRefKmkFCManageKmk(idList);
 					break;
 				case EntryItemType.Hojo:

@@ -95,7 +95,7 @@ namespace TORMETO.Acc.BusinessComponent
             List<int> hojoIds = new List<int> { beHojo.Id };
 
             //自動仕訳データチェック
-            var resultsAuto = BCFactory.Instance.CreateBCAutoInternal().ModifyEntry_Internal(EntryItemType.HojoId, hojoIds);
+            var resultsAuto = BCFactory.Instance.CreateBCAutoInternal().ModifyEntry_Internal(EntryItemType.Hojo, hojoIds);
             if (resultsAuto.Status == BusinessStatus.Error)
             {
                 context.SetConstraintError(resultsAuto.ErrorCode.Substring(8),
@@ -105,7 +105,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             //予約伝票データチェック
-            var resultsRe = BCFactory.Instance.CreateBCReserveInternal().ModifyEntry_Internal(EntryItemType.HojoId, hojoIds);
+            var resultsRe = BCFactory.Instance.CreateBCReserveInternal().ModifyEntry_Internal(EntryItemType.Hojo, hojoIds);
             if (resultsRe.Status == BusinessStatus.Error)
             {
                 context.SetConstraintError(resultsRe.ErrorCode.Substring(8), resultsRe.ErrorMessage);
@@ -115,7 +115,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             //配賦パターンデータチェック
             var resultsAP = BCFactory.Instance.CreateBCAllocationPatternInternal().ModifyEntry_Internal(
-                EntryItemType.HojoId, hojoIds);
+                EntryItemType.Hojo, hojoIds);
             if (resultsAP.Status == BusinessStatus.Error)
             {
                 context.SetConstraintError(resultsAP.ErrorCode.Substring(8), resultsAP.ErrorMessage);
@@ -126,7 +126,7 @@ namespace TORMETO.Acc.BusinessComponent
             //予約科目補助データチェック
 
             var resultsKH = BCFactory.Instance.CreateBCReserveKmkHojoInternal().ModifyEntry_Internal(
-                EntryItemType.HojoId, hojoIds);
+                EntryItemType.Hojo, hojoIds);
             if (resultsKH.Status == BusinessStatus.Error)
             {
                 context.SetConstraintError(resultsKH.ErrorCode.Substring(8), resultsKH.ErrorMessage);
@@ -213,7 +213,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             //給与仕訳データチェック
-            var resultsJournalPay = BCFactory.Instance.CreateBCJournalPayInternal().ModifyEntry_Internal(EntryItemType.HojoId, beHojo.Id);
+            var resultsJournalPay = BCFactory.Instance.CreateBCJournalPayInternal().ModifyEntry_Internal(EntryItemType.Hojo, beHojo.Id);
             if (resultsJournalPay.Status == BusinessStatus.Error)
             {
                 context.SetConstraintError(resultsJournalPay.ErrorCode.Substring(8), resultsJournalPay.ErrorMessage);
@@ -254,7 +254,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             //補助科目銀行口座連携制御
             var resultBX = BCFactory.Instance.CreateBPXBankAccountInternal().ModifyConnectionItem_Internal(
-                                EntryItemType.HojoId, new List<int> { beHojo.Id });
+                                EntryItemType.Hojo, new List<int> { beHojo.Id });
             if (resultBX.Status == BusinessStatus.Error)
             {
                 context.SetConstraintError(resultBX.ErrorCode.Substring(8), resultBX.ErrorMessage);
@@ -263,7 +263,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
             
             // 入出金仕訳設定
-            var resultsEB = BCFactory.Instance.CreateBCEBJournalSettingInternal().ModifyConnectionItem_Internal(EntryItemType.HojoId,  new List<int> { beHojo.Id });
+            var resultsEB = BCFactory.Instance.CreateBCEBJournalSettingInternal().ModifyConnectionItem_Internal(EntryItemType.Hojo,  new List<int> { beHojo.Id });
             if (resultsEB.Status == BusinessStatus.Error)
             {
                 context.SetConstraintError(resultsEB.ErrorCode.Substring(8), resultsEB.ErrorMessage);
@@ -272,7 +272,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             //為替換算パターンデータチェック
-            var resultsExchangePattern = BCFactory.Instance.CreateBCExchangePatternInternal().ModifyEntry_Internal(EntryItemType.HojoId, hojoIds);
+            var resultsExchangePattern = BCFactory.Instance.CreateBCExchangePatternInternal().ModifyEntry_Internal(EntryItemType.Hojo, hojoIds);
             if (resultsExchangePattern.Status == BusinessStatus.Error)
             {
                 context.SetConstraintError(resultsExchangePattern.ErrorCode.Substring(8), resultsExchangePattern.ErrorMessage);
@@ -308,7 +308,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             // ほのぼのNEXT受入設定
-            var resultsHn = BCFactory.Instance.CreateBCHnReceiveMatchingInternal().ModifyEntry_Internal(EntryItemType.HojoId, hojoIds);
+            var resultsHn = BCFactory.Instance.CreateBCHnReceiveMatchingInternal().ModifyEntry_Internal(EntryItemType.Hojo, hojoIds);
             if (resultsHn.Status == BusinessStatus.Error)
             {
                 context.SetConstraintError(resultsHn.ErrorCode.Substring(8), resultsHn.ErrorMessage);

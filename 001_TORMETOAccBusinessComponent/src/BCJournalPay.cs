@@ -188,7 +188,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // Department deletions never touch payroll postings, so an empty result is returned
             // with Target left unset.
-            if (entryItemType == EntryItemType.Bumon)
+            if (entryItemType == EntryItemType.Bu)
                 return bResult;
 
             var daJournalPay = TORMETO.Acc.DataAccess.DAFactory.Instance.CreateDAJournalPay();

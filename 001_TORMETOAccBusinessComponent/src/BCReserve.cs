@@ -533,18 +533,18 @@ namespace TORMETO.Acc.BusinessComponent {
 
 			DAReserve daReserve = DAFactory.Instance.CreateDAReserve();
 			switch (entryItemType) {
-				case EntryItemType.RefKmk:
+				case EntryItemType.Kmk:
 					// tagKmkIdに係る勘定科目の更新を行う
 					daReserve.UpdateRefKmkReserve(idList);
 					// After accounts are remapped, vouchers left without any valid account
 					// reference are deleted.
 					daReserve.DeleteNotRefKmkReserve();
 					break;
-				case EntryItemType.RefHojo:
+				case EntryItemType.Hojo:
 					// 補助科目の更新を行う
 					daReserve.UpdateRefHojoReserve(idList);
 					break;
-				case EntryItemType.RefBu:
+				case EntryItemType.Bu:
 					// buIdに係る部門の更新を行う
 					daReserve.UpdateRefBuReserve(idList[0], denial);
 					break;

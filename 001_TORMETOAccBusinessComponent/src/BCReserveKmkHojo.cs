@@ -232,14 +232,14 @@ namespace TORMETO.Acc.BusinessComponent
             DAReserveKmkHojo daReserveKmkHojo = DAFactory.Instance.CreateDAReserveKmkHojo();
             switch (type)
             {
-                case EntryItemType.Kamoku:
+                case EntryItemType.Kmk:
                     daReserveKmkHojo.DeleteRefKmkReserveKmkHojo(idList);
                     break;
                 case EntryItemType.Hojo:
                     daReserveKmkHojo.DeleteRefHojoReserveKmkHojo(idList);
                     break;
                 default:
-                    // Only the Kamoku and Hojo entry types clear references. Any other type throws
+                    // Only the Kmk and Hojo entry types clear references. Any other type throws
                     // before anything is deleted.
                     throw new TormetoException();
             }
