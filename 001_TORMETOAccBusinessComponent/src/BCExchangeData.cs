@@ -485,7 +485,7 @@ namespace TORMETO.Acc.BusinessComponent
                 case FractionRoundType.RoundUp:
                     returnValue = Tool.RoundUp(money, 0);
                     break;
-                case FractionRoundType.Roundoff:
+                case FractionRoundType.RoundOff:
                     returnValue = Tool.RoundOff(money, 0);
                     break;
             }

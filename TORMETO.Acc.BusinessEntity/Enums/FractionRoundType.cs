@@ -10,6 +10,5 @@ namespace TORMETO.Acc.BusinessEntity
         RoundDown = 0,
         RoundOff = 1,
         RoundUp = 2,
-        Roundoff = RoundOff,
     }
 }

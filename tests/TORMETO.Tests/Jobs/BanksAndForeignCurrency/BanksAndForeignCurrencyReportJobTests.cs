@@ -33,7 +33,7 @@ namespace TORMETO.Tests.Jobs.BanksAndForeignCurrency
             Execute(context, File.ReadAllText(Path.Combine(schema, "01_acc.sql")));
             Execute(context, File.ReadAllText(Path.Combine(schema, "10_initial_data.sql")));
             // 換算差額は四捨五入。為替差損（借方）・為替差益（貸方）の科目を足す。
-            Execute(context, "UPDATE \"Comp\" SET \"ExchangeRoundMode\" = " + (int)FractionRoundType.Roundoff + ", \"ForeignCurrencyCodeLength\" = 3, \"ExchangeRateCodeLength\" = 3");
+            Execute(context, "UPDATE \"Comp\" SET \"ExchangeRoundMode\" = " + (int)FractionRoundType.RoundOff + ", \"ForeignCurrencyCodeLength\" = 3, \"ExchangeRateCodeLength\" = 3");
             Execute(context, "INSERT INTO \"Kmk\" (\"Id\", \"Code\", \"ExtendedCode\", \"Name\", \"Kana\", \"DrCrMode\", \"KmkAttributeLinkNumber\", \"Pattern\", \"DrTaxClassId\", \"CrTaxClassId\", \"UseMode\", \"Deletable\", \"DisplayMode\", \"HojoCount\") VALUES " +
                 "(20, '851', '851', '為替差損', 'ｶﾜｾｻｿﾝ', 1, 800, 1, 1, 1, true, true, true, 0), (21, '651', '651', '為替差益', 'ｶﾜｾｻｴｷ', 2, 600, 1, 1, 1, true, true, true, 0)");
             Execute(context, "INSERT INTO \"Common_App_AreaUser\" (\"Id\", \"UserId\", \"Status\", \"ProgramLevel\") VALUES (1, '" + m_UserId + "', 0, 0); INSERT INTO \"AccAreaUser\" (\"Id\", \"BuId\") VALUES (1, 1)");
@@ -143,7 +143,7 @@ namespace TORMETO.Tests.Jobs.BanksAndForeignCurrency
             BEComp comp = JobDataArea.Ok(bcComp.Get()).Target;
             comp.ForeignCurrencyCodeLength = 3;
             comp.ExchangeRateCodeLength = 3;
-            comp.ExchangeRoundMode = FractionRoundType.Roundoff;
+            comp.ExchangeRoundMode = FractionRoundType.RoundOff;
             JobDataArea.Ok(bcComp.Modify_ForeignData(comp));
             BEForeignCurrency usd = JobDataArea.Ok(BCFactory.Instance.CreateBCForeignCurrency().Create(new BEForeignCurrency { Code = "USD", Name = "米ドル", ISOCurrencyCode = "USD", DecimalPlaces = 2 })).Target;
             // 普通預金を為替換算する（差損は旅費交通費、差益は売上高に計上するだけの試し）
