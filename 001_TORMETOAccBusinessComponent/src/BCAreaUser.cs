@@ -1738,7 +1738,7 @@ namespace TORMETO.Acc.BusinessComponent
         }
 
         /// <summary>
-        /// Turns the restriction period into log text. DenyUntil has no start date because it runs
+        /// Turns the restriction period into log text. Forbid has no start date because it runs
         /// from the start of the period. An unknown state throws instead of logging something
         /// misleading.
         /// </summary>
@@ -1746,13 +1746,13 @@ namespace TORMETO.Acc.BusinessComponent
         {
             switch (areaUser.GetJournalRestrictionState())
             {
-                case JournalRestrictionState.NoRestriction:
+                case JournalRestrictionState.None:
                     return "制限なし";
-                case JournalRestrictionState.DenyUntil:
+                case JournalRestrictionState.Forbid:
                     return string.Format(
                         "禁止期間(期首日 ～ {0})",
                         areaUser.JournalRestrictionEndDate.ToAccSeirekiString());
-                case JournalRestrictionState.PermitUntil:
+                case JournalRestrictionState.Allow:
                     return string.Format(
                         "許可期間({0} ～ {1})",
                         areaUser.JournalRestrictionStartDate.ToAccSeirekiString(),

@@ -733,7 +733,7 @@ namespace TORMETO.Acc.BusinessComponent
             // 伝票ラベル
             conditionJournalId.LabelSetting = beCondition.LabelSetting.Clone();
             // 伝票状態
-            conditionJournalId.JournalStateList.Add(JournalState.Normal);
+            conditionJournalId.JournalStateList.Add(JournalState.Rgt);
             // Normal journals are always searched. Deleted ones are added only when IsDelLine is
             // set.
             if (beCondition.OtherCondition.IsDelLine)

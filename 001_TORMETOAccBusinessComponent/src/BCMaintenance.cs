@@ -1668,7 +1668,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 仕訳取得
             var inputSlipCondition = new BEInputSlipCondition();
-            inputSlipCondition.StateCollection = new List<JournalState> { JournalState.Approve, JournalState.UnApprove };
+            inputSlipCondition.StateCollection = new List<JournalState> { JournalState.Rgt, JournalState.Unrgt };
             inputSlipCondition.StateOperator = WhereQueryOperator.In;
             var assemblyResult = BCFactory.Instance.CreateBCJournalInternal().Find_Internal(inputSlipCondition, true, new JournalMasterContainer { KmkDict = kmkDic });
             var beJournalList = assemblyResult.Target;
@@ -1833,7 +1833,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 仕訳取得
             var inputSlipCondition = new BEInputSlipCondition();
-            inputSlipCondition.StateCollection = new List<JournalState> { JournalState.Approve, JournalState.UnApprove };
+            inputSlipCondition.StateCollection = new List<JournalState> { JournalState.Rgt, JournalState.Unrgt };
             inputSlipCondition.StateOperator = WhereQueryOperator.In;
             var assemblyResult = BCFactory.Instance.CreateBCJournalInternal().Find_Internal(inputSlipCondition, true, null);
             var beJournalList = assemblyResult.Target;

@@ -29,7 +29,6 @@ namespace TORMETO.Acc.BusinessEntity
         SlipIncomeExpenses = 19,
         TaitaCancel = 20,
         Tekiyo = 21,
-        TransactionDetail = SlipIncomeExpenses,
         Transfer = 23,
         TryakeKarikataNyuukin = 24,
         UncorrectSettlement = 25,

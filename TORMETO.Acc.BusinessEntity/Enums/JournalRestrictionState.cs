@@ -15,13 +15,5 @@ namespace TORMETO.Acc.BusinessEntity
         Allow = 2,
 
         #endregion
-
-        #region 別名
-
-        NoRestriction = None,
-        DenyUntil = Forbid,
-        PermitUntil = Allow,
-
-        #endregion
     }
 }

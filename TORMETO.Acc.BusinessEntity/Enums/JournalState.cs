@@ -9,10 +9,6 @@ namespace TORMETO.Acc.BusinessEntity
     {
         AmendNormalDelete = 0,
         AmendTempDelete = 1,
-        /// <summary>Unrgt の別名（承認待ち：取消で Cancel になる）。</summary>
-        Approval = Unrgt,
-        /// <summary>Rgt の別名（承認済み：キャッシュ・フロー・資金繰仕訳の更新が対象にする計上済みの伝票）。</summary>
-        Approve = Rgt,
         AutomaticReversalSource = 4,
         Cancel = 5,
         Deleted = 6,
@@ -20,20 +16,14 @@ namespace TORMETO.Acc.BusinessEntity
         MarkAsDeleted = 8,
         MarkAsModified = 9,
         Modifyed = 10,
-        /// <summary>Rgt の別名（計上済み：仕訳帳が出力する伝票）。</summary>
-        Normal = Rgt,
         Regular = 12,
         ReversalSource = 13,
+        /// <summary>計上済み（承認済み）</summary>
         Rgt = 14,
-        /// <summary>Rgt の別名（計上済み：削除で Erase になる）。</summary>
-        Standard = Rgt,
         Temporary = 16,
         Touroku = 17,
-        /// <summary>Unrgt の別名（未承認：キャッシュ・フロー・資金繰仕訳の更新が対象にする承認待ちの伝票）。</summary>
-        UnApprove = Unrgt,
+        /// <summary>承認待ち（未承認）</summary>
         Unrgt = 19,
-        /// <summary>Rgt の別名（計上済み：日付残高を発生させる）。</summary>
-        Zan = Rgt,
         作成ｴﾗｰ = 21,
         削除 = 22,
         完了ｴﾗｰ = 23,

@@ -96,13 +96,13 @@ namespace TORMETO.Acc.BusinessComponent.Journal
         public void AdjustAutoProperty(BEJournal beJournal)
         {
             // サーバー処理後の状態を設定する
-            if (beJournal.JournalHeader.State == JournalState.Standard)
+            if (beJournal.JournalHeader.State == JournalState.Rgt)
             {
                 // A standard entry becomes deleted and an approved one cancelled; any other state
                 // is left as it is.
                 beJournal.JournalHeader.State = JournalState.Erase;
             }
-            else if (beJournal.JournalHeader.State == JournalState.Approval)
+            else if (beJournal.JournalHeader.State == JournalState.Unrgt)
             {
                 beJournal.JournalHeader.State = JournalState.Cancel;
             }

@@ -47,9 +47,9 @@ namespace TORMETO.Acc.BusinessComponent.Journal
         /// <returns></returns>
         public bool IsOccuresDateZanRegist(BEJournal beJournal)
         {
-            // Only a header in state Zan posts balances as occurring; every other state falls
+            // Only a header in state Rgt posts balances as occurring; every other state falls
             // through to the reversing lists below.
-            return JournalState.Zan == beJournal.JournalHeader.State;
+            return JournalState.Rgt == beJournal.JournalHeader.State;
         }
 
         /// <summary>

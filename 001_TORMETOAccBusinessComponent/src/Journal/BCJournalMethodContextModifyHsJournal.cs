@@ -256,7 +256,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
         public bool NeedsRegistDateZan(BEJournal journal)
         {
             // 登録日（暫定）未設定から登録へ変更する場合のみ、登録日（暫定）を新規に発番する
-            return (((BEJournal)this.Source).JournalHeader.State == JournalState.Zan) && (journal.JournalHeader.State == JournalState.Touroku);
+            return (((BEJournal)this.Source).JournalHeader.State == JournalState.Rgt) && (journal.JournalHeader.State == JournalState.Touroku);
         }
 
         /// <summary>
@@ -267,7 +267,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
         public bool NeedsRegistReverseDateZan(BEJournal journal)
         {
             // 登録→削除に変更された
-            return (((BEJournal)this.Source).JournalHeader.State == JournalState.Touroku) && (journal.JournalHeader.State == JournalState.Zan);
+            return (((BEJournal)this.Source).JournalHeader.State == JournalState.Touroku) && (journal.JournalHeader.State == JournalState.Rgt);
         }
 
         /// <summary>

@@ -201,9 +201,9 @@ namespace TORMETO.Tests.BusinessEntity
             Assert.True(BEJournalTool.GetDateClass(date, JournalClass.ClosingOfSettlement) < BEJournalTool.GetDateClass(new IntDate(2024, 4, 1), JournalClass.Kisyu));
 
             var user = new BEAreaUser();
-            Assert.Equal(JournalRestrictionState.NoRestriction, user.GetJournalRestrictionState());
+            Assert.Equal(JournalRestrictionState.None, user.GetJournalRestrictionState());
             user.JournalRestrictionEndDate = date;
-            Assert.Equal(JournalRestrictionState.DenyUntil, user.GetJournalRestrictionState());
+            Assert.Equal(JournalRestrictionState.Forbid, user.GetJournalRestrictionState());
             user.JournalRestrictionStartDate = new IntDate(2024, 1, 1);
             Assert.Equal(JournalRestrictionState.Allow, user.GetJournalRestrictionState());
         }

@@ -483,7 +483,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessProcessT
             return new BEInputSlipHeader()
             {
                 Date = date,
-                JournalClass = JournalClass.TransactionDetail,
+                JournalClass = JournalClass.SlipIncomeExpenses,
                 ManageClass = ManageClass.UnManage,
                 InputProgramClass = InputProgramClass.Tenrenjikou,
                 InputMode = JournalInputMode.Input,
