@@ -519,10 +519,10 @@ namespace TORMETO.Acc.BusinessComponent
 
 			// 繰越残高を部門単位で格納する
 			var kurikoshiZanList = new Dictionary<int, BEDateZan>();
-			// This is the first account in the company's pattern with the PLTo group, and it is
+			// This is the first account in the company's pattern with the carry-forward group, and it is
 			// the account that receives the summed P/L balance. If no account has that group, it
 			// is null.
-			var kurikosiKmk = kmkCollection.Find(target => target.IsGroupType(KmkAttributeGroupType.PLTo));
+			var kurikosiKmk = kmkCollection.Find(target => target.IsGroupType(KmkAttributeGroupType.CarryforwardKmkFacilityPhraseAttribute));
 
 			allDateZan.ForEach(beDateZan =>
 			{
@@ -571,7 +571,7 @@ namespace TORMETO.Acc.BusinessComponent
 				}
 
 				// 損益科目または 繰越科目
-				if (beKmk.IsGroupType(KmkAttributeGroupType.DepositBalance)
+				if (beKmk.IsGroupType(KmkAttributeGroupType.PLGroup)
 						|| beKmk == kurikosiKmk)
 				{
 					if (kurikosiKmk == null)
@@ -609,7 +609,7 @@ namespace TORMETO.Acc.BusinessComponent
 				else
 				{
 					// 損益科目でも、繰越科目でもない
-					if (beKmk.IsGroupType(KmkAttributeGroupType.BalanceSheetPL))
+					if (beKmk.IsGroupType(KmkAttributeGroupType.BSGroup))
 					{
 						targetCollection.Add(beDateZan);
 					}
@@ -848,7 +848,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // Only the first offending account is reported.
                 return (
                     m_UpdateAreaKmks
-                    .Where(target => target.IsGroupType(KmkAttributeGroupType.DepositBalance))
+                    .Where(target => target.IsGroupType(KmkAttributeGroupType.PLGroup))
                     .Where(plKmk => dateZanLookup[plKmk.OrgId].Any(target => ExistsZanMoney(target)))
                 ).FirstOrDefault();
             }

@@ -469,7 +469,7 @@ namespace TORMETO.Acc.BusinessComponent
 				// Target rows still hold source-area account Ids at check time, so they are looked
 				// up by the destination account's OrgId.
 				var dateZanLookup = bcContext.Targets.ToLookup(target => target.KmkId);
-				return m_UpdateAreaKmks.Where(target => target.IsGroupType(KmkAttributeGroupType.PL))
+				return m_UpdateAreaKmks.Where(target => target.IsGroupType(KmkAttributeGroupType.PLGroup))
 					.FirstOrDefault(plKmk => dateZanLookup[plKmk.OrgId].Any(target => ExistsZanMoney(target)));
 			}
 
@@ -559,7 +559,7 @@ namespace TORMETO.Acc.BusinessComponent
             var brought = DAFactory.Instance.CreateDADateZanFCInfo().CalcBalanceBroughtForward(isByDepartment);
 			var targetCollection = new List<BEDateZanFCInfo>();
 			var kurikoshiZanDict = new Dictionary<int, Dictionary<int, BEDateZanFCInfo>>();
-			var kurikosiKmk = kmkList.Find(target => target.IsGroupType(KmkAttributeGroupType.KuriKoshi));
+			var kurikosiKmk = kmkList.Find(target => target.IsGroupType(KmkAttributeGroupType.CarryforwardKmkFacilityPhraseAttribute));
 			brought.ForEach(beDateZanFCInfo =>
 			{
 				// When isInTax is true, tax amounts are folded into the base amounts before the
@@ -620,7 +620,7 @@ namespace TORMETO.Acc.BusinessComponent
 
 				// Without a carry-forward account in the pattern, profit-and-loss rows are not
 				// carried forward.
-				if (beKmk.IsGroupType(KmkAttributeGroupType.PL)
+				if (beKmk.IsGroupType(KmkAttributeGroupType.PLGroup)
 					|| beKmk == kurikosiKmk)
 				{
 					if (kurikosiKmk == null)
@@ -659,7 +659,7 @@ namespace TORMETO.Acc.BusinessComponent
 							break;
 					}
 				}
-				else if (beKmk.IsGroupType(KmkAttributeGroupType.BS))
+				else if (beKmk.IsGroupType(KmkAttributeGroupType.BSGroup))
 				{
 					targetCollection.Add(beDateZanFCInfo);
 				}

@@ -393,7 +393,7 @@ namespace TORMETO.Acc.BusinessComponent
                     target => target.IsGroupType
                         (KmkAttributeGroupType.General
                         | KmkAttributeGroupType.AssetsLiabilities
-                        | KmkAttributeGroupType.PL
+                        | KmkAttributeGroupType.PLGroup
                     )
                 );
             }
@@ -401,7 +401,7 @@ namespace TORMETO.Acc.BusinessComponent
             if (masterManager.BuList.Exists(target => target.BuLockType == MasterLockType.Child))
             {
                 return masterManager.KmkList.FindAll(
-                    target => target.IsGroupType(KmkAttributeGroupType.PL)
+                    target => target.IsGroupType(KmkAttributeGroupType.PLGroup)
                 );
             }
             return masterManager.KmkList;

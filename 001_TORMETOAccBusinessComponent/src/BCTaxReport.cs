@@ -490,7 +490,7 @@ namespace TORMETO.Acc.BusinessComponent
                     {
                         // 損益科目整理按分モード、かつ、部門指定がある場合
                         // は損益科目のみを対象にする。
-                        if (!zan.Kmk.IsGroupType(KmkAttributeGroupType.PL))
+                        if (!zan.Kmk.IsGroupType(KmkAttributeGroupType.PLGroup))
                         {
                             return false;
                         }
@@ -2421,7 +2421,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // 「部門集計」が指定されている
                 // ⇒　損益科目のみを対象とする
 
-                zanList = zanList.FindAll((zan) => zan.Kmk.IsGroupType(KmkAttributeGroupType.PL));
+                zanList = zanList.FindAll((zan) => zan.Kmk.IsGroupType(KmkAttributeGroupType.PLGroup));
             }
             else if (buManageMode == BuManageMode.PL
                      && beCondition.BuCondition.BuId <= 0
@@ -2433,7 +2433,7 @@ namespace TORMETO.Acc.BusinessComponent
                 //　and
                 // ロックされている部門がある
 
-                zanList = zanList.FindAll((zan) => zan.Kmk.IsGroupType(KmkAttributeGroupType.BS));
+                zanList = zanList.FindAll((zan) => zan.Kmk.IsGroupType(KmkAttributeGroupType.BSGroup));
             }
 
             var taxClassDic = taxClassList.ToDictionary((taxClass) => taxClass.Id);

@@ -268,7 +268,7 @@ namespace TORMETO.Acc.BusinessComponent
             if (IsCalcOnlyPLKmk(beComp.BuManageMode))
             {
                 // 損益科目以外の場合
-                if (beKmk.IsGroupType(KmkAttributeGroupType.PL) == false)
+                if (beKmk.IsGroupType(KmkAttributeGroupType.PLGroup) == false)
                 {
                     return false;
                 }

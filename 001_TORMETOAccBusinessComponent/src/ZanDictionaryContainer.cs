@@ -245,7 +245,7 @@ namespace TORMETO.Acc.BusinessComponent
             // With isOnlyPLKmkComfirm set, only PL accounts count; any one row with money makes
             // the month count as having amounts.
             return occurZanList.Exists(
-                zanCalc => ( !isOnlyPLKmkComfirm || zanCalc.Kmk.IsGroupType( KmkAttributeGroupType.PL ) )
+                zanCalc => ( !isOnlyPLKmkComfirm || zanCalc.Kmk.IsGroupType( KmkAttributeGroupType.PLGroup ) )
                             ? this.ExistsMoney( zanCalc, requiresComfirmZenZanMoney )
                             : false
             );

@@ -21,7 +21,6 @@ namespace TORMETO.Acc.BusinessEntity
         #region 値
 
         public static readonly KmkAttributeGroupType No = new KmkAttributeGroupType(0);
-        public static readonly KmkAttributeGroupType None = No;
         public static readonly KmkAttributeGroupType AccountBalanceMaintenance = new KmkAttributeGroupType(1);
         public static readonly KmkAttributeGroupType AdamCustomer = new KmkAttributeGroupType(2);
         public static readonly KmkAttributeGroupType AdamSalesCostGeneral = new KmkAttributeGroupType(3);
@@ -33,6 +32,7 @@ namespace TORMETO.Acc.BusinessEntity
         public static readonly KmkAttributeGroupType Asset = new KmkAttributeGroupType(9);
         public static readonly KmkAttributeGroupType Assets = new KmkAttributeGroupType(10);
         public static readonly KmkAttributeGroupType AssetsLiabilities = new KmkAttributeGroupType(11);
+        /// <summary>貸借対照表の科目</summary>
         public static readonly KmkAttributeGroupType BSGroup = new KmkAttributeGroupType(13);
         public static readonly KmkAttributeGroupType BalanceSheet = new KmkAttributeGroupType(14);
         public static readonly KmkAttributeGroupType BranchShopMask = new KmkAttributeGroupType(16);
@@ -40,6 +40,7 @@ namespace TORMETO.Acc.BusinessEntity
         public static readonly KmkAttributeGroupType Bu = new KmkAttributeGroupType(18);
         public static readonly KmkAttributeGroupType BuDep = new KmkAttributeGroupType(19);
         public static readonly KmkAttributeGroupType BuGroupType = new KmkAttributeGroupType(20);
+        /// <summary>損益の繰越科目 (繰越利益剰余金)</summary>
         public static readonly KmkAttributeGroupType CarryforwardKmkFacilityPhraseAttribute = new KmkAttributeGroupType(1L << 14);
         public static readonly KmkAttributeGroupType Cash = new KmkAttributeGroupType(22);
         public static readonly KmkAttributeGroupType CommonTaxPayment = new KmkAttributeGroupType(23);
@@ -118,6 +119,7 @@ namespace TORMETO.Acc.BusinessEntity
         public static readonly KmkAttributeGroupType NonOperatingIncome = new KmkAttributeGroupType(98);
         public static readonly KmkAttributeGroupType OperatingIncomeMask = new KmkAttributeGroupType(99);
         public static readonly KmkAttributeGroupType OutputsCapital = new KmkAttributeGroupType(100);
+        /// <summary>損益計算書の科目</summary>
         public static readonly KmkAttributeGroupType PLGroup = new KmkAttributeGroupType(102);
         public static readonly KmkAttributeGroupType PLKmkIndependence_AllGroup = new KmkAttributeGroupType(103);
         public static readonly KmkAttributeGroupType PLorBSTosoku = new KmkAttributeGroupType(105);
@@ -169,25 +171,6 @@ namespace TORMETO.Acc.BusinessEntity
         public static readonly KmkAttributeGroupType 損益科目 = new KmkAttributeGroupType(150);
         public static readonly KmkAttributeGroupType 期首商品棚卸高 = new KmkAttributeGroupType(151);
         public static readonly KmkAttributeGroupType 買掛金 = new KmkAttributeGroupType(152);
-
-        #endregion
-
-        #region 別名
-
-        // 期首残高の繰越 (BCDateZan、BCDateZanFCInfo の GetBalanceBroughtForward_Internal) が呼ぶ名前です。
-
-        /// <summary>貸借対照表の科目。BSGroup の別名。</summary>
-        public static readonly KmkAttributeGroupType BS = BSGroup;
-        /// <summary>損益科目でも繰越科目でもない、繰り越す貸借対照表の科目。BSGroup の別名。</summary>
-        public static readonly KmkAttributeGroupType BalanceSheetPL = BSGroup;
-        /// <summary>損益計算書の科目。PLGroup の別名。</summary>
-        public static readonly KmkAttributeGroupType PL = PLGroup;
-        /// <summary>損益計算書の科目 (残高を繰越科目へまとめる)。PLGroup の別名。</summary>
-        public static readonly KmkAttributeGroupType DepositBalance = PLGroup;
-        /// <summary>損益の繰越科目 (繰越利益剰余金)。CarryforwardKmkFacilityPhraseAttribute の別名。</summary>
-        public static readonly KmkAttributeGroupType PLTo = CarryforwardKmkFacilityPhraseAttribute;
-        /// <summary>CarryforwardKmkFacilityPhraseAttribute の別名。</summary>
-        public static readonly KmkAttributeGroupType KuriKoshi = CarryforwardKmkFacilityPhraseAttribute;
 
         #endregion
 

@@ -26,7 +26,7 @@ namespace TORMETO.Tests.Jobs.BudgetComparisonAndAnalysis
         public void BreakEvenPoint_SplitsCostsIntoVariableAndFixed()
         {
             BEKmk cash = m_Area.Kmk("111");
-            BEKmk sales = m_Area.CreateKmk("612", "製品売上", "611", KmkAttributeGroupType.None, ConstantVariableCostMode.SalesAmount, 0m);
+            BEKmk sales = m_Area.CreateKmk("612", "製品売上", "611", KmkAttributeGroupType.No, ConstantVariableCostMode.SalesAmount, 0m);
             BEKmk purchase = m_Area.CreateKmk("712", "材料仕入", "711", KmkAttributeGroupType.CostOfSales, ConstantVariableCostMode.VariableCost, 30m);
             BEKmk salary = m_Area.CreateKmk("822", "役員報酬", "821", KmkAttributeGroupType.SalesExpense, ConstantVariableCostMode.FixedCost, 0m);
             m_Area.Post(new IntDate(20260410), cash, sales, 10000m);
@@ -46,7 +46,7 @@ namespace TORMETO.Tests.Jobs.BudgetComparisonAndAnalysis
         public void BreakEvenPoint_PreviousYearSideReadsThePastBalances()
         {
             BEKmk cash = m_Area.Kmk("111");
-            BEKmk sales = m_Area.CreateKmk("612", "製品売上", "611", KmkAttributeGroupType.None, ConstantVariableCostMode.SalesAmount, 0m);
+            BEKmk sales = m_Area.CreateKmk("612", "製品売上", "611", KmkAttributeGroupType.No, ConstantVariableCostMode.SalesAmount, 0m);
             BEKmk purchase = m_Area.CreateKmk("712", "材料仕入", "711", KmkAttributeGroupType.CostOfSales, ConstantVariableCostMode.VariableCost, 30m);
             m_Area.Post(new IntDate(20260410), cash, sales, 10000m);
             // 前年 4 月: 製品売上 8,000、材料仕入 3,000（固定費率 30%：変動費 2,100、固定費 900）

@@ -55,9 +55,9 @@ namespace TORMETO.Tests.Jobs.BudgetComparisonAndAnalysis
         public void BreakEvenPoint_FixedShareIsRoundedBeforeTheVariablePart_AndUnusedAccountsAreOmitted()
         {
             BEKmk cash = m_Area.Kmk("111");
-            BEKmk sales = m_Area.CreateKmk("612", "製品売上", "611", KmkAttributeGroupType.None, ConstantVariableCostMode.SalesAmount, 0m);
-            BEKmk outsourcing = m_Area.CreateKmk("713", "外注費", "711", KmkAttributeGroupType.None, ConstantVariableCostMode.VariableCost, 33.3m);
-            m_Area.CreateKmk("714", "運賃", "711", KmkAttributeGroupType.None, ConstantVariableCostMode.VariableCost, 0m);
+            BEKmk sales = m_Area.CreateKmk("612", "製品売上", "611", KmkAttributeGroupType.No, ConstantVariableCostMode.SalesAmount, 0m);
+            BEKmk outsourcing = m_Area.CreateKmk("713", "外注費", "711", KmkAttributeGroupType.No, ConstantVariableCostMode.VariableCost, 33.3m);
+            m_Area.CreateKmk("714", "運賃", "711", KmkAttributeGroupType.No, ConstantVariableCostMode.VariableCost, 0m);
             m_Area.Post(new IntDate(20260410), cash, sales, 9000m);
             m_Area.Post(new IntDate(20260415), outsourcing, cash, 1001m);
 
