@@ -161,7 +161,7 @@ namespace TORMETO.Acc.BusinessComponent
             int periodDateToYearLower2Digit = beCondition.CalcDateTo.Year % 100;
 
             // 会計期間 自の年下二桁が 会計期間 至の年下二桁より大きく、西暦モードの場合。
-            if (periodDateFromYearLower2Digit > periodDateToYearLower2Digit && beCondition.KoyomiModeSetting == KoyomiMode.Western)
+            if (periodDateFromYearLower2Digit > periodDateToYearLower2Digit && beCondition.KoyomiModeSetting == KoyomiMode.Seireki)
             {
                 // 伝票日付範囲を広く見ておくため、 calcDateFrom に 1900/01/01 、 calcDateTo に 2099/12/31 を設定
                 beCondition.CalcDateFrom = new IntDate(19000101);
@@ -503,7 +503,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // so Convert.ToInt32 cannot overflow here.
                 int alongNumber = Convert.ToInt32(beRem.Number1);
                 // 入力モードに合わせて変換を行う(6 月型)
-                if (mode == KoyomiMode.Western)
+                if (mode == KoyomiMode.Seireki)
                 {
                     // 手形期日の文字列が 600000 と等しいか小さい場合は、
                     // 2000年 の西暦変換を行う
