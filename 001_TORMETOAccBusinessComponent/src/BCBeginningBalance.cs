@@ -283,7 +283,7 @@ namespace TORMETO.Acc.BusinessComponent
             beDateZan.Date = IntDate.Empty;
             beDateZan.JournalClass = JournalClass.NoAutoTax;
             beDateZan.DateClass = 0;
-            beDateZan.ManageClass = ManageClass.None;
+            beDateZan.ManageClass = ManageClass.NotManage;
             beDateZan.BuId = beBeginningBalance.BuId;
             beDateZan.KmkId = beBeginningBalance.KmkId;
             beDateZan.HojoId = beBeginningBalance.HojoId;
@@ -322,7 +322,7 @@ namespace TORMETO.Acc.BusinessComponent
             beDateZan.Date = IntDate.Empty;
             beDateZan.JournalClass = JournalClass.NoAutoTax;
             beDateZan.DateClass = 0;
-            beDateZan.ManageClass = ManageClass.None;
+            beDateZan.ManageClass = ManageClass.NotManage;
             beDateZan.BuId = beBeginningBalance.BuId;
             beDateZan.KmkId = beBeginningBalance.KmkId;
             beDateZan.HojoId = beBeginningBalance.HojoId;

@@ -2218,7 +2218,7 @@ namespace TORMETO.Acc.BusinessComponent
 				beDateZan.Id = isCreate ? 0 : beforeDateZan.Id;
 				beDateZan.Date = 0;
 				beDateZan.JournalClass = JournalClass.NotSet;
-				beDateZan.ManageClass = ManageClass.NotSet;
+				beDateZan.ManageClass = ManageClass.NotManage;
 				beDateZan.BuId = buId;
 				#region 残高額設定
 				// Opening rows at department and account level carry no tax amounts.
@@ -2242,7 +2242,7 @@ namespace TORMETO.Acc.BusinessComponent
 				beDateZan.Id = isCreate ? 0 : beforeDateZan.Id;
 				beDateZan.Date = 0;
 				beDateZan.JournalClass = JournalClass.NotSet;
-				beDateZan.ManageClass = ManageClass.NotSet;
+				beDateZan.ManageClass = ManageClass.NotManage;
 				beDateZan.BuId = 0;
 				#region 残高額設定
 				beDateZan.DrTaxMoney = decimal.Zero;	//科目情報ではセットしない
@@ -2262,7 +2262,7 @@ namespace TORMETO.Acc.BusinessComponent
 				beDateZan.Id = 0;
 				beDateZan.Date = date;
 				beDateZan.JournalClass = JournalClass.BeginningZan;
-				beDateZan.ManageClass = ManageClass.NotSet;
+				beDateZan.ManageClass = ManageClass.NotManage;
 				beDateZan.BuId = buId;
 				//外税モードで登録され、内税処理はなし	ACT対応
 				beDateZan.DrMoney = combinationData.DrMoney;
@@ -2978,7 +2978,7 @@ namespace TORMETO.Acc.BusinessComponent
 				beDateZan.Id = 0;
 				beDateZan.Date = 0;
 				beDateZan.JournalClass = JournalClass.NotSet;
-				beDateZan.ManageClass = ManageClass.NotSet;
+				beDateZan.ManageClass = ManageClass.NotManage;
 				beDateZan.BuId = buId;
 				beDateZan.DrTaxMoney = decimal.Zero;	//部門情報ではセットしない
 				beDateZan.CrTaxMoney = decimal.Zero;	//部門情報ではセットしない
@@ -2991,7 +2991,7 @@ namespace TORMETO.Acc.BusinessComponent
 				beDateZan.Id = 0;
 				beDateZan.Date = 0;
 				beDateZan.JournalClass = JournalClass.NotSet;
-				beDateZan.ManageClass = ManageClass.NotSet;
+				beDateZan.ManageClass = ManageClass.NotManage;
 				beDateZan.BuId = 0;
 				beDateZan.DrTaxMoney = decimal.Zero;	//科目情報ではセットしない
 				beDateZan.CrTaxMoney = decimal.Zero;	//科目情報ではセットしない
@@ -3004,7 +3004,7 @@ namespace TORMETO.Acc.BusinessComponent
 				beDateZan.Id = 0;
 				beDateZan.Date = date;
 				beDateZan.JournalClass = JournalClass.BeginningZan;
-				beDateZan.ManageClass = ManageClass.NotSet;
+				beDateZan.ManageClass = ManageClass.NotManage;
 				beDateZan.BuId = buId;
 				//外税モードで登録され、内税処理はなし	ACT対応
 				beDateZan.DrMoney = combinationData.DrMoney;

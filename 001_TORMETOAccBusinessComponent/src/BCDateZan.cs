@@ -587,7 +587,7 @@ namespace TORMETO.Acc.BusinessComponent
 					{
 						kurikoshiZan = new BEDateZan();
 						kurikoshiZan.JournalClass = JournalClass.Normal;
-						kurikoshiZan.ManageClass = ManageClass.None;
+						kurikoshiZan.ManageClass = ManageClass.NotManage;
 						kurikoshiZan.BuId = beDateZan.BuId;
 						kurikoshiZan.KmkId = kurikosiKmk.Id;
 						kurikoshiZanList.Add(beDateZan.BuId, kurikoshiZan);
@@ -702,7 +702,7 @@ namespace TORMETO.Acc.BusinessComponent
 				beDateZan.Date = IntDate.Empty;
 				beDateZan.JournalClass = JournalClass.Normal;
 				beDateZan.DateClass = 0;
-				beDateZan.ManageClass = ManageClass.None;
+				beDateZan.ManageClass = ManageClass.NotManage;
 				beDateZan.TaxClassId = 0;
 				beDateZan.DrTaxMoney = decimal.Zero;
 				beDateZan.CrTaxMoney = decimal.Zero;

@@ -638,7 +638,7 @@ namespace TORMETO.Acc.BusinessComponent
 					{
 						beNewDateZanFCInfo = new BEDateZanFCInfo();
 						beNewDateZanFCInfo.JournalClass = JournalClass.DENPYOU;
-						beNewDateZanFCInfo.ManageClass = ManageClass.NORMAL;
+						beNewDateZanFCInfo.ManageClass = ManageClass.NotManage;
 						beNewDateZanFCInfo.BuId = beDateZanFCInfo.BuId;
 						beNewDateZanFCInfo.KmkId = kurikosiKmk.Id;
 						beNewDateZanFCInfo.ForeignCurrencyId = beDateZanFCInfo.ForeignCurrencyId;
@@ -767,7 +767,7 @@ namespace TORMETO.Acc.BusinessComponent
 				beDateZanFCInfo.Date = IntDate.Empty;
 				beDateZanFCInfo.JournalClass = JournalClass.DENPYOU;
 				beDateZanFCInfo.DateClass = 0;
-				beDateZanFCInfo.ManageClass = ManageClass.NORMAL;
+				beDateZanFCInfo.ManageClass = ManageClass.NotManage;
 				beDateZanFCInfo.TaxClassId = 0;
 				beDateZanFCInfo.DrTaxMoney = decimal.Zero;
 				beDateZanFCInfo.CrTaxMoney = decimal.Zero;

@@ -620,7 +620,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 Date = beCondition.CalcDateTo,
                 JournalClass = JournalClass.Exchange,
-                ManageClass = ManageClass.Shisan, //管理区分：資産
+                ManageClass = ManageClass.NotManage, //管理区分：資産
                 InputProgramClass = InputProgramClass.Okaikeionline,
                 InputMode = JournalInputMode.Import,
                 InputModuleName = "海外会計データ受入オプション(為替換算伝票)"

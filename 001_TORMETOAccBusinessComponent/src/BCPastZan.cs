@@ -1631,17 +1631,17 @@ namespace TORMETO.Acc.BusinessComponent
 
             switch (manageClass)
             {
-                case ManageClass.Init:
-                case ManageClass.SubSystem1:
-                case ManageClass.SubSystem2:
-                case ManageClass.SubSystem3:
-                case ManageClass.SubSystem4:
-                case ManageClass.SubSystem5:
-                case ManageClass.SubSystem6:
-                case ManageClass.SubSystem7:
-                case ManageClass.SubSystem8:
-                case ManageClass.SubSystem9:
-                case ManageClass.SubSystem10:
+                case ManageClass.NotManage:
+                case ManageClass.Torihikisaki:
+                case ManageClass.Bumon:
+                case ManageClass.Project:
+                case ManageClass.Dorito:
+                case ManageClass.Sasimodoshi:
+                case ManageClass.Bumon1:
+                case ManageClass.Bumon2:
+                case ManageClass.Bumon3:
+                case ManageClass.Bumon4:
+                case ManageClass.Bumon5:
                     break;
 
                 default:
@@ -1768,7 +1768,7 @@ namespace TORMETO.Acc.BusinessComponent
                         target =>
                         {
                             // 期首残高は管理区分「初期値」のみ登録する
-                            if (target.ManageClass != ManageClass.Init && target.JournalClass == JournalClass.Kisyu)
+                            if (target.ManageClass != ManageClass.NotManage && target.JournalClass == JournalClass.Kisyu)
                             {
                                 return true;
                             }

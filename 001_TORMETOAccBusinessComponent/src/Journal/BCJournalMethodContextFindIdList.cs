@@ -63,7 +63,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
         {
             // The flags start at 0 and each listed class ORs in its own flag. Duplicates do not
             // change the result, and an empty list gives 0. For example, Torihikisaki and
-            // Henpyouno give Torihikisaki | Henpyouno.
+            // Bumon5 give Torihikisaki | Henpyouno.
             ManageClassTypeFlags manageClassTypes = 0;
             // A null list throws NullReferenceException here.
             manageClassList.ForEach(
@@ -71,37 +71,37 @@ namespace TORMETO.Acc.BusinessComponent.Journal
                 {
                     switch (manageClass)
                     {
-                        case ManageClass.Default:
+                        case ManageClass.NotManage:
                             manageClassTypes |= ManageClassTypeFlags.Default;
                             break;
                         case ManageClass.Torihikisaki:
                             manageClassTypes |= ManageClassTypeFlags.Torihikisaki;
                             break;
-                        case ManageClass.Busyomei:
+                        case ManageClass.Bumon:
                             manageClassTypes |= ManageClassTypeFlags.Busyomei;
                             break;
-                        case ManageClass.Tantousya:
+                        case ManageClass.Project:
                             manageClassTypes |= ManageClassTypeFlags.Tantousya;
                             break;
-                        case ManageClass.Dataskbn1:
+                        case ManageClass.Dorito:
                             manageClassTypes |= ManageClassTypeFlags.Dataskbn1;
                             break;
-                        case ManageClass.Dataskbn2:
+                        case ManageClass.Sasimodoshi:
                             manageClassTypes |= ManageClassTypeFlags.Dataskbn2;
                             break;
-                        case ManageClass.Dataskbn3:
+                        case ManageClass.Bumon1:
                             manageClassTypes |= ManageClassTypeFlags.Dataskbn3;
                             break;
-                        case ManageClass.Dataskbn4:
+                        case ManageClass.Bumon2:
                             manageClassTypes |= ManageClassTypeFlags.Dataskbn4;
                             break;
-                        case ManageClass.Dataskbn5:
+                        case ManageClass.Bumon3:
                             manageClassTypes |= ManageClassTypeFlags.Dataskbn5;
                             break;
-                        case ManageClass.Dataskbn6:
+                        case ManageClass.Bumon4:
                             manageClassTypes |= ManageClassTypeFlags.Dataskbn6;
                             break;
-                        case ManageClass.Henpyouno:
+                        case ManageClass.Bumon5:
                             manageClassTypes |= ManageClassTypeFlags.Henpyouno;
                             break;
                         default:

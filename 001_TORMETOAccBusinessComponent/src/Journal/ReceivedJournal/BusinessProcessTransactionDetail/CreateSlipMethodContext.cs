@@ -484,7 +484,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessProcessT
             {
                 Date = date,
                 JournalClass = JournalClass.SlipIncomeExpenses,
-                ManageClass = ManageClass.UnManage,
+                ManageClass = ManageClass.NotManage,
                 InputProgramClass = InputProgramClass.Tenrenjikou,
                 InputMode = JournalInputMode.Input,
             };
