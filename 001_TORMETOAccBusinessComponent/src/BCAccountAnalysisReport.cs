@@ -348,7 +348,7 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     Type = DataType.NormalData,
                     KmkId = kmk.Id,
-                    Lock = kmk.KmkLockType == MasterLockType.Lock,
+                    Lock = kmk.KmkLockType == MasterLockType.Locked,
                 };
                 this.SetMoney(row, zan);
                 rowList.Add(row);

@@ -893,9 +893,9 @@ namespace TORMETO.Acc.BusinessComponent
         /// <param name="entity">対象エンティティ</param>
 	    private void CoverEntity(BEAllocationBasis entity)
 	    {
-            // Either an account AllLock or a BU AllLock hides the name and kana. Weaker lock types
+            // Either an account Locked or a BU Locked hides the name and kana. Weaker lock types
             // leave them visible.
-            if (entity.KmkLockType == MasterLockType.AllLock || entity.BuLockType == MasterLockType.AllLock)
+            if (entity.KmkLockType == MasterLockType.Locked || entity.BuLockType == MasterLockType.Locked)
             {
                 entity.Name = string.Empty;
                 entity.Kana= string.Empty;

@@ -56,8 +56,8 @@ namespace TORMETO.Acc.BusinessComponent
         {
             // Name and kana are blanked when either the account or the department lock state is a
             // reference lock, so this must run after both lock states are final.
-            if (beAllocationPattern.KmkLockType == MasterLockType.ReferenceLock
-                || beAllocationPattern.BuLockType == MasterLockType.ReferenceLock)
+            if (beAllocationPattern.KmkLockType == MasterLockType.RefLock
+                || beAllocationPattern.BuLockType == MasterLockType.RefLock)
             {
                 beAllocationPattern.Name = string.Empty;
                 beAllocationPattern.Kana = string.Empty;

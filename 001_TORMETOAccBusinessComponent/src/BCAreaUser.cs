@@ -1713,21 +1713,21 @@ namespace TORMETO.Acc.BusinessComponent
             // Changes in which masters are locked do not show in the log.
             context.CurrentOpLog.AddDetailValue(
                 "勘定科目入力ロック",
-                beforeAreaUser.MasterLocks.Exists(masterLock => (masterLock.LockKmkId != 0 && masterLock.LockType == MasterLockType.Lock)) ? "あり" : "なし",
-                afterAreaUser.MasterLocks.Exists(masterLock => (masterLock.LockKmkId != 0 && masterLock.LockType == MasterLockType.Lock)) ? "あり" : "なし");
+                beforeAreaUser.MasterLocks.Exists(masterLock => (masterLock.LockKmkId != 0 && masterLock.LockType == MasterLockType.Locked)) ? "あり" : "なし",
+                afterAreaUser.MasterLocks.Exists(masterLock => (masterLock.LockKmkId != 0 && masterLock.LockType == MasterLockType.Locked)) ? "あり" : "なし");
             context.CurrentOpLog.AddDetailValue(
                 "勘定科目参照ロック",
-                beforeAreaUser.MasterLocks.Exists(masterLock => (masterLock.LockKmkId != 0 && masterLock.LockType == MasterLockType.Refer)) ? "あり" : "なし",
-                afterAreaUser.MasterLocks.Exists(masterLock => (masterLock.LockKmkId != 0 && masterLock.LockType == MasterLockType.Refer)) ? "あり" : "なし");
+                beforeAreaUser.MasterLocks.Exists(masterLock => (masterLock.LockKmkId != 0 && masterLock.LockType == MasterLockType.RefLock)) ? "あり" : "なし",
+                afterAreaUser.MasterLocks.Exists(masterLock => (masterLock.LockKmkId != 0 && masterLock.LockType == MasterLockType.RefLock)) ? "あり" : "なし");
 
             context.CurrentOpLog.AddDetailValue(
                 "部門入力ロック",
-                beforeAreaUser.MasterLocks.Exists(masterLock => (masterLock.LockBuId != 0 && masterLock.LockType == MasterLockType.Lock)) ? "あり" : "なし",
-                afterAreaUser.MasterLocks.Exists(masterLock => (masterLock.LockBuId != 0 && masterLock.LockType == MasterLockType.Lock)) ? "あり" : "なし");
+                beforeAreaUser.MasterLocks.Exists(masterLock => (masterLock.LockBuId != 0 && masterLock.LockType == MasterLockType.Locked)) ? "あり" : "なし",
+                afterAreaUser.MasterLocks.Exists(masterLock => (masterLock.LockBuId != 0 && masterLock.LockType == MasterLockType.Locked)) ? "あり" : "なし");
             context.CurrentOpLog.AddDetailValue(
                 "部門参照ロック",
-                beforeAreaUser.MasterLocks.Exists(masterLock => (masterLock.LockBuId != 0 && masterLock.LockType == MasterLockType.Refer)) ? "あり" : "なし",
-                afterAreaUser.MasterLocks.Exists(masterLock => (masterLock.LockBuId != 0 && masterLock.LockType == MasterLockType.Refer)) ? "あり" : "なし");
+                beforeAreaUser.MasterLocks.Exists(masterLock => (masterLock.LockBuId != 0 && masterLock.LockType == MasterLockType.RefLock)) ? "あり" : "なし",
+                afterAreaUser.MasterLocks.Exists(masterLock => (masterLock.LockBuId != 0 && masterLock.LockType == MasterLockType.RefLock)) ? "あり" : "なし");
 
             context.CurrentOpLog.AddDetailValue(
                 "伝票入力制限期間",
@@ -3634,10 +3634,10 @@ namespace TORMETO.Acc.BusinessComponent
             /// <returns></returns>
             public void Check(BCMethodContext methodContext)
             {
-                // NoLock entries are rejected, because absence from the list already means "not
+                // None entries are rejected, because absence from the list already means "not
                 // locked".
                 if (((BEAreaUser)methodContext.Target).MasterLocks.Exists(
-                        targetLock => targetLock.LockType == MasterLockType.NoLock))
+                        targetLock => targetLock.LockType == MasterLockType.None))
                 {
                     throw new TormetoBCException(
                         "マスターロックのロックタイプが [ロックなし] に設定されているため、登録できません。",

@@ -717,9 +717,9 @@ namespace TORMETO.Acc.BusinessComponent
                 // is only valid after this call.
                 bcMethodContext.CheckMasterLock(beData);
 
-                // Any value other than NotLocked counts as locked. Error "011" is recorded, and
+                // Any value other than None counts as locked. Error "011" is recorded, and
                 // later constraints still run.
-                if (beData.KmkLockType != MasterLockType.NotLocked)
+                if (beData.KmkLockType != MasterLockType.None)
                 {
                     // 入力ロック対象の場合
                     string MsgLock = bcMethodContext.CreateMasterLockErrorMessage();

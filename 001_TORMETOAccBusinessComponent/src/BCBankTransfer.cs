@@ -681,7 +681,7 @@ namespace TORMETO.Acc.BusinessComponent
         else if (context.HojoList != null)
         {
           // 取得に成功すれば、仕訳ロック種区分に制限がないかチェックする
-          var targetHojoList = context.HojoList.Find(h => h.KmkLockType != KamokuLockType.None);
+          var targetHojoList = context.HojoList.Find(h => h.KmkLockType != MasterLockType.None);
           if (targetHojoList != null)
           {
             if (m_IsSave)
@@ -734,7 +734,7 @@ namespace TORMETO.Acc.BusinessComponent
         if (m_HojoDic.TryGetValue(context.Target.HojoUnionId, out hojoList))
         {
           // 取得に成功すれば、仕訳ロック種区分に制限がないかチェックする
-            var targetHojoList = hojoList.Find(h => h.KmkLockType != KamokuLockType.None);
+            var targetHojoList = hojoList.Find(h => h.KmkLockType != MasterLockType.None);
 
             if (targetHojoList == null)
             {

@@ -257,17 +257,17 @@ namespace TORMETO.Acc.BusinessComponent
 
 				var items = g.Where( h => h.BankTransferMode == BankTransferMode.Create ).ToList( );
 
-				if( items.Any( hojo => hojo.KmkLockType == MasterLockType.ロックしない ) )
+				if( items.Any( hojo => hojo.KmkLockType == MasterLockType.None ) )
 				{
-					g2.KmkLockType = MasterLockType.ロックしない;
+					g2.KmkLockType = MasterLockType.None;
 				}
-				else if( items.Any( hojo => hojo.KmkLockType == MasterLockType.ロック ) )
+				else if( items.Any( hojo => hojo.KmkLockType == MasterLockType.Locked ) )
 				{
-					g2.KmkLockType = MasterLockType.ロック;
+					g2.KmkLockType = MasterLockType.Locked;
 				}
 				else
 				{
-					g2.KmkLockType = MasterLockType.ロック権限無し;
+					g2.KmkLockType = MasterLockType.Locked;
 				}
 			}
 
@@ -413,7 +413,7 @@ namespace TORMETO.Acc.BusinessComponent
 			BEBankTransfer entity_BEBankTransfer = entity as BEBankTransfer;
 			if( RetrieveHojo( entity_BEBankTransfer.HojoUnionId ) == false || HojoList == null )
 			{
-				entity_BEBankTransfer.KmkLockType = MasterLockType.ロック権限無し;
+				entity_BEBankTransfer.KmkLockType = MasterLockType.Locked;
 				return;
 			}
 

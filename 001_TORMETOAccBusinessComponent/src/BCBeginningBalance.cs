@@ -755,10 +755,10 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             /*-- 未入力時のロックされていているかどうか判定 --*/
-            bool isEmptyBuIdReferenceLock = methodContext.MasterLocks.Exists(target => (target.LockBuId > 0 && target.LockType == MasterLockType.Reference));
+            bool isEmptyBuIdReferenceLock = methodContext.MasterLocks.Exists(target => (target.LockBuId > 0 && target.LockType == MasterLockType.RefLock));
             bool isEmptyBuIdCorrectLock = methodContext.MasterLocks.Exists(target => (target.LockBuId > 0 && target.LockType == MasterLockType.Correct));
             MasterLockType emptyBuLockType = MasterLockType.None;
-            // When departments are not managed, department locks are ignored. Otherwise Reference
+            // When departments are not managed, department locks are ignored. Otherwise RefLock
             // takes precedence over Correct, because it is tested first.
             if (methodContext.Comp.BuManageMode == BuManageMode.NotManage)
             {
@@ -766,7 +766,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
             else if (isEmptyBuIdReferenceLock)
             {
-                emptyBuLockType = MasterLockType.Reference;
+                emptyBuLockType = MasterLockType.RefLock;
             }
             else if (isEmptyBuIdCorrectLock)
             {
@@ -1685,7 +1685,7 @@ namespace TORMETO.Acc.BusinessComponent
                     beKmkZan.BuLockType = beBu.BuLockType;
                 }
                 // Under a reference lock, the account row is returned with zero totals.
-                if (beKmkZan.KmkLockType == MasterLockType.Reference || beKmkZan.BuLockType == MasterLockType.Reference)
+                if (beKmkZan.KmkLockType == MasterLockType.RefLock || beKmkZan.BuLockType == MasterLockType.RefLock)
                 {
                     return beKmkZan;
                 }
@@ -1762,7 +1762,7 @@ namespace TORMETO.Acc.BusinessComponent
                         }
 
                         //参照ロック状態の場合は取得しない
-                        if (beKmkZan.KmkLockType == MasterLockType.Reference || beKmkZan.BuLockType == MasterLockType.Reference)
+                        if (beKmkZan.KmkLockType == MasterLockType.RefLock || beKmkZan.BuLockType == MasterLockType.RefLock)
                         {
                             return beKmkZan;
                         }

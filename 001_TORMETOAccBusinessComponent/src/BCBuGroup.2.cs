@@ -105,12 +105,12 @@ namespace TORMETO.Acc.BusinessComponent
                         beBuGroup.BuLockType = beMasterLock.LockType;
 
                         //完全ロックはかけなおす
-                        if (beBuGroup.BuLockType == MasterLockType.Full)
+                        if (beBuGroup.BuLockType == MasterLockType.Locked)
                         {
                             //カナ・名称はクリアする
                             beBuGroup.Kana = String.Empty;
                             beBuGroup.Name = String.Empty;
-                            // Full is the strongest lock, so the scan stops here. Kana and Name
+                            // Locked is the strongest lock, so the scan stops here. Kana and Name
                             // are cleared so the group's name and reading are hidden from the
                             // user.
                             return;
@@ -177,7 +177,7 @@ namespace TORMETO.Acc.BusinessComponent
                     beBuGroup.BuLockType = beMasterLock.LockType;
 
                     //完全ロックはかけなおす
-                    if (beBuGroup.BuLockType == MasterLockType.Full)
+                    if (beBuGroup.BuLockType == MasterLockType.Locked)
                     {
                         //カナ・名称はクリアする
                         beBuGroup.Kana = String.Empty;
@@ -235,7 +235,7 @@ namespace TORMETO.Acc.BusinessComponent
                         beBuGroup.BuLockType = beMasterLock.LockType;
 
                         //ロックの場合はカナ・名称はクリアする
-                        if (beBuGroup.BuLockType == MasterLockType.Full)
+                        if (beBuGroup.BuLockType == MasterLockType.Locked)
                         {
                             //カナ・名称はクリアする
                             beBuGroup.Kana = String.Empty;

@@ -242,17 +242,17 @@ namespace TORMETO.Acc.BusinessComponent
             // In NotManage mode Bu locks are ignored and everything counts as unlocked.
             if (XComp.Comp.BuManageMode == BuManageMode.NotManage)
             {
-                return MasterLockType.Unlock;
+                return MasterLockType.None;
             }
            
-            MasterLockType buLockType = MasterLockType.Unlock;
+            MasterLockType buLockType = MasterLockType.None;
             // BuId 0 means all Bus. The report is locked if any single Bu is locked. Negative ids
-            // leave it Unlock.
+            // leave it None.
             if (ReportCreatorInfo.Condition.BuCondition.BuId == 0)
             {
-                if (ReportCreatorInfo.BuList.Exists(bu => bu.BuLockType == MasterLockType.Lock))
+                if (ReportCreatorInfo.BuList.Exists(bu => bu.BuLockType == MasterLockType.Locked))
                 {
-                    buLockType = MasterLockType.Lock;
+                    buLockType = MasterLockType.Locked;
                 }
             }
             else if (ReportCreatorInfo.Condition.BuCondition.BuId > 0)
@@ -304,22 +304,22 @@ namespace TORMETO.Acc.BusinessComponent
                                 return false;
                             }
 
-                            if (beKmk.KmkLockType != MasterLockType.Unlock)
+                            if (beKmk.KmkLockType != MasterLockType.None)
                             {
                                 report.KmkLockType = beKmk.KmkLockType;
                             }
 
-                            // Returns true only at SystemLock. This ends the Find, so SystemLock
+                            // Returns true only at Locked. This ends the Find, so Locked
                             // is treated as the strongest state and is never overwritten.
-                            return report.KmkLockType == MasterLockType.SystemLock;
+                            return report.KmkLockType == MasterLockType.Locked;
                         }));
                 }
 
                 if (report.CalcWay == CalcWay.SelectionAccount)
                 {
                     // Same early-stop idiom as above, over the selected child accounts. Ids
-                    // missing from kmkDict are skipped. The walk stops at the first SystemLock, so
-                    // a later Lock cannot downgrade it.
+                    // missing from kmkDict are skipped. The walk stops at the first Locked, so
+                    // a later lock cannot downgrade it.
                     report.ChildKmkIdList.Find(kmkId =>
                         {
                             BEKmk beKmk;
@@ -328,12 +328,12 @@ namespace TORMETO.Acc.BusinessComponent
                                 return false;
                             }
 
-                            if (beKmk.KmkLockType != MasterLockType.Unlock)
+                            if (beKmk.KmkLockType != MasterLockType.None)
                             {
                                 report.KmkLockType = beKmk.KmkLockType;
                             }
 
-                            return report.KmkLockType == MasterLockType.SystemLock;
+                            return report.KmkLockType == MasterLockType.Locked;
                         });
                 }
             });

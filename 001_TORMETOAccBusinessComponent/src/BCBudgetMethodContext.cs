@@ -1113,7 +1113,7 @@ namespace TORMETO.Acc.BusinessComponent
                 List<BEMasterLock> inputLocks
                     = bcContext.MasterLocks.FindAll(delegate(BEMasterLock masterLock)
                     {
-                        return (masterLock.LockType != MasterLockType.NotLocked);
+                        return (masterLock.LockType != MasterLockType.None);
                     });
 
                 // Without any effective lock there is nothing to check, so the account dictionary
@@ -1190,7 +1190,7 @@ namespace TORMETO.Acc.BusinessComponent
                 List<BEMasterLock> inputLocks
                     = bcContext.MasterLocks.FindAll(delegate(BEMasterLock masterLock)
                     {
-                        return (masterLock.LockType != MasterLockType.NotLocked);
+                        return (masterLock.LockType != MasterLockType.None);
                     });
 
                 // ロックがなければ終わり

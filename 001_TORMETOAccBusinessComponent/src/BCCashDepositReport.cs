@@ -311,7 +311,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // Once any locked account has been seen, Lock stays set on the running subtotal
                 // and total. From then on AddTotal zeroes their amounts instead of adding to them,
                 // so the whole total shows zero.
-                if (currentKmk.KmkLockType == MasterLockType.Lock)
+                if (currentKmk.KmkLockType == MasterLockType.Locked)
                 {
                     subtotal.Lock = total.Lock = true;
                 }
@@ -330,7 +330,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                 // Sub-account rows are listed only for unlocked accounts, and only when isOmitHojo
                 // is false. A sub-account with no balance row is left out.
-                if (currentKmk.KmkLockType != MasterLockType.Lock && !isOmitHojo && kmkHojoSimpleDictionary.ContainsKey(kmk.Id))
+                if (currentKmk.KmkLockType != MasterLockType.Locked && !isOmitHojo && kmkHojoSimpleDictionary.ContainsKey(kmk.Id))
                 {
                     kmkHojoSimpleDictionary[kmk.Id].ForEach(hojo =>
                     {
@@ -448,7 +448,7 @@ namespace TORMETO.Acc.BusinessComponent
             // KmkId comes from the balance row. For a row made by CreateEmptyZan, that value was
             // copied from the account itself.
             result.KmkId = zan.KmkId;
-            result.Lock = kmk.KmkLockType == MasterLockType.Lock;
+            result.Lock = kmk.KmkLockType == MasterLockType.Locked;
             if (!result.Lock)
             {
                 SetMoney(result, kmk, zan);

@@ -343,7 +343,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                     var beZan = new BECustomerIncomeAndExpenditureAccounts();
                     beZan.Type = DataType.Normal;
-                    beZan.Lock = (zan.Kmk.KmkLockType == MasterLockType.Lock);
+                    beZan.Lock = (zan.Kmk.KmkLockType == MasterLockType.Locked);
                     beZan.KmkId = zan.KmkId;
                     SetMoney(beZan, zan);
                     rowList.Add(beZan);

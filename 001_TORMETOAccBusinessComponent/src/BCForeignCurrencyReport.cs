@@ -323,7 +323,7 @@ namespace TORMETO.Acc.BusinessComponent
                 }
 
                 // ロック対象の場合
-                if (kmk.KmkLockType == MasterLockType.Lock)
+                if (kmk.KmkLockType == MasterLockType.Locked)
                 {
                     reportList.Add(new BEForeignCurrencyReport()
                     {
@@ -463,7 +463,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             // ロック補助が存在する場合は補助経費、収益のみ
-            if (masterManager.BuList.Exists(target => target.BuLockType == MasterLockType.Lock))
+            if (masterManager.BuList.Exists(target => target.BuLockType == MasterLockType.Locked))
             {
                 // When any department is locked, the targets are narrowed to the department
                 // attribute group.

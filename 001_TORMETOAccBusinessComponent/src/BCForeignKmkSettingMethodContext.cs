@@ -105,7 +105,7 @@ namespace TORMETO.Acc.BusinessComponent
 			BEMasterLock beMasterLock = MasterLocks.Find((target) => { return target.LockKmkId == beForeignKmkSetting.KmkId; });
 
 			// 科目ロック形態を設定
-			beForeignKmkSetting.KmkLockType = (beMasterLock == null) ? MasterLockType.LockNone : beMasterLock.LockType;
+			beForeignKmkSetting.KmkLockType = (beMasterLock == null) ? MasterLockType.None : beMasterLock.LockType;
 		}
 
 		/// <summary>

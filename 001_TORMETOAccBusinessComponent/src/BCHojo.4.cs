@@ -398,8 +398,8 @@ namespace TORMETO.Acc.BusinessComponent
                 if (bankTransferHojoDic.TryGetValue(beHojo.HojoUnionId, out lockedBeHojo))
                 {
                     // ロックタイプ優先度：科目ロック > 共通補助ロック > 非ロック
-                    if (lockedBeHojo.KmkLockType == MasterLockType.KmkLock && beHojo.KmkLockType != MasterLockType.KmkLock
-                     || lockedBeHojo.KmkLockType == MasterLockType.CmnLock && beHojo.KmkLockType == MasterLockType.NonLock)
+                    if (lockedBeHojo.KmkLockType == MasterLockType.Locked && beHojo.KmkLockType != MasterLockType.Locked
+                     || lockedBeHojo.KmkLockType == MasterLockType.CmnLock && beHojo.KmkLockType == MasterLockType.None)
                     {
                         // ロック状態上書き
                         beHojo.KmkId = 0;

@@ -438,7 +438,7 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     // An account with no master lock entry is shown explicitly, so a value from an
                     // earlier check does not remain.
-                    beHojoSimple.KmkLockType = MasterLockType.Show;
+                    beHojoSimple.KmkLockType = MasterLockType.None;
                 }
             }
         }

@@ -659,22 +659,22 @@ namespace TORMETO.Acc.BusinessComponent
                 }
 
                 // 補助科目ロック権限が全てＬｏｃｋだった場合は検索を止める
-                return beKmk.KmkLockType == MasterLockType.Lock
+                return beKmk.KmkLockType == MasterLockType.Locked
                         || (existsKmkLock && existsConnectionKmkLock);
             });
         }
 
         private static void SetLockType(BEKmk beKmk, BEMasterLock targetLock)
         {
-            // A NoLock row never lowers a lock type already set by the other row; only a
+            // A None row never lowers a lock type already set by the other row; only a
             // restricting type is written.
-            if (targetLock.LockType != MasterLockType.NoLock)
+            if (targetLock.LockType != MasterLockType.None)
             {
                 beKmk.KmkLockType = targetLock.LockType;
 
                 // A fully locked account keeps its Id and code but has its names blanked, so
                 // callers cannot display it.
-                if (beKmk.KmkLockType == MasterLockType.Lock)
+                if (beKmk.KmkLockType == MasterLockType.Locked)
                 {
                     beKmk.Name = String.Empty;
                     beKmk.Kana = String.Empty;

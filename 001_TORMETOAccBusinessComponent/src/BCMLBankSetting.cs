@@ -517,8 +517,8 @@ namespace TORMETO.Acc.BusinessComponent
                 masterMethodContext.CheckMasterLock(entity);
 
                 // エラー判定。
-                if ((entity.KmkLockType != MasterLockType.NoLock)
-                    && masterMethodContext.MasterLocks.Exists(masterLock => masterLock.LockKmkId == entity.KmkId && masterLock.LockType != MasterLockType.NoLock))
+                if ((entity.KmkLockType != MasterLockType.None)
+                    && masterMethodContext.MasterLocks.Exists(masterLock => masterLock.LockKmkId == entity.KmkId && masterLock.LockType != MasterLockType.None))
                 {
                     // 科目がマスターロックされています。
                     masterMethodContext.SetConstraintError(
@@ -672,8 +672,8 @@ namespace TORMETO.Acc.BusinessComponent
                     collectionMethodContext.CheckMasterLock(target);
 
                     // エラー判定。
-                    if ((target.KmkLockType != MasterLockType.NoLock)
-                        && collectionMethodContext.MasterLocks.Exists(masterLock => masterLock.LockKmkId == target.KmkId && masterLock.LockType != MasterLockType.NoLock))
+                    if ((target.KmkLockType != MasterLockType.None)
+                        && collectionMethodContext.MasterLocks.Exists(masterLock => masterLock.LockKmkId == target.KmkId && masterLock.LockType != MasterLockType.None))
                     {
                         // 科目がマスターロックされています。
                         collectionMethodContext.SetConstraintError(

@@ -1469,8 +1469,8 @@ namespace TORMETO.Acc.BusinessComponent {
 				var checkList = result.Target.FindAll(delegate (BEReserve beReserve)
 				{
 					// Only vouchers whose account and department masters are both unlocked
-					// (Normal) are announced.
-					return beReserve.KmkLockType == MasterLockType.Normal && beReserve.BuLockType == MasterLockType.Normal;
+					// (None) are announced.
+					return beReserve.KmkLockType == MasterLockType.None && beReserve.BuLockType == MasterLockType.None;
 				});
 				if (checkList != null)
 				{

@@ -907,7 +907,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // include locked child accounts.
                 if (axis.CalcWay == CalcWay.KmkAttribute)
                 {
-                    if (axis.Kmk.KmkLockType != MasterLockType.LockedMaster)
+                    if (axis.Kmk.KmkLockType != MasterLockType.Locked)
                     {
                         return false;
                     }
@@ -916,13 +916,13 @@ namespace TORMETO.Acc.BusinessComponent
                 }
                 else
                 {
-                    if (axis.Kmk.KmkLockType == MasterLockType.LockedMaster)
+                    if (axis.Kmk.KmkLockType == MasterLockType.Locked)
                     {
                         targetKmkList.Add(axis.Kmk);
                     }
-                    if (axis.ChildKmkList.Exists(kmk => kmk.KmkLockType == MasterLockType.LockedMaster))
+                    if (axis.ChildKmkList.Exists(kmk => kmk.KmkLockType == MasterLockType.Locked))
                     {
-                        targetKmkList.AddRange(axis.ChildKmkList.FindAll(kmk => kmk.KmkLockType == MasterLockType.LockedMaster));
+                        targetKmkList.AddRange(axis.ChildKmkList.FindAll(kmk => kmk.KmkLockType == MasterLockType.Locked));
                     }
 
                     if (targetKmkList.Count == 0)
@@ -974,7 +974,7 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     locked = axis.ChildKmkList.Exists(kmk =>
                     {
-                        if (kmk.KmkLockType != MasterLockType.LockedMaster)
+                        if (kmk.KmkLockType != MasterLockType.Locked)
                         {
                             return false;
                         }
@@ -1004,7 +1004,7 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     locked = kmkList.Exists(kmk =>
                     {
-                        if (kmk.KmkLockType != MasterLockType.LockedMaster)
+                        if (kmk.KmkLockType != MasterLockType.Locked)
                         {
                             return false;
                         }
@@ -1454,11 +1454,11 @@ namespace TORMETO.Acc.BusinessComponent
 
                 if (beCondition.OtherCondition.Is0Yen)
                 {
-                    result.LockTotal = kmkList.Exists(kmk => kmk.KmkLockType == MasterLockType.LockedMaster);
+                    result.LockTotal = kmkList.Exists(kmk => kmk.KmkLockType == MasterLockType.Locked);
                 }
                 else
                 {
-                    result.LockTotal = zanList.Exists(zan => zan.Kmk.KmkLockType == MasterLockType.LockedMaster);
+                    result.LockTotal = zanList.Exists(zan => zan.Kmk.KmkLockType == MasterLockType.Locked);
                 }
 
                 // If any relevant account is locked, totals are reported as zero rather than

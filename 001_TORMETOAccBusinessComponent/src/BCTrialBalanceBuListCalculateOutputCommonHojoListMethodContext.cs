@@ -362,7 +362,7 @@ namespace TORMETO.Acc.BusinessComponent
             // All() on an empty set is true, so sub-accounts whose accounts are all outside the
             // target list count as "all locked" and the column is skipped before the overlap
             // check.
-            return beKmkList.FindAll((beKmk) => kmkIdCollection.Contains(beKmk.Id)).All((beKmk) => beKmk.KmkLockType == MasterLockType.Lock);
+            return beKmkList.FindAll((beKmk) => kmkIdCollection.Contains(beKmk.Id)).All((beKmk) => beKmk.KmkLockType == MasterLockType.Locked);
         }
 
         private BEZanCalcCondition CreateZanCalcCondition(BuManageMode buManageMode, List<int> hojoIdList)
@@ -388,7 +388,7 @@ namespace TORMETO.Acc.BusinessComponent
 
         private BETrialBalanceBuList CreateKmkRow(BEKmk beKmk, CommonHojoItemCreator itemCreator)
         {
-            bool isLock = beKmk.KmkLockType == MasterLockType.Lock;
+            bool isLock = beKmk.KmkLockType == MasterLockType.Locked;
 
             List<BETrialBalanceBuItem> rowItemList = itemCreator.GetKmkRowItemList(beKmk.Id);
 

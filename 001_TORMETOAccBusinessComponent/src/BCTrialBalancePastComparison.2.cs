@@ -550,7 +550,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // Only account rows can be locked here. SetKmkRow may also set the lock from child
                 // accounts of a total account.
                 row.Lock = axis.DisplayItemType == DisplayItemType.Kmk
-                    && axis.Kmk.KmkLockType == MasterLockType.Lock;
+                    && axis.Kmk.KmkLockType == MasterLockType.Locked;
 
                 // Rows other than account rows carry KmkId 0, so they never match a calculated
                 // result by id.
@@ -646,7 +646,7 @@ namespace TORMETO.Acc.BusinessComponent
                 }
 
                 // 科目のロック設定を反映
-                kmkRow.Lock = beAxis.Kmk.KmkLockType == MasterLockType.Lock;
+                kmkRow.Lock = beAxis.Kmk.KmkLockType == MasterLockType.Locked;
 
                 item = new BETrialBalancePastComparisonItem();
 
@@ -681,7 +681,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                             if (kmkRow.Lock == false)
                             {
-                                kmkRow.Lock = childKmk.KmkLockType == MasterLockType.Lock;
+                                kmkRow.Lock = childKmk.KmkLockType == MasterLockType.Locked;
                             }
 
                             BETrialBalancePastComparison child =

@@ -122,7 +122,7 @@ namespace TORMETO.Acc.BusinessComponent
                     pastComparisonItem.Money += addingMoney;
 
                     //加算する科目にロックがかかっていた場合
-                    if (!calcRow.Lock && targetKmk.KmkLockType == MasterLockType.Lock)
+                    if (!calcRow.Lock && targetKmk.KmkLockType == MasterLockType.Locked)
                     {
                         //全項目金額表示した時、明細リストの対象の科目情報がない場合はロック科目
                         if (is0Yen)

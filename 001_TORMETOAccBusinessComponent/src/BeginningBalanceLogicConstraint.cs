@@ -446,13 +446,13 @@ namespace TORMETO.Acc.BusinessComponent
             bcContext.Targets.Exists(target =>
                 {
                     // A department id of 0 means no department, so only the account is tested.
-                    if (target.BuId != 0 && buLockDic.ContainsKey(target.BuId) && buLockDic[target.BuId].LockType != MasterLockType.Unlocked)
+                    if (target.BuId != 0 && buLockDic.ContainsKey(target.BuId) && buLockDic[target.BuId].LockType != MasterLockType.None)
                     {
                         methodContext.SetConstraintError("011", ErrorMessageConstraint.GetMasterLockMessage2("期首残高", "部門", "登録"));
                         return true;
                     }
 
-                    if (kmkLockDic.ContainsKey(target.KmkId) && kmkLockDic[target.KmkId].LockType != MasterLockType.Unlocked)
+                    if (kmkLockDic.ContainsKey(target.KmkId) && kmkLockDic[target.KmkId].LockType != MasterLockType.None)
                     {
                         methodContext.SetConstraintError("011", ErrorMessageConstraint.GetMasterLockMessage2("期首残高", "勘定科目", "登録"));
                         return true;

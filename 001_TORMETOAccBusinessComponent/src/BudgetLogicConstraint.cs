@@ -276,7 +276,7 @@ namespace TORMETO.Acc.BusinessComponent
                 if (REMItemTarget.BuId > 0)
                 {
                     if (!bcContext.RetrieveBu()) return;
-                    if (bcContext.Bu.BuLockType != MasterLockType.Unlocked)
+                    if (bcContext.Bu.BuLockType != MasterLockType.None)
                     {
                         methodContext.SetConstraintError("011", ErrorMessageConstraint.GetMasterLockMessage2("摘要行", "部門", "登録"));
                     }
@@ -292,7 +292,7 @@ namespace TORMETO.Acc.BusinessComponent
                     BEBu target = bcContext.BuList.Find(bu => bu.Id == buId);
                     if (target != null)
                     {
-                        if (target.BuLockType != MasterLockType.Unlocked)
+                        if (target.BuLockType != MasterLockType.None)
                         {
                             methodContext.SetConstraintError("011", ErrorMessageConstraint.GetMasterLockMessage2("摘要行", "部門", "登録"));
                         }
@@ -304,7 +304,7 @@ namespace TORMETO.Acc.BusinessComponent
             // succeeded.
             if (!bcContext.RetrieveKmk()) return;
 
-            if (bcContext.Kmk.KmkLockType != MasterLockType.Unlocked)
+            if (bcContext.Kmk.KmkLockType != MasterLockType.None)
             {
                 methodContext.SetConstraintError("011", ErrorMessageConstraint.GetMasterLockMessage2("摘要行", "勘定科目", "登録"));
             }

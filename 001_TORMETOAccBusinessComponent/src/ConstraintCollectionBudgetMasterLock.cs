@@ -62,7 +62,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // checked.
                 if (target.BuId != 0 && buLockDic.ContainsKey(target.BuId))
                 {
-                    if (buLockDic[target.BuId].LockType != MasterLockType.UnLock)
+                    if (buLockDic[target.BuId].LockType != MasterLockType.None)
                     {
                         methodContext.SetConstraintError("011", ErrorMessageConstraint.GetMasterLockMessage2("予算データ", "部門", "登録"));
                         return true;
@@ -70,7 +70,7 @@ namespace TORMETO.Acc.BusinessComponent
                 }
                 if (kmkLockDic.ContainsKey(target.KmkId))
                 {
-                    if (kmkLockDic[target.KmkId].LockType != MasterLockType.UnLock)
+                    if (kmkLockDic[target.KmkId].LockType != MasterLockType.None)
                     {
                         methodContext.SetConstraintError("011", ErrorMessageConstraint.GetMasterLockMessage2("予算データ", "勘定科目", "登録"));
                         return true;

@@ -59,7 +59,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // BuId 0 means no department, so only the account lock applies to such rows.
                 if (target.BuId != 0 && buLockDic.ContainsKey(target.BuId))
                 {
-                    if (buLockDic[target.BuId].LockType != MasterLockType.UnLock)
+                    if (buLockDic[target.BuId].LockType != MasterLockType.None)
                     {
                         methodContext.SetConstraintError("011", ErrorMessageConstraint.GetMasterLockMessage2("摘要行", "部門", "登録"));
                         return true;
@@ -67,7 +67,7 @@ namespace TORMETO.Acc.BusinessComponent
                 }
                 if (kmkLockDic.ContainsKey(target.KmkId))
                 {
-                    if (kmkLockDic[target.KmkId].LockType != MasterLockType.UnLock)
+                    if (kmkLockDic[target.KmkId].LockType != MasterLockType.None)
                     {
                         methodContext.SetConstraintError("011", ErrorMessageConstraint.GetMasterLockMessage2("摘要行", "勘定科目", "登録"));
                         return true;

@@ -256,14 +256,14 @@ namespace TORMETO.Acc.BusinessComponent
             if (bcContext == null || beCondition == null) return;
 
             // A nonzero KmkId checks that one account. Zero means all accounts, so any account
-            // lock row that is not Unlock blocks the reflect.
+            // lock row that is not None blocks the reflect.
             if (KmkId != 0)
             {
                 //勘定科目情報を取得する
                 if (!bcContext.RetrieveKmk(KmkId)) return;
 
                 //ロックされている場合は入力不可。
-                if (bcContext.Kmk.KmkLockType != MasterLockType.Unlock)
+                if (bcContext.Kmk.KmkLockType != MasterLockType.None)
                 {
                     //{0}の[{1}]はロック中のため{2}できません
                     //「過年度実績データ」の「勘定科目」はロック中のため「合計金額を反映」できません。
@@ -280,7 +280,7 @@ namespace TORMETO.Acc.BusinessComponent
                 if (!bcContext.RetrieveMasterLocks()) return;
 
                 //マスタロック後に合計金額を反映するのでエラー
-                if (bcContext.MasterLocks.Exists(target => target.LockKmkId != 0 && target.LockType != MasterLockType.Unlock))
+                if (bcContext.MasterLocks.Exists(target => target.LockKmkId != 0 && target.LockType != MasterLockType.None))
                 {
                     //{0}の[{1}]はロック中のため{2}できません
                     //「過年度実績データ」の「勘定科目」はロック中のため「合計金額を反映」できません。
@@ -298,7 +298,7 @@ namespace TORMETO.Acc.BusinessComponent
             if (!bcContext.RetrieveBu(beCondition.BuId)) return;
 
             //ロックされている場合は入力不可。
-            if (bcContext.Bu.BuLockType != MasterLockType.Unlock)
+            if (bcContext.Bu.BuLockType != MasterLockType.None)
             {
                 //{0}の[{1}]はロック中のため{2}できません
                 //「過年度実績データ」の「部門」はロック中のため「登録」できません。
@@ -337,7 +337,7 @@ namespace TORMETO.Acc.BusinessComponent
             // the account lock.
             bcContext.Targets.Exists(target =>
             {
-                if (target.BuId != 0 && dicBuLocks.ContainsKey(target.BuId) && dicBuLocks[target.BuId].LockType != MasterLockType.Unlock)
+                if (target.BuId != 0 && dicBuLocks.ContainsKey(target.BuId) && dicBuLocks[target.BuId].LockType != MasterLockType.None)
                 {
                     methodContext.SetConstraintError("011", ErrorMessageConstraint.GetMasterLockMessage2("過年度実績データ", "部門", "登録"));
                     return true;
@@ -345,7 +345,7 @@ namespace TORMETO.Acc.BusinessComponent
 
                 // Unlike the department test, there is no zero guard here. Zero keys were filtered
                 // out of dicKmkLocks, so a zero KmkId simply finds no entry.
-                if (dicKmkLocks.ContainsKey(target.KmkId) && dicKmkLocks[target.KmkId].LockType != MasterLockType.Unlock)
+                if (dicKmkLocks.ContainsKey(target.KmkId) && dicKmkLocks[target.KmkId].LockType != MasterLockType.None)
                 {
                     methodContext.SetConstraintError("011", ErrorMessageConstraint.GetMasterLockMessage2("過年度実績データ", "勘定科目", "登録"));
                     return true;
@@ -434,10 +434,10 @@ namespace TORMETO.Acc.BusinessComponent
                 // An ID of zero means no account on that side. IDs not found in the list are not
                 // treated as locked.
                 if (targetEntry.EntryDrKmkId != 0 && kmkDic.ContainsKey(targetEntry.EntryDrKmkId)
-                    && kmkDic[targetEntry.EntryDrKmkId].KmkLockType != MasterLockType.Unlock) return true;
+                    && kmkDic[targetEntry.EntryDrKmkId].KmkLockType != MasterLockType.None) return true;
 
                 if (targetEntry.EntryCrKmkId != 0 && kmkDic.ContainsKey(targetEntry.EntryCrKmkId)
-                    && kmkDic[targetEntry.EntryCrKmkId].KmkLockType != MasterLockType.Unlock) return true;
+                    && kmkDic[targetEntry.EntryCrKmkId].KmkLockType != MasterLockType.None) return true;
 
                 return false;
             }))

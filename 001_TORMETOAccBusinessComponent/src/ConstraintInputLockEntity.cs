@@ -248,8 +248,8 @@ namespace TORMETO.Acc.BusinessComponent
                 // type is read.
                 context.CheckMasterLock(kmkTarget);
 
-                // Any state other than Unlocked blocks the operation, not only Locked.
-                if (kmkTarget.KmkLockType != MasterLockType.Unlocked)
+                // Any state other than None blocks the operation, not only Locked.
+                if (kmkTarget.KmkLockType != MasterLockType.None)
                 {
                     SetError(entity, "勘定科目",methodContext);
                     // Returns on the first lock found, so an entity with both masters locked
@@ -266,7 +266,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // Runs only when the Kmk check passed or the entity has no Kmk part.
                 context.CheckMasterLock(buTarget);
 
-                if (buTarget.BuLockType != MasterLockType.Unlocked)
+                if (buTarget.BuLockType != MasterLockType.None)
                 {
                     SetError(entity,"部門",methodContext);
                     return false;

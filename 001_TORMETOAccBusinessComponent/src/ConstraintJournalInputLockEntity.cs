@@ -211,7 +211,7 @@ namespace TORMETO.Acc.BusinessComponent
                         // Fills the line's KmkLockType from the context before it is read.
                         contextJournalBase.CheckMasterLock(kmktarget);
 
-                        if (kmktarget.KmkLockType != MasterLockType.Unlocked)
+                        if (kmktarget.KmkLockType != MasterLockType.None)
                         {
                             // Stops on the first locked line; in a line where both are locked, Kmk
                             // is reported.
@@ -227,8 +227,8 @@ namespace TORMETO.Acc.BusinessComponent
                     {
                         contextJournalBase.CheckMasterLock(buTarget);
 
-                        // Any state other than Unlocked counts as locked, as in the base class.
-                        if (buTarget.BuLockType != MasterLockType.Unlocked)
+                        // Any state other than None counts as locked, as in the base class.
+                        if (buTarget.BuLockType != MasterLockType.None)
                         {
                             erroritem = "部門";
                             return true;

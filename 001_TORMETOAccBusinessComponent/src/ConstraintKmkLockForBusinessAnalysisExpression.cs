@@ -41,7 +41,7 @@ namespace TORMETO.Acc.BusinessComponent
                     // account, are skipped rather than reported.
                     if (kmk == null) { return; }
 
-                    if (kmk.KmkLockType == MasterLockType.ロック中)
+                    if (kmk.KmkLockType == MasterLockType.Locked)
                     {
                         // The error is set once for each locked entry, so several locked accounts
                         // give several identical errors.

@@ -37,7 +37,7 @@ namespace TORMETO.Acc.BusinessComponent
             // This matches every account lock, not only those for the condition's account.
             if (bcContext.MasterLocks.Exists(delegate (BEMasterLock target)
             {
-                return target.LockKmkId != 0 && target.LockType != MasterLockType.UnLock;
+                return target.LockKmkId != 0 && target.LockType != MasterLockType.None;
             }))
             {
                 // The department is not checked once an account error is set.
@@ -53,7 +53,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             if (bcContext.MasterLocks.Exists(delegate (BEMasterLock target)
             {
-                return target.LockBuId == beCondition.BuCondition.BuId && target.LockType != MasterLockType.UnLock;
+                return target.LockBuId == beCondition.BuCondition.BuId && target.LockType != MasterLockType.None;
             }))
             {
                 bcContext.SetConstraintError("011", ErrorMessageConstraint.GetMasterLockMessage2("予算データ", "部門", "登録"));

@@ -22,13 +22,13 @@ namespace TORMETO.Acc.BusinessComponent
       MasterLockItemType.BalanceKmkHojo;
 
     /// <summary>
-    /// Blanks Name and Kana when either the account or the department lock is Referenceable, so a
+    /// Blanks Name and Kana when either the account or the department lock is RefLock, so a
     /// reference-only pattern never exposes its name.
     /// </summary>
     private void CheckReferenceLock(BEExchangePattern beExchangePattern)
     {
-      if (beExchangePattern.KmkLockType == MasterLockType.Referenceable ||
-          beExchangePattern.BuLockType == MasterLockType.Referenceable)
+      if (beExchangePattern.KmkLockType == MasterLockType.RefLock ||
+          beExchangePattern.BuLockType == MasterLockType.RefLock)
       {
         beExchangePattern.Name = string.Empty;
         beExchangePattern.Kana = string.Empty;

@@ -78,7 +78,7 @@ namespace TORMETO.Acc.BusinessEntity
         /// <summary>科目がロック中でない（金額を出力できる）かどうかを返します。ロック中の科目は試算表などの「ロック中科目」になります。</summary>
         public bool IsActiveLawsMode()
         {
-            return KmkLockType != MasterLockType.LockedMaster;
+            return KmkLockType != MasterLockType.Locked;
         }
 
         /// <summary>科目が指定の科目属性グループ（またはそれを含むまとめたグループ）に属するかどうかを返します。

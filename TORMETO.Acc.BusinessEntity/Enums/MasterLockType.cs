@@ -7,8 +7,11 @@ namespace TORMETO.Acc.BusinessEntity
     {
         #region 値
 
+        /// <summary>ロックしない（マスターロックの設定がない）</summary>
         None = 0,
+        /// <summary>ロック</summary>
         Locked = 1,
+        /// <summary>参照ロック</summary>
         RefLock = 2,
         AccessLock = 3,
         Aggregation = 4,
@@ -48,31 +51,15 @@ namespace TORMETO.Acc.BusinessEntity
 
         #region 別名
 
+        /// <summary>None の別名。名前を引く二分探索が値 0 に UnLock を返すのはこの名前もあるときなので、残しています。</summary>
         ロックしない = None,
-        /// <summary>マスターロックの設定がない（表示する）。None の別名。</summary>
-        Show = None,
-        /// <summary>マスターロックの設定がない（予約伝票の通知の対象）。None の別名。</summary>
-        Normal = None,
-        ロック = Locked,
-        ロック権限無し = Locked,
-        NoLock = None,
-        Unlock = None,
-        Unlocked = None,
+        /// <summary>None の別名。値 0 の名前 (ToString、Enum.GetName) は UnLock で、勘定科目の操作ログの明細 (BEOperationLog.SetDetailsByEntity) に出ます。</summary>
         UnLock = None,
-        MasterLockTypeNone = None,
-        NotLocked = None,
-        LockNone = None,
-        NonLock = None,
-        Lock = Locked,
-        LockedMaster = Locked,
-        ロック中 = Locked,
+        /// <summary>Locked の別名。値 1 の名前は KmkLock で、勘定科目の操作ログの明細に出ます。</summary>
         KmkLock = Locked,
+        /// <summary>Locked の別名。名前を引く二分探索が値 1 に KmkLock を返すのはこの名前もあるときなので、残しています。</summary>
         AllLock = Locked,
-        Full = Locked,
-        SystemLock = Locked,
-        Reference = RefLock,
-        Refer = RefLock,
-        ReferenceLock = RefLock,
+        /// <summary>RefLock の別名。値 2 の名前は Referenceable で、勘定科目の操作ログの明細に出ます。</summary>
         Referenceable = RefLock,
 
         #endregion

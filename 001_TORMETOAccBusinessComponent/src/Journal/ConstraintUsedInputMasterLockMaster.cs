@@ -28,8 +28,8 @@ namespace TORMETO.Acc.BusinessComponent.Journal
             // A line counts if either its debit side or its credit side resolves to any lock type
             // other than none. The department lock is looked up together with the account of the
             // same side.
-            return inputSlip.InputSlipDataList.Any(data => JournalMasterLockChecker.GetBuLockType(data.DrKmkId, data.DrBuId, masterContainer) != MasterLockType.MasterLockTypeNone
-                                                        || JournalMasterLockChecker.GetBuLockType(data.CrKmkId, data.CrBuId, masterContainer) != MasterLockType.MasterLockTypeNone);
+            return inputSlip.InputSlipDataList.Any(data => JournalMasterLockChecker.GetBuLockType(data.DrKmkId, data.DrBuId, masterContainer) != MasterLockType.None
+                                                        || JournalMasterLockChecker.GetBuLockType(data.CrKmkId, data.CrBuId, masterContainer) != MasterLockType.None);
         }
 
         /// <summary>
@@ -37,8 +37,8 @@ namespace TORMETO.Acc.BusinessComponent.Journal
         /// </summary>
         private bool IsUsesInputLockKmk(BEInputSlip inputSlip, JournalMasterContainer masterContainer)
         {
-            return inputSlip.InputSlipDataList.Any(data => JournalMasterLockChecker.GetKmkLockType(data.DrKmkId, masterContainer) != MasterLockType.MasterLockTypeNone
-                                                        || JournalMasterLockChecker.GetKmkLockType(data.CrKmkId, masterContainer) != MasterLockType.MasterLockTypeNone);
+            return inputSlip.InputSlipDataList.Any(data => JournalMasterLockChecker.GetKmkLockType(data.DrKmkId, masterContainer) != MasterLockType.None
+                                                        || JournalMasterLockChecker.GetKmkLockType(data.CrKmkId, masterContainer) != MasterLockType.None);
         }
 
         public void Check(BCMethodContext methodContext)

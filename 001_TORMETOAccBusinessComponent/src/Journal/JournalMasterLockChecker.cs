@@ -97,13 +97,13 @@ namespace TORMETO.Acc.BusinessComponent.Journal
             // An id of 0 means no account was given, which is never treated as locked.
             if (kmkId == 0)
             {
-                return MasterLockType.NoLock;
+                return MasterLockType.None;
             }
 
             BEMasterLock beMasterLock = journalMasterContainer.MasterLockList.Find(target => target.LockKmkId == kmkId);
             if (beMasterLock == null)
             {
-                return MasterLockType.NoLock;
+                return MasterLockType.None;
             }
 
             return beMasterLock.LockType;
@@ -118,26 +118,26 @@ namespace TORMETO.Acc.BusinessComponent.Journal
 
             if (kmkId == 0 || buId == 0)
             {
-                return MasterLockType.NoLock;
+                return MasterLockType.None;
             }
 
             BEKmk beKmk;
             // Accounts missing from KmkDict are reported as unlocked rather than raising an error.
             if (!journalMasterContainer.KmkDict.TryGetValue(kmkId, out beKmk))
             {
-                return MasterLockType.NoLock;
+                return MasterLockType.None;
             }
 
             if (!RequiresCheckBuLock(journalMasterContainer.XComp.Comp.BuManageMode, beKmk))
             {
-                return MasterLockType.NoLock;
+                return MasterLockType.None;
             }
 
             // Matches on department id alone; the entry's account id is not compared.
             BEMasterLock beMasterLock = journalMasterContainer.MasterLockList.Find(target => target.LockBuId == buId);
             if (beMasterLock == null)
             {
-                return MasterLockType.NoLock;
+                return MasterLockType.None;
             }
 
             return beMasterLock.LockType;

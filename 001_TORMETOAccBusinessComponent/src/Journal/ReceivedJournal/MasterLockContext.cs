@@ -119,7 +119,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal
             }
             return this.MasterLocks
                 .Where(masterLock => lockIdSelector(masterLock) != 0 && ids.Contains(lockIdSelector(masterLock)))
-                .Aggregate(MasterLockType.Unlocked,
+                .Aggregate(MasterLockType.None,
                     (lockType, masterLock) => lockType.CompareTo(masterLock.LockType) == -1 ? masterLock.LockType : lockType);
         }
 

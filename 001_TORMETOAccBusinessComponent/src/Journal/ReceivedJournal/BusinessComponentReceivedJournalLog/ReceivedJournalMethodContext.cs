@@ -199,13 +199,13 @@ namespace TORMETO.Acc.BusinessComponent.Journal.ReceivedJournal.BusinessComponen
             };
 
             // Picks the strongest lock among the locks that match any ID used by the entry,
-            // starting from Unlocked. A lock ID of 0 means the lock does not restrict this item,
+            // starting from None. A lock ID of 0 means the lock does not restrict this item,
             // so it never matches. A journal item ID of 0 also never matches, because such a lock
             // is filtered out first.
             return masterLocks
                 .Where(masterLock => 0 != lockIdSelector(masterLock) && ids.Contains(lockIdSelector(masterLock)))
                 .Aggregate(
-                    MasterLockType.Unlocked,
+                    MasterLockType.None,
                     (lockType, masterLock) => lockType.CompareTo(masterLock.LockType) == -1 ? masterLock.LockType : lockType);
         }
 
