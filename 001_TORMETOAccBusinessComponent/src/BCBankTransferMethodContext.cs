@@ -392,7 +392,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// </summary>
 		protected override MasterLockItemType GetMasterLockSelectType
 		{
-			get { return MasterLockItemType.すべて; }
+			get { return MasterLockItemType.All; }
 		}
 
 		/// <summary>

@@ -210,7 +210,7 @@ namespace TORMETO.Acc.BusinessComponent
             // マスターをロックして
             if (areaType == AreaType.ThisArea)
             {
-                if (!methodContext.RetrieveMasterLockList(MasterLockItemType.Lock))
+                if (!methodContext.RetrieveMasterLockList(MasterLockItemType.All))
                 {
                     return result;
                 }

@@ -210,7 +210,7 @@ namespace TORMETO.Acc.BusinessComponent
                 callContext.ChangeDatabase(this.PreviousDataArea.Name);
 
                 // 指定したデータ入力単位でのマスタ排他チェック
-                return this.RetrieveMasterLockList(MasterLockItemType.VoucherManage);
+                return this.RetrieveMasterLockList(MasterLockItemType.All);
             }
             finally
             {

@@ -326,7 +326,7 @@ namespace TORMETO.Acc.BusinessComponent
         protected override MasterLockItemType GetMasterLockSelectType
         {
             // Edit-unit locking is keyed on the account master type.
-            get { return MasterLockItemType.勘定科目; }
+            get { return MasterLockItemType.Kmk; }
         }
 
         /// <summary>

@@ -203,7 +203,7 @@ namespace TORMETO.Acc.BusinessComponent
             });
 
             // When the lock list cannot be read, the result comes back with no headers or details.
-            if (!methodContext.RetrieveMasterLockList(MasterLockItemType.Journal))
+            if (!methodContext.RetrieveMasterLockList(MasterLockItemType.All))
             {
                 return beResult;
             }

@@ -76,7 +76,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             AccLog.Lap("マスターロック");
             //マスタロック処理(amount:金額/period:期間)
-            if (!methodContext.RetrieveMasterLockList(MasterLockItemType.Period))
+            if (!methodContext.RetrieveMasterLockList(MasterLockItemType.All))
             {
                 return result;
             }
@@ -158,7 +158,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             AccLog.Lap("マスターロック");
             //マスタロック処理(amount:金額/period:期間)
-            if (!methodContext.RetrieveMasterLockList(MasterLockItemType.Period))
+            if (!methodContext.RetrieveMasterLockList(MasterLockItemType.All))
             {
                 return result;
             }
@@ -237,7 +237,7 @@ namespace TORMETO.Acc.BusinessComponent
             beCondition.AdjastFromTo();
 
             //ロック取得
-            if (!methodContext.GetPreviousAreaMasterLock(MasterLockItemType.Period))
+            if (!methodContext.GetPreviousAreaMasterLock(MasterLockItemType.All))
             {
                 return result;
             }

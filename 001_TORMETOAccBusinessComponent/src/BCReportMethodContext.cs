@@ -650,10 +650,10 @@ namespace TORMETO.Acc.BusinessComponent
             // another.
             switch (type)
             {
-                case MasterLockItemType.KonyukKmk:
+                case MasterLockItemType.Kmk:
                     if (this.MasterLockListKmk != null) return true;
                     break;
-                case MasterLockItemType.KonyuBu:
+                case MasterLockItemType.Bu:
                     if (this.MasterLockListBu != null) return true;
                     break;
                 case MasterLockItemType.All:
@@ -673,10 +673,10 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 if (targetType == MasterLockItemType.All)
                 {
-                    targetType = MasterLockItemType.KonyukKmk;
+                    targetType = MasterLockItemType.Kmk;
                 }
                 // 締め情報がない場合
-                else if (targetType == MasterLockItemType.KonyuBu)
+                else if (targetType == MasterLockItemType.Bu)
                 {
                     this.MasterLockListBu = new List<BEMasterLock>();
                     return true;
@@ -697,10 +697,10 @@ namespace TORMETO.Acc.BusinessComponent
             // So under no department management, MasterLockList holds the account-lock data.
             switch (type)
             {
-                case MasterLockItemType.KonyukKmk:
+                case MasterLockItemType.Kmk:
                     this.MasterLockListKmk = result.Target;
                     break;
-                case MasterLockItemType.KonyuBu:
+                case MasterLockItemType.Bu:
                     this.MasterLockListBu = result.Target;
                     break;
                 case MasterLockItemType.All:

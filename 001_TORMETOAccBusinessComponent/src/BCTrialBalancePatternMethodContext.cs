@@ -184,7 +184,7 @@ namespace TORMETO.Acc.BusinessComponent
         }
 
         protected override MasterLockItemType GetMasterLockSelectType =>
-            MasterLockItemType.ALL;
+            MasterLockItemType.All;
 
         public override string EntityName =>
             "試算表パターン";

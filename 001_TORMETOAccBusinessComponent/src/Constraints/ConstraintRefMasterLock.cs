@@ -227,7 +227,7 @@ namespace TORMETO.Acc.BusinessComponent.Constraints
             var context = methodContext as IRefMasterLock;
 
             // Fills MasterLockListKmk; the check reads only that list after this call.
-            context.RetrieveMasterLockList(MasterLockItemType.勘定科目);
+            context.RetrieveMasterLockList(MasterLockItemType.Kmk);
 
             // Only account-level locks count (LockKmkId > 0); lock rows with no account id are
             // ignored.
@@ -248,7 +248,7 @@ namespace TORMETO.Acc.BusinessComponent.Constraints
         {
             var context = methodContext as IRefMasterLock;
 
-            context.RetrieveMasterLockList(MasterLockItemType.部門);
+            context.RetrieveMasterLockList(MasterLockItemType.Bu);
 
             // Only department-level locks count (LockBuId > 0), matching the account rule in
             // CheckKmk.
@@ -276,7 +276,7 @@ namespace TORMETO.Acc.BusinessComponent.Constraints
             }
 
 
-            context.RetrieveMasterLockList(MasterLockItemType.部門);
+            context.RetrieveMasterLockList(MasterLockItemType.Bu);
 
             // Any RefLock row fails the check, whatever its LockBuId; the name "部門" is set only
             // when LockBuId > 0, otherwise the message carries an empty name.
@@ -390,7 +390,7 @@ namespace TORMETO.Acc.BusinessComponent.Constraints
         {
             var context = methodContext as BCCombinationAreaMethodContext;
 
-            context.RetrieveMasterLockList(MasterLockItemType.勘定科目);
+            context.RetrieveMasterLockList(MasterLockItemType.Kmk);
 
             // Reads the shared MasterLockList, not MasterLockListKmk, so which rows it holds
             // depends on the item type passed just above.
@@ -413,7 +413,7 @@ namespace TORMETO.Acc.BusinessComponent.Constraints
         {
             var context = methodContext as BCCombinationAreaMethodContext;
 
-            context.RetrieveMasterLockList(MasterLockItemType.部門);
+            context.RetrieveMasterLockList(MasterLockItemType.Bu);
 
             // Same shared MasterLockList as the account variant, here filled for departments, so
             // only LockBuId > 0 rows count.
