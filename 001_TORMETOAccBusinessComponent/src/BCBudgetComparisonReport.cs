@@ -469,11 +469,11 @@ namespace TORMETO.Acc.BusinessComponent
                 }
                 // A row whose paper type is not selected by the flags is built but then dropped,
                 // and so is a row of any other paper type.
-                if (outputPL && report.PaperType == PaperType.PaperPL)
+                if (outputPL && report.PaperType == PaperType.PLType01)
                 {//損益計算書の場合
                     plList.Add(comparisonReport);
                 }
-                else if (outputCR && report.PaperType == PaperType.PaperCR)
+                else if (outputCR && report.PaperType == PaperType.CRType01)
                 {//貸借対照表の場合
                     crList.Add(comparisonReport);
                 }
@@ -781,11 +781,11 @@ namespace TORMETO.Acc.BusinessComponent
                         });
                     }
                 }
-                if (outputPL && report.PaperType == PaperType.PaperPL)
+                if (outputPL && report.PaperType == PaperType.PLType01)
                 {//損益計算書の場合
                     plList.Add(comparisonReport);
                 }
-                else if (outputCR && report.PaperType == PaperType.PaperCR)
+                else if (outputCR && report.PaperType == PaperType.CRType01)
                 {//貸借対照表の場合
                     crList.Add(comparisonReport);
                 }

@@ -382,8 +382,8 @@ namespace TORMETO.Acc.BusinessComponent
 		{
 			var condition = new BETrialBalanceLayoutAndEditCondition();
 			condition.TrialBalanceHeaderId = this.TrialBalanceHeader.Id;
-			condition.PaperTypeCollection.Add(PaperType.BalanceSheet);
-			condition.PaperTypeCollection.Add(PaperType.ExpenseStatement);
+			condition.PaperTypeCollection.Add(PaperType.BSType01);
+			condition.PaperTypeCollection.Add(PaperType.PLType01);
 			condition.PaperTypeOperator = WhereQueryOperator.Or;
 			if (!base.RetrieveTrialBalanceLayoutList(condition)) return false;
 			if (!base.RetrieveTrialBalanceEditList(condition)) return false;

@@ -200,11 +200,11 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 if (calcBSFlag.HasValue)
                 {
-                    if (calcBSFlag.Value && axis.PaperType != PaperType.BS)
+                    if (calcBSFlag.Value && axis.PaperType != PaperType.BSType01)
                     {
                         return;
                     }
-                    else if (!calcBSFlag.Value && axis.PaperType == PaperType.BS)
+                    else if (!calcBSFlag.Value && axis.PaperType == PaperType.BSType01)
                     {
                         return;
                     }
@@ -291,7 +291,7 @@ namespace TORMETO.Acc.BusinessComponent
                         if (ApplicationInfo.Type != ApplicationType.MCA)
                         {
                             entity = ConvertAxisForDate(axis, beCondition, true);
-                            if (axis.PaperType == PaperType.BS)
+                            if (axis.PaperType == PaperType.BSType01)
                             {
                                 // The balance sheet's start-date row is printed with an empty item
                                 // name.
@@ -324,7 +324,7 @@ namespace TORMETO.Acc.BusinessComponent
                     #region 空行(15)
                     case FsDisplayItemType.Blank:
                         //metro2012#2976対応
-                        if (beFsCondition.BookType != BookType.FSR || axis.PaperType != PaperType.BS)
+                        if (beFsCondition.BookType != BookType.FSR || axis.PaperType != PaperType.BSType01)
                         {
                             // Blank rows get the unit money display mode, except on FSR balance
                             // sheets.
@@ -453,7 +453,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 // The income statement's money display mode is switched after all rows are placed,
                 // except for TE books.
-                managerDictonary[PaperType.PL].ChangeMoneyDisplayMode(axisList, innerCondition);
+                managerDictonary[PaperType.PLType01].ChangeMoneyDisplayMode(axisList, innerCondition);
             }
 
             // Rounding to the money unit happens only here, after layout, so calculations use
@@ -469,9 +469,9 @@ namespace TORMETO.Acc.BusinessComponent
 
                 switch (type)
                 {
-                    case PaperType.BS: taskIndicatedList = result.BSList; break;
-                    case PaperType.CR: taskIndicatedList = result.CRList; break;
-                    case PaperType.PL: taskIndicatedList = result.PLList; break;
+                    case PaperType.BSType01: taskIndicatedList = result.BSList; break;
+                    case PaperType.CRType01: taskIndicatedList = result.CRList; break;
+                    case PaperType.PLType01: taskIndicatedList = result.PLList; break;
                     case PaperType.SE: taskIndicatedList = result.SEList; break;
                     case PaperType.SG: taskIndicatedList = result.SGList; break;
                     case PaperType.KM: taskIndicatedList = result.NTListReference; break;
@@ -480,7 +480,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // Lists for paper types excluded by calcBSFlag are left unchanged, matching the
                 // axis filter above.
                 if (calcBSFlag.HasValue &&
-                    ((calcBSFlag.Value && type != PaperType.BS) || (!calcBSFlag.Value && type == PaperType.BS)))
+                    ((calcBSFlag.Value && type != PaperType.BSType01) || (!calcBSFlag.Value && type == PaperType.BSType01)))
                 {
                     continue;
                 }
@@ -523,9 +523,9 @@ namespace TORMETO.Acc.BusinessComponent
 
             switch (type)
             {
-                case PaperType.BS: taskIndicatedList = result.BSList; break;
-                case PaperType.CR: taskIndicatedList = result.CRList; break;
-                case PaperType.PL: taskIndicatedList = result.PLList; break;
+                case PaperType.BSType01: taskIndicatedList = result.BSList; break;
+                case PaperType.CRType01: taskIndicatedList = result.CRList; break;
+                case PaperType.PLType01: taskIndicatedList = result.PLList; break;
                 case PaperType.SE: taskIndicatedList = result.SEList; break;
                 case PaperType.SG: taskIndicatedList = result.SGList; break;
             }

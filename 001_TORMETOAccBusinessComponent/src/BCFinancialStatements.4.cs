@@ -214,7 +214,7 @@ namespace TORMETO.Acc.BusinessComponent
 					case FsDisplayItemType.DummyAxis:
 					case FsDisplayItemType.CalcAxis:
 					case FsDisplayItemType.DividedOperationAxis:
-						this.SetMoneyForCalculation(bookType, axis, beFsCondition, axis.PaperType == PaperType.BS);
+						this.SetMoneyForCalculation(bookType, axis, beFsCondition, axis.PaperType == PaperType.BSType01);
 						this.SetDiffMoneyAndRatio(bookType, axis);
 						break;
 					case FsDisplayItemType.CautionAxis:
@@ -350,7 +350,7 @@ namespace TORMETO.Acc.BusinessComponent
 				{
 					// The last flag is true for profit and loss papers, which are any paper other
 					// than BS.
-					rightZan += this.GetZanForCalculation(axis, calcMoney, null, true, false, axis.PaperType != PaperType.BS);
+					rightZan += this.GetZanForCalculation(axis, calcMoney, null, true, false, axis.PaperType != PaperType.BSType01);
 				});
 				axis.Money2 = rightZan;
 				// 金額設定モードを両方表示に変更する。

@@ -118,16 +118,16 @@ namespace TORMETO.Acc.BusinessComponent {
             get {
                 var paperTypeList = new List<PaperType>();
 
-                // Papers are always added in the order Left, Right, Next. For example, Left | Next
-                // gives [Left, Next].
-                if ((SheetTypeFlags & OutputSheetTypeFlags.Left) != 0) {
-                    paperTypeList.Add(PaperType.Left);
+                // Papers are always added in the order BSType01, PLType01, CRType01. For example,
+                // BSType01 | CRType01 gives [BSType01, CRType01].
+                if ((SheetTypeFlags & OutputSheetTypeFlags.BSType01) != 0) {
+                    paperTypeList.Add(PaperType.BSType01);
                 }
-                if ((SheetTypeFlags & OutputSheetTypeFlags.Right) != 0) {
-                    paperTypeList.Add(PaperType.Right);
+                if ((SheetTypeFlags & OutputSheetTypeFlags.PLType01) != 0) {
+                    paperTypeList.Add(PaperType.PLType01);
                 }
-                if ((SheetTypeFlags & OutputSheetTypeFlags.Next) != 0) {
-                    paperTypeList.Add(PaperType.Next);
+                if ((SheetTypeFlags & OutputSheetTypeFlags.CRType01) != 0) {
+                    paperTypeList.Add(PaperType.CRType01);
                 }
 
                 // An empty flag set is an error here, not an empty paper list. Objects built with

@@ -1105,13 +1105,13 @@ namespace TORMETO.Acc.BusinessComponent
             if ((methodContext.Comp.BuManageMode != BuManageMode.PL)
                 || (beCondition.BuId == 0))
             {
-                beBalance.PaperTypeCollection.Add(PaperType.Balance);
+                beBalance.PaperTypeCollection.Add(PaperType.BSType01);
             }
             if ((methodContext.Comp.BuManageMode == BuManageMode.NotManage)
                 || (beCondition.BuId > 0))
             {
-                beBalance.PaperTypeCollection.Add(PaperType.Profit);
-                beBalance.PaperTypeCollection.Add(PaperType.Cost);
+                beBalance.PaperTypeCollection.Add(PaperType.PLType01);
+                beBalance.PaperTypeCollection.Add(PaperType.CRType01);
             }
             beBalance.PaperTypeOperator = WhereQueryOperator.In;
             var resultsBalanceLayout = BCFactory.Instance.CreateBCTrialBalancePattern().FindLayout(beBalance);
@@ -1248,7 +1248,7 @@ namespace TORMETO.Acc.BusinessComponent
                                 report.MonthlyItem = reportTarget.MonthlyItem;
 
                                 // 第一列〜第四列の場合
-                                if (target.PaperType != PaperType.Balance)
+                                if (target.PaperType != PaperType.BSType01)
                                 {
                                     // 月度が0のデータを対象外にする
                                     var targetMonthlyItem = report.MonthlyItem.Find(monthlyItem => monthlyItem.Month == 0);
@@ -1294,7 +1294,7 @@ namespace TORMETO.Acc.BusinessComponent
                                             {
                                                 beReportHojo = hojoReportDic[hojo.Id];
                                                 // 第一列〜第四列の場合
-                                                if (target.PaperType != PaperType.Balance)
+                                                if (target.PaperType != PaperType.BSType01)
                                                 {
                                                     // 月度が0のデータを対象外にする
                                                     var targetMonthlyItem = beReportHojo.MonthlyItem.Find(monthlyItem => monthlyItem.Month == 0);
@@ -1409,7 +1409,7 @@ namespace TORMETO.Acc.BusinessComponent
             List<BEPastZanMonthlyItem> monthlyItemList = new List<BEPastZanMonthlyItem>();
 
             // 貸借対照表の場合
-            if (paperType == PaperType.Balance)
+            if (paperType == PaperType.BSType01)
             {
                 // 過年度実績データ残高表の月度値情報(開始残高データ)
                 BEPastZanMonthlyItem monthlyItem = new BEPastZanMonthlyItem();
@@ -2587,7 +2587,7 @@ namespace TORMETO.Acc.BusinessComponent
                             taxKmkPastZanCoreList.Add(taxKmkPastZanCoreSelectList[0]);
                         }
 
-                        PaperType targetPaperType = PaperType.Balance;
+                        PaperType targetPaperType = PaperType.BSType01;
                         List<BEPastMonthRange> monthRangeList = methodContext.PastCompTerm.PastMonthRangeList.FindAll(target => target.State);
 
                         // 勘定科目残高情報の月度値情報リストを作成する
@@ -2659,17 +2659,17 @@ namespace TORMETO.Acc.BusinessComponent
                 report.KmkId = kmkId;
 
                 // 期首残高
-                PaperType targetPaperType = PaperType.Balance;
+                PaperType targetPaperType = PaperType.BSType01;
 
-                // A Profit-group or Cost-group account uses Profit (no opening), and any other
-                // keeps Balance.
+                // A Profit-group or Cost-group account uses PLType01 (no opening), and any other
+                // keeps BSType01.
                 if (methodContext.Kmk.IsGroupType(KmkAttributeGroupType.Profit))
                 {
-                    targetPaperType = PaperType.Profit;
+                    targetPaperType = PaperType.PLType01;
                 }
                 else if (methodContext.Kmk.IsGroupType(KmkAttributeGroupType.Cost))
                 {
-                    targetPaperType = PaperType.Profit;
+                    targetPaperType = PaperType.PLType01;
                 }
 
                 // 過年度実績データ残高情報の月度値情報リストを作成する

@@ -1529,7 +1529,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // BS
                 resultAxisList = axisList.FindAll(
                     delegate (BETrialBalanceAxis axis) {
-                        return axis.PaperType == PaperType.BS;
+                        return axis.PaperType == PaperType.BSType01;
                     }
                 );
                 result.BSList = this.CreateOutputTrialBalanceBuList(resultAxisList, trialBalanceBuListBase, collationType, displayLockedItemName);
@@ -1540,7 +1540,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // PL
                 resultAxisList = axisList.FindAll(
                     delegate (BETrialBalanceAxis axis) {
-                        return axis.PaperType == PaperType.PL;
+                        return axis.PaperType == PaperType.PLType01;
                     }
                 );
                 result.PLList = this.CreateOutputTrialBalanceBuList(resultAxisList, trialBalanceBuListBase, collationType, displayLockedItemName);
@@ -1551,7 +1551,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // 製造原価報告書
                 resultAxisList = axisList.FindAll(
                     delegate (BETrialBalanceAxis axis) {
-                        return axis.PaperType == PaperType.CR;
+                        return axis.PaperType == PaperType.CRType01;
                     }
                 );
                 result.CRList = this.CreateOutputTrialBalanceBuList(resultAxisList, trialBalanceBuListBase, collationType, displayLockedItemName);

@@ -475,7 +475,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             if ((sheetTypeFlags & OutputSheetTypeFlags.BS) != 0)
             {
-                paperTypeList.Add(PaperType.BS);
+                paperTypeList.Add(PaperType.BSType01);
             }
 
             // PL layouts are also loaded when only BS is requested. SetPaper still fills PLList
@@ -483,16 +483,16 @@ namespace TORMETO.Acc.BusinessComponent
             if (((sheetTypeFlags & OutputSheetTypeFlags.PL) != 0)
                 || ((sheetTypeFlags & OutputSheetTypeFlags.BS) != 0))
             {
-                paperTypeList.Add(PaperType.PL);
+                paperTypeList.Add(PaperType.PLType01);
             }
 
             // A CR paper type is added whenever BS or PL is already in the list, and also when CR
             // alone is requested. Asking for BS therefore loads BS, PL and CR layouts, in that
             // order. SetPaper later decides which of them reach the result.
-            if ((paperTypeList.Exists(paperType => (paperType == PaperType.BS || paperType == PaperType.PL))) ||
+            if ((paperTypeList.Exists(paperType => (paperType == PaperType.BSType01 || paperType == PaperType.PLType01))) ||
                 (sheetTypeFlags & OutputSheetTypeFlags.CR) != 0)
             {
-                paperTypeList.Add(PaperType.CR);
+                paperTypeList.Add(PaperType.CRType01);
             }
 
             return paperTypeList;
@@ -1584,12 +1584,12 @@ namespace TORMETO.Acc.BusinessComponent
 
             switch (paperType)
             {
-                case PaperType.BS:
+                case PaperType.BSType01:
                     selectedAxisList = axisList.FindAll(axis => axis.PaperType == paperType);
                     result.BSList = monthlyList.FindAll(monthly =>
                                                         selectedAxisList.Exists(selectedAxis => selectedAxis.LayoutId == monthly.LayoutId));
                     break;
-                case PaperType.PL:
+                case PaperType.PLType01:
                     // The PL list is filled only when PL was asked for. When PL was loaded only
                     // because BS was requested, PLList is left as it is.
                     if ((sheetTypeFlags & OutputSheetTypeFlags.PL) != 0)
@@ -1599,7 +1599,7 @@ namespace TORMETO.Acc.BusinessComponent
                                                             selectedAxisList.Exists(selectedAxis => selectedAxis.LayoutId == monthly.LayoutId));
                     }
                     break;
-                case PaperType.CR:
+                case PaperType.CRType01:
                     // The cost report is emitted only when the company uses production cost
                     // accounts and CR was requested. Otherwise CRList is left as it is, even
                     // though CR layouts were loaded.
@@ -2524,13 +2524,13 @@ namespace TORMETO.Acc.BusinessComponent
 
                         switch (paperType)
                         {
-                            case PaperType.BS:
+                            case PaperType.BSType01:
                                 result.BSList = this.FindPaper(methodContext, monthlyList, selectedAxisList, OutputSheetTypeFlags.BS);
                                 break;
-                            case PaperType.PL:
+                            case PaperType.PLType01:
                                 result.PLList = this.FindPaper(methodContext, monthlyList, selectedAxisList, OutputSheetTypeFlags.PL);
                                 break;
-                            case PaperType.CR:
+                            case PaperType.CRType01:
                                 result.CRList = this.FindPaper(methodContext, monthlyList, selectedAxisList, OutputSheetTypeFlags.CR);
                                 break;
                             default:

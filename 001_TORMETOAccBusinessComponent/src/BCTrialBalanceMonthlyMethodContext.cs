@@ -108,22 +108,22 @@ namespace TORMETO.Acc.BusinessComponent
 
             // The account sheet is dropped only when department management mode is requested and
             // the company uses united account-department management.
-            if ( this.OutputSheetTypeFlags.HasFlag( OutputSheetTypeFlags.KmkSheet ) ) {
+            if ( this.OutputSheetTypeFlags.HasFlag( OutputSheetTypeFlags.BS ) ) {
                 // 部門管理で科目・部門混合管理の場合はセットしない
                 if ( !( isBuManageMode && XComp.Comp.BuManageMode == BuManageMode.PL ) ) {
-                    necessaryPaperTypeList.Add( PaperType.KmkSheet );
+                    necessaryPaperTypeList.Add( PaperType.BSType01 );
                 }
             }
 
             // Department data is needed for either the account sheet or the department sheet.
-            if ( ( this.OutputSheetTypeFlags & ( OutputSheetTypeFlags.KmkSheet | OutputSheetTypeFlags.BuSheet ) ) != 0 ) {
-                necessaryPaperTypeList.Add( PaperType.BuSheet );
+            if ( ( this.OutputSheetTypeFlags & ( OutputSheetTypeFlags.BS | OutputSheetTypeFlags.PL ) ) != 0 ) {
+                necessaryPaperTypeList.Add( PaperType.PLType01 );
             }
 
             // The account-department sheet is added only in production cost account mode, and then
             // for any of the three sheet flags.
-            if ( XComp.Comp.ProductionCostKmkMode && ( this.OutputSheetTypeFlags & ( OutputSheetTypeFlags.KmkSheet | OutputSheetTypeFlags.BuSheet | OutputSheetTypeFlags.KmkBuSheet ) ) != 0 ) {
-                necessaryPaperTypeList.Add( PaperType.KmkBuSheet );
+            if ( XComp.Comp.ProductionCostKmkMode && ( this.OutputSheetTypeFlags & ( OutputSheetTypeFlags.BS | OutputSheetTypeFlags.PL | OutputSheetTypeFlags.CR ) ) != 0 ) {
+                necessaryPaperTypeList.Add( PaperType.CRType01 );
             }
 
             this.NecessaryPaperTypeList = necessaryPaperTypeList;

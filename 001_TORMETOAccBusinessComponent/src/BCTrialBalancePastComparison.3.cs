@@ -551,12 +551,12 @@ namespace TORMETO.Acc.BusinessComponent
                 // skipped keep whatever value result already had.
                 switch (paperType)
                 {
-                    case PaperType.BS:
+                    case PaperType.BSType01:
                         selectedAxisList = axisList.FindAll(axis => axis.PaperType == paperType);
                         result.BSList = pastComparisonList.FindAll(monthly => selectedAxisList.Exists(selectedAxis => selectedAxis.LayoutId == monthly.LayoutId));
                         break;
 
-                    case PaperType.PL:
+                    case PaperType.PLType01:
                         if ((sheetTypeFlags & OutputSheetTypeFlags.Normal) == OutputSheetTypeFlags.Normal)
                         {
                             selectedAxisList = axisList.FindAll(axis => axis.PaperType == paperType);
@@ -564,7 +564,7 @@ namespace TORMETO.Acc.BusinessComponent
                         }
                         break;
 
-                    case PaperType.CR:
+                    case PaperType.CRType01:
                         if (isProductionCostKmkMode
                             && (sheetTypeFlags & OutputSheetTypeFlags.ExceptProductionCost) == OutputSheetTypeFlags.ExceptProductionCost)
                         {

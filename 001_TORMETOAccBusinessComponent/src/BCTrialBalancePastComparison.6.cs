@@ -701,7 +701,7 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     switch (paperType)
                     {
-                        case PaperType.BalanceSheet:
+                        case PaperType.BSType01:
                             trialBalancePastComparison.BSList = this.FindPaper(methodContext, axisList, pastComparisonList, paperType, OutputSheetTypeFlags.BalanceSheet);
                             break;
 
@@ -736,7 +736,7 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 // The balance sheet is always returned. The other statements are returned empty
                 // unless their output flag is set.
-                if (paperType != PaperType.BalanceSheet && ((methodContext.OutputSheetTypeFlags & outputSheetTypeFlags) == OutputSheetTypeFlags.None))
+                if (paperType != PaperType.BSType01 && ((methodContext.OutputSheetTypeFlags & outputSheetTypeFlags) == OutputSheetTypeFlags.None))
                 {
                     return new List<BETrialBalancePastComparison>();
                 }

@@ -53,17 +53,17 @@ namespace TORMETO.Acc.BusinessComponent
 			// always ordered BS, PL, production cost; e.g. BS alone gives all three.
 			if ((sheetTypeFlags & OutputSheetTypeFlags.BS) != 0)
 			{
-				paperTypeList.Add(PaperType.BS);
+				paperTypeList.Add(PaperType.BSType01);
 			}
 
 			if ((sheetTypeFlags & OutputSheetTypeFlags.PL) != 0 || (sheetTypeFlags & OutputSheetTypeFlags.BS) != 0)
 			{
-				paperTypeList.Add(PaperType.PL);
+				paperTypeList.Add(PaperType.PLType01);
 			}
 
 			// Any BS or PL output also adds the production cost sheet, even when that flag is
 			// unset.
-			if (paperTypeList.Exists(paperType => paperType == PaperType.BS || paperType == PaperType.PL) || (sheetTypeFlags & OutputSheetTypeFlags.ProductionCost) != 0)
+			if (paperTypeList.Exists(paperType => paperType == PaperType.BSType01 || paperType == PaperType.PLType01) || (sheetTypeFlags & OutputSheetTypeFlags.ProductionCost) != 0)
 			{
 				paperTypeList.Add(PaperType.ProductionCost);
 			}

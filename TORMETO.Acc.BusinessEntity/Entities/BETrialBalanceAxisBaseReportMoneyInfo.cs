@@ -53,7 +53,7 @@ namespace TORMETO.Acc.BusinessEntity
         /// <summary>貸借対照表の用紙区分かどうかを判定します。</summary>
         internal static bool IsBalanceSheet(PaperType paperType)
         {
-            return paperType == PaperType.BS || paperType == PaperType.Bs || paperType == PaperType.BalanceSheet || paperType == PaperType.BSType01;
+            return paperType == PaperType.BSType01 || paperType == PaperType.Bs;
         }
 
         /// <summary>用紙区分と集計方法から、発生金額を表示するかどうかを判定します（月次推移表の発生は貸借対照表も発生、貸借対照表のみ累計は損益計算書などが発生）。</summary>

@@ -4,50 +4,48 @@ using TORMETO.BaseFramework;
 
 namespace TORMETO.Acc.BusinessEntity
 {
-    /// <summary>PaperType の区分です。試算表の体系の用紙（貸借対照表・損益計算書・製造原価報告書）は呼び出し元ごとの名前を同じ値の別名にしています。</summary>
+    /// <summary>PaperType の区分です。試算表の体系の用紙は、貸借対照表が BSType01、損益計算書が PLType01、製造原価報告書が CRType01 です。</summary>
+    /// <remarks>
+    /// BS・BalanceSheet・PL・CR・Cost はそれらと同じ値の名前です。AxisTool.GetPaperTypeList が出力する帳票の種類（OutputSheetTypeFlags）の
+    /// 値の名前で用紙区分を引くので残しています。
+    /// </remarks>
     public enum PaperType
     {
         BLANK = 0,
+        /// <summary>BSType01（OutputSheetTypeFlags.BS の名前で引く用紙区分）</summary>
         BS = BSType01,
         BSAndPL = 2,
         BSType01 = 3,
-        Balance = BSType01,
+        /// <summary>BSType01（OutputSheetTypeFlags.BalanceSheet の名前で引く用紙区分）</summary>
         BalanceSheet = BSType01,
         Bs = 6,
-        BuSheet = PLType01,
+        /// <summary>CRType01（OutputSheetTypeFlags.CR の名前で引く用紙区分）</summary>
         CR = CRType01,
         CRType01 = 9,
         Category4 = 10,
         ChangeBalanceSheet = 11,
+        /// <summary>CRType01（OutputSheetTypeFlags.Cost の名前で引く用紙区分）</summary>
         Cost = CRType01,
         Cs = 13,
         Estimate = 14,
         Execution = 15,
-        ExpenseStatement = PLType01,
         Hankan = 17,
         Horizontal = 18,
         KM = 19,
         Kaikei = 20,
         Kanzyo = 21,
-        KmkBuSheet = CRType01,
-        KmkSheet = BSType01,
-        Left = BSType01,
         ManufacturingCostStatement = 25,
         NONE = 26,
-        Next = CRType01,
+        /// <summary>PLType01（OutputSheetTypeFlags.PL の名前で引く用紙区分）</summary>
         PL = PLType01,
         PLType01 = 29,
         PT_J = 30,
         PT_T = 31,
         PT_U = 32,
         Paper5 = 33,
-        PaperCR = CRType01,
-        PaperPL = PLType01,
         Pl = 36,
         ProductionCost = 37,
-        Profit = PLType01,
         ProfitAndLossStatement = 39,
-        Right = PLType01,
         SE = 41,
         SG = 42,
         SellingExpenseStatement = 43,

@@ -23,11 +23,11 @@ namespace TORMETO.Acc.BusinessEntity
             bool outputCR = (outputSheetTypeFlags & OutputSheetTypeFlags.KANI_PRINT) != 0;
             foreach (BEBudgetAnalysisReport report in reportCollection)
             {
-                if (outputPL && report.PaperType == PaperType.PaperPL)
+                if (outputPL && report.PaperType == PaperType.PLType01)
                 {
                     PLList.Add(report);
                 }
-                else if (outputCR && report.PaperType == PaperType.PaperCR)
+                else if (outputCR && report.PaperType == PaperType.CRType01)
                 {
                     CRList.Add(report);
                 }

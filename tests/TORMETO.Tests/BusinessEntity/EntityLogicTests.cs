@@ -276,19 +276,19 @@ namespace TORMETO.Tests.BusinessEntity
         {
             var occur = new BETrialBalanceMonthlyItem();
             occur.SetBeforeMergeAxisMoneyInfo(CalcType.TotalOnlyBalanceSheet, 30m, 130m);
-            Assert.Equal(130m, occur.GetBeforeMergeAxisMoney(PaperType.BS));
-            Assert.Equal(30m, occur.GetBeforeMergeAxisMoney(PaperType.PL));
+            Assert.Equal(130m, occur.GetBeforeMergeAxisMoney(PaperType.BSType01));
+            Assert.Equal(30m, occur.GetBeforeMergeAxisMoney(PaperType.PLType01));
 
             var total = new BETrialBalancePastComparisonItem();
             total.SetBeforeMergeAxisMoneyInfo(CalcType.Balance, 30m, 130m);
-            Assert.Equal(130m, total.GetBeforeMergeAxisMoney(PaperType.PL));
+            Assert.Equal(130m, total.GetBeforeMergeAxisMoney(PaperType.PLType01));
 
             var zeroOccur = new BETrialBalanceMonthlyItem();
             zeroOccur.SetBeforeMergeAxisMoneyInfo(CalcType.TotalOnlyBalanceSheet, 0m, 50m);
-            var monthly = new BETrialBalanceMonthly { PaperType = PaperType.PL };
+            var monthly = new BETrialBalanceMonthly { PaperType = PaperType.PLType01 };
             monthly.ItemList.Add(zeroOccur);
             Assert.False(monthly.ExistsMoney());
-            monthly.PaperType = PaperType.BS;
+            monthly.PaperType = PaperType.BSType01;
             Assert.True(monthly.ExistsMoney());
         }
 

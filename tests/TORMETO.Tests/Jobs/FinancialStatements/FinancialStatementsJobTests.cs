@@ -159,7 +159,7 @@ namespace TORMETO.Tests.Jobs.FinancialStatements
             Assert.Equal("決算報告書", FinancialStatementsDataArea.Check(bc.Find(new BEFinancialStatementsHeaderCondition())).Target.Single().Name);
             List<BEFinancialStatementsLayout> layouts = FinancialStatementsDataArea.Check(bc.FindLayout(new BEFinancialStatementsLayoutAndEditCondition
             {
-                FinancialStatementsHeaderId = 1, PaperTypeCollection = new List<PaperType> { PaperType.PL }, PaperTypeOperator = WhereQueryOperator.In, ReportType = BookType.FinancialStatement,
+                FinancialStatementsHeaderId = 1, PaperTypeCollection = new List<PaperType> { PaperType.PLType01 }, PaperTypeOperator = WhereQueryOperator.In, ReportType = BookType.FinancialStatement,
             })).Target;
             Assert.Equal(new[] { "売上高", "仕入高", "販売費及び一般管理費" }, layouts.Select(layout => layout.ItemName));
         }
@@ -171,7 +171,7 @@ namespace TORMETO.Tests.Jobs.FinancialStatements
 
             FinancialStatementsDataArea.Check(BCFactory.Instance.CreateBCFinancialStatementsPattern().Modify(OperationType.Add, header, new BEFinancialStatementsEditItem
             {
-                FinancialStatementsLayoutId = 2, EditItemType = FsEditItemType.ItemName, ItemName = "売掛金", PaperType = PaperType.BS, InsertPositionKmkCode = string.Empty,
+                FinancialStatementsLayoutId = 2, EditItemType = FsEditItemType.ItemName, ItemName = "売掛金", PaperType = PaperType.BSType01, InsertPositionKmkCode = string.Empty,
             }, BookType.FinancialStatement));
 
             BIFinancialStatementsResult result = FinancialStatementsDataArea.Check(BCFactory.Instance.CreateBCFinancialStatements().CalculateOutput(

@@ -17,7 +17,7 @@ namespace TORMETO.Tests.Jobs.FinancialStatements
         public void SheetTypeFlags_AboveBit31_SelectOnlyTheirOwnPaper()
         {
             Assert.Equal(new List<PaperType> { PaperType.SG }, AxisTool.GetPaperTypeList(OutputSheetTypeFlags.SG));
-            Assert.Equal(new List<PaperType> { PaperType.BS, PaperType.PL }, AxisTool.GetPaperTypeList(OutputSheetTypeFlags.PL | OutputSheetTypeFlags.BS));
+            Assert.Equal(new List<PaperType> { PaperType.BSType01, PaperType.PLType01 }, AxisTool.GetPaperTypeList(OutputSheetTypeFlags.PL | OutputSheetTypeFlags.BS));
         }
 
         [Fact]

@@ -226,7 +226,7 @@ namespace TORMETO.Tests.Jobs.LedgersAndTrialBalance
             condition.IntervalList.AddRange(Enumerable.Range(0, 2).Select(i => new PeriodDate { DateFrom = new IntDate(2026, 5, 1).AddMonths(i), DateTo = new IntDate(2026, 5, 1).AddMonths(i + 1).AddDays(-1) }));
             BCTrialBalanceMonthly monthly = new BCTrialBalanceMonthly();
 
-            BITrialBalanceMonthlyResult result = JobDataArea.Ok(monthly.CalculateOutput_Bu(condition, OutputSheetTypeFlags.KmkSheet | OutputSheetTypeFlags.BuSheet));
+            BITrialBalanceMonthlyResult result = JobDataArea.Ok(monthly.CalculateOutput_Bu(condition, OutputSheetTypeFlags.BS | OutputSheetTypeFlags.PL));
 
             // 5・6 月の発生: 現金は管理部 5 月 -20,000、営業部 6 月 1,000（全社の合計 -19,000）。売上高は営業部 6 月 1,000（金額のない部門は出さない）
             Func<BETrialBalanceMonthly, string[]> departments = row => row.BuList.Select(bu => bu.Id + ":" + string.Join(",", bu.ItemList.Select(item => (int)item.Money))).ToArray();

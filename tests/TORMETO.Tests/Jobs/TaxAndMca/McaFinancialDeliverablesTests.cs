@@ -91,8 +91,8 @@ namespace TORMETO.Tests.Jobs.TaxAndMca
             BusinessEntityResult<BEMcaFinancialDeliverableSheets> result = BCFactory.Instance.CreateBCMcaFinancialDeliverables().CalculateOutput(condition, OutputSheetTypeFlags.BalanceSheet);
 
             Assert.NotNull(JobDataArea.Ok(result).Target);
-            Assert.True(header.IsTarget(PaperType.BalanceSheet));
-            Assert.False(header.IsTarget(PaperType.PL));
+            Assert.True(header.IsTarget(PaperType.BSType01));
+            Assert.False(header.IsTarget(PaperType.PLType01));
         }
 
         [Fact]
