@@ -121,7 +121,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             // 集計
-            BITaxReportResult taxReportResult = this.GetTaxReportResult(beCondition, context.Comp.TaxMode == TaxMode.Simplified);
+            BITaxReportResult taxReportResult = this.GetTaxReportResult(beCondition, context.Comp.TaxMode == TaxMode.RWSuppliedAtTaxRate);
             if (taxReportResult.Status == BusinessStatus.Error)
             {
                 result.InnerResult = taxReportResult;

@@ -9,10 +9,8 @@ namespace TORMETO.Acc.BusinessEntity
     {
         /// <summary>免税事業者</summary>
         Exemption = 0,
-        /// <summary>簡易課税（売上を業種ごとに集計する。BCTaxReport はこの名前、BCTaxReturnForm は Simplified で呼ぶ）</summary>
+        /// <summary>簡易課税（売上を業種ごとに集計する）</summary>
         RWSuppliedAtTaxRate = 1,
-        /// <summary>簡易課税</summary>
-        Simplified = RWSuppliedAtTaxRate,
         /// <summary>一般課税（本則課税）</summary>
         General = 2,
     }

@@ -63,7 +63,7 @@ namespace TORMETO.Acc.DataAccess.Calculation
             m_TaxReportResult = taxReportResult;
             m_TaxClasses = taxClasses.ToDictionary(taxClass => taxClass.Id);
             m_TaxInfos = taxInfos ?? new List<BETaxInfo>();
-            bool simple = comp.TaxMode == TaxMode.Simplified;
+            bool simple = comp.TaxMode == TaxMode.RWSuppliedAtTaxRate;
             int era = condition.CalcDateTo < new IntDate(20150401) ? 0 : condition.CalcDateTo < new IntDate(20191001) ? 1 : 2;
             m_TaxType = simple ? new[] { 1, 2, 5 }[era] : new[] { 0, 3, 4 }[era];
             int conditionCount = simple ? 11 : new[] { 40, 43, 62 }[era];
