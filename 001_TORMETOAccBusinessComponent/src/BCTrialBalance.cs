@@ -292,7 +292,7 @@ namespace TORMETO.Acc.BusinessComponent
 			constraints.Add(new ExceptionConstraintConditionNotNull());
 			constraints.Add(new ExceptionConstraintCondition(() => { return beCondition.Validate_TrialBalance(false, type); }));
 			constraints.Add(new ConstraintExsistRefMasterCondition(ConstraintExsistRefMasterCondition.CheckType.BuAndBuGroup, ConstraintExsistRefMasterCondition.ConditionType.Condition));
-			if (type == TrialBalanceType.WithForeignCurrency) // 外貨建残高試算表計算のとき
+			if (type == TrialBalanceType.ForeignCurrency) // 外貨建残高試算表計算のとき
 			{
 				constraints.Add(new ConstraintExsistRefMasterCondition(ConstraintExsistRefMasterCondition.CheckType.ForeignCurrency, ConstraintExsistRefMasterCondition.ConditionType.Condition));
 			}
@@ -301,7 +301,7 @@ namespace TORMETO.Acc.BusinessComponent
 			constraints.Add(new ConstraintBuConsistency(ConstraintBuConsistency.CheckBuManageType.None, ConstraintBuConsistency.EntityType.Condition));
 			// The P/L department report consistency check applies only to normal and
 			// foreign-currency trial balances, not to department-based ones.
-			if ((type == TrialBalanceType.Normal) || (type == TrialBalanceType.WithForeignCurrency)) // 通常計算及び外貨建残高試算表計算のとき
+			if ((type == TrialBalanceType.Normal) || (type == TrialBalanceType.ForeignCurrency)) // 通常計算及び外貨建残高試算表計算のとき
 			{
 				constraints.Add(new ConstraintBuReportConsistencyPL(sheetTypeFlags, ConstraintBuReportConsistencyPL.EntityType.Condition));
 			}

@@ -95,7 +95,7 @@ namespace TORMETO.Acc.BusinessComponent
             List<IBusinessConstraint> constraints = new List<IBusinessConstraint>
             {
                 new ExceptionConstraintConditionNotNull(),
-                new ExceptionConstraintCondition(() => condition.Validate_TrialBalance(false, TrialBalanceType.Other)),
+                new ExceptionConstraintCondition(() => condition.Validate_TrialBalance(false, TrialBalanceType.Normal)),
 
                 new ExceptionConstraintInvalidSheetTypeFlags(sheetTypeFlags), 
                 new ConstraintExsistRefMasterCondition(
@@ -160,7 +160,7 @@ namespace TORMETO.Acc.BusinessComponent
         {
             return BCFactory.Instance.CreateBCTrialBalanceInternal()
                 .CalculateOutput_Internal(
-                    TrialBalanceType.Other, 
+                    TrialBalanceType.Normal, 
                     condition, 
                     sheetTypeFlags, 
                     kmkZanClacList);
@@ -1008,7 +1008,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // output therefore keeps every row.
                 return
                     BCTrialBalance.IsDelete(
-                           TrialBalanceType.Other,
+                           TrialBalanceType.Normal,
                            axis,
                            axisList,
                            calcInfo.TrialBalanceHeader.Pattern,

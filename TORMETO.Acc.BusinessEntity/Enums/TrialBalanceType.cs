@@ -11,7 +11,5 @@ namespace TORMETO.Acc.BusinessEntity
         ForeignCurrency = 1,
         MultiPeriod = 2,
         Normal = 3,
-        Other = Normal,
-        WithForeignCurrency = ForeignCurrency,
     }
 }
