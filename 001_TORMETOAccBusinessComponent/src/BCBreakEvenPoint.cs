@@ -161,7 +161,7 @@ namespace TORMETO.Acc.BusinessComponent
                 beCondition.CalculationType2 == CalculationType.CumulativeMonth)
             {
                 TORMETO.Acc.BusinessEntity.BEPastCompTermCondition condition = new BEPastCompTermCondition();
-                condition.YearBefore = YearBefore.OneYearAgo;
+                condition.YearBefore = YearBefore.Before1Year;
                 var pastCompTermResultEntity = BCFactory.Instance.CreateBCPastCompTerm().Find(condition);
                 if (pastCompTermResultEntity.Status == BusinessStatus.Error)
                 {
@@ -307,7 +307,7 @@ namespace TORMETO.Acc.BusinessComponent
                 beCondition.CalculationType2 == CalculationType.CumulativeMonth)
             {
                 TORMETO.Acc.BusinessEntity.BEPastCompTermCondition pastCompTermCondition = new BEPastCompTermCondition();
-                pastCompTermCondition.YearBefore = YearBefore.OneYearAgo;
+                pastCompTermCondition.YearBefore = YearBefore.Before1Year;
                 var pastCompTermResultEntity = BCFactory.Instance.CreateBCPastCompTerm().Find(pastCompTermCondition);
                 if (pastCompTermResultEntity.Status == BusinessStatus.Error)
                 {
@@ -318,7 +318,7 @@ namespace TORMETO.Acc.BusinessComponent
                 // The prior-year entry is found by YearBefore rather than by position. With no
                 // match, pastMonthRange stays null and the CumulativeMonth side adds no
                 // candidates.
-                BEPastCompTerm pastCompTerm = pastCompTermResultEntity.Target.Find(target => target.YearBefore == YearBefore.OneYearAgo);
+                BEPastCompTerm pastCompTerm = pastCompTermResultEntity.Target.Find(target => target.YearBefore == YearBefore.Before1Year);
                 if (pastCompTerm != null)
                 {
                     pastMonthRange = pastCompTerm.PastMonthRangeList;
@@ -402,7 +402,7 @@ namespace TORMETO.Acc.BusinessComponent
                     break;
                 case CalculationType.Month:
                     calclatedDate = FormatCalcDate(calculationType, beXComp.MonthRanges, null, beCondition.CalcDateFrom, beCondition.CalcDateTo);
-                    zanCalcResult = GetZanCalc(beCondition, beXComp.Comp, calclatedDate.DateFrom, calclatedDate.DateTo, YearBefore.Zero);
+                    zanCalcResult = GetZanCalc(beCondition, beXComp.Comp, calclatedDate.DateFrom, calclatedDate.DateTo, YearBefore.Current);
                     SetCalculatedZan(zanCalcResult.Target, kmkList, isCalcType1);
                     break;
                 case CalculationType.CumulativeMonth:
@@ -413,7 +413,7 @@ namespace TORMETO.Acc.BusinessComponent
                         break;
                     }
                     calclatedDate = FormatCalcDate(calculationType, beXComp.MonthRanges, pastMonthRangeList, beCondition.CalcDateFrom, beCondition.CalcDateTo);
-                    zanCalcResult = GetZanCalc(beCondition, beXComp.Comp, calclatedDate.DateFrom, calclatedDate.DateTo, YearBefore.OneYearAgo);
+                    zanCalcResult = GetZanCalc(beCondition, beXComp.Comp, calclatedDate.DateFrom, calclatedDate.DateTo, YearBefore.Before1Year);
                     SetCalculatedZan(zanCalcResult.Target, kmkList, isCalcType1);
                     break;
                 case CalculationType.None:
@@ -1375,7 +1375,7 @@ namespace TORMETO.Acc.BusinessComponent
                     break;
                 case CalculationType.Month:
                     calclatedDate = FormatCalcDate(type, beXComp.MonthRanges, null, beCondition.CalcDateFrom, beCondition.CalcDateTo);
-                    beZanCondition = CreateZanCalcCondition(beCondition, calclatedDate.DateFrom, calclatedDate.DateTo, YearBefore.Zero);
+                    beZanCondition = CreateZanCalcCondition(beCondition, calclatedDate.DateFrom, calclatedDate.DateTo, YearBefore.Current);
                     if (beZanCondition == null)
                     {
                         return;
@@ -1387,7 +1387,7 @@ namespace TORMETO.Acc.BusinessComponent
                         return;
                     }
                     calclatedDate = FormatCalcDate(type, beXComp.MonthRanges, pastMonthRangeList, beCondition.CalcDateFrom, beCondition.CalcDateTo);
-                    beZanCondition = CreateZanCalcCondition(beCondition, calclatedDate.DateFrom, calclatedDate.DateTo, YearBefore.OneYearAgo);
+                    beZanCondition = CreateZanCalcCondition(beCondition, calclatedDate.DateFrom, calclatedDate.DateTo, YearBefore.Before1Year);
                     if (beZanCondition == null)
                     {
                         return;

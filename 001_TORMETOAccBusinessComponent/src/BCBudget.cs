@@ -366,7 +366,7 @@ namespace TORMETO.Acc.BusinessComponent
             BusinessEntityResult<List<BEPastCompTerm>> pastCompTermResult
                 = BCFactory.Instance.CreateBCPastCompTerm().Find(new BEPastCompTermCondition()
                 {
-                    YearBefore = YearBefore.Previous,
+                    YearBefore = YearBefore.Before1Year,
                     ValidTermOnly = true
                 });
 

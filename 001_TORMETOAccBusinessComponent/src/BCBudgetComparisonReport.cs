@@ -147,7 +147,7 @@ namespace TORMETO.Acc.BusinessComponent
                 //前年期間Entityを取得する
                 var pastCompTermResult = BCFactory.Instance.CreateBCPastCompTerm().Find(new BEPastCompTermCondition()
                 {
-                    YearBefore = YearBefore.LastYear, //前年
+                    YearBefore = YearBefore.Before1Year, //前年
                     ValidTermOnly = true // 有効期間情報のみ取得する
                 });
                 //前年期間Entityの取得ができなかった場合

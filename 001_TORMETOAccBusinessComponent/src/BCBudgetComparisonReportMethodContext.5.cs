@@ -396,7 +396,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             //過去ローカルを対象とする場合は
             //いくつか条件が異なる
-            condition.YearBefore = YearBefore.Previous;
+            condition.YearBefore = YearBefore.Before1Year;
             // For the previous year the first and last entries are taken as the range bounds, so
             // the previous interval list must be in date order and must not be empty.
             condition.CalcDateFrom = beCondition.PreviousIntervalList[0].DateFrom;
@@ -486,7 +486,7 @@ namespace TORMETO.Acc.BusinessComponent
             if (pastPeriodDateList.Count == 0) { return null; }
 
             //使用会計
-            condition.YearBefore = YearBefore.Previous;
+            condition.YearBefore = YearBefore.Before1Year;
             //前年期間
             condition.CalcDateFrom = pastPeriodDateList[0].DateFrom;
             //前年期間

@@ -240,7 +240,7 @@ namespace TORMETO.Acc.BusinessComponent
                 };
             }
 
-            BEZanCalcCondition zanCalcCondition = CreateTotalZanCalcConditionBasedAccCondition(tmpConditon, YearBefore.One);
+            BEZanCalcCondition zanCalcCondition = CreateTotalZanCalcConditionBasedAccCondition(tmpConditon, YearBefore.Before1Year);
             return GetTotalZanCalcList(zanCalcCondition, xComp.Comp);
         }
 
@@ -386,7 +386,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             BEZanCalcCondition zanCalcCondition = CreateTotalZanCalcConditionBasedAccCondition(
                                                         tmpConditon,
-                                                        YearBefore.One
+                                                        YearBefore.Before1Year
                                                     );
             return GetTotalZanCalcList(zanCalcCondition, xComp.Comp);
         }
@@ -731,7 +731,7 @@ namespace TORMETO.Acc.BusinessComponent
                 return new BusinessBoolResult();
             }
 
-            var zanCalcCondition = CreateBudgetAnalysisFindOutputCandidateZanCalcCondition(tmpCondition, YearBefore.One);
+            var zanCalcCondition = CreateBudgetAnalysisFindOutputCandidateZanCalcCondition(tmpCondition, YearBefore.Before1Year);
             return BCFactory.Instance.CreateBCZanCalcInternal().IsExist_Internal(zanCalcCondition, masterContainer.XComp.Comp);
         }
 

@@ -25,7 +25,7 @@ namespace TORMETO.Acc.BusinessComponent
         /// </summary>
         private BEZanCalcCondition CreateBudgetAnalysisFindOutputCandidateZanCalcCondition(
             BEAccCondition condition,
-            YearBefore yearBefore = YearBefore.This)
+            YearBefore yearBefore = YearBefore.Current)
         {
             return new BEZanCalcCondition
             {

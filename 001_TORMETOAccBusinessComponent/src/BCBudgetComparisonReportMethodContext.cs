@@ -135,7 +135,7 @@ namespace TORMETO.Acc.BusinessComponent
 		/// <returns>成否</returns>
 		public bool RetrievePreviousPastCompTerm()
 		{
-			var condition = new BEPastCompTermCondition { YearBefore = YearBefore.PreviousYear, ValidTermOnly = true };
+			var condition = new BEPastCompTermCondition { YearBefore = YearBefore.Before1Year, ValidTermOnly = true };
 			BusinessEntityResult<List<BEPastCompTerm>> resultPastCompTerm = BCFactory.Instance.CreateBCPastCompTerm().Find(condition);
 			if (resultPastCompTerm.Status == BusinessStatus.Error)
 			{

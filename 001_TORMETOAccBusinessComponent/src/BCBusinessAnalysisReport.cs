@@ -185,10 +185,10 @@ namespace TORMETO.Acc.BusinessComponent
             // Only the two-previous-years comparison needs the year before last. Otherwise only
             // the previous year is fetched.
             if (beCondition.ComparisonType == ComparisonType.Past_1_2) {
-                pastCompTermCondition.YearBeforeCollection = new List<YearBefore>() { YearBefore.YearBefore_1, YearBefore.YearBefore_2 };
+                pastCompTermCondition.YearBeforeCollection = new List<YearBefore>() { YearBefore.Before1Year, YearBefore.Before2Year };
                 pastCompTermCondition.YearBeforeOperator = WhereQueryOperator.In;
             } else {
-                pastCompTermCondition.YearBefore = YearBefore.YearBefore_1;
+                pastCompTermCondition.YearBefore = YearBefore.Before1Year;
             }
             pastCompTermCondition.ValidTermOnly = true;
 
@@ -214,7 +214,7 @@ namespace TORMETO.Acc.BusinessComponent
                                                                    methodContext.XComp.MonthRanges,
                                                                    methodContext.Comp,
                                                                    kmkResult.Target,
-                                                                   YearBefore.YearBefore_1);
+                                                                   YearBefore.Before1Year);
 
             // 前々年の残高を算出
             List<BEZanCalc> past2ZanCalcList = null;
@@ -226,7 +226,7 @@ namespace TORMETO.Acc.BusinessComponent
                                                         methodContext.XComp.MonthRanges,
                                                         methodContext.Comp,
                                                         kmkResult.Target,
-                                                        YearBefore.YearBefore_2);
+                                                        YearBefore.Before2Year);
             }
             
             // データベースのカラムのcollationを取得
@@ -242,18 +242,18 @@ namespace TORMETO.Acc.BusinessComponent
             calculationDataThisYear.SetZanCalcList(currentZanCalcList);
 
             BusinessAnalysisCalculationData calculationDataBefore1Year = new BusinessAnalysisCalculationData() {
-                ValueN01 = GetValueN1(beCondition, xCompResult.Target.MonthRanges, pastCompTermResult.Target, YearBefore.YearBefore_1),
-                ItemN02 = GetItemN02(businessAnalysisItemResult.Target, xCompResult.Target, collationType, YearBefore.YearBefore_1),
-                ItemN03 = GetItemN03(businessAnalysisItemResult.Target, xCompResult.Target, collationType, YearBefore.YearBefore_1)
+                ValueN01 = GetValueN1(beCondition, xCompResult.Target.MonthRanges, pastCompTermResult.Target, YearBefore.Before1Year),
+                ItemN02 = GetItemN02(businessAnalysisItemResult.Target, xCompResult.Target, collationType, YearBefore.Before1Year),
+                ItemN03 = GetItemN03(businessAnalysisItemResult.Target, xCompResult.Target, collationType, YearBefore.Before1Year)
             };
             calculationDataBefore1Year.SetZanCalcList(pastZanCalcList);
 
             BusinessAnalysisCalculationData calculationDataBefore2Year = null;
             if (beCondition.ComparisonType == ComparisonType.Past_1_2) {
                 calculationDataBefore2Year = new BusinessAnalysisCalculationData() {
-                    ValueN01 = GetValueN1(beCondition, xCompResult.Target.MonthRanges, pastCompTermResult.Target, YearBefore.YearBefore_2),
-                    ItemN02 = GetItemN02(businessAnalysisItemResult.Target, xCompResult.Target, collationType, YearBefore.YearBefore_2),
-                    ItemN03 = GetItemN03(businessAnalysisItemResult.Target, xCompResult.Target, collationType, YearBefore.YearBefore_2)
+                    ValueN01 = GetValueN1(beCondition, xCompResult.Target.MonthRanges, pastCompTermResult.Target, YearBefore.Before2Year),
+                    ItemN02 = GetItemN02(businessAnalysisItemResult.Target, xCompResult.Target, collationType, YearBefore.Before2Year),
+                    ItemN03 = GetItemN03(businessAnalysisItemResult.Target, xCompResult.Target, collationType, YearBefore.Before2Year)
                 };
                 calculationDataBefore2Year.SetZanCalcList(past2ZanCalcList);
             }
@@ -418,7 +418,7 @@ namespace TORMETO.Acc.BusinessComponent
             BEPastCompTermCondition pastCompTermCondition = new BEPastCompTermCondition();
             // Monthly and yearly output can reach up to four years back, so all four earlier terms
             // are fetched in one query.
-            pastCompTermCondition.YearBeforeCollection = new List<YearBefore>() { YearBefore.YearBefore_1, YearBefore.YearBefore_2, YearBefore.YearBefore_3, YearBefore.YearBefore_4 };
+            pastCompTermCondition.YearBeforeCollection = new List<YearBefore>() { YearBefore.Before1Year, YearBefore.Before2Year, YearBefore.Before3Year, YearBefore.Before4Year };
             pastCompTermCondition.YearBeforeOperator = WhereQueryOperator.In;
             pastCompTermCondition.ValidTermOnly = true;
 
@@ -497,7 +497,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 前期データ取得条件生成
             BEPastCompTermCondition pastCompTermCondition = new BEPastCompTermCondition();
-            pastCompTermCondition.YearBeforeCollection = new List<YearBefore>() { YearBefore.YearBefore_1, YearBefore.YearBefore_2, YearBefore.YearBefore_3, YearBefore.YearBefore_4 };
+            pastCompTermCondition.YearBeforeCollection = new List<YearBefore>() { YearBefore.Before1Year, YearBefore.Before2Year, YearBefore.Before3Year, YearBefore.Before4Year };
             pastCompTermCondition.YearBeforeOperator = WhereQueryOperator.In;
             pastCompTermCondition.ValidTermOnly = true;
 
@@ -949,16 +949,16 @@ namespace TORMETO.Acc.BusinessComponent
                 case YearBefore.Current:
                     businessAnalysisItem = itemList.Find(item => StringTool.Equals(item.Code, "N02", collationType));
                     break;
-                case YearBefore.YearBefore_1:
+                case YearBefore.Before1Year:
                     businessAnalysisItem = itemList.Find(item => StringTool.Equals(item.Code, "N04", collationType));
                     break;
-                case YearBefore.YearBefore_2:
+                case YearBefore.Before2Year:
                     businessAnalysisItem = itemList.Find(item => StringTool.Equals(item.Code, "N06", collationType));
                     break;
-                case YearBefore.YearBefore_3:
+                case YearBefore.Before3Year:
                     businessAnalysisItem = itemList.Find(item => StringTool.Equals(item.Code, "N08", collationType));
                     break;
-                case YearBefore.YearBefore_4:
+                case YearBefore.Before4Year:
                     businessAnalysisItem = itemList.Find(item => StringTool.Equals(item.Code, "N10", collationType));
                     break;
                 default:
@@ -996,16 +996,16 @@ namespace TORMETO.Acc.BusinessComponent
                 case YearBefore.Current:
                     businessAnalysisItem = itemList.Find(item => StringTool.Equals(item.Code, "N03", collationType));
                     break;
-                case YearBefore.YearBefore_1:
+                case YearBefore.Before1Year:
                     businessAnalysisItem = itemList.Find(item => StringTool.Equals(item.Code, "N05", collationType));
                     break;
-                case YearBefore.YearBefore_2:
+                case YearBefore.Before2Year:
                     businessAnalysisItem = itemList.Find(item => StringTool.Equals(item.Code, "N07", collationType));
                     break;
-                case YearBefore.YearBefore_3:
+                case YearBefore.Before3Year:
                     businessAnalysisItem = itemList.Find(item => StringTool.Equals(item.Code, "N09", collationType));
                     break;
-                case YearBefore.YearBefore_4:
+                case YearBefore.Before4Year:
                     businessAnalysisItem = itemList.Find(item => StringTool.Equals(item.Code, "N11", collationType));
                     break;
                 default:
@@ -1098,7 +1098,7 @@ namespace TORMETO.Acc.BusinessComponent
                     case YearBefore.Current:
                         money = GetItemEntryValue(itemEntry, itemList, totalItemList, collationType, calculationData, prevCalculationData, (YearBefore)yearBefore, confirmationCalc);
                         break;
-                    case YearBefore.YearBefore_1:
+                    case YearBefore.Before1Year:
                         money = GetItemEntryValue(itemEntry, itemList, totalItemList, collationType, calculationData, prevCalculationData, (YearBefore)yearBefore, confirmationCalc);
                         break;
                     default:
@@ -1589,7 +1589,7 @@ namespace TORMETO.Acc.BusinessComponent
         {
             // Nothing older than four years is fetched, so the oldest year has no comparison
             // period.
-            if (intervalMonthRange.YearBefore == YearBefore.YearBefore_4) {
+            if (intervalMonthRange.YearBefore == YearBefore.Before4Year) {
                 return null;
             }
 
@@ -1636,13 +1636,13 @@ namespace TORMETO.Acc.BusinessComponent
             switch (yearBefore)
             {
                 case YearBefore.Current:
-                    return YearBefore.YearBefore_1;
-                case YearBefore.YearBefore_1:
-                    return YearBefore.YearBefore_2;
-                case YearBefore.YearBefore_2:
-                    return YearBefore.YearBefore_3;
-                case YearBefore.YearBefore_3:
-                    return YearBefore.YearBefore_4;
+                    return YearBefore.Before1Year;
+                case YearBefore.Before1Year:
+                    return YearBefore.Before2Year;
+                case YearBefore.Before2Year:
+                    return YearBefore.Before3Year;
+                case YearBefore.Before3Year:
+                    return YearBefore.Before4Year;
                 default:
                     return yearBefore;
             }
@@ -2150,13 +2150,13 @@ namespace TORMETO.Acc.BusinessComponent
             switch (yearColumnType)
             {
                 case YearColumnType.YearBefore_1:
-                    return YearBefore.YearBefore_1;
+                    return YearBefore.Before1Year;
                 case YearColumnType.YearBefore_2:
-                    return YearBefore.YearBefore_2;
+                    return YearBefore.Before2Year;
                 case YearColumnType.YearBefore_3:
-                    return YearBefore.YearBefore_3;
+                    return YearBefore.Before3Year;
                 case YearColumnType.YearBefore_4:
-                    return YearBefore.YearBefore_4;
+                    return YearBefore.Before4Year;
                 default:
                     return YearBefore.Current;
             }

@@ -201,7 +201,7 @@ namespace TORMETO.Acc.BusinessComponent {
             }
 
             Acc.BusinessEntity.BEPastCompTermCondition condition = new Acc.BusinessEntity.BEPastCompTermCondition();
-            condition.YearBefore = YearBefore.Year1;
+            condition.YearBefore = YearBefore.Before1Year;
 
             BusinessEntityResult<List<Acc.BusinessEntity.BEPastCompTerm>> result = BCFactory.Instance.CreateBCPastCompTerm().Find(condition);
 

@@ -406,7 +406,7 @@ namespace TORMETO.Acc.BusinessComponent
 			{
 				zanCondition.BuCondition = accCondition.BuCondition;
 			}
-			var result = BCFactory.Instance.CreateBCPastCompTerm().Find(new BEPastCompTermCondition { YearBefore = YearBefore.Previous });
+			var result = BCFactory.Instance.CreateBCPastCompTerm().Find(new BEPastCompTermCondition { YearBefore = YearBefore.Before1Year });
 
 			// With no previous term record, or on a lookup error, the previous-year balance is an
 			// empty list rather than an error.
@@ -419,7 +419,7 @@ namespace TORMETO.Acc.BusinessComponent
 			//期末月
 			int toMonth = MonthRangeTool.GetContainMonth(acccomp.MonthRanges, accCondition.CalcDateTo);
 
-			zanCondition.YearBefore = YearBefore.Previous;
+			zanCondition.YearBefore = YearBefore.Before1Year;
 			{
 				// Find returns null if the previous term has no month matching fromMonth, and the
 				// next line would then throw.

@@ -311,7 +311,7 @@ namespace TORMETO.Acc.BusinessComponent
 			{
 				case CalcPeriodMonthlyType.One:
 					// １期前
-					targetCompTerm = pastCompTermList.Find(delegate(BEPastCompTerm pastCompTerm) { return pastCompTerm.YearBefore == YearBefore.One; });
+					targetCompTerm = pastCompTermList.Find(delegate(BEPastCompTerm pastCompTerm) { return pastCompTerm.YearBefore == YearBefore.Before1Year; });
 					// If no past term of the wanted year is present, Find returns null and this
 					// line throws, so the past-term list must hold that year.
 					result.AddRange(targetCompTerm.PastMonthRangeList);
@@ -319,19 +319,19 @@ namespace TORMETO.Acc.BusinessComponent
 
 				case CalcPeriodMonthlyType.Two:
 					// ２期前
-					targetCompTerm = pastCompTermList.Find(delegate(BEPastCompTerm pastCompTerm) { return pastCompTerm.YearBefore == YearBefore.Two; });
+					targetCompTerm = pastCompTermList.Find(delegate(BEPastCompTerm pastCompTerm) { return pastCompTerm.YearBefore == YearBefore.Before2Year; });
 					result.AddRange(targetCompTerm.PastMonthRangeList);
 					break;
 
 				case CalcPeriodMonthlyType.Three:
 					// ３期前
-					targetCompTerm = pastCompTermList.Find(delegate(BEPastCompTerm pastCompTerm) { return pastCompTerm.YearBefore == YearBefore.Three; });
+					targetCompTerm = pastCompTermList.Find(delegate(BEPastCompTerm pastCompTerm) { return pastCompTerm.YearBefore == YearBefore.Before3Year; });
 					result.AddRange(targetCompTerm.PastMonthRangeList);
 					break;
 
 				case CalcPeriodMonthlyType.Four:
 					// ４期前
-					targetCompTerm = pastCompTermList.Find(delegate(BEPastCompTerm pastCompTerm) { return pastCompTerm.YearBefore == YearBefore.Four; });
+					targetCompTerm = pastCompTermList.Find(delegate(BEPastCompTerm pastCompTerm) { return pastCompTerm.YearBefore == YearBefore.Before4Year; });
 					result.AddRange(targetCompTerm.PastMonthRangeList);
 					break;
 

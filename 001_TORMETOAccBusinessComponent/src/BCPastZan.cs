@@ -136,7 +136,7 @@ namespace TORMETO.Acc.BusinessComponent
                 {
                     return;
                 }
-                YearBefore yearBefore = YearBefore.Zero;
+                YearBefore yearBefore = YearBefore.Current;
                 int month = 0;
                 if (context.Target != null)
                 {
@@ -252,16 +252,16 @@ namespace TORMETO.Acc.BusinessComponent
                             List<int> targetList = null;
                             switch (bePastZan.YearBefore)
                             {
-                                case YearBefore.One:
+                                case YearBefore.Before1Year:
                                     targetList = yearBefore1MonthList;
                                     break;
-                                case YearBefore.Two:
+                                case YearBefore.Before2Year:
                                     targetList = yearBefore2MonthList;
                                     break;
-                                case YearBefore.Three:
+                                case YearBefore.Before3Year:
                                     targetList = yearBefore3MonthList;
                                     break;
-                                case YearBefore.Four:
+                                case YearBefore.Before4Year:
                                     targetList = yearBefore4MonthList;
                                     break;
                             }
@@ -292,16 +292,16 @@ namespace TORMETO.Acc.BusinessComponent
                         List<int> targetMonthList = null;
                         switch (pastCompTerm.YearBefore)
                         {
-                            case YearBefore.One:
+                            case YearBefore.Before1Year:
                                 targetMonthList = yearBefore1MonthList;
                                 break;
-                            case YearBefore.Two:
+                            case YearBefore.Before2Year:
                                 targetMonthList = yearBefore2MonthList;
                                 break;
-                            case YearBefore.Three:
+                            case YearBefore.Before3Year:
                                 targetMonthList = yearBefore3MonthList;
                                 break;
-                            case YearBefore.Four:
+                            case YearBefore.Before4Year:
                                 targetMonthList = yearBefore4MonthList;
                                 break;
                         }
@@ -1616,13 +1616,13 @@ namespace TORMETO.Acc.BusinessComponent
             , string dataAreaName
             , bool isInTax)
         {
-            // Only prior years One to Four are valid; Zero and any other value are refused.
+            // Only prior years Before1Year to Before4Year are valid; Current and any other value are refused.
             switch (yearBefore)
             {
-                case YearBefore.One:
-                case YearBefore.Two:
-                case YearBefore.Three:
-                case YearBefore.Four:
+                case YearBefore.Before1Year:
+                case YearBefore.Before2Year:
+                case YearBefore.Before3Year:
+                case YearBefore.Before4Year:
                     break;
 
                 default:
@@ -1882,12 +1882,12 @@ namespace TORMETO.Acc.BusinessComponent
 
             // 会計期間を取得する.
             var beCompTermResults = BCFactory.Instance.CreateBCPastCompTerm().Find(null);
-            BEPastCompTerm yearBefore1 = beCompTermResults.Target.Find(target => target.YearBefore == YearBefore.One);
-            BEPastCompTerm yearBefore2 = beCompTermResults.Target.Find(target => target.YearBefore == YearBefore.Two);
-            BEPastCompTerm yearBefore3 = beCompTermResults.Target.Find(target => target.YearBefore == YearBefore.Three);
-            BEPastCompTerm yearBefore4 = beCompTermResults.Target.Find(target => target.YearBefore == YearBefore.Four);
+            BEPastCompTerm yearBefore1 = beCompTermResults.Target.Find(target => target.YearBefore == YearBefore.Before1Year);
+            BEPastCompTerm yearBefore2 = beCompTermResults.Target.Find(target => target.YearBefore == YearBefore.Before2Year);
+            BEPastCompTerm yearBefore3 = beCompTermResults.Target.Find(target => target.YearBefore == YearBefore.Before3Year);
+            BEPastCompTerm yearBefore4 = beCompTermResults.Target.Find(target => target.YearBefore == YearBefore.Before4Year);
             // Year N is rolled into slot N+1, so each dictionary is built from the next older
-            // period. This throws if any of the years Two to Four is missing.
+            // period. This throws if any of the years Before2Year to Before4Year is missing.
             Dictionary<int, BEPastMonthRange> yearBefore1cndMonthDic = yearBefore2.PastMonthRangeList.ToDictionary(target => target.Month);
             Dictionary<int, BEPastMonthRange> yearBefore2cndMonthDic = yearBefore3.PastMonthRangeList.ToDictionary(target => target.Month);
             Dictionary<int, BEPastMonthRange> yearBefore3cndMonthDic = yearBefore4.PastMonthRangeList.ToDictionary(target => target.Month);
@@ -1967,8 +1967,8 @@ namespace TORMETO.Acc.BusinessComponent
             // 期首残高リストの期首残高を設定して、過年度実績データ情報のリスト
             if (bePastZanList.Exists(bePastZan =>
             {
-                // YearBefore Four has no older slot and is dropped; Zero is not a past year.
-                if (bePastZan.YearBefore == YearBefore.Four || bePastZan.YearBefore == YearBefore.Zero)
+                // YearBefore Before4Year has no older slot and is dropped; Current is not a past year.
+                if (bePastZan.YearBefore == YearBefore.Before4Year || bePastZan.YearBefore == YearBefore.Current)
                 {
                     return false;
                 }
@@ -2001,18 +2001,18 @@ namespace TORMETO.Acc.BusinessComponent
                 Dictionary<int, BEPastMonthRange> cndMonthDic = null;
                 switch (bePastZan.YearBefore)
                 {
-                    case YearBefore.One:
-                        bePastZan.YearBefore = YearBefore.Two;
+                    case YearBefore.Before1Year:
+                        bePastZan.YearBefore = YearBefore.Before2Year;
                         pastCompTerm = yearBefore2;
                         cndMonthDic = yearBefore1cndMonthDic;
                         break;
-                    case YearBefore.Two:
-                        bePastZan.YearBefore = YearBefore.Three;
+                    case YearBefore.Before2Year:
+                        bePastZan.YearBefore = YearBefore.Before3Year;
                         pastCompTerm = yearBefore3;
                         cndMonthDic = yearBefore2cndMonthDic;
                         break;
-                    case YearBefore.Three:
-                        bePastZan.YearBefore = YearBefore.Four;
+                    case YearBefore.Before3Year:
+                        bePastZan.YearBefore = YearBefore.Before4Year;
                         pastCompTerm = yearBefore4;
                         cndMonthDic = yearBefore3cndMonthDic;
                         break;
@@ -2138,9 +2138,9 @@ namespace TORMETO.Acc.BusinessComponent
             calculateInfo.ComparisonCode = false;
             calculateInfo.DataAreaName = compResult.Target.Comp.PreviousAreaName;
             calculateInfo.IsInTax = isInTax;
-            // Once rows have moved up one year, year One is rebuilt from the previous data area
+            // Once rows have moved up one year, Before1Year is rebuilt from the previous data area
             // for every manage class.
-            calculateInfo.YearBefore = YearBefore.One;
+            calculateInfo.YearBefore = YearBefore.Before1Year;
             calculateInfo.ManageClassList = new List<ManageClass>(Enum.GetValues(typeof(ManageClass)) as IEnumerable<ManageClass>);
             var ptemp = CalculateFromDataAreaCore(false, calculateInfo, compResult.Target, beKmkList, beHojoList, beBuList, pastAreaBEXComp, yearBefore1);
             if (ptemp.Status == BusinessStatus.Error)

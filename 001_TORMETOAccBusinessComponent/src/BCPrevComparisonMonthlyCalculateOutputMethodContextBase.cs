@@ -62,7 +62,7 @@ namespace TORMETO.Acc.BusinessComponent {
             }
 
             var find = BCFactory.Instance.CreateBCPastCompTerm().Find(new BEPastCompTermCondition {
-                YearBefore = YearBefore.PrevYear,
+                YearBefore = YearBefore.Before1Year,
                 ValidTermOnly = true
             });
 

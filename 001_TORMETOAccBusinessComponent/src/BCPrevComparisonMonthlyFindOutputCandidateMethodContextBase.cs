@@ -25,7 +25,7 @@ namespace TORMETO.Acc.BusinessComponent
             // Only the valid term for the previous year is requested.
             var condition = new BEPastCompTermCondition();
             {
-                condition.YearBefore = YearBefore.PreviousYear;
+                condition.YearBefore = YearBefore.Before1Year;
                 condition.ValidTermOnly = true;
             }
 

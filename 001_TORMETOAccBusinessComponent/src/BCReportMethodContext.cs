@@ -981,7 +981,7 @@ namespace TORMETO.Acc.BusinessComponent
             if (this.PastCompTermList != null && this.PastCompTermList.Count > 0) return true;
 
             // Requests only the current and previous terms.
-            List<YearBefore> yearBeforeList = new List<YearBefore> { YearBefore.Current, YearBefore.Previous };
+            List<YearBefore> yearBeforeList = new List<YearBefore> { YearBefore.Current, YearBefore.Before1Year };
 
             BusinessEntityResult<List<BEPastCompTerm>> result
                 = BCFactory.Instance.CreateBCPastCompTerm().Find(new BEPastCompTermCondition()

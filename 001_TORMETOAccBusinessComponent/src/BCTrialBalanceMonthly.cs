@@ -438,22 +438,22 @@ namespace TORMETO.Acc.BusinessComponent
                     // The matching past company term must exist. The chain constraint checked
                     // earlier is relied on, because Find returning null would throw on member
                     // access.
-                    pastCompTerm = pastCompTermList.Find(pct => pct.YearBefore == YearBefore.LastYear);
+                    pastCompTerm = pastCompTermList.Find(pct => pct.YearBefore == YearBefore.Before1Year);
                     pastMonthRangeList.AddRange(pastCompTerm.PastMonthRangeList);
                     break;
 
                 case CalcPeriodMonthlyType.TwoYearBefore:
-                    pastCompTerm = pastCompTermList.Find(pct => pct.YearBefore == YearBefore.TwoYearBefore);
+                    pastCompTerm = pastCompTermList.Find(pct => pct.YearBefore == YearBefore.Before2Year);
                     pastMonthRangeList.AddRange(pastCompTerm.PastMonthRangeList);
                     break;
 
                 case CalcPeriodMonthlyType.ThreeYearBefore:
-                    pastCompTerm = pastCompTermList.Find(pct => pct.YearBefore == YearBefore.ThreeYearBefore);
+                    pastCompTerm = pastCompTermList.Find(pct => pct.YearBefore == YearBefore.Before3Year);
                     pastMonthRangeList.AddRange(pastCompTerm.PastMonthRangeList);
                     break;
 
                 case CalcPeriodMonthlyType.FourYearBefore:
-                    pastCompTerm = pastCompTermList.Find(pct => pct.YearBefore == YearBefore.FourYearBefore);
+                    pastCompTerm = pastCompTermList.Find(pct => pct.YearBefore == YearBefore.Before4Year);
                     pastMonthRangeList.AddRange(pastCompTerm.PastMonthRangeList);
                     break;
 

@@ -139,19 +139,19 @@ namespace TORMETO.Acc.BusinessComponent
                     // The multi-year types take the month ranges straight from the matching past
                     // term; Find returns null if no such term exists, and reading its list then
                     // throws.
-                    this.SetPastMonthRangeByCalcPeriodMonthlyType( YearBefore.OneYearBefore );
+                    this.SetPastMonthRangeByCalcPeriodMonthlyType( YearBefore.Before1Year );
                     break;
 
                 case CalcPeriodMonthlyType.All2YearblieMonthly:
-                    this.SetPastMonthRangeByCalcPeriodMonthlyType( YearBefore.TwoYearBefore );
+                    this.SetPastMonthRangeByCalcPeriodMonthlyType( YearBefore.Before2Year );
                     break;
 
                 case CalcPeriodMonthlyType.All3YearblieMonthly:
-                    this.SetPastMonthRangeByCalcPeriodMonthlyType( YearBefore.ThreeYearBefore );
+                    this.SetPastMonthRangeByCalcPeriodMonthlyType( YearBefore.Before3Year );
                     break;
 
                 case CalcPeriodMonthlyType.All4YearblieMonthly:
-                    this.SetPastMonthRangeByCalcPeriodMonthlyType( YearBefore.FourYearBefore );
+                    this.SetPastMonthRangeByCalcPeriodMonthlyType( YearBefore.Before4Year );
                     break;
 
                 case CalcPeriodMonthlyType.Normal:

@@ -32,27 +32,27 @@ namespace TORMETO.Acc.BusinessComponent
             int monthTo = 0;
 
             // Any column type not listed here, including the current year, is looked up as
-            // Year0_Before.
+            // Current.
             switch (yearColumnType)
             {
-                case YearColumnType.Past1:
-                    pastCompTermTarget = pastCompTermList.Find(delegate(BEPastCompTerm pastCompTerm) { return pastCompTerm.YearBefore == YearBefore.Year1_Before; });
+                case YearColumnType.Before1:
+                    pastCompTermTarget = pastCompTermList.Find(delegate(BEPastCompTerm pastCompTerm) { return pastCompTerm.YearBefore == YearBefore.Before1Year; });
                     break;
 
-                case YearColumnType.Past2:
-                    pastCompTermTarget = pastCompTermList.Find(delegate(BEPastCompTerm pastCompTerm) { return pastCompTerm.YearBefore == YearBefore.Year2_Before; });
+                case YearColumnType.Before2:
+                    pastCompTermTarget = pastCompTermList.Find(delegate(BEPastCompTerm pastCompTerm) { return pastCompTerm.YearBefore == YearBefore.Before2Year; });
                     break;
 
-                case YearColumnType.Past3:
-                    pastCompTermTarget = pastCompTermList.Find(delegate(BEPastCompTerm pastCompTerm) { return pastCompTerm.YearBefore == YearBefore.Year3_Before; });
+                case YearColumnType.Before3:
+                    pastCompTermTarget = pastCompTermList.Find(delegate(BEPastCompTerm pastCompTerm) { return pastCompTerm.YearBefore == YearBefore.Before3Year; });
                     break;
 
-                case YearColumnType.Past4:
-                    pastCompTermTarget = pastCompTermList.Find(delegate(BEPastCompTerm pastCompTerm) { return pastCompTerm.YearBefore == YearBefore.Year4_Before; });
+                case YearColumnType.Before4:
+                    pastCompTermTarget = pastCompTermList.Find(delegate(BEPastCompTerm pastCompTerm) { return pastCompTerm.YearBefore == YearBefore.Before4Year; });
                     break;
 
                 default:
-                    pastCompTermTarget = pastCompTermList.Find(delegate(BEPastCompTerm pastCompTerm) { return pastCompTerm.YearBefore == YearBefore.Year0_Before; });
+                    pastCompTermTarget = pastCompTermList.Find(delegate(BEPastCompTerm pastCompTerm) { return pastCompTerm.YearBefore == YearBefore.Current; });
                     break;
             }
 
@@ -284,17 +284,17 @@ namespace TORMETO.Acc.BusinessComponent
             // 年度情報
             switch (yearColumnType)
             {
-                case YearColumnType.Past1:
-                    zanCalcCond.YearBefore = YearBefore.Year1_Before;
+                case YearColumnType.Before1:
+                    zanCalcCond.YearBefore = YearBefore.Before1Year;
                     break;
-                case YearColumnType.Past2:
-                    zanCalcCond.YearBefore = YearBefore.Year2_Before;
+                case YearColumnType.Before2:
+                    zanCalcCond.YearBefore = YearBefore.Before2Year;
                     break;
-                case YearColumnType.Past3:
-                    zanCalcCond.YearBefore = YearBefore.Year3_Before;
+                case YearColumnType.Before3:
+                    zanCalcCond.YearBefore = YearBefore.Before3Year;
                     break;
-                case YearColumnType.Past4:
-                    zanCalcCond.YearBefore = YearBefore.Year4_Before;
+                case YearColumnType.Before4:
+                    zanCalcCond.YearBefore = YearBefore.Before4Year;
                     break;
             }
 
@@ -380,8 +380,8 @@ namespace TORMETO.Acc.BusinessComponent
                 yearColumnTypeList.ForEach(delegate(YearColumnType yearColumnType)
                 {
                     // 計算金額列は除外
-                    if (yearColumnType == YearColumnType.ChangeAmount
-                        || yearColumnType == YearColumnType.ChangePercent)
+                    if (yearColumnType == YearColumnType.Difference
+                        || yearColumnType == YearColumnType.Ratio)
                     {
                         return;
                     }
@@ -639,8 +639,8 @@ namespace TORMETO.Acc.BusinessComponent
             // CalcMoneyDifference treats a missing column as 0.
             yearColumnTypeList.ForEach(delegate(YearColumnType yearColumnType)
             {
-                if (yearColumnType == YearColumnType.ChangeAmount
-                     || yearColumnType == YearColumnType.ChangePercent)
+                if (yearColumnType == YearColumnType.Difference
+                     || yearColumnType == YearColumnType.Ratio)
                 {
                     return;
                 }
@@ -717,8 +717,8 @@ namespace TORMETO.Acc.BusinessComponent
             yearColumnTypeList.ForEach(
                 delegate(YearColumnType yearColumnType)
                 {
-                    if (yearColumnType == YearColumnType.ChangeAmount
-                        || yearColumnType == YearColumnType.ChangePercent)
+                    if (yearColumnType == YearColumnType.Difference
+                        || yearColumnType == YearColumnType.Ratio)
                     {
                         // Each change column is computed from the finished year-column amounts of
                         // this row.
@@ -836,17 +836,17 @@ namespace TORMETO.Acc.BusinessComponent
             YearColumnType newerYearColumnType;
             YearColumnType olderYearColumnType;
 
-            // ChangeAmount is current year minus Past1. Every other type passed in is taken as
-            // Past1 minus Past2.
-            if (yearColumnType == YearColumnType.ChangeAmount)
+            // Difference is Current minus Before1. Every other type passed in is taken as
+            // Before1 minus Before2.
+            if (yearColumnType == YearColumnType.Difference)
             {
-                newerYearColumnType = YearColumnType.CurrentYear;
-                olderYearColumnType = YearColumnType.Past1;
+                newerYearColumnType = YearColumnType.Current;
+                olderYearColumnType = YearColumnType.Before1;
             }
             else
             {
-                newerYearColumnType = YearColumnType.Past1;
-                olderYearColumnType = YearColumnType.Past2;
+                newerYearColumnType = YearColumnType.Before1;
+                olderYearColumnType = YearColumnType.Before2;
             }
 
             BETrialBalancePastComparisonItem newerItem = null;
@@ -856,7 +856,7 @@ namespace TORMETO.Acc.BusinessComponent
             dictionary.TryGetValue(olderYearColumnType, out olderItem);
 
             // A column missing from the dictionary counts as 0. For example, current 1200 with no
-            // Past1 gives 1200, and with Past1 at 1000 gives 200.
+            // Before1 gives 1200, and with Before1 at 1000 gives 200.
             decimal newerMoney = newerItem == null ? 0 : newerItem.Money;
             decimal olderMoney = olderItem == null ? 0 : olderItem.Money;
 

@@ -89,8 +89,8 @@ namespace TORMETO.Acc.BusinessComponent
             yearColumnTypeList.ForEach(yearColumnType =>
             {
                 //差引前期比(円)と差引前期比(%)の場合は何もしない
-                if (yearColumnType == YearColumnType.Difference_Yen
-                    || yearColumnType == YearColumnType.Difference_Percent)
+                if (yearColumnType == YearColumnType.Difference
+                    || yearColumnType == YearColumnType.Ratio)
                     return;
 
                 // A fresh item is made for each column, so every column holds its own total.
@@ -144,8 +144,8 @@ namespace TORMETO.Acc.BusinessComponent
             //明細の更新(差引前期比の加算)
             yearColumnTypeList.ForEach(yearColumnType =>
             {
-                if (yearColumnType == YearColumnType.Difference_Yen ||
-                    yearColumnType == YearColumnType.Difference_Percent)
+                if (yearColumnType == YearColumnType.Difference ||
+                    yearColumnType == YearColumnType.Ratio)
                 {
                     pastComparisonItem = new BETrialBalancePastComparisonItem();
 
@@ -362,8 +362,8 @@ namespace TORMETO.Acc.BusinessComponent
             //明細情報「対象勘定科目」項目の額を対象行レイアウトIDの明細情報「対象勘定科目」項目の額で割る(％は小数第二位を四捨五入)
 
             //年の欄の種類が差引前期比の場合と対象の明細情報がない場合は何もしない
-            if (yearColumnType == YearColumnType.Difference_Yen ||
-                yearColumnType == YearColumnType.Difference_Percent ||
+            if (yearColumnType == YearColumnType.Difference ||
+                yearColumnType == YearColumnType.Ratio ||
                 basePastComparison == null)
             {
                 // Difference columns never get a composition ratio.
@@ -404,8 +404,8 @@ namespace TORMETO.Acc.BusinessComponent
             decimal returnValue = new decimal();
 
             //差引前期比は対象の2期の増減率を算出する
-            if (yearColumnType == YearColumnType.Difference_Yen ||
-                yearColumnType == YearColumnType.Difference_Percent)
+            if (yearColumnType == YearColumnType.Difference ||
+                yearColumnType == YearColumnType.Ratio)
             {
                 BETrialBalancePastComparisonItem baseItem = null;
                 BETrialBalancePastComparisonItem attentionItem = null;
@@ -415,18 +415,18 @@ namespace TORMETO.Acc.BusinessComponent
                 YearColumnType attentionPastComparisonItemColumn;
 
                 //差引前期比(円)と差引前期比(%)で、対前比較を算出する欄が異なる
-                if (yearColumnType == YearColumnType.Difference_Yen)
+                if (yearColumnType == YearColumnType.Difference)
                 {
-                    // Difference_Yen compares period 4 with period 3, and Difference_Percent
+                    // Difference compares period 4 with period 3, and Ratio
                     // compares period 3 with period 2. The attention column is the one used as the
                     // denominator.
-                    basePastComparisonItemColumn = YearColumnType.AccountPeriod4;
-                    attentionPastComparisonItemColumn = YearColumnType.AccountPeriod3YenCompBeforeYearPeriod;
+                    basePastComparisonItemColumn = YearColumnType.Current;
+                    attentionPastComparisonItemColumn = YearColumnType.Before1;
                 }
                 else
                 {
-                    basePastComparisonItemColumn = YearColumnType.AccountPeriod3YenCompBeforeYearPeriod;
-                    attentionPastComparisonItemColumn = YearColumnType.AccountPeriod2YenCompPostYearPeriod;
+                    basePastComparisonItemColumn = YearColumnType.Before1;
+                    attentionPastComparisonItemColumn = YearColumnType.Before2;
                 }
 
                 //土台となるデータを取得
@@ -450,8 +450,8 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             //比較の基準となる最後の欄は対前比較を算出しない
-            else if ((is5Periods && yearColumnType == YearColumnType.CompPostPresentPoint)
-                    || (!is5Periods && yearColumnType == YearColumnType.AccountPeriod2YenCompPostYearPeriod))
+            else if ((is5Periods && yearColumnType == YearColumnType.Before4)
+                    || (!is5Periods && yearColumnType == YearColumnType.Before2))
             {
                 returnValue = 0;
             }
@@ -462,20 +462,20 @@ namespace TORMETO.Acc.BusinessComponent
 
                 YearColumnType baseYearColumn;
                 // Each column is compared with the next column in the chain: 4 with 3, 3 with 2, 2
-                // with 1, and 1 with CompPostPresentPoint. Any other column type throws.
+                // with 1, and 1 with Before4. Any other column type throws.
                 switch (yearColumnType)
                 {
-                    case YearColumnType.AccountPeriod4:
-                        baseYearColumn = YearColumnType.AccountPeriod3YenCompBeforeYearPeriod;
+                    case YearColumnType.Current:
+                        baseYearColumn = YearColumnType.Before1;
                         break;
-                    case YearColumnType.AccountPeriod3YenCompBeforeYearPeriod:
-                        baseYearColumn = YearColumnType.AccountPeriod2YenCompPostYearPeriod;
+                    case YearColumnType.Before1:
+                        baseYearColumn = YearColumnType.Before2;
                         break;
-                    case YearColumnType.AccountPeriod2YenCompPostYearPeriod:
-                        baseYearColumn = YearColumnType.AccountPeriod1YenCompPostPoint;
+                    case YearColumnType.Before2:
+                        baseYearColumn = YearColumnType.Before3;
                         break;
-                    case YearColumnType.AccountPeriod1YenCompPostPoint:
-                        baseYearColumn = YearColumnType.CompPostPresentPoint;
+                    case YearColumnType.Before3:
+                        baseYearColumn = YearColumnType.Before4;
                         break;
                     default:
                         throw new TormetoException();
@@ -626,8 +626,8 @@ namespace TORMETO.Acc.BusinessComponent
                     && !yearColumnTypeList.Exists(yearColumnType =>
                     {
                         //年の欄の種類が差引前期比月(円)または差引前期比金額(%)の場合は、液残高を抽出しない
-                        if (yearColumnType == YearColumnType.Difference_Yen ||
-                            yearColumnType == YearColumnType.Difference_Percent)
+                        if (yearColumnType == YearColumnType.Difference ||
+                            yearColumnType == YearColumnType.Ratio)
                             return false;
 
                         //比較月の期間を作成する

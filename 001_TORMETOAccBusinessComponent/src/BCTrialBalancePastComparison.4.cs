@@ -280,13 +280,13 @@ namespace TORMETO.Acc.BusinessComponent
                 // Two past years are always compared; the 5-period option adds years three and
                 // four.
                 List<YearBefore> yearBeforeList = new List<YearBefore>();
-                yearBeforeList.Add(YearBefore.Year1);
-                yearBeforeList.Add(YearBefore.Year2);
+                yearBeforeList.Add(YearBefore.Before1Year);
+                yearBeforeList.Add(YearBefore.Before2Year);
 
                 if (methodContext.Condition.OtherCondition.Is5Periods)
                 {
-                    yearBeforeList.Add(YearBefore.Year3);
-                    yearBeforeList.Add(YearBefore.Year4);
+                    yearBeforeList.Add(YearBefore.Before3Year);
+                    yearBeforeList.Add(YearBefore.Before4Year);
                 }
 
                 return new BEPastCompTermCondition
@@ -691,16 +691,16 @@ namespace TORMETO.Acc.BusinessComponent
                     // The current-year column keeps the default YearBefore, because it is not one
                     // of the past years.
                     case YearColumnType.Pastyear1:
-                        beCondition.YearBefore = YearBefore.Year1;
+                        beCondition.YearBefore = YearBefore.Before1Year;
                         break;
                     case YearColumnType.PastYear2:
-                        beCondition.YearBefore = YearBefore.Year2;
+                        beCondition.YearBefore = YearBefore.Before2Year;
                         break;
                     case YearColumnType.PastYear3:
-                        beCondition.YearBefore = YearBefore.Year3;
+                        beCondition.YearBefore = YearBefore.Before3Year;
                         break;
                     case YearColumnType.PastYear4:
-                        beCondition.YearBefore = YearBefore.Year4;
+                        beCondition.YearBefore = YearBefore.Before4Year;
                         break;
                 }
 

@@ -95,12 +95,12 @@ namespace TORMETO.Acc.BusinessComponent
 			BEPastCompTermCondition pastCompTermCondition = new BEPastCompTermCondition();
 			// One and two years back are always requested; three and four years back only for five
 			// periods, matching the year columns.
-			pastCompTermCondition.YearBeforeCollection.Add(YearBefore.OneYear);
-			pastCompTermCondition.YearBeforeCollection.Add(YearBefore.TwoYears);
+			pastCompTermCondition.YearBeforeCollection.Add(YearBefore.Before1Year);
+			pastCompTermCondition.YearBeforeCollection.Add(YearBefore.Before2Year);
 			if (is5Periods)
 			{
-				pastCompTermCondition.YearBeforeCollection.Add(YearBefore.ThreeYears);
-				pastCompTermCondition.YearBeforeCollection.Add(YearBefore.FourYears);
+				pastCompTermCondition.YearBeforeCollection.Add(YearBefore.Before3Year);
+				pastCompTermCondition.YearBeforeCollection.Add(YearBefore.Before4Year);
 			}
 			pastCompTermCondition.YearBeforeOperator = WhereQueryOperator.In;
 			// Only valid terms are returned, so a past year can be absent from the list.

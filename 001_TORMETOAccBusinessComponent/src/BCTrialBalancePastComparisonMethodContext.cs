@@ -360,17 +360,17 @@ namespace TORMETO.Acc.BusinessComponent
             switch (yearColumnType)
             {
                 case YearColumnType.Last:
-                    return this.PastCompTermList.Find(pastCompTerm => pastCompTerm.YearBefore == YearBefore.OneBefore);
+                    return this.PastCompTermList.Find(pastCompTerm => pastCompTerm.YearBefore == YearBefore.Before1Year);
                 case YearColumnType.One:
-                    return this.PastCompTermList.Find(pastCompTerm => pastCompTerm.YearBefore == YearBefore.TwoBefore);
+                    return this.PastCompTermList.Find(pastCompTerm => pastCompTerm.YearBefore == YearBefore.Before2Year);
                 case YearColumnType.Two:
-                    return this.PastCompTermList.Find(pastCompTerm => pastCompTerm.YearBefore == YearBefore.ThreeBefore);
+                    return this.PastCompTermList.Find(pastCompTerm => pastCompTerm.YearBefore == YearBefore.Before3Year);
                 case YearColumnType.Three:
-                    return this.PastCompTermList.Find(pastCompTerm => pastCompTerm.YearBefore == YearBefore.FourBefore);
+                    return this.PastCompTermList.Find(pastCompTerm => pastCompTerm.YearBefore == YearBefore.Before4Year);
                 default:
                     // This case covers This and any other value not listed, and it matches the
-                    // ThisYear term. Find returns null when no term matches.
-                    return this.PastCompTermList.Find(pastCompTerm => pastCompTerm.YearBefore == YearBefore.ThisYear);
+                    // Current term. Find returns null when no term matches.
+                    return this.PastCompTermList.Find(pastCompTerm => pastCompTerm.YearBefore == YearBefore.Current);
             }
         }
         /// <summary>

@@ -578,7 +578,7 @@ namespace TORMETO.Acc.BusinessComponent
 				return DataTypeForZanCalc.Kari;
 			}
 
-			if (condition.YearBefore != YearBefore.Zero || condition.CalcDateFrom < comp.StartDate)
+			if (condition.YearBefore != YearBefore.Current || condition.CalcDateFrom < comp.StartDate)
 			{
 				dataType = DataTypeForZanCalc.Kako;
 			}
@@ -740,7 +740,7 @@ namespace TORMETO.Acc.BusinessComponent
 				// 管理対象区分(通常/締過ぎ)
 				ManageClassTypes = ManageClassTypeFlags.Normal,
 				// 前Ｘ年度
-				YearBefore = YearBefore.Zero,
+				YearBefore = YearBefore.Current,
 				// 科目属性区分
 				KmkAttributeType = KmkAttributeType.Zero,
 				// 対象科目

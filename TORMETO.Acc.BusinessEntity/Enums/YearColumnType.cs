@@ -4,36 +4,22 @@ using TORMETO.BaseFramework;
 
 namespace TORMETO.Acc.BusinessEntity
 {
-    /// <summary>YearColumnType の区分です。前年比較の試算表の列（当期、1～4 年前、差額の 2 列）は、呼び出し元ごとの名前（CurrentYear・AccountPeriod4、Past1～4・AccountPeriod3～1・CompPostPresentPoint、ChangeAmount・Difference_Yen、ChangePercent・Difference_Percent）を同じ値の別名にしています。</summary>
+    /// <summary>YearColumnType の区分です。前年比較の試算表の列は、当期が Current、1～4 年前が Before1～Before4、差額が Difference（円）と Ratio（%）です。</summary>
     public enum YearColumnType
     {
-        AccountPeriod1YenCompPostPoint = Before3,
-        AccountPeriod2YenCompPostYearPeriod = Before2,
-        AccountPeriod3YenCompBeforeYearPeriod = Before1,
-        AccountPeriod4 = Current,
         Before1 = 4,
         Before2 = 5,
         Before3 = 6,
         Before4 = 7,
-        ChangeAmount = Difference,
-        ChangePercent = Ratio,
         ClosingDataIsNotExisted = 10,
-        CompPostPresentPoint = Before4,
         Current = 12,
-        CurrentYear = Current,
         Difference = 14,
-        Difference_Percent = Ratio,
         Difference_T0vsT1 = 16,
         Difference_ThisYear_PreviousYear = 17,
-        Difference_Yen = Difference,
         Five = 19,
         Four = 20,
         Last = 21,
         One = 22,
-        Past1 = Before1,
-        Past2 = Before2,
-        Past3 = Before3,
-        Past4 = Before4,
         PastYear2 = 27,
         PastYear3 = 28,
         PastYear4 = 29,

@@ -143,7 +143,7 @@ namespace TORMETO.Tests.Jobs.DataAreaAndAccounts
             Assert.Equal(closing.Where(zan => zan.KmkId == kmkIds["611"]).Sum(zan => zan.CrMoney - zan.DrMoney), opening.Where(zan => zan.KmkId == kmkIds["531"]).Sum(zan => zan.ZenZanMoney));
             Assert.Equal(payeeUnionId, JobDataArea.Ok(BCFactory.Instance.CreateBCBankTransfer().Find(new BEBankTransferCondition())).Target.Single().HojoUnionId);
             // 翌期の過年度実績 (前年比の今期分) は今期の期首残高 (月度 0) と月ごとの発生: 現金は期首 0、7 月に 700
-            List<BEPastZanMonthlyItem> cash = JobDataArea.Ok(BCFactory.Instance.CreateBCPastZan().GetBalanceList(new BEPastZanReportCondition { YearBefore = YearBefore.One }, false)).Target.Single(row => row.KmkId == kmkIds["111"]).MonthlyItem;
+            List<BEPastZanMonthlyItem> cash = JobDataArea.Ok(BCFactory.Instance.CreateBCPastZan().GetBalanceList(new BEPastZanReportCondition { YearBefore = YearBefore.Before1Year }, false)).Target.Single(row => row.KmkId == kmkIds["111"]).MonthlyItem;
             Assert.Equal(new[] { 0m, 700m }, new[] { cash.Single(item => item.Month == 0).Money, cash.Single(item => item.Month == 7).Money });
         }
 
