@@ -251,7 +251,7 @@ namespace TORMETO.Acc.BusinessComponent
             // Occurred combination mode and the area is also a dedicated area. Past terms and the
             // UpdateHs step always run.
             if (Comp.CombinationMode != CombinationMode.Occurred
-             || ((Comp.DataAreaDescription & CompDataAreaDescription.DedicatedArea) == 0))
+             || ((Comp.DataAreaDescription & DataAreaDescription.DedicatedArea) == 0))
             {
                 //NotOccurred又は専用領域以外の場合は、過年度の残高を繰越んでもいい
                 ZanTransferDetailList.Add(new TransferDetailPastZan());

@@ -345,12 +345,12 @@ namespace TORMETO.Acc.BusinessComponent
 
             // A flag that is not set in the condition removes all rows of that paper type from the
             // report list in place.
-            if ((sheetTypeFlags & SheetTypeFlags.Execution) == 0)
+            if ((sheetTypeFlags & OutputSheetTypeFlags.Execution) == 0)
             {
                 ReportCreatorInfo.ReportList.RemoveAll(target => target.PaperType == PaperType.Execution);
             }
 
-            if ((sheetTypeFlags & SheetTypeFlags.Estimate) == 0)
+            if ((sheetTypeFlags & OutputSheetTypeFlags.Estimate) == 0)
             {
                 ReportCreatorInfo.ReportList.RemoveAll(target => target.PaperType == PaperType.Estimate);
             }

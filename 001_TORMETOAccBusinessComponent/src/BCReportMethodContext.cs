@@ -744,7 +744,7 @@ namespace TORMETO.Acc.BusinessComponent
             //---------------------------
             // 注記取得
             //---------------------------
-            if ((this.FinancialStatementsCondition.SheetTypeFlags & SheetTypeFlags.BalanceSheetNotes) > 0)
+            if ((this.FinancialStatementsCondition.SheetTypeFlags & OutputSheetTypeFlags.BalanceSheetNotes) > 0)
             {
                 // 注記は、貸借対照表のみ対象。
                 if (!this.RetrieveFinancialStatementsNotes()) return false;
