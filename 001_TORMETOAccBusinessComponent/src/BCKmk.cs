@@ -10,7 +10,7 @@ using System.Xml.Serialization;
 
 namespace TORMETO.Acc.BusinessComponent
 {
-	// BCKmk.5.cs が同じ属性を持つため、ここではつけない。
+	// BCKmk.UpdateAnnual.cs が同じ属性を持つため、ここではつけない。
 	//[OperationLogContext,ExceptionContext("勘定科目", "BCKMK", ServerLayerType.BusinessComponent), SessionContext(SessionMode.Required), LoggingContext()]
 	public partial class BCKmk : ContextBoundObject, IBCKmkInternal, IBCKmk
 	{
