@@ -5,7 +5,7 @@ using TORMETO.BaseFramework;
 namespace TORMETO.Acc.BusinessComponent {
 
     /// <summary>
-    /// IBCJournal（IBCJournal.2.cs）のマスタコンテナを受け取るメソッドです。
+    /// IBCJournal（宣言は IBCJournalInternal.cs）のマスタコンテナを受け取るメソッドです。
     /// 呼び出し元のマスタを引き継ぎ、同じ処理の内部メソッドへ渡します。
     /// </summary>
     public partial class BCJournal {
