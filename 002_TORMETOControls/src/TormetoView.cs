@@ -10,7 +10,7 @@ namespace TORMETO.Controls
     /// <summary>
     /// TORMETOView
     /// </summary>
-    // 属性は TormetoView.2.cs に記述
+    // 属性は TormetoView.PublicMembers.cs に記述
     //[ToolboxBitmap(typeof(System.Windows.Forms.DataGrid)), DefaultProperty("DataRowCount"), DefaultEvent("DemandCellData")]
     public partial class TormetoView : System.Windows.Forms.UserControl
     {
