@@ -1,4 +1,4 @@
-// Generates the .resources files of this folder (the first commit holds no .resx): run once with
+// Generates the .resources files of this folder (the sources hold no .resx): run once with
 //   mcs -r:System.Drawing -r:System.Windows.Forms MakeResources.cs && mono MakeResources.exe
 // Images: the tree list view expanders (minus / plus boxes and arrows) are drawn here; the function bar
 // faces and the help mark are plain placeholders (no art exists in the project).
