@@ -90,12 +90,12 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 return false;
             }
-            // Only these four types take a sub-account. HojoStyle3 needs one without a foreign
-            // currency, the pseudo-style types with or without one.
-            if (beBeginningBalance.BeginningBalanceType == BeginningBalanceType.HojoStyle3 ||
-                beBeginningBalance.BeginningBalanceType == BeginningBalanceType.HojoPseudoStyle3 ||
-                beBeginningBalance.BeginningBalanceType == BeginningBalanceType.HojoPseudoStyleFC ||
-                beBeginningBalance.BeginningBalanceType == BeginningBalanceType.HojoPseudoStyle3FC)
+            // Only these four types take a sub-account: Hojo and BuHojo, without a foreign
+            // currency or with one.
+            if (beBeginningBalance.BeginningBalanceType == BeginningBalanceType.Hojo ||
+                beBeginningBalance.BeginningBalanceType == BeginningBalanceType.BuHojo ||
+                beBeginningBalance.BeginningBalanceType == BeginningBalanceType.HojoFC ||
+                beBeginningBalance.BeginningBalanceType == BeginningBalanceType.BuHojoFC)
             {
                 if (!methodContext.RetrieveHojo(beBeginningBalance.HojoId))
                 {
@@ -111,10 +111,10 @@ namespace TORMETO.Acc.BusinessComponent
             }
             // These four types are the ones that carry a department. The others are company-wide,
             // and their BuId is required to be 0 by ExceptionConstraintRefId.
-            if (beBeginningBalance.BeginningBalanceType == BeginningBalanceType.BuPureHojoIncludeAnother ||
-                beBeginningBalance.BeginningBalanceType == BeginningBalanceType.HojoPseudoStyle3 ||
-                beBeginningBalance.BeginningBalanceType == BeginningBalanceType.BuStyleFC ||
-                beBeginningBalance.BeginningBalanceType == BeginningBalanceType.HojoPseudoStyle3FC)
+            if (beBeginningBalance.BeginningBalanceType == BeginningBalanceType.BuKmk ||
+                beBeginningBalance.BeginningBalanceType == BeginningBalanceType.BuHojo ||
+                beBeginningBalance.BeginningBalanceType == BeginningBalanceType.BuKmkFC ||
+                beBeginningBalance.BeginningBalanceType == BeginningBalanceType.BuHojoFC)
             {
                 if (!methodContext.RetrieveBu(beBeginningBalance.BuId))
                 {
@@ -129,10 +129,10 @@ namespace TORMETO.Acc.BusinessComponent
             }
             // The four FC types are the only ones stored in the foreign-currency balance table.
             // Every other type goes to the plain DateZan table.
-            if (beBeginningBalance.BeginningBalanceType == BeginningBalanceType.ForeignCurrencyStyle ||
-                beBeginningBalance.BeginningBalanceType == BeginningBalanceType.BuStyleFC ||
-                beBeginningBalance.BeginningBalanceType == BeginningBalanceType.HojoPseudoStyleFC ||
-                beBeginningBalance.BeginningBalanceType == BeginningBalanceType.HojoPseudoStyle3FC)
+            if (beBeginningBalance.BeginningBalanceType == BeginningBalanceType.KmkFC ||
+                beBeginningBalance.BeginningBalanceType == BeginningBalanceType.BuKmkFC ||
+                beBeginningBalance.BeginningBalanceType == BeginningBalanceType.HojoFC ||
+                beBeginningBalance.BeginningBalanceType == BeginningBalanceType.BuHojoFC)
             {
                 if (!methodContext.RetrieveForeignCurrency(beBeginningBalance.ForeignCurrencyId))
                 {
@@ -187,10 +187,10 @@ namespace TORMETO.Acc.BusinessComponent
             /*--- 業務処理 ---*/
             /*-- マスタロックのチェック --*/
             BusinessResult innerResult = new BusinessResult();
-            if (beBeginningBalance.BeginningBalanceType == BeginningBalanceType.ForeignCurrencyStyle ||
-                beBeginningBalance.BeginningBalanceType == BeginningBalanceType.BuStyleFC ||
-                beBeginningBalance.BeginningBalanceType == BeginningBalanceType.HojoPseudoStyleFC ||
-                beBeginningBalance.BeginningBalanceType == BeginningBalanceType.HojoPseudoStyle3FC)
+            if (beBeginningBalance.BeginningBalanceType == BeginningBalanceType.KmkFC ||
+                beBeginningBalance.BeginningBalanceType == BeginningBalanceType.BuKmkFC ||
+                beBeginningBalance.BeginningBalanceType == BeginningBalanceType.HojoFC ||
+                beBeginningBalance.BeginningBalanceType == BeginningBalanceType.BuHojoFC)
             {
                 if (methodContext.RetrieveModifyDateZanTargetFCInfo(beBeginningBalance))
                 {
@@ -601,10 +601,10 @@ namespace TORMETO.Acc.BusinessComponent
             // returned.
             beBeginningBalance.DrCrMode = methodContext.Kmk.DrCrMode;
 
-            if (beBeginningBalance.BeginningBalanceType != BeginningBalanceType.ForeignCurrencyStyle &&
-                beBeginningBalance.BeginningBalanceType != BeginningBalanceType.BuStyleFC &&
-                beBeginningBalance.BeginningBalanceType != BeginningBalanceType.HojoPseudoStyleFC &&
-                beBeginningBalance.BeginningBalanceType != BeginningBalanceType.HojoPseudoStyle3FC)
+            if (beBeginningBalance.BeginningBalanceType != BeginningBalanceType.KmkFC &&
+                beBeginningBalance.BeginningBalanceType != BeginningBalanceType.BuKmkFC &&
+                beBeginningBalance.BeginningBalanceType != BeginningBalanceType.HojoFC &&
+                beBeginningBalance.BeginningBalanceType != BeginningBalanceType.BuHojoFC)
             {
                 BusinessEntityResult<List<BEDateZan>> resultDateZan = BCFactory.Instance.CreateBCDateZan().Find(CreateDateZanConditionGet(beCondition));
                 if (resultDateZan.Status == BusinessStatus.Error)
@@ -775,10 +775,10 @@ namespace TORMETO.Acc.BusinessComponent
 
             /*-- 処理 --*/
             BusinessEntityResult<List<BEBeginningBalanceReport>> resultFindBeginningBalance = new BusinessEntityResult<List<BEBeginningBalanceReport>>();
-            if (beCondition.BeginningBalanceType == BeginningBalanceType.ForeignCurrencyStyle ||
-                beCondition.BeginningBalanceType == BeginningBalanceType.BuStyleFC ||
-                beCondition.BeginningBalanceType == BeginningBalanceType.HojoPseudoStyleFC ||
-                beCondition.BeginningBalanceType == BeginningBalanceType.HojoPseudoStyle3FC)
+            if (beCondition.BeginningBalanceType == BeginningBalanceType.KmkFC ||
+                beCondition.BeginningBalanceType == BeginningBalanceType.BuKmkFC ||
+                beCondition.BeginningBalanceType == BeginningBalanceType.HojoFC ||
+                beCondition.BeginningBalanceType == BeginningBalanceType.BuHojoFC)
             {
                 // 期首残高(外貨)取得
                 BusinessEntityResult<List<BEDateZanFCInfo>> businessResultBEDateZanFCInfoList = BCFactory.Instance.CreateBCDateZanFCInfo().Find(CreateDateZanFCInfoConditionGetBalanceList(beCondition));
@@ -870,8 +870,8 @@ namespace TORMETO.Acc.BusinessComponent
             if (forUpdate)
             {
                 BEBeginningBalanceCondition condition = methodContext.Condition as BEBeginningBalanceCondition;
-                if (condition.BeginningBalanceType == BeginningBalanceType.ForeignCurrencyStyle ||
-                    condition.BeginningBalanceType == BeginningBalanceType.BuStyleFC)
+                if (condition.BeginningBalanceType == BeginningBalanceType.KmkFC ||
+                    condition.BeginningBalanceType == BeginningBalanceType.BuKmkFC)
                 {
                     methodContext.LockType = BeginningBalanceLockType.BeginningBalanceFC;
                 }
@@ -909,7 +909,7 @@ namespace TORMETO.Acc.BusinessComponent
             // Only the account-level types restrict HojoId to 0. The sub-account types leave
             // HojoId open, so the same result holds both the sub-account rows and the blank
             // (HojoId 0) row used for the footer.
-            if (beCondition.BeginningBalanceType == BeginningBalanceType.AllPure || beCondition.BeginningBalanceType == BeginningBalanceType.BuPureHojoIncludeAnother)
+            if (beCondition.BeginningBalanceType == BeginningBalanceType.Kmk || beCondition.BeginningBalanceType == BeginningBalanceType.BuKmk)
             {
                 dateZanCondition.HojoId = 0;
                 dateZanCondition.HojoIdOperator = WhereQueryOperator.Equal;
@@ -932,12 +932,12 @@ namespace TORMETO.Acc.BusinessComponent
             BusinessEntityResult<List<BEBeginningBalanceReport>> result = null;
             switch (type)
             {
-                case BeginningBalanceType.AllPure:
-                case BeginningBalanceType.BuPureHojoIncludeAnother:
+                case BeginningBalanceType.Kmk:
+                case BeginningBalanceType.BuKmk:
                     result = CreateBeginningBalanceKmk(dateZanList, beBu, emptyBuLockType, isOmit0Yen);
                     break;
-                case BeginningBalanceType.HojoStyle3:
-                case BeginningBalanceType.HojoPseudoStyle3:
+                case BeginningBalanceType.Hojo:
+                case BeginningBalanceType.BuHojo:
                     result = CreateBeginningBalanceHojo(dateZanList, beKmk, beBu, emptyBuLockType, isOmit0Yen);
                     break;
             }
@@ -952,7 +952,7 @@ namespace TORMETO.Acc.BusinessComponent
             BEBeginningBalanceReport.CalcTotalLine(result.Target, type);
 
             //科目ヘッダ行の科目情報を削除
-            if (type == BeginningBalanceType.AllPure || type == BeginningBalanceType.BuPureHojoIncludeAnother)
+            if (type == BeginningBalanceType.Kmk || type == BeginningBalanceType.BuKmk)
             {
                 // Account entities are removed from the rows only after totals are computed, so
                 // the returned list does not carry the full account objects.
@@ -1052,8 +1052,8 @@ namespace TORMETO.Acc.BusinessComponent
             List<BETrialBalanceAxis> targetList = bizResultBETrialBalanceAxis.Target;
             List<BEBeginningBalanceReport> beBeginningBalanceReportList = new List<BEBeginningBalanceReport>();
             List<BEBeginningBalanceReport> calculateLineList = new List<BEBeginningBalanceReport>();
-            // ToDictionary throws on a duplicate KmkId. The query for AllPure and
-            // BuPureHojoIncludeAnother pins Date to Empty, BuId to one value and HojoId to 0, so
+            // ToDictionary throws on a duplicate KmkId. The query for Kmk and
+            // BuKmk pins Date to Empty, BuId to one value and HojoId to 0, so
             // at most one row per account is expected.
             var dateZanDic = dateZanList.ToDictionary(d => d.KmkId);
             targetList.ForEach(delegate(BETrialBalanceAxis target)
@@ -1279,7 +1279,7 @@ namespace TORMETO.Acc.BusinessComponent
             dateZanFCInfoCondition.ForeignCurrencyIdOperator = WhereQueryOperator.Equal;
             // The same split for FC: the account-level FC types restrict HojoId to 0, and the
             // sub-account FC types read all rows of the account.
-            if (beCondition.BeginningBalanceType == BeginningBalanceType.ForeignCurrencyStyle || beCondition.BeginningBalanceType == BeginningBalanceType.BuStyleFC)
+            if (beCondition.BeginningBalanceType == BeginningBalanceType.KmkFC || beCondition.BeginningBalanceType == BeginningBalanceType.BuKmkFC)
             {
                 dateZanFCInfoCondition.HojoId = 0;
                 dateZanFCInfoCondition.HojoIdOperator = WhereQueryOperator.Equal;
@@ -1301,13 +1301,13 @@ namespace TORMETO.Acc.BusinessComponent
             switch (type)
             {
                 // 残高区分が「勘定科目別（外貨管理科目外を除く）」
-                case BeginningBalanceType.ForeignCurrencyStyle:
-                case BeginningBalanceType.BuStyleFC:
+                case BeginningBalanceType.KmkFC:
+                case BeginningBalanceType.BuKmkFC:
                     result = CalcBeginningBalanceForeignCurrency(dateZanList, fcManageKmkHojoList, beComp, buLockType, isOmit0Yen);
                     break;
                 // 残高区分が「補助科目別（外貨管理科目外を除く）」
-                case BeginningBalanceType.HojoPseudoStyleFC:
-                case BeginningBalanceType.HojoPseudoStyle3FC:
+                case BeginningBalanceType.HojoFC:
+                case BeginningBalanceType.BuHojoFC:
                     result = CalcBeginningBalanceHojoForeignCurrency(dateZanList, fcManageKmkHojoList, beKmk, buLockType, isOmit0Yen);
 					// Totals are computed only for the sub-account FC types. The account-level FC
 					// list is returned without total lines.
@@ -1381,7 +1381,7 @@ namespace TORMETO.Acc.BusinessComponent
         {
             List<BEBeginningBalanceReport> beBeginningBalanceReportList = new List<BEBeginningBalanceReport>();
 
-            // Keyed by KmkId. For ForeignCurrencyStyle and BuStyleFC the query pins HojoId to 0,
+            // Keyed by KmkId. For KmkFC and BuKmkFC the query pins HojoId to 0,
             // as well as the department and currency, so at most one row per account should come
             // back. A duplicate would throw.
             var dateZanDic = dateZanList.ToDictionary(dateZan => dateZan.KmkId);
@@ -1868,10 +1868,10 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 switch (type)
                 {
-                    case BeginningBalanceType.AllPure:
-                    case BeginningBalanceType.BuPureHojoIncludeAnother:
-                    case BeginningBalanceType.HojoStyle3:
-                    case BeginningBalanceType.HojoPseudoStyle3:
+                    case BeginningBalanceType.Kmk:
+                    case BeginningBalanceType.BuKmk:
+                    case BeginningBalanceType.Hojo:
+                    case BeginningBalanceType.BuHojo:
                         {
                             BEDateZanFCInfoCondition dateZanFCinfoCondition = new BEDateZanFCInfoCondition();
                             dateZanFCinfoCondition.Date = IntDate.Empty;
@@ -1879,15 +1879,15 @@ namespace TORMETO.Acc.BusinessComponent
                             // HojoId 0 with the default operator selects blank-sub-account rows.
                             // The sub-account types switch to NotEqual, which selects every row
                             // that has a sub-account.
-                            if (type == BeginningBalanceType.HojoStyle3 || type == BeginningBalanceType.HojoPseudoStyle3)
+                            if (type == BeginningBalanceType.Hojo || type == BeginningBalanceType.BuHojo)
                             {
                                 dateZanFCinfoCondition.HojoIdOperator = WhereQueryOperator.NotEqual;
                             }
-                            if (type == BeginningBalanceType.AllPure || type == BeginningBalanceType.HojoStyle3)
+                            if (type == BeginningBalanceType.Kmk || type == BeginningBalanceType.Hojo)
                             {
                                 dateZanFCinfoCondition.BuId = 0;
                             }
-                            else if (type == BeginningBalanceType.BuPureHojoIncludeAnother || type == BeginningBalanceType.HojoPseudoStyle3)
+                            else if (type == BeginningBalanceType.BuKmk || type == BeginningBalanceType.BuHojo)
                             {
                                 dateZanFCinfoCondition.BuId = buId;
                                 // For department types, buId 0 turns the filter into "BuId not
@@ -1937,19 +1937,19 @@ namespace TORMETO.Acc.BusinessComponent
             // Any other type leaves only the Date filter.
             switch (type)
             {
-                case BeginningBalanceType.AllPure:
+                case BeginningBalanceType.Kmk:
                     beCondition.BuId = 0;
                     beCondition.BuIdOperator = WhereQueryOperator.Equal;
                     beCondition.HojoId = 0;
                     beCondition.HojoIdOperator = WhereQueryOperator.Equal;
                     break;
-                case BeginningBalanceType.HojoStyle3:
+                case BeginningBalanceType.Hojo:
                     beCondition.BuId = 0;
                     beCondition.BuIdOperator = WhereQueryOperator.Equal;
                     beCondition.HojoId = 0;
                     beCondition.HojoIdOperator = WhereQueryOperator.NotEqual;
                     break;
-                case BeginningBalanceType.BuPureHojoIncludeAnother:
+                case BeginningBalanceType.BuKmk:
                     beCondition.BuId = buId;
                     // buId 0 with NotEqual erases this type's rows for all departments. A concrete
                     // buId erases only that department.
@@ -1964,7 +1964,7 @@ namespace TORMETO.Acc.BusinessComponent
                     beCondition.HojoId = 0;
                     beCondition.HojoIdOperator = WhereQueryOperator.Equal;
                     break;
-                case BeginningBalanceType.HojoPseudoStyle3:
+                case BeginningBalanceType.BuHojo:
                     beCondition.BuId = buId;
                     if (beCondition.BuId == 0)
                     {
@@ -2005,7 +2005,7 @@ namespace TORMETO.Acc.BusinessComponent
             /*--- 制約チェック ---*/
             methodContext.Constraints.Add(new ExceptionConstraintCollectionNotNull<BEBeginningBalance>());
             methodContext.Constraints.Add(new ExceptionConstraintCollectionSpec<BEBeginningBalance>());
-            // ForeignCurrencyStyle and BuStyleFC cannot be bulk-created, and a violation throws
+            // KmkFC and BuKmkFC cannot be bulk-created, and a violation throws
             // rather than returning an error.
             methodContext.Constraints.Add(new ExceptionConstraintBatchCreateNotFC());
             /*--- 同期処理 ---*/
@@ -2107,19 +2107,19 @@ namespace TORMETO.Acc.BusinessComponent
                 // never produced, because only the yen table is read.
                 if (target.HojoId == 0 && target.BuId == 0)
                 {
-                    beBeginningBalance.BeginningBalanceType = BeginningBalanceType.AllPure;
+                    beBeginningBalance.BeginningBalanceType = BeginningBalanceType.Kmk;
                 }
                 else if (target.HojoId != 0 && target.BuId == 0)
                 {
-                    beBeginningBalance.BeginningBalanceType = BeginningBalanceType.HojoStyle3;
+                    beBeginningBalance.BeginningBalanceType = BeginningBalanceType.Hojo;
                 }
                 else if (target.HojoId == 0 && target.BuId != 0)
                 {
-                    beBeginningBalance.BeginningBalanceType = BeginningBalanceType.BuPureHojoIncludeAnother;
+                    beBeginningBalance.BeginningBalanceType = BeginningBalanceType.BuKmk;
                 }
                 else
                 {
-                    beBeginningBalance.BeginningBalanceType = BeginningBalanceType.HojoPseudoStyle3;
+                    beBeginningBalance.BeginningBalanceType = BeginningBalanceType.BuHojo;
                 }
                 beBeginningBalance.BuId = target.BuId;
                 beBeginningBalance.HojoId = target.HojoId;
@@ -2260,42 +2260,42 @@ namespace TORMETO.Acc.BusinessComponent
 
                 switch (beBeginningBalance.BeginningBalanceType)
                 {
-                    case BeginningBalanceType.AllPure:
+                    case BeginningBalanceType.Kmk:
                         requiredBuId = false;
                         requiredHojoId = false;
                         requiredForeignCurrencyId = false;
                         break;
-                    case BeginningBalanceType.HojoStyle3:
+                    case BeginningBalanceType.Hojo:
                         requiredBuId = false;
                         requiredHojoId = true;
                         requiredForeignCurrencyId = false;
                         break;
-                    case BeginningBalanceType.BuPureHojoIncludeAnother:
+                    case BeginningBalanceType.BuKmk:
                         requiredBuId = true;
                         requiredHojoId = false;
                         requiredForeignCurrencyId = false;
                         break;
-                    case BeginningBalanceType.HojoPseudoStyle3:
+                    case BeginningBalanceType.BuHojo:
                         requiredBuId = true;
                         requiredHojoId = true;
                         requiredForeignCurrencyId = false;
                         break;
-                    case BeginningBalanceType.ForeignCurrencyStyle:
+                    case BeginningBalanceType.KmkFC:
                         requiredBuId = false;
                         requiredHojoId = false;
                         requiredForeignCurrencyId = true;
                         break;
-                    case BeginningBalanceType.BuStyleFC:
+                    case BeginningBalanceType.BuKmkFC:
                         requiredBuId = true;
                         requiredHojoId = false;
                         requiredForeignCurrencyId = true;
                         break;
-                    case BeginningBalanceType.HojoPseudoStyleFC:
+                    case BeginningBalanceType.HojoFC:
                         requiredBuId = false;
                         requiredHojoId = true;
                         requiredForeignCurrencyId = true;
                         break;
-                    case BeginningBalanceType.HojoPseudoStyle3FC:
+                    case BeginningBalanceType.BuHojoFC:
                         requiredBuId = true;
                         requiredHojoId = true;
                         requiredForeignCurrencyId = true;
@@ -2479,42 +2479,42 @@ namespace TORMETO.Acc.BusinessComponent
 
                 switch (beCondition.BeginningBalanceType)
                 {
-                    case BeginningBalanceType.AllPure:
+                    case BeginningBalanceType.Kmk:
                         requiredKmkId = false;
                         requiredBuId = false;
                         requiredForeignCurrencyId = false;
                         break;
-                    case BeginningBalanceType.HojoStyle3:
+                    case BeginningBalanceType.Hojo:
                         requiredKmkId = true;
                         requiredBuId = false;
                         requiredForeignCurrencyId = false;
                         break;
-                    case BeginningBalanceType.BuPureHojoIncludeAnother:
+                    case BeginningBalanceType.BuKmk:
                         requiredKmkId = false;
                         requiredBuId = true;
                         requiredForeignCurrencyId = false;
                         break;
-                    case BeginningBalanceType.HojoPseudoStyle3:
+                    case BeginningBalanceType.BuHojo:
                         requiredKmkId = true;
                         requiredBuId = true;
                         requiredForeignCurrencyId = false;
                         break;
-                    case BeginningBalanceType.ForeignCurrencyStyle:
+                    case BeginningBalanceType.KmkFC:
                         requiredKmkId = false;
                         requiredBuId = false;
                         requiredForeignCurrencyId = true;
                         break;
-                    case BeginningBalanceType.BuStyleFC:
+                    case BeginningBalanceType.BuKmkFC:
                         requiredKmkId = false;
                         requiredBuId = true;
                         requiredForeignCurrencyId = true;
                         break;
-                    case BeginningBalanceType.HojoPseudoStyleFC:
+                    case BeginningBalanceType.HojoFC:
                         requiredKmkId = true;
                         requiredBuId = false;
                         requiredForeignCurrencyId = true;
                         break;
-                    case BeginningBalanceType.HojoPseudoStyle3FC:
+                    case BeginningBalanceType.BuHojoFC:
                         requiredKmkId = true;
                         requiredBuId = true;
                         requiredForeignCurrencyId = true;
@@ -2555,10 +2555,10 @@ namespace TORMETO.Acc.BusinessComponent
                     return;
                 }
 
-                if (beCondition.BeginningBalanceType != BeginningBalanceType.HojoStyle3 &&
-                    beCondition.BeginningBalanceType != BeginningBalanceType.HojoPseudoStyle3 &&
-                    beCondition.BeginningBalanceType != BeginningBalanceType.HojoPseudoStyleFC &&
-                    beCondition.BeginningBalanceType != BeginningBalanceType.HojoPseudoStyle3FC)
+                if (beCondition.BeginningBalanceType != BeginningBalanceType.Hojo &&
+                    beCondition.BeginningBalanceType != BeginningBalanceType.BuHojo &&
+                    beCondition.BeginningBalanceType != BeginningBalanceType.HojoFC &&
+                    beCondition.BeginningBalanceType != BeginningBalanceType.BuHojoFC)
                 {
                     return;
                 }
@@ -2595,42 +2595,42 @@ namespace TORMETO.Acc.BusinessComponent
 
                 switch (beCondition.BeginningBalanceType)
                 {
-                    case BeginningBalanceType.AllPure:
+                    case BeginningBalanceType.Kmk:
                         requiredBuId = false;
                         requiredHojoId = false;
                         requiredForeignCurrencyId = false;
                         break;
-                    case BeginningBalanceType.HojoStyle3:
+                    case BeginningBalanceType.Hojo:
                         requiredBuId = false;
                         requiredHojoId = true;
                         requiredForeignCurrencyId = false;
                         break;
-                    case BeginningBalanceType.BuPureHojoIncludeAnother:
+                    case BeginningBalanceType.BuKmk:
                         requiredBuId = true;
                         requiredHojoId = false;
                         requiredForeignCurrencyId = false;
                         break;
-                    case BeginningBalanceType.HojoPseudoStyle3:
+                    case BeginningBalanceType.BuHojo:
                         requiredBuId = true;
                         requiredHojoId = true;
                         requiredForeignCurrencyId = false;
                         break;
-                    case BeginningBalanceType.ForeignCurrencyStyle:
+                    case BeginningBalanceType.KmkFC:
                         requiredBuId = false;
                         requiredHojoId = false;
                         requiredForeignCurrencyId = true;
                         break;
-                    case BeginningBalanceType.BuStyleFC:
+                    case BeginningBalanceType.BuKmkFC:
                         requiredBuId = true;
                         requiredHojoId = false;
                         requiredForeignCurrencyId = true;
                         break;
-                    case BeginningBalanceType.HojoPseudoStyleFC:
+                    case BeginningBalanceType.HojoFC:
                         requiredBuId = false;
                         requiredHojoId = true;
                         requiredForeignCurrencyId = true;
                         break;
-                    case BeginningBalanceType.HojoPseudoStyle3FC:
+                    case BeginningBalanceType.BuHojoFC:
                         requiredBuId = true;
                         requiredHojoId = true;
                         requiredForeignCurrencyId = true;
@@ -2705,8 +2705,8 @@ namespace TORMETO.Acc.BusinessComponent
             {
                 (methodContext as BCBeginningBalanceMethodContext).Targets.ForEach(delegate(BEBeginningBalance target)
                 {
-                    if (target.BeginningBalanceType == BeginningBalanceType.ForeignCurrencyStyle ||
-                        target.BeginningBalanceType == BeginningBalanceType.BuStyleFC)
+                    if (target.BeginningBalanceType == BeginningBalanceType.KmkFC ||
+                        target.BeginningBalanceType == BeginningBalanceType.BuKmkFC)
                     {
                         throw new TormetoBCException(string.Format(@"期首残高の一括作成では残高区分に [{0}] を指定できません。",
                             BeginningBalanceTypeEx.ToStringEx(target.BeginningBalanceType)
@@ -2733,7 +2733,7 @@ namespace TORMETO.Acc.BusinessComponent
             /// <param name="methodContext"></param>
             public void Check(BCMethodContext methodContext)
             {
-                if (m_Type == BeginningBalanceType.ForeignCurrencyStyle || m_Type == BeginningBalanceType.BuStyleFC)
+                if (m_Type == BeginningBalanceType.KmkFC || m_Type == BeginningBalanceType.BuKmkFC)
                 {
                     throw new TormetoBCException(string.Format(@"期首残高の初期化では残高区分に [{0}] を指定できません。",
                         BeginningBalanceTypeEx.ToStringEx(m_Type)
@@ -2952,10 +2952,10 @@ namespace TORMETO.Acc.BusinessComponent
                     }
                 }
 
-                if (type != BeginningBalanceType.ForeignCurrencyStyle &&
-                    type != BeginningBalanceType.BuStyleFC &&
-                    type != BeginningBalanceType.HojoPseudoStyleFC &&
-                    type != BeginningBalanceType.HojoPseudoStyle3FC)
+                if (type != BeginningBalanceType.KmkFC &&
+                    type != BeginningBalanceType.BuKmkFC &&
+                    type != BeginningBalanceType.HojoFC &&
+                    type != BeginningBalanceType.BuHojoFC)
                 {
                     return;
                 }

@@ -734,8 +734,8 @@ namespace TORMETO.Acc.BusinessComponent
             // A department is looked up only for the department-based erase types and only when
             // buId is positive; buId 0 leaves context.Bu null, which the log records as all
             // departments.
-            if (type == BeginningBalanceType.BuPureHojoIncludeAnother
-                || type == BeginningBalanceType.HojoPseudoStyle3)
+            if (type == BeginningBalanceType.BuKmk
+                || type == BeginningBalanceType.BuHojo)
             {
                 if (buId > 0
                     && !context.RetrieveBu(buId))
@@ -4296,16 +4296,16 @@ namespace TORMETO.Acc.BusinessComponent
             // Types not listed leave the action text empty.
             switch (type)
             {
-                case BeginningBalanceType.AllPure:
+                case BeginningBalanceType.Kmk:
                     opLogAction = "[勘定科目][期首残高の一括削除]を実行";
                     break;
-                case BeginningBalanceType.HojoStyle3:
+                case BeginningBalanceType.Hojo:
                     opLogAction = "[補助科目][期首残高の一括削除]を実行";
                     break;
-                case BeginningBalanceType.BuPureHojoIncludeAnother:
+                case BeginningBalanceType.BuKmk:
                     opLogAction = "[勘定科目][期首残高の一括削除]を実行";
                     break;
-                case BeginningBalanceType.HojoPseudoStyle3:
+                case BeginningBalanceType.BuHojo:
                     opLogAction = "[補助科目][期首残高の一括削除]を実行";
                     break;
             }
@@ -4313,7 +4313,7 @@ namespace TORMETO.Acc.BusinessComponent
 
             // Only the department-based types get a department prefix; a null department is logged
             // as all departments.
-            if (type == BeginningBalanceType.BuPureHojoIncludeAnother || type == BeginningBalanceType.HojoPseudoStyle3)
+            if (type == BeginningBalanceType.BuKmk || type == BeginningBalanceType.BuHojo)
             {
                 if (beBu == null)
                 {

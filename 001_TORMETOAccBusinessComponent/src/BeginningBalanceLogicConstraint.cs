@@ -26,10 +26,10 @@ namespace TORMETO.Acc.BusinessComponent
             if (bcContext == null || target == null){return;}
 
             // 共通-科目(固定コード)、諸口、取引先勘定(期首一括登録)は処理なし
-            if (target.BeginningBalanceType == BeginningBalanceType.AllPure
-                || target.BeginningBalanceType == BeginningBalanceType.BuPureHojoIncludeAnother
-                || target.BeginningBalanceType == BeginningBalanceType.ForeignCurrencyStyle
-                || target.BeginningBalanceType == BeginningBalanceType.BuStyleFC) return;
+            if (target.BeginningBalanceType == BeginningBalanceType.Kmk
+                || target.BeginningBalanceType == BeginningBalanceType.BuKmk
+                || target.BeginningBalanceType == BeginningBalanceType.KmkFC
+                || target.BeginningBalanceType == BeginningBalanceType.BuKmkFC) return;
 
             // 勘定科目、補助科目取得
             if (!bcContext.RetrieveKmk(target.KmkId) || !bcContext.RetrieveHojo(target.HojoId)) return;
@@ -106,16 +106,16 @@ namespace TORMETO.Acc.BusinessComponent
 
             IBusinessConstraint constraint = null;
 
-            // Department-level types lock all masters, while suspense and customer-batch types
-            // take the narrower lock. Any other type gets no lock check.
+            // The account types take all locks, while the department account types take the
+            // narrower lock. Any other type gets no lock check.
             switch (condition.BeginningBalanceType)
             {
-                case BeginningBalanceType.AllPure:
-                case BeginningBalanceType.ForeignCurrencyStyle:
+                case BeginningBalanceType.Kmk:
+                case BeginningBalanceType.KmkFC:
                     constraint = new ConstraintBeginAllLocks();
                     break;
-                case BeginningBalanceType.BuPureHojoIncludeAnother:
-                case BeginningBalanceType.BuStyleFC:
+                case BeginningBalanceType.BuKmk:
+                case BeginningBalanceType.BuKmkFC:
                     constraint = new ConstraintBeginLock();
                     break;
             }
@@ -166,10 +166,10 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             // 補助科目を持つ区分以外は処理なし
-            if (condition.BeginningBalanceType != BeginningBalanceType.HojoStyle3
-                && condition.BeginningBalanceType != BeginningBalanceType.HojoPseudoStyle3
-                && condition.BeginningBalanceType != BeginningBalanceType.HojoPseudoStyleFC
-                && condition.BeginningBalanceType != BeginningBalanceType.HojoPseudoStyle3FC)
+            if (condition.BeginningBalanceType != BeginningBalanceType.Hojo
+                && condition.BeginningBalanceType != BeginningBalanceType.BuHojo
+                && condition.BeginningBalanceType != BeginningBalanceType.HojoFC
+                && condition.BeginningBalanceType != BeginningBalanceType.BuHojoFC)
             {
                 return;
             }
@@ -251,42 +251,42 @@ namespace TORMETO.Acc.BusinessComponent
             // is always taken, and an unmatched type takes only the account lock.
             switch (condition.BeginningBalanceType)
             {
-                case BeginningBalanceType.AllPure:
+                case BeginningBalanceType.Kmk:
                     isBuCheck      = false;
                     isHojoCheck    = false;
                     isForeignCheck = false;
                     break;
-                case BeginningBalanceType.HojoStyle3:
+                case BeginningBalanceType.Hojo:
                     isBuCheck      = false;
                     isHojoCheck    = true;
                     isForeignCheck = false;
                     break;
-                case BeginningBalanceType.BuPureHojoIncludeAnother:
+                case BeginningBalanceType.BuKmk:
                     isBuCheck      = true;
                     isHojoCheck    = false;
                     isForeignCheck = false;
                     break;
-                case BeginningBalanceType.HojoPseudoStyle3:
+                case BeginningBalanceType.BuHojo:
                     isBuCheck      = true;
                     isHojoCheck    = true;
                     isForeignCheck = false;
                     break;
-                case BeginningBalanceType.ForeignCurrencyStyle:
+                case BeginningBalanceType.KmkFC:
                     isBuCheck      = false;
                     isHojoCheck    = false;
                     isForeignCheck = true;
                     break;
-                case BeginningBalanceType.HojoPseudoStyleFC:
+                case BeginningBalanceType.HojoFC:
                     isBuCheck      = false;
                     isHojoCheck    = true;
                     isForeignCheck = true;
                     break;
-                case BeginningBalanceType.BuStyleFC:
+                case BeginningBalanceType.BuKmkFC:
                     isBuCheck      = true;
                     isHojoCheck    = false;
                     isForeignCheck = true;
                     break;
-                case BeginningBalanceType.HojoPseudoStyle3FC:
+                case BeginningBalanceType.BuHojoFC:
                     isBuCheck      = true;
                     isHojoCheck    = true;
                     isForeignCheck = true;

@@ -936,10 +936,10 @@ namespace TORMETO.Acc.BusinessComponent
 
 
             //部門別科目開始残高
-            if (beginningBalance.BeginningBalanceType == BeginningBalanceType.BuPureHojoIncludeAnother ||
-                beginningBalance.BeginningBalanceType == BeginningBalanceType.HojoPseudoStyle3 ||
-                beginningBalance.BeginningBalanceType == BeginningBalanceType.BuStyleFC ||
-                beginningBalance.BeginningBalanceType == BeginningBalanceType.HojoPseudoStyle3FC 
+            if (beginningBalance.BeginningBalanceType == BeginningBalanceType.BuKmk ||
+                beginningBalance.BeginningBalanceType == BeginningBalanceType.BuHojo ||
+                beginningBalance.BeginningBalanceType == BeginningBalanceType.BuKmkFC ||
+                beginningBalance.BeginningBalanceType == BeginningBalanceType.BuHojoFC 
                 )//科目開始残高以外
             {
 
@@ -963,10 +963,10 @@ namespace TORMETO.Acc.BusinessComponent
 
 
             //補助科目開始残高 補助科目開始残高（外貨）
-            if (beginningBalance.BeginningBalanceType == BeginningBalanceType.HojoStyle3 ||
-                beginningBalance.BeginningBalanceType == BeginningBalanceType.HojoPseudoStyle3 ||
-                beginningBalance.BeginningBalanceType == BeginningBalanceType.HojoPseudoStyleFC ||
-                beginningBalance.BeginningBalanceType == BeginningBalanceType.HojoPseudoStyle3FC
+            if (beginningBalance.BeginningBalanceType == BeginningBalanceType.Hojo ||
+                beginningBalance.BeginningBalanceType == BeginningBalanceType.BuHojo ||
+                beginningBalance.BeginningBalanceType == BeginningBalanceType.HojoFC ||
+                beginningBalance.BeginningBalanceType == BeginningBalanceType.BuHojoFC
                 )
             {
 
@@ -992,10 +992,10 @@ namespace TORMETO.Acc.BusinessComponent
 
 
             //外貨 補助科目開始残高（外貨）
-            if (beginningBalance.BeginningBalanceType == BeginningBalanceType.ForeignCurrencyStyle ||
-                beginningBalance.BeginningBalanceType == BeginningBalanceType.BuStyleFC || 
-                beginningBalance.BeginningBalanceType == BeginningBalanceType.HojoPseudoStyleFC || 
-                beginningBalance.BeginningBalanceType == BeginningBalanceType.HojoPseudoStyle3FC
+            if (beginningBalance.BeginningBalanceType == BeginningBalanceType.KmkFC ||
+                beginningBalance.BeginningBalanceType == BeginningBalanceType.BuKmkFC || 
+                beginningBalance.BeginningBalanceType == BeginningBalanceType.HojoFC || 
+                beginningBalance.BeginningBalanceType == BeginningBalanceType.BuHojoFC
                 )
             {
                 //外貨ロックチェック
@@ -1024,7 +1024,7 @@ namespace TORMETO.Acc.BusinessComponent
         {
 
             //ロック名，ロックIDをKeyに ユーザロックチェック
-            if (entity.BeginningBalanceType == BeginningBalanceType.AllPure)
+            if (entity.BeginningBalanceType == BeginningBalanceType.Kmk)
             {
                 // The Kmk balance uses ID 0 as the single lock for the whole screen.
                 if (!CheckCore("BeginningBalance", 0))
@@ -1032,7 +1032,7 @@ namespace TORMETO.Acc.BusinessComponent
                     return false;
                 }
             }
-            else if (entity.BeginningBalanceType == BeginningBalanceType.BuPureHojoIncludeAnother)
+            else if (entity.BeginningBalanceType == BeginningBalanceType.BuKmk)
             {
                 // The segment balance is locked per Bu.
                 if (!CheckCore("BeginningBalance", entity.BuId))
@@ -1041,7 +1041,7 @@ namespace TORMETO.Acc.BusinessComponent
                 }
             }
 
-            else if (entity.BeginningBalanceType == BeginningBalanceType.ForeignCurrencyStyle)
+            else if (entity.BeginningBalanceType == BeginningBalanceType.KmkFC)
             {
                 // The lock name includes the currency ID, for example BeginningBalanceFC_3, so
                 // each currency has its own lock.
@@ -1050,7 +1050,7 @@ namespace TORMETO.Acc.BusinessComponent
                     return false;
                 }
             }
-            else if (entity.BeginningBalanceType == BeginningBalanceType.BuStyleFC)
+            else if (entity.BeginningBalanceType == BeginningBalanceType.BuKmkFC)
             {
                 // The segment currency balance is locked per currency and per Bu.
                 if (!CheckCore("BeginningBalanceFC_" + entity.ForeignCurrencyId, entity.BuId))

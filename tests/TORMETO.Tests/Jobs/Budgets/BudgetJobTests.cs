@@ -91,8 +91,8 @@ namespace TORMETO.Tests.Jobs.Budgets
         public void BeginningBalance_StoredOnAnAccount_IsReadBackAndOpensItsBalance()
         {
             IBCBeginningBalance bc = BCFactory.Instance.CreateBCBeginningBalance();
-            BEBeginningBalanceCondition condition = new BEBeginningBalanceCondition { BeginningBalanceType = BeginningBalanceType.AllPure, KmkId = DepositKmkId };
-            JobDataArea.Ok(bc.GetBalanceList(new BEBeginningBalanceCondition { BeginningBalanceType = BeginningBalanceType.AllPure }, true));
+            BEBeginningBalanceCondition condition = new BEBeginningBalanceCondition { BeginningBalanceType = BeginningBalanceType.Kmk, KmkId = DepositKmkId };
+            JobDataArea.Ok(bc.GetBalanceList(new BEBeginningBalanceCondition { BeginningBalanceType = BeginningBalanceType.Kmk }, true));
             BEBeginningBalance balance = JobDataArea.Ok(bc.Get(condition, true)).Target;
             Assert.Equal(0m, balance.Money);
 
@@ -100,7 +100,7 @@ namespace TORMETO.Tests.Jobs.Budgets
             JobDataArea.Ok(bc.Modify(balance));
 
             Assert.Equal(50000m, JobDataArea.Ok(bc.Get(condition, false)).Target.Money);
-            List<BEBeginningBalanceReport> list = JobDataArea.Ok(bc.GetBalanceList(new BEBeginningBalanceCondition { BeginningBalanceType = BeginningBalanceType.AllPure }, false)).Target;
+            List<BEBeginningBalanceReport> list = JobDataArea.Ok(bc.GetBalanceList(new BEBeginningBalanceCondition { BeginningBalanceType = BeginningBalanceType.Kmk }, false)).Target;
             Assert.Equal(50000m, list.Single(row => row.Type == DataType.KmkHeader && row.KmkId == DepositKmkId).DrMoney);
             BEZanCalc zan = JobDataArea.Ok(BCFactory.Instance.CreateBCZanCalc().Calculate(new BEZanCalcCondition
             {

@@ -269,7 +269,7 @@ namespace TORMETO.Tests.Jobs.Budgets
 
         private static BEBeginningBalanceCondition Hojo(int kmkId, int hojoId)
         {
-            return new BEBeginningBalanceCondition { BeginningBalanceType = BeginningBalanceType.HojoStyle3, KmkId = kmkId, HojoId = hojoId };
+            return new BEBeginningBalanceCondition { BeginningBalanceType = BeginningBalanceType.Hojo, KmkId = kmkId, HojoId = hojoId };
         }
 
         private static BEBudgetRemItem Rem(int buId, string summary)
