@@ -173,7 +173,7 @@ namespace TORMETO.Acc.BusinessComponent
                     // 入力条件チェック
                     return beCondition.Validate_TaxReport(false, beComp.TaxMode);
                 }));
-            // Master existence and lock checks are left out in the taxed-at-supply mode.
+            // Master existence and lock checks are left out in the simplified taxation mode.
             if (beComp.TaxMode != TaxMode.RWSuppliedAtTaxRate)
             {
                 // 参照マスタ存在チェック(ノーチェックモード以外)

@@ -9,7 +9,7 @@ namespace TORMETO.Acc.BusinessEntity
     {
         /// <summary>免税事業者</summary>
         Exemption = 0,
-        /// <summary>簡易課税（売上を業種ごとに集計する）</summary>
+        /// <summary>簡易課税（売上を業種ごとに集計する）。値 1 の名前 (ToString、Enum.GetName) は RWSuppliedAtTaxRate で、会社の操作ログの明細 (BEOperationLog.SetDetailsByEntity) に出ます。</summary>
         RWSuppliedAtTaxRate = 1,
         /// <summary>一般課税（本則課税）</summary>
         General = 2,
