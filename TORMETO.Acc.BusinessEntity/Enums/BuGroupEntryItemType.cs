@@ -9,5 +9,12 @@ namespace TORMETO.Acc.BusinessEntity
     {
         部門 = 1,
         部門グループ = 2,
+
+        #region 別名
+
+        /// <summary>部門の別名（このリポジトリの外の呼び出し元が使う名前）。</summary>
+        Bu = 部門,
+
+        #endregion
     }
 }

@@ -30,5 +30,12 @@ namespace TORMETO.Acc.BusinessEntity
         暫定仕訳 = 24,
         確定 = 25,
         自動削除 = 26,
+
+        #region 別名
+
+        /// <summary>Rgt の別名（このリポジトリの外の呼び出し元が使う名前）。</summary>
+        Normal = Rgt,
+
+        #endregion
     }
 }

@@ -16,5 +16,12 @@ namespace TORMETO.BaseFramework
         Error = 1,
 
         #endregion
+
+        #region 別名
+
+        /// <summary>Completed の別名（このリポジトリの外の呼び出し元が使う名前）。</summary>
+        Normal = Completed,
+
+        #endregion
     }
 }
