@@ -11,5 +11,12 @@ namespace TORMETO.Acc.BusinessEntity
         BudgetAndThisYearResult = 0,
         /// <summary>予算と当年実績と前年実績</summary>
         BudgetAndThisYearResultAndPrevResult = 1,
+
+        #region 別名
+
+        /// <summary>BudgetAndThisYearResult の別名（このリポジトリの外の呼び出し元が使う名前）。</summary>
+        Amount = BudgetAndThisYearResult,
+
+        #endregion
     }
 }

@@ -21,6 +21,8 @@ namespace TORMETO.Acc.BusinessEntity
         #region 値
 
         public static readonly KmkAttributeGroupType No = new KmkAttributeGroupType(0);
+        /// <summary>No の別名（このリポジトリの外の呼び出し元が使う名前）。</summary>
+        public static readonly KmkAttributeGroupType None = No;
         public static readonly KmkAttributeGroupType AccountBalanceMaintenance = new KmkAttributeGroupType(1);
         public static readonly KmkAttributeGroupType AdamCustomer = new KmkAttributeGroupType(2);
         public static readonly KmkAttributeGroupType AdamSalesCostGeneral = new KmkAttributeGroupType(3);

@@ -22,6 +22,9 @@ namespace TORMETO.BaseFramework
         /// <summary>Completed の別名（このリポジトリの外の呼び出し元が使う名前）。</summary>
         Normal = Completed,
 
+        /// <summary>Error の別名（このリポジトリの外の呼び出し元が使う名前）。</summary>
+        Abend = Error,
+
         #endregion
     }
 }
