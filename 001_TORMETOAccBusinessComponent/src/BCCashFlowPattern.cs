@@ -819,8 +819,13 @@ namespace TORMETO.Acc.BusinessComponent
         {
             beHeaderList.ForEach(header =>
             {
-                var titleSetId = titleSetIdPairOldNew[header.TitleSetId];
-                header.TitleSetId = titleSetId;
+                // A title set with no pair keeps its id; if the new area lacks it, the insert
+                // reports constraint error 007.
+                int titleSetId;
+                if (titleSetIdPairOldNew.TryGetValue(header.TitleSetId, out titleSetId))
+                {
+                    header.TitleSetId = titleSetId;
+                }
             });
         }
 

@@ -153,11 +153,14 @@ namespace TORMETO.Acc.BusinessComponent
 			Dictionary<int, int> titleSetIds = MergeTitleSetID(beOldTitleSetList, beNewTitleSetList, collationType);
 			beHeaderList.ForEach((header) =>
 			{
-				// The indexer throws if a header refers to a title set that is absent from the
-				// map. That happens when its book type is not one of the five types
-				// MergeTitleSetID handles.
-				var id = titleSetIds[header.TitleSetId];
-				header.TitleSetId = id;
+				// A header whose title set is absent from the map (its book type is not one of
+				// the five types MergeTitleSetID handles, or no name matches) keeps its id; if
+				// the new area lacks it, the insert reports constraint error 007.
+				int id;
+				if (titleSetIds.TryGetValue(header.TitleSetId, out id))
+				{
+					header.TitleSetId = id;
+				}
 			});
 
 			#region 決算書エリア更新処理

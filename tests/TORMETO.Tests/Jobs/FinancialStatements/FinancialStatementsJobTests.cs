@@ -4,6 +4,7 @@ using System.Linq;
 using TORMETO.Acc.BusinessComponent;
 using TORMETO.Acc.BusinessEntity;
 using TORMETO.BaseFramework;
+using TORMETO.BaseFramework.BusinessComponent;
 using TORMETO.Tests.Jobs.DataAreaAndAccounts;
 using Xunit;
 
@@ -255,6 +256,40 @@ namespace TORMETO.Tests.Jobs.FinancialStatements
                 new BEAccCondition { CalcDateFrom = new IntDate(20260401), CalcDateTo = new IntDate(20260430) }));
             Assert.Equal("間接法によるキャッシュ・フロー", result.RowList[1].ItemName);
             Assert.Equal(FundsDisplayItemType.Title, result.RowList[1].DisplayItemType);
+        }
+
+        [Fact]
+        public void YearEndUpdate_HeadersOnATitleSetOfAnotherBookType_AreCarriedWithTheirTitleSet()
+        {
+            BPContext context = CallContextAccessor.GetBPContext();
+            string next = "j9_jobs_y2";
+            IBCCommonDataArea areas = BCCommonFactory.Instance.CreateBCCommonDataArea();
+            context.OpenMasterSession();
+            try
+            {
+                if (areas.GetByName_Internal(next, DataAreaStatus.All, false) != null)
+                {
+                    areas.CompleteErasure(next);
+                }
+            }
+            finally
+            {
+                context.CloseSession();
+            }
+            // キャッシュ・フローのヘッダーは決算書のタイトルセット 1、決算書のヘッダーはキャッシュ・フローのタイトルセット 2 を使う
+            BECashFlowHeader cashFlow = FinancialStatementsDataArea.Check(BCFactory.Instance.CreateBCCashFlowPattern().GetHeader(1, true)).Target;
+            cashFlow.TitleSetId = 1;
+            FinancialStatementsDataArea.Check(BCFactory.Instance.CreateBCCashFlowPattern().ModifyHeader(cashFlow));
+            IBCFinancialStatementsPattern statements = BCFactory.Instance.CreateBCFinancialStatementsPattern();
+            BEFinancialStatementsHeader statement = FinancialStatementsDataArea.Check(statements.Find(new BEFinancialStatementsHeaderCondition())).Target.Single(header => header.Id == 1);
+            statement.TitleSetId = 2;
+            FinancialStatementsDataArea.Check(statements.ModifyHeader(statement));
+
+            FinancialStatementsDataArea.Check(BCFactory.Instance.CreateBCAnnualUpdate().Transfer(new BEAnnualUpdateCondition { DataAreaName = next, TaxAccountMode = TaxAccountMode.Exclude }));
+
+            context.LogOnDataArea = next;
+            Assert.Equal(1, FinancialStatementsDataArea.Check(BCFactory.Instance.CreateBCCashFlowPattern().GetHeader(1, false)).Target.TitleSetId);
+            Assert.Equal(2, FinancialStatementsDataArea.Check(statements.Find(new BEFinancialStatementsHeaderCondition())).Target.Single(header => header.Id == 1).TitleSetId);
         }
     }
 }
