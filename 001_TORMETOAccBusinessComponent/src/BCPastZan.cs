@@ -1592,7 +1592,7 @@ namespace TORMETO.Acc.BusinessComponent
             AccBusinessResult result = new AccBusinessResult();
 
             // 消費税勘定に紐づく、課税区分勘定のみ処理
-            AdjustTaxKmkPastZanByEraseKmk(kmkId);
+            AdjustTaxKmkPastZanByEraseKmk(buId, kmkId, hojoId, compTerm, manageClassList);
 
             DAFactory.Instance.CreateDAPastZan().BatchDelete(buId, kmkId, hojoId, compTerm, manageClassList);
             return result;
@@ -2717,15 +2717,21 @@ namespace TORMETO.Acc.BusinessComponent
         /// <summary>
         /// 消去する勘定科目の消費税金額を、消費税科目の過年度実績データから相殺する
         /// </summary>
+        /// <param name="buId">消去する部門ID（0 は全て）</param>
         /// <param name="kmkId">消去する勘定科目ID</param>
+        /// <param name="hojoId">消去する補助科目ID（0 は全て）</param>
+        /// <param name="compTerm">消去する会計期間（null は全て）</param>
+        /// <param name="manageClassList">消去する管理区分（null は全て）</param>
         /// <returns>業務実行結果</returns>
-        private BusinessResult AdjustTaxKmkPastZanByEraseKmk(int kmkId)
+        private BusinessResult AdjustTaxKmkPastZanByEraseKmk(int buId, int kmkId, int hojoId, BEPastCompTerm compTerm, List<ManageClass> manageClassList)
         {
             BusinessResult results = new BusinessResult();
             BCPastZanMethodContext methodContext = new BCPastZanMethodContext(results);
 
-            // 消去対象の過年度実績データを取得
-            var eraseKmkPastZanCoreList = methodContext.SelectPastZan(new List<int>() { kmkId });
+            // 消去対象の過年度実績データを取得（一括消去と同じ部門・補助・年度・管理区分の行だけ）
+            var eraseKmkPastZanCoreList = methodContext.SelectPastZan(new List<int>() { kmkId }).FindAll(core =>
+                (buId == 0 || core.BuId == buId) && (hojoId == 0 || core.HojoId == hojoId)
+                && (compTerm == null || core.YearBefore == compTerm.YearBefore) && (manageClassList == null || manageClassList.Contains(core.ManageClass)));
             if (eraseKmkPastZanCoreList.Count == 0)
             {
                 return results;
