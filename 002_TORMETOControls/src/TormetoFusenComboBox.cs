@@ -1140,14 +1140,13 @@ namespace TORMETO.Controls
             {
                 base.OnDeactivate(e);
 
-                // Losing activation commits the ticks unless Escape cancelled, and always raises
-                // Hidden; the actual hiding is deferred to the timer tick.
+                // Losing activation commits the ticks unless Escape cancelled; the actual hiding,
+                // and Hidden after it, are deferred to the timer tick.
                 if (!m_Canceled)
                 {
                     CommitItemChecked();
                     this.OnSelectionChangeCommited(EventArgs.Empty);
                 }
-                this.OnHidden(EventArgs.Empty);
                 this.m_WindowsManageTimer.Start();
             }
 
@@ -1161,6 +1160,7 @@ namespace TORMETO.Controls
                 }
                 // 自コントロールは非表示にする
                 this.Hide();
+                this.OnHidden(EventArgs.Empty);
             }
 
             /// <summary>

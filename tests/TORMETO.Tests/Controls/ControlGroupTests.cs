@@ -119,6 +119,43 @@ namespace TORMETO.Tests.Controls
         }
 
         [Fact]
+        public void FusenDropDownClosesWhenItLosesActivation()
+        {
+            int closed = 0;
+            FusenBox fusen = new FusenBox();
+            fusen.DropDownClosed += (sender, e) => closed++;
+            Host(fusen, box =>
+            {
+                Form dropDown = (Form)typeof(TormetoFusenComboBox).GetField("m_DropDown",
+                    System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(box);
+                box.Open();
+                for (int i = 0; i < 50 && !dropDown.Visible; i++)
+                {
+                    Application.DoEvents();
+                }
+                Assert.True(dropDown.Visible);
+                // 他所をクリックしたときと同じく、表示中のまま非アクティブになる
+                typeof(Form).GetMethod("OnDeactivate", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(dropDown, new object[] { EventArgs.Empty });
+                for (int i = 0; i < 100 && closed == 0; i++)
+                {
+                    System.Threading.Thread.Sleep(10);
+                    Application.DoEvents();
+                }
+                Assert.False(dropDown.Visible);
+                Assert.NotEqual(0, closed);
+            });
+        }
+
+        private class FusenBox : TormetoFusenComboBox
+        {
+            public void Open()
+            {
+                OnDropDown(EventArgs.Empty);
+            }
+        }
+
+        [Fact]
         public void EntityTakesTheCheckedBoxOfAnEnum()
         {
             Panel panel = new Panel();
