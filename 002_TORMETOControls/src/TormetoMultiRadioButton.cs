@@ -47,11 +47,12 @@ namespace TORMETO.Controls
             /// <param name="obj">追加する RadioButton 項目</param>
             public int Add(Item obj)
             {
+                this.OnInsert(this.InnerList.Count, obj);
                 obj.TextChenged += new EventHandler(Item_TextChenged);
                 obj.TextLengthChanged += new EventHandler(Item_TextLengthChanged);
-                // Adding through InnerList bypasses the CollectionBase hooks, so OnInsert and
-                // OnInsertComplete do not run here. This method hooks the item's events and raises
-                // ItemUpdate itself, and a string Tag added this way keeps its string type.
+                // Adding through InnerList bypasses the CollectionBase hooks, so this method runs
+                // OnInsert above for the ItemType conversion, hooks the item's events and raises
+                // ItemUpdate itself.
                 int ret = this.InnerList.Add(obj);
                 this.RaiseItemUpdate();
                 return ret;
@@ -157,10 +158,10 @@ namespace TORMETO.Controls
 
 			protected override void OnInsert(int index, Object value)
 			{
-                // Runs only for inserts through the IList interface. A string Tag, such as the
-                // default "0", is converted to ItemType before it is stored. Convert.ChangeType
-                // throws FormatException for text that does not parse, and that cancels the
-                // insert.
+                // Runs for inserts through the IList interface and through Add. A string Tag, such
+                // as the default "0", is converted to ItemType before it is stored.
+                // Convert.ChangeType throws FormatException for text that does not parse, and that
+                // cancels the insert.
                 if (((Item)value).Tag != null && ((Item)value).Tag.GetType() == typeof(string))
                 {
                     ((Item)value).Tag = Convert.ChangeType(((Item)value).Tag, m_ItemDataType);
@@ -220,8 +221,8 @@ namespace TORMETO.Controls
 			private string m_Label = "";
 			private string m_Text = "";
 			/// <summary>
-			/// This string default is converted to ItemType only when the item is inserted through
-			/// the IList interface.
+			/// This string default is converted to ItemType when the item is inserted into an
+			/// ItemCollection.
 			/// </summary>
 			private object m_Tag = "0";
 			private int m_Width;
@@ -1283,8 +1284,9 @@ namespace TORMETO.Controls
             set
             {
                 // With nothing selected the indexer ignores the write. The indexer raises no
-                // ItemUpdate, so measuring and layout are run here.
+                // ItemUpdate, so rebuilding, measuring and layout are run here.
                 this.ItemList[this.SelectedIndex] = value;
+                this.CreateRadioButton();
                 this.MeasuredRadioButton();
                 this.RedrawControls();
             }

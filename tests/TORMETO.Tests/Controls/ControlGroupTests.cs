@@ -156,6 +156,22 @@ namespace TORMETO.Tests.Controls
         }
 
         [Fact]
+        public void MultiRadioButtonConvertsTagsAndRebuildsTheSelectedButton()
+        {
+            TormetoMultiRadioButton radio = new TormetoMultiRadioButton();
+            radio.ItemList.Add(new TormetoMultiRadioButton.Item("1", "A"));
+            radio.ItemList.Add(new TormetoMultiRadioButton.Item("2", "B"));
+            Host(radio, r =>
+            {
+                r.SelectedIndex = 1;
+                Assert.Equal((object)2, r.SelectedValue);
+                r.SelectedItem = new TormetoMultiRadioButton.Item(3, "C");
+                Assert.Equal("C", r.RadioButtons[1].Text);
+                Assert.Equal((object)3, r.SelectedValue);
+            });
+        }
+
+        [Fact]
         public void EntityTakesTheCheckedBoxOfAnEnum()
         {
             Panel panel = new Panel();
