@@ -24,9 +24,9 @@ namespace TORMETO.Controls
             long roundOff = (long)(inputValue * 10000);
 
             int nife = (int)Math.Pow(10, 4);
-            // For negative inputs the remainder and the digit are negative, so they always count
-            // as 4 or less and the value is truncated toward zero.
-            if (roundOff / (nife / 10) % 10 <= 4)
+            // For negative inputs the remainder and the digit are negative, so the digit is taken
+            // as its absolute value and the value is rounded away from zero: -12.56 gives -13.
+            if (Math.Abs(roundOff / (nife / 10) % 10) <= 4)
             {
                 //0～4なら切り捨てる
                 roundOff = roundOff - roundOff % nife;
@@ -35,7 +35,7 @@ namespace TORMETO.Controls
             {
                 //5～9なら繰り上げる
                 long nokori = roundOff % nife;
-                roundOff = roundOff - nokori + ((0 < nokori) ? nife : 0);
+                roundOff = roundOff - nokori + ((0 < nokori) ? nife : -nife);
             }
             inputValue = roundOff;
             inputValue = inputValue / 10000;

@@ -113,6 +113,13 @@ namespace TORMETO.Tests.Controls
         }
 
         [Fact]
+        public void TableRoundOffRoundsNegativeAmountsLikePositiveOnes()
+        {
+            Assert.Equal(-13f, TableTool.RoundOff(-12.56f));
+            Assert.Equal(-12f, TableTool.RoundOff(-12.44f));
+        }
+
+        [Fact]
         public void RowBufferDropsTheOldestRow()
         {
             QueuedHashtable<int, string> rows = new QueuedHashtable<int, string>(2);
