@@ -567,10 +567,10 @@ namespace TORMETO.Controls
                     {
                         if ( m_MinimumLimitDate != null )
                         {
-                            // In the minimum limit's year, leaving January or a month already
-                            // before the limit's month would go below the limit, so the limit date
-                            // is selected instead.
-                            if ( m_SelectYear == m_MinimumLimitDate.Value.Year && (m_SelectMonth == 1 || m_SelectMonth<m_MinimumLimitDate.Value.Month) )
+                            // In the minimum limit's year, leaving January, the limit's own month
+                            // or a month already before it would go below the limit (MovePreMonth
+                            // refuses the move), so the limit date is selected instead.
+                            if ( m_SelectYear == m_MinimumLimitDate.Value.Year && (m_SelectMonth == 1 || m_SelectMonth<=m_MinimumLimitDate.Value.Month) )
                             {
                                 m_SelectedCell = m_MinimumLimitDate;
                                 break;
@@ -630,10 +630,10 @@ namespace TORMETO.Controls
                     {
                         if ( m_MaxLimitDate != null )
                         {
-                            // In the maximum limit's year, leaving December or a month past the
-                            // limit's month would exceed the limit, so the limit date is selected
-                            // instead.
-                            if ( m_SelectYear == m_MaxLimitDate.Value.Year && (m_SelectMonth == 12 || m_MaxLimitDate.Value.Month < m_SelectMonth) )
+                            // In the maximum limit's year, leaving December, the limit's own month
+                            // or a month already past it would exceed the limit (MoveNextMonth
+                            // refuses the move), so the limit date is selected instead.
+                            if ( m_SelectYear == m_MaxLimitDate.Value.Year && (m_SelectMonth == 12 || m_MaxLimitDate.Value.Month <= m_SelectMonth) )
                             {
                                 m_SelectedCell = m_MaxLimitDate;
                                 break;

@@ -108,6 +108,28 @@ namespace TORMETO.Tests.Controls
         }
 
         [Fact]
+        public void CalendarUpAndDownKeysStopAtTheLimitsInTheLimitsMonth()
+        {
+            using (TormetoCalendar calendar = new TormetoCalendar { MinimumLimitDate = new DateTime(2024, 5, 3), MaxLimitDate = new DateTime(2024, 5, 28) })
+            {
+                calendar.SelectedDateTime = new DateTime(2024, 5, 5);
+                calendar.Show();
+                Application.DoEvents();
+                PressKey(calendar.Controls[0], Keys.Up);
+                Assert.Equal(new DateTime(2024, 5, 3), calendar.SelectedDateTime);
+                calendar.SelectedDateTime = new DateTime(2024, 5, 27);
+                PressKey(calendar.Controls[0], Keys.Down);
+                Assert.Equal(new DateTime(2024, 5, 28), calendar.SelectedDateTime);
+            }
+        }
+
+        private static void PressKey(Control control, Keys key)
+        {
+            Message message = Message.Create(control.Handle, 0x0100, (IntPtr)(int)key, IntPtr.Zero);
+            control.PreProcessMessage(ref message);
+        }
+
+        [Fact]
         public void ComboBoxListsEnumValues()
         {
             Host(new TormetoLabeledComboBox(), combo =>
