@@ -1616,13 +1616,18 @@ namespace TORMETO.Controls
                                     // The color for the 振替休日 line, which a substitute cell copies
                                     // under the same key.
                                     m_Substitute.DrawColor["振替休日"] = holiday.ForeColor;
-                                    // The substitute copies the holiday's color only while this
-                                    // cell's day color is still unset. A Name of "0", as for
-                                    // Color.Empty, also counts as unset.
+                                    // The substitute copies the holiday's color while this cell's
+                                    // day color is still unset, and that day color once an earlier
+                                    // holiday set it. A Name of "0", as for Color.Empty, also counts
+                                    // as unset.
                                     if ( tableStruct.DrawColor.ContainsKey( tableStruct.CellDateTime.Day.ToString() ) == false ||
                                         tableStruct.DrawColor[tableStruct.CellDateTime.Day.ToString()].Name == "0" )
                                     {
                                         m_Substitute.DrawColor[m_Substitute.CellDateTime.Day.ToString()] = holiday.ForeColor;
+                                    }
+                                    else
+                                    {
+                                        m_Substitute.DrawColor[m_Substitute.CellDateTime.Day.ToString()] = tableStruct.DrawColor[tableStruct.CellDateTime.Day.ToString()];
                                     }
                                 }
                             }
@@ -1679,6 +1684,10 @@ namespace TORMETO.Controls
                                     {
                                         m_Substitute.DrawColor[m_Substitute.CellDateTime.Day.ToString()] = holiday.ForeColor;
                                     }
+                                    else
+                                    {
+                                        m_Substitute.DrawColor[m_Substitute.CellDateTime.Day.ToString()] = tableStruct.DrawColor[tableStruct.CellDateTime.Day.ToString()];
+                                    }
                                 }
                             }
 
@@ -1728,6 +1737,10 @@ namespace TORMETO.Controls
                                     {
                                         m_Substitute.DrawColor[m_Substitute.CellDateTime.Day.ToString()] = holiday.ForeColor;
                                     }
+                                    else
+                                    {
+                                        m_Substitute.DrawColor[m_Substitute.CellDateTime.Day.ToString()] = tableStruct.DrawColor[tableStruct.CellDateTime.Day.ToString()];
+                                    }
                                 }
                             }
 
@@ -1764,6 +1777,10 @@ namespace TORMETO.Controls
                                         tableStruct.DrawColor[tableStruct.CellDateTime.Day.ToString()].Name == "0")
                                     {
                                         m_Substitute.DrawColor[m_Substitute.CellDateTime.Day.ToString()] = holiday.ForeColor;
+                                    }
+                                    else
+                                    {
+                                        m_Substitute.DrawColor[m_Substitute.CellDateTime.Day.ToString()] = tableStruct.DrawColor[tableStruct.CellDateTime.Day.ToString()];
                                     }
                                 }
                             }

@@ -123,6 +123,43 @@ namespace TORMETO.Tests.Controls
             }
         }
 
+        [Fact]
+        public void CalendarPaintsSubstituteHolidaysOfSundaysThatAWeeklyHolidayColored()
+        {
+            // 2024/2/11（日）の振替休日 2/12 と、2020/5/3（日）から祝日が続いた先の振替休日 5/6 を選んで描く
+            foreach (DateTime substitute in new[] { new DateTime(2024, 2, 12), new DateTime(2020, 5, 6) })
+            {
+                using (TormetoCalendar calendar = new TormetoCalendar())
+                {
+                    calendar.HolidayCollection = new BEHolidayCollection
+                    {
+                        new BEHoliday { Name = "日曜", InputMode = DateInputMode.DayOfWeek, DayOfWeek = DayOfWeek.Sunday, ForeColor = System.Drawing.Color.Red },
+                        new BEHoliday { Name = "建国記念の日", InputMode = DateInputMode.Day, Month = 2, Day = 11, ForeColor = System.Drawing.Color.Red, LegalClass = true },
+                        new BEHoliday { Name = "憲法記念日", InputMode = DateInputMode.Day, Month = 5, Day = 3, ForeColor = System.Drawing.Color.Red, LegalClass = true },
+                        new BEHoliday { Name = "みどりの日", InputMode = DateInputMode.Day, Month = 5, Day = 4, ForeColor = System.Drawing.Color.Red, LegalClass = true },
+                        new BEHoliday { Name = "こどもの日", InputMode = DateInputMode.Day, Month = 5, Day = 5, ForeColor = System.Drawing.Color.Red, LegalClass = true },
+                    };
+                    calendar.SelectedDateTime = substitute;
+                    calendar.Show();
+                    Control view = calendar.Controls[0];
+                    using (System.Drawing.Bitmap image = new System.Drawing.Bitmap(view.Width, view.Height))
+                    {
+                        view.DrawToBitmap(image, new System.Drawing.Rectangle(0, 0, view.Width, view.Height));
+                        int red = 0;
+                        for (int x = 0; x < image.Width; x++)
+                        {
+                            for (int y = 0; y < image.Height; y++)
+                            {
+                                red += (image.GetPixel(x, y).ToArgb() == System.Drawing.Color.Red.ToArgb()) ? 1 : 0;
+                            }
+                        }
+                        // 選んだ振替休日のセルは日曜の色で塗られる
+                        Assert.True(red > 300, substitute.ToString("yyyy/MM/dd") + " red pixels: " + red);
+                    }
+                }
+            }
+        }
+
         private static void PressKey(Control control, Keys key)
         {
             Message message = Message.Create(control.Handle, 0x0100, (IntPtr)(int)key, IntPtr.Zero);
