@@ -107,13 +107,14 @@ namespace TORMETO.Controls
             /// <returns></returns>
             public int Add( TormetoMultiCheckBox.Item obj )
             {
+                this.OnInsert( InnerList.Count, obj );
                 // Item のプロパティ値が変更されたときのハンドラを追加。
                 obj.TextChanged += new System.EventHandler( Item_TextChanged );
                 obj.TextLengthChanged += new System.EventHandler( Item_TextLengthChanged );
 
-                // InnerList.Add bypasses CollectionBase's OnInsert and OnInsertComplete.
-                // ItemUpdate is therefore raised here, and the string-to-ItemType conversion in
-                // OnInsert is not applied to items added this way.
+                // InnerList.Add bypasses CollectionBase's OnInsert and OnInsertComplete, so
+                // OnInsert is run above for the string-to-ItemType conversion and ItemUpdate is
+                // raised here.
                 int new_list_count = InnerList.Add( obj );
                 this.RaiseItemUpdate();
 
@@ -129,13 +130,13 @@ namespace TORMETO.Controls
             public int Add( object value, string text )
             {
                 TormetoMultiCheckBox.Item Item = new TormetoMultiCheckBox.Item( value, text );
+                this.OnInsert( InnerList.Count, Item );
                 
                 // Item のプロパティ値が変更されたときのハンドラを追加。
                 Item.TextChanged += new System.EventHandler( Item_TextChanged );
                 Item.TextLengthChanged += new System.EventHandler( Item_TextLengthChanged );
                 
-                // As in Add(Item), OnInsert does not run on this path, so a string value stays a
-                // string.
+                // As in Add(Item), OnInsert is run above, so a string value becomes ItemType.
                 int new_list_count = InnerList.Add( Item );
                 this.RaiseItemUpdate();
 

@@ -215,7 +215,7 @@ namespace TORMETO.Tests.Controls
         }
 
         [Fact]
-        public void MultiRadioButtonConvertsTagsAndRebuildsTheSelectedButton()
+        public void MultiRadioAndCheckBoxesConvertTextTagsAndTheRadioRebuildsItsSelectedButton()
         {
             TormetoMultiRadioButton radio = new TormetoMultiRadioButton();
             radio.ItemList.Add(new TormetoMultiRadioButton.Item("1", "A"));
@@ -228,6 +228,11 @@ namespace TORMETO.Tests.Controls
                 Assert.Equal("C", r.RadioButtons[1].Text);
                 Assert.Equal((object)3, r.SelectedValue);
             });
+            TormetoMultiCheckBox check = new TormetoMultiCheckBox();
+            check.ItemList.Add(new TormetoMultiCheckBox.Item("1", "A"));
+            check.ItemList.Add("2", "B");
+            Assert.Equal((object)1, check.ItemList[0].Tag);
+            Assert.Equal((object)2, check.ItemList[1].Tag);
         }
 
         [Fact]
