@@ -1888,8 +1888,9 @@ namespace TORMETO.Acc.BusinessComponent
             methodContext.MethodCode = MethodCode_Create;
             methodContext.Comp = beComp;
 
-            // Wrapper calls skip every constraint check, including the null check, and go straight
-            // to the insert.
+            // A call with isWrapper set skips every constraint check, including the null check,
+            // and goes straight to the insert. Bulk creation (CreateCoreWrapper) passes false, so
+            // its departments get the same checks as a single creation, less the deletable flag.
             if (isWrapper == false)
             {
                 methodContext.Constraints.Add(new ExceptionConstraintNotNull());
@@ -1910,8 +1911,7 @@ namespace TORMETO.Acc.BusinessComponent
             }
 
             #region 一括作成用に対応
-            // Same defaulting as in bulk creation. This runs even when the constraints were
-            // skipped for wrapper calls.
+            // Same defaulting as in bulk creation.
             if (string.IsNullOrEmpty(beBu.ExtendedCode))
             {
                 beBu.ExtendedCode = beBu.Code;
@@ -1986,7 +1986,7 @@ namespace TORMETO.Acc.BusinessComponent
             BCCommonFactory.Instance.CreateBCSyncProcess().Lock("Bu");
 
             //部門作成
-            BusinessEntityResult<BEBu> result = this.CreateCore(beBu, null, false, true);
+            BusinessEntityResult<BEBu> result = this.CreateCore(beBu, null, false, false);
             if (result.Status == BusinessStatus.Error)
             {
                 return result;

@@ -195,6 +195,25 @@ namespace TORMETO.Tests.Jobs.DataAreaAndAccounts
         }
 
         [Fact]
+        public void Bu_BatchCreate_WithACodeShorterThanTheCompanyCodeLength_IsRefused()
+        {
+            JobDataArea.LogOn(DataArea, UserId);
+            IBCBu bc = BCFactory.Instance.CreateBCBu();
+            // 会社の部門コード桁数は 3。数字の 2 桁のコードは一件の作成と同じく一括作成でも登録できない
+            BEBuResultList results = bc.BatchCreate(new List<BEBu>
+            {
+                new BEBu { Code = "41", ExtendedCode = "41", Name = "桁不足の部門", Kana = "ﾌﾞﾓﾝ", Deletable = true },
+                new BEBu { Code = "412", ExtendedCode = "412", Name = "一括の部門", Kana = "ﾌﾞﾓﾝ", Deletable = true },
+            }, true);
+
+            Assert.Equal(BusinessStatus.Error, results.Target[0].Status);
+            JobDataArea.Ok(results.Target[1]);
+            List<BEBu> bus = JobDataArea.Ok(bc.Find(new BEBuCondition())).Target;
+            Assert.DoesNotContain(bus, bu => bu.Code == "41");
+            Assert.Contains(bus, bu => bu.Code == "412");
+        }
+
+        [Fact]
         public void Hs_Create_WithACodeAlreadyUsed_IsRefused()
         {
             JobDataArea.LogOn(DataArea, UserId);
