@@ -100,9 +100,11 @@ namespace TORMETO.Acc.BusinessComponent
             idList.ForEach(
                 delegate(int id)
                 {
-                    // Retrieve returns true once Source is set, so in the list case only the first
-                    // id is really looked up.
-                    if (!context.Retrieve(id, true))
+                    // Retrieve(int) reads a calculation item and returns true once Source is set, so
+                    // the list case looks each expression id up in the expressions read for the list.
+                    if (m_TargetType == TargetType.targetList
+                        ? !(context.Retrieve(idList, true) && context.SourceList.Exists(source => source.Id == id))
+                        : !context.Retrieve(id, true))
                     {
                         string msgId = (id < 1) ? "不明" : id.ToString();
                         throw new TormetoBCException(ErrorMessageException.GetExistMasterIdMessage(entityName, msgId));

@@ -100,6 +100,26 @@ namespace TORMETO.Tests.Jobs.BudgetComparisonAndAnalysis
         }
 
         [Fact]
+        public void BusinessAnalysisExpression_ModifyExpression_OfAnExpressionWhoseIdNoCalculationItemHas_IsStored()
+        {
+            // 計算項目は 1～41。指標式 42 は計算項目の ID と重ならない
+            m_Area.InsertExpression(42, "売上高（千円）", "C01/1000", 5m);
+            IBCBusinessAnalysisExpression bc = BCFactory.Instance.CreateBCBusinessAnalysisExpression();
+            BEExclusiveRecord record = new BEExclusiveRecord("BusinessAnalysisExpression", 0);
+            AnalysisDataArea.Check(BCCommonFactory.Instance.CreateBCExclusiveRecord().Lock(record));
+            try
+            {
+                AnalysisDataArea.Check(bc.ModifyExpression(new List<BEBusinessAnalysisExpression> { new BEBusinessAnalysisExpression { Id = 42, UseMode = true, StandardValue = 8m } }));
+            }
+            finally
+            {
+                BCCommonFactory.Instance.CreateBCExclusiveRecord().BatchUnlock(new List<BEExclusiveRecord> { record });
+            }
+
+            Assert.Equal(8m, AnalysisDataArea.Check(bc.Find_Expression()).Target.Single(expression => expression.Id == 42).StandardValue);
+        }
+
+        [Fact]
         public void BusinessAnalysis_MonthlyColumnsFollowTheMonths_AndTheYearlyCurrentColumnCoversThePeriod()
         {
             BEKmk cash = m_Area.Kmk("111");
