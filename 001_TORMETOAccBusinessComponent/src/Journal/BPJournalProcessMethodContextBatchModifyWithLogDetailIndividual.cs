@@ -266,6 +266,7 @@ namespace TORMETO.Acc.BusinessComponent.Journal
                     Type = this.ProgressManageInfo.ProgressType,
                     Details = ProgressDetail
                 };
+                BCFactory.Instance.CreateBCProgressInternal().Modify_Internal(this.m_Progress);
             }
         }
 
